@@ -1,0 +1,54 @@
+using System;
+using SwissAddonFramework.Language;
+using SwissAddonFramework.UI.Components;
+
+namespace JalteTix.Logic.EasyFunction.Commands
+{
+    class DoubleClick : CommandBase, ICommand
+    {
+        const int expectedArgCount = 1;
+
+        public DoubleClick(string args, CustomizeEvent pVal)
+            : base(args, pVal, expectedArgCount)
+        {
+        }
+
+        public override void Execute()
+        {
+            ValidateArgCount();
+            CheckFormIsValid();
+
+            string itemId = GetItemId(Args[0]);
+            CheckItemExists(itemId);
+            Item item = GetItem(itemId);
+
+            switch (item.Type)
+            {
+                case Item.ItemType.MATRIX:
+                    Matrix matrix = (Matrix)item;
+                    string columnId = GetColumnId(Args[0]);
+                    CheckColumnExists(matrix, columnId);
+                    int selectedRow = GetSelectedRow(matrix);
+                    if (selectedRow >= 0)
+                    {
+                        matrix.Columns[columnId].Cells[selectedRow].Click(MatrixColumn.ClickTypes.CellAndButton, MatrixColumn.Modifier.None);
+                    }
+
+                    break;
+                case Item.ItemType.GRID:
+                    Grid grid = (Grid)item;
+                    columnId = GetColumnId(Args[0]);
+                    CheckColumnExists(grid, columnId);
+                    selectedRow = GetSelectedRow(grid);
+                    if (selectedRow >= 0)
+                    {
+                        grid.Columns[columnId].Cells[selectedRow].Click();
+                    }
+                    break;
+                default:
+                    item.Click(Item.ClickType.dbl_click);
+                    break;
+            }
+        }
+    }
+}

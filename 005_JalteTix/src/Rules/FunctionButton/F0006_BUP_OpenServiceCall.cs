@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+
+namespace JalteTix.Rules.FunctionButton
+{
+    /// <summary>
+    /// VB function button on form type "134". Name and FunctionName translate the same key.
+    /// </summary>
+    internal class F0006_BUP_OpenServiceCall : FunctionButtonRule
+    {
+        internal override String FunctionName
+        {
+            get { return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Open new Service Call"); }
+        }
+
+        internal override Logic.FunctionButton.FunctionType Type
+        {
+            get { return Logic.FunctionButton.FunctionType.VBCODE; }
+        }
+
+        internal override String FormType
+        {
+            get { return "134"; }
+        }
+
+        internal override String PicturePath
+        {
+            get { return ""; }
+        }
+
+        internal override Boolean DisplayNoButton
+        {
+            get { return false; }
+        }
+
+        internal override int Position
+        {
+            get { return 0; }
+        }
+
+        internal override String Name
+        {
+            get
+            {
+                return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Open new Service Call");
+            }
+        }
+
+        /// <summary>
+        /// Code 6 in BusinessPartner yields the description prefix "BUP:0006: ".
+        /// </summary>
+        internal override int Code
+        {
+            get
+            {
+                return 6;
+            }
+        }
+
+        internal override RuleCategory Category
+        {
+            get
+            {
+                return RuleCategory.BusinessPartner;
+            }
+        }
+
+        internal override List<RuleLocalisation> Localisations
+        {
+            get
+            {
+                return new List<RuleLocalisation>() { RuleLocalisation.Default };
+            }
+        }
+
+        /// <summary>
+        /// Delivered inactive. This value is copied into the stored record's IsActive.
+        /// </summary>
+        internal override Boolean IsActive
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Must match an embedded resource under JalteTix.Rules.Files, or reading FunctionCode
+        /// throws.
+        /// </summary>
+        internal override string FunctionFileName
+        {
+            get { return "F0006_BUP_OpenServiceCall.txt"; }
+        }
+    }
+}

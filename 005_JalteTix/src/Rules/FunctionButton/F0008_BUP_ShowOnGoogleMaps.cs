@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+
+namespace JalteTix.Rules.FunctionButton
+{
+    /// <summary>
+    /// SHELL-type function button on form type "134". Name and FunctionName translate the same key.
+    /// </summary>
+    internal class F0008_BUP_ShowOnGoogleMaps : FunctionButtonRule
+    {
+        internal override String FunctionName
+        {
+            get { return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Show on google maps"); }
+        }
+
+        internal override Logic.FunctionButton.FunctionType Type
+        {
+            get { return Logic.FunctionButton.FunctionType.SHELL; }
+        }
+
+        internal override String FormType
+        {
+            get { return "134"; }
+        }
+
+        internal override String PicturePath
+        {
+            get { return ""; }
+        }
+
+        internal override Boolean DisplayNoButton
+        {
+            get { return false; }
+        }
+
+        internal override int Position
+        {
+            get { return 0; }
+        }
+
+        internal override String Name
+        {
+            get
+            {
+                return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Show on google maps");
+            }
+        }
+
+        /// <summary>
+        /// Code 8 in BusinessPartner yields the description prefix "BUP:0008: ".
+        /// </summary>
+        internal override int Code
+        {
+            get
+            {
+                return 8;
+            }
+        }
+
+        internal override RuleCategory Category
+        {
+            get
+            {
+                return RuleCategory.BusinessPartner;
+            }
+        }
+
+        internal override List<RuleLocalisation> Localisations
+        {
+            get
+            {
+                return new List<RuleLocalisation>() { RuleLocalisation.Default };
+            }
+        }
+
+        /// <summary>
+        /// Delivered inactive. This value is copied into the stored record's IsActive.
+        /// </summary>
+        internal override Boolean IsActive
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Must match an embedded resource under JalteTix.Rules.Files, or reading FunctionCode
+        /// throws.
+        /// </summary>
+        internal override string FunctionFileName
+        {
+            get { return "F0008_BUP_ShowOnGoogleMaps.txt"; }
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+
+namespace JalteTix.Rules.FunctionButton
+{
+    /// <summary>
+    /// VB function button on form type "134". Name and FunctionName translate the same key.
+    /// </summary>
+    internal class F0009_BUP_ShowRouteOnGoogleMaps : FunctionButtonRule
+    {
+        internal override String FunctionName
+        {
+            get
+            {
+                return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Show route on google maps");
+            }
+        }
+
+        internal override Logic.FunctionButton.FunctionType Type
+        {
+            get { return Logic.FunctionButton.FunctionType.VBCODE; }
+        }
+
+        internal override String FormType
+        {
+            get { return "134"; }
+        }
+
+        internal override String PicturePath
+        {
+            get { return ""; }
+        }
+
+        internal override Boolean DisplayNoButton
+        {
+            get { return false; }
+        }
+
+        internal override int Position
+        {
+            get { return 0; }
+        }
+
+        internal override String Name
+        {
+            get
+            {
+                return SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Show route on google maps");
+            }
+        }
+
+        /// <summary>
+        /// Code 9 in BusinessPartner yields the description prefix "BUP:0009: ".
+        /// </summary>
+        internal override int Code
+        {
+            get
+            {
+                return 9;
+            }
+        }
+
+        internal override RuleCategory Category
+        {
+            get
+            {
+                return RuleCategory.BusinessPartner;
+            }
+        }
+
+        internal override List<RuleLocalisation> Localisations
+        {
+            get
+            {
+                return new List<RuleLocalisation>() { RuleLocalisation.Default };
+            }
+        }
+
+        /// <summary>
+        /// Delivered inactive. This value is copied into the stored record's IsActive.
+        /// </summary>
+        internal override Boolean IsActive
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Must match an embedded resource under JalteTix.Rules.Files, or reading FunctionCode
+        /// throws.
+        /// </summary>
+        internal override string FunctionFileName
+        {
+            get { return "F0009_BUP_ShowRouteOnGoogleMaps.txt"; }
+        }
+    }
+}
