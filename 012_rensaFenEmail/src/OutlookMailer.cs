@@ -139,7 +139,7 @@ namespace rensaFen.Email
                 // Releases the item until its count reaches zero. This makes at most 11 calls with
                 // up to 10 one-second waits.
                 int releaseCounter = 0;
-                while (System.Runtime.InteropServices.Marshal.ReleaseComObject(mailItem) > 0 && releaseCounter < 10)
+                while (Marshal.IsComObject(mailItem) && Marshal.ReleaseComObject(mailItem) > 0 && releaseCounter < 10)
                 {
                     releaseCounter++;
                     Thread.Sleep(1000);
@@ -157,7 +157,7 @@ namespace rensaFen.Email
             {
                 Debug.WLine("Before Outlook Finalise");
                 // Only the reference is released, so Outlook itself keeps running.
-                if (outlookApp != null)
+                if (outlookApp != null && Marshal.IsComObject(outlookApp))
                     Marshal.ReleaseComObject(outlookApp);
                 outlookApp = null;
                 Debug.WLine("After Outlook Finalise");

@@ -6,6 +6,7 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.License;
 using SwissAddonFramework.StartControl;
 using System.Threading;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 namespace SwissAddonFramework.PluginLoader
 {

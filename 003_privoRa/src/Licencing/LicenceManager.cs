@@ -449,7 +449,7 @@ namespace privoRa.Licencing
                 {
                     // The bracketed query is converted to HANA syntax. The SAP key is already
                     // inlined above.
-                    query = Utils.Hana.ConvertSqlQuery2HanaQuery(query);
+                    query = SwissAddonFramework.Utils.Hana.ConvertSqlQuery2HanaQuery(query);
 
                     query = query.Replace("@prmSAPKey", B1Connector.GetB1Connector().SAPKey);
                     using (System.Data.Common.DbDataReader licdata = B1Connector.GetB1Connector().ExecuteReader( query))

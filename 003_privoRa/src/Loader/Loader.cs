@@ -16,6 +16,7 @@ using privoRa.Loader.Licencing;
 using SwissAddonFramework.PluginLoader;
 using privoRa.Loader.Install;
 using MenuItem = SwissAddonFramework.UI.Components.MenuItem;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 namespace privoRa.Loader
 {
@@ -234,131 +235,7 @@ namespace privoRa.Loader
                 Splash.GetSplash().SetMessage(LanguageManager.T("COR_COR_Loader", "Searching for modules"));
                 Debug.WriteMessage("Searching for modules", Debug.DebugLevel.INFO);
 
-                DirectoryInfo dir = new DirectoryInfo(currentDirectory);
-                List<Assembly> assemblies = new List<Assembly>();
-
-                // Only the top directory is scanned. Each name is compared without its extension
-                // against the framework, executables and third-party libraries below. A file that
-                // fails to load is logged and skipped.
-                foreach (FileInfo file in dir.GetFiles("*.dll", SearchOption.TopDirectoryOnly))
-                {
-                    try
-                    {
-                    string filename = file.Name.Substring(0, file.Name.Length - file.Extension.Length);
-                        Console.WriteLine("CHECKING:" + filename);
-                    if (filename != "RegAgent" && //runing exe
-                        filename != "AppListen" && //runing exe
-                        filename != "SwissAddonFramework" &&
-                        filename != "ConfigWritter" && //runing exe
-                        filename != "Loader" &&
-                        filename != "DotNetForms" &&
-                        filename != "CoreLanguage" && 
-                        filename != "PluginLoader" &&
-                        filename != "StartControl" &&
-                        filename != "License" && //unused old content
-                        filename != "LoadMessager" && //unused old content
-                        filename != "Downloader" &&
-                        filename != "Installer" &&
-                        filename != "InstallerDBConnector" &&
-                        filename != "ICSharpCode.SharpZipLib" && //referenced dll of mdmDeploy
-                        filename != "EnvDTE" && //referenced dll of TALLANIX_Layouter
-                        filename != "WPFToolkit" && //referenced dll of the opensource ribbon control
-                        filename.StartsWith("GarteTo") == false &&
-                        filename.StartsWith("Syncfusion") == false &&
-                        filename.StartsWith("Microsoft") == false &&
-                        filename.StartsWith("saxon") == false &&
-                        filename.StartsWith("IKVM") == false &&
-                        filename.StartsWith("DlhSoft") == false &&
-                        filename.StartsWith("QWhale") == false &&
-                        filename.StartsWith("Telerik") == false &&
-                        filename.StartsWith("Independentsoft") == false &&
-                        filename.Contains("Interop") == false &&
-                        filename.StartsWith("SAPbobs") == false &&
-                        filename.StartsWith("SAPboui") == false)
-                    {
-                        {
-                            Debug.WriteMessage("load: " + file.Name, Debug.DebugLevel.INFO);
-                            assemblies.Add(Assembly.Load(AssemblyName.GetAssemblyName(file.FullName)));
-                        }
-                    }
-                    }
-                    catch(Exception ex)
-                    { Debug.WriteMessage("Could not load file. Message: " + ex, Debug.DebugLevel.ERROR); }
-                    
-                }
-
-                foreach (Assembly a in assemblies)
-                {
-                    try
-                    {
-                        List<string> dependencyList = new List<string>();
-                        foreach (Type type in a.GetTypes())
-                        {
-                            if (!type.IsAbstract && type.IsClass)
-                            {
-                                if (type.GetInterface(typeof(IModule).ToString()) != null || 
-                                    type.GetInterface(typeof(IPlugin).ToString()) != null)
-                                {
-                                    // The name check repeats the file-name filter at the
-                                    // assembly-name level, so the loader's own module types are
-                                    // never listed.
-                                    if (a.GetName().Name != "Loader" && a.GetName().Name != "PluginLoader")
-                                    {
-                                        dependencyList.Add(type.FullName);
-                                    }
-                                }
-                            }
-                        }
-                        string assemblyFullName = a.GetName().FullName;
-
-                        // Assemblies with no IModule or IPlugin class are dropped, except for the
-                        // listed helper prefixes, which are kept with an empty type list. A
-                        // duplicate full name makes Add throw, and that assembly is logged as not
-                        // scannable.
-                        if (dependencyList.Count > 0)
-                        {
-                            assemblyList.Add(assemblyFullName, dependencyList);
-                        }
-                        else if(assemblyFullName.StartsWith("Garvonia.ExternalServices") ||
-                         assemblyFullName.StartsWith("SWA_CT_CloudConnector") ||
-                         assemblyFullName.StartsWith("Krystalware.UploadHelper") ||
-                         assemblyFullName.StartsWith("TALLANIX_Layouter") ||
-                         assemblyFullName.StartsWith("BarcodeHelper"))
-                        {
-                            assemblyList.Add(assemblyFullName, dependencyList);
-                        }
-
-
-                    }
-                    catch (System.Reflection.ReflectionTypeLoadException ex)
-                    {
-                        Debug.WriteMessage(a.GetName().FullName + ": child assembly file is missing. Message: " + ex, Debug.DebugLevel.ERROR);
-                        foreach (Exception ex1 in ex.LoaderExceptions)
-                        {
-                            Debug.WriteMessage("==> File: " + ex1, Debug.DebugLevel.ERROR);
-                        }
-                    }
-                    catch(Exception ex)
-                    {
-                        Debug.WriteMessage("Could not scan assembly. Message: " + ex, Debug.DebugLevel.ERROR);
-                    }
-
-                    // The list saved here is what a later fast load reads back instead of scanning
-                    // the directory.
-                    if(startupConfiguration.ExtractSip)
-                    {
-                        List<StartupConfiguration.ModuleInfo> miList = new List<StartupConfiguration.ModuleInfo>();
-                        foreach(KeyValuePair<string, List<string>> item in assemblyList)
-                        {
-                            StartupConfiguration.ModuleInfo mi = new StartupConfiguration.ModuleInfo();
-                            mi.moduleName = item.Key;
-                            mi.dependencyList = item.Value;
-                            miList.Add(mi);
-                        }
-                        startupConfiguration.SaveAssemblyListToDb(miList);
-                        startupConfiguration.SetFileGUID();
-                    }
-                }
+                FindAssemblies(currentDirectory, assemblyList);
 
             }
             else
@@ -664,6 +541,139 @@ namespace privoRa.Loader
             Thread.Sleep(100);
             Splash.GetSplash().Close();
             Debug.SetCommand("ENABLE@STARTUP");
+        }
+
+        /// <summary>
+        /// The module scan of a full load: finds the IModule and IPlugin classes in the DLLs of
+        /// the folder. It is kept apart from Load so it also runs where the splash can't be shown.
+        /// </summary>
+        private void FindAssemblies(string currentDirectory, Dictionary<string, List<string>> assemblyList)
+        {
+                DirectoryInfo dir = new DirectoryInfo(currentDirectory);
+                List<Assembly> assemblies = new List<Assembly>();
+
+                // Only the top directory is scanned. Each name is compared without its extension
+                // against the framework, executables and third-party libraries below. A file that
+                // fails to load is logged and skipped.
+                foreach (FileInfo file in dir.GetFiles("*.dll", SearchOption.TopDirectoryOnly))
+                {
+                    try
+                    {
+                    string filename = file.Name.Substring(0, file.Name.Length - file.Extension.Length);
+                        Console.WriteLine("CHECKING:" + filename);
+                    if (filename != "RegAgent" && //runing exe
+                        filename != "AppListen" && //runing exe
+                        filename != "SwissAddonFramework" &&
+                        filename != "ConfigWritter" && //runing exe
+                        filename != "Loader" &&
+                        filename != "DotNetForms" &&
+                        filename != "CoreLanguage" && 
+                        filename != "PluginLoader" &&
+                        filename != "StartControl" &&
+                        filename != "License" && //unused old content
+                        filename != "LoadMessager" && //unused old content
+                        filename != "Downloader" &&
+                        filename != "Installer" &&
+                        filename != "InstallerDBConnector" &&
+                        filename != "ICSharpCode.SharpZipLib" && //referenced dll of mdmDeploy
+                        filename != "EnvDTE" && //referenced dll of TALLANIX_Layouter
+                        filename != "WPFToolkit" && //referenced dll of the opensource ribbon control
+                        filename.StartsWith("GarteTo") == false &&
+                        filename.StartsWith("Syncfusion") == false &&
+                        filename.StartsWith("Microsoft") == false &&
+                        filename.StartsWith("saxon") == false &&
+                        filename.StartsWith("IKVM") == false &&
+                        filename.StartsWith("DlhSoft") == false &&
+                        filename.StartsWith("QWhale") == false &&
+                        filename.StartsWith("Telerik") == false &&
+                        filename.StartsWith("Independentsoft") == false &&
+                        filename.Contains("Interop") == false &&
+                        filename.StartsWith("SAPbobs") == false &&
+                        filename.StartsWith("SAPboui") == false)
+                    {
+                        {
+                            Debug.WriteMessage("load: " + file.Name, Debug.DebugLevel.INFO);
+                            assemblies.Add(Assembly.Load(AssemblyName.GetAssemblyName(file.FullName)));
+                        }
+                    }
+                    }
+                    catch(Exception ex)
+                    { Debug.WriteMessage("Could not load file. Message: " + ex, Debug.DebugLevel.ERROR); }
+                    
+                }
+
+                foreach (Assembly a in assemblies)
+                {
+                    try
+                    {
+                        List<string> dependencyList = new List<string>();
+                        foreach (Type type in a.GetTypes())
+                        {
+                            if (!type.IsAbstract && type.IsClass)
+                            {
+                                if (type.GetInterface(typeof(IModule).ToString()) != null || 
+                                    type.GetInterface(typeof(IPlugin).ToString()) != null)
+                                {
+                                    // The name check repeats the file-name filter at the
+                                    // assembly-name level, so the loader's own module types are
+                                    // never listed.
+                                    if (a.GetName().Name != "Loader" && a.GetName().Name != "PluginLoader")
+                                    {
+                                        dependencyList.Add(type.FullName);
+                                    }
+                                }
+                            }
+                        }
+                        string assemblyFullName = a.GetName().FullName;
+
+                        // Assemblies with no IModule or IPlugin class are dropped, except for the
+                        // listed helper prefixes, which are kept with an empty type list. A
+                        // duplicate full name makes Add throw, and that assembly is logged as not
+                        // scannable.
+                        if (dependencyList.Count > 0)
+                        {
+                            assemblyList.Add(assemblyFullName, dependencyList);
+                        }
+                        else if(assemblyFullName.StartsWith("Garvonia.ExternalServices") ||
+                         assemblyFullName.StartsWith("SWA_CT_CloudConnector") ||
+                         assemblyFullName.StartsWith("Krystalware.UploadHelper") ||
+                         assemblyFullName.StartsWith("TALLANIX_Layouter") ||
+                         assemblyFullName.StartsWith("BarcodeHelper"))
+                        {
+                            assemblyList.Add(assemblyFullName, dependencyList);
+                        }
+
+
+                    }
+                    catch (System.Reflection.ReflectionTypeLoadException ex)
+                    {
+                        Debug.WriteMessage(a.GetName().FullName + ": child assembly file is missing. Message: " + ex, Debug.DebugLevel.ERROR);
+                        foreach (Exception ex1 in ex.LoaderExceptions)
+                        {
+                            Debug.WriteMessage("==> File: " + ex1, Debug.DebugLevel.ERROR);
+                        }
+                    }
+                    catch(Exception ex)
+                    {
+                        Debug.WriteMessage("Could not scan assembly. Message: " + ex, Debug.DebugLevel.ERROR);
+                    }
+
+                    // The list saved here is what a later fast load reads back instead of scanning
+                    // the directory.
+                    if(startupConfiguration.ExtractSip)
+                    {
+                        List<StartupConfiguration.ModuleInfo> miList = new List<StartupConfiguration.ModuleInfo>();
+                        foreach(KeyValuePair<string, List<string>> item in assemblyList)
+                        {
+                            StartupConfiguration.ModuleInfo mi = new StartupConfiguration.ModuleInfo();
+                            mi.moduleName = item.Key;
+                            mi.dependencyList = item.Value;
+                            miList.Add(mi);
+                        }
+                        startupConfiguration.SaveAssemblyListToDb(miList);
+                        startupConfiguration.SetFileGUID();
+                    }
+                }
         }
 
         /// <summary>

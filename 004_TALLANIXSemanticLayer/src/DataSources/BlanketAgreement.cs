@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using SAPbouiCOM;
 using SAPbobsCOM;
 
-using LDUtil;
 using TALLANIX.SemanticLayer.Sql;
 using TALLANIX.SemanticLayer.Util;
 

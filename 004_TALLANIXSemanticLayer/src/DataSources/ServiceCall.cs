@@ -4,9 +4,7 @@ using System.Data.SqlClient;
 using TALLANIX.SemanticLayer.Util;
 using TALLANIX.SemanticLayer.DataSources;
 using TALLANIX.SemanticLayer.Sql;
-using TALLANIX.SemanticLayer.Connection;
 using SAPbobsCOM;
-using TALLANIX.SemanticLayer.Proj_Exceptions;
 
 namespace TALLANIX.SemanticLayer.DataSources
 {

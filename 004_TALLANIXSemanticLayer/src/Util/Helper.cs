@@ -6,8 +6,7 @@ using SAPbobsCOM;
 using SAPbouiCOM;
 using SwissAddonFramework;
 using System.Data.SqlClient;
-using EvnoDor;
-using LDUtil;
+using rensaFen;
 using TALLANIX.SemanticLayer.Sql;
 using System.Reflection;
 

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 
 using GarteTo.Charts.Design;
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;

@@ -1,19 +1,11 @@
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
-using GarteTo.Framework.Attributes;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Localization;
-using GarteTo.Reporting.Design;
-using GarteTo.Framework.Localization.Forms.Design;
-using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.View;
-using GarteTo.Reporting.Options;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
-using GarteTo.Framework.Algorithms;
 using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 

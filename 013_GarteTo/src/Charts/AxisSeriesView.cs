@@ -2,7 +2,6 @@ namespace GarteTo.Charts
 {
 	using System;
 	using System.Collections;
-	using GarteTo.Framework.Collections;
 	using GarteTo.Framework.Drawing;
 	using GarteTo.Instrumentation.Model;
 
@@ -96,7 +95,7 @@ namespace GarteTo.Charts
 				Axis axis = Series.ValueAxis;
 				if (axis != null)
 				{
-					if (axis.Direction == AxisDirection.Horizontal)
+					if (axis.Direction == AxisDirection.X)
 					{
 						startPoint = new Vector(0 , (-itemSize.Y / 2));
 						switch (position)

@@ -2,7 +2,6 @@ using System.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization; 
 using GarteTo.Framework.Model;
-using GarteTo.Instrumentation.Model.XSerialization;
 using System.Runtime.InteropServices;
 
 namespace GarteTo.Charts

@@ -1,4 +1,3 @@
-using GarteTo.Framework.Collections;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Localization;

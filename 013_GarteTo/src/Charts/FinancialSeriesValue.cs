@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
 using System.ComponentModel;

@@ -7,7 +7,6 @@ namespace GarteTo.Charts
     using GarteTo.Framework.Serialization;
     using GarteTo.Instrumentation.Model;
     using GarteTo.Framework;
-    using GarteTo.Framework.ExtendedProperty;
 
     /// <summary>
     /// Provides a base for all financial series views.

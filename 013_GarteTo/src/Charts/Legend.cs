@@ -8,7 +8,6 @@ using GarteTo.Framework;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.ComponentModel.Design;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Properties;
 using GarteTo.Framework.Serialization;

@@ -1,15 +1,12 @@
 using System;
 using System.Drawing.Design;
 using System.ComponentModel.Design;
-using GarteTo.Instrumentation.Model.ElementPainter;
 using GarteTo.Instrumentation.Model.Drawing;
 using GarteTo.Framework;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.Diagnostics;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
-using GarteTo.Framework.Data;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Licensing;
 

@@ -3,7 +3,6 @@ namespace GarteTo.Charts
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using GarteTo.Framework.ExtendedProperty;
     using GarteTo.Framework.Localization;
     using GarteTo.Framework.Serialization;
     using GarteTo.Framework.Utilities;

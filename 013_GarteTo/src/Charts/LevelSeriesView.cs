@@ -3,7 +3,6 @@ namespace GarteTo.Charts
     using System;
     using System.ComponentModel;
     using GarteTo.Framework.Drawing;
-    using GarteTo.Framework.ExtendedProperty;
     using GarteTo.Framework.Localization;
     using GarteTo.Framework.Model;
     using GarteTo.Framework.Serialization;

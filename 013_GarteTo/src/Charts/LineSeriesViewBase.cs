@@ -1,20 +1,11 @@
 #region Using directives
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
-using GarteTo.Framework.Reporting;
-using GarteTo.Framework.Reporting.Design;
-using GarteTo.Framework.Model.Container;
-using FrameworkUtils = GarteTo.Framework.Utilities.Utils;
-using GarteTo.Framework.IO;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.Data;
-using GarteTo.Framework.Data.Design;
-using GarteTo.Framework.Utilities.Serialization;
 using GarteTo.Framework.Localization;
 using System;
 using System.IO;

@@ -5,7 +5,6 @@ using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Serialization;
 using GarteTo.Instrumentation.Model.Design;
-using GarteTo.Instrumentation.Model.XSerialization;
 using System.Runtime.InteropServices;
 using Element = GarteTo.Instrumentation.Model.Element;
 

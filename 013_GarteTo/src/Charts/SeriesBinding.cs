@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using GarteTo.Framework;
-using GarteTo.Framework.Diagnostics;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Expressions;
 using GarteTo.Framework.Localization;

@@ -7,22 +7,14 @@ using System.Drawing.Text;
 using Microsoft.VisualBasic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using FrameworkUtils = GarteTo.Framework.Utilities.Utils;
 using GarteTo.Charts.Design;
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
-using GarteTo.Framework.Data.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.Model.Container;
-using GarteTo.Framework.Reporting;
-using GarteTo.Framework.Reporting.Design;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.IO;
-using GarteTo.Framework.Utilities.Serialization;
 
 #endregion
 

@@ -2,7 +2,6 @@ using System;
 
 namespace GarteTo.Charts
 {
-	using Framework.Diagnostics;
 	using Framework.Drawing;
 	using Framework.Model;
 

@@ -2,9 +2,7 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 
 using GarteTo.Charts.Design;
-using GarteTo.ComponentModel;
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
@@ -31,7 +29,7 @@ namespace GarteTo.Charts {
         /// the value of the specified series.
         /// </summary>
         /// <remarks>
-        /// When the axis type is equal to the <see cref="F:GarteTo.Charts.AxisType.ArgumentAxis" /> value, or the series
+        /// When the axis type is equal to the <see cref="F:GarteTo.Charts.AxisType.Argument" /> value, or the series
         /// contains less than three series values, the bounds of the base class are returned. Otherwise the bounds
         /// of the cubic spline interpolation through the series points are returned when enough points qualify.
         /// </remarks>
@@ -50,7 +48,7 @@ namespace GarteTo.Charts {
         public override Bounds GetBounds (Series series, AxisType axisType, Series[] allSeries) {
             // A spline changes only the value range, because the curve can swing past the data
             // points between them. Arguments keep the base bounds.
-            if(axisType == AxisType.ArgumentAxis) {
+            if(axisType == AxisType.Argument) {
                 return base.GetBounds(series, axisType, allSeries);
             }
 

@@ -3,9 +3,7 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 
 using GarteTo.Charts.Design;
-using GarteTo.ComponentModel;
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
@@ -24,7 +22,7 @@ namespace GarteTo.Charts {
         /// displayed in this way in a given <see cref="P:GarteTo.Charts.ChartArea.Series" />.
         /// </summary>
         public override Bounds GetBounds(Series series, AxisType axisType, Series[] allSeries) {
-            if(axisType == AxisType.ArgumentAxis) {
+            if(axisType == AxisType.Argument) {
                 return base.GetBounds(series, axisType, allSeries);
             }
 

@@ -40,7 +40,7 @@ namespace GarteTo.Charts
 		{
 			// Argument bounds come from this series alone, but value bounds must cover the whole
 			// stack.
-			if (axisType == AxisType.ArgumentAxis)
+			if (axisType == AxisType.Argument)
 				return base.GetBounds(series, axisType, allSeries);
 			else
 			{

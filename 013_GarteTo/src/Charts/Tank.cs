@@ -6,10 +6,8 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Serialization;
-using GarteTo.Reporting.DOM;
 using GarteTo.Instrumentation;
 using GarteTo.Instrumentation.Model;
-using GarteTo.Instrumentation.Model.ElementPainter;
 
 namespace GarteTo.Charts
 {

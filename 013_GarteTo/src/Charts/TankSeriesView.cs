@@ -7,13 +7,10 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.Net;
 using GarteTo.Framework.Serialization;
-using GarteTo.Reporting.DOM;
 using GarteTo.Instrumentation;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Model.Design;
-using GarteTo.Instrumentation.Model.ElementPainter;
 
 namespace GarteTo.Charts
 {

@@ -5,9 +5,7 @@ using GarteTo.Instrumentation.Model;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Serialization;
-using GarteTo.Charts.DataProviders;
 using GarteTo.Framework.Localization;
 
 namespace GarteTo.Charts

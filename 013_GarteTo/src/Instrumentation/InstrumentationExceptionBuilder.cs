@@ -1,7 +1,6 @@
 using System;
 using GarteTo.Instrumentation;
 using GarteTo.Framework;
-using GarteTo.Framework.Exceptions;
 using GarteTo.Framework.Localization;
 
 namespace GarteTo.Instrumentation

@@ -29,6 +29,164 @@ namespace PririNix.Zalrotra2 {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
     public delegate void GetTrialLicencesCompletedEventHandler(object sender, GetTrialLicencesCompletedEventArgs e);
+    
+    /// <summary>
+    /// Client of the maker's licence service. Its address is the setting PririNix.Zalrotra2.Service
+    /// (appSettings); timeout and proxy are the administration settings (COR_COR_SETTINGS).
+    /// </summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="ServiceSoap", Namespace="http://tempuri.org/")]
+    public partial class Service : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        /// <remarks/>
+        public Service() {
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["PririNix.Zalrotra2.Service"] ?? "http://localhost:8731/Zalrotra2/Service.asmx";
+            int timeout;
+            if (int.TryParse(privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.InternetUpdateTimeout), out timeout)) {
+                this.Timeout = timeout * 1000;
+            }
+            string proxyAddress = privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyAddress);
+            if (proxyAddress != "") {
+                string proxyPort = privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyPort);
+                System.Net.WebProxy proxy = new System.Net.WebProxy(proxyPort == "" ? proxyAddress : proxyAddress + ":" + proxyPort);
+                if (privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyUseTrusted) == "Y") {
+                    proxy.UseDefaultCredentials = true;
+                }
+                else {
+                    proxy.Credentials = new System.Net.NetworkCredential(privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyUser), privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyPW), privoRa.Loader.Data.SettingsDTO.GetValue(privoRa.Loader.Data.SettingsDTO.KEYS.ProxyDomain));
+                }
+                this.Proxy = proxy;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetTrialLicences", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetTrialLicences(string sapKey) {
+            object[] results = this.Invoke("GetTrialLicences", new object[] {
+                        sapKey});
+            return ((string)(results[0]));
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class CheckSystemCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal CheckSystemCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class GetLicencesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetLicencesCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class GetLicencesV2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetLicencesV2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class GetSipCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetSipCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class GetSipListCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetSipListCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.1")]
+    public partial class GetTrialLicencesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        internal GetTrialLicencesCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        /// <remarks/>
+        public string Result {
+            get {
+                this.RaiseExceptionIfNecessary();
+                return ((string)(this.results[0]));
+            }
+        }
+    }
 }
 
 #pragma warning restore 1591

@@ -3,6 +3,7 @@ using System.Data.SqlClient;
 using System.IO;
 using privoRa.Loader.Module;
 using SwissAddonFramework;
+using Messaging = SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.ContextHelp;
 
@@ -117,7 +118,7 @@ namespace privoRa.Administration
             catch (System.Exception ex)
             {
                 // A permission failure is only logged and does not stop the install.
-                Messaging.Debug.WriteMessage("Could not create user access rights. " + ex.Message, Messaging.Debug.DebugLevel.Error);
+                Messaging.Debug.WriteMessage("Could not create user access rights. " + ex.Message, Messaging.Debug.DebugLevel.ERROR);
             }
 
             // Returns false on every path, whether or not the permission setup succeeded.
@@ -147,7 +148,7 @@ namespace privoRa.Administration
             }
             catch (System.Exception ex)
             {
-                Messaging.Debug.WriteMessage("Could not initialise context help. " + ex.Message, Messaging.Debug.DebugLevel.Error);
+                Messaging.Debug.WriteMessage("Could not initialise context help. " + ex.Message, Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -186,12 +187,12 @@ namespace privoRa.Administration
             try
             {
                 //Control the Service Version
-                if (Global.IsB1OnDemand || Global.DbType == Global.DATABASE.Oracle)
+                if (Global.IsB1OnDemand || Global.DbType == Global.DATABASE.HANA)
                     return;
 
                 // Returns at most two rows, each tagged by source. TOP 1 with ORDER BY id desc
                 // takes the newest suite row marked for install. The bracketed SQL Server syntax
-                // is why Oracle and on-demand systems return early above.
+                // is why HANA and on-demand systems return early above.
                 string _sql = @"SELECT sipversion, source FROM
                                         (
                                         SELECT TOP 1 sipversion, 'zenterelDlls' AS source 
@@ -221,14 +222,14 @@ namespace privoRa.Administration
                 // stays silent.
                 if (sCorVersion != "1" && sCorVersion != sSAPVersion)
                 {
-                    Messaging.Debug.WriteMessage("The zenterel dlls are not matching your SAP version.", Messaging.Debug.DebugLevel.Error);
+                    Messaging.Debug.WriteMessage("The zenterel dlls are not matching your SAP version.", Messaging.Debug.DebugLevel.ERROR);
                     Messaging.StatusBar.WriteError("The zenterel dlls are not matching your SAP version. Please upgrade the zenterel dlls or contact garvonia support.");
                 }
 
             }
             catch (System.Exception ex)
             {
-                Messaging.Debug.WriteMessage("An error occurred in SendSystemInfo: " + ex.Message, Messaging.Debug.DebugLevel.Error);
+                Messaging.Debug.WriteMessage("An error occurred in SendSystemInfo: " + ex.Message, Messaging.Debug.DebugLevel.ERROR);
             }
 
             // Send Install Monthly System info

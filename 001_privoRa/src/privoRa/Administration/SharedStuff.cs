@@ -1,12 +1,10 @@
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Net.NetworkInformation;
 
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
-using SwissAddonFramework.UI.Forms;
 using SwissAddonFramework.Language;
 
 using SAPbouiCOM;

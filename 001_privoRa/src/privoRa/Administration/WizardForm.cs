@@ -78,7 +78,7 @@ namespace privoRa.Administration
             }
 
             f.Value = "Installation Wizard";
-            f.BorderStyle = Form.FormBorderStyle.bsNone;
+            f.BorderStyle = Form.FormBorderStyle.None;
 
             //Background
             var background = PictureBox.CreateNew("PIC_1");
@@ -203,7 +203,7 @@ namespace privoRa.Administration
                     // these setups return false without running it.
                     if (Global.IsB1OnDemand)
                         return false;
-                    if (Global.DbType == Global.DATABASE.SAPDB)
+                    if (Global.DbType == Global.DATABASE.HANA)
                         return false;
 
                     // Each subquery yields one value, so a successful read gives exactly one row.

@@ -61,7 +61,7 @@ namespace privoRa.Administration
             f.Left = previousForm.GetBaseForm().Left;
             f.Top = previousForm.GetBaseForm().Top;
             f.Value = "Installation Wizard";
-            f.BorderStyle = Form.FormBorderStyle.bsNone;
+            f.BorderStyle = Form.FormBorderStyle.None;
 
             //Background
             PictureBox background = PictureBox.CreateNew("PIC_1");

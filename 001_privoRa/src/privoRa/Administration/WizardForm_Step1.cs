@@ -118,7 +118,7 @@ namespace privoRa.Administration
             // UIDs given in InitComponents, after the form has loaded.
             OptionButton.GetFromUID(f, "CB_2").GroupWith("CB_1");
             OptionButton.GetFromUID(f, "CB_2").Selected = true;
-            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, null, new ItemEvents.ItemPressedEventHandler(ButtonNextPressed));
+            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, new ItemPressedEventHandler(ButtonNextPressed));
         }
 
         private void ButtonNextPressed(SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressed ev)

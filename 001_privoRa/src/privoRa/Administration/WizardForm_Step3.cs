@@ -1,6 +1,4 @@
-using SwissAddonFramework.B1;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.DI.Menu;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
@@ -74,7 +72,7 @@ namespace privoRa.Administration
 
         private void InitHandlers()
         {
-            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, ButtonNextPressed);
+            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, ButtonNextPressed);
         }
 
         private void ButtonNextPressed(ItemPressed ev)
@@ -136,7 +134,7 @@ namespace privoRa.Administration
 
             Grid grid = Grid.GetFromUID(f, "GRID_1");
             grid.ExecuteQuery(query);
-            grid.Columns["is active"].Type = GridColumn.Types.CHECKBOX;
+            grid.Columns["is active"].Type = GridColumn.Types.CheckBox;
             // The column is hidden rather than dropped because its values are still needed when
             // the grid is read back.
             grid.Columns["module"].Visible = false;

@@ -1,7 +1,5 @@
 using SwissAddonFramework;
-using SwissAddonFramework.B1;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.DI.Menu;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
@@ -99,8 +97,8 @@ namespace privoRa.Administration
 
         private void InitHandlers()
         {
-            Grid.GetFromUID(f, "GRID_1").Columns["info"].AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, ShowDescriptionEvent);
-            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, ButtonNextPressed);
+            Grid.GetFromUID(f, "GRID_1").Columns["info"].AddHandler_ItemPressed(ModeComponent.FormModes.All, null, ShowDescriptionEvent);
+            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, ButtonNextPressed);
         }
 
         private void ButtonNextPressed(ItemPressed ev)
@@ -136,7 +134,7 @@ namespace privoRa.Administration
                     // Quotes are doubled so a GUID containing ' cannot break the literal. A null
                     // GUID is searched as an empty string.
                     string query = "SELECT TOP 1 Code FROM [@COR_COR_MODULES] WHERE U_ModuleGuid = '" + (m.ModuleGUID ?? "").Replace("'", "''") + "'";
-                    string moduleCode = (string)B1Connector.GetB1Connector().ExecuteQueryScalar(query);
+                    string moduleCode = (string)B1Connector.GetB1Connector().ExecuteScalar(query);
 
                     // A null or empty scalar means no module row exists yet, so a new one is
                     // created.
@@ -226,7 +224,7 @@ namespace privoRa.Administration
 
             Grid grid = Grid.GetFromUID(f, "GRID_1");
             grid.ExecuteQuery(query);
-            grid.Columns["is active"].Type = GridColumn.Types.CHECKBOX;
+            grid.Columns["is active"].Type = GridColumn.Types.CheckBox;
             grid.Columns["is active"].Width = 50;
 
             grid.Columns["info"].Type = GridColumn.Types.PICTURE;

@@ -1,8 +1,6 @@
 using privoRa.Licencing;
 using SwissAddonFramework;
-using SwissAddonFramework.B1;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.DI.Menu;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI;
@@ -80,11 +78,11 @@ namespace privoRa.Administration
 
         private void InitHandlers()
         {
-            Grid.GetFromUID(f, "GRID_1").AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, GridUser_ItemPressed);
+            Grid.GetFromUID(f, "GRID_1").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, GridUser_ItemPressed);
 
-            Grid.GetFromUID(f, "GRID_2").Columns["Use licence"].AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, GridModules_ItemPressed);
+            Grid.GetFromUID(f, "GRID_2").Columns["Use licence"].AddHandler_ItemPressed(ModeComponent.FormModes.All, null, GridModules_ItemPressed);
 
-            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.AnyMode, null, ButtonNextPressed);
+            Button.GetFromUID(f, "BTN_1").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, ButtonNextPressed);
         }
 
         private void ButtonNextPressed(ItemPressed ev)
@@ -186,7 +184,7 @@ namespace privoRa.Administration
                 gridModules.Columns["Name"].Value = "Name";
                 gridModules.Columns["Version"].Editable = false;
                 gridModules.Columns["Version"].Value = "Version";
-                gridModules.Columns["Use licence"].Type = GridColumn.Types.CHECKBOX;
+                gridModules.Columns["Use licence"].Type = GridColumn.Types.CheckBox;
                 gridModules.Columns["Use licence"].Value = "Use licence";
 
                 gridModules.Columns["Available"].Editable = false;

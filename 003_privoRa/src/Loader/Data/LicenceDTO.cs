@@ -21,7 +21,7 @@ namespace privoRa.Loader.Data
         #region PROPERTIES
 
         [ToPersist]
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         public String UserId
         {
@@ -30,7 +30,7 @@ namespace privoRa.Loader.Data
         }
 
        
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Description("Guid of the module")]
         [ToPersist]
         public String ModuleGuid
@@ -42,7 +42,7 @@ namespace privoRa.Loader.Data
         /// <summary>
         /// One-character flag that starts as "N" unless it is set before saving.
         /// </summary>
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [DefaultValue("N")]
         [Size(1)]

@@ -20,7 +20,7 @@ namespace privoRa.Loader.Data
         protected string licVal;
         #endregion
         #region PROPERTIES
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Description("Guid of the module")]
         [ToPersist]
         public string ModuleGuid
@@ -29,7 +29,7 @@ namespace privoRa.Loader.Data
             set { moduleguid = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public string ProductName
@@ -38,7 +38,7 @@ namespace privoRa.Loader.Data
             set { productname = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public string ProductLink
@@ -51,7 +51,7 @@ namespace privoRa.Loader.Data
         /// The version is stored as text, so comparing two versions as strings does not order them
         /// numerically: "10" sorts before "9".
         /// </summary>
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public string ProductVersion
@@ -65,7 +65,7 @@ namespace privoRa.Loader.Data
         /// Free text rather than a yes/no flag. It holds "Active" unless it is set otherwise before
         /// saving.
         /// </summary>
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("Active")]
         [ToPersist]
         public string IsActive
@@ -78,7 +78,7 @@ namespace privoRa.Loader.Data
         /// The licence count is kept as a string, not a number. Readers must parse it and cope with
         /// the empty default.
         /// </summary>
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public string LicCount
@@ -87,7 +87,7 @@ namespace privoRa.Loader.Data
             set { licCount = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public string LicVal

@@ -18,7 +18,7 @@ namespace privoRa.Loader.Data
         
         #endregion
         #region PROPERTIES
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [ToPersist]
         public String UserId
@@ -27,7 +27,7 @@ namespace privoRa.Loader.Data
             set { userid = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [Description("Guid of the module")]
         public String ModuleGuid
@@ -39,7 +39,7 @@ namespace privoRa.Loader.Data
         /// <summary>
         /// Defaults to "Default", not to a yes/no value, so checks must handle this third state.
         /// </summary>
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [DefaultValue("Default")]
         public String IsActive

@@ -22,7 +22,7 @@ namespace privoRa.Loader.Data
         #region PROPERTIES
 
         [ToPersist]
-        [FieldType(FieldTypes.BigText)]
+        [FieldType(FieldTypes.db_Memo)]
         [Description("licence data")]
         public string Data
         {
@@ -31,7 +31,7 @@ namespace privoRa.Loader.Data
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Description("SAP Key")]
         public string SAPKey
         {

@@ -44,7 +44,7 @@ namespace privoRa.Loader.Data
 
         #region PROPERTIES
         [ToPersist]
-        [FieldType(FieldTypes.DateTime)]
+        [FieldType(FieldTypes.db_Date)]
         [Description("Release Date")]
         public DateTime ReleaseDate
         {
@@ -52,7 +52,7 @@ namespace privoRa.Loader.Data
             set { releaseDate = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [Description("File Name")]
         public string FileName
@@ -61,7 +61,7 @@ namespace privoRa.Loader.Data
             set { fileName = value; }
         }
 
-        [FieldType(FieldTypes.Decimal)]
+        [FieldType(FieldTypes.db_Float)]
         [ToPersist]
         [Description("File Hash")]
         public double FileHash
@@ -70,7 +70,7 @@ namespace privoRa.Loader.Data
             set { fileHash = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [Description("Sip GUID")]
         public string SipGuid
@@ -82,7 +82,7 @@ namespace privoRa.Loader.Data
         /// <summary>
         /// All Int columns in this table are declared with Size(11).
         /// </summary>
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("Length")]
@@ -92,7 +92,7 @@ namespace privoRa.Loader.Data
             set { length = value; }
         }
 
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("Data ID")]
@@ -102,7 +102,7 @@ namespace privoRa.Loader.Data
             set { dataId = value; }
         }
 
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("Data Sequence")]
@@ -116,7 +116,7 @@ namespace privoRa.Loader.Data
         /// Package content goes into a big-text field, separate from the Length, DataId and
         /// DataSequence numbers.
         /// </summary>
-        [FieldType(FieldTypes.BigText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist]
         [Description("Data")]
         public string Data
@@ -129,7 +129,7 @@ namespace privoRa.Loader.Data
         /// All dependencies are held in a single big-text value rather than in separate rows, so
         /// readers must split it themselves.
         /// </summary>
-        [FieldType(FieldTypes.BigText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist]
         [Description("Dependencies")]
         public string Dependencies
@@ -138,7 +138,7 @@ namespace privoRa.Loader.Data
             set { dependencies = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [Description("Sip Name")]
         public string SipName
@@ -147,7 +147,7 @@ namespace privoRa.Loader.Data
             set { sipname = value; }
         }
 
-        [FieldType(FieldTypes.Decimal)]
+        [FieldType(FieldTypes.db_Float)]
         [ToPersist]
         [Description("Sip Version")]
         public double SipVersion
@@ -156,7 +156,7 @@ namespace privoRa.Loader.Data
             set { sipversion = value; }
         }
 
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [ToPersist]
         [Description("Sip Changelog Link")]
         public string SipChangelogLink
@@ -169,7 +169,7 @@ namespace privoRa.Loader.Data
         /// Web, ToInstall and Hidden are plain ints, not booleans. Any nonzero test must agree with
         /// whatever values the writers store.
         /// </summary>
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("Web")]
@@ -179,7 +179,7 @@ namespace privoRa.Loader.Data
             set { web = value; }
         }
 
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("To Install")]
@@ -189,7 +189,7 @@ namespace privoRa.Loader.Data
             set { toinstall = value; }
         }
 
-        [FieldType(FieldTypes.Int)]
+        [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         [Size(11)]
         [Description("Hidden")]

@@ -38,7 +38,7 @@ namespace privoRa.Loader.Data
         #region PROPERTIES
 
         [ToPersist]
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [Size(64)]
         public string Key
@@ -48,7 +48,7 @@ namespace privoRa.Loader.Data
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Standard)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [Size(250)]
         public string Value

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.Design;
 using GarteTo.Instrumentation.Model.Design;
 using System.Drawing.Design;
 

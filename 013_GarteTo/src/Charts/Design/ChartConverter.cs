@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Serialization;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Model.Design;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GarteTo.Framework;
-using GarteTo.Framework.UI.Design;
 
 namespace GarteTo.Charts.Design
 {

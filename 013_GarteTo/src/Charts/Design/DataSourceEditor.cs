@@ -1,9 +1,6 @@
 using System;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using GarteTo.Framework.ComponentModel;
-using GarteTo.Charts.Design.Windows.Forms;
-using GarteTo.Framework.Design;
 using GarteTo.Charts.Windows.Forms.Design;
 
 namespace GarteTo.Charts.Design

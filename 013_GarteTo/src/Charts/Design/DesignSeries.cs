@@ -3,11 +3,8 @@ using System.Windows.Forms;
 
 using GarteTo.Instrumentation.Model;
 using GarteTo.Charts.Design;
-using GarteTo.Charts.Serialization;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.Data;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Expressions;

@@ -5,7 +5,6 @@ namespace GarteTo.Charts.Design
 {
 	using Framework;
 	using Framework.Drawing.Design;
-	using Framework.ComponentModel.Design;
 	using Instrumentation.Model.Design;
 
 	#region GridLinesDesigner

@@ -4,8 +4,6 @@ namespace GarteTo.Charts.Design
     using GarteTo.Instrumentation.Model;
     using GarteTo.Instrumentation.Model.Design;
     using GarteTo.Framework.Localization;
-    using GarteTo.Framework.ExtendedProperty;
-    using GarteTo.Framework.Configuring;
     using GarteTo.Framework.Drawing;
 
     /// <include file='doc/InstrumentationElementDesigner.xml' path='doc/HelpDoc/Members[@name="takeMembersFrom.InstrumentationElementDesigner"]/*'/>  

@@ -1,5 +1,4 @@
 using GarteTo.Framework;
-using GarteTo.Framework.Design;
 using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Framework.Model;
 

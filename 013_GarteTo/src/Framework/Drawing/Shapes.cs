@@ -4,9 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.Imaging;
-using GarteTo.Framework.Model;
-using GarteTo.Framework.Design;
 using GarteTo.Framework.Serialization;
 
 namespace GarteTo.Framework.Drawing

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Drawing;
-using GarteTo.Framework.Resources;
 namespace GarteTo.Framework.Drawing
 {
     /// <summary>

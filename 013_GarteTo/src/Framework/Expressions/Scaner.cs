@@ -1,5 +1,4 @@
 using System;
-using GarteTo.Framework.Exceptions;
 
 namespace GarteTo.Framework.Expressions
 {

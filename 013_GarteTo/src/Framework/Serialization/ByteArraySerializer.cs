@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Xml;
-using GarteTo.Framework.Resources;
 
 namespace GarteTo.Framework.Serialization
 {

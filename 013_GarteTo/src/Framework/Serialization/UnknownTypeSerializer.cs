@@ -1,7 +1,5 @@
 using System;
 using System.Xml;
-using GarteTo.Framework.Resources;
-using GarteTo.Framework.Exceptions;
 using GarteTo.Framework.Utilities;
 
 namespace GarteTo.Framework.Serialization

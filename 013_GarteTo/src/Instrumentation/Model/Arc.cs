@@ -5,7 +5,6 @@ namespace GarteTo.Instrumentation.Model
   using System.ComponentModel;
 
   using GarteTo.Framework;
-  using GarteTo.Framework.Editors;
   using GarteTo.Framework.Drawing;
   using GarteTo.Framework.Drawing.Design;
   using GarteTo.Framework.Geometry;

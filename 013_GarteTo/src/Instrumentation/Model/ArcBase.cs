@@ -5,16 +5,11 @@ using System.Runtime.InteropServices;
 
 using GarteTo.Instrumentation.Model.Design;
 
-using GarteTo.Reporting.Drawing;
-using GarteTo.Reporting.DOM;
 
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Model;
-using GarteTo.Reporting.Expressions;
-using GarteTo.Reporting;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
-using GarteTo.Reporting.Export.WinForms;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Serialization;

@@ -3,13 +3,10 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
 using GarteTo.Framework;
-using GarteTo.Framework.Profile;
-using GarteTo.Framework.Xml;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Drawing;
-using GarteTo.Drawing;
 
 namespace GarteTo.Instrumentation.Model
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using GarteTo.Framework;
-using GarteTo.Framework.Debug;
 
 namespace GarteTo.Instrumentation.Model
 {

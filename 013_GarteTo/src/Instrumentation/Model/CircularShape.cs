@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Geometry;

@@ -3,9 +3,7 @@ using System.Runtime.InteropServices;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Expressions;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.ModelKit.Serialization;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.Model.Trackers;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Localization;
@@ -27,7 +25,18 @@ namespace GarteTo.Instrumentation.Model
 		/// <summary>
 		/// Specifies that the point is changed while control's been reshaping.
 		/// </summary>
-		Reshape
+		Reshape,
+		/// <summary>
+		/// The point itself is moved (cursor: MovePoint); the other modes name the cursor of a
+		/// point that resizes or rotates its element.
+		/// </summary>
+		MovePoint,
+		SizeWE,
+		SizeNS,
+		SizeNWSE,
+		SizeNESW,
+		Rotate,
+		RotatePoint
 	}
 	#endregion
 

@@ -1,5 +1,4 @@
 using System;
-using GarteTo.Framework.Conversion;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;

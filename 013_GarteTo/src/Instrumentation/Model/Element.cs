@@ -1,12 +1,10 @@
 namespace GarteTo.Instrumentation.Model
 {
     using GarteTo.Framework;
-    using GarteTo.Framework.ComponentModel;
     using GarteTo.Framework.Drawing;
     using GarteTo.Framework.Expressions;
     using GarteTo.Framework.Localization;
     using GarteTo.Framework.Model;
-    using GarteTo.Framework.Model.Runtime;
     using GarteTo.Framework.Serialization;
     using GarteTo.Instrumentation;
     using GarteTo.Instrumentation.Model.Design;

@@ -1,5 +1,4 @@
 using System;
-using GarteTo.Framework.Collections;
 using System.Collections;
 using System.Runtime.InteropServices;
 using GarteTo.Framework.Model;

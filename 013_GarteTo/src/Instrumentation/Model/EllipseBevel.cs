@@ -7,7 +7,6 @@ using System.Drawing.Design;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.Xml;
 using GarteTo.Instrumentation.Model.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Instrumentation.Model.Drawing.Design;

@@ -4,9 +4,6 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using GarteTo.Drawing;
-using GarteTo.Framework.Profile;
-using GarteTo.Framework.Xml;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Serialization;
@@ -15,7 +12,6 @@ using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.Design;
 using Vector = GarteTo.Framework.Drawing.Vector;
-using Font = GarteTo.Framework.Drawing.Font;
 
 namespace GarteTo.Instrumentation.Model
 {

@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;

@@ -3,7 +3,6 @@ namespace GarteTo.Instrumentation.Model
 	using System;
     using System.ComponentModel;
     using GarteTo.Framework;
-	using GarteTo.Framework.ComponentModel;
     using GarteTo.Framework.Localization;
     using GarteTo.Framework.Model;
     using GarteTo.Framework.Model.Design;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
 
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Serialization;
 
 namespace GarteTo.Instrumentation.Model

@@ -10,8 +10,6 @@ using GarteTo.Framework;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.ModelKit.ComponentModel;
-using GarteTo.Framework.ModelKit.Serialization;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Expressions;
@@ -20,7 +18,6 @@ using GarteTo.Instrumentation.Styles;
 using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Instrumentation.Windows.Forms.Design;
 using GarteTo.Framework.Localization;
-using GarteTo.Instrumentation.Model.Design.Instruments;
 using GarteTo.Framework.Export;
 
 namespace GarteTo.Instrumentation.Model

@@ -1,5 +1,4 @@
 using System;
-using GarteTo.Framework.Conversion;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Geometry;
@@ -7,7 +6,6 @@ using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.Debug;
 using System.ComponentModel;
 using GarteTo.Instrumentation.Model.Design;
 

@@ -2,16 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.Xml;
 using GarteTo.Framework;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Serialization;
-using GarteTo.Instrumentation.Services;
-using GarteTo.Framework.Reflection;
-using GarteTo.Instrumentation.Common;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Instrumentation.Model.Design;
 

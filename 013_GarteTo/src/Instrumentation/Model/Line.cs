@@ -1,16 +1,11 @@
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
-using GarteTo.Framework.Drawing.UI;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.Reflection;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.Xml;
 using GarteTo.Framework;
-using GarteTo.Instrumentation.Common;
 
 namespace GarteTo.Instrumentation.Model
 {

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using GarteTo.Framework;
-using GarteTo.Framework.Conversion;
-using GarteTo.Framework.Debug;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;

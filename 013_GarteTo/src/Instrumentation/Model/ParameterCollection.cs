@@ -3,7 +3,6 @@ using System.Collections;
 using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Serialization;
 
 

@@ -1,14 +1,9 @@
 using GarteTo.Instrumentation.Model.Design;
 
-using GarteTo.Reporting.Drawing;
-using GarteTo.Reporting.DOM;
 
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Model;
-using GarteTo.Reporting.Expressions;
-using GarteTo.Reporting;
 using GarteTo.Framework.Drawing;
-using GarteTo.Reporting.Export.WinForms;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using GarteTo.Framework.Drawing.Design;

@@ -4,9 +4,6 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using GarteTo.Drawing;
-using GarteTo.Framework.Profile;
-using GarteTo.Framework.Xml;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
@@ -15,7 +12,6 @@ using GarteTo.Framework.Utilities;
 using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Framework.Model.Design;
 using Vector = GarteTo.Framework.Drawing.Vector;
-using Font = GarteTo.Framework.Drawing.Font;
 
 
 namespace GarteTo.Instrumentation.Model

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 
 using System.Drawing.Design;
 
-using GarteTo.ComponentModel;
 
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
@@ -12,7 +11,6 @@ using GarteTo.Framework.Text;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.ComponentModel;
 
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Styles;

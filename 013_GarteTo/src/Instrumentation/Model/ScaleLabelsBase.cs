@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using GarteTo.ComponentModel;
 
 using GarteTo.Framework;
 using GarteTo.Framework.Localization;
@@ -16,7 +15,6 @@ using GarteTo.Framework.Text;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.ComponentModel;
 
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Styles;

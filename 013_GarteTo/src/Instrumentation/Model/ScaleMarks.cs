@@ -8,7 +8,6 @@ using System.Drawing.Design;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.Numeric;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;

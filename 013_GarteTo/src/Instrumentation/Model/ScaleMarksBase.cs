@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using GarteTo.Toolbox;
 using GarteTo.Framework;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Drawing;

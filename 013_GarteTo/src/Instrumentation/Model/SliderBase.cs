@@ -9,7 +9,6 @@ using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Expressions;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Instrumentation.Model.Design;
 

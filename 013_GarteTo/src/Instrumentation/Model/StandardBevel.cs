@@ -8,7 +8,6 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
-using GarteTo.Framework.Reflection;
 using GarteTo.Framework.Serialization;
 
 namespace GarteTo.Instrumentation.Model

@@ -8,13 +8,11 @@ namespace GarteTo.Instrumentation.Model
   using GarteTo.Framework;
   using GarteTo.Framework.Localization;
   using GarteTo.Framework.Serialization;
-  using GarteTo.Framework.Design;
   using GarteTo.Framework.Model;
   using GarteTo.Framework.Model.Design;
   using GarteTo.Framework.Drawing;
   using GarteTo.Framework.Drawing.Design;
   using GarteTo.Framework.Geometry;
-  using GarteTo.Instrumentation.Model.ElementPainter;
   
   /// <summary>
   /// <para class="common">

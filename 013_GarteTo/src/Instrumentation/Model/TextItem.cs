@@ -4,14 +4,11 @@ using System.Xml.Serialization;
 using GarteTo.Framework;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
-using GarteTo.Framework.Resources;
-using GarteTo.Reporting.Resources;
 
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
-using GarteTo.Reporting.Drawing;
 
 namespace GarteTo.Instrumentation.Model
 {

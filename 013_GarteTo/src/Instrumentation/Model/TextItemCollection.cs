@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 
 using GarteTo.Framework;
-using GarteTo.Framework.Resources;
 
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Model;
 
 namespace GarteTo.Instrumentation.Model

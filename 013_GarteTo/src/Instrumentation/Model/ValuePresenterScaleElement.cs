@@ -4,7 +4,6 @@ using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Expressions;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.ComponentModel;
 
 namespace GarteTo.Instrumentation.Model
 {

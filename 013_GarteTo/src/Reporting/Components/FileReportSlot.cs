@@ -5,10 +5,8 @@ namespace GarteTo.Reporting.Components {
 	using System.ComponentModel;
 	using System.Drawing.Design;
 	using GarteTo.Reporting.DOM;
-	using GarteTo.Framework.UI.Design;
 	using GarteTo.Framework.Drawing.Design;
 	using GarteTo.Framework.Serialization;
-	using GarteTo.Framework.UI;
 	using GarteTo.Reporting.Components.Design;
 
 	/// <summary>

@@ -38,7 +38,7 @@ namespace GarteTo.Reporting.Components {
         /// The render engine and the designer receive DataSources.Clone(), never this collection
         /// itself.
         /// </summary>
-        private GarteTo.Reporting.ObjectPointerCollection dataSources = new GarteTo.Reporting.ObjectPointerCollection();
+        private GarteTo.Reporting.Components.ObjectPointerCollection dataSources = new GarteTo.Reporting.Components.ObjectPointerCollection();
         private GarteTo.Reporting.DOM.Document template;
         private System.Windows.Forms.Form ownerForm;
         private GarteTo.Reporting.Components.Internal.RenderProgressForm progressForm;
@@ -224,7 +224,7 @@ namespace GarteTo.Reporting.Components {
             // This is a per-render copy that HandleException may switch to Fail or Ignore.
             currentExceptionMode = exceptionMode;
             engine = new GarteTo.Reporting.Rendering.RenderEngine(this, this);
-            engine.GetReportParameter += new GarteTo.Reporting.GetReportParameterEventHandler(this.engine_GetReportParameter);
+            engine.GetReportParameter += new GarteTo.Reporting.Components.GetReportParameterEventHandler(this.engine_GetReportParameter);
             engine.Objects = DataSources.Clone();
             // In the modal path, the form starts the engine and ShowDialog blocks until
             // ProgressEndInvoke closes the form. Otherwise the engine starts directly, and
@@ -257,7 +257,7 @@ namespace GarteTo.Reporting.Components {
             externalRenderSite = renderSite;
             currentExceptionMode = exceptionMode;
             engine = new GarteTo.Reporting.Rendering.RenderEngine(renderSite, this);
-            engine.GetReportParameter += new GarteTo.Reporting.GetReportParameterEventHandler(this.engine_GetReportParameter);
+            engine.GetReportParameter += new GarteTo.Reporting.Components.GetReportParameterEventHandler(this.engine_GetReportParameter);
             engine.Objects = DataSources.Clone();
             // The rendered document is returned to the caller; this method does not assign
             // Document itself.
@@ -335,7 +335,7 @@ namespace GarteTo.Reporting.Components {
         /// </summary>
         [System.ComponentModel.Category("Data")]
         [System.ComponentModel.Editor(typeof(GarteTo.Reporting.Components.Design.ObjectPointerCollectionEditor), typeof(System.Drawing.Design.UITypeEditor))]
-        public GarteTo.Reporting.ObjectPointerCollection DataSources {
+        public GarteTo.Reporting.Components.ObjectPointerCollection DataSources {
             get {
                 return this.dataSources;
             }
@@ -361,6 +361,7 @@ namespace GarteTo.Reporting.Components {
         /// <param name="fileName">The report template file name.</param>
         public void DesignTemplate(string fileName) {
             // The designer edits a clone of DataSources.
+#if REPORT_DESIGNER
             using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm designer = new GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm()) {
                 designer.WindowState = System.Windows.Forms.FormWindowState.Maximized;
                 designer.Designer.DataSourceManager = this.DataSources.Clone();
@@ -371,6 +372,7 @@ namespace GarteTo.Reporting.Components {
                 // The template is read back however the dialog was closed.
                 this.template = designer.Designer.Document;
             }
+#endif
         }
         #endregion
 
@@ -386,13 +388,13 @@ namespace GarteTo.Reporting.Components {
         /// <summary>
         /// Occurs every time the missing report parameter is requested.
         /// </summary>
-        public event GarteTo.Reporting.GetReportParameterEventHandler GetReportParameter;
+        public event GarteTo.Reporting.Components.GetReportParameterEventHandler GetReportParameter;
 
         /// <summary>
         /// Raises the <see cref="GetReportParameter"/> event.
         /// </summary>
-        /// <param name="args">A <see cref="GarteTo.Reporting.GetReportParameterEventArgs"/> that contains the event data.</param>
-        public void OnGetReportParameter(GarteTo.Reporting.GetReportParameterEventArgs args) {
+        /// <param name="args">A <see cref="GarteTo.Reporting.Components.GetReportParameterEventArgs"/> that contains the event data.</param>
+        public void OnGetReportParameter(GarteTo.Reporting.Components.GetReportParameterEventArgs args) {
             if (this.GetReportParameter != null)
                 this.GetReportParameter(this, args);
         }
@@ -739,7 +741,7 @@ namespace GarteTo.Reporting.Components {
         /// <summary>
         /// Occurs when subreport is being resolved.
         /// </summary>
-        public event GarteTo.Reporting.ResolveSubReportEventHandler ResolveSubReport;
+        public event GarteTo.Reporting.Components.ResolveSubReportEventHandler ResolveSubReport;
 
 
         private GarteTo.Reporting.Rendering.ExceptionMode currentExceptionMode;
@@ -747,7 +749,7 @@ namespace GarteTo.Reporting.Components {
         /// <summary>
         /// Occurs when subreport is being resolved.
         /// </summary>
-        public event GarteTo.Reporting.GetAvailableTemplateNamesEventHandler GetAvailableTemplateNames;
+        public event GarteTo.Reporting.Components.GetAvailableTemplateNamesEventHandler GetAvailableTemplateNames;
 
         System.Collections.Specialized.StringCollection GarteTo.Reporting.Rendering.IResolveSubReport.GetAvailableTemplateNames() {
             // This always returns a collection, which is empty when no handler adds names.
@@ -758,14 +760,14 @@ namespace GarteTo.Reporting.Components {
             return args.TemplateNames;
         }
 
-        GarteTo.Reporting.IReportSource GarteTo.Reporting.Rendering.IResolveSubReport.GetSubReportSource(string name) {
+        GarteTo.Reporting.Components.IReportSource GarteTo.Reporting.Rendering.IResolveSubReport.GetSubReportSource(string name) {
             // Every sub-report is rendered through this same component, with the same data sources
             // and events.
             return this;
         }
         #endregion
 
-        private void engine_GetReportParameter(object sender, GarteTo.Reporting.GetReportParameterEventArgs e) {
+        private void engine_GetReportParameter(object sender, GarteTo.Reporting.Components.GetReportParameterEventArgs e) {
             this.OnGetReportParameter(e);
         }
 

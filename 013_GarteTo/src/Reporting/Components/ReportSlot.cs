@@ -4,7 +4,9 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using GarteTo.Framework.Serialization;
 using GarteTo.Reporting.Components.Design;
+#if REPORT_DESIGNER
 using GarteTo.Reporting.Designer.RibbonUI;
+#endif
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Rendering;
 
@@ -143,6 +145,7 @@ namespace GarteTo.Reporting.Components
 		/// </summary>
 		public void DesignTemplate()
 		{
+#if REPORT_DESIGNER
 			using (RibbonDesignerForm designerForm = new RibbonDesignerForm())
 			{
 				designerForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
@@ -180,6 +183,7 @@ namespace GarteTo.Reporting.Components
 				// using block then disposes the form.
 				designerForm.ShowDialog();
 			}
+#endif
 		}
 
 		#endregion

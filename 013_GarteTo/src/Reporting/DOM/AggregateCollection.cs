@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing.Design;
 using System.ComponentModel;
-using GarteTo.Framework.Reflection;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.DOM.Design;

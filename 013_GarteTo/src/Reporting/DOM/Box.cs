@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Design;
 using System.ComponentModel;
-using GarteTo.Framework.Diagnostics;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;

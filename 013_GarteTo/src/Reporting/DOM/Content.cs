@@ -1,6 +1,4 @@
 using GarteTo.Framework.Drawing;
-using GarteTo.Reporting.Engine;
-using GarteTo.Reporting.Engine.Text;
 
 namespace GarteTo.Reporting.DOM
 {

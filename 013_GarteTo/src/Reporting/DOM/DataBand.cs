@@ -15,7 +15,6 @@ namespace GarteTo.Reporting.DOM
     using GarteTo.Framework.Localization;
     using GarteTo.Reporting.Data;
 	using GarteTo.Reporting.Data.Olap;
-    using GarteTo.Reporting.Data.Sql;
 	using GarteTo.Reporting.Rendering;
 	using GarteTo.Reporting.DOM.Design;
 	using GarteTo.Reporting.Data.Groupping;

@@ -7,13 +7,10 @@ using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.DOM.Printing;
 using GarteTo.Reporting.Data;
 using GarteTo.Reporting.Data.Olap;
 using GarteTo.Reporting.Data.Groupping;
-using GarteTo.Reporting.Expressions;
 using GarteTo.Reporting.DOM.Design;
-using GarteTo.Reporting.Resources;
 
 #pragma warning disable 1591 // Missing XML comment for publicly visible type or member
 

@@ -7,7 +7,6 @@ namespace GarteTo.Reporting.DOM
   using GarteTo.Framework.Drawing.Design;
   using GarteTo.Framework.Serialization;
   using GarteTo.Framework.Localization;
-  using GarteTo.Framework.ComponentModel;
   using GarteTo.Reporting.DOM.Design;
   using GarteTo.Reporting.Data.Groupping;
 

@@ -5,9 +5,7 @@ using System.Drawing.Printing;
 using System.Xml.Serialization;
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Resources;
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.TextRendering;
 using GarteTo.Reporting.Data;
 using GarteTo.Reporting.Data.Groupping;
 using GarteTo.Framework.Serialization;
@@ -15,7 +13,6 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Licensing;
 using System.Text;
-using GarteTo.Framework.Globalization;
 
 namespace GarteTo.Reporting.DOM
 {

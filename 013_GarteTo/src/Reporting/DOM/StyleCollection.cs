@@ -2,10 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing.Design;
 using System.Web;
-using GarteTo.Reporting.Utils;
-using GarteTo.Reporting.Resources;
-using GarteTo.Reporting.MultiColumn;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using X = GarteTo.Framework.Serialization.XSerializable;
 

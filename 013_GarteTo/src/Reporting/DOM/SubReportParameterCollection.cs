@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GarteTo.Framework.Design;
 using GarteTo.Framework.Drawing.Design;
 namespace GarteTo.Reporting.DOM
 {

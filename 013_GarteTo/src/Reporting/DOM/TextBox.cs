@@ -7,19 +7,13 @@ using System.Design;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Licensing;
-using GarteTo.Framework.Data;
 using GarteTo.Framework.Text;
-using GarteTo.Framework.Expression;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.CommandModel;
 using GarteTo.Reporting.Licensing;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.DOM.Serialization;
 using GarteTo.Reporting.Export;
-using GarteTo.Reporting.Fields;
 using GarteTo.Reporting.View;
-using GarteTo.Reporting.RichText;
-using GarteTo.Reporting.Resources.Cursors;
 
 namespace GarteTo.Reporting.DOM
 {

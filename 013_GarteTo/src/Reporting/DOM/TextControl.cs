@@ -3,9 +3,7 @@ using System.Drawing.Design;
 using System.ComponentModel;
 
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.Rendering.SVG;
 using GarteTo.Reporting.DOM.Design;
-using GarteTo.Reporting.ObjectModel;
 using GarteTo.Framework;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Drawing;

@@ -7,7 +7,6 @@ namespace GarteTo.Reporting.Data {
     using System.Reflection;
     using GarteTo.Reporting;
     using GarteTo.Reporting.Data.Groupping;
-    using GarteTo.Reporting.Engine;
 
     /// <summary>
     /// Cursor over report data. Records are walked with MoveNext until HasMoreItems is false, and

@@ -2,7 +2,6 @@ using System.Data.Odbc;
 using GarteTo.Framework.Serialization;
 using GarteTo.Reporting.Data;
 using GarteTo.Reporting.Data.Design;
-using GarteTo.Reporting.Internal.DOM;
 using GarteTo.Framework.Localization;
 
 namespace GarteTo.Reporting.Data

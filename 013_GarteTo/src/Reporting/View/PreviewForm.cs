@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting;
 using GarteTo.Reporting.Components;
-using GarteTo.Reporting.ReportViewer;
-using GarteTo.Reporting.Imaging;
 
 namespace GarteTo.Reporting.View
 {

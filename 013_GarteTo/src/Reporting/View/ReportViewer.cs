@@ -18,10 +18,10 @@ using GarteTo.Reporting.Designer;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Export;
 using GarteTo.Reporting.Licensing;
-using GarteTo.Reporting.View.Design;
 using GarteTo.Reporting.Windows.Forms;
+#if REPORT_DESIGNER
 using GarteTo.Reporting.Designer.RibbonUI;
-using GarteTo.Reporting.Properties;
+#endif
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.Components.Design;
 using Action = GarteTo.Reporting.Windows.Forms.Action;
@@ -2225,6 +2225,7 @@ namespace GarteTo.Reporting.View
             // starts over with a new controller.
             int pageIndex = PageIndex;
 
+#if REPORT_DESIGNER
             using (RibbonDesignerForm designerForm = RibbonDesignerForm.CreateUnlicenseDesignerForm())
             {
                 designerForm.Owner = ParentForm;
@@ -2238,6 +2239,7 @@ namespace GarteTo.Reporting.View
                 designerForm.ShowDialog(ParentForm);
                 ResetView();
             }
+#endif
 
             // The page is restored only if it still exists. An edit that shortens the report
             // leaves the view where ResetView put it.

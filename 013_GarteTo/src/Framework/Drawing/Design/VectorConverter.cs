@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Collections;
 using System.ComponentModel;
-using GarteTo.Framework.Units;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Utilities;
 using System.Runtime.InteropServices;

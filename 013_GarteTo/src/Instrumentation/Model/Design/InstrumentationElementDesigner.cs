@@ -8,16 +8,12 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using GarteTo.Framework;
-using GarteTo.Framework.Exceptions;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.CommandsModel;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Model.Viewing;
-using GarteTo.Framework.Model.Expressions;
 using GarteTo.Framework.Drawing.Design;
-using GarteTo.Framework.Drawing.Design.Gradients;
-using GarteTo.Framework.Drawing.GradientTypes;
 using GarteTo.Framework.Localization;
 using GarteTo.Instrumentation.Model.Drawing;
 

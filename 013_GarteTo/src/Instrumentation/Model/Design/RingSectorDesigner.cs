@@ -8,9 +8,7 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Model;
 
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Model.Design;
-using GarteTo.Framework.Resources;
 
 namespace GarteTo.Instrumentation.Model.Design
 {

@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Resources;
 
-using GarteTo.Toolbox;
 using GarteTo.Framework;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model;

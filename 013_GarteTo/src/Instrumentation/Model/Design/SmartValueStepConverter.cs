@@ -3,9 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
-using GarteTo.Framework.ComponentModel.Design;
-using GarteTo.Framework.Resources;
 using GarteTo.Framework.Model.Design;
 
 namespace GarteTo.Instrumentation.Model.Design

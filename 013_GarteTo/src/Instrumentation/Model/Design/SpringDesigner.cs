@@ -1,5 +1,4 @@
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.Library;
 using System;
 using System.Runtime.InteropServices;
 

@@ -3,8 +3,6 @@ using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Geometry;
-using GarteTo.Instrumentation.ElementPainter;
-using GarteTo.Instrumentation.Styles.Instrumentation;
  
 namespace GarteTo.Instrumentation.Model.Design
 {

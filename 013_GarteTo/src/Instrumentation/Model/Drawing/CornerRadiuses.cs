@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;

@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Model.Design;

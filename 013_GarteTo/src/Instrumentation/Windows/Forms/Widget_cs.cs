@@ -10,18 +10,14 @@ using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
 using GarteTo.Framework.Export;
-using GarteTo.Writers.Svg;
 using GarteTo.Writers.Flash;
-using GarteTo.Instrumentation.Licensing;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Framework.Licensing;
 using GarteTo.Instrumentation.Windows.Forms;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Windows.Forms;
 using GarteTo.Framework.Drawing;
-using GarteTo.Instrumentation.Model.Scales;
 using GarteTo.Instrumentation.Windows.Forms.Design;
-using GarteTo.Instrumentation.Serialization;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Model.Viewing;
 using GarteTo.Framework.Model.Runtime;

@@ -4,7 +4,6 @@ namespace GarteTo.Reporting.Components.Design {
 	using System.Diagnostics;
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
-	using GarteTo.Reporting.Design;
 	using GarteTo.Reporting.Rendering;
 
 	/// <summary>

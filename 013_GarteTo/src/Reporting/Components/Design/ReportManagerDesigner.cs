@@ -5,7 +5,6 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.Design.Data;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 

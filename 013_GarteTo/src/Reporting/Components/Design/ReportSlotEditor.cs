@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
-using GarteTo.Reporting.Designer.Windows.Forms;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Designer.RibbonUI;
 using GarteTo.Reporting.Components;

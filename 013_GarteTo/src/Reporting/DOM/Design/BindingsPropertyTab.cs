@@ -9,8 +9,6 @@ namespace GarteTo.Reporting.DOM.Design
   using System.Drawing;
 
   using GarteTo.Framework.Drawing;
-  using GarteTo.Framework.ComponentModel;
-  using GarteTo.Framework.ComponentModel.Design;
   using GarteTo.Framework.Windows.Forms;
   using GarteTo.Framework.Windows.Forms.Design;
   using GarteTo.Framework.Localization;

@@ -5,7 +5,6 @@ using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using GarteTo.Framework;
 using GarteTo.Reporting.Designer;
-using GarteTo.Reporting.DataSources;
 using GarteTo.Reporting.Rendering;
 
 namespace GarteTo.Reporting.DOM.Design

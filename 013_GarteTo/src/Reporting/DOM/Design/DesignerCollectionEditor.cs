@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using GarteTo.Framework.ComponentModel.Design;
 using GarteTo.Framework.Windows.Forms.Design;
 using GarteTo.Reporting.CommandModel;
 using GarteTo.Reporting.Designer;

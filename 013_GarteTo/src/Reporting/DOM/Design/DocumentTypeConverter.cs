@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Globalization;
 using GarteTo.Framework;
 using GarteTo.Framework.Serialization;
-using GarteTo.Reporting.ObjectModel;
 
 namespace GarteTo.Reporting.DOM.Design
 {

@@ -1,9 +1,6 @@
 using System;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework;
-using GarteTo.Reporting.Serialization;
-using GarteTo.Reporting.Resources;
 using GarteTo.Reporting.DOM;
 using System.ComponentModel;
 using System.Windows.Forms.Design;

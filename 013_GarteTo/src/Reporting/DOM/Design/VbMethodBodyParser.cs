@@ -5,8 +5,6 @@ using GarteTo.Reporting.QWhale.Syntax;
 using SR = System.Reflection;
 using System.ComponentModel.Design;
 using GarteTo.Reporting.Components;
-using GarteTo.Reporting.Components.Commands;
-using GarteTo.Reporting.QWhale.ComponentModel;
 using GarteTo.Reporting.QWhale.Editor;
 using GarteTo.Reporting.QWhale.Syntax.Parsers;
 

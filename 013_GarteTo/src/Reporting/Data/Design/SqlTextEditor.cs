@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GarteTo.Reporting.Designer;
 using GarteTo.Reporting.Designer.Services;
-using GarteTo.Reporting.Services;
 
 namespace GarteTo.Reporting.Data.Design
 {

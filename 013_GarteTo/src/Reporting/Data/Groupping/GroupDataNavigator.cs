@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Xml.XPath;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.DOM.Groupping;
 using GarteTo.Reporting.Data;
 
 namespace GarteTo.Reporting.Data.Groupping

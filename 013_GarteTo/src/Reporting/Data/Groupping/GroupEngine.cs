@@ -123,7 +123,7 @@ namespace GarteTo.Reporting.Data.Groupping
 
 				if(result != 0)
 				{
-					if(layout.Sorting[i].Order == OrderMode.Asc)
+					if(layout.Sorting[i].Order == SortOrder.Ascending)
 						return result; 
 					else
 						return -result;

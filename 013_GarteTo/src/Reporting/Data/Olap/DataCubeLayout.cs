@@ -1,6 +1,5 @@
 using GarteTo.Framework.Serialization;
 using System.ComponentModel;
-using GarteTo.Reporting.Serialization;
 
 namespace GarteTo.Reporting.Data.Olap
 {

@@ -3,7 +3,6 @@ using System.Drawing.Imaging;
 using System.ComponentModel;
 
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Services;
 using GarteTo.Framework.Drawing;
 
 namespace GarteTo.Reporting.Export.Graph

@@ -1,9 +1,7 @@
-using GarteTo.Reporting.Caching;
 using GarteTo.Reporting;
 using System.Drawing.Design;
 using System.Drawing.Imaging;
 using GarteTo.Reporting.DOM;
-using GarteTo.ComUtilities;
 using System.Runtime.InteropServices;
 
 namespace GarteTo.Reporting.Export.Html

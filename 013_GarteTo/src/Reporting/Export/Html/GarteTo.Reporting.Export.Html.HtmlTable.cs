@@ -5,11 +5,8 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Runtime.InteropServices;
 
-using GarteTo.ComUtilities;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Reporting;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Caching;
 using GarteTo.Reporting.Export.Html.Adapters;
 using GarteTo.Reporting.Export.Tracing;
 using GarteTo.Framework.Drawing;

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using GarteTo.Reporting.QWhale.Common;
 
 namespace GarteTo.Reporting.QWhale.Editor
 {

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using GarteTo.Reporting.QWhale.Syntax;
-using GarteTo.ComponentModel;
 using GarteTo.Reporting;
 
 namespace GarteTo.Reporting.QWhale.Editor

@@ -1,8 +1,6 @@
-using GarteTo.Reporting.QWhale.Parsing;
 using GarteTo.Framework.Text;
 using System.Collections;
 using System.Collections.Generic;
-using GarteTo.Reporting.QWhale.Common;
 
 namespace GarteTo.Reporting.QWhale.Syntax
 {

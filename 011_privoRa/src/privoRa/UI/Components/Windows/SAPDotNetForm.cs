@@ -6,16 +6,14 @@ using System.Collections.Generic;
 using privoRa.UI.Components.Windows.Library;
 using privoRa.UI.Components.Windows.Library.Graphic;
 using privoRa.UI.Components.Windows.Library.Extend;
-using privoRa.UI.Components.Windows.Library.API;
 using privoRa.UI.Components.Windows.Library.WIN32;
-using privoRa.UI.Components.Windows.Library.Controls;
-using privoRa.UI.Components.Windows.Components;
 using DotNetForms.Data;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
 using Properties = DotNetForms.Properties;
 
-namespace privoRa.UI.Components.Windows {
+namespace SwissAddonFramework.UI.Components.Windows {
+    using Rectangle = System.Drawing.Rectangle;
 /// <summary>
 /// Extends the .NET Form with a SAP Style border, uses directly the SAP style API.
 /// </summary>
@@ -79,6 +77,69 @@ namespace privoRa.UI.Components.Windows {
 			// with the same defaults.
 			Font = new System.Drawing.Font(LayoutFactory.getDefaultFontName(), LayoutFactory.getDefaultFontSize());
 			BackColor = LayoutFactory.getDefaultBgColor();
+		}
+
+		/// <summary>
+		/// A window that stands in the client as a client form of formType with the unique id uid
+		/// (SAPForm); with savePos its position and size are kept per user.
+		/// </summary>
+		public SAPDotNetForm(bool savePos, string formType, string uid) : this(savePos ? formType : null) {
+			this.sapFormType = formType;
+			this.uniqueID = uid;
+		}
+		#endregion
+		#region Client form
+		protected string sapFormType;
+		protected string uniqueID;
+		protected Form sapForm;
+
+		public virtual Form SAPForm {
+			get { return sapForm; }
+		}
+
+		/// <summary>
+		/// Builds the window's controls; runs on the window's own thread, after the client form exists.
+		/// </summary>
+		protected virtual void InitComponents() {
+		}
+
+		public virtual void LoadToSap() {
+			LoadToSap(true, true);
+		}
+
+		/// <summary>
+		/// Opens the client form, then shows the window on its own thread through the forms manager.
+		/// Closing either one closes the other.
+		/// </summary>
+		public virtual void LoadToSap(bool insideSAP, bool staThread) {
+			sapForm = Form.CreateNewForm(sapFormType, uniqueID);
+			sapForm.Value = Text;
+			sapForm.Load();
+			sapForm.AddHandler_Close(ModeComponent.FormModes.All, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose e) {
+				if (IsHandleCreated && !IsDisposed)
+					BeginInvoke(new MethodInvoker(Close));
+			});
+			InsideSAP = insideSAP;
+			SAPDotNetFormsManager.GetManager().ShowForm(delegate() {
+				InitComponents();
+				return this;
+			}, staThread);
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e) {
+			try {
+				SaveFormDimensions();
+			}
+			catch (Exception ex) {
+				SwissAddonFramework.Messaging.Debug.WriteMessage("SaveFormDimensions: " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
+			}
+			base.OnFormClosing(e);
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e) {
+			base.OnFormClosed(e);
+			if (sapForm != null && sapForm.Visible)
+				sapForm.Close();
 		}
 		#endregion
 		#region Manage forms dimensions

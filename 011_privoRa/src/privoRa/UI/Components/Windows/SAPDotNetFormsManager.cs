@@ -8,7 +8,8 @@ using SAPbouiCOM;
 using System.Collections.Generic;
 using DotNetForms.Data;
 
-namespace privoRa.UI.Components.Windows {
+namespace SwissAddonFramework.UI.Components.Windows {
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Keeps one list of open add-on forms, each running its own message loop on its own thread,
     /// and wires the client's cascade and close-all menu items to them.

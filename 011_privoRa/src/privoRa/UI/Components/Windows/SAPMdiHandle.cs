@@ -7,7 +7,7 @@ using SwissAddonFramework.Messaging;
 using System.Drawing;
 using SAPbouiCOM;
 
-namespace privoRa.UI.Components.Windows {
+namespace SwissAddonFramework.UI.Components.Windows {
     /// <summary>
     /// Locates the client's document area window once and hands its handle and screen rectangle to
     /// the forms manager.

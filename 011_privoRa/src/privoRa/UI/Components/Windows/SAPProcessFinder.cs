@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using SwissAddonFramework;
 
-namespace privoRa.UI.Components.Windows {
+namespace SwissAddonFramework.UI.Components.Windows {
     /// <summary>
     /// Finds the client process that hosts this add-on, whose main window holds the document area.
     /// </summary>

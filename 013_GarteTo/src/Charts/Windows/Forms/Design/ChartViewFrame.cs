@@ -1,8 +1,6 @@
 using System.Windows.Forms;
-using GarteTo.Framework.ComponentModel.Design;
 using GarteTo.Framework.Model.Windows.Forms;
 using GarteTo.Framework.Windows.Forms;
-using GarteTo.Instrumentation.Model.Windows.Forms;
 using GarteTo.Instrumentation.Properties;
 using GarteTo.Instrumentation.Windows.Forms;
 using System.Runtime.InteropServices;

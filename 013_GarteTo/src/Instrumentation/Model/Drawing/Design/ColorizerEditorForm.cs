@@ -7,7 +7,6 @@ using System.ComponentModel.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Model;
-using GarteTo.Instrumentation.Windows.Forms.Widget;
 
 namespace GarteTo.Instrumentation.Model.Drawing.Design
 {

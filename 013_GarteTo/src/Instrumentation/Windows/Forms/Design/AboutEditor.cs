@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 
-using GarteTo.Framework.Resources;
 using GarteTo.Framework.Drawing;
 
 namespace GarteTo.Instrumentation.Windows.Forms.Design

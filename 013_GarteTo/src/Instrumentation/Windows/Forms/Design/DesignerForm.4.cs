@@ -11,22 +11,17 @@ using GarteTo.Framework.Expressions;
 using GarteTo.Framework.Expressions.Design;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Model.Viewing;
-using GarteTo.Framework.Properties.Design;
 using GarteTo.Framework.Export;
 using GarteTo.Framework.Export.Windows.Forms;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Windows.Forms;
 using GarteTo.Framework.Utilities;
-using GarteTo.Framework.Windows.Forms.Dialogs;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.CommandsModel;
-using GarteTo.Instrumentation.Model.Toolbox;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Windows.Forms.Design;
 using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Framework.Model.Windows.Forms;
-using GarteTo.Framework.Services;
-using GarteTo.Framework.Windows.Forms.Settings;
 
 namespace GarteTo.Instrumentation.Windows.Forms.Design
 {

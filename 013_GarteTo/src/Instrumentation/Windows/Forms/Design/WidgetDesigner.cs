@@ -9,7 +9,6 @@ using System.IO;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
 using GarteTo.Instrumentation.Model;
-using GarteTo.Framework.Localization.Windows.Forms;
 
 namespace GarteTo.Instrumentation.Windows.Forms.Design
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Data.Olap;
-using GarteTo.Framework.Drawing.Design.Design;
 using System.Collections.Specialized;
 using StringCollection = GarteTo.Framework.Collections.StringCollection;
 

@@ -9,9 +9,6 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Internal;
-using GarteTo.Reporting.Resources;
-using GarteTo.Reporting.Internal.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework;
 

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
     /// <summary>
     /// Single source of the default colours, font and sizes for the SAP* controls. The controls

@@ -3,8 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
+    using PictureBox = System.Windows.Forms.PictureBox;
     /// <summary>
     /// Picture box that shows the arrow image from the project resources at a fixed size.
     /// </summary>

@@ -4,8 +4,10 @@ using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
+    using Rectangle = System.Drawing.Rectangle;
+    using Button = System.Windows.Forms.Button;
     /// <summary>
     /// Flat button drawn entirely in OnPaint with a vertical gradient. While the mouse is held
     /// down, the gradient flips and the text and image move 1 pixel down and right to look pressed.

@@ -4,8 +4,10 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
+    using Rectangle = System.Drawing.Rectangle;
+    using ComboBox = System.Windows.Forms.ComboBox;
     /// <summary>
     /// Owner-drawn combo box that ignores typing by default. ReadOnly starts true, so from the
     /// keyboard only Up and Down change the selection.

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
     /// <summary>
     /// Borderless data grid in the add-on look. All styling is applied once at construction, so

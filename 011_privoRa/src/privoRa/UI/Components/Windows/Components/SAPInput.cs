@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
     /// <summary>
     /// Label, lead line and text box laid out on one row 15 pixels high. The public properties pass
@@ -88,9 +88,9 @@ namespace privoRa.UI.Components.Windows.Components
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.sapTextBox = new privoRa.UI.Components.Windows.Components.SAPTextBox();
-            this.sapTextBoxLeadLine = new privoRa.UI.Components.Windows.Components.SAPTextBoxLeadLine(this.components);
-            this.sapLabel = new privoRa.UI.Components.Windows.Components.SAPLabel();
+            this.sapTextBox = new SAPTextBox();
+            this.sapTextBoxLeadLine = new SAPTextBoxLeadLine(this.components);
+            this.sapLabel = new SAPLabel();
             this.SuspendLayout();
             // 
             // sapTextBox

@@ -3,8 +3,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
+    using Label = System.Windows.Forms.Label;
     /// <summary>
     /// Label in the default font and colour. It can draw a white line at the level of a linked
     /// control's bottom edge.

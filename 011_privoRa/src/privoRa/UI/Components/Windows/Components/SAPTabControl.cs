@@ -4,8 +4,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-namespace privoRa.UI.Components.Windows.Components
+namespace SwissAddonFramework.UI.Components.Windows
 {
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// User-painted tab control. Each tab is drawn as a path with a slanted left edge, longer on
     /// the first tab. The selected tab gets a line across its bottom so it merges into the page.

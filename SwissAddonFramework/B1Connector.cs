@@ -1,0 +1,167 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.SqlClient;
+using System.Globalization;
+using Npgsql;
+using SwissAddonFramework.Messaging;
+
+namespace SwissAddonFramework
+{
+    /// <summary>
+    /// The add-on's connection to the client: the UI API application, the DI company (single
+    /// sign-on) and a SQL connection to the company database. The first GetB1Connector connects.
+    /// </summary>
+    public class B1Connector
+    {
+        private const string DefaultConnectionString = "Host=127.0.0.1;Port=5432;Database=zenterel;Username=zenterel;Password=zenterel";
+        private static B1Connector connector;
+        private static readonly object connectLock = new object();
+
+        private SAPbouiCOM.Application application;
+        private SAPbobsCOM.Company company;
+
+        /// <summary>
+        /// The connection string the client hands to the add-on at start; falls back to the
+        /// environment (ZENTEREL_DB) and then to the local database.
+        /// </summary>
+        public static string ConnectionString { get; set; }
+
+        public static B1Connector GetB1Connector()
+        {
+            lock (connectLock)
+            {
+                if (connector == null)
+                {
+                    B1Connector c = new B1Connector();
+                    c.Connect();
+                    connector = c;
+                }
+                return connector;
+            }
+        }
+
+        private void Connect()
+        {
+            string connectionString = ConnectionString;
+            if (string.IsNullOrEmpty(connectionString))
+            {
+                connectionString = Environment.GetEnvironmentVariable("ZENTEREL_DB");
+            }
+            if (string.IsNullOrEmpty(connectionString))
+            {
+                connectionString = DefaultConnectionString;
+            }
+            SAPbouiCOM.SboGuiApi guiApi = new SAPbouiCOM.SboGuiApi();
+            guiApi.Connect(connectionString);
+            application = guiApi.GetApplication(-1);
+            company = (SAPbobsCOM.Company)application.Company.GetDICompany();
+            HANAConnectionString = connectionString;
+            Global.DbType = company.DbServerType == SAPbobsCOM.BoDataServerTypes.dst_HANADB ? Global.DATABASE.HANA : Global.DATABASE.MSSQL;
+            Global.Attach(application);
+        }
+
+        public SAPbouiCOM.Application Application { get { return application; } }
+        public SAPbobsCOM.Company Company { get { return company; } }
+
+        /// <summary>USERID of the logged-in user (OUSR).</summary>
+        public int UserId { get { return company.UserSignature; } }
+
+        /// <summary>The installation number the licences are issued for (CINF).</summary>
+        public string SAPKey
+        {
+            get { return Convert.ToString(ExecuteScalar("SELECT \"InstallNo\" FROM \"CINF\"")); }
+        }
+
+        public static string SAPVersionInfo
+        {
+            get { return connector == null ? "(not connected)" : connector.company.Version.ToString(); }
+        }
+
+        public CultureInfo DefaultSAPB1CultureInfo { get { return CultureInfo.InvariantCulture; } }
+
+        /// <summary>SQL Server connection (MSSQL companies only).</summary>
+        public string SQLConnectionString { get; private set; }
+
+        /// <summary>Connection to the HANA company database (here: PostgreSQL).</summary>
+        public string HANAConnectionString { get; private set; }
+
+        public void SetDebugLevel(Debug.DebugLevel level)
+        {
+            Debug.Level = level;
+        }
+
+        public DbConnection CreateConnection()
+        {
+            if (Global.DbType == Global.DATABASE.MSSQL)
+            {
+                return new SqlConnection(SQLConnectionString);
+            }
+            return new NpgsqlConnection(HANAConnectionString);
+        }
+
+        public DbCommand CreateCommand(string sql)
+        {
+            if (Global.DbType == Global.DATABASE.MSSQL)
+            {
+                return new SqlCommand(sql);
+            }
+            return new NpgsqlCommand(sql);
+        }
+
+        /// <summary>Each reader has its own connection, closed with the reader.</summary>
+        public DbDataReader ExecuteReader(string sql)
+        {
+            DbConnection con = CreateConnection();
+            con.Open();
+            try
+            {
+                DbCommand cmd = con.CreateCommand();
+                cmd.CommandText = sql;
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                con.Close();
+                throw;
+            }
+        }
+
+        public object ExecuteScalar(string sql)
+        {
+            using (DbConnection con = CreateConnection())
+            {
+                con.Open();
+                DbCommand cmd = con.CreateCommand();
+                cmd.CommandText = sql;
+                object result = cmd.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
+        public int ExecuteNonQuery(string sql)
+        {
+            using (DbConnection con = CreateConnection())
+            {
+                con.Open();
+                DbCommand cmd = con.CreateCommand();
+                cmd.CommandText = sql;
+                return cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>SQL Server reader (MSSQL companies only).</summary>
+        public SqlDataReader ExecuteQuery(SqlCommand command)
+        {
+            SqlConnection con = new SqlConnection(SQLConnectionString);
+            con.Open();
+            command.Connection = con;
+            return command.ExecuteReader(CommandBehavior.CloseConnection);
+        }
+
+        public SqlDataReader ExecuteQuery(string sql)
+        {
+            return ExecuteQuery(new SqlCommand(sql));
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+
+namespace SwissAddonFramework.UI.Components
+{
+    /// <summary>
+    /// A grid over a data table of its form. ExecuteQuery fills it with the result of a query (T-SQL,
+    /// converted when the company database is HANA); its columns are those of the result.
+    /// </summary>
+    public class Grid : Item
+    {
+        public enum SelectionModes
+        {
+            RowOnly = SAPbouiCOM.BoMatrixSelect.ms_Single
+        }
+
+        private SelectionModes selectionMode = SelectionModes.RowOnly;
+
+        private Grid(string uniqueID) : base(uniqueID)
+        {
+        }
+
+        public static Grid CreateNew(string uniqueID)
+        {
+            return new Grid(uniqueID);
+        }
+
+        public static Grid GetFromUID(Form form, string uniqueID)
+        {
+            return FromForm(form, uniqueID, new Grid(uniqueID));
+        }
+
+        internal override SAPbouiCOM.BoFormItemTypes SapType { get { return SAPbouiCOM.BoFormItemTypes.it_GRID; } }
+
+        internal override void Attach(SAPbouiCOM.Form sapForm)
+        {
+            base.Attach(sapForm);
+            SapGrid.SelectionMode = (SAPbouiCOM.BoMatrixSelect)selectionMode;
+        }
+
+        internal SAPbouiCOM.Grid SapGrid { get { return (SAPbouiCOM.Grid)item.Specific; } }
+
+        public SelectionModes SelectionMode
+        {
+            get { return item != null ? (SelectionModes)SapGrid.SelectionMode : selectionMode; }
+            set { selectionMode = value; if (item != null) SapGrid.SelectionMode = (SAPbouiCOM.BoMatrixSelect)value; }
+        }
+
+        public void ExecuteQuery(string query)
+        {
+            if (Global.DbType == Global.DATABASE.HANA)
+                query = Utils.Hana.ConvertSqlQuery2HanaQuery(query);
+            SAPbouiCOM.Grid grid = SapGrid;
+            if (grid.DataTable != null)
+            {
+                grid.DataTable.ExecuteQuery(query);
+                return;
+            }
+            SAPbouiCOM.DataTable dataTable = form.SAPForm.DataSources.DataTables.Add("DT_" + UniqueID);
+            dataTable.ExecuteQuery(query);
+            grid.DataTable = dataTable;
+        }
+
+        /// <summary>The columns by uid (the column names of the query).</summary>
+        public Dictionary<string, GridColumn> Columns
+        {
+            get
+            {
+                Dictionary<string, GridColumn> columns = new Dictionary<string, GridColumn>();
+                for (int i = 0; i < SapGrid.Columns.Count; i++)
+                {
+                    SAPbouiCOM.GridColumn c = SapGrid.Columns.Item(i);
+                    columns[c.UniqueID] = new GridColumn(this, c);
+                }
+                return columns;
+            }
+        }
+
+        public SAPbouiCOM.GridRows Rows { get { return SapGrid.Rows; } }
+
+        public SelectedRows SelectedRows { get { return new SelectedRows(SapGrid.Rows.SelectedRows); } }
+
+        public string GetValue(string column, int row)
+        {
+            return System.Convert.ToString(SapGrid.DataTable.GetValue(column, row));
+        }
+
+        public void SetValue(string column, int row, string value)
+        {
+            SapGrid.DataTable.SetValue(column, row, value);
+        }
+
+        public void AutoResizeColumns()
+        {
+            SapGrid.AutoResizeColumns();
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+
+namespace SwissAddonFramework.UI.Components
+{
+    /// <summary>
+    /// A column of a grid. Value is its title; handlers added to it run for presses in this column only.
+    /// </summary>
+    public class GridColumn : ModeComponent
+    {
+        public enum Types
+        {
+            CheckBox = SAPbouiCOM.BoGridColumnType.gct_CheckBox,
+            PICTURE = SAPbouiCOM.BoGridColumnType.gct_Picture
+        }
+
+        private readonly Grid grid;
+        internal readonly SAPbouiCOM.GridColumn column;
+
+        internal GridColumn(Grid grid, SAPbouiCOM.GridColumn column)
+        {
+            this.grid = grid;
+            this.column = column;
+        }
+
+        public string UniqueID { get { return column.UniqueID; } }
+
+        public Types Type
+        {
+            get { return (Types)column.Type; }
+            set { column.Type = (SAPbouiCOM.BoGridColumnType)value; }
+        }
+
+        public bool Visible
+        {
+            get { return column.Visible; }
+            set { column.Visible = value; }
+        }
+
+        public bool Editable
+        {
+            get { return column.Editable; }
+            set { column.Editable = value; }
+        }
+
+        public int Width
+        {
+            get { return column.Width; }
+            set { column.Width = value; }
+        }
+
+        /// <summary>The column title.</summary>
+        public string Value
+        {
+            get { return column.TitleObject.Caption; }
+            set { column.TitleObject.Caption = value; }
+        }
+
+        /// <summary>One cell per grid row.</summary>
+        public List<GridCell> Cells
+        {
+            get
+            {
+                List<GridCell> cells = new List<GridCell>();
+                for (int i = 0; i < grid.Rows.Count; i++)
+                    cells.Add(new GridCell(this, i));
+                return cells;
+            }
+        }
+
+        protected override string HandlerFormUID { get { return grid.form.UniqueID; } }
+
+        protected override string HandlerItemUID { get { return grid.UniqueID; } }
+
+        protected override string HandlerColUID { get { return column.UniqueID; } }
+    }
+}

@@ -1,0 +1,28 @@
+namespace SwissAddonFramework.UI.Components
+{
+    /// <summary>
+    /// The selected rows of a grid.
+    /// </summary>
+    public class SelectedRows
+    {
+        private readonly SAPbouiCOM.SelectedRows rows;
+
+        internal SelectedRows(SAPbouiCOM.SelectedRows rows)
+        {
+            this.rows = rows;
+        }
+
+        public int Count { get { return rows.Count; } }
+
+        public void Add(int row)
+        {
+            rows.Add(row);
+        }
+
+        /// <summary>The grid row of the index-th selected row, in row order.</summary>
+        public int RowIndex(int index)
+        {
+            return rows.Item(index, SAPbouiCOM.BoOrderType.ot_RowOrder);
+        }
+    }
+}

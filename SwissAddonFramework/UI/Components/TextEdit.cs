@@ -1,0 +1,30 @@
+namespace SwissAddonFramework.UI.Components
+{
+    /// <summary>
+    /// A one-line text field; Value is its text.
+    /// </summary>
+    public class TextEdit : Item
+    {
+        private TextEdit(string uniqueID) : base(uniqueID)
+        {
+        }
+
+        public static TextEdit CreateNew(string uniqueID)
+        {
+            return new TextEdit(uniqueID);
+        }
+
+        public static TextEdit GetFromUID(Form form, string uniqueID)
+        {
+            return FromForm(form, uniqueID, new TextEdit(uniqueID));
+        }
+
+        internal override SAPbouiCOM.BoFormItemTypes SapType { get { return SAPbouiCOM.BoFormItemTypes.it_EDIT; } }
+
+        protected override string SpecificValue
+        {
+            get { return ((SAPbouiCOM.EditText)item.Specific).Value; }
+            set { ((SAPbouiCOM.EditText)item.Specific).Value = value; }
+        }
+    }
+}

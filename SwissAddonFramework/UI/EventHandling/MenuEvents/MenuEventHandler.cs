@@ -1,0 +1,4 @@
+namespace SwissAddonFramework.UI.EventHandling.MenuEvents
+{
+    public delegate void MenuEventHandler(MenuClick e);
+}

@@ -1,0 +1,12 @@
+#!/bin/bash
+# Starts the add-on as the client would: the company database, then zenterel.exe with the connection string,
+# in the add-on folder (bin/). Type the user's actions on standard input (see README).
+# "start.sh --try ClassName" starts one module class instead (the module try).
+cd "$(dirname "$0")"
+stubs/db.sh >/dev/null || exit 1
+cd bin
+db="${ZENTEREL_DB:-Host=127.0.0.1;Port=5432;Database=zenterel;Username=zenterel;Password=zenterel}"
+if [ "${1:-}" = "--try" ]; then
+    MONO_IOMAP=all exec xvfb-run -a mono zenterel.exe --try "$2" "$db"
+fi
+MONO_IOMAP=all exec xvfb-run -a mono zenterel.exe "$db"

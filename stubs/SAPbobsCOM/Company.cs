@@ -1,0 +1,155 @@
+// Stand-in for the ERP client's DI API (SAPbobsCOM.Company): the company database is PostgreSQL (settings from
+// the connection string the client hands over); it reports itself as a HANA server so the code's HANA branches run.
+using System;
+using System.Data;
+using System.Data.Common;
+using Npgsql;
+
+namespace SAPbobsCOM
+{
+    public class Company : ICompany
+    {
+        private NpgsqlConnection connection;
+        private NpgsqlTransaction transaction;
+        private int lastErrorCode;
+        private string lastErrorDescription = "";
+
+        /// <summary>PostgreSQL connection settings ("Host=127.0.0.1;Database=...;Username=...").</summary>
+        public string ConnectionString { get; set; }
+        public string Server { get; set; }
+        public string CompanyDB { get; set; }
+        /// <summary>The client user (OUSR.USER_CODE); from ZENTEREL_USER, else "manager".</summary>
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public BoDataServerTypes DbServerType { get { return BoDataServerTypes.dst_HANADB; } set { } }
+        public bool Connected { get { return connection != null; } }
+        public int UserSignature { get; private set; }
+        public string CompanyName { get; private set; }
+        /// <summary>The client's version number (CINF.Version).</summary>
+        public int Version { get; private set; }
+        public bool InTransaction { get { return transaction != null; } }
+
+        public int Connect()
+        {
+            try
+            {
+                NpgsqlConnectionStringBuilder b = new NpgsqlConnectionStringBuilder(ConnectionString);
+                connection = new NpgsqlConnection(b.ConnectionString);
+                connection.Open();
+                Server = b.Host;
+                CompanyDB = b.Database;
+                if (string.IsNullOrEmpty(UserName))
+                {
+                    UserName = Environment.GetEnvironmentVariable("ZENTEREL_USER") ?? "manager";
+                }
+                object sign = ExecuteScalar("SELECT \"USERID\" FROM \"OUSR\" WHERE \"USER_CODE\" = @p0", UserName);
+                if (sign == null)
+                {
+                    throw new Exception("User " + UserName + " does not exist in OUSR");
+                }
+                UserSignature = Convert.ToInt32(sign);
+                CompanyName = Convert.ToString(ExecuteScalar("SELECT \"CompnyName\" FROM \"OADM\""));
+                Version = Convert.ToInt32(ExecuteScalar("SELECT \"Version\" FROM \"CINF\""));
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                connection = null;
+                SetError(-1, ex.Message);
+                return -1;
+            }
+        }
+
+        public void Disconnect()
+        {
+            if (connection != null)
+            {
+                connection.Close();
+                connection = null;
+            }
+        }
+
+        public object GetBusinessObject(BoObjectTypes Object)
+        {
+            switch (Object)
+            {
+                case BoObjectTypes.BoRecordset:
+                    return new Recordset(this);
+                case BoObjectTypes.oUserTables:
+                    return new UserTablesMD(this);
+                case BoObjectTypes.oUserFields:
+                    return new UserFieldsMD(this);
+                case BoObjectTypes.oUserPermissionTree:
+                    return new UserPermissionTree(this);
+            }
+            throw new NotSupportedException("Business object " + Object + " is not in the DI API stand-in");
+        }
+
+        public UserTables UserTables { get { return new UserTables(this); } }
+
+        public string GetLastErrorDescription() { return lastErrorDescription; }
+        public int GetLastErrorCode() { return lastErrorCode; }
+        public void GetLastError(out int errCode, out string errMsg) { errCode = lastErrorCode; errMsg = lastErrorDescription; }
+
+        public void StartTransaction()
+        {
+            transaction = Connection.BeginTransaction();
+        }
+
+        public void EndTransaction(BoWfTransOpt endType)
+        {
+            if (transaction == null) return;
+            if (endType == BoWfTransOpt.wf_Commit) transaction.Commit(); else transaction.Rollback();
+            transaction = null;
+        }
+
+        internal void SetError(int code, string description)
+        {
+            lastErrorCode = code;
+            lastErrorDescription = description ?? "";
+        }
+
+        internal NpgsqlConnection Connection
+        {
+            get
+            {
+                if (connection == null) throw new InvalidOperationException("Company is not connected");
+                return connection;
+            }
+        }
+
+        internal NpgsqlCommand CreateCommand(string sql, params object[] values)
+        {
+            NpgsqlCommand cmd = new NpgsqlCommand(sql, Connection, transaction);
+            for (int i = 0; i < values.Length; i++)
+            {
+                cmd.Parameters.AddWithValue("p" + i, values[i] ?? DBNull.Value);
+            }
+            return cmd;
+        }
+
+        internal object ExecuteScalar(string sql, params object[] values)
+        {
+            using (NpgsqlCommand cmd = CreateCommand(sql, values))
+            {
+                object o = cmd.ExecuteScalar();
+                return o == DBNull.Value ? null : o;
+            }
+        }
+
+        internal int ExecuteNonQuery(string sql, params object[] values)
+        {
+            using (NpgsqlCommand cmd = CreateCommand(sql, values))
+            {
+                return cmd.ExecuteNonQuery();
+            }
+        }
+    }
+
+    public interface ICompany
+    {
+        string CompanyDB { get; }
+        string UserName { get; }
+        int Version { get; }
+    }
+}

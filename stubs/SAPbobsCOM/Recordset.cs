@@ -1,0 +1,118 @@
+// Stand-in for the ERP client's DI API (SAPbobsCOM.Recordset / Fields / Field): runs a query on the company
+// database and holds the rows it returned.
+using System;
+using System.Data;
+using Npgsql;
+
+namespace SAPbobsCOM
+{
+    public class Recordset
+    {
+        private readonly Company company;
+        private DataTable table = new DataTable();
+        private int position;
+
+        internal Recordset(Company company)
+        {
+            this.company = company;
+        }
+
+        public void DoQuery(string QueryStr)
+        {
+            table = new DataTable();
+            position = 0;
+            try
+            {
+                using (NpgsqlCommand cmd = company.CreateCommand(QueryStr))
+                using (NpgsqlDataReader reader = cmd.ExecuteReader())
+                {
+                    table.Load(reader);
+                }
+            }
+            catch (Exception ex)
+            {
+                company.SetError(-1, ex.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.Message, -1);
+            }
+        }
+
+        public int RecordCount { get { return table.Rows.Count; } }
+        public bool EoF { get { return position >= table.Rows.Count; } }
+        public bool BoF { get { return position <= 0; } }
+        public void MoveFirst() { position = 0; }
+        public void MoveNext() { position++; }
+        public void MoveLast() { position = table.Rows.Count - 1; }
+        public Fields Fields { get { return new Fields(this); } }
+
+        internal DataTable Table { get { return table; } }
+        internal int Position { get { return position; } }
+    }
+
+    public class Fields
+    {
+        private readonly Recordset rs;
+
+        internal Fields(Recordset rs)
+        {
+            this.rs = rs;
+        }
+
+        public int Count { get { return rs.Table.Columns.Count; } }
+
+        public Field Item(object Index)
+        {
+            DataColumn col = Index is int ? rs.Table.Columns[(int)Index] : rs.Table.Columns[Index.ToString()];
+            if (col == null)
+            {
+                throw new Exception("Field not found: " + Index);
+            }
+            return new Field(rs, col);
+        }
+    }
+
+    public class Field
+    {
+        private readonly Recordset rs;
+        private readonly DataColumn col;
+        private readonly string name;
+        private object value;
+
+        internal Field(Recordset rs, DataColumn col)
+        {
+            this.rs = rs;
+            this.col = col;
+            name = col.ColumnName;
+        }
+
+        /// <summary>A field of a user table row (UserTable.UserFields).</summary>
+        internal Field(string name, BoFieldTypes type)
+        {
+            this.name = name;
+            Type = type;
+        }
+
+        public string Name { get { return name; } }
+        public BoFieldTypes Type { get; private set; }
+        internal bool Changed { get; private set; }
+
+        public object Value
+        {
+            set
+            {
+                this.value = value;
+                Changed = true;
+            }
+            get
+            {
+                if (rs == null) return value;
+                if (rs.EoF) return null;
+                object v = rs.Table.Rows[rs.Position][col];
+                if (v == DBNull.Value)
+                {
+                    return col.DataType == typeof(string) ? (object)"" : null;
+                }
+                return v;
+            }
+        }
+    }
+}

@@ -1,0 +1,239 @@
+// Stand-in for the ERP client's UI API (SAPbouiCOM.Application): one in-process client. It raises the
+// events the client raises for the user's actions and prints what the user would see change.
+// The form part of this class is in Application.Forms.cs.
+using System;
+using System.Xml;
+
+namespace SAPbouiCOM
+{
+    public partial class Application : IApplication
+    {
+        private static Application current;
+        private readonly Menus menus;
+        private readonly Company company;
+        private readonly StatusBar statusBar;
+        private readonly Desktop desktop = new Desktop();
+
+        public event _IApplicationEvents_ItemEventEventHandler ItemEvent;
+        public event _IApplicationEvents_MenuEventEventHandler MenuEvent;
+        public event _IApplicationEvents_FormDataEventEventHandler FormDataEvent;
+        public event _IApplicationEvents_RightClickEventEventHandler RightClickEvent;
+        public event _IApplicationEvents_AppEventEventHandler AppEvent;
+        public event _IApplicationEvents_StatusBarEventEventHandler StatusBarEvent;
+
+        /// <summary>The one client of this process.</summary>
+        public static Application Current
+        {
+            get
+            {
+                if (current == null)
+                {
+                    current = new Application();
+                }
+                return current;
+            }
+        }
+
+        private Application()
+        {
+            menus = new Menus(this, null);
+            company = new Company();
+            statusBar = new StatusBar(this);
+            // The client's own menus that the add-ons hang their entries under.
+            MenuItem modules = menus.AddMenu("43520", "Modules", BoMenuType.mt_POPUP, 0, false);
+            modules.SubMenus.AddMenu("43523", "Add-Ons", BoMenuType.mt_POPUP, 0, false);
+            MenuItem data = menus.AddMenu("1280", "Data", BoMenuType.mt_POPUP, 1, false);
+            data.SubMenus.AddMenu("1281", "Find", BoMenuType.mt_STRING, 0, false);
+            data.SubMenus.AddMenu("1282", "Add", BoMenuType.mt_STRING, 1, false);
+            data.SubMenus.AddMenu("1283", "Remove", BoMenuType.mt_STRING, 2, false);
+            data.SubMenus.AddMenu("1292", "Add Row", BoMenuType.mt_STRING, 3, false);
+            data.SubMenus.AddMenu("1293", "Delete Row", BoMenuType.mt_STRING, 4, false);
+            MenuItem window = menus.AddMenu("1024", "Window", BoMenuType.mt_POPUP, 2, false);
+            window.SubMenus.AddMenu("1025", "Cascade", BoMenuType.mt_STRING, 0, false);
+            window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
+            Language = BoLanguages.ln_English;
+            MetadataAutoRefresh = true;
+        }
+
+        public Menus Menus { get { return menus; } }
+        public Company Company { get { return company; } }
+        public StatusBar StatusBar { get { return statusBar; } }
+        public Desktop Desktop { get { return desktop; } }
+        public BoLanguages Language { get; set; }
+        public bool MetadataAutoRefresh { get; set; }
+        public bool FocusRestored { get; set; }
+        public int AppId { get { return 1; } }
+
+        public void SetStatusBarMessage(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Medium, bool IsError = true)
+        {
+            statusBar.SetText(Text, Seconds, IsError ? BoStatusBarMessageType.smt_Error : BoStatusBarMessageType.smt_Warning);
+        }
+
+        /// <summary>
+        /// Prints the message box and waits for "answer N"; returns the button number (1-3).
+        /// </summary>
+        public int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "")
+        {
+            string line = "MESSAGEBOX: " + (Text ?? "").Replace("\r", "").Replace("\n", " | ");
+            string[] captions = new string[] { Btn1Caption, Btn2Caption, Btn3Caption };
+            for (int i = 0; i < captions.Length; i++)
+            {
+                if (!string.IsNullOrEmpty(captions[i]))
+                {
+                    line += " [" + (i + 1) + ":" + captions[i].Replace("&", "") + "]";
+                }
+            }
+            StandIn.Print(line);
+            return StandIn.WaitForAnswer(DefaultBtn);
+        }
+
+        /// <summary>Menu and form changes in the client's batch XML.</summary>
+        public void LoadBatchActions(ref string Actions)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Actions);
+            foreach (XmlElement action in doc.SelectNodes("/Application/Menus/action"))
+            {
+                string type = action.GetAttribute("type");
+                foreach (XmlElement m in action.SelectNodes("Menu"))
+                {
+                    string uid = m.GetAttribute("UniqueID");
+                    if (type == "add")
+                    {
+                        Menus father = m.GetAttribute("FatherUID") == "" ? menus : menus.Item(m.GetAttribute("FatherUID")).SubMenus;
+                        int pos;
+                        int.TryParse(m.GetAttribute("Position"), out pos);
+                        MenuItem item = father.AddMenu(uid, m.GetAttribute("String"), (BoMenuType)int.Parse(m.GetAttribute("Type")), pos, true);
+                        item.Enabled = m.GetAttribute("Enabled") != "0";
+                    }
+                    else if (type == "remove" || type == "del")
+                    {
+                        menus.RemoveEx(uid);
+                    }
+                    else if (type == "update")
+                    {
+                        MenuItem item = menus.Item(uid);
+                        if (m.HasAttribute("String")) item.String = m.GetAttribute("String");
+                        if (m.HasAttribute("Enabled")) item.Enabled = m.GetAttribute("Enabled") != "0";
+                    }
+                }
+            }
+            if (doc.SelectSingleNode("/Application/forms") != null || doc.SelectSingleNode("/Application/Forms") != null)
+            {
+                LoadBatchForms(doc);
+            }
+        }
+
+        /// <summary>The form part (Application.Forms.cs) builds the forms of a batch.</summary>
+        partial void LoadBatchForms(XmlDocument doc);
+
+        /// <summary>
+        /// Clicks a menu entry as the user does: the menu event before the action, the client's
+        /// action, the menu event after it.
+        /// </summary>
+        public void ActivateMenuItem(string MenuUID)
+        {
+            MenuItem item = menus.Item(MenuUID);
+            if (!item.Enabled)
+            {
+                StandIn.Print("MENU: " + MenuUID + " is disabled");
+                return;
+            }
+            StandIn.Print("MENU CLICKED: " + MenuUID + " \"" + item.String + "\"");
+            if (!RaiseMenuEvent(new MenuEvent { MenuUID = MenuUID, BeforeAction = true }))
+            {
+                return;
+            }
+            RaiseMenuEvent(new MenuEvent { MenuUID = MenuUID, BeforeAction = false });
+        }
+
+        public bool RaiseItemEvent(string formUID, ItemEvent pVal)
+        {
+            bool bubble = true;
+            _IApplicationEvents_ItemEventEventHandler handlers = ItemEvent;
+            if (handlers != null)
+            {
+                foreach (_IApplicationEvents_ItemEventEventHandler h in handlers.GetInvocationList())
+                {
+                    bool b;
+                    h(formUID, ref pVal, out b);
+                    bubble &= b;
+                }
+            }
+            return bubble;
+        }
+
+        public bool RaiseMenuEvent(MenuEvent pVal)
+        {
+            bool bubble = true;
+            _IApplicationEvents_MenuEventEventHandler handlers = MenuEvent;
+            if (handlers != null)
+            {
+                foreach (_IApplicationEvents_MenuEventEventHandler h in handlers.GetInvocationList())
+                {
+                    bool b;
+                    h(ref pVal, out b);
+                    bubble &= b;
+                }
+            }
+            return bubble;
+        }
+
+        public bool RaiseFormDataEvent(BusinessObjectInfo info)
+        {
+            bool bubble = true;
+            _IApplicationEvents_FormDataEventEventHandler handlers = FormDataEvent;
+            if (handlers != null)
+            {
+                foreach (_IApplicationEvents_FormDataEventEventHandler h in handlers.GetInvocationList())
+                {
+                    bool b;
+                    h(ref info, out b);
+                    bubble &= b;
+                }
+            }
+            return bubble;
+        }
+
+        public bool RaiseRightClickEvent(ContextMenuInfo info)
+        {
+            bool bubble = true;
+            _IApplicationEvents_RightClickEventEventHandler handlers = RightClickEvent;
+            if (handlers != null)
+            {
+                foreach (_IApplicationEvents_RightClickEventEventHandler h in handlers.GetInvocationList())
+                {
+                    bool b;
+                    h(ref info, out b);
+                    bubble &= b;
+                }
+            }
+            return bubble;
+        }
+
+        public void RaiseAppEvent(BoAppEventTypes eventType)
+        {
+            if (AppEvent != null)
+            {
+                AppEvent(eventType);
+            }
+        }
+
+        internal void RaiseStatusBarEvent(string text, BoStatusBarMessageType type)
+        {
+            if (StatusBarEvent != null)
+            {
+                StatusBarEvent(text, type);
+            }
+        }
+    }
+
+    public interface IApplication
+    {
+        Menus Menus { get; }
+        Company Company { get; }
+        StatusBar StatusBar { get; }
+        int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "");
+        void SetStatusBarMessage(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Medium, bool IsError = true);
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for the ERP client's UI API (SAPbouiCOM): a form of the client. The window is not drawn:
+// when it opens, closes or changes while visible, one line per change goes to standard output.
+using System;
+using System.Collections.Generic;
+
+namespace SAPbouiCOM
+{
+    public class Form
+    {
+        internal readonly Application app;
+        private readonly Items items;
+        private readonly DataSources dataSources;
+        private string title = "";
+        private bool visible;
+        private bool closed;
+        private bool shown;
+        private bool closing;
+        private BoFormMode mode = BoFormMode.fm_OK_MODE;
+
+        internal Form(Application app, FormCreationParams cp)
+        {
+            this.app = app;
+            UniqueID = cp.UniqueID;
+            TypeEx = cp.FormType ?? "";
+            BorderStyle = cp.BorderStyle;
+            items = new Items(this);
+            dataSources = new DataSources(this);
+        }
+
+        public string UniqueID { get; private set; }
+        public string TypeEx { get; private set; }
+        public int Type { get { int t; return int.TryParse(TypeEx, out t) ? t : -1; } }
+        public BoFormBorderStyle BorderStyle { get; private set; }
+        public int Left { get; set; }
+        public int Top { get; set; }
+        public int Width { get; set; } = 400;
+        public int Height { get; set; } = 300;
+        public int ClientWidth { get { return Width; } set { Width = value; } }
+        public int ClientHeight { get { return Height; } set { Height = value; } }
+        public int PaneLevel { get; set; }
+        public string DefButton { get; set; }
+        public Items Items { get { return items; } }
+        public DataSources DataSources { get { return dataSources; } }
+
+        public string Title
+        {
+            get { return title; }
+            set { title = value ?? ""; Changed("title", "\"" + title + "\""); }
+        }
+
+        public BoFormMode Mode
+        {
+            get { return mode; }
+            set { mode = value; Changed("mode", value.ToString()); }
+        }
+
+        public bool Visible
+        {
+            get { return visible && !closed; }
+            set
+            {
+                if (closed || visible == value)
+                    return;
+                visible = value;
+                if (value)
+                {
+                    Print(shown ? "form shown" : "form opened");
+                    foreach (Item item in items.All)
+                        item.PrintState("  ");
+                    if (!shown)
+                    {
+                        shown = true;
+                        app.Forms.Raise(this, BoEventTypes.et_FORM_LOAD, false, null, null, -1);
+                    }
+                }
+                else
+                    Print("form hidden");
+            }
+        }
+
+        public bool Closed { get { return closed; } }
+
+        public void Freeze(bool freeze)
+        {
+        }
+
+        public void Select()
+        {
+            app.Forms.active = this;
+        }
+
+        public void Refresh()
+        {
+        }
+
+        /// <summary>
+        /// Closing raises et_FORM_CLOSE before and after, then et_FORM_UNLOAD, as the client does for a
+        /// close by the user or by code. A before handler that refuses keeps the form open.
+        /// </summary>
+        public void Close()
+        {
+            // A Close while the form is already closing (e.g. from a close handler) does nothing.
+            if (closed || closing)
+                return;
+            closing = true;
+            bool close = app.Forms.Raise(this, BoEventTypes.et_FORM_CLOSE, true, null, null, -1);
+            closing = false;
+            if (!close)
+                return;
+            closed = true;
+            app.Forms.Remove(this);
+            Print("form closed");
+            app.Forms.Raise(this, BoEventTypes.et_FORM_CLOSE, false, null, null, -1);
+            app.Forms.Raise(this, BoEventTypes.et_FORM_UNLOAD, false, null, null, -1);
+        }
+
+        internal void Changed(string what, string value)
+        {
+            if (Visible)
+                StandIn.Print("form " + UniqueID + " " + what + " " + value);
+        }
+
+        private void Print(string what)
+        {
+            StandIn.Print(what + " " + UniqueID + " type=" + TypeEx + " title=\"" + title + "\"");
+        }
+    }
+}

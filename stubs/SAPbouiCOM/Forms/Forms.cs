@@ -1,0 +1,269 @@
+// Stand-in for the ERP client's UI API (SAPbouiCOM): the collection of open forms, and the user's
+// actions on them read from standard input (forms, press, set, cell, select, close), each raising
+// the item events the client raises for it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SAPbouiCOM
+{
+    public class Forms
+    {
+        private readonly List<Form> forms = new List<Form>();
+        internal Form active;
+
+        internal Forms()
+        {
+            StandIn.Register("forms", a => List());
+            StandIn.Register("press", a => Press(a));
+            StandIn.Register("set", a => SetValue(a));
+            StandIn.Register("cell", a => Cell(a));
+            StandIn.Register("select", a => SelectValue(a));
+            StandIn.Register("close", a => CloseForm(a));
+        }
+
+        public int Count { get { lock (forms) return forms.Count; } }
+
+        public Form ActiveForm { get { return active != null && !active.Closed ? active : null; } }
+
+        internal IEnumerable<Form> All { get { lock (forms) return forms.ToList(); } }
+
+        /// <summary>By unique id (string) or position (int); throws as the client does when none matches.</summary>
+        public Form Item(object index)
+        {
+            lock (forms)
+            {
+                if (index is int)
+                    return forms[(int)index];
+                Form f = forms.FirstOrDefault(x => x.UniqueID == Convert.ToString(index));
+                if (f == null)
+                    throw new System.Runtime.InteropServices.COMException("Form - Invalid Form", -7020);
+                return f;
+            }
+        }
+
+        public Form GetForm(string formType, int count)
+        {
+            lock (forms)
+            {
+                Form f = forms.Where(x => x.TypeEx == formType).Skip(count - 1).FirstOrDefault();
+                if (f == null)
+                    throw new System.Runtime.InteropServices.COMException("Form - Invalid Form", -7020);
+                return f;
+            }
+        }
+
+        public Form AddEx(FormCreationParams creationPackage)
+        {
+            string uid = string.IsNullOrEmpty(creationPackage.UniqueID) ? "F_" + (forms.Count + 1) : creationPackage.UniqueID;
+            lock (forms)
+            {
+                if (forms.Any(x => x.UniqueID == uid))
+                    throw new System.Runtime.InteropServices.COMException("Form - Already exists  [66000-11]", -7020);
+                creationPackage.UniqueID = uid;
+                Form f = new Form(Application.Current, creationPackage);
+                forms.Add(f);
+                active = f;
+                return f;
+            }
+        }
+
+        internal void Remove(Form f)
+        {
+            lock (forms)
+            {
+                forms.Remove(f);
+                if (active == f)
+                    active = forms.LastOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// Hands one item event to the add-on (through the application's ItemEvent) and returns its
+        /// BubbleEvent.
+        /// </summary>
+        internal bool Raise(Form f, BoEventTypes type, bool before, string itemUID, string colUID, int row, bool itemChanged = false)
+        {
+            ItemEvent e = new ItemEvent();
+            e.FormUID = f.UniqueID;
+            e.FormTypeEx = f.TypeEx;
+            e.FormType = f.Type;
+            e.FormMode = (int)f.Mode;
+            e.EventType = type;
+            e.BeforeAction = before;
+            e.ActionSuccess = !before;
+            e.ItemUID = itemUID ?? "";
+            e.ColUID = colUID ?? "";
+            e.Row = row;
+            e.ItemChanged = itemChanged;
+            e.InnerEvent = false;
+            return f.app.RaiseItemEvent(f.UniqueID, e);
+        }
+
+        /// <summary>A click on an item or cell: et_CLICK, then et_ITEM_PRESSED, each before and after.</summary>
+        internal void Click(Item item, string colUID, int row, Action change)
+        {
+            Form f = item.form;
+            if (!Raise(f, BoEventTypes.et_CLICK, true, item.UniqueID, colUID, row))
+                return;
+            Raise(f, BoEventTypes.et_CLICK, false, item.UniqueID, colUID, row);
+            if (!Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
+                return;
+            if (change != null)
+                change();
+            Raise(f, BoEventTypes.et_ITEM_PRESSED, false, item.UniqueID, colUID, row);
+        }
+
+        // ---- commands of the user ----
+
+        private Form FindForm(string key)
+        {
+            lock (forms)
+            {
+                Form f = forms.FirstOrDefault(x => x.UniqueID == key) ?? forms.LastOrDefault(x => x.TypeEx == key && x.Visible);
+                if (f == null)
+                    StandIn.Print("no form " + key);
+                return f;
+            }
+        }
+
+        private Item FindItem(string formKey, string itemUID)
+        {
+            Form f = FindForm(formKey);
+            if (f == null)
+                return null;
+            Item item = f.Items.Find(itemUID);
+            if (item == null)
+                StandIn.Print("no item " + itemUID + " on form " + f.UniqueID);
+            return item;
+        }
+
+        private static bool Need(string[] a, int n, string usage)
+        {
+            if (a.Length >= n)
+                return true;
+            StandIn.Print("usage: " + usage);
+            return false;
+        }
+
+        private void List()
+        {
+            foreach (Form f in All)
+            {
+                StandIn.Print("form " + f.UniqueID + " type=" + f.TypeEx + " title=\"" + f.Title + "\"" + (f.Visible ? "" : " (hidden)"));
+                foreach (Item item in f.Items.All)
+                    item.PrintState("  ");
+            }
+        }
+
+        private void Press(string[] a)
+        {
+            if (!Need(a, 2, "press FORM ITEM"))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            if (!item.Enabled)
+            {
+                StandIn.Print("item " + item.UniqueID + " is disabled");
+                return;
+            }
+            active = item.form;
+            Click(item, null, -1, item.PressChange());
+        }
+
+        private void SetValue(string[] a)
+        {
+            if (!Need(a, 3, "set FORM ITEM VALUE"))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            if (!item.Enabled)
+            {
+                StandIn.Print("item " + item.UniqueID + " is disabled");
+                return;
+            }
+            active = item.form;
+            string value = string.Join(" ", a.Skip(2));
+            if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, null, -1))
+                return;
+            item.SetUserValue(value);
+            Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, null, -1, true);
+        }
+
+        private void SelectValue(string[] a)
+        {
+            if (!Need(a, 3, "select FORM ITEM VALUE"))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            ComboBox combo = item.Specific as ComboBox;
+            if (combo == null)
+            {
+                StandIn.Print("item " + item.UniqueID + " is no combo box");
+                return;
+            }
+            active = item.form;
+            string value = string.Join(" ", a.Skip(2));
+            if (!Raise(item.form, BoEventTypes.et_COMBO_SELECT, true, item.UniqueID, null, -1))
+                return;
+            combo.Select(value, BoSearchKey.psk_ByValue);
+            Raise(item.form, BoEventTypes.et_COMBO_SELECT, false, item.UniqueID, null, -1);
+        }
+
+        /// <summary>cell FORM ITEM COL ROW [VALUE]: a click on a grid cell, after typing VALUE into it when given.</summary>
+        private void Cell(string[] a)
+        {
+            if (!Need(a, 4, "cell FORM ITEM COL ROW [VALUE]"))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            Grid grid = item.Specific as Grid;
+            int row;
+            if (grid == null || !int.TryParse(a[3], out row))
+            {
+                StandIn.Print("usage: cell FORM ITEM COL ROW [VALUE] on a grid");
+                return;
+            }
+            active = item.form;
+            GridColumn col = grid.Columns.Find(a[2]);
+            if (col == null)
+            {
+                StandIn.Print("no column " + a[2] + " in " + item.UniqueID);
+                return;
+            }
+            if (a.Length > 4)
+            {
+                string value = string.Join(" ", a.Skip(4));
+                if (!col.Editable)
+                {
+                    StandIn.Print("column " + col.UniqueID + " is not editable");
+                    return;
+                }
+                if (col.Type == BoGridColumnType.gct_CheckBox)
+                {
+                    col.Click(row, () => grid.SetCell(col.UniqueID, row, value));
+                    return;
+                }
+                if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, col.UniqueID, row))
+                    return;
+                grid.SetCell(col.UniqueID, row, value);
+                Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, col.UniqueID, row, true);
+                return;
+            }
+            col.Click(row, null);
+        }
+
+        private void CloseForm(string[] a)
+        {
+            if (!Need(a, 1, "close FORM"))
+                return;
+            Form f = FindForm(a[0]);
+            if (f != null)
+                f.Close();
+        }
+    }
+}

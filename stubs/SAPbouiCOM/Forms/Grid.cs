@@ -1,0 +1,228 @@
+// Stand-in for the ERP client's UI API (SAPbouiCOM): the grid item over a data table, its columns,
+// rows and row selection. A filled grid prints its rows; a changed cell prints one line.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SAPbouiCOM
+{
+    public class Grid : ItemSpecific
+    {
+        private DataTable dataTable;
+        private readonly GridColumns columns;
+
+        internal Grid(Item item) : base(item)
+        {
+            columns = new GridColumns(this);
+            Rows = new GridRows(this);
+            SelectionMode = BoMatrixSelect.ms_Auto;
+        }
+
+        public GridColumns Columns { get { return columns; } }
+        public GridRows Rows { get; private set; }
+        public BoMatrixSelect SelectionMode { get; set; }
+
+        public DataTable DataTable
+        {
+            get { return dataTable; }
+            set
+            {
+                if (dataTable != null)
+                    dataTable.grids.Remove(this);
+                dataTable = value;
+                if (dataTable != null)
+                    dataTable.grids.Add(this);
+                Refill();
+            }
+        }
+
+        public void AutoResizeColumns()
+        {
+        }
+
+        internal int RowCount { get { return dataTable != null ? dataTable.Rows.Count : 0; } }
+
+        /// <summary>The data table got new rows and columns: the grid shows one column per data column.</summary>
+        internal void Refill()
+        {
+            columns.Reset(dataTable);
+            Rows.SelectedRows.Clear();
+            if (item.form.Visible)
+            {
+                StandIn.Print("item " + item.form.UniqueID + " " + item.UniqueID + " grid " + Shown);
+                PrintDetail("  ");
+            }
+        }
+
+        internal void SetCell(string colUID, int row, string value)
+        {
+            dataTable.SetValue(colUID, row, value);
+        }
+
+        internal void CellChanged(string colUID, int row, object value)
+        {
+            item.Changed("cell " + Q(colUID) + " " + row, Q(Convert.ToString(value)));
+        }
+
+        internal override string Shown { get { return "rows=" + RowCount; } }
+
+        internal override void PrintDetail(string prefix)
+        {
+            if (dataTable == null)
+                return;
+            List<GridColumn> shown = columns.list.Where(c => c.Visible).ToList();
+            StandIn.Print(prefix + "columns " + string.Join(" | ", shown.Select(c => c.TitleObject.Caption + (c.Type == BoGridColumnType.gct_CheckBox ? "[x]" : ""))));
+            for (int r = 0; r < RowCount; r++)
+                StandIn.Print(prefix + "row " + r + ": " + string.Join(" | ", shown.Select(c => Convert.ToString(dataTable.GetValue(c.UniqueID, r)))) + (Rows.SelectedRows.IsSelected(r) ? " (selected)" : ""));
+        }
+    }
+
+    public class GridColumns
+    {
+        private readonly Grid grid;
+        internal readonly List<GridColumn> list = new List<GridColumn>();
+
+        internal GridColumns(Grid grid)
+        {
+            this.grid = grid;
+        }
+
+        public int Count { get { return list.Count; } }
+
+        internal GridColumn Find(string uid)
+        {
+            return list.FirstOrDefault(c => c.UniqueID == uid);
+        }
+
+        public GridColumn Item(object index)
+        {
+            if (index is int)
+                return list[(int)index];
+            GridColumn c = Find(Convert.ToString(index));
+            if (c == null)
+                throw new System.Runtime.InteropServices.COMException("Column - Invalid column", -7020);
+            return c;
+        }
+
+        internal void Reset(DataTable dt)
+        {
+            List<GridColumn> old = list.ToList();
+            list.Clear();
+            if (dt == null)
+                return;
+            for (int i = 0; i < dt.Columns.Count; i++)
+            {
+                string name = dt.Columns.Item(i).Name;
+                list.Add(old.FirstOrDefault(c => c.UniqueID == name) ?? new GridColumn(grid, name));
+            }
+        }
+    }
+
+    public class ColumnTitle
+    {
+        public string Caption { get; set; }
+    }
+
+    public class GridColumn
+    {
+        private readonly Grid grid;
+
+        internal GridColumn(Grid grid, string uid)
+        {
+            this.grid = grid;
+            UniqueID = uid;
+            TitleObject = new ColumnTitle { Caption = uid };
+            Visible = true;
+            Editable = true;
+            Width = 80;
+        }
+
+        public string UniqueID { get; private set; }
+        public ColumnTitle TitleObject { get; private set; }
+        public BoGridColumnType Type { get; set; }
+        public bool Visible { get; set; }
+        public bool Editable { get; set; }
+        public int Width { get; set; }
+
+        /// <summary>A click on one cell of the column, as the user's click raises it; selects the row.</summary>
+        public void Click(int row, bool doubleClick = false, int modifiers = 0)
+        {
+            Click(row, null);
+        }
+
+        internal void Click(int row, Action change)
+        {
+            // A click on an editable check box cell ticks or unticks it.
+            if (change == null && Type == BoGridColumnType.gct_CheckBox && Editable && row >= 0)
+                change = () => grid.SetCell(UniqueID, row, Convert.ToString(grid.DataTable.GetValue(UniqueID, row)) == "Y" ? "N" : "Y");
+            grid.item.form.app.Forms.Click(grid.item, UniqueID, row, () =>
+            {
+                if (grid.SelectionMode != BoMatrixSelect.ms_None && row >= 0)
+                    grid.Rows.SelectedRows.Add(row);
+                if (change != null)
+                    change();
+            });
+        }
+    }
+
+    public class GridRows
+    {
+        private readonly Grid grid;
+
+        internal GridRows(Grid grid)
+        {
+            this.grid = grid;
+            SelectedRows = new SelectedRows(grid);
+        }
+
+        public int Count { get { return grid.RowCount; } }
+        public SelectedRows SelectedRows { get; private set; }
+    }
+
+    public class SelectedRows
+    {
+        private readonly Grid grid;
+        private readonly List<int> rows = new List<int>();
+
+        internal SelectedRows(Grid grid)
+        {
+            this.grid = grid;
+        }
+
+        public int Count { get { return rows.Count; } }
+
+        internal bool IsSelected(int row)
+        {
+            return rows.Contains(row);
+        }
+
+        /// <summary>Selects a row; a single-selection grid lets go of the row selected before.</summary>
+        public void Add(int row)
+        {
+            if (row < 0 || row >= grid.RowCount)
+                throw new System.Runtime.InteropServices.COMException("Row - Invalid row", -7020);
+            if (grid.SelectionMode == BoMatrixSelect.ms_Single)
+                rows.Clear();
+            if (!rows.Contains(row))
+                rows.Add(row);
+            grid.item.Changed("selected row", row.ToString());
+        }
+
+        public void Remove(int row)
+        {
+            rows.Remove(row);
+        }
+
+        public void Clear()
+        {
+            rows.Clear();
+        }
+
+        /// <summary>The row of the selection at index, in selection order or in row order.</summary>
+        public int Item(object index, BoOrderType orderType = BoOrderType.ot_SelectionOrder)
+        {
+            List<int> l = orderType == BoOrderType.ot_RowOrder ? rows.OrderBy(r => r).ToList() : rows;
+            return l[Convert.ToInt32(index)];
+        }
+    }
+}

@@ -1,0 +1,349 @@
+// Stand-in for the ERP client's UI API (SAPbouiCOM): the Specific objects of form items (edit text,
+// static text, button, check box, option button, picture, combo box) and their data binding.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SAPbouiCOM
+{
+    public abstract class ItemSpecific
+    {
+        internal readonly Item item;
+
+        internal ItemSpecific(Item item)
+        {
+            this.item = item;
+        }
+
+        internal abstract string Shown { get; }
+
+        internal virtual void PrintDetail(string prefix)
+        {
+        }
+
+        internal virtual void Press()
+        {
+        }
+
+        internal virtual void Type(string value)
+        {
+            throw new InvalidOperationException("item " + item.UniqueID + " takes no typed value");
+        }
+
+        internal static string Q(string s)
+        {
+            return "\"" + (s ?? "") + "\"";
+        }
+    }
+
+    /// <summary>Binding of an item to a user data source of its form.</summary>
+    public class DataBind
+    {
+        private readonly Item item;
+
+        internal DataBind(Item item)
+        {
+            this.item = item;
+        }
+
+        public bool DataBound { get; private set; }
+        public string TableName { get; private set; }
+        public string Alias { get; private set; }
+
+        public void SetBound(bool bound, string tableName, string alias)
+        {
+            DataBound = bound;
+            TableName = tableName ?? "";
+            Alias = alias;
+        }
+
+        /// <summary>The bound user data source, or null when unbound or when the form has no such source.</summary>
+        internal UserDataSource Source
+        {
+            get
+            {
+                if (!DataBound || !string.IsNullOrEmpty(TableName))
+                    return null;
+                return item.form.DataSources.UserDataSources.Find(Alias);
+            }
+        }
+    }
+
+    public class EditText : ItemSpecific
+    {
+        private string value = "";
+
+        internal EditText(Item item) : base(item)
+        {
+            DataBind = new DataBind(item);
+        }
+
+        public DataBind DataBind { get; private set; }
+
+        public string Value
+        {
+            get { UserDataSource s = DataBind.Source; return s != null ? s.ValueEx : value; }
+            set
+            {
+                UserDataSource s = DataBind.Source;
+                if (s != null)
+                    s.ValueEx = value ?? "";
+                this.value = value ?? "";
+                item.Changed("value", Q(this.value));
+            }
+        }
+
+        public string String { get { return Value; } set { Value = value; } }
+
+        internal override string Shown { get { return Q(Value); } }
+
+        internal override void Type(string value)
+        {
+            Value = value;
+        }
+    }
+
+    public class StaticText : ItemSpecific
+    {
+        private string caption = "";
+
+        internal StaticText(Item item) : base(item)
+        {
+        }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+        }
+
+        internal override string Shown { get { return Q(caption); } }
+    }
+
+    public class Button : ItemSpecific
+    {
+        private string caption = "";
+
+        internal Button(Item item) : base(item)
+        {
+        }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+        }
+
+        internal override string Shown { get { return Q(caption); } }
+    }
+
+    public class CheckBox : ItemSpecific
+    {
+        private string caption = "";
+        private bool check;
+
+        internal CheckBox(Item item) : base(item)
+        {
+            DataBind = new DataBind(item);
+            ValOn = "Y";
+            ValOff = "N";
+        }
+
+        public DataBind DataBind { get; private set; }
+        public string ValOn { get; set; }
+        public string ValOff { get; set; }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+        }
+
+        public bool Checked
+        {
+            get { UserDataSource s = DataBind.Source; return s != null ? s.ValueEx == ValOn : check; }
+            set
+            {
+                check = value;
+                UserDataSource s = DataBind.Source;
+                if (s != null)
+                    s.ValueEx = value ? ValOn : ValOff;
+                item.Changed("checked", value ? "yes" : "no");
+            }
+        }
+
+        internal override string Shown { get { return Q(caption) + " checked=" + (Checked ? "yes" : "no"); } }
+
+        internal override void Press()
+        {
+            Checked = !Checked;
+        }
+
+        internal override void Type(string value)
+        {
+            Checked = value == ValOn || value == "yes";
+        }
+    }
+
+    public class OptionBtn : ItemSpecific
+    {
+        private string caption = "";
+        private bool selected;
+        private List<OptionBtn> group;
+
+        internal OptionBtn(Item item) : base(item)
+        {
+            DataBind = new DataBind(item);
+            group = new List<OptionBtn> { this };
+            ValOn = item.UniqueID;
+            ValOff = "";
+        }
+
+        public DataBind DataBind { get; private set; }
+        public string ValOn { get; set; }
+        public string ValOff { get; set; }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+        }
+
+        public bool Selected
+        {
+            get { return selected; }
+            set
+            {
+                if (value)
+                {
+                    foreach (OptionBtn other in group)
+                        if (other != this && other.selected)
+                        {
+                            other.selected = false;
+                            other.item.Changed("selected", "no");
+                        }
+                    UserDataSource s = DataBind.Source;
+                    if (s != null)
+                        s.ValueEx = ValOn;
+                }
+                selected = value;
+                item.Changed("selected", value ? "yes" : "no");
+            }
+        }
+
+        /// <summary>Puts this button into the group of the other one; one button of a group is selected at a time.</summary>
+        public void GroupWith(string itemUID)
+        {
+            OptionBtn other = item.form.Items.Item(itemUID).Specific as OptionBtn;
+            if (other == null || other.group.Contains(this))
+                return;
+            group.Remove(this);
+            other.group.Add(this);
+            group = other.group;
+        }
+
+        internal override string Shown { get { return Q(caption) + " selected=" + (selected ? "yes" : "no"); } }
+
+        internal override void Press()
+        {
+            Selected = true;
+        }
+    }
+
+    public class PictureBox : ItemSpecific
+    {
+        private string picture = "";
+
+        internal PictureBox(Item item) : base(item)
+        {
+        }
+
+        public string Picture
+        {
+            get { return picture; }
+            set { picture = value ?? ""; item.Changed("picture", Q(picture)); }
+        }
+
+        internal override string Shown { get { return Q(picture); } }
+    }
+
+    public class ValidValue
+    {
+        internal ValidValue(string value, string description)
+        {
+            Value = value;
+            Description = description;
+        }
+
+        public string Value { get; private set; }
+        public string Description { get; private set; }
+    }
+
+    public class ValidValues
+    {
+        internal readonly List<ValidValue> list = new List<ValidValue>();
+
+        public int Count { get { return list.Count; } }
+
+        public ValidValue Add(string value, string description)
+        {
+            ValidValue v = new ValidValue(value, description);
+            list.Add(v);
+            return v;
+        }
+
+        public ValidValue Item(object index)
+        {
+            if (index is int)
+                return list[(int)index];
+            ValidValue v = list.FirstOrDefault(x => x.Value == Convert.ToString(index));
+            if (v == null)
+                throw new System.Runtime.InteropServices.COMException("Valid value - not found", -7020);
+            return v;
+        }
+
+        public void Remove(object index, BoSearchKey searchKey = BoSearchKey.psk_ByValue)
+        {
+            list.Remove(Item(index));
+        }
+    }
+
+    public class ComboBox : ItemSpecific
+    {
+        private ValidValue selected;
+
+        internal ComboBox(Item item) : base(item)
+        {
+            DataBind = new DataBind(item);
+            ValidValues = new ValidValues();
+        }
+
+        public DataBind DataBind { get; private set; }
+        public ValidValues ValidValues { get; private set; }
+        public ValidValue Selected { get { return selected; } }
+
+        public string Value { get { return selected != null ? selected.Value : ""; } }
+
+        public void Select(object index, BoSearchKey searchKey = BoSearchKey.psk_Index)
+        {
+            if (searchKey == BoSearchKey.psk_Index)
+                selected = ValidValues.list[Convert.ToInt32(index)];
+            else if (searchKey == BoSearchKey.psk_ByDescription)
+                selected = ValidValues.list.First(x => x.Description == Convert.ToString(index));
+            else
+                selected = ValidValues.Item(Convert.ToString(index));
+            UserDataSource s = DataBind.Source;
+            if (s != null)
+                s.ValueEx = selected.Value;
+            item.Changed("selected", Q(selected.Value) + " " + Q(selected.Description));
+        }
+
+        internal override string Shown { get { return selected != null ? Q(selected.Value) : Q(""); } }
+
+        internal override void PrintDetail(string prefix)
+        {
+            if (ValidValues.Count > 0)
+                StandIn.Print(prefix + "values " + string.Join(", ", ValidValues.list.Select(v => v.Value + "=" + v.Description)));
+        }
+    }
+}

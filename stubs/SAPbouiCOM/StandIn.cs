@@ -1,0 +1,268 @@
+// Stand-in for the ERP client's window (not drawn here): every change a user would see is printed as one
+// line on standard output, and the user's actions are read as lines from standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+
+namespace SAPbouiCOM
+{
+    public static class StandIn
+    {
+        private static readonly object printLock = new object();
+        private static readonly Dictionary<string, Action<string[]>> handlers = new Dictionary<string, Action<string[]>>(StringComparer.OrdinalIgnoreCase);
+        private static readonly BlockingCollection<int> answers = new BlockingCollection<int>();
+        private static readonly CancellationTokenSource inputClosed = new CancellationTokenSource();
+        private static SynchronizationContext uiContext;
+        private static System.Windows.Forms.Timer dialogTimer;
+        private static System.Windows.Forms.Form shownDialog;
+        private static bool started;
+        private static int pending;
+
+        /// <summary>True once standard input has ended (or was never open).</summary>
+        public static bool InputClosed { get { return !started || inputClosed.IsCancellationRequested; } }
+
+        public static void Print(string line)
+        {
+            lock (printLock)
+            {
+                Console.Out.WriteLine(line);
+                Console.Out.Flush();
+            }
+        }
+
+        public static void Register(string command, Action<string[]> handler)
+        {
+            lock (handlers)
+            {
+                handlers[command] = handler;
+            }
+        }
+
+        /// <summary>
+        /// Starts reading standard input. Commands run on the calling (UI) thread through its
+        /// message loop; "answer N" is handed to the message box that waits for it.
+        /// </summary>
+        public static void Start()
+        {
+            started = true;
+            uiContext = SynchronizationContext.Current;
+            if (uiContext == null)
+            {
+                uiContext = new System.Windows.Forms.WindowsFormsSynchronizationContext();
+                SynchronizationContext.SetSynchronizationContext(uiContext);
+            }
+            Register("answer", delegate(string[] a) { });
+            Register("quit", delegate(string[] a) { Quit(); });
+            Register("menu", delegate(string[] a) { Application.Current.ActivateMenuItem(a[0]); });
+            Register("help", delegate(string[] a) { lock (handlers) { Print("COMMANDS: " + string.Join(" ", handlers.Keys.OrderBy(k => k).ToArray())); } });
+
+            // WinForms dialogs that the add-on opens on the desktop are printed as well and take
+            // the same answers; with standard input closed they get their default button.
+            dialogTimer = new System.Windows.Forms.Timer();
+            dialogTimer.Interval = 200;
+            dialogTimer.Tick += delegate { WatchDialogs(); };
+            dialogTimer.Start();
+
+            Thread reader = new Thread(ReadInput);
+            reader.IsBackground = true;
+            reader.Name = "StandIn input";
+            reader.Start();
+        }
+
+        private static void ReadInput()
+        {
+            string line;
+            try
+            {
+                while ((line = Console.In.ReadLine()) != null)
+                {
+                    string[] words = Split(line);
+                    if (words.Length == 0)
+                    {
+                        continue;
+                    }
+                    if (words[0].Equals("answer", StringComparison.OrdinalIgnoreCase))
+                    {
+                        int n;
+                        if (words.Length > 1 && int.TryParse(words[1], out n))
+                        {
+                            answers.Add(n);
+                        }
+                        else
+                        {
+                            Print("ERROR: answer N");
+                        }
+                        continue;
+                    }
+                    string[] args = words.Skip(1).ToArray();
+                    Interlocked.Increment(ref pending);
+                    uiContext.Post(delegate
+                    {
+                        try
+                        {
+                            Dispatch(words[0], args);
+                        }
+                        finally
+                        {
+                            Interlocked.Decrement(ref pending);
+                        }
+                    }, null);
+                }
+            }
+            catch (ThreadAbortException)
+            {
+                return;
+            }
+            catch (Exception ex)
+            {
+                Print("ERROR: input: " + ex.Message);
+            }
+            inputClosed.Cancel();
+        }
+
+        /// <summary>Runs one command; unknown commands and handler errors are printed.</summary>
+        public static void Dispatch(string command, string[] args)
+        {
+            Action<string[]> handler;
+            lock (handlers)
+            {
+                handlers.TryGetValue(command, out handler);
+            }
+            if (handler == null)
+            {
+                Print("ERROR: unknown command " + command + " (help lists the commands)");
+                return;
+            }
+            try
+            {
+                handler(args);
+            }
+            catch (Exception ex)
+            {
+                if (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+                Print("ERROR: " + command + ": " + ex.GetType().Name + ": " + ex.Message);
+            }
+        }
+
+        /// <summary>Splits a line into words; a double-quoted word may hold spaces.</summary>
+        public static string[] Split(string line)
+        {
+            List<string> words = new List<string>();
+            int i = 0;
+            while (i < line.Length)
+            {
+                while (i < line.Length && char.IsWhiteSpace(line[i])) i++;
+                if (i >= line.Length) break;
+                if (line[i] == '"')
+                {
+                    int end = line.IndexOf('"', i + 1);
+                    if (end < 0) end = line.Length;
+                    words.Add(line.Substring(i + 1, end - i - 1));
+                    i = end + 1;
+                }
+                else
+                {
+                    int start = i;
+                    while (i < line.Length && !char.IsWhiteSpace(line[i])) i++;
+                    words.Add(line.Substring(start, i - start));
+                }
+            }
+            return words.ToArray();
+        }
+
+        /// <summary>
+        /// Waits for the user's "answer N"; returns the default when standard input is closed.
+        /// </summary>
+        public static int WaitForAnswer(int defaultAnswer)
+        {
+            try
+            {
+                if (!InputClosed)
+                {
+                    return answers.Take(inputClosed.Token);
+                }
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            int n;
+            if (answers.TryTake(out n)) return n;
+            Print("ANSWER: " + defaultAnswer + " (input closed)");
+            return defaultAnswer;
+        }
+
+        /// <summary>The client closes: the add-on gets the shutdown event, then the process ends.</summary>
+        public static void Quit()
+        {
+            Print("CLIENT: shutting down");
+            Application.Current.RaiseAppEvent(BoAppEventTypes.aet_ShutDown);
+            Thread.Sleep(500);
+            Environment.Exit(0);
+        }
+
+        private static void WatchDialogs()
+        {
+            System.Windows.Forms.Form dialog = null;
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+            {
+                if (f.Modal) dialog = f;
+            }
+            if (dialog == null)
+            {
+                shownDialog = null;
+                if (InputClosed && answers.Count == 0 && pending == 0)
+                {
+                    dialogTimer.Stop();
+                    Quit();
+                }
+                return;
+            }
+            List<System.Windows.Forms.Button> buttons = new List<System.Windows.Forms.Button>();
+            CollectButtons(dialog, buttons);
+            buttons = buttons.OrderBy(b => b.Left).ToList();
+            if (shownDialog != dialog)
+            {
+                shownDialog = dialog;
+                FieldInfo textField = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                string text = textField != null ? (string)textField.GetValue(dialog) : "";
+                string line = "DIALOG: [" + dialog.Text + "] " + (text ?? "").Replace("\r", "").Replace("\n", " | ");
+                for (int i = 0; i < buttons.Count; i++)
+                {
+                    line += " [" + (i + 1) + ":" + buttons[i].Text.Replace("&", "") + "]";
+                }
+                Print(line);
+            }
+            int n;
+            bool answered = answers.TryTake(out n);
+            if (!answered && InputClosed)
+            {
+                n = 1;
+                answered = true;
+                Print("ANSWER: 1 (input closed)");
+            }
+            if (answered)
+            {
+                if (n >= 1 && n <= buttons.Count)
+                {
+                    buttons[n - 1].PerformClick();
+                }
+                else
+                {
+                    dialog.Close();
+                }
+            }
+        }
+
+        private static void CollectButtons(System.Windows.Forms.Control parent, List<System.Windows.Forms.Button> buttons)
+        {
+            foreach (System.Windows.Forms.Control c in parent.Controls)
+            {
+                if (c is System.Windows.Forms.Button && c.Visible) buttons.Add((System.Windows.Forms.Button)c);
+                CollectButtons(c, buttons);
+            }
+        }
+    }
+}

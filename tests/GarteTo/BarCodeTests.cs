@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.Drawing;
+using GarteTo.Framework.Drawing.PDF417BarCode;
+using GarteTo.Framework.Drawing.QRBarCode;
+using Xunit;
+
+namespace Tests.GarteTo
+{
+	public class BarCodeTests
+	{
+		private static QRCodeSettings Settings(int version, QRCodeErrorCorrectionLevel level)
+		{
+			QRCodeSettings settings = new QRCodeSettings();
+			settings.Version = version;
+			settings.ErrorCorrectionLevel = level;
+			return settings;
+		}
+
+		[Fact]
+		public void QRCodewordsOfDigitsMatchTheStandardExample()
+		{
+			// "01234567" in a 1-M symbol: numeric data, pads, then ten error-correction codewords.
+			List<Codeword> codewords = Logic.GetSymbolCodewords("01234567", Settings(1, QRCodeErrorCorrectionLevel.M));
+			int[] expected = { 0x10, 0x20, 0x0C, 0x56, 0x61, 0x80, 0xEC, 0x11, 0xEC, 0x11, 0xEC, 0x11, 0xEC, 0x11, 0xEC, 0x11,
+				0xA5, 0x24, 0xD4, 0xC1, 0xED, 0x36, 0xC7, 0x87, 0x2C, 0x55 };
+			Assert.Equal(expected.Length, codewords.Count);
+			for(int i = 0; i < expected.Length; i++)
+				Assert.Equal(expected[i], (int)codewords[i]);
+		}
+
+		[Fact]
+		public void QRErrorCorrectionLevelsSplitTheSymbolIntoBlocks()
+		{
+			int[] ecc = { 7, 10, 13, 17 };
+			QRCodeErrorCorrectionLevel[] levels = { QRCodeErrorCorrectionLevel.L, QRCodeErrorCorrectionLevel.M, QRCodeErrorCorrectionLevel.Q, QRCodeErrorCorrectionLevel.H };
+			for(int i = 0; i < levels.Length; i++)
+			{
+				ObjectErrorCorrection correction = ErrorCorrectionCharacteristics.GetObjectErrorCorrection(1, levels[i]);
+				Assert.Equal(ecc[i], correction.ErrorCodewords);
+				Assert.Equal(26, correction.ErrorCorrectionPerBlock[0].CodePerBlock[0]);
+				Assert.Equal(26 - ecc[i], correction.ErrorCorrectionPerBlock[0].CodePerBlock[1]);
+			}
+			// 5-Q: two blocks of 15 data codewords and two of 16, 18 error codewords each.
+			ObjectErrorCorrection q5 = ErrorCorrectionCharacteristics.GetObjectErrorCorrection(5, QRCodeErrorCorrectionLevel.Q);
+			Assert.Equal(72, q5.ErrorCodewords);
+			Assert.Equal(2, q5.ErrorCorrectionPerBlock.Count);
+			Assert.Equal(new[] { 33, 15 }, q5.ErrorCorrectionPerBlock[0].CodePerBlock);
+			Assert.Equal(new[] { 34, 16 }, q5.ErrorCorrectionPerBlock[1].CodePerBlock);
+			// Text too long for the symbol is refused.
+			Assert.ThrowsAny<System.Exception>(() => Logic.GetSymbolCodewords(new string('9', 60), Settings(1, QRCodeErrorCorrectionLevel.H)));
+		}
+
+		[Fact]
+		public void QRSymbolIsPaintedWithFinderAndTimingPatterns()
+		{
+			// Version 1: 21 modules and a quiet zone of 4 on each side, 10 pixels a module.
+			using(Bitmap bitmap = new Bitmap(290, 290))
+			{
+				using(Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					QRCodeMatrix.RepaintBarCode(g, Settings(1, QRCodeErrorCorrectionLevel.Q), new SizeF(290, 290), "HELLO WORLD");
+				}
+				System.Func<int, int, bool> dark = (x, y) => bitmap.GetPixel(45 + 10 * x, 45 + 10 * y).R < 128;
+				Assert.False(bitmap.GetPixel(20, 20).R < 128);
+				foreach(int[] corner in new[] { new[] { 0, 0 }, new[] { 14, 0 }, new[] { 0, 14 } })
+				{
+					Assert.True(dark(corner[0], corner[1]));
+					Assert.False(dark(corner[0] + 1, corner[1] + 1));
+					Assert.True(dark(corner[0] + 3, corner[1] + 3));
+					Assert.False(dark(corner[0] + 7, corner[1] + 7));
+				}
+				Assert.True(dark(8, 6));
+				Assert.False(dark(9, 6));
+				Assert.True(dark(6, 10));
+				Assert.False(dark(6, 11));
+			}
+		}
+
+		[Fact]
+		public void PDF417CodewordsCarryLengthAndReedSolomonCheck()
+		{
+			PDF417Logic logic = new PDF417NumericMode().Create("01234567890123", 3, 0, 2);
+			List<int> codewords = logic.GetCodeWords();
+			int ec = logic.AmountCodeWordErrorLevel;
+			Assert.Equal(8, ec);
+			Assert.Equal(logic.RowCount * logic.ColCount, codewords.Count);
+			Assert.Equal(codewords.Count - ec, codewords[0]);
+			Assert.Equal(902, codewords[1]);
+			// Every codeword polynomial is a multiple of the generator: it vanishes at 3^1..3^k.
+			int root = 1;
+			for(int j = 1; j <= ec; j++)
+			{
+				root = root * 3 % 929;
+				long value = 0;
+				foreach(int c in codewords)
+					value = (value * root + c) % 929;
+				Assert.Equal(0, value);
+			}
+			int[][] rows = logic.GetCodeWordMatrix();
+			Assert.Equal(logic.RowCount, rows.Length);
+			Assert.Equal(logic.ColCount + 2, rows[0].Length);
+			Assert.Equal(codewords[0], rows[0][1]);
+		}
+	}
+}

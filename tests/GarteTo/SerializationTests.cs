@@ -1,0 +1,40 @@
+using System.Drawing;
+using System.IO;
+using GarteTo.Framework.Drawing;
+using GarteTo.Framework.Serialization;
+using Xunit;
+
+namespace Tests.GarteTo
+{
+	public class SerializationTests
+	{
+		[Fact]
+		public void ShadowWithGradientFillRoundTripsThroughXml()
+		{
+			ConicalFill fill = new ConicalFill();
+			fill.CenterColor = Color.Yellow;
+			fill.StartAngle = 30;
+			fill.Colors.Add(new GradientColor(Color.Red, 0));
+			fill.Colors.Add(new GradientColor(Color.FromArgb(128, 10, 20, 30), 0.5));
+			Shadow shadow = new Shadow(Unit.Convert(2, Unit.Millimeter, Unit.InternalUnit), -3.25, fill);
+			MemoryStream stream = new MemoryStream();
+			XSerializationManager.Write(shadow, stream);
+			stream.Position = 0;
+			Shadow read = Assert.IsType<Shadow>(XSerializationManager.Read(stream));
+			Assert.Equal(shadow.DX, read.DX);
+			Assert.Equal(-3.25, read.DY);
+			ConicalFill readFill = Assert.IsType<ConicalFill>(read.Fill);
+			Assert.True(fill.Equals(readFill));
+			Assert.Equal(2, readFill.Colors.Count);
+			Assert.Equal(Color.FromArgb(128, 10, 20, 30).ToArgb(), readFill.Colors[1].Color.ToArgb());
+		}
+
+		[Fact]
+		public void VectorIsWrittenAsXSemicolonY()
+		{
+			XSerializer serializer = XSerializationManager.GetSerializer(typeof(Vector));
+			Assert.Equal("1.5;-2", serializer.SerializeToAttribute(new Vector(1.5, -2), null));
+			Assert.Equal(new Vector(0.25, 300), serializer.DeserializeFromAttribute("0.25;300", null));
+		}
+	}
+}

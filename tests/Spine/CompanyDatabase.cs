@@ -1,0 +1,93 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Npgsql;
+using SwissAddonFramework;
+using Xunit;
+
+namespace SpineTests
+{
+    /// <summary>
+    /// A fresh company database (zenterel_test, from stubs/company.sql) on the local server that
+    /// the framework connects to; the tests of the collection share it and run one after another.
+    /// </summary>
+    public class CompanyDatabase
+    {
+        public const string Server = "Host=127.0.0.1;Port=5432;Username=zenterel;Password=zenterel";
+        public static readonly string ConnectionString = Server + ";Database=zenterel_test";
+
+        public CompanyDatabase()
+        {
+            NpgsqlConnection.ClearAllPools();
+            using (NpgsqlConnection con = new NpgsqlConnection(Server + ";Database=postgres"))
+            {
+                con.Open();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS zenterel_test", con).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE DATABASE zenterel_test", con).ExecuteNonQuery();
+            }
+            using (NpgsqlConnection con = new NpgsqlConnection(ConnectionString))
+            {
+                con.Open();
+                new NpgsqlCommand(File.ReadAllText(Path.Combine(RepoRoot, "stubs", "company.sql")), con).ExecuteNonQuery();
+            }
+            B1Connector.ConnectionString = ConnectionString;
+        }
+
+        /// <summary>The folder of the built add-on (bin/), one above the tests.</summary>
+        public static string AddonFolder
+        {
+            get { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(CompanyDatabase).Assembly.Location), "..")); }
+        }
+
+        public static string RepoRoot
+        {
+            get { return Path.GetFullPath(Path.Combine(AddonFolder, "..")); }
+        }
+
+        /// <summary>Runs zenterel.exe of the folder under Mono with the lines as the user's input.</summary>
+        public static string RunZenterel(string folder, string arguments, string input, out int exitCode)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "zenterel.exe " + arguments);
+            psi.WorkingDirectory = folder;
+            psi.UseShellExecute = false;
+            psi.RedirectStandardInput = true;
+            psi.RedirectStandardOutput = true;
+            psi.RedirectStandardError = true;
+            using (Process p = Process.Start(psi))
+            {
+                p.ErrorDataReceived += delegate { };
+                p.BeginErrorReadLine();
+                p.StandardInput.Write(input);
+                p.StandardInput.Close();
+                string output = p.StandardOutput.ReadToEnd();
+                if (!p.WaitForExit(120000))
+                {
+                    p.Kill();
+                    throw new TimeoutException("zenterel.exe did not end: " + output);
+                }
+                exitCode = p.ExitCode;
+                return output;
+            }
+        }
+
+        /// <summary>A copy of the add-on folder (bin/) with the test classes beside it.</summary>
+        public static string CopyAddonFolder(bool withInstaller)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "zenterel-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(AddonFolder))
+            {
+                if (withInstaller || Path.GetFileName(file) != "Installer.dll")
+                {
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                }
+            }
+            return dir;
+        }
+    }
+
+    [CollectionDefinition("company")]
+    public class CompanyCollection : ICollectionFixture<CompanyDatabase>
+    {
+    }
+}
