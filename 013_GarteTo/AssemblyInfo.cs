@@ -1,4 +1,8 @@
 using System.Runtime.CompilerServices;
 
-// The test assembly checks the bar-code encoders and writers, which the engine keeps internal.
+// The engine's parts were one assembly: gauges, charts and reports use framework types that
+// are internal (e.g. MultiGradientSphericalFill). The test assembly checks the bar-code
+// encoders and writers, which the engine keeps internal.
+[assembly: InternalsVisibleTo("GarteTo.Instrumentation")]
+[assembly: InternalsVisibleTo("GarteTo.Reporting")]
 [assembly: InternalsVisibleTo("Tests")]

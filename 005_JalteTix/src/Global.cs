@@ -5,7 +5,6 @@ using SwissAddonFramework.DI;
 using SwissAddonFramework.UI.Dialogs;
 using System.Windows.Forms;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.Messaging.Handling;
 using SwissAddonFramework;
 using SwissAddonFramework.UI;
 

@@ -19,10 +19,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using GarsaTia.View;
 using System.Windows.Forms.Integration;
-using GarsaTia.View.UserControls;
-using SwissAddonFramework.PopupNotifier;
-using GarsaTia.PopupNotifierExtension.PopupControl;
-using GarsaTia.PopupNotifierExtension;
 using privoRa.Loader.Module;
 using privoRa.Licencing;
 

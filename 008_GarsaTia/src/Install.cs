@@ -2,14 +2,12 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using SwissAddonFramework.DBAccess;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework;
 using SAPbouiCOM;
 using System.Collections.Generic;
 using GarsaTia.Data;
-using SwissAddonFramework.Messaging.StatusBar;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.DI;
 

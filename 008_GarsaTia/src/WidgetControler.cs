@@ -5,12 +5,21 @@ using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.DataObjects; 
 
 namespace GarsaTia
 {
     class WidgetControler
     {
+        /// <summary>
+        /// Hooks the cockpit's widget event (a search widget added to the cockpit) and the item
+        /// event of its About / Settings buttons.
+        /// </summary>
+        internal static void RegisterWidget()
+        {
+            B1Connector.GetB1Connector().Application.WidgetEvent += new _IApplicationEvents_WidgetEventEventHandler(Application_WidgetEvent);
+            SwissAddonFramework.Global.ItemEvent += new SwissAddonFramework.Global.ItemEventHandler(Application_ItemEvent);
+        }
+
         static void Application_ItemEvent(string FormUID, ref ItemEvent pVal, ref bool BubbleEvent)
         {
             try

@@ -2182,7 +2182,7 @@ namespace LayoutHelper
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("zenterel designer : Error in OpenObjectByLink : " + ex.Message, Debug.DebugLevel.Verbose);
+                Debug.WriteMessage("zenterel designer : Error in OpenObjectByLink : " + ex.Message, Debug.DebugLevel.DEBUG);
             }
         }
 
@@ -2496,7 +2496,7 @@ namespace LayoutHelper
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Exception);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
             }
             return adr;
         }
@@ -2622,7 +2622,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterPrintOrPreview Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2671,7 +2671,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterPrintOrPreview Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2749,7 +2749,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterMailOrFax Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2777,7 +2777,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterExport Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2840,7 +2840,7 @@ namespace LayoutHelper
                         // still run.
                         m = ex.Message;
                     }
-                    Debug.WriteMessage("zenterel designer : ProcessArchiveEvent : " + m, Debug.DebugLevel.Exception);
+                    Debug.WriteMessage("zenterel designer : ProcessArchiveEvent : " + m, Debug.DebugLevel.ERROR);
                     archiveev.Invoke(ad);
                 }
             }
@@ -2848,7 +2848,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in ArchiveEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2889,7 +2889,7 @@ namespace LayoutHelper
                         m = ex.Message;
                     }
 
-                    Debug.WriteMessage("zenterel designer : BeforeProcessArchiveEvent : " + m, Debug.DebugLevel.Exception);
+                    Debug.WriteMessage("zenterel designer : BeforeProcessArchiveEvent : " + m, Debug.DebugLevel.ERROR);
                     beforearchiveev.Invoke(ad);
                 }
             }
@@ -2897,7 +2897,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in BeforeArchiveEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2937,7 +2937,7 @@ namespace LayoutHelper
                         m = ex.Message;
                     }
 
-                    Debug.WriteMessage("zenterel designer : StartEndOfPrintOrderEvent : " + m, Debug.DebugLevel.Exception);
+                    Debug.WriteMessage("zenterel designer : StartEndOfPrintOrderEvent : " + m, Debug.DebugLevel.ERROR);
                     eopoev.Invoke();
                 }
             }
@@ -2945,7 +2945,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in EndOfPrintOrderEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
         }
         #endregion

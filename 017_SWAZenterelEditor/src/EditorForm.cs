@@ -537,7 +537,7 @@ namespace SWA_ZenterelEditor
                 }
 
             }
-            catch (System.Exception exc) { Debug.WriteMessage("zenterel editor set text: " + exc, Debug.DebugLevel.Errors); }
+            catch (System.Exception exc) { Debug.WriteMessage("zenterel editor set text: " + exc, Debug.DebugLevel.ERROR); }
         }
 
         protected void setHtmlText(string txt)
@@ -547,7 +547,7 @@ namespace SWA_ZenterelEditor
                 // set selected text to text
                 ((HtmlEditor.IHTMLTxtRange)sapHtmlEditor1.HtmlDocument2.GetSelection().createRange()).pasteHTML(txt);
             }
-            catch (System.Exception exc) { Debug.WriteMessage("zenterel editor set HTML text: " + exc, Debug.DebugLevel.Errors); }
+            catch (System.Exception exc) { Debug.WriteMessage("zenterel editor set HTML text: " + exc, Debug.DebugLevel.ERROR); }
         }
 
         private void button2_Click(object sender, EventArgs e)

@@ -10,10 +10,15 @@ namespace SwissAddonFramework.Messaging
     {
         public enum DebugLevel
         {
+            FUNCTIONALITY_NOT_WORKING = -2,
+            Exception = -1,
             ERROR = 0,
             WARNING = 1,
             INFO = 2,
-            DEBUG = 3
+            DEBUG = 3,
+            VERBOSE = 4,
+            TESTING = 5,
+            DEV_DEBUG_MESSAGES = 6
         }
 
         private static DebugLevel level = DebugLevel.INFO;
@@ -32,6 +37,18 @@ namespace SwissAddonFramework.Messaging
                 return;
             }
             Console.Error.WriteLine(DateTime.Now.ToString("HH:mm:ss") + " " + debugLevel + ": " + message);
+        }
+
+        /// <summary>A message of the DEBUG level.</summary>
+        public static void WriteMessage(string message)
+        {
+            WriteMessage(message, DebugLevel.DEBUG);
+        }
+
+        /// <summary>A caught exception, at the ERROR level.</summary>
+        public static void WriteMessage(Exception ex)
+        {
+            WriteMessage(ex, DebugLevel.ERROR);
         }
 
         public static void WriteMessage(Exception ex, DebugLevel debugLevel)

@@ -86,6 +86,7 @@ namespace SAPbobsCOM
         }
 
         public UserTables UserTables { get { return new UserTables(this); } }
+        public CompanyService GetCompanyService() { return new CompanyService(this); }
 
         public string GetLastErrorDescription() { return lastErrorDescription; }
         public int GetLastErrorCode() { return lastErrorCode; }

@@ -175,7 +175,7 @@ namespace AdminTests
                 services.Close();
             }
             Assert.Contains("SYSTEM INFO SERVICE: received", received.ToString());
-            Assert.Contains("<CompanyDB>zenterel_btest</CompanyDB>", received.ToString());
+            Assert.Contains("<CompanyDB>" + B1Connector.GetB1Connector().Company.CompanyDB + "</CompanyDB>", received.ToString());
         }
 
         private static int Count(string text, string part)

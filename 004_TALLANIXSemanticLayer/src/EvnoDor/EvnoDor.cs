@@ -5,12 +5,7 @@ using SAPbobsCOM;
 using SAPbouiCOM;
 
 using TALLANIX.SemanticLayer;
-using TALLANIX.SemanticLayer.BusinessObjects;
 using TALLANIX.SemanticLayer.DataSources;
-using TALLANIX.SemanticLayer.EventHandlers;
-using TALLANIX.SystemForms.LayoutDesigner;
-using TALLANIX.SystemForms.LayoutSelection;
-using TALLANIX.Util;
 
 using SwissAddonFramework;
 using SwissAddonFramework.UI.ContextHelp;
@@ -40,11 +35,11 @@ namespace EvnoDor
             var mapping = Global.BaseDirectory + @"\TALLANIX\XML\ContextHelp.xml";
             if (!File.Exists(mapping))
                 Debug.WriteMessage(string.Format("Context help mapping file not found: {0}", mapping),
-                                   Debug.DebugLevel.WARN);
+                                   Debug.DebugLevel.WARNING);
 
             var root = Global.BaseDirectory + @"\TALLANIX\HELP";
             if (!Directory.Exists(root))
-                Debug.WriteMessage(string.Format("Help directory not found: {0}", root), Debug.DebugLevel.WARN);
+                Debug.WriteMessage(string.Format("Help directory not found: {0}", root), Debug.DebugLevel.WARNING);
 
             HelpManager.AddMappingsFromFile(mapping, root);
 

@@ -1,6 +1,5 @@
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.Linker;
 using SAPbobsCOM;
 
 namespace JalteTix.Data

@@ -2,10 +2,6 @@ using System;
 using SwissAddonFramework.DI;
 using SAPbobsCOM;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.Linker;
-using SwissAddonFramework.DI.Linker.Conditions;
-using SwissAddonFramework.DI.Linker.JoinType;
-using JalteTix.Common.Schema;
 using SwissAddonFramework.Messaging;
 using JalteTix.Data.Schema;
 

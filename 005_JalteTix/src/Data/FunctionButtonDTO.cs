@@ -40,14 +40,14 @@ namespace JalteTix.Data
         }
 
         [Description("Active")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
         public string Active { get { return active; } set { active = value; } }
 
         [Description("Description")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
@@ -55,7 +55,7 @@ namespace JalteTix.Data
 
 
         [Description("Name of the FunctionButton")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("Name")]
@@ -65,34 +65,34 @@ namespace JalteTix.Data
         /// Type takes at most three characters; the flag columns below take one.
         /// </summary>
         [Description("Type of the Function")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(3)]
         [ToPersist()]
         [DefaultValue("N")]
         public string Type { get { return type; } set { type = value; } }
 
         [Description("FormType")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string FormType { get { return formType; } set { formType = value; } }
 
         [Description("Function")]
-        [FieldType(FieldTypes.LongText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist()]
         [DefaultValue("")]
         public string Function { get { return function; } set { function = value; } }
 
         [Description("PicturePath")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string PicturePath { get { return picturePath; } set { picturePath = value; } }
 
         [Description("No Function Button")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
@@ -102,20 +102,20 @@ namespace JalteTix.Data
         /// Number with Size(3), so a position has to fit in three digits.
         /// </summary>
         [Description("Position")]
-        [FieldType(FieldTypes.Number)]
+        [FieldType(FieldTypes.db_Numeric)]
         [Size(3)]
         [ToPersist()]
         public int Position { get { return position; } set { position = value; } }
 
         [Description("ErrorBox")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
         public string ErrorBox { get { return errorBox; } set { errorBox = value; } }
 
         [Description("Error Status")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
@@ -125,21 +125,21 @@ namespace JalteTix.Data
         /// EasyFunctionRule is capped at 50 characters, shorter than Dependency and RuleId at 254.
         /// </summary>
         [Description("Easy Function Rule")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string EasyFunctionRule { get { return easyFunctionRule; } set { easyFunctionRule = value; } }
 
         [Description("Dependency")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string Dependency { get { return dependency; } set { dependency = value; } }
 
         [Description("Rule Id")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
@@ -151,7 +151,7 @@ namespace JalteTix.Data
         /// them.
         /// </summary>
         [Description("Display on side of Form")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]

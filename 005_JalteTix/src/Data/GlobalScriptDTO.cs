@@ -71,7 +71,7 @@ namespace JalteTix.Data
         }
 
         [Description("Script")]
-        [FieldType(FieldTypes.LongText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist()]
         [DefaultValue("")]
         public string Script { get { return script; } set { script = value; } }
@@ -79,7 +79,7 @@ namespace JalteTix.Data
 
 
         [Description("Code Type")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("0")]
@@ -87,7 +87,7 @@ namespace JalteTix.Data
 
 
         [Description("Usings")]
-        [FieldType(FieldTypes.LongText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist()]
         [DefaultValue("")]
         public string Usings { get { return usings; } set { usings = value; } }
@@ -95,7 +95,7 @@ namespace JalteTix.Data
 
 
         [Description("Debug")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]

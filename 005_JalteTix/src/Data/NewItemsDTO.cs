@@ -50,35 +50,35 @@ namespace JalteTix.Data
         }
 
         [Description("Active")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
         public string Active { get { return active; } set { active = value; } }
 
         [Description("Name of the Rule")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("Name")]
         public string RuleName { get { return ruleName; } set { ruleName = value; } }
 
         [Description("FormType")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string FormType { get { return formType; } set { formType = value; } }
 
         [Description("ItemUID")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string ItemUID { get { return itemUID; } set { itemUID = value; } }
 
         [Description("Description")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("Description")]
@@ -88,14 +88,14 @@ namespace JalteTix.Data
         /// Unlike Description, this column is capped at 50 characters.
         /// </summary>
         [Description("DescriptionLengt")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("Description Length")]
         public string DescLength { get { return descLength; } set { descLength = value; } }
 
         [Description("Source")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(100)]
         [ToPersist()]
         [DefaultValue("")]
@@ -105,7 +105,7 @@ namespace JalteTix.Data
         /// Alias is capped at 20 characters, shorter than most other Alpha columns here.
         /// </summary>
         [Description("Alias")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(20)]
         [ToPersist()]
         [DefaultValue("")]
@@ -116,42 +116,42 @@ namespace JalteTix.Data
         /// before use as a number.
         /// </summary>
         [Description("Left")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string Left { get { return left; } set { left = value; } }
 
         [Description("Top")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string Top { get { return top; } set { top = value; } }
 
         [Description("width")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string Width { get { return width; } set { width = value; } }
 
         [Description("height")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string Height { get { return height; } set { height = value; } }
 
         [Description("from_pane")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
         public string From_pane { get { return from_pane; } set { from_pane = value; } }
 
         [Description("to_pane")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
@@ -161,7 +161,7 @@ namespace JalteTix.Data
         /// One character only, so any value stored here must be a single letter or digit.
         /// </summary>
         [Description("AffFormMode")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("")]
@@ -171,14 +171,14 @@ namespace JalteTix.Data
         /// Invisible and Disabled default to "N" in the table and, like Active, hold one character.
         /// </summary>
         [Description("Invisible")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
         public string Invisible { get { return invisible; } set { invisible = value; } }
 
         [Description("disabled")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist()]
         [DefaultValue("N")]
@@ -188,14 +188,14 @@ namespace JalteTix.Data
         /// Size(2) allows item type codes of at most two characters.
         /// </summary>
         [Description("Item Type")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(2)]
         [ToPersist()]
         [DefaultValue("0")]
         public string ItemType { get { return itemType; } set { itemType = value; } }
 
         [Description("Linked Object Type")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
@@ -211,13 +211,13 @@ namespace JalteTix.Data
         /// LongText, so the query text has no Size cap.
         /// </summary>
         [Description("Query for CFL")]
-        [FieldType(FieldTypes.LongText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist()]
         [DefaultValue("")]
         public string Query { get { return query; } set { query = value; } }
 
         [Description("TabOrder")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         [DefaultValue("")]
@@ -225,7 +225,7 @@ namespace JalteTix.Data
 
 
         [Description("Reference Item")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [ToPersist()]
         public string RefItem { get { return refItem; } set { refItem = value; } }

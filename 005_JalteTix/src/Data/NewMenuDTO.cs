@@ -40,7 +40,7 @@ namespace JalteTix.Data
         /// until it is assigned or loaded.
         /// </summary>
         [Description("Active")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [ToPersist()]
@@ -48,7 +48,7 @@ namespace JalteTix.Data
 
 
         [Description("Description")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("Description")]
@@ -56,7 +56,7 @@ namespace JalteTix.Data
 
 
         [Description("Name of the menu")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         public string MenuName { get { return menuName; } set { menuName = value; } }
@@ -64,7 +64,7 @@ namespace JalteTix.Data
 
 
         [Description("MenuUID")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
@@ -72,7 +72,7 @@ namespace JalteTix.Data
 
 
         [Description("Parent")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
@@ -80,7 +80,7 @@ namespace JalteTix.Data
 
 
         [Description("PicturePath")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
@@ -91,14 +91,14 @@ namespace JalteTix.Data
         /// Size(3) caps the stored value at three characters; FunctionType below has the same cap.
         /// </summary>
         [Description("MenuType")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(3)]
         [ToPersist()]
         [DefaultValue("")]
         public string MenuType { get { return menuType; } set { menuType = value; } }
 
         [Description("Type of the Function")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(3)]
         [ToPersist()]
         [DefaultValue("")]
@@ -108,7 +108,7 @@ namespace JalteTix.Data
         /// LongText has no Size, so the function body is not length-limited like the Alpha columns.
         /// </summary>
         [Description("Function")]
-        [FieldType(FieldTypes.LongText)]
+        [FieldType(FieldTypes.db_Memo)]
         [ToPersist()]
         [DefaultValue("")]
         public string Function { get { return function; } set { function = value; } }
@@ -118,21 +118,21 @@ namespace JalteTix.Data
         /// buttons.
         /// </summary>
         [Description("Position")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(20)]
         [ToPersist()]
         [DefaultValue("")]
         public string Position { get { return position; } set { position = value; } }
 
         [Description("Dependency")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]
         public string Dependency { get { return dependency; } set { dependency = value; } }
 
         [Description("Rule Id")]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [ToPersist()]
         [DefaultValue("")]

@@ -49,7 +49,7 @@ namespace JalteTix.Data
         /// is inactive.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)][DefaultValue("N")]
         [Description("Active")]
         public string Active
@@ -59,7 +59,7 @@ namespace JalteTix.Data
         }
         [Description("Name of the Rule")]
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [DefaultValue("Name")]
         public string RuleName
@@ -68,7 +68,7 @@ namespace JalteTix.Data
             set { this.ruleName = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)][DefaultValue("N")]
         [Description("UDF")]
         public string UDF
@@ -77,7 +77,7 @@ namespace JalteTix.Data
             set { this.udf = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [DefaultValue("")]
         [Description("FormType")]
@@ -87,7 +87,7 @@ namespace JalteTix.Data
             set { this.formType = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(254)]
         [DefaultValue("")]
         [Description("ItemUID")]
@@ -101,7 +101,7 @@ namespace JalteTix.Data
         /// text, not as numbers.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [DefaultValue("")]
         [Description("Left")]
@@ -111,7 +111,7 @@ namespace JalteTix.Data
             set { this.left = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [DefaultValue("")]
         [Description("Top")]
@@ -121,7 +121,7 @@ namespace JalteTix.Data
             set { this.top = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [DefaultValue("")]
         [Description("width")]
@@ -131,7 +131,7 @@ namespace JalteTix.Data
             set { this.width = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         [DefaultValue("")]
         [Description("height")]
@@ -144,7 +144,7 @@ namespace JalteTix.Data
         /// Five-character text column, like To_pane and TabOrder.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(5)]
         [DefaultValue("")]
         [Description("from_pane")]
@@ -154,7 +154,7 @@ namespace JalteTix.Data
             set { this.from_pane = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(5)]
         [DefaultValue("")]
         [Description("to_pane")]
@@ -164,7 +164,7 @@ namespace JalteTix.Data
             set { this.to_pane = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [Description("Invisible")]
@@ -174,7 +174,7 @@ namespace JalteTix.Data
             set { this.invisible = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [Description("disabled")]
@@ -188,7 +188,7 @@ namespace JalteTix.Data
         /// default "N".
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [Description("Code / XML")]
@@ -198,7 +198,7 @@ namespace JalteTix.Data
             set { this.codeXML = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(5)]
         [DefaultValue("")]
         [Description("TabOrder")]
@@ -211,7 +211,7 @@ namespace JalteTix.Data
         /// Unlike its neighbours it declares no DefaultValue. Its size is 40.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(40)]
         [Description("Reference Item")]
         public string RefItem
@@ -220,7 +220,7 @@ namespace JalteTix.Data
             set { this.refItem = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [Description("Ignore Invisible")]
@@ -230,7 +230,7 @@ namespace JalteTix.Data
             set { this.ignInv = value; }
         }
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [DefaultValue("N")]
         [Description("Ignore Disable")]
@@ -243,7 +243,7 @@ namespace JalteTix.Data
         /// The only numeric column. As an int it reads 0 when never set, never null.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Numeric)]
+        [FieldType(FieldTypes.db_Numeric)]
         [Size(5)]
         [Description("FontSize")]
         public int FontSize
@@ -255,7 +255,7 @@ namespace JalteTix.Data
         /// Like RefItem, it declares no DefaultValue.
         /// </summary>
         [ToPersist()]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(5)]
         [Description("FontStyle")]
         public string FontStyle

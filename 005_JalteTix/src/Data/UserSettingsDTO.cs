@@ -5,7 +5,6 @@ using SAPbobsCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.UserDefinedFields;
 
 namespace JalteTix.Data {
 	[Tablename("LANVAVEL_USRSET")]

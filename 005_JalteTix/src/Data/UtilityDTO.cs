@@ -1,7 +1,6 @@
 using SAPbobsCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.DI.UserDefinedFields;
 using System;
 
 namespace JalteTix.Data 

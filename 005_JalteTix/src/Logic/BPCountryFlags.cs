@@ -193,7 +193,7 @@ namespace JalteTix.Logic
         private static string GetImagePath(string countryCode)
         {
             // Example: country "CH" resolves to IMGPATH\Flags\24\ch.png.
-            var searchDir = Path.Combine(Data.Constants.IMGPATH, @"Flags\24");
+            var searchDir = Path.Combine(Constants.IMGPATH, @"Flags\24");
             var flagPath = Path.Combine(searchDir, string.Format("{0}.png", countryCode.ToLower()));
 
             if (!File.Exists(flagPath))

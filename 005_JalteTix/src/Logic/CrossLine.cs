@@ -1,7 +1,6 @@
 using System;
 using JalteTix.Logic.Code;
 using JalteTix.View;
-using SwissAddonFramework.Database;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.Messaging;
 

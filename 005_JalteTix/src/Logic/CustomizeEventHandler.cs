@@ -8,8 +8,6 @@ using JalteTix.Logic.Optimizer;
 using JalteTix.Logic.ItemPlacement;
 using JalteTix.Logic.NewItem;
 using JalteTix.Logic.NewMenu;
-using JalteTix.Logic.CompRancement;
-using JalteTix.Logic.DataCreationHandler;
 using JalteTix.Logic.GridHandler;
 
 using SwissAddonFramework;

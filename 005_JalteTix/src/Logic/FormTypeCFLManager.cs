@@ -5,8 +5,6 @@ using System.Text;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.Utils;
-using SwissAddonFramework.OrmMapping;
-using SwissAddonFramework.OrmUtils;
 
 namespace JalteTix.Logic
 {

@@ -2,7 +2,6 @@ using JalteTix.Data;
 using JalteTix.View;
 using SAPbouiCOM;
 using SwissAddonFramework;
-using SwissAddonFramework.DB;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.UI.Components;
 using System;

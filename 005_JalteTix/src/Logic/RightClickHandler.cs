@@ -11,7 +11,6 @@ using SwissAddonFramework.UI.EventHandling.MenuEvents;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using SwissAddonFramework.UI.Components.Menu;
 
 namespace JalteTix.Logic
 {

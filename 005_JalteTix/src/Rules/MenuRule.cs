@@ -1,7 +1,7 @@
 using JalteTix.Logic.FunctionButton;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.UI.Components.MenuItem;
+using static SwissAddonFramework.UI.Components.MenuItem;
 
 namespace JalteTix.Rules
 {

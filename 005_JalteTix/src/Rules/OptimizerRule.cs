@@ -1,7 +1,7 @@
 using JalteTix.Logic.FieldOptimizer;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using static SwissAddonFramework.UI.Components.ModeComponent;
 
 namespace JalteTix.Rules
 {

@@ -1,7 +1,5 @@
-using JalteTix.Base;
 using JalteTix.Logic;
 using JalteTix.Logic.FieldOptimizer;
-using SwissAddonFramework.Net;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

@@ -110,8 +110,8 @@ namespace JalteTix.View
             catch (Exception e)
             {
                 // Errors are logged together with the query and not rethrown, so callers carry on.
-                Utils.ModuleUtils.Log(e);
-                Utils.DebugUtils.WriteLine(query);
+                ModuleUtils.Log(e);
+                DebugUtils.WriteLine(query);
             }
             finally
             {
@@ -213,7 +213,7 @@ namespace JalteTix.View
             }
             catch (Exception e)
             {
-                Utils.ModuleUtils.Log(e);
+                ModuleUtils.Log(e);
             }
             finally
             {

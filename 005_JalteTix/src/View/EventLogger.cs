@@ -6,11 +6,8 @@ using SwissAddonFramework.UI.EventHandling;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Base.UILib;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.UI.EventHandling.FormEvents;
-using SwissAddonFramework.UI.EventHandling.Global;
 
 namespace JalteTix.View
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.SAP.Managers;
 
 namespace JalteTix.View
 {

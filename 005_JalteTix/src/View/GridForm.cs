@@ -2,7 +2,6 @@ using System;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
-using SwissAddonFramework.UI.EventHandling.FormEvents.General;
 using SwissAddonFramework.Utils;
 using Item = SwissAddonFramework.UI.Components.Item;
 using Items = SwissAddonFramework.UI.Components.Items;

@@ -6,9 +6,7 @@ using RenvaTia;
 using JalteTix.Logic.MasterDataManagement;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Classes;
 using System.Collections.Generic;
-using RenvaTia.Helper;
 
 namespace JalteTix.View
 {

@@ -1,18 +1,12 @@
 using System.Collections.Generic;
 
 #region Custom
-using EvviLix.Common;
-using EvviLix.Common.Util;
-using EvviLix.Common.View.FSBO;
-using EvviLix.Common.View.UDTHandler;
 using SAPbouiCOM;
 
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.Loging;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.Util;
 #endregion
 
 namespace JalteTix.View {

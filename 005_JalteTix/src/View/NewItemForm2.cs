@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Module;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.Macros;
-using SwissAddonFramework.Resource;
 using SwissAddonFramework.UI.Dialogs;
 
 using QWhale.Editor;

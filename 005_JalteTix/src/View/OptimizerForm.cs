@@ -14,7 +14,6 @@ namespace JalteTix.View
     using SwissAddonFramework.Messaging;
     using SwissAddonFramework.UI.Components;
     using SwissAddonFramework.UI.Dialogs;
-    using SwissAddonFramework.UI.EventHandling.Global;
     using SwissAddonFramework.UI.EventHandling.ItemEvents;
     using SwissAddonFramework.UI.EventHandling.MenuEvents;
     using SwissAddonFramework.Utils;

@@ -10,14 +10,12 @@ namespace JalteTix.View
     using System.Threading;
     using System.Xml;
 
-    using EvviLix.SupportFunctions;
 
     using JalteTix.Logic;
     using JalteTix.Logic.EasyFunction;
     using JalteTix.Logic.RowFunction;
 
     using SwissAddonFramework.Language;
-    using SwissAddonFramework.Loader.Action;
     using SwissAddonFramework.Messaging;
     using SwissAddonFramework.UI.Components;
     using SwissAddonFramework.UI.ContextHelp;

@@ -9,7 +9,6 @@ using JalteTix.Logic.FunctionButton;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.UI.EventHandling.Global;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Utils;
 using Form = SwissAddonFramework.UI.Components.Form;

@@ -1,7 +1,6 @@
 using System;
 using BrilaNix.Data;
 using BrilaNix.View;
-using TALLANIX_LayoutHelper;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;

@@ -5,7 +5,6 @@ using System.Threading;
 using BrilaNix.Data;
 using BrilaNix.View;
 using SAPbouiCOM;
-using TALLANIX_LayoutHelper;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;

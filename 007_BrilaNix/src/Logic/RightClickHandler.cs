@@ -4,7 +4,6 @@ using BrilaNix.View;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.EventHandling.Global;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
 
 namespace BrilaNix.Logic {

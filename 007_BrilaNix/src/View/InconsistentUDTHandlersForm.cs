@@ -1,4 +1,4 @@
-using BrilaNix.Logic.InconsistentUDTHandlers;
+using static BrilaNix.Logic.InconsistentUDTHandlers;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.Utils;
 using System.Collections.Generic;

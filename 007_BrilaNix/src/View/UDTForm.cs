@@ -10,21 +10,17 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 
 using SwissAddonFramework;
-using SwissAddonFramework.Logging;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.Exceptions;
 using SwissAddonFramework.Utils;
-using SwissAddonFramework.UI.Multithreading;
 using SwissAddonFramework.Data.Exceptions;
 
 using BrilaNix.Data;
 using BrilaNix.Logic;
 using RenvaTia.EventHandling;
-using RenvaTia.Exceptions;
-using SwissAddonFramework.UI.EventHandling.UserEvents;
 using SwissAddonFramework.Language;
 using LayoutHelper;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.UserTables.Attributes;
-using SwissAddonFramework.DI.UserTables.SBO;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using System.Data.SqlClient;
@@ -116,7 +114,7 @@ namespace GarsaTia.Data
 
         [ToPersist]
         [Description("Version")]
-        [FieldType(FieldTypes.Alphanumeric)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         public string Version
         {
@@ -130,7 +128,7 @@ namespace GarsaTia.Data
         [DefaultValueAttribute("Y")]
         [Size(1)]
         [Description("Enable Suggestion List")]
-        [FieldType(FieldTypes.Alphanumeric)]
+        [FieldType(FieldTypes.db_Alpha)]
         public String EnableSuggestList
         {
             get
@@ -154,7 +152,7 @@ namespace GarsaTia.Data
         [ToPersist]
         [Size(11)]
         [Description("Index Suggestion List")]
-        [FieldType(FieldTypes.Number)]
+        [FieldType(FieldTypes.db_Numeric)]
         public int IndexSuggestList
         {
             get { return this.indexSuggestionList; }

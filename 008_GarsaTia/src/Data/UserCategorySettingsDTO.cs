@@ -21,7 +21,7 @@ namespace GarsaTia.Data
 
         [ToPersist]
         [Size(4)]
-        [FieldType(FieldTypes.integer)]
+        [FieldType(FieldTypes.db_Numeric)]
         [Description("User ID")]
         public int UserId
         {
@@ -39,7 +39,7 @@ namespace GarsaTia.Data
         [Description("Key")]
         [Size(64)]
         [ToPersist]
-        [FieldType(FieldTypes.alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         public string Category
         {
@@ -59,7 +59,7 @@ namespace GarsaTia.Data
         /// than "Y" reads as deactivated.
         /// </summary>
         [DefaultValue("Y")]
-        [FieldType(FieldTypes.alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(1)]
         [ToPersist]
         [Description("Activated")]

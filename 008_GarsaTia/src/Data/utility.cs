@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 using System.Reflection;
 using GarsaTia.Logic.SearchObjects.Documents;
 using GarsaTia.Logic.SearchObjects;
-using GarsaTia.Logic.ObjectSearchEngine;
+using static GarsaTia.Logic.ObjectSearchEngine;
 
 namespace GarsaTia.Data
 {

@@ -52,7 +52,7 @@ namespace GarsaTia.Logic
             soLst = new List<SearchObjectMetaInformation>()
                  {new SearchObjectMetaInformation(new SearchObjects.BP(), "BP", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
                   new SearchObjectMetaInformation(new SearchObjects.BPContact(), "BPC", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
-                  new SearchObjectMetaInformation(new Employee(), "HEM", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
+                  new SearchObjectMetaInformation(new SearchObjects.Employee(), "HEM", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
                   new SearchObjectMetaInformation(new Item(), "ITM", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
                   new SearchObjectMetaInformation(new Activity(), "BPA", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),
                   new SearchObjectMetaInformation(new Opportunity(), "OP", new SearchObjectMetaInformation.GetCategoryNameHandler(InternalCategoryList)),

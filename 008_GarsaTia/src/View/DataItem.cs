@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GarsaTia.Logic;
-using GarsaTia.Logic.ObjectSearchEngine;
+using static GarsaTia.Logic.ObjectSearchEngine;
 using GarsaTia.Logic.SearchObjects;
 using System.ComponentModel;
 using System.Collections.ObjectModel;

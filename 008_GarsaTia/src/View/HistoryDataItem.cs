@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GarsaTia.Logic;
-using GarsaTia.Logic.ObjectSearchEngine;
+using static GarsaTia.Logic.ObjectSearchEngine;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 

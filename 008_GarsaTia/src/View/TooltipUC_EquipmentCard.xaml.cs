@@ -9,8 +9,6 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using SAPbobsCOM;
 using SwissAddonFramework.UI.Components;
-using GarsaTia.Logic.SearchObjects.Master;
-using SwissAddonFramework.UI.Helpers;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 
@@ -127,7 +125,7 @@ namespace GarsaTia.View
             {
                 // Errors are logged, not rethrown, so a failing query leaves the tooltip partly
                 // filled.
-                Debug.WriteMessage("TooltipUC_EquipmentCard_Loaded exception occurred: " + ex.Message, Debug.DebugLevel.Error);
+                Debug.WriteMessage("TooltipUC_EquipmentCard_Loaded exception occurred: " + ex.Message, Debug.DebugLevel.ERROR);
             }
         }
 
@@ -151,7 +149,7 @@ namespace GarsaTia.View
             x.SetProperty(7, Property7.Text, Text7.Text);
             x.SetProperty(8, Property8.Text, Text8.Text);
 
-            x = RemoteAPI.RegisterToolTip(x);
+            x = (RemoteAPI.ToolTip)RemoteAPI.RegisterToolTip(x);
 
             Property1.Text = x.GetLabel(1);
             Property2.Text = x.GetLabel(2);

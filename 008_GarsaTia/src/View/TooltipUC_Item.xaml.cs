@@ -107,7 +107,7 @@ namespace GarsaTia.View
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("TooltipUC_Item_Loaded exception occurred: " + ex.Message, Debug.DebugLevel.Errors);
+                Debug.WriteMessage("TooltipUC_Item_Loaded exception occurred: " + ex.Message, Debug.DebugLevel.ERROR);
             }
         }
 

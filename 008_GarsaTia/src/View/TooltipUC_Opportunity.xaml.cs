@@ -43,7 +43,7 @@ namespace GarsaTia.View
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("Tooltip exception occurred: " + ex.Message, Debug.DebugLevel.Errors);
+                Debug.WriteMessage("Tooltip exception occurred: " + ex.Message, Debug.DebugLevel.ERROR);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using GarteTo.Framework;
 using System.ComponentModel;
 
 using GarteTo.Instrumentation.Model;

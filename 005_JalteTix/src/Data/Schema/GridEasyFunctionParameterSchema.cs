@@ -1,6 +1,5 @@
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.Linker;
 
 namespace JalteTix.Data.Schema
 {

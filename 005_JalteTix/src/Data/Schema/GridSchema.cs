@@ -1,7 +1,6 @@
 using System;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.DI.Linker;
 
 namespace JalteTix.Data.Schema
 {

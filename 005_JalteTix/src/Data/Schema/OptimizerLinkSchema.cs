@@ -1,4 +1,3 @@
-using JalteTix.Common.Schema;
 
 namespace JalteTix.Data.Schema
 {

@@ -1,7 +1,7 @@
 namespace JalteTix.Data.Schema {
     abstract class SchemaBase {
         #region Fields
-        protected string TableName { get; set; }
+        public string TableName { get; protected set; }
         protected string TableDescription { get; set; }
         protected SAPbobsCOM.BoUTBTableType TableType { get; set; }
         protected UDF[] Fields { get; set; }

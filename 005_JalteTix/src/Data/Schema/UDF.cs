@@ -47,6 +47,13 @@ namespace JalteTix.Data.Schema {
 			Mandatory = mandatory;
 		}
 		
+		/// <summary>
+		/// The form the schema classes use: no subtype, not mandatory; size and default optional.
+		/// </summary>
+		public UDF (string tableName, string alias, string description, BoFieldTypes type, int size = 0, string defaultValue = null)
+			: this(tableName, alias, description, type, size, defaultValue, false) {
+		}
+
 		public void Add() {
 			UserFieldsMD oUDF = null;
 			Company company = B1Connector.GetB1Connector().Company;

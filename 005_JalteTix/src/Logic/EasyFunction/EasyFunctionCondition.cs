@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using JalteTix.Logic.Code;
 using JalteTix.Logic.EasyFunction.Commands;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.Constant;
 using SAPbouiCOM;
 using Form = SwissAddonFramework.UI.Components.Form;
 using JalteTix.View;

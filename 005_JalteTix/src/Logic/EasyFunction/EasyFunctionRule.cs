@@ -2,7 +2,6 @@ using JalteTix.Logic.Code;
 using JalteTix.Logic.FieldOptimizer;
 using SAPbobsCOM;
 using SwissAddonFramework;
-using SwissAddonFramework.DB;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;
 using System;

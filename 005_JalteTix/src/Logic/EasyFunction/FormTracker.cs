@@ -61,7 +61,7 @@ namespace JalteTix.Logic.EasyFunction {
                                 previousActiveForm = currentActiveForm;
                                 currentActiveForm = Form.GetFormFromUID(formUID);
                             } catch (Exception ex) {
-                                JalteTix.Logic.ModuleUtils.Log(ex);
+                                JalteTix.ModuleUtils.Log(ex);
                                 if (System.Diagnostics.Debugger.IsAttached) {
                                     System.Diagnostics.Debugger.Break();
                                 }

@@ -5,8 +5,6 @@ using JalteTix.View;
 using SwissAddonFramework.UI.FunctionButton;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.Logic;
-using JalteTix.Logic.Menu;
 using SwissAddonFramework.UI.Dialogs;
 
 namespace JalteTix.Logic.FunctionButton

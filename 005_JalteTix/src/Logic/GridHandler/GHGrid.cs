@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.OrmMapping;
-using SwissAddonFramework.OrmUtils;
 using System.Diagnostics;
 using JalteTix.Logic.EasyFunction;
 

@@ -115,7 +115,7 @@ namespace JalteTix.Logic.GridHandler
             }
             catch(Exception exc)
             {
-                JalteTix.Logic.ModuleUtils.Log(exc);
+                JalteTix.ModuleUtils.Log(exc);
             }
         }
 
@@ -145,7 +145,7 @@ namespace JalteTix.Logic.GridHandler
             }
             catch (Exception exc)
             {
-                JalteTix.Logic.ModuleUtils.Log(exc);
+                JalteTix.ModuleUtils.Log(exc);
                 SwissAddonFramework.Messaging.StatusBar.WriteError(ModuleUtils.Translate("Failed to create grid"));
             }
         }
@@ -225,7 +225,7 @@ namespace JalteTix.Logic.GridHandler
                     }
                     catch (Exception exc)
                     {
-                        JalteTix.Logic.ModuleUtils.Log(exc);
+                        JalteTix.ModuleUtils.Log(exc);
                         SwissAddonFramework.Messaging.StatusBar.WriteError(ModuleUtils.Translate("Failed to resolve parameters"));
                     }
                     
@@ -344,7 +344,7 @@ namespace JalteTix.Logic.GridHandler
             }
             catch (Exception exc)
             {
-                JalteTix.Logic.ModuleUtils.Log(exc);
+                JalteTix.ModuleUtils.Log(exc);
                 SwissAddonFramework.Messaging.StatusBar.WriteError(ModuleUtils.Translate("Failed to refresh grid"));
             }
             finally
@@ -388,7 +388,7 @@ namespace JalteTix.Logic.GridHandler
             }
             catch(Exception exc)
             {
-                JalteTix.Logic.ModuleUtils.Log(exc);
+                JalteTix.ModuleUtils.Log(exc);
                 SwissAddonFramework.Messaging.StatusBar.WriteError(ModuleUtils.Translate("Failed to resolve parameters"));
             }
         }

@@ -137,7 +137,7 @@ namespace JalteTix.Logic.GridHandler
                     }
                     catch (Exception exc)
                     {
-                        JalteTix.Logic.ModuleUtils.Log(exc);
+                        JalteTix.ModuleUtils.Log(exc);
                     }
                 }
                 else
@@ -185,7 +185,7 @@ namespace JalteTix.Logic.GridHandler
                 }
                 catch (Exception exc)
                 {
-                    JalteTix.Logic.ModuleUtils.Log(exc);
+                    JalteTix.ModuleUtils.Log(exc);
                 }
 
                 ChooseFromList chooseFromList = new ChooseFromList(new ChooseFromList.DefaultSQLQuery(dataSQL), key, true, true, txt);

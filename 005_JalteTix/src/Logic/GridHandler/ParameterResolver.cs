@@ -65,7 +65,7 @@ namespace JalteTix.Logic.GridHandler
                         {
                             // A failure on one parameter is logged, and the remaining parameters
                             // are still resolved.
-                            JalteTix.Logic.ModuleUtils.Log(e);
+                            JalteTix.ModuleUtils.Log(e);
                         }
                     }
                 }

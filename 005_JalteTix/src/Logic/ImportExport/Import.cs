@@ -437,7 +437,7 @@ namespace JalteTix.Logic.ImportExport
                 var dict3 = JalteTix.Data.FunctionButtonDTO.GetFunctionButtons();
                 View.FunctionButtonForm.RefreshUserRules(dict3);
 
-                var dict4 = JalteTix.Data.NewItemDTO.GetAllDTOs();
+                var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
                 View.NewItemForm2.RefreshUserRules(dict4);
 
                 var dict5 = JalteTix.Data.NewMenuDTO.GetDTOs();
@@ -697,7 +697,7 @@ namespace JalteTix.Logic.ImportExport
             var dictUtilities = JalteTix.Data.UtilityDTO.GetUtilitiesNames();
             var dictPlacement = JalteTix.Data.PlacementDTO.GetPlacementNames();
             var dictFunctionButton = JalteTix.Data.FunctionButtonDTO.GetFunctionButtonsNames();
-            var dictNewItems = JalteTix.Data.NewItemDTO.GetAllDTONames();
+            var dictNewItems = JalteTix.Logic.NewItemDTO.GetAllDTONames();
             var dictNewMenu = JalteTix.Data.NewMenuDTO.GetNewMenuNames();
 
             var cnt = 0;
@@ -839,7 +839,7 @@ namespace JalteTix.Logic.ImportExport
             var dict3 = JalteTix.Data.FunctionButtonDTO.GetFunctionButtons();
             View.FunctionButtonForm.RefreshUserRules(dict3);
 
-            var dict4 = JalteTix.Data.NewItemDTO.GetAllDTOs();
+            var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
             View.NewItemForm2.RefreshUserRules(dict4);
 
             var dict5 = JalteTix.Data.NewMenuDTO.GetDTOs();

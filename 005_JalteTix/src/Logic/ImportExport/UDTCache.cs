@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Linq;
 
 using SwissAddonFramework;
-using SwissAddonFramework.UI.Controls;
 
 namespace JalteTix.Logic.ImportExport
 {

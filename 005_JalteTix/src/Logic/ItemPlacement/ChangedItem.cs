@@ -1,6 +1,5 @@
 using SAPbouiCOM;
 using JalteTix.Data;
-using JalteTix.ConfigurationUI;
 
 namespace JalteTix.Logic.ItemPlacement
 {

@@ -567,7 +567,7 @@ namespace JalteTix.Logic.ItemPlacement
                 }
                 catch (Exception ex)
                 {
-                    JalteTix.Logic.ModuleUtils.Log(ex);
+                    JalteTix.ModuleUtils.Log(ex);
                 }
 
                 try

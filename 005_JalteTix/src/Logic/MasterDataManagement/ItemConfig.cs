@@ -1,5 +1,4 @@
 using System.Xml;
-using RenvaTia.Setup;
 
 namespace JalteTix.Logic.MasterDataManagement {
     /// <summary>

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using JalteTix.Data;
 using JalteTix.View;
 using SwissAddonFramework;
-using SwissAddonFramework.Arguments;
 using SwissAddonFramework.Exceptions;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;

@@ -3,7 +3,6 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
 using JalteTix.Data;
 using System.Data.Common;
-using SwissAddonFramework.Data.Core;
 namespace JalteTix.Logic.Wizards
 {
     /// <summary>

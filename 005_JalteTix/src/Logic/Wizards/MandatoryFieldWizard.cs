@@ -7,7 +7,6 @@ using SwissAddonFramework.Messaging;
 using JalteTix.View;
 using JalteTix.Logic.FieldOptimizer;
 using JalteTix.Data;
-using SwissAddonFramework.Data.Core;
 using System.Data.Common;
 
 namespace JalteTix.Logic.Wizards

@@ -5,7 +5,6 @@ using System.Linq;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.UI.EventHandling.FormEvents;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;

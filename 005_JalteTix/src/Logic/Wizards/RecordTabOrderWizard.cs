@@ -4,7 +4,6 @@ using System.Linq;
 
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.EventHandling.FormEvents;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
 

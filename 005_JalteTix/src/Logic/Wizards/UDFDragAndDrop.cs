@@ -314,7 +314,7 @@ namespace JalteTix.Logic.Wizards
                View.NewItemForm2.GetForm().RefereshGrid();
             }
 
-            View.NewItemForm2.RefreshUserRules(JalteTix.NewItemDTO.GetAllDTOs()); //refresh memory
+            View.NewItemForm2.RefreshUserRules(JalteTix.Logic.NewItemDTO.GetAllDTOs()); //refresh memory
             StatusBar.WriteSucess(SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Element moved!") + " itemUID: " + item.UniqueID + " formType: " + this.form.Type);
             
         }

@@ -3,7 +3,7 @@ using SAPbouiCOM;
 using SAPbouiCOM.Framework;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.UI.Components.MenuItem;
+using static SwissAddonFramework.UI.Components.MenuItem;
 using System.Collections.Generic;
 
 namespace JalteTix.Rules.Menu

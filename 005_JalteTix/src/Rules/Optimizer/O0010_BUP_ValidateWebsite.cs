@@ -4,7 +4,7 @@ using SAPbouiCOM.Framework;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using static SwissAddonFramework.UI.Components.ModeComponent;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,7 @@ using SAPbouiCOM;
 using SAPbouiCOM.Framework;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using static SwissAddonFramework.UI.Components.ModeComponent;
 using System;
 using System.Collections.Generic;
 

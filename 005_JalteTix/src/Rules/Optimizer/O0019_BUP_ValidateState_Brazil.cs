@@ -2,8 +2,6 @@ using JalteTix.Logic;
 using JalteTix.Logic.FieldOptimizer;
 using SAPbouiCOM;
 using SwissAddonFramework.UI.Components;
-using JalteTix.UserInterface.Dialogs;
-using SwissAddonFramework.Object;
 using SwissAddonFramework;
 using System.Collections.Generic;
 

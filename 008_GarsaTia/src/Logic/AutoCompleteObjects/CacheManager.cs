@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using SwissAddonFramework.DI.UDOs;
 using System.Data.SqlClient;
 using SwissAddonFramework;
 using SwissAddonFramework.DI.UserTables;
 using SwissAddonFramework.DI;
 using System.Windows.Forms;
-using GarsaTia.Logic.SearchObjects.Master;
-using GarsaTia.Logic.SearchObjects.Transaction;
 using GarsaTia.Data;
 
 namespace GarsaTia.Logic.AutoCompleteObjects

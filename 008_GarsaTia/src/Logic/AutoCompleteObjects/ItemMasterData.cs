@@ -68,7 +68,7 @@ namespace GarsaTia.Logic.AutoCompleteObjects
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex, Debug.DebugLevel.Errors);
+                Debug.WriteMessage(ex, Debug.DebugLevel.ERROR);
             }
         } //end methood
 

@@ -12,6 +12,7 @@ using SwissAddonFramework.Messaging;
 using System.Data;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace GarsaTia.Logic.SearchObjects
 {

@@ -61,7 +61,7 @@ namespace GarsaTia.Logic.SearchObjects
                 int loginUser = B1Connector.GetB1Connector().UserId;
                 string whereStatement = "";
 
-                if (auObject is BP)
+                if (auObject is AutoCompleteObjects.BP)
                 {
                     whereStatement = "WHERE T0.knd_id = @prm";
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);

@@ -6,8 +6,8 @@ using System.Windows.Controls;
 using System.Data.SqlClient;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Database;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using SwissAddonFramework.Language;
 using GarsaTia.Logic.AutoCompleteObjects;
 using GarsaTia.Logic;
@@ -134,14 +134,14 @@ namespace GarsaTia.Logic.SearchObjects
 								  "                                WHERE OCRD.CardCode=@prm\r\n" +
 								  "                                ORDER BY OCRD.CardName";
 
-				if (auObject is BP)
+				if (auObject is AutoCompleteObjects.BP)
 				{
 					cmd.Parameters.AddWithValue("@prm", auObject.Key);
 				}
-				else if (auObject is BPContact)
+				else if (auObject is AutoCompleteObjects.BPContact)
 				{
 					// A contact resolves to the partner it belongs to.
-					cmd.Parameters.AddWithValue("@prm", ((BPContact) auObject).CardCode);
+					cmd.Parameters.AddWithValue("@prm", ((AutoCompleteObjects.BPContact)auObject).CardCode);
 				}
 				else
 				{

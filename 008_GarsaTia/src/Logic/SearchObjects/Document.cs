@@ -9,9 +9,9 @@ using System.Globalization;
 using SwissAddonFramework;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.Converter;
 
 using GarsaTia.Logic;
 using GarsaTia.Logic.SearchObjects.Documents;

@@ -5,8 +5,8 @@ using System.Text;
 using System.Data.SqlClient;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Database;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using SwissAddonFramework.Language;
 using GarsaTia.Logic.AutoCompleteObjects;
 using System.Windows.Controls;
@@ -111,14 +111,14 @@ namespace GarsaTia.Logic.SearchObjects
 				SqlCommand cmd = new SqlCommand();
 				string wherePart = "";
 
-				if (auObject is BP)  // Filter drafts per BP
+				if (auObject is AutoCompleteObjects.BP)  // Filter drafts per BP
 				{
 					// IncludeClosed drops the status filter. OnlyMyDocuments adds a test on the
 					// owner's user id, which can only match drafts that have an owner.
 					wherePart = "WHERE T0.CardCode = @prm AND T0.CANCELED='N'" + (IncludeClosed ? "" : " AND T0.DocStatus!='C'") + (OnlyMyDocuments ? " AND T2.userId =" + B1Connector.GetB1Connector().UserId.ToString() : "");
 					cmd.Parameters.AddWithValue("@prm", auObject.Key);
 				}
-				else if (auObject is BPContact)  // Filter drafts per BPContact
+				else if (auObject is AutoCompleteObjects.BPContact)  // Filter drafts per BPContact
 				{
 					wherePart = "WHERE T0.CntctCode = @prm AND T0.CANCELED='N'" + (IncludeClosed ? "" : " AND T0.DocStatus!='C'") + (OnlyMyDocuments ? " AND T2.userId =" + B1Connector.GetB1Connector().UserId.ToString() : "");
 					cmd.Parameters.AddWithValue("@prm", auObject.Key);
@@ -132,10 +132,10 @@ namespace GarsaTia.Logic.SearchObjects
 					            (OnlyMyDocuments ? " AND T2.userId =" + B1Connector.GetB1Connector().UserId.ToString() : "");
 					cmd.Parameters.AddWithValue("@prm", auObject.Key);
 				}
-				else if (auObject is Employee)  // Filter drafts per Employee
+				else if (auObject is AutoCompleteObjects.Employee)  // Filter drafts per Employee
 				{
 					var myUserId = B1Connector.GetB1Connector().UserId;
-					Employee emp = (Employee) auObject;
+					AutoCompleteObjects.Employee emp = (AutoCompleteObjects.Employee)auObject;
 					wherePart = "WHERE T2.userId = @prm AND T0.CANCELED='N'" + (IncludeClosed ? "" : " AND T0.DocStatus!='C'") +
 					            (OnlyMyDocuments ? " AND T2.userId =" + myUserId : "");
 					// The employee filter uses the employee's user id, not its Key.

@@ -4,9 +4,9 @@ using System.Windows;
 using System.Data.SqlClient;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Security;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using System.Windows.Controls;
 using GarsaTia.Logic.AutoCompleteObjects;
 

@@ -50,12 +50,12 @@ namespace GarsaTia.Logic.SearchObjects
             {
                 SqlCommand cmd = new SqlCommand();
                 string where = "";
-                if (auObject is BP)
+                if (auObject is AutoCompleteObjects.BP)
                 {
                     where = "WHERE OINS.customer = @prm";
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);
                 }
-                else if (auObject is BPContact)
+                else if (auObject is AutoCompleteObjects.BPContact)
                 {
                     where = "WHERE OINS.contactCod = @prm";
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);
@@ -219,7 +219,7 @@ namespace GarsaTia.Logic.SearchObjects
         #endregion
 
         #region overriden getter
-        public override Logic.RemoteAPI.CATEGORY Category
+        public override RemoteAPI.CATEGORY Category
         {
             get { return RemoteAPI.CATEGORY.EquipmentCard; }
         }

@@ -6,13 +6,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 using GarsaTia.Logic.AutoCompleteObjects;
-using GarsaTia.Logic.MenuObjects;
 using GarsaTia.View.Controls;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 
 namespace GarsaTia.Logic.SearchObjects

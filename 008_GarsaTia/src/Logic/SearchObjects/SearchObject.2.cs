@@ -6,10 +6,11 @@ using System.Data.SqlClient;
 using System.Windows.Controls;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
-using RemoteAPI;
+using static GarsaTia.RemoteAPI;
 using SwissAddonFramework;
 using System.Windows;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace GarsaTia.Logic.SearchObjects
 {

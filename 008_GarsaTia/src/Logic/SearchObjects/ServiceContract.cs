@@ -5,13 +5,13 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using GarsaTia.Logic.AutoCompleteObjects;
-using GarsaTia.Logic.MenuObjects;
 using GarsaTia.View.Controls;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 
 namespace GarsaTia.Logic.SearchObjects
@@ -64,20 +64,20 @@ namespace GarsaTia.Logic.SearchObjects
                 string where = "";
                 // With OnlyMyDocuments, the current user's id is added as a second Owner test. For
                 // Employee or B1User with a different owner, nothing matches.
-                if (auObject is BP)
+                if (auObject is AutoCompleteObjects.BP)
                 {
                     where = "WHERE T0.CstmrCode = @prm" + (OnlyMyDocuments ? " AND T0.Owner=" + B1Connector.GetB1Connector().UserId.ToString() : "");
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);
                 }
-                else if (auObject is BPContact)
+                else if (auObject is AutoCompleteObjects.BPContact)
                 {
                     where = "WHERE T0.CntctCode = @prm" + (OnlyMyDocuments ? " AND T0.Owner=" + B1Connector.GetB1Connector().UserId.ToString() : "");
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);
                 }
-                else if (auObject is Employee)
+                else if (auObject is AutoCompleteObjects.Employee)
                 {
                     // Owner is compared with the employee's UserId, not its Key.
-                    Employee e = (Employee)auObject;
+                    AutoCompleteObjects.Employee e = (AutoCompleteObjects.Employee)auObject;
                     where = "WHERE T0.Owner = @prm" + (OnlyMyDocuments ? " AND T0.Owner = " + B1Connector.GetB1Connector().UserId.ToString() : "");
                     cmd.Parameters.AddWithValue("@prm", e.UserId);
                 }

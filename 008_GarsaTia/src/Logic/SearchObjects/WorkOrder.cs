@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.Windows.Controls;
 using System.Windows;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Language;
 

@@ -9,6 +9,7 @@ using System.Windows.Forms.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.CommandsModel;
 using GarteTo.Framework.Model.Viewing;
+using View = GarteTo.Framework.Model.Viewing.View;
 
 namespace GarteTo.Framework.Model.Design
 {
@@ -134,6 +135,11 @@ namespace GarteTo.Framework.Model.Design
 		}
 
 		public virtual bool CanDelete
+		{
+			get { return true; }
+		}
+
+		public virtual bool CanMove
 		{
 			get { return true; }
 		}
@@ -581,6 +587,16 @@ namespace GarteTo.Framework.Model.Design
 		}
 
 		public override PropertyDescriptorCollection GetProperties(object component, Attribute[] attributes)
+		{
+			return GetPropertiesCore(component, attributes, null);
+		}
+
+		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object component, Attribute[] attributes)
+		{
+			return GetPropertiesCore(component, attributes, context);
+		}
+
+		public virtual PropertyDescriptorCollection GetPropertiesCore(object component, Attribute[] attributes, ITypeDescriptorContext context)
 		{
 			return TypeDescriptor.GetProperties(component, attributes);
 		}

@@ -199,4 +199,6 @@ namespace GarteTo.Framework.Model
 	}
 
 	public delegate void PropertyEventHandler(object sender, PropertyEventArgs args);
+
+	public delegate void MouseEventHandler(object sender, MouseArguments args);
 }

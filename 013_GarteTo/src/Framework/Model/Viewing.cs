@@ -35,12 +35,6 @@ namespace GarteTo.Framework.Model.Viewing
 		}
 	}
 
-	public enum ViewType
-	{
-		Normal,
-		Empty
-	}
-
 	/// <summary>
 	/// What a view frame shows: a coordinate system (origin and zoom, in internal units) and its painting.
 	/// </summary>
@@ -59,11 +53,6 @@ namespace GarteTo.Framework.Model.Viewing
 		public ViewManager Manager
 		{
 			get { return manager; }
-		}
-
-		public virtual ViewType ViewType
-		{
-			get { return ViewType.Normal; }
 		}
 
 		public Zoom Zoom
@@ -157,10 +146,6 @@ namespace GarteTo.Framework.Model.Viewing
 		{
 		}
 
-		public override ViewType ViewType
-		{
-			get { return ViewType.Empty; }
-		}
 	}
 
 	/// <summary>
@@ -219,9 +204,17 @@ namespace GarteTo.Framework.Model.Viewing
 				matrix.Translate((float)Origin.X, (float)Origin.Y);
 				matrix.Scale((float)Zoom.Scale, (float)Zoom.Scale);
 				args.Stream.Transform(matrix);
-				element.Paint(new PaintArguments(args.Stream, args.ClipRectangle, this));
+				PaintContent(new PaintArguments(args.Stream, args.ClipRectangle, this));
 			}
 			args.Stream.EndGroup();
+		}
+
+		/// <summary>
+		/// Paints the element in its own coordinates (origin and zoom already applied).
+		/// </summary>
+		public virtual void PaintContent(PaintArguments args)
+		{
+			element.Paint(args);
 		}
 
 		public override void Close()

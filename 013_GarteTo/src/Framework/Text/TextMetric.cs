@@ -124,9 +124,12 @@ namespace GarteTo.Framework.Text
 			paragraphs.Add(new Paragraph(style));
 		}
 
+		/// <summary>
+		/// A run of text in one style; lines may wrap between its words.
+		/// </summary>
 		public void AddText(string text, TextStyle style)
 		{
-			CurrentParagraph.Fragments.Add(new Fragment(text, style));
+			CurrentParagraph.Fragments.Add(new Fragment(text, style, FragmentType.WordsSplit));
 		}
 
 		public void LineBreak(TextStyle style)

@@ -16,7 +16,9 @@ using GarteTo.Reporting.DOM.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.Designer;
+#if PIVOT_TABLE
 using GarteTo.Reporting.DOM.Olap;
+#endif
 using GarteTo.Framework.Serialization;
 
 namespace GarteTo.Reporting.DOM
@@ -898,12 +900,16 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(AdvancedText));
                     RegisterControlType(typeof(Picture));
                     RegisterControlType(typeof(Shape));
+#if BARCODES
                     RegisterControlType(typeof(ZipCode));
                     RegisterControlType(typeof(BarCode));
+#endif
                     RegisterControlType(typeof(RichText));
                     RegisterControlType(typeof(WinFormsControl));
+#if GARTETO_CHARTS
                     RegisterControlType(typeof(ChartControl));
                     RegisterControlType(typeof(Widget));
+#endif
                     RegisterControlType(typeof(PageHeader));
                     RegisterControlType(typeof(DataBand));
                     RegisterControlType(typeof(BandContainer));
@@ -917,7 +923,9 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(PageFooter));
                     RegisterControlType(typeof(PageOverlay));
                     RegisterControlType(typeof(CrossBand));
+#if PIVOT_TABLE
                     RegisterControlType(typeof(PivotTable));
+#endif
                     RegisterControlType(typeof(GroupHeader));
                     RegisterControlType(typeof(GroupFooter));
                 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing.Design;
 using System.Web;
 using GarteTo.Framework.Drawing;
-using X = GarteTo.Framework.Serialization.XSerializable;
 
 namespace GarteTo.Reporting.DOM
 {

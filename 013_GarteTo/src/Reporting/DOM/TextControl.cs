@@ -10,7 +10,6 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Text;
 
-using lh = GarteTo.Reporting.Internal.Helpers;
 
 namespace GarteTo.Reporting.DOM
 {

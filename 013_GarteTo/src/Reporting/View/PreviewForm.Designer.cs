@@ -2,7 +2,7 @@ namespace GarteTo.Reporting.View {
 	partial class PreviewForm {
 		private System.ComponentModel.IContainer components;
 
-		private GarteTo.Reporting.ReportViewer.UnlicensedReportViewer reportViewer;
+		private GarteTo.Reporting.View.ReportViewer.UnlicensedReportViewer reportViewer;
 
 		private System.Windows.Forms.MenuStrip mainMenuStrip;
 
@@ -141,7 +141,7 @@ namespace GarteTo.Reporting.View {
 			this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.lp = new GarteTo.Framework.Localization.LocalizationProvider(this.components);
-			this.reportViewer = new GarteTo.Reporting.ReportViewer.UnlicensedReportViewer();
+			this.reportViewer = new GarteTo.Reporting.View.ReportViewer.UnlicensedReportViewer();
 			this.mainMenuStrip.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -555,7 +555,7 @@ namespace GarteTo.Reporting.View {
 			this.reportViewer.PageIndex = 0;
 			this.reportViewer.Size = new System.Drawing.Size(727, 475);
 			this.reportViewer.TabIndex = 0;
-			this.reportViewer.ViewMode = GarteTo.Reporting.ViewMode.ContinuedPage;
+			this.reportViewer.ViewMode = GarteTo.Reporting.View.ViewMode.ContinuedPage;
 			// 
 			// PreviewForm
 			// 

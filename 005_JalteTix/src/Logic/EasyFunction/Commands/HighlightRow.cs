@@ -1,4 +1,3 @@
-using SwissAddonFramework.Database;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
 using System;

@@ -1,6 +1,5 @@
 using System;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.UI.Fields;
 
 namespace JalteTix.Logic.EasyFunction.Commands
 {

@@ -1,5 +1,5 @@
 using JalteTix.Logic.Code;
-using JalteTix.View.CodeEditor;
+using static JalteTix.View.CodeEditor;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
 using System;

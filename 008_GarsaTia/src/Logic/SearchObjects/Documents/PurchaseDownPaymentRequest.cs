@@ -1,8 +1,6 @@
-using GarsaTia.Logic.Searching;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
 using System.Windows.Controls;
-using SwissAddonFramework.UI.Correspondence;
 using SwissAddonFramework.Language;
 using GarsaTia.Data;
 

@@ -1,4 +1,3 @@
-using GarsaTia.Logic.SearchObjects.KeyStrategy;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 

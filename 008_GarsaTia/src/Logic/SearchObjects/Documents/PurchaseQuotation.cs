@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GarsaTia.Logic.Searching;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components;
+using MenuItem = System.Windows.Controls.MenuItem;
 using System.Windows.Controls;
-using SwissAddonFramework.UI.Correspondence;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using GarsaTia.Data;
@@ -68,7 +67,7 @@ namespace GarsaTia.Logic.SearchObjects.Documents
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex, Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex, Debug.DebugLevel.ERROR);
                 return new List<MenuItem>();
             }
         }
@@ -88,7 +87,7 @@ namespace GarsaTia.Logic.SearchObjects.Documents
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex, Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex, Debug.DebugLevel.ERROR);
             }
         }
 

@@ -1,5 +1,4 @@
 using GarsaTia;
-using SwissAddonFramework.DataObjects;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using System.Data.SqlClient;

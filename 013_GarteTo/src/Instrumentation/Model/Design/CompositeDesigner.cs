@@ -6,6 +6,7 @@ using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Viewing;
+using View = GarteTo.Framework.Model.Viewing.View;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Instrumentation.Model.Drawing;
 

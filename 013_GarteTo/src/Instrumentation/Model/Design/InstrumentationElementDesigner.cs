@@ -13,6 +13,7 @@ using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.CommandsModel;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Model.Viewing;
+using View = GarteTo.Framework.Model.Viewing.View;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Localization;
 using GarteTo.Instrumentation.Model.Drawing;

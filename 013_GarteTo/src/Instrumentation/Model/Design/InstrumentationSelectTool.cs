@@ -1,6 +1,7 @@
 namespace GarteTo.Instrumentation.Model.Design
   {
     using System.Windows.Forms;
+    using GarteTo.Framework;
     using System.Runtime.InteropServices;
     using GarteTo.Framework.Drawing;
     using GarteTo.Framework.Model;

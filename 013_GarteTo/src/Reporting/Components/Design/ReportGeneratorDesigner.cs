@@ -45,6 +45,7 @@ namespace GarteTo.Reporting.Components.Design {
 			ReportGenerator generator = Component as ReportGenerator;
 
 			// The form is disposed when the block ends, after its document has been read back.
+#if REPORT_DESIGNER
 			using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm form = GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm.CreateUnlicenseDesignerForm()) {
                 form.Designer.DataSourceManager = new CompositeDataSourceManager(generator.DataSources, generator.Template);
                 form.Designer.SubReportsResolver = generator;
@@ -62,6 +63,7 @@ namespace GarteTo.Reporting.Components.Design {
                 // modified. The same object is passed as both the old and new value.
                 RaiseComponentChanged(pd, generator.Template, generator.Template);
             }
+#endif
 		}
 	}
 }

@@ -60,6 +60,7 @@ namespace GarteTo.Reporting.Components.Design
             // next member access throws.
             ReportGenerator reportGenerator = this.Component as ReportGenerator;
 
+#if REPORT_DESIGNER
             using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm designerForm = 
                 GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm.CreateUnlicenseDesignerForm())
             {
@@ -85,6 +86,7 @@ namespace GarteTo.Reporting.Components.Design
 
                 this.RaiseComponentChanged(property, reportGenerator.Template, reportGenerator.Template);
             }
+#endif
         }
     }
 }

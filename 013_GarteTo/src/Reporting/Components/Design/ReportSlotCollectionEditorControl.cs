@@ -9,7 +9,9 @@ using System.Windows.Forms;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Rendering;
+#if REPORT_DESIGNER
 using GarteTo.Reporting.Designer.RibbonUI;
+#endif
 #endregion
 
 
@@ -321,6 +323,7 @@ namespace GarteTo.Reporting.Components.Design
                 Document doc = report.LoadReport();
                 try
                 {
+#if REPORT_DESIGNER
                     using (RibbonDesignerForm designerForm = new RibbonDesignerForm())
                     {
                         // Looked up before the dialog is shown, and used afterwards to store the
@@ -340,6 +343,7 @@ namespace GarteTo.Reporting.Components.Design
                         // notifications.
                         descriptor.SetValue(report, designerForm.Designer.Document);
                     }
+#endif
                 }
                 catch (Exception exc)
                 {

@@ -5,7 +5,9 @@ using System.Diagnostics;
 using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using GarteTo.Reporting.DOM;
+#if REPORT_DESIGNER
 using GarteTo.Reporting.Designer.RibbonUI;
+#endif
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.Rendering;
 
@@ -43,6 +45,7 @@ namespace GarteTo.Reporting.Components.Design
             if (!slot.SupportsSaving)
                 throw ReportingExceptionBuilder.SlotCanNotSaveDocument(slot.GetType().Name);
             Document document = slot.LoadReport();
+#if REPORT_DESIGNER
             using (RibbonDesignerForm form = RibbonDesignerForm.CreateUnlicenseDesignerForm())
             {
                 if (slot.manager != null)
@@ -58,6 +61,9 @@ namespace GarteTo.Reporting.Components.Design
                 context.OnComponentChanged();
                 return document;
             }
+#else
+            return value;
+#endif
         }
 
         [Conditional("Release")]

@@ -12,7 +12,7 @@ namespace GarteTo.Reporting.DOM.Design
   /// Represents the tree control which can contain names of the data
   /// sources, bands and data fields.
   /// </summary>
-  [ExcludeDocumentation()]
+  [GarteTo.Framework.ExcludeDocumentation()]
   [ToolboxItem(false)]
   public class DataSourceTreeView : TreeView
   {

@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GarteTo.Reporting.Designer;
-using GarteTo.Reporting.Designer.Services;
 
 namespace GarteTo.Reporting.Data.Design
 {

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.Viewing;
+using View = GarteTo.Framework.Model.Viewing.View;
 
 namespace GarteTo.Framework.Model.Windows.Forms
 {

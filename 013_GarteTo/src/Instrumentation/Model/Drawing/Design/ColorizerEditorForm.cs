@@ -31,7 +31,7 @@ namespace GarteTo.Instrumentation.Model.Drawing.Design
 		private Panel panel1;
 		private TableLayoutPanel tableLayoutPanel2;
 		private TableLayoutPanel tableLayoutPanel3;
-		private UnlicenseWidget widget1;
+		private GarteTo.Instrumentation.Windows.Forms.Widget.UnlicenseWidget widget1;
 		private TableLayoutPanel tableLayoutPanel4;
 		private System.ComponentModel.IContainer components;
 

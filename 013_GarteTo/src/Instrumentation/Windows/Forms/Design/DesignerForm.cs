@@ -37,18 +37,6 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 		private string caption = "Instrumentation ModelKit";
         private Type wizardType = typeof(WizardForm);
         private Parser parser = new Parser();
-        public Instrument Instrument
-        {
-            get
-            {
-                return (Instrument)instrument;
-            }
-            set
-            {
-                instrument = value;
-            }
-        }
-
         public DesignerForm()
         {
             InitializeComponent();

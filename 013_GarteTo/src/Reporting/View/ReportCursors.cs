@@ -1,0 +1,19 @@
+// Stand-in for the viewer's lost cursor resources: the standard WinForms cursors closest to
+// each tool.
+using System.Windows.Forms;
+
+namespace GarteTo.Reporting.View
+{
+	/// <summary>
+	/// The mouse cursors of the viewer's tools.
+	/// </summary>
+	internal static class ReportCursors
+	{
+		internal static Cursor Pan { get { return Cursors.Hand; } }
+		internal static Cursor PanPressed { get { return Cursors.SizeAll; } }
+		internal static Cursor ZoomIn { get { return Cursors.Cross; } }
+		internal static Cursor ZoomOut { get { return Cursors.Cross; } }
+		internal static Cursor DynamicZoom { get { return Cursors.SizeNS; } }
+		internal static Cursor WindowZoom { get { return Cursors.Cross; } }
+	}
+}

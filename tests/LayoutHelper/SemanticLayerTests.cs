@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using SpineTests;
+using SwissAddonFramework;
+using TALLANIX.SemanticLayer.DataSources;
+using TALLANIX.SemanticLayer.Sql;
+using Xunit;
+
+namespace LayoutHelperTests
+{
+    [Collection("company")]
+    public class SemanticLayerTests
+    {
+        public SemanticLayerTests(CompanyDatabase db)
+        {
+            B1Connector.GetB1Connector();
+        }
+
+        /// <summary>The sources EvnoDor.Install registers on this company (HANA, version 10).</summary>
+        public static IEnumerable<object[]> RegisteredSources()
+        {
+            yield return new object[] { "SalesDocuments" };
+            yield return new object[] { "Document_88" };
+            yield return new object[] { "Document_88WithBin" };
+            yield return new object[] { "Document_88Simple" };
+            yield return new object[] { "Document_90" };
+            yield return new object[] { "PickList" };
+            yield return new object[] { "BlanketAgreement" };
+            yield return new object[] { "ItemTree" };
+            yield return new object[] { "ServiceCall" };
+            yield return new object[] { "ProductionOrder" };
+        }
+
+        [Theory]
+        [MemberData(nameof(RegisteredSources))]
+        public void EachQueryOfASourceSelectsTheFieldsItIsLinkedOn(string name)
+        {
+            Type type = typeof(PickList).Assembly.GetType("TALLANIX.SemanticLayer.DataSources." + name);
+            ISqlDataSource source = (ISqlDataSource)Activator.CreateInstance(type);
+
+            List<SqlSourceParam> sources = new List<SqlSourceParam>();
+            source.AddSource(sources);
+            Assert.NotEmpty(sources);
+            foreach (SqlSourceParam sp in sources)
+            {
+                AssertSelects(sp.QueryName, sp.QueryString, sp.LinkFld);
+                if (!string.IsNullOrEmpty(sp.QueryName2))
+                    AssertSelects(sp.QueryName2, sp.QueryString2, sp.LinkFld2);
+            }
+        }
+
+        private static void AssertSelects(string queryName, string query, string column)
+        {
+            Assert.False(string.IsNullOrEmpty(query), queryName + " has no query");
+            if (string.IsNullOrEmpty(column))
+                return;
+            string select = query.Substring(0, query.IndexOf(" FROM ", StringComparison.Ordinal));
+            Assert.True(Regex.IsMatch(select, "[\\[\"]" + Regex.Escape(column) + "[\\]\"](,|$| )"), queryName + " does not select " + column + ": " + select);
+        }
+    }
+}
