@@ -81,7 +81,7 @@ namespace SwissAddonFramework
         public CultureInfo DefaultSAPB1CultureInfo { get { return CultureInfo.InvariantCulture; } }
 
         /// <summary>SQL Server connection (MSSQL companies only).</summary>
-        public string SQLConnectionString { get; private set; }
+        public SqlConnStringBuilder SQLConnectionString { get; private set; }
 
         /// <summary>Connection to the HANA company database (here: PostgreSQL).</summary>
         public string HANAConnectionString { get; private set; }
@@ -95,7 +95,7 @@ namespace SwissAddonFramework
         {
             if (Global.DbType == Global.DATABASE.MSSQL)
             {
-                return new SqlConnection(SQLConnectionString);
+                return new SqlConnection(SQLConnectionString.ConnectionString);
             }
             return new NpgsqlConnection(HANAConnectionString);
         }
@@ -127,6 +127,51 @@ namespace SwissAddonFramework
             }
         }
 
+        /// <summary>
+        /// Runs a command written for SQL Server (SqlCommand with @ parameters) on the company's database:
+        /// its text and parameters go into a command of the company's provider, on its own connection.
+        /// </summary>
+        private DbCommand OnCompany(DbCommand command, DbConnection con)
+        {
+            DbCommand cmd = con.CreateCommand();
+            cmd.CommandText = command.CommandText;
+            cmd.CommandType = command.CommandType;
+            foreach (DbParameter p in command.Parameters)
+            {
+                DbParameter copy = cmd.CreateParameter();
+                copy.ParameterName = p.ParameterName;
+                copy.Value = p.Value;
+                cmd.Parameters.Add(copy);
+            }
+            return cmd;
+        }
+
+        /// <summary>Each reader has its own connection, closed with the reader.</summary>
+        public DbDataReader ExecuteReader(DbCommand command)
+        {
+            DbConnection con = CreateConnection();
+            con.Open();
+            try
+            {
+                return OnCompany(command, con).ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                con.Close();
+                throw;
+            }
+        }
+
+        public object ExecuteScalar(DbCommand command)
+        {
+            using (DbConnection con = CreateConnection())
+            {
+                con.Open();
+                object result = OnCompany(command, con).ExecuteScalar();
+                return result == DBNull.Value ? null : result;
+            }
+        }
+
         public object ExecuteScalar(string sql)
         {
             using (DbConnection con = CreateConnection())
@@ -153,7 +198,7 @@ namespace SwissAddonFramework
         /// <summary>SQL Server reader (MSSQL companies only).</summary>
         public SqlDataReader ExecuteQuery(SqlCommand command)
         {
-            SqlConnection con = new SqlConnection(SQLConnectionString);
+            SqlConnection con = new SqlConnection(SQLConnectionString.ConnectionString);
             con.Open();
             command.Connection = con;
             return command.ExecuteReader(CommandBehavior.CloseConnection);
@@ -162,6 +207,18 @@ namespace SwissAddonFramework
         public SqlDataReader ExecuteQuery(string sql)
         {
             return ExecuteQuery(new SqlCommand(sql));
+        }
+
+        /// <summary>SQL Server scalar (MSSQL companies only); DBNull gives null.</summary>
+        public object ExecuteQueryScalar(string sql)
+        {
+            using (SqlConnection con = new SqlConnection(SQLConnectionString.ConnectionString))
+            {
+                con.Open();
+                SqlCommand command = new SqlCommand(sql, con);
+                object result = command.ExecuteScalar();
+                return result == DBNull.Value ? null : result;
+            }
         }
     }
 }

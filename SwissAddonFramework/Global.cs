@@ -42,6 +42,12 @@ namespace SwissAddonFramework
 
         public static DATABASE DbType { get; set; }
 
+        /// <summary>The client's version number (e.g. 1000190).</summary>
+        public static int SAPVersion
+        {
+            get { return B1Connector.GetB1Connector().Company.Version; }
+        }
+
         public static bool IsB1OnDemand { get; set; }
 
         /// <summary>Folder of the add-on's assemblies and files.</summary>

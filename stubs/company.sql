@@ -96,3 +96,208 @@ CREATE TABLE "UPT1" (
     PRIMARY KEY ("PermId", "LineNum")
 );
 CREATE VIEW upt1 AS SELECT "PermId" AS permid, "LineNum" AS linenum, "FormId" AS formid FROM "UPT1";
+
+-- Users' system permissions (USR3), read by SBObob.GetSystemPermission: 0 none, 1 read-only, 2 full;
+-- superusers have full permission on everything
+CREATE TABLE "USR3" (
+    "UserLink" smallint NOT NULL,
+    "PermId" varchar(20) NOT NULL,
+    "Permission" char(1),
+    PRIMARY KEY ("UserLink", "PermId")
+);
+CREATE VIEW usr3 AS SELECT "UserLink" AS userlink, "PermId" AS permid, "Permission" AS permission FROM "USR3";
+INSERT INTO "USR3" VALUES (2, '70', '1');
+INSERT INTO "USR3" VALUES (2, '16', '0');
+
+-- Accounting (009/010): chart of accounts (OACT), journal entries (OJDT/JDT1), journal vouchers (OBTD
+-- batch, OBTF/BTF1 its entries, written by the DI stand-in's JournalVouchers), distribution rules (OOCR),
+-- projects (OPRJ), VAT groups (OVTG/VTG1), currencies and rates (OCRN/ORTT), budgets (OBGT)
+CREATE TABLE "OACT" (
+    "AcctCode" varchar(15) PRIMARY KEY,
+    "AcctName" varchar(100),
+    "CurrTotal" numeric(19,6) DEFAULT 0,
+    "Postable" char(1) DEFAULT 'Y',
+    "FatherNum" varchar(15),
+    "Levels" smallint,
+    "GroupMask" smallint,
+    "ActCurr" varchar(3) DEFAULT 'CHF',
+    "FrozenFor" char(1) DEFAULT 'N',
+    "ActType" char(1) DEFAULT 'N'
+);
+INSERT INTO "OACT" VALUES ('1', 'Aktiven', 0, 'N', NULL, 1, 1, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('1000', 'Kasse', 1500, 'Y', '1', 2, 1, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('1020', 'Bank', 25000, 'Y', '1', 2, 1, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('1100', 'Forderungen aus Lieferungen und Leistungen', 8600, 'Y', '1', 2, 1, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('2', 'Passiven', 0, 'N', NULL, 1, 2, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('2000', 'Verbindlichkeiten aus Lieferungen und Leistungen', -4300, 'Y', '2', 2, 2, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('2200', 'Geschuldete MWST', -600, 'Y', '2', 2, 2, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('2800', 'Eigenkapital', -20000, 'Y', '2', 2, 3, 'CHF', 'N', 'N');
+INSERT INTO "OACT" VALUES ('3', 'Ertrag', 0, 'N', NULL, 1, 4, 'CHF', 'N', 'I');
+INSERT INTO "OACT" VALUES ('3200', 'Handelserlöse', -16000, 'Y', '3', 2, 4, 'CHF', 'N', 'I');
+INSERT INTO "OACT" VALUES ('4', 'Aufwand', 0, 'N', NULL, 1, 5, 'CHF', 'N', 'E');
+INSERT INTO "OACT" VALUES ('4200', 'Handelswarenaufwand', 6800, 'Y', '4', 2, 5, 'CHF', 'N', 'E');
+INSERT INTO "OACT" VALUES ('6000', 'Raumaufwand', 3000, 'Y', '4', 2, 6, 'CHF', 'N', 'E');
+INSERT INTO "OACT" VALUES ('6500', 'Verwaltungsaufwand', 0, 'Y', '4', 2, 6, 'CHF', 'Y', 'E');
+
+CREATE TABLE "OJDT" (
+    "TransId" integer PRIMARY KEY,
+    "BatchNum" integer,
+    "TransType" varchar(20) DEFAULT '30',
+    "RefDate" date,
+    "DueDate" date,
+    "TaxDate" date,
+    "Memo" varchar(50),
+    "Ref1" varchar(100),
+    "Ref2" varchar(100),
+    "Ref3" varchar(27),
+    "AutoVAT" char(1) DEFAULT 'N',
+    "AutoStorno" char(1) DEFAULT 'N',
+    "StornoDate" date,
+    "LocTotal" numeric(19,6),
+    "UserSign" smallint
+);
+CREATE TABLE "JDT1" (
+    "TransId" integer NOT NULL,
+    "Line_ID" integer NOT NULL,
+    "Account" varchar(15),
+    "ShortName" varchar(15),
+    "Debit" numeric(19,6) DEFAULT 0,
+    "Credit" numeric(19,6) DEFAULT 0,
+    "FCCurrency" varchar(3),
+    "FCDebit" numeric(19,6) DEFAULT 0,
+    "FCCredit" numeric(19,6) DEFAULT 0,
+    "LineMemo" varchar(50),
+    "RefDate" date,
+    "DueDate" date,
+    "ProfitCode" varchar(8),
+    "OcrCode2" varchar(8),
+    "OcrCode3" varchar(8),
+    "OcrCode4" varchar(8),
+    "OcrCode5" varchar(8),
+    "Project" varchar(20),
+    "VatGroup" varchar(8),
+    "Ref1" varchar(100),
+    "Ref2" varchar(100),
+    "Ref3Line" varchar(27),
+    "BPLId" integer,
+    PRIMARY KEY ("TransId", "Line_ID")
+);
+INSERT INTO "OJDT" VALUES (1, NULL, '30', '2026-01-05', '2026-01-05', '2026-01-05', 'Eröffnung', 'EB', NULL, NULL, 'N', 'N', NULL, 26500, 1);
+INSERT INTO "JDT1" ("TransId", "Line_ID", "Account", "ShortName", "Debit", "Credit", "LineMemo", "RefDate", "DueDate") VALUES
+    (1, 0, '1000', '1000', 1500, 0, 'Eröffnung', '2026-01-05', '2026-01-05'),
+    (1, 1, '1020', '1020', 25000, 0, 'Eröffnung', '2026-01-05', '2026-01-05'),
+    (1, 2, '2800', '2800', 0, 20000, 'Eröffnung', '2026-01-05', '2026-01-05'),
+    (1, 3, '2000', '2000', 0, 6500, 'Eröffnung', '2026-01-05', '2026-01-05');
+INSERT INTO "OJDT" VALUES (2, NULL, '13', '2026-02-10', '2026-03-12', '2026-02-10', 'Rechnung 1', '1', NULL, NULL, 'Y', 'N', NULL, 8600, 1);
+INSERT INTO "JDT1" ("TransId", "Line_ID", "Account", "ShortName", "Debit", "Credit", "LineMemo", "RefDate", "DueDate", "VatGroup") VALUES
+    (2, 0, '1100', '1100', 8600, 0, 'Rechnung 1', '2026-02-10', '2026-03-12', NULL),
+    (2, 1, '3200', '3200', 0, 8000, 'Rechnung 1', '2026-02-10', '2026-03-12', 'UN81'),
+    (2, 2, '2200', '2200', 0, 600, 'Rechnung 1', '2026-02-10', '2026-03-12', 'UN81');
+
+CREATE TABLE "OBTD" (
+    "BatchNum" integer PRIMARY KEY,
+    "Status" char(1) DEFAULT 'O',
+    "NumOfTrans" integer,
+    "DateID" date,
+    "UserSign" smallint
+);
+CREATE TABLE "OBTF" (
+    "BatchNum" integer NOT NULL,
+    "TransId" integer NOT NULL,
+    "RefDate" date,
+    "DueDate" date,
+    "Memo" varchar(50),
+    "Ref1" varchar(100),
+    "Ref2" varchar(100),
+    "Ref3" varchar(27),
+    "AutoVAT" char(1) DEFAULT 'N',
+    "AutoStorno" char(1) DEFAULT 'N',
+    "StornoDate" date,
+    PRIMARY KEY ("BatchNum", "TransId")
+);
+CREATE TABLE "BTF1" (
+    "BatchNum" integer NOT NULL,
+    "TransId" integer NOT NULL,
+    "Line_ID" integer NOT NULL,
+    "Account" varchar(15),
+    "ShortName" varchar(15),
+    "Debit" numeric(19,6) DEFAULT 0,
+    "Credit" numeric(19,6) DEFAULT 0,
+    "FCCurrency" varchar(3),
+    "FCDebit" numeric(19,6) DEFAULT 0,
+    "FCCredit" numeric(19,6) DEFAULT 0,
+    "LineMemo" varchar(50),
+    "RefDate" date,
+    "ProfitCode" varchar(8),
+    "OcrCode2" varchar(8),
+    "OcrCode3" varchar(8),
+    "OcrCode4" varchar(8),
+    "OcrCode5" varchar(8),
+    "Project" varchar(20),
+    "VatGroup" varchar(8),
+    "Ref1" varchar(100),
+    "Ref2" varchar(100),
+    "Ref3Line" varchar(27),
+    PRIMARY KEY ("BatchNum", "TransId", "Line_ID")
+);
+
+CREATE TABLE "OOCR" (
+    "OcrCode" varchar(8) PRIMARY KEY,
+    "OcrName" varchar(30),
+    "DimCode" smallint DEFAULT 1,
+    "Active" char(1) DEFAULT 'Y'
+);
+INSERT INTO "OOCR" VALUES ('ADMIN', 'Administration', 1, 'Y'), ('SALES', 'Verkauf', 1, 'Y'), ('ZH', 'Region Zürich', 2, 'Y');
+CREATE TABLE "OPRJ" (
+    "PrjCode" varchar(20) PRIMARY KEY,
+    "PrjName" varchar(100),
+    "Active" char(1) DEFAULT 'Y'
+);
+INSERT INTO "OPRJ" VALUES ('P100', 'Website', 'Y');
+CREATE TABLE "OVTG" (
+    "Code" varchar(8) PRIMARY KEY,
+    "Name" varchar(30),
+    "Rate" numeric(19,6),
+    "Category" char(1),
+    "Inactive" char(1) DEFAULT 'N'
+);
+INSERT INTO "OVTG" VALUES ('UN81', 'Umsatzsteuer 8.1%', 8.1, 'O', 'N'), ('VM81', 'Vorsteuer 8.1%', 8.1, 'I', 'N');
+CREATE TABLE "VTG1" (
+    "Code" varchar(8) NOT NULL,
+    "EffecDate" date NOT NULL,
+    "Rate" numeric(19,6),
+    PRIMARY KEY ("Code", "EffecDate")
+);
+INSERT INTO "VTG1" VALUES ('UN81', '2024-01-01', 8.1), ('VM81', '2024-01-01', 8.1);
+CREATE TABLE "OCRN" (
+    "CurrCode" varchar(3) PRIMARY KEY,
+    "CurrName" varchar(20)
+);
+INSERT INTO "OCRN" VALUES ('CHF', 'Schweizer Franken'), ('EUR', 'Euro');
+CREATE TABLE "ORTT" (
+    "RateDate" date NOT NULL,
+    "Currency" varchar(3) NOT NULL,
+    "Rate" numeric(19,6),
+    PRIMARY KEY ("RateDate", "Currency")
+);
+INSERT INTO "ORTT" VALUES ('2026-02-10', 'EUR', 0.94);
+CREATE TABLE "OBGT" (
+    "AbsId" integer PRIMARY KEY,
+    "AcctCode" varchar(15),
+    "FinancYear" date,
+    "DebLTotal" numeric(19,6) DEFAULT 0,
+    "CredLTotal" numeric(19,6) DEFAULT 0
+);
+INSERT INTO "OBGT" VALUES (1, '3200', '2026-01-01', 0, 60000), (2, '6000', '2026-01-01', 12000, 0);
+
+-- Saved queries (OUQR) and query categories (OQCN), written by the DI stand-in's UserQueries/QueryCategories
+CREATE TABLE "OQCN" (
+    "CategoryId" integer PRIMARY KEY,
+    "CatName" varchar(30)
+);
+CREATE TABLE "OUQR" (
+    "IntrnalKey" integer PRIMARY KEY,
+    "QCategory" integer,
+    "QName" varchar(100),
+    "QString" text
+);

@@ -179,7 +179,7 @@ namespace JalteTix
                 }
 
                 //add translations
-                LanguageManager.AddLanguageResourceFromFile(SwissAddonFramework.Global.BaseDirectory + @"\COR_Customize\XML\Translations.xml");
+                LanguageManager.AddLanguageResourceFromFile(SwissAddonFramework.Global.BaseDirectory + @"\EvviLix\XML\translations.xml");
 
                 installer = new Logic.Installer();
                 // True when new tables or fields were created, which need a restart before use.

@@ -83,14 +83,14 @@ namespace JalteTix
         /// </summary>
         public static string GetDbEngineSpecificQuery(string mssqlQuery, string hanaQuery)
         {
-            switch (Global.DbType)
+            switch (SwissAddonFramework.Global.DbType)
             {
-                case (Global.DATABASE.MSSQL):
+                case (SwissAddonFramework.Global.DATABASE.MSSQL):
                     return mssqlQuery;
-                case (Global.DATABASE.HANA):
+                case (SwissAddonFramework.Global.DATABASE.HANA):
                     return hanaQuery;
                 default:
-                    throw new Exception(string.Format("Unknown database engine: {0}", Global.DbType.ToString()));
+                    throw new Exception(string.Format("Unknown database engine: {0}", SwissAddonFramework.Global.DbType.ToString()));
             }
         }
 
@@ -103,7 +103,7 @@ namespace JalteTix
         {
             // Queries are written in MSSQL syntax (brackets, ISNULL) and only converted when
             // running on HANA.
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 string hanaQuery = Logic.HanaQueryUtils.ConvertSqlQuery2HanaQuery(mssqlQuery);
                 return hanaQuery.ToString();
@@ -166,7 +166,7 @@ namespace JalteTix
 
             // The connection type follows the engine: ODBC for HANA, SqlConnection otherwise. The
             // casts rely on this.
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 using (OdbcCommand cmd = (OdbcCommand)dbConn.CreateCommand())
                 {

@@ -19,7 +19,7 @@ namespace GarsaTia
     {
         public const string ADDON_KEY = "GarsaTia";
         public const string VERSION = "4.60.20981";
-        public static string AddOn = "RENROLOR_Enterprise_Search";
+        public static string AddOn = "COR_Enterprise_Search";
         public static bool enablePurchaseQuotations = false;
 
         internal const string PICTURE_PATH = @"\\GarsaTia\\search.bmp";
@@ -74,7 +74,7 @@ namespace GarsaTia
                 {
                     enableSuggestionList = (string)B1Connector.GetB1Connector().ExecuteQueryScalar(
                       "  SELECT ISNULL(U_EnableSuggestList, 'Y') AS EnableSuggestionList " +
-                      "  FROM [@RENROLOR_SEARCH_CONF]"
+                      "  FROM [@COR_SEARCH_CONF]"
                     );
                 }
 

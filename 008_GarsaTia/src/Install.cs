@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.Messaging;
+using static SwissAddonFramework.Messaging.StatusBar;
 using SwissAddonFramework;
 using SAPbouiCOM;
 using System.Collections.Generic;

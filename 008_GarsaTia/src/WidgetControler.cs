@@ -26,7 +26,7 @@ namespace GarsaTia
             {
                 // Reacts only to after-action clicks on the enterprise search form. BubbleEvent is
                 // never changed, so SAP handling goes on.
-                if (pVal.FormTypeEx == "RENROLOR_EntrSearch" && pVal.EventType == BoEventTypes.et_CLICK && pVal.BeforeAction == false)
+                if (pVal.FormTypeEx == "COR_EntrSearch" && pVal.EventType == BoEventTypes.et_CLICK && pVal.BeforeAction == false)
                 {
                     if (pVal.ItemUID == "PWC_SYS_ABOUT_ITM")
                     {

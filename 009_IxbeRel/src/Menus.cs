@@ -228,7 +228,7 @@ internal class Menus
         catch (Exception ex)
         {
             Debug.WriteMessage("zenterel accounting & reports: Exception when adding Menus: " + ex, Debug.DebugLevel.ERROR);
-            Debug.WriteMessage("zenterel accounting & reports: Exception when adding Menus: Is the zenterel designer activated and has the user a license?", Debug.DebugLevel.INFORMATION);
+            Debug.WriteMessage("zenterel accounting & reports: Exception when adding Menus: Is the zenterel designer activated and has the user a license?", Debug.DebugLevel.INFO);
         }
     }
 }

@@ -1187,7 +1187,7 @@ namespace LayoutHelper
                 if (!containsCfl)
                 {
 
-                    string query =
+                    string cflQuery =
                         Hana.ConvertSqlQuery2HanaQuery(string.Format(
                             "SELECT [IndexID] FROM [CSHS] WHERE [FormID] = '{0}' AND [ItemID] = '{1}' AND [ColID] = '{2}'",
                             SqlEscape(formType), SqlEscape(formItem), SqlEscape(filter)));
@@ -1198,7 +1198,7 @@ namespace LayoutHelper
                     {
                         // The cast needs IndexID to come back boxed as int. No row, or another
                         // type, throws and yields the "didn't find a match" text.
-                        cfl = (int)SQL.ExecuteScalar(query);
+                        cfl = (int)SQL.ExecuteScalar(cflQuery);
                     }
                     catch (Exception)
                     {

@@ -6,6 +6,7 @@ using GarteTo.Reporting.Export.Pdf;
 using GarteTo.Framework.Drawing;
 using iTextSharp.text.pdf;
 using iTextSharp.text;
+using PdfWriter = GarteTo.Reporting.Export.Pdf.Writer.PdfWriter;
 
 namespace rensaFen.Reporting
 {

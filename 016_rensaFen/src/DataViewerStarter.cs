@@ -5,7 +5,7 @@ using TALLANIX.View;
 using rensaFen;
 using TALLANIX.Logic;
 using LayoutHelper.ReportEvent.Definitions;
-using LayoutHelper.ReportEvent.Definitions.General;
+using static LayoutHelper.ReportEvent.Definitions.General;
 
 /// <summary>
 /// Opens the data viewer for the layout of a resolved print definition, using only its first

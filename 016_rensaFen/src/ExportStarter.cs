@@ -476,7 +476,7 @@ internal class ExportStarter
 									// expPath is swapped for the target file only while the
 									// external report runs, so it writes there.
 									printDef.expPath = fileName;
-									ExternalReportOpener.StartExternalReport(this.layout, pr, printDef, null);
+									new TALLANIX.ExternalReport.ExternalReport().ExternalReportOpener_ExternalReport(this.layout, pr, printDef, null);
 									emailInfo.AddAttachment(fileName);
 									printDef.expPath = expPath;
 								}
@@ -511,7 +511,7 @@ internal class ExportStarter
 						}
 						catch (rensaFen.Viewer.CancelException)
 						{
-							Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.Information);
+							Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.INFO);
 							continue;
 						}
 						catch (AbortParamFormException)
@@ -538,7 +538,7 @@ internal class ExportStarter
 								StatusBar.WriteError(errorMessage, StatusBar.MessageTime.Long);
 								Globals.RemoteJobMoveToError(pr, errorMessage);
 							}
-							Debug.WriteMessage(errorMessage, Debug.DebugLevel.Warning);
+							Debug.WriteMessage(errorMessage, Debug.DebugLevel.WARNING);
 							continue;
 						}
 					}
@@ -709,7 +709,7 @@ internal class ExportStarter
 		catch (Exception ex)
 		{
 			string message = "zenterel Designer : Printhandler Export Exception + " + ex.Message;
-			Debug.WriteMessage(message, Debug.DebugLevel.Warning);
+			Debug.WriteMessage(message, Debug.DebugLevel.WARNING);
 			Globals.RemoteJobMoveToError(pr, message);
 		}
 	}
@@ -803,7 +803,7 @@ internal class ExportStarter
 			}
 			catch (Exception ex)
 			{
-				Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Warning);
+				Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.WARNING);
 				throw new LayoutException("Error in pdf - Export : " + ex.ToString());
 			}
 			break;

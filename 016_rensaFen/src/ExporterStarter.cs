@@ -20,7 +20,6 @@ using TALLANIX;
 using System.Management;
 using TALLANIX.ExternalReport;
 using LayoutHelper.ReportEvent;
-using rensaFen.WorkerThreads;
 using SAPbouiCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
@@ -287,7 +286,7 @@ internal class ExporterStarter
                                 {
                                     string tx              = printDef.expPath;
                                     printDef.expPath       = freezPath;
-                                    TALLANIX.ExternalReport.ExternalReportOpener.StartExternalReport(l, pr, printDef, null);
+                                    new TALLANIX.ExternalReport.ExternalReport().ExternalReportOpener_ExternalReport(l, pr, printDef, null);
                                     printDef.expPath       = tx;
                                 }
 
@@ -409,7 +408,7 @@ internal class ExporterStarter
                                         catch (Exception et)
                                         {
                                             Debug.WriteMessage("zenterel Designer : Could not Process.Start File : " + freezPath + " ex : " + et.Message, 
-                                                Debug.DebugLevel.Problem);
+                                                Debug.DebugLevel.ERROR);
                                         }
 
 
@@ -461,7 +460,7 @@ internal class ExporterStarter
                         catch (rensaFen.Viewer.CancelException)
                         {
                             // User canceled printing most likely
-                            Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.Info);
+                            Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.INFO);
                         }
                         catch (AbortParamFormException)
                         {  }
@@ -481,7 +480,7 @@ internal class ExporterStarter
                                 StatusBar.WriteError(message, StatusBar.MessageTime.Long);
                                 Globals.RemoteJobMoveToError(pr, message);
                             }
-                            Debug.WriteMessage(message, Debug.DebugLevel.Problem);
+                            Debug.WriteMessage(message, Debug.DebugLevel.ERROR);
                         }
                     } // EOR PrintHandler
                     // The end event runs once per entry after all print orders, also when they
@@ -523,7 +522,7 @@ internal class ExporterStarter
         catch (Exception e) // Thread wide catch
         {
             string errorMessage = "zenterel Designer : Printhandler Exporter Exception + " + e.Message;
-            Debug.WriteMessage(errorMessage, Debug.DebugLevel.Problem);
+            Debug.WriteMessage(errorMessage, Debug.DebugLevel.ERROR);
             Globals.RemoteJobMoveToError(pr, errorMessage);
         }
     }
@@ -599,7 +598,7 @@ internal class ExporterStarter
                 }
                 catch (Exception ex)
                 {
-                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Problem);
+                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     throw new LayoutException("Error in pdf - Export : " + ex.ToString());
                 }
                 break;
@@ -645,7 +644,7 @@ internal class ExporterStarter
         catch (Exception ex)
         {
             // Registry errors only get logged. The path read so far is returned.
-            Debug.WriteMessage("zenterel Designer : Error getting AppPath from Registry : " + ex.Message, Debug.DebugLevel.Problem);
+            Debug.WriteMessage("zenterel Designer : Error getting AppPath from Registry : " + ex.Message, Debug.DebugLevel.ERROR);
         }
         return path;
     }

@@ -4,7 +4,6 @@ using LayoutHelper.ReportEvent;
 using rensaFen;
 using System.Collections;
 using System.Windows.Forms;
-using Crystal_Designer.Sap_UI;
 using LayoutHelper.ReportEvent.Definitions;
 using SwissAddonFramework.UI.Dialogs;
 using TALLANIX.Logic;

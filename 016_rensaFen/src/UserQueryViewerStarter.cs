@@ -74,7 +74,7 @@ using rensaFen.Viewer;
                 //Bei Dashboards wird das Zielreport aufgerufen. //Es muss allerdings eine Vorauswahl gegeben sein, damit das entstehende Zielreport bestimmte Werte hat und nicht von einer lbUser leeren Variablen abhängt
                 if (l.IsDashBoard)
                 {
-                    TALLANIX.ExternalReport.ExternalReportOpener.StartExternalReport(l, pr, null, null);
+                    new TALLANIX.ExternalReport.ExternalReport().ExternalReportOpener_ExternalReport(l, pr, null, null);
                 }
 
 				//Portal-Trigger zum Rendern von dynamischen Tempaltes
@@ -100,12 +100,12 @@ using rensaFen.Viewer;
             } catch(AbortLayoutException e) {
 				((SAPbouiCOM.Application) SwissAddonFramework.B1Connector.GetB1Connector().Application).SetStatusBarMessage("Layouting aborted. " + e.Message, SAPbouiCOM.BoMessageTime.bmt_Medium, false);
 			} catch(rensaFen.Viewer.CancelException) {
-				Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.Warning);
+				Debug.WriteMessage("zenterel designer : Rendering was User Canceled...", Debug.DebugLevel.WARNING);
 			}
 			catch(Exception e)
 			{	
 				string message			= "zenterel designer: " + e.Message;
-				Debug.WriteMessage(message, Debug.DebugLevel.Error);
+				Debug.WriteMessage(message, Debug.DebugLevel.ERROR);
 				((SAPbouiCOM.Application) SwissAddonFramework.B1Connector.GetB1Connector().Application).MessageBox(message, 1, "&OK", "", "");
 			}
         }

@@ -20,9 +20,88 @@ namespace SwissAddonFramework.Messaging
             Write(message, BoStatusBarMessageType.smt_Success);
         }
 
+        /// <summary>A plain message (no error, warning or success mark).</summary>
+        public static void Write(string message)
+        {
+            Write(message, BoStatusBarMessageType.smt_None);
+        }
+
         public static void Write(string message, BoStatusBarMessageType type)
         {
             B1Connector.GetB1Connector().Application.StatusBar.SetText(message, BoMessageTime.bmt_Short, type);
+        }
+
+        /// <summary>How long a message stays on the status bar.</summary>
+        public enum MessageTime
+        {
+            DOUBLE
+        }
+
+        public static void WriteError(string message, MessageTime time)
+        {
+            B1Connector.GetB1Connector().Application.StatusBar.SetText(message, BoMessageTime.bmt_Medium, BoStatusBarMessageType.smt_Error);
+        }
+
+        /// <summary>A running status message on the status bar.</summary>
+        public class StatusRotatorInfo
+        {
+            public enum StatusTypes
+            {
+                MEDIUM,
+                ProgressBar
+            }
+        }
+
+        /// <summary>
+        /// A status message with a progress of max steps: each step and each new message shows
+        /// on the status bar as "message (step/max)".
+        /// </summary>
+        public class StatusProgressInfo
+        {
+            private string message;
+            private readonly int max;
+            private int step;
+            private bool running;
+            private string shown;
+
+            public StatusProgressInfo(string message, StatusRotatorInfo.StatusTypes type, int max)
+            {
+                this.message = message;
+                this.max = max;
+            }
+
+            public string Message
+            {
+                get { return message; }
+                set { message = value; Show(); }
+            }
+
+            public void Start()
+            {
+                running = true;
+                Show();
+            }
+
+            public void SetStep(int step)
+            {
+                this.step = step;
+                Show();
+            }
+
+            public void Stop()
+            {
+                running = false;
+            }
+
+            private void Show()
+            {
+                string text = message + " (" + step + "/" + max + ")";
+                if (running && text != shown)
+                {
+                    shown = text;
+                    Write(text, BoStatusBarMessageType.smt_None);
+                }
+            }
         }
     }
 }

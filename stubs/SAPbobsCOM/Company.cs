@@ -27,6 +27,8 @@ namespace SAPbobsCOM
         public string CompanyName { get; private set; }
         /// <summary>The client's version number (CINF.Version).</summary>
         public int Version { get; private set; }
+        /// <summary>The oldest client version the company database still supports: here its own version.</summary>
+        public int MinimalSupportedVersion { get { return Version; } }
         public bool InTransaction { get { return transaction != null; } }
 
         public int Connect()
@@ -81,12 +83,26 @@ namespace SAPbobsCOM
                     return new UserFieldsMD(this);
                 case BoObjectTypes.oUserPermissionTree:
                     return new UserPermissionTree(this);
+                case BoObjectTypes.BoBridge:
+                    return new SBObob(this);
+                case BoObjectTypes.oJournalEntries:
+                    return new JournalEntries(this, null);
+                case BoObjectTypes.oJournalVouchers:
+                    return new JournalVouchers(this);
+                case BoObjectTypes.oUserQueries:
+                    return new UserQueries(this);
+                case BoObjectTypes.oQueryCategories:
+                    return new QueryCategories(this);
             }
             throw new NotSupportedException("Business object " + Object + " is not in the DI API stand-in");
         }
 
         public UserTables UserTables { get { return new UserTables(this); } }
         public CompanyService GetCompanyService() { return new CompanyService(this); }
+
+        /// <summary>Key of the object the last Add created (e.g. a journal entry's TransId).</summary>
+        public string GetNewObjectKey() { return NewObjectKey; }
+        internal string NewObjectKey { get; set; }
 
         public string GetLastErrorDescription() { return lastErrorDescription; }
         public int GetLastErrorCode() { return lastErrorCode; }

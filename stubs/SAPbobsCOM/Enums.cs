@@ -12,7 +12,9 @@ namespace SAPbobsCOM
         oUserKeys = 155,
         oUserQueries = 110,
         oQueryCategories = 167,
-        oUserPermissionTree = 251
+        oUserPermissionTree = 251,
+        oJournalEntries = 30,
+        oJournalVouchers = 28
     }
 
     public enum BoDataServerTypes

@@ -19,11 +19,17 @@ namespace SAPbobsCOM
 
         public void DoQuery(string QueryStr)
         {
+            DoQuery(QueryStr, new object[0]);
+        }
+
+        /// <summary>The query with its values as parameters @p0, @p1 ...</summary>
+        internal void DoQuery(string QueryStr, params object[] values)
+        {
             table = new DataTable();
             position = 0;
             try
             {
-                using (NpgsqlCommand cmd = company.CreateCommand(QueryStr))
+                using (NpgsqlCommand cmd = company.CreateCommand(QueryStr, values))
                 using (NpgsqlDataReader reader = cmd.ExecuteReader())
                 {
                     table.Load(reader);

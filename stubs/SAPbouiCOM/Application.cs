@@ -51,6 +51,7 @@ namespace SAPbouiCOM
             MenuItem window = menus.AddMenu("1024", "Window", BoMenuType.mt_POPUP, 2, false);
             window.SubMenus.AddMenu("1025", "Cascade", BoMenuType.mt_STRING, 0, false);
             window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
+            menus.AddMenu("43564", "Help", BoMenuType.mt_POPUP, 3, false);
             Language = BoLanguages.ln_English;
             MetadataAutoRefresh = true;
         }

@@ -42,13 +42,13 @@ namespace JalteTix.Logic
             nih = NewItemHandler2.GetNewItemHandler();
             nmh = NewMenuHandler.GetHandler();
 
-            Global.ItemEvent += new Global.ItemEventHandler(Global_ItemEvent);
-            Global.FormDataEvent += new Global.FormDataEventHandler(Global_FormDataEvent);
-            Global.MenuEvent += new Global.MenuEventHandler(Global_MenuEvent);
-            Global.RightClickEvent += new Global.RightClickHandler(Global_RightClickEvent);
+            SwissAddonFramework.Global.ItemEvent += new SwissAddonFramework.Global.ItemEventHandler(Global_ItemEvent);
+            SwissAddonFramework.Global.FormDataEvent += new SwissAddonFramework.Global.FormDataEventHandler(Global_FormDataEvent);
+            SwissAddonFramework.Global.MenuEvent += new SwissAddonFramework.Global.MenuEventHandler(Global_MenuEvent);
+            SwissAddonFramework.Global.RightClickEvent += new SwissAddonFramework.Global.RightClickHandler(Global_RightClickEvent);
 
 
-            Global.FormLoadedEvent += new Global.FormLoadedEventHandler(Global_FormLoadedEvent);
+            SwissAddonFramework.Global.FormLoadedEvent += new SwissAddonFramework.Global.FormLoadedEventHandler(Global_FormLoadedEvent);
 
 
             FormLoadCompletedEventDelay.Instance.FormLoadCompleted += FormLoadCompletedEventDelay_FormLoadCompleted;
@@ -165,7 +165,7 @@ namespace JalteTix.Logic
                 }
                 }
 
-            if (JalteTix.View.EventLogger.IsEventLoggerOn() && pVal.FormTypeEx != "RENROLOR_CUSTOM_EL" && pVal.FormTypeEx != "RENROLOR_CUSTOM_FO" )
+            if (JalteTix.View.EventLogger.IsEventLoggerOn() && pVal.FormTypeEx != "RENROLOR_CUSTOM_EL" && pVal.FormTypeEx != "COR_CUSTOM_FO" )
             {
                 View.EventLogger.GetEntryList().Add(new JalteTix.View.EventLogger.EventEntry(pVal.EventType.ToString(), pVal.FormTypeEx.ToString(), pVal.ItemUID, pVal.ColUID, pVal.BeforeAction, pVal.FormMode.ToString(), pVal.InnerEvent,(int) pVal.EventType));
             }

@@ -90,7 +90,7 @@ namespace JalteTix.Logic
                 InstallSchemas();
                 InstallUDOs();
                 // Runs after InstallDTOs and InstallSchemas because it updates
-                // [@RENROLOR_CUSTOM_FIELD].[U_InnerEvent], which has to exist by then.
+                // [@LANVAVEL_FIELD].[U_InnerEvent], which has to exist by then.
                 SetDefaultDTOValues();
                 
                 progressInfo.Stop();
@@ -162,7 +162,7 @@ namespace JalteTix.Logic
                 if (!dto.DAO.TableExists())
                 {
                     progressInfo.Message = string.Format("{0} {1}", LanguageManager.T("EVVILIX", "zenterel customize: Installing"), dto.GetType().Name);
-                    Debug.WriteMessage(string.Format("Installing {0}", dto.GetType().Name), Debug.DebugLevel.Infos);
+                    Debug.WriteMessage(string.Format("Installing {0}", dto.GetType().Name), Debug.DebugLevel.INFO);
                     dto.DAO.CreateTable();
                 }
             }
@@ -178,7 +178,7 @@ namespace JalteTix.Logic
                 progressInfo.Increment();
 
                 progressInfo.Message = string.Format("{0} {1}", LanguageManager.T("EVVILIX", "zenterel customize: Installing"), schema.GetType().Name);
-                Debug.WriteMessage(string.Format("Installing {0}", schema.GetType().Name), Debug.DebugLevel.Infos);
+                Debug.WriteMessage(string.Format("Installing {0}", schema.GetType().Name), Debug.DebugLevel.INFO);
                 schema.Create();
             }
         }
@@ -192,7 +192,7 @@ namespace JalteTix.Logic
                 if (!udo.Exists())
                 {
                     progressInfo.Message = string.Format("{0} {1}", LanguageManager.T("EVVILIX", "zenterel customize: Installing"), udo.GetType().Name);
-                    Debug.WriteMessage(string.Format("Installing {0}", udo.GetType().Name), Debug.DebugLevel.Infos);
+                    Debug.WriteMessage(string.Format("Installing {0}", udo.GetType().Name), Debug.DebugLevel.INFO);
                     udo.Create();
                 }
             }
@@ -207,7 +207,7 @@ namespace JalteTix.Logic
 
             // Only rows with NULL or empty U_InnerEvent are set to 'Y'. An existing 'N' is kept,
             // and a second run changes nothing.
-            query = @"UPDATE [@RENROLOR_CUSTOM_FIELD] SET [U_InnerEvent] = 'Y' WHERE ISNULL([U_InnerEvent],'') = ''";
+            query = @"UPDATE [@LANVAVEL_FIELD] SET [U_InnerEvent] = 'Y' WHERE ISNULL([U_InnerEvent],'') = ''";
             QueryUtils.ExecuteNonQuery(QueryUtils.FormatQuery(query));
         }
 
@@ -219,7 +219,7 @@ namespace JalteTix.Logic
             {
                 if (!dto.DAO.TableExists())
                 {
-                    Debug.WriteMessage("Table " + dto.GetType().Name + " for zenterel customize is not consistent. Please restart the Add-On", Debug.DebugLevel.Errors);
+                    Debug.WriteMessage("Table " + dto.GetType().Name + " for zenterel customize is not consistent. Please restart the Add-On", Debug.DebugLevel.ERROR);
                     result = false;
                     // Stops at the first missing table, so only that one is logged.
                     break;
@@ -234,18 +234,18 @@ namespace JalteTix.Logic
         /// </summary>
         static void AddContextHelp()
         {
-            string mappingFile = Global.BaseDirectory + "\\EvviLix\\XML\\ContextHelp.xml";
+            string mappingFile = SwissAddonFramework.Global.BaseDirectory + "\\EvviLix\\XML\\ContextHelp.xml";
             // A missing file or directory is only logged. AddMappingsFromFile is still called with
             // the same paths.
             if(!File.Exists(mappingFile))
             {
-                Debug.WriteMessage(string.Format("Context help mapping file not found: {0}", mappingFile), Debug.DebugLevel.Errors);
+                Debug.WriteMessage(string.Format("Context help mapping file not found: {0}", mappingFile), Debug.DebugLevel.ERROR);
             }
 
-            string helpDir = Global.BaseDirectory + "\\EvviLix\\HELP";
+            string helpDir = SwissAddonFramework.Global.BaseDirectory + "\\EvviLix\\HELP";
             if(!Directory.Exists(helpDir))
             {
-                Debug.WriteMessage(string.Format("Help directory not found: {0}", helpDir), Debug.DebugLevel.Errors);
+                Debug.WriteMessage(string.Format("Help directory not found: {0}", helpDir), Debug.DebugLevel.ERROR);
             }
 
             HelpManager.AddMappingsFromFile(mappingFile, helpDir);
@@ -259,11 +259,11 @@ namespace JalteTix.Logic
             const string BaseQuery = @"
                 SELECT SUM(Counter) FROM
                 (
-                    SELECT COUNT(*) [Counter] FROM [@RENROLOR_CUSTOM_FIELD]
+                    SELECT COUNT(*) [Counter] FROM [@LANVAVEL_FIELD]
                     UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_FUNCB]
                     UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_NEWITEMS]
                     UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_NEWMENU]
-                    UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_PLACE]
+                    UNION ALL SELECT COUNT(*) FROM [@COR_CUSTOM_PLACE]
                 ) T";
 
             // '$' stands in for '"' so the verbatim string needs no doubled quotes.
@@ -271,11 +271,11 @@ namespace JalteTix.Logic
             string DbSpecQuery = @"
                 SELECT SUM($Counter$) FROM
                 (
-                    SELECT COUNT(*) $Counter$ FROM $@RENROLOR_CUSTOM_FIELD$
+                    SELECT COUNT(*) $Counter$ FROM $@LANVAVEL_FIELD$
                     UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_FUNCB$
                     UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_NEWITEMS$
                     UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_NEWMENU$
-                    UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_PLACE$
+                    UNION ALL SELECT COUNT(*) FROM $@COR_CUSTOM_PLACE$
                 ) T".Replace('$', '"');
 
             string query = QueryUtils.GetDbEngineSpecificQuery(BaseQuery, DbSpecQuery);
@@ -290,7 +290,7 @@ namespace JalteTix.Logic
 
                 // Install all rules of the current localisation
                 RuleManager ruleWorker = RuleManager.GetInstance();
-                Rule[] installRules = ruleWorker.GetRules(Rule.MatchLocalisation(localisation));
+                List<Rule> installRules = ruleWorker.GetRules(Rule.MatchLocalisation(localisation));
                 foreach (Rule rule in installRules)
                 {
                     rule.DTO.Save();

@@ -40,12 +40,12 @@ namespace JalteTix.Logic
 
         public void Register()
         {
-            Global.ItemEvent += ItemEventHandler;
+            SwissAddonFramework.Global.ItemEvent += ItemEventHandler;
         }
 
         public void DeRegister()
         {
-            Global.ItemEvent -= ItemEventHandler;
+            SwissAddonFramework.Global.ItemEvent -= ItemEventHandler;
         }
 
         private void ItemEventHandler(string formUID, ref ItemEvent pVal, ref bool BubbleEvent)

@@ -3,7 +3,6 @@ using System.Data.Common;
 using JalteTix.Logic.DTO;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
-using SwissAddonFramework.Exceptions;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
 
@@ -91,7 +90,7 @@ namespace JalteTix.Logic
                 // 2 is stored as "2", and int.Parse throws on non-numeric text.
                 if (string.IsNullOrEmpty(this.menuType))
                 {
-                    return MenuItem.MenuType.Item;
+                    return MenuItem.MenuType.mt_STRING;
                 }
                 else
                 {
@@ -158,7 +157,7 @@ namespace JalteTix.Logic
         {
             Dictionary<string, NewMenuDTO> list = new Dictionary<string, NewMenuDTO>();
 
-            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@LANVAVEL_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
+            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
@@ -184,7 +183,7 @@ namespace JalteTix.Logic
         {
             Dictionary<string, string> list = new Dictionary<string, string>();
 
-            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_MenuName],'') AS [RuleName] FROM [@LANVAVEL_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_MenuName],'') != '' ORDER BY [U_MenuName]");
+            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_MenuName],'') AS [RuleName] FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_MenuName],'') != '' ORDER BY [U_MenuName]");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {

@@ -7,7 +7,7 @@ using System.Data.Common;
 namespace JalteTix.Logic
 {
     /// <summary>
-    /// Transfer Object of the database table: "@RENROLOR_CUSTOM_PLACE"
+    /// Transfer Object of the database table: "@COR_CUSTOM_PLACE"
     /// </summary>
     class PlacementDTO : ACustomizeDTO<Data.PlacementDTO>
     {
@@ -60,7 +60,7 @@ namespace JalteTix.Logic
 
 
             // Rows flagged as deleted are skipped, and a NULL flag counts as not deleted.
-            String query = QueryUtils.FormatQuery("SELECT [Code] FROM [@RENROLOR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
+            String query = QueryUtils.FormatQuery("SELECT [Code] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
@@ -87,7 +87,7 @@ namespace JalteTix.Logic
 
             // Rules with a NULL or empty name are left out. ISNULL also keeps the string cast
             // below from meeting DBNull.
-            String query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@RENROLOR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != ''");
+            String query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != ''");
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
                 while (reader.Read())

@@ -72,30 +72,30 @@ namespace JalteTix.Logic
         public void AddRightClickMenuEntries()
         {
             MenuCreator mc = MenuCreator.GetInstance();
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RWF", dataMenu.UniqueID, "zenterel customize", "", MenuItem.MenuType.POPUP, Constants.PICTUREPATH));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RMAN", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Mandatory Field"), "", MenuItem.MenuType.STRING, GetPicturePath("Mandatory.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RCOL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Color Field"), "", MenuItem.MenuType.STRING, GetPicturePath("ColorField.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RINV", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Invisible Field"), "", MenuItem.MenuType.STRING, GetPicturePath("HideField.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RLOC", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Lock Field"), "", MenuItem.MenuType.STRING, GetPicturePath("LockFields.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NFO", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new Folder"), "", MenuItem.MenuType.STRING, GetPicturePath("AddCFL.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NIT", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new UDF"), "", MenuItem.MenuType.STRING, GetPicturePath("CopyUDFToMain.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NITA", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new UDF (Advanced)"), "", MenuItem.MenuType.STRING, GetPicturePath("CopyUDFToMain.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_SINV", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Show Invisible Fields"), "", MenuItem.MenuType.POPUP, GetPicturePath("UnhideField.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NCFL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add CFL"), "", MenuItem.MenuType.STRING, GetPicturePath("AddCFL.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_MF", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Move Field"), "", MenuItem.MenuType.STRING, GetPicturePath("Movefield.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_MFA", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Move Field (Advanced)"), "", MenuItem.MenuType.STRING, GetPicturePath("Movefield.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_VAL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Validate"), "", MenuItem.MenuType.STRING, GetPicturePath("Validate.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_CPLC", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Copy Placeholder to Clipboard"), "", MenuItem.MenuType.STRING, GetPicturePath("PlaceholderClipboard.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_VRUL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "View Rules on Form"), "", MenuItem.MenuType.STRING, GetPicturePath("ActiveRulesOnForm.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NOPT", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Optimizer Rule"), "", MenuItem.MenuType.STRING, GetPicturePath("NewOptimizerRule.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NFB", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Function Button Rule"), "", MenuItem.MenuType.STRING, GetPicturePath("NewFunctionButtonRule.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NRF", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Easy Row Function Rule"), "", MenuItem.MenuType.STRING, GetPicturePath("NewEasyRowFunctionRule.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_UDTH", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new UDT Handler"), "", MenuItem.MenuType.STRING, GetPicturePath("CreateNewUDTHandler.bmp"), false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_TWZ", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Start Recording Tab Order"), "", MenuItem.MenuType.STRING, GetPicturePath("StartRecording.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RWF", dataMenu.UniqueID, "zenterel customize", "", MenuItem.MenuType.mt_POPUP, Constants.PICTUREPATH));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RMAN", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Mandatory Field"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("Mandatory.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RCOL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Color Field"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("ColorField.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RINV", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Invisible Field"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("HideField.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_RLOC", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Lock Field"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("LockFields.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NFO", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new Folder"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("AddCFL.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NIT", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new UDF"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("CopyUDFToMain.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NITA", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add new UDF (Advanced)"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("CopyUDFToMain.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_SINV", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Show Invisible Fields"), "", MenuItem.MenuType.mt_POPUP, GetPicturePath("UnhideField.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NCFL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Add CFL"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("AddCFL.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_MF", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Move Field"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("Movefield.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_MFA", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Move Field (Advanced)"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("Movefield.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_VAL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Validate"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("Validate.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_CPLC", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Copy Placeholder to Clipboard"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("PlaceholderClipboard.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_VRUL", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "View Rules on Form"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("ActiveRulesOnForm.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NOPT", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Optimizer Rule"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("NewOptimizerRule.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NFB", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Function Button Rule"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("NewFunctionButtonRule.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NRF", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new Easy Row Function Rule"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("NewEasyRowFunctionRule.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_UDTH", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Create new UDT Handler"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("CreateNewUDTHandler.bmp"), false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_TWZ", "COR_CUS_RWF", LanguageManager.T("EVVILIX", "Start Recording Tab Order"), "", MenuItem.MenuType.mt_STRING, GetPicturePath("StartRecording.bmp"), false));
 
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_EWF", editMenu.UniqueID, "zenterel customize", "", MenuItem.MenuType.POPUP, Constants.PICTUREPATH));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NMN", "COR_CUS_EWF", LanguageManager.T("EVVILIX", "Add menu entry"), "", MenuItem.MenuType.STRING, "", false));
-            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_UQR", "COR_CUS_EWF", LanguageManager.T("EVVILIX", "Add user query"), "", MenuItem.MenuType.STRING, "", false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_EWF", editMenu.UniqueID, "zenterel customize", "", MenuItem.MenuType.mt_POPUP, Constants.PICTUREPATH));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_NMN", "COR_CUS_EWF", LanguageManager.T("EVVILIX", "Add menu entry"), "", MenuItem.MenuType.mt_STRING, "", false));
+            mc.Add(new MenuCreator.BatchMenuItem("COR_CUS_UQR", "COR_CUS_EWF", LanguageManager.T("EVVILIX", "Add user query"), "", MenuItem.MenuType.mt_STRING, "", false));
 
         }
         public void AddRightClickMenuEvents()
@@ -198,7 +198,7 @@ namespace JalteTix.Logic
                     showInvisibleFieldMenu.Enabled = true;
                     MenuItem showAllF = MenuItem.CreateNew("COR_CUS_SALL");
                     showAllF.Value = LanguageManager.T("EVVILIX", "Show all");
-                    showAllF.Type = MenuItem.MenuType.STRING;
+                    showAllF.Type = MenuItem.MenuType.mt_STRING;
                     showAllF.Enabled = true;
                     showInvisibleFieldMenu.SubMenus.AddMenuItem(showAllF);
                     showAllF.AddHandler_Click(showField);
@@ -209,7 +209,7 @@ namespace JalteTix.Logic
                         // showField and the after-event both depend on this exact prefix.
                         MenuItem showF = MenuItem.CreateNew("COR_CUS_" + invisibleItems[i]);
                         showF.Value = LanguageManager.T("EVVILIX", invisibleItems[i]);
-                        showF.Type = MenuItem.MenuType.STRING;
+                        showF.Type = MenuItem.MenuType.mt_STRING;
                         showF.Enabled = true;
                         showInvisibleFieldMenu.SubMenus.AddMenuItem(showF);
                         showF.AddHandler_Click(showField);
@@ -219,7 +219,7 @@ namespace JalteTix.Logic
                     MenuItem sep = MenuItem.CreateNew("COR_CUS_SEP");
                     sep.Enabled = true;
                     sep.Position = 1;
-                    sep.Type = MenuItem.MenuType.SEPERATOR;
+                    sep.Type = MenuItem.MenuType.mt_SEPERATOR;
                     showInvisibleFieldMenu.SubMenus.AddMenuItem(sep);
 
 

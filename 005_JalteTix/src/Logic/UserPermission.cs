@@ -66,7 +66,7 @@ namespace JalteTix.Logic
                 zenteRelMenus.Add("COR_CUSTOM_IX");
                 zenteRelMenus.Add("COR_CUSTOM_EFRULE");
                 zenteRelMenus.Add("COR_CUSTOM_RFRULE");
-                zenteRelMenus.Add("COR_UDT_CONFIG");
+                zenteRelMenus.Add("RENROLOR_UDT_CONFIG");
 
                 // Add searches
                 zenteRelMenus.Add("COR_CUSTOM_SEARCH");
@@ -260,7 +260,7 @@ namespace JalteTix.Logic
         private static void WriteDebugInformation(string info)
         {
             // Goes both to the debug log and to the status bar.
-            Debug.WriteMessage(info, Debug.DebugLevel.Debug);
+            Debug.WriteMessage(info, Debug.DebugLevel.DEBUG);
             StatusBar.WriteWarning(info);
         }
 
@@ -295,7 +295,7 @@ namespace JalteTix.Logic
                             string sErrMsg = "";
                             B1Connector.GetB1Connector().Company.GetLastError(out iErrCode, out sErrMsg);
 
-                            Debug.WriteMessage("Could not create permission group: " + sErrMsg, Debug.DebugLevel.Debug);
+                            Debug.WriteMessage("Could not create permission group: " + sErrMsg, Debug.DebugLevel.DEBUG);
                             StatusBar.WriteWarning(LanguageManager.T("EVVILIX", "zenterel customize: Could not create permission group: ") + sErrMsg);
                         }
                     }

@@ -350,7 +350,7 @@ namespace JalteTix.Logic
         public static Dictionary<string, UtilityDTO> GetUtilities()
         {
             Dictionary<string, UtilityDTO> utilities = new Dictionary<string, UtilityDTO>();
-            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@PRISATRO] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
+            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@LANVAVEL_FIELD] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
             using (DbDataReader rdr = QueryUtils.ExecuteReader(query))
             {
                 while (rdr.Read())
@@ -378,7 +378,7 @@ namespace JalteTix.Logic
         {
             Dictionary<string, string> utilities = new Dictionary<string, string>();
 
-            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@PRISATRO] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != '' ORDER BY [U_RuleName]");
+            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@LANVAVEL_FIELD] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != '' ORDER BY [U_RuleName]");
             using (DbDataReader rdr = QueryUtils.ExecuteReader(query))
             {
                 while (rdr.Read())

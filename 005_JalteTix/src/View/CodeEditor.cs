@@ -202,7 +202,7 @@ namespace JalteTix.View
 					text = tex + CodeEditor.MessageType.ERROR.ToString() + " - Line: " + current.Line.ToString() + " - " + current.ErrorText + " (" + current.ErrorNumber + ")\r\n";
 				}
 			}
-			Debug.WriteMessage(text, SwissAddonFramework.Messaging.Debug.DebugLevel.NORMAL);
+			Debug.WriteMessage(text, SwissAddonFramework.Messaging.Debug.DebugLevel.INFO);
 			// Turning the save button off also makes the text read-only. SaveText does nothing
 			// then, and closing never asks to save.
 			codeEditor.SaveButton = false;
@@ -625,7 +625,7 @@ namespace JalteTix.View
 			this.ClearMessages();
 			string text = string.Empty;
 			int num = 0;
-			bool flag = Global.DbType == Global.DATABASE.DATABASE_SYBASE;
+			bool flag = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.DATABASE_SYBASE;
 			if (flag)
 			{
 				bool flag2 = JalteTix.Logic.SqlParser.IsValidSQL(this.textSource.Text, out text, out num);
@@ -640,7 +640,7 @@ namespace JalteTix.View
 			}
 			else
 			{
-				bool flag3 = Global.DbType == Global.DATABASE.HANA_DATABASE;
+				bool flag3 = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA_DATABASE;
 				if (flag3)
 				{
 					string text2 = "SQL parsing is not yet available for SAP Hana.";

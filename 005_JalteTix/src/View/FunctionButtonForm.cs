@@ -263,9 +263,9 @@ namespace JalteTix.View
                     object sqlResult = SQL.ExecuteScalar(query);
 
                     // A null scalar means no row or no value and counts as no dependency. A
-                    // dependency listed but not found in Global.LoadedModules cancels the click.
+                    // dependency listed but not found in SwissAddonFramework.Global.LoadedModules cancels the click.
                     string dependency = sqlResult != null ? (string) sqlResult : string.Empty;
-                    if (!string.IsNullOrEmpty(dependency) && !Global.LoadedModules.ContainsKey(dependency))
+                    if (!string.IsNullOrEmpty(dependency) && !SwissAddonFramework.Global.LoadedModules.ContainsKey(dependency))
                     {
                         string message = $@"Rule cannot be activated because a dependent module has not been loaded: {dependency}";
                         StatusBar.WriteError(message);

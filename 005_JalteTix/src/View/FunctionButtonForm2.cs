@@ -880,7 +880,7 @@ namespace JalteTix.View
             e.Form.Close();
             // This form is closed first, and then the menu entry that opens the other function
             // button form is activated.
-            MenuItem.GetFromUID("RENROLOR_CUS_FB").Activate();
+            MenuItem.GetFromUID("COR_CUS_FB").Activate();
         }
 
         #endregion

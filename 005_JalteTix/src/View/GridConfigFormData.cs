@@ -407,9 +407,9 @@ namespace JalteTix.View
         /// </summary>
         public void Load()
         {
-            ParentForm = GetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_ParentForm");
-            MenuName = GetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_MenuName");
-            QueryId = GetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_QueryId");
+            ParentForm = GetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_ParentForm");
+            MenuName = GetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_MenuName");
+            QueryId = GetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_QueryId");
         }
 
         /// <summary>
@@ -419,9 +419,9 @@ namespace JalteTix.View
         /// </summary>
         public void PreSave()
         {
-            SetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_ParentForm", ParentForm);
-            SetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_MenuName", MenuName);
-            SetSystemDatasourceValue("@RENROLOR_CUSTOM_GRID", "U_QueryId", QueryId);
+            SetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_ParentForm", ParentForm);
+            SetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_MenuName", MenuName);
+            SetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_QueryId", QueryId);
 
             if (Form.Mode == Form.FormModes.fm_ADD_MODE && string.IsNullOrEmpty(ObjectKey))
             {
@@ -516,8 +516,8 @@ namespace JalteTix.View
         protected void GenerateObjectKey()
         {
             // Takes the next free code from the RENROLOR_CUSTOM_GRID user table, whose datasource
-            // is "@RENROLOR_CUSTOM_GRID".
-            this.ObjectKey = QueryUtils.GetNextAvailableUDTCode("RENROLOR_CUSTOM_GRID");
+            // is "@COR_CUSTOM_GRID".
+            this.ObjectKey = QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_GRID");
         }
 
         /// <summary>

@@ -14,50 +14,50 @@ namespace JalteTix.View
     {
         public string ObjectKey
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "Code"); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "Code"); }
             // Name is always kept equal to Code. The template's display name is stored separately
             // in U_Name.
             protected set
             {
-                SetSystemDatasourceValue("@COR_CUSTOM_MDM", "Code", value);
-                SetSystemDatasourceValue("@COR_CUSTOM_MDM", "Name", value);
+                SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "Code", value);
+                SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "Name", value);
             }
         }
 
         public string Name
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Name"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Name", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Name"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Name", value); }
         }
 
         public string NameId
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_NameId"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_NameId", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_NameId"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_NameId", value); }
         }
 
         public string ObjectType
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_ObjType"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_ObjType", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_ObjType"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_ObjType", value); }
         }
 
         public string QuerySource
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_DSType"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_DSType", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_DSType"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_DSType", value); }
         }
 
         public string QueryId
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_QueryId"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_QueryId", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_QueryId"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_QueryId", value); }
         }
 
         public string QueryText
         {
-            get { return GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Query"); }
-            set { SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Query", value); }
+            get { return GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Query"); }
+            set { SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Query", value); }
         }
 
         // OCRD
@@ -519,7 +519,7 @@ namespace JalteTix.View
         /// </summary>
         public void Load()
         {
-            var xmlData = GetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Data");
+            var xmlData = GetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Data");
 
             var configData = MasterDataManagementConfig.Get(ObjectKey);
 
@@ -706,7 +706,7 @@ namespace JalteTix.View
                 AppendAttribute(root, "P" + i, value);
             }
 
-            SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_Data", root.OuterXml);
+            SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_Data", root.OuterXml);
 
             // Each UDF alias becomes an attribute name on <UDF>, with its entered value, including
             // empty ones.
@@ -717,7 +717,7 @@ namespace JalteTix.View
                 AppendAttribute(udfRoot, record.Key, record.Value);
             }
 
-            SetSystemDatasourceValue("@COR_CUSTOM_MDM", "U_UDF", udfRoot.OuterXml);
+            SetSystemDatasourceValue("@RENROLOR_CUSTOM_MDM", "U_UDF", udfRoot.OuterXml);
 
         }
 
@@ -726,7 +726,7 @@ namespace JalteTix.View
         /// </summary>
         private void GenerateObjectKey()
         {
-            ObjectKey = QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_MDM");
+            ObjectKey = QueryUtils.GetNextAvailableUDTCode("RENROLOR_CUSTOM_MDM");
         }
 
         /// <summary>
@@ -870,7 +870,7 @@ namespace JalteTix.View
 
             // HANA concatenates with || instead of +. Every "+" in the text is replaced, so the
             // query must not use + for anything else.
-            if (Global.DbType == Global.DATABASE.HANADB)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANADB)
             {
                 query = query.Replace("+", "||");
             }

@@ -136,7 +136,7 @@ namespace JalteTix.View {
         /// call.
         /// </summary>
         public void LoadBatchMenuItems() {
-            string result = translator.GetTranslatedMenus(new XmlMenus().GetMenus(), Global.BaseDirectory + "\\EvviLix\\XML\\translations.xml");
+            string result = translator.GetTranslatedMenus(new XmlMenus().GetMenus(), SwissAddonFramework.Global.BaseDirectory + "\\EvviLix\\XML\\translations.xml");
 
             //For API
             B1Connector.GetB1Connector().Application.LoadBatchActions(ref result);

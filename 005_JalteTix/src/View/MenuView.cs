@@ -35,9 +35,9 @@ namespace JalteTix.View
             MenuCreator oMC = MenuCreator.GetInstance();
 
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_M1", "43523", "zenterel customize", "",
-                MenuItem.MenuType.PopupMenu, Constants.PICTUREPATH));
+                MenuItem.MenuType.mt_POPUP, Constants.PICTUREPATH));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_ADM", "4864", "zenterel administration", "",
-                MenuItem.MenuType.PopupMenu, ""));
+                MenuItem.MenuType.mt_POPUP, ""));
 
             // The wizard toggle is added only for users with full customize-forms permission.
             if (UserPermission.CurrentUserHasFullCustomizeFormsPermission)
@@ -49,49 +49,49 @@ namespace JalteTix.View
                     (UserSettingsDTO.GetUserSettings(B1Connector.GetB1Connector().Company.UserSignature.ToString())
                          .EnableWizard
                         ? LanguageManager.T("EVVILIX", "Disable Wizard")
-                        : LanguageManager.T("EVVILIX", "Enable Wizard")), "", MenuItem.MenuType.String, ""));
+                        : LanguageManager.T("EVVILIX", "Enable Wizard")), "", MenuItem.MenuType.mt_STRING, ""));
             }
 
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_FO", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Field Optimizer"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Field Optimizer"), "", MenuItem.MenuType.mt_STRING, ""));
             // This is the administration counterpart of COR_CUS_FO. It opens OptimizerForm2
             // instead of OptimizerForm.
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_FO2", "COR_CUS_ADM",
-                "customize - " + LanguageManager.T("EVVILIX", "Field Optimizer"), "", MenuItem.MenuType.String, ""));
+                "customize - " + LanguageManager.T("EVVILIX", "Field Optimizer"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_IP", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Item Placement"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Item Placement"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_FB", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Function Button"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Function Button"), "", MenuItem.MenuType.mt_STRING, ""));
             // This is the administration counterpart of COR_CUS_FB. It opens FunctionButtonForm2.
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_FB2", "COR_CUS_ADM",
-                "customize - "+LanguageManager.T("EVVILIX", "Function Button"), "", MenuItem.MenuType.String, ""));
+                "customize - "+LanguageManager.T("EVVILIX", "Function Button"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_NI", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "New Items"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "New Items"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_NM", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "New Menu"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "New Menu"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_EF", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Easy Functions"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Easy Functions"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_RF", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Easy Row Functions"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Easy Row Functions"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_EC", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Extended Code"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Extended Code"), "", MenuItem.MenuType.mt_STRING, ""));
             // This is a popup, not an action; only its three children get click handlers.
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_IE", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Import / Export"), "", MenuItem.MenuType.PopupMenu, ""));
+                LanguageManager.T("EVVILIX", "Import / Export"), "", MenuItem.MenuType.mt_POPUP, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_EX", "COR_CUS_IE",
-                LanguageManager.T("EVVILIX", "Export Rules"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Export Rules"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_IM", "COR_CUS_IE",
-                LanguageManager.T("EVVILIX", "Import Rules"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Import Rules"), "", MenuItem.MenuType.mt_STRING, ""));
             // Anyone can see this entry. The super-user check happens in importExcelToUDTClicked.
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_IX", "COR_CUS_IE",
-                LanguageManager.T("EVVILIX", "Import Excel rows to UDT"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Import Excel rows to UDT"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_SEARCH", "COR_CUS_ADM",
-                "customize - " + LanguageManager.T("EVVILIX", "Find Rules"), "", MenuItem.MenuType.String, ""));
+                "customize - " + LanguageManager.T("EVVILIX", "Find Rules"), "", MenuItem.MenuType.mt_STRING, ""));
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_GRD", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Grid Configurator"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Grid Configurator"), "", MenuItem.MenuType.mt_STRING, ""));
             // Anyone can see this entry. The super-user check happens in mdmConfClicked.
             oMC.Add(new MenuCreator.BatchMenuItem("COR_CUS_MDM", "COR_CUS_M1",
-                LanguageManager.T("EVVILIX", "Master Data Management"), "", MenuItem.MenuType.String, ""));
+                LanguageManager.T("EVVILIX", "Master Data Management"), "", MenuItem.MenuType.mt_STRING, ""));
         }
 
         private void RegisterMenuEvents()

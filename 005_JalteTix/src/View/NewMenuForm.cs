@@ -236,7 +236,7 @@ namespace JalteTix.View
                     // ExecuteScalar return null, which is also treated as no dependency.
                     string dependencyStr = dependency != null ? (string)dependency : string.Empty;
                    
-                    if (!String.IsNullOrEmpty(dependencyStr) && !Global.LoadedModules.ContainsKey(dependencyStr))
+                    if (!String.IsNullOrEmpty(dependencyStr) && !SwissAddonFramework.Global.LoadedModules.ContainsKey(dependencyStr))
                     {
                         string message = String.Format("Rule cannot be activated because a dependent module has not been loaded: {0}", dependencyStr);
                         StatusBar.WriteError(message);

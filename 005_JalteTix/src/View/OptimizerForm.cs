@@ -260,7 +260,7 @@ namespace JalteTix.View
                     '" + Constants.PERMISSIONTEXT + @"' AS [Permission],
                     ISNULL([U_ErrorBox],'') AS [ErrorBox],
                     ISNULL([U_ErrorStatus],'') AS [ErrorStatus]
-                    FROM [@COR_CUSTOM_FIELD] 
+                    FROM [@LANVAVEL_FIELD] 
                     WHERE ISNULL([U_DeletedF], 'N') != 'Y' 
                     ORDER BY [U_RuleName]");
             // Rows come back sorted by rule name, so a grid row index is not a stable key.
@@ -503,7 +503,7 @@ namespace JalteTix.View
                 if (newName.Length > 50)
                 {
                     MessageBox.Show(
-                            LanguageManager.T("COR_CUSTOMIZE", "Text is too long! Please do not use text longer than 50 characters!"),
+                            LanguageManager.T("EVVILIX", "Text is too long! Please do not use text longer than 50 characters!"),
                             "OK");
                     eventVal.ExecuteSAPAction = false;
                     return;
@@ -756,7 +756,7 @@ namespace JalteTix.View
                     string code = this.grid.GetValue("Code", eventVal.Row);
                     // Single quotes are doubled so the Code can sit inside the SQL string literal.
                     string safeCode = (code ?? string.Empty).Replace("'", "''");
-                    string query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@COR_CUSTOM_FIELD] WHERE [Code] = '{0}'", safeCode));
+                    string query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@LANVAVEL_FIELD] WHERE [Code] = '{0}'", safeCode));
                     object moduleCode = SQL.ExecuteScalar(query);
                     string moduleCodeStr = moduleCode != null ? (string)moduleCode : string.Empty;
 
@@ -921,7 +921,7 @@ namespace JalteTix.View
                     if (formTypeBasisLength != formType.Split(',').Length)
                     {
                         MessageBox.Show(
-                                LanguageManager.T("COR_CUSTOMIZE", "Please specify exact the same number of formtypes!"),
+                                LanguageManager.T("EVVILIX", "Please specify exact the same number of formtypes!"),
                                 "OK");
                         eventVal.ExecuteSAPAction = false;
                         return;
@@ -1290,7 +1290,7 @@ namespace JalteTix.View
             if (val.EndsWith(",") || Regex.IsMatch(val, @"[^0-9,]"))
             {
                 MessageBox.Show(
-                        LanguageManager.T("COR_CUSTOMIZE", "Text contains illegal characters. Only these characters are allowed: ")
+                        LanguageManager.T("EVVILIX", "Text contains illegal characters. Only these characters are allowed: ")
                         + "\n" + "0123456789,",
                         "OK");
                 return false;
@@ -1328,7 +1328,7 @@ namespace JalteTix.View
             catch (Exception e)
             {
                 ModuleUtils.Log(e);
-                StatusBar.WriteError(LanguageManager.T("COR_CUSTOMIZE", "Error while trying to add row: ") + e.Message);
+                StatusBar.WriteError(LanguageManager.T("EVVILIX", "Error while trying to add row: ") + e.Message);
             }
         }
 
@@ -1360,7 +1360,7 @@ namespace JalteTix.View
             catch (Exception e)
             {
                 ModuleUtils.Log(e);
-                StatusBar.WriteError(LanguageManager.T("COR_CUSTOMIZE", "Error while trying to delete row: ") + e.Message);
+                StatusBar.WriteError(LanguageManager.T("EVVILIX", "Error while trying to delete row: ") + e.Message);
             }
             finally
             {
@@ -1412,12 +1412,12 @@ namespace JalteTix.View
             if (wizard.WizardMode)
             {
                 wizard.WizardMode = false;
-                buttonWizard.Value = LanguageManager.T("COR_CUSTOMIZE", "Wizard On");
+                buttonWizard.Value = LanguageManager.T("EVVILIX", "Wizard On");
             }
             else
             {
                 wizard.WizardMode = true;
-                buttonWizard.Value = LanguageManager.T("COR_CUSTOMIZE", "Wizard Off");
+                buttonWizard.Value = LanguageManager.T("EVVILIX", "Wizard Off");
             }
         }
 
@@ -1454,7 +1454,7 @@ namespace JalteTix.View
                 eventVal.ExecuteSAPAction = false;
                 if (grid.SelectedRows.Count == 0)
                 {
-                    StatusBar.WriteWarning(LanguageManager.T("COR_CUSTOMIZE", "Please select a row"));
+                    StatusBar.WriteWarning(LanguageManager.T("EVVILIX", "Please select a row"));
                     return;
                 }
                 
@@ -1581,7 +1581,7 @@ namespace JalteTix.View
 
             if (rows == 0)
             {
-                StatusBar.WriteWarning(LanguageManager.T("COR_CUSTOMIZE", "Please select a row"));
+                StatusBar.WriteWarning(LanguageManager.T("EVVILIX", "Please select a row"));
                 return;
             }
 
@@ -1675,9 +1675,9 @@ namespace JalteTix.View
             if (e.Form.Mode != ModeComponent.FormModes.OK)
             {
                 MessageBox.Buttons val = MessageBox.Show(
-                    LanguageManager.T("COR_CUSTOMIZE", "You will lose your changes if you switch forms. Continue?"),
-                    LanguageManager.T("COR_CUSTOMIZE", "Yes"),
-                    LanguageManager.T("COR_CUSTOMIZE", "No"),
+                    LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"),
+                    LanguageManager.T("EVVILIX", "Yes"),
+                    LanguageManager.T("EVVILIX", "No"),
                     MessageBox.Buttons.Button2);
                 
                 if (val != MessageBox.Buttons.Button1)

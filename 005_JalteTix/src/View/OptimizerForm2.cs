@@ -298,12 +298,12 @@ namespace JalteTix.View
         #region Helper Methods
 
         /// <summary>
-        /// Only a visible form whose type is exactly "RENROLOR_CUSTOM_FO" blocks opening. Hidden
+        /// Only a visible form whose type is exactly "COR_CUSTOM_FO" blocks opening. Hidden
         /// ones are ignored.
         /// </summary>
         private bool IsOldOptimizerFormOpen()
         {
-            return Form.GetAllForms().Exists(formToCompare => formToCompare.Type == "RENROLOR_CUSTOM_FO" && formToCompare.Visible == true);
+            return Form.GetAllForms().Exists(formToCompare => formToCompare.Type == "COR_CUSTOM_FO" && formToCompare.Visible == true);
         }
 
         private void PostFormLoad()
@@ -990,12 +990,12 @@ namespace JalteTix.View
                         // The object key is used as a SQL literal, so single quotes are doubled.
                         // ISNULL turns a null column into '', and a missing row gives a null
                         // scalar, which also counts as no dependency.
-                        var query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@RENROLOR_CUSTOM_FIELD] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
+                        var query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@LANVAVEL_FIELD] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
                         var dependency = SQL.ExecuteScalar(query);
                         var upgradeToString = dependency != null ? (string)dependency : string.Empty;
                         // Activation is refused, and the box unchecked, when the rule names a
-                        // module that is not in Global.LoadedModules.
-                        if (!string.IsNullOrEmpty(upgradeToString) && !Global.LoadedModules.ContainsKey(upgradeToString))
+                        // module that is not in SwissAddonFramework.Global.LoadedModules.
+                        if (!string.IsNullOrEmpty(upgradeToString) && !SwissAddonFramework.Global.LoadedModules.ContainsKey(upgradeToString))
                         {
                             var message = string.Format("Rule cannot be activated because a dependent module has not been loaded: {0}", upgradeToString);
                             StatusBar.WriteError(message);
@@ -1034,7 +1034,7 @@ namespace JalteTix.View
             }
 
             e.Form.Close();
-            MenuItem.GetFromUID("RENROLOR_CUS_FO").Activate();
+            MenuItem.GetFromUID("COR_CUS_FO").Activate();
         }
 
         private void cmbRuleType_SelectedBefore(ComboSelected e)

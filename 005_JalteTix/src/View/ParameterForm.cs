@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SAPbobsCOM;
-using SwissAddonFramework.Exceptions;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;

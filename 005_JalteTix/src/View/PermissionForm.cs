@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using JalteTix.Logic;
-using SwissAddonFramework.Exceptions;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
@@ -392,14 +391,14 @@ namespace JalteTix.View
                 {
                     // HANA needs a FROM clause in every SELECT, so each part reads one row (TOP 1)
                     // of the configuration table and uses only literals.
-                    query.AppendLine(string.Format("SELECT TOP 1 'Group 1' AS \"Group\", '{0}' AS \"Permission\" FROM \"@RENROLOR_CUSTOM_CONF\"",
+                    query.AppendLine(string.Format("SELECT TOP 1 'Group 1' AS \"Group\", '{0}' AS \"Permission\" FROM \"@COR_CUSTOM_CONF\"",
                                           permissionCode[i] == '1' ? "Y" : "N"));
                 }
                 else
                 {
                     // UNION removes duplicate rows, but no row is removed here because every group
                     // name differs.
-                    query.AppendLine(string.Format("UNION SELECT TOP 1 '{0}', '{1}' FROM \"@RENROLOR_CUSTOM_CONF\"",
+                    query.AppendLine(string.Format("UNION SELECT TOP 1 '{0}', '{1}' FROM \"@COR_CUSTOM_CONF\"",
                                           string.Format("Group {0}",(i+1).ToString()),
                                           permissionCode[i] == '1' ? "Y" : "N"));
                 }

@@ -125,7 +125,7 @@ namespace JalteTix.View
                     [U_Disabled] AS [Disabled],
                     [U_CodeXML] AS [RunAsCode],
                     '" + JalteTix.Logic.Constants.PERMISSIONTEXT + @"' AS [Permission]
-                FROM [@RENROLOR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y'  ORDER BY [U_RuleName]");
+                FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF], 'N') != 'Y'  ORDER BY [U_RuleName]");
             SetGrid(qStr);
         }
 

@@ -99,7 +99,7 @@ namespace JalteTix.View
             for (int i = 0; i < rules.Count; i++)
             {
                 query.AppendLine(string.Format(
-                    "SELECT TOP 1 '{0}' AS [Rule] FROM [@RENROLOR_CUSTOM_CONF]",
+                    "SELECT TOP 1 '{0}' AS [Rule] FROM [@COR_CUSTOM_CONF]",
                     (rules[i].RuleName ?? string.Empty).Replace("'", "''")));
 
                 if (i < rules.Count - 1)

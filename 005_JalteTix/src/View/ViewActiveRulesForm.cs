@@ -28,7 +28,7 @@ namespace JalteTix.View
                    "ISNULL([U_RuleName],'') AS [RuleName], "+
                    "ISNULL([U_FormType],'') AS [FormType], "+
                    "ISNULL([U_EventType],'') AS [EventType] "+
-            "FROM [@RENROLOR_CUSTOM_FIELD] "+
+            "FROM [@LANVAVEL_FIELD] "+
             "WHERE ISNULL([U_DeletedF],'') != 'Y'";
 
         private const string FunctionButtonQuery =
@@ -55,7 +55,7 @@ namespace JalteTix.View
                    "[Code], "+
                    "ISNULL([U_RuleName],'') AS [RuleName], "+
                    "ISNULL([U_FormType],'') AS [FormType] "+
-            "FROM [@RENROLOR_CUSTOM_PLACE] "+
+            "FROM [@COR_CUSTOM_PLACE] "+
             "WHERE ISNULL([U_DeletedF],'') != 'Y'";
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace JalteTix.View
     class XmlMenus
     {
         protected string menus = MenuResources.MenuEntries;
-        protected string basePath = Global.BaseDirectory;
+        protected string basePath = SwissAddonFramework.Global.BaseDirectory;
 
         public XmlMenus()
         {

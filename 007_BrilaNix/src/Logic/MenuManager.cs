@@ -62,7 +62,7 @@ namespace BrilaNix.Logic
                     try
                     {
                         MenuItem menuItem = MenuItem.CreateNew(configData.MenuId);
-                        menuItem.Type = MenuItem.MenuType.String;
+                        menuItem.Type = MenuItem.MenuType.mt_STRING;
                         menuItem.Value = configData.MenuDesc;
                         menuItem.RemoveHandler(menuClicked);
                         menuItem.AddHandler_Click(menuClicked);
@@ -109,13 +109,13 @@ namespace BrilaNix.Logic
 
                         if (promptParams)
                         {
-                            UDTPromptForm promptForm = new UDTPromptForm(configData, formParameters);
+                            UDTPromptForm promptForm = new UDTPromptForm(configData, formParameters, null);
                             promptForm.ParamsSaved += promptForm_ParamsSaved;
                             promptForm.Start();
                         }
                         else
                         {
-                            UDTForm js = new UDTForm(configData, formParameters);
+                            UDTForm js = new UDTForm(configData, formParameters, null);
                             Thread t = new Thread(js.Start);
                             t.Start();
                         }
@@ -138,7 +138,7 @@ namespace BrilaNix.Logic
         {
             try
             {
-                UDTForm js = new UDTForm(data, formParameters);
+                UDTForm js = new UDTForm(data, formParameters, null);
                 Thread t = new Thread(js.Start);
                 t.Start();
             }

@@ -146,7 +146,7 @@ namespace BrilaNix.Logic {
                 // Text parameters in the menu description are replaced by LayoutHelper before
                 // display.
                 udtHandlerMenu.Value = LayoutHelper.LD.ReplaceTextParam(menuDesc);
-                udtHandlerMenu.Type = MenuItem.MenuType.STRING;
+                udtHandlerMenu.Type = MenuItem.MenuType.mt_STRING;
                 udtHandlerMenu.Enabled = true;
                 // All entries share one click handler, which recovers the code from the clicked
                 // UID.

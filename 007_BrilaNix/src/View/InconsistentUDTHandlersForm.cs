@@ -1,4 +1,4 @@
-using static BrilaNix.Logic.InconsistentUDTHandlers;
+using BrilaNix.Logic;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.Utils;
 using System.Collections.Generic;
@@ -11,11 +11,11 @@ namespace BrilaNix.View
     /// </summary>
     internal class InconsistentUDTHandlersForm
     {
-        private List<UDTHandler> udtHandlers;
+        private List<InconsistentUDTHandlers.UDTHandler> udtHandlers;
         private Form form;
         private ExtendedTextEdit txtMsg;
 
-        public InconsistentUDTHandlersForm(List<UDTHandler> udtHandlers)
+        public InconsistentUDTHandlersForm(List<InconsistentUDTHandlers.UDTHandler> udtHandlers)
         {
             this.udtHandlers = udtHandlers;
 
@@ -57,7 +57,7 @@ namespace BrilaNix.View
             sb.Append("\n\n");
 
             // With an empty list only the heading is shown.
-            foreach (UDTHandler udtH in udtHandlers)
+            foreach (InconsistentUDTHandlers.UDTHandler udtH in udtHandlers)
             {
                 sb.AppendLine("\n-------------------------------------------------------------------------------");
                 sb.AppendLine(string.Format("NameId: {0}, Code: {1}", udtH.NameId, udtH.Code));

@@ -45,7 +45,7 @@ namespace BrilaNix.View
             {
                 MenuItem customizeMenu = MenuItem.GetFromUID(CUSTOMIZE_POPUP_MENU_UID);
                 MenuItem udtCfgMenuItem = MenuItem.CreateNew(UDTCONFIG_MENU_UID);
-                udtCfgMenuItem.Type = MenuItem.MenuType.String;
+                udtCfgMenuItem.Type = MenuItem.MenuType.mt_STRING;
                 udtCfgMenuItem.Value = UDTUtils.Translate("LBL_UDTHandlerConfigMenu");
                 udtCfgMenuItem.AddHandler_Click(udtMenuClicked);
 

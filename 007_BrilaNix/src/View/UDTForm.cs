@@ -16,7 +16,6 @@ using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.Exceptions;
 using SwissAddonFramework.Utils;
-using SwissAddonFramework.Data.Exceptions;
 
 using BrilaNix.Data;
 using BrilaNix.Logic;
@@ -93,7 +92,7 @@ namespace BrilaNix.View
                 string formType = this._originatingForm != null ? this._originatingForm.Type : string.Empty;
 
                 XmlDocument xmlDoc = new XmlDocument();
-                string xmlPath = Path.Combine(Global.Module.XmlPath, ConfigXmlFileName);
+                string xmlPath = Path.Combine(Logic.Global.Module.XmlPath, ConfigXmlFileName);
 
                 StringBuilder _sbxmlForm = new StringBuilder();
                 using (StreamReader sr = System.IO.File.OpenText(xmlPath))
@@ -386,7 +385,7 @@ namespace BrilaNix.View
 
                 string query = string.Empty;
 
-                string checkExistingQuery = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT [Code] FROM [@RENROLOR_RENROLOR_FS] WHERE [U_FormType] = '{0}' AND [U_UserId] = {1}", escapeSql(formType), userId.ToString()));
+                string checkExistingQuery = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT [Code] FROM [@COR_COR_FS] WHERE [U_FormType] = '{0}' AND [U_UserId] = {1}", escapeSql(formType), userId.ToString()));
                 object result = SwissAddonFramework.Utils.SQL.ExecuteScalar(checkExistingQuery);
 
                 // One row is kept per form type and user: it is updated if present, otherwise
@@ -395,7 +394,7 @@ namespace BrilaNix.View
                 {
                     // Left, top, width and height are ints, so they are concatenated without
                     // quotes. Only the form type needs escaping.
-                    query = "UPDATE [@RENROLOR_RENROLOR_FS] SET [U_Left] = " + left + ", [U_Top]=" + top + ", [U_Width]=" + width + ", [U_Height]=" + height + " WHERE [U_FormType] = '" + escapeSql(formType) + "' AND [U_UserId]=" + userId.ToString();
+                    query = "UPDATE [@COR_COR_FS] SET [U_Left] = " + left + ", [U_Top]=" + top + ", [U_Width]=" + width + ", [U_Height]=" + height + " WHERE [U_FormType] = '" + escapeSql(formType) + "' AND [U_UserId]=" + userId.ToString();
                     query = LayoutHelper.QueryUtils.FormatQuery(query);
                 }
                 else
@@ -404,11 +403,11 @@ namespace BrilaNix.View
                     // "00000041", the next is "00000042", and an empty table gives "00000001". A
                     // non-numeric maximum makes Convert.ToInt32 throw, and the position is then
                     // not saved.
-                    string nextCodeQuery = LayoutHelper.QueryUtils.FormatQuery("SELECT ISNULL(MAX([Code]),0) FROM [@RENROLOR_RENROLOR_FS]");
+                    string nextCodeQuery = LayoutHelper.QueryUtils.FormatQuery("SELECT ISNULL(MAX([Code]),0) FROM [@COR_COR_FS]");
                     int nextCode = Convert.ToInt32(SwissAddonFramework.Utils.SQL.ExecuteScalar(nextCodeQuery)) + 1;
                     string nextCodeString = nextCode.ToString("00000000");
 
-                    query = "INSERT INTO [@RENROLOR_RENROLOR_FS] ([Code],[Name],[U_Left],[U_Top],[U_Height], [U_Width],[U_FormType], [U_UserId]) VALUES ('" + nextCodeString + "','" + nextCodeString + "'," + left + "," + top + "," + height + "," + width + ",'" + escapeSql(formType) + "'," + userId + ")";
+                    query = "INSERT INTO [@COR_COR_FS] ([Code],[Name],[U_Left],[U_Top],[U_Height], [U_Width],[U_FormType], [U_UserId]) VALUES ('" + nextCodeString + "','" + nextCodeString + "'," + left + "," + top + "," + height + "," + width + ",'" + escapeSql(formType) + "'," + userId + ")";
                     query = LayoutHelper.QueryUtils.FormatQuery(query);
                 }
 
@@ -428,7 +427,7 @@ namespace BrilaNix.View
             // Only the first row for this form type and user is read. int.Parse is not guarded
             // here, so a stored value that is not an integer throws into Start's handlers and the
             // form is not registered.
-            string query = "SELECT [U_Left], [U_Top], [U_Width], [U_Height] FROM [@RENROLOR_RENROLOR_FS] WHERE [U_FormType] = '" + escapeSql(this._form.Type) + "' AND [U_UserId]=" + SwissAddonFramework.B1Connector.GetB1Connector().UserId;
+            string query = "SELECT [U_Left], [U_Top], [U_Width], [U_Height] FROM [@COR_COR_FS] WHERE [U_FormType] = '" + escapeSql(this._form.Type) + "' AND [U_UserId]=" + SwissAddonFramework.B1Connector.GetB1Connector().UserId;
             query = LayoutHelper.QueryUtils.FormatQuery(query);
             
             using (System.Data.Common.DbDataReader reader = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(query))

@@ -454,7 +454,7 @@ namespace BrilaNix.View
                             PictureBox b = PictureBox.CreateNew("B" + pCount.ToString("0000000"));
                             tbName.Width -= 16;
 
-                            b.Value = Global.BaseDirectory + "\\TALLANIX\\0995\\ico\\CHOOSE_ICON.bmp";
+                            b.Value = SwissAddonFramework.Global.BaseDirectory + "\\TALLANIX\\0995\\ico\\CHOOSE_ICON.bmp";
                             b.Left = tbName.Left + tbName.Width;
                             b.Width = 16;
                             b.Height = tbName.Height;

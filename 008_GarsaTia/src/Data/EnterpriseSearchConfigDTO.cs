@@ -13,7 +13,7 @@ namespace GarsaTia.Data
     /// Settings are held in one row of this user table. GetConfigDTO caches a single instance for
     /// the whole process.
     /// </summary>
-    [Tablename("RENROLOR_SEARCH_CONF")]
+    [Tablename("COR_SEARCH_CONF")]
     [Description("enterprise search configuration")]
     class EnterpriseSearchConfigDTO : DTOUserTable
     {
@@ -45,7 +45,7 @@ namespace GarsaTia.Data
                 if (dto == null)
                 {
                     dto = new EnterpriseSearchConfigDTO();
-                    SqlCommand command = new SqlCommand("SELECT TOP 1 Code FROM [@RENROLOR_SEARCH_CONF]");
+                    SqlCommand command = new SqlCommand("SELECT TOP 1 Code FROM [@COR_SEARCH_CONF]");
                     using (SqlDataReader reader = B1Connector.GetB1Connector().ExecuteQuery(command))
                     {
                         if (reader.Read())
@@ -87,7 +87,7 @@ namespace GarsaTia.Data
 
             try
             {
-                using (SqlDataReader reader = B1Connector.GetB1Connector().ExecuteQuery("SELECT TOP 1 U_Version FROM [@RENROLOR_SEARCH_CONF]"))
+                using (SqlDataReader reader = B1Connector.GetB1Connector().ExecuteQuery("SELECT TOP 1 U_Version FROM [@COR_SEARCH_CONF]"))
                 {
                     if (reader.Read())
                     {

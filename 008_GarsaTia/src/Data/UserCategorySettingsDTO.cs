@@ -11,7 +11,7 @@ namespace GarsaTia.Data
     /// One row per user and category. A missing row counts as activated, so only switched-off
     /// categories need rows.
     /// </summary>
-    [Tablename("RENROLOR_SEARCH_USERCS")]
+    [Tablename("COR_SEARCH_USERCS")]
     [Description("User category settings")]
     class UserCategorySettingsDTO : DTOUserTable
     {

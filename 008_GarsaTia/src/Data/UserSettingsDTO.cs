@@ -8,7 +8,7 @@ namespace GarsaTia.Data
     /// <summary>
     /// user settings
     /// </summary>
-    [Tablename("RENROLOR_SEARCH_USERSE")]
+    [Tablename("COR_SEARCH_USERSE")]
     [Description("User settings")]
     class UserSettingsDTO : DTOUserTable
     {

@@ -29,7 +29,7 @@ namespace GarsaTia.Data
         public static void LoadExternalAddOn(string nameSpace, string addOnName, List<SearchObjectMetaInformation> soLst, SearchObjectMetaInformation.GetCategoryNameHandler InternalCategoryList)
         {
             // time project tables and map widget
-            if (nameSpace == "RENROLOR" && addOnName == "zenterel")
+            if (nameSpace == "COR" && addOnName == "zenterel")
             {
                 // Time objects need the add-on to be active, its project table to exist and its
                 // assembly to be loaded. Project and subscription are always added together.

@@ -68,7 +68,7 @@ namespace GarsaTia.View
                 oForm.Top = 300;
                 oForm.Width = 355;
                 oForm.Height = 380;
-                oForm.BorderStyle = Form.FormBorderStyle.FIXED_TOOL;
+                oForm.BorderStyle = Form.FormBorderStyle.Fixed;
 
                 picBox =  PictureBox.CreateNew("pickBox");
                 picBox.Width = 350;
@@ -111,12 +111,12 @@ namespace GarsaTia.View
             {
                 // Closing removes the handlers and clears the static instance, so the next
                 // GetAboutForm builds a new form rather than showing a closed one.
-                oForm.AddHandler_Close(ModeComponent.FormModes.ANY, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose ev)
+                oForm.AddHandler_Close(ModeComponent.FormModes.All, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose ev)
                 {
                     oForm.RemoveAllHandlers();
                     oAboutForm = null;
                 });
-                btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.ANY, new SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressedEventHandler(ButtonOKPressed));
+                btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.All, new SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressedEventHandler(ButtonOKPressed));
             }
             catch (Exception ex)
             {

@@ -179,7 +179,7 @@ namespace GarsaTia.View
             {
                 if (e.Key == Key.F1)
                 {
-                    SwissAddonFramework.UI.ContextHelp.HelpManager.DisplayHelp("RENROLOR_EntrSearch", 0);
+                    SwissAddonFramework.UI.ContextHelp.HelpManager.DisplayHelp("COR_EntrSearch", 0);
                 }
             }
             catch (Exception ex)

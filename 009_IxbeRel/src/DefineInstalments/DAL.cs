@@ -5,7 +5,6 @@ using System.Data.Common;
 
 using SwissAddonFramework;
 using SwissAddonFramework.Utils;
-using SwissAddonFramework.DBConnection;
 
 namespace DefineInstalments
 {

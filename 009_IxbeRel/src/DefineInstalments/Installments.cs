@@ -19,7 +19,7 @@ namespace DefineInstalments
             catch (Exception ex)
             {
                 string ErrorTxt = "zenterel accounting & reports: Failed to create table: COR_DOC6";
-                Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), Debug.DebugLevel.Error);
+                Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), Debug.DebugLevel.ERROR);
                 StatusBar.WriteError(ErrorTxt);
             }
             return false;
@@ -36,7 +36,7 @@ namespace DefineInstalments
             catch (Exception ex)
             {
                 string ErrorTxt = "zenterel accounting & reports: Failed to start zenterel cash package";
-                Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), Debug.DebugLevel.Error);
+                Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), Debug.DebugLevel.ERROR);
                 StatusBar.WriteError(ErrorTxt);
             }
         }

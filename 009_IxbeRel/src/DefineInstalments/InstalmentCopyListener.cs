@@ -45,8 +45,8 @@ namespace DefineInstalments
             this._objectTypesList.Add("14");
             this._objectTypesList.Add("19");
 
-            Global.FormDataEvent += new Global.FormDataEventHandler(Application_FormDataEvent);
-            Global.ItemEvent += new Global.ItemEventHandler(Application_ItemEvent);
+            SwissAddonFramework.Global.FormDataEvent += new SwissAddonFramework.Global.FormDataEventHandler(Application_FormDataEvent);
+            SwissAddonFramework.Global.ItemEvent += new SwissAddonFramework.Global.ItemEventHandler(Application_ItemEvent);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace DefineInstalments
                 catch (Exception ex)
                 {
                     string ErrorTxt = "zenterel accounting & reports: Failed to copy installments to @COR_DOC6";
-                    SwissAddonFramework.Messaging.Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), SwissAddonFramework.Messaging.Debug.DebugLevel.Error);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                     SwissAddonFramework.Messaging.StatusBar.WriteError(ErrorTxt);
                 }
             }
@@ -136,7 +136,7 @@ namespace DefineInstalments
                     catch (Exception ex)
                     {
                         string ErrorTxt = "zenterel accounting & reports: Failed to check for installments";
-                        SwissAddonFramework.Messaging.Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), SwissAddonFramework.Messaging.Debug.DebugLevel.Error);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", ErrorTxt, ex.Message, ex.StackTrace), SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.Messaging.StatusBar.WriteError(ErrorTxt);
                     }
                 }

@@ -44,7 +44,7 @@ namespace DefineInstalments
         #region Member properties
 
         [ToPersist]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("")]
         [Description("ObjType")]
         [Size(20)]
@@ -55,7 +55,7 @@ namespace DefineInstalments
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Numeric)]
+        [FieldType(FieldTypes.db_Numeric)]
         [DefaultValue("-1")]
         [Description("DocEntry")]
         [Size(11)]
@@ -66,7 +66,7 @@ namespace DefineInstalments
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Numeric)]
+        [FieldType(FieldTypes.db_Numeric)]
         [DefaultValue("-1")]
         [Description("InstlmntID")]
         [Size(11)]
@@ -77,7 +77,7 @@ namespace DefineInstalments
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Date)]
+        [FieldType(FieldTypes.db_Date)]
         [Description("DueDate")]
         public DateTime DueDate
         {
@@ -86,7 +86,7 @@ namespace DefineInstalments
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Float)]
+        [FieldType(FieldTypes.db_Float)]
         [SubType(SubTypes.st_Rate)]
         [DefaultValue("0")]
         [Description("Percent")]
@@ -97,7 +97,7 @@ namespace DefineInstalments
         }
 
         [ToPersist]
-        [FieldType(FieldTypes.Alpha)]
+        [FieldType(FieldTypes.db_Alpha)]
         [DefaultValue("Y")]
         [Description("LiqRelevant")]
         [Size(1)]

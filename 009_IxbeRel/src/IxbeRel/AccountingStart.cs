@@ -2,6 +2,7 @@ using SAPbobsCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using privoRa.Licencing;
+using LicenceManager = IxbeRel.Logic.LicenceManager;
 using privoRa.Loader.Module;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;

@@ -1,5 +1,6 @@
 using SeldaRix.View;
 using DraviRo.Logic;
+using IxbeRel.Logic;
 using SAPbobsCOM;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Utils;
@@ -78,7 +79,7 @@ namespace SeldaRix
                 string xmlBWTranslationPath = Path.Combine(Global.Module.XmlPath, "BookingWizardTranslations.xml");
                 if (!File.Exists(xmlBWTranslationPath)) throw new Exception(string.Format("Translation resource file not found: {0}", xmlBWTranslationPath));
                 LanguageManager.AddLanguageResourceFromFile(xmlBWTranslationPath);
-                UserQueries.AddQueryCategory();
+                DraviRo.Logic.UserQueries.AddQueryCategory();
                 SampleQueries.AddSampleQueries();
             }
         }

@@ -112,7 +112,7 @@ namespace GarteTo.Charts
                 {
                     // Values outside 0..1 throw; the bounds themselves are allowed.
                     if (value < 0 || value > 1)
-                        throw ExceptionBuilder.ArgumentOutOfSpecificRange("AreaWidth", 0, 1);
+                        throw GarteTo.Framework.ExceptionBuilder.ArgumentOutOfSpecificRange("AreaWidth", 0, 1);
                     areaWidth = value;
                     OnSeriesViewChanged(new EventArgs());
                 }

@@ -91,12 +91,19 @@ namespace GarteTo.Charts
 			get { return ChartLayer.GridLinesBackGround; }
 		}
 
+		/// <summary>
+		/// The series the area shows: each series' own series (those it was split into by its
+		/// data, or itself).
+		/// </summary>
 		public Series[] GetSeries()
 		{
 			ArrayList list = new ArrayList();
 			foreach (Element element in Elements)
-				if (element is Series)
-					list.Add(element);
+			{
+				Series series = element as Series;
+				if (series != null)
+					list.AddRange(series.GetSeries());
+			}
 			return (Series[])list.ToArray(typeof(Series));
 		}
 
@@ -127,9 +134,9 @@ namespace GarteTo.Charts
 		/// The range of the values of all series on the axis: arguments for the series whose argument
 		/// axis it is, values for those whose value axis it is.
 		/// </summary>
-		public Bounds GetAxisBounds(Axis axis)
+		public GarteTo.Charts.Bounds GetAxisBounds(Axis axis)
 		{
-			Bounds bounds = Bounds.Empty;
+			GarteTo.Charts.Bounds bounds = GarteTo.Charts.Bounds.Empty;
 			Series[] series = GetSeries();
 			foreach (Series s in series)
 			{
@@ -223,7 +230,7 @@ namespace GarteTo.Charts
 			{
 				if (!axis.Visible)
 					continue;
-				Bounds elements = axis.GetAxisElementsBounds();
+				GarteTo.Charts.Bounds elements = axis.GetAxisElementsBounds();
 				if (elements.IsEmpty)
 					continue;
 				if (axis.Direction == AxisDirection.X)

@@ -545,7 +545,7 @@ namespace GarteTo.Charts {
 					// sign flips when Reverse is set.
 					double start = 0;
 					double end = 0;
-					if( axis.Direction == GarteTo.Instrumentation.Model.BoundsDirection.Vertical ) {
+					if( axis.Direction == AxisDirection.Y ) {
 						if( axis.Reverse ) {
 							start = -perpendicularAxis.StartPoint.Y + axis.StartPoint.Y;
 							end = -perpendicularAxis.EndPoint.Y + axis.StartPoint.Y;

@@ -3,6 +3,7 @@ using System.Drawing.Design;
 using System.ComponentModel.Design;
 using GarteTo.Instrumentation.Model.Drawing;
 using GarteTo.Framework;
+using static GarteTo.Instrumentation.Model.ElementPainter;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Drawing;

@@ -93,21 +93,21 @@ namespace GarteTo.Charts
 		private System.Drawing.Drawing2D.GraphicsPath GetFrontPanel()
 		{
 			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-			path.AddPolygon(new Point[] { FrontLeftBottomPoint, FrontLeftTopPoint, FrontRightTopPoint, FrontRightBottomPoint });
+			path.AddPolygon(new PointF[] { FrontLeftBottomPoint, FrontLeftTopPoint, FrontRightTopPoint, FrontRightBottomPoint });
 			return path;
 		}
 
 		private System.Drawing.Drawing2D.GraphicsPath GetTopPanel()
 		{
 			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-			path.AddPolygon(new Point[] { FrontLeftTopPoint, BackLeftTopPoint, BackRightTopPoint, FrontRightTopPoint });
+			path.AddPolygon(new PointF[] { FrontLeftTopPoint, BackLeftTopPoint, BackRightTopPoint, FrontRightTopPoint });
 			return path;
 		}
 
 		private System.Drawing.Drawing2D.GraphicsPath GetRightPanel()
 		{
 			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
-			path.AddPolygon(new Point[] { BackRightTopPoint, FrontRightTopPoint, FrontRightBottomPoint, BackRightBottomPoint });
+			path.AddPolygon(new PointF[] { BackRightTopPoint, FrontRightTopPoint, FrontRightBottomPoint, BackRightBottomPoint });
 			return path;
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using GarteTo.Framework;
+using static GarteTo.Instrumentation.Model.ElementPainter;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Geometry;
 using GarteTo.Framework.Model;
@@ -29,7 +30,7 @@ namespace GarteTo.Charts
 		private double              tankWidth;
 		private Color				tankColor = Color.Gainsboro;
 		private Color				liquidColor = Color.Lime;
-		private Instrumentation.Model.Effect3D effect3D = null;
+		private Instrumentation.Model.Effect3D effect3D;
 		private double              valuePortion;
 
 		#endregion

@@ -15,15 +15,12 @@ using System.Xml;
 using System.Globalization;
 
 using rensaFen.DI;
-using ICSharpCode.SharpZipLib.Zip;
 
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Data;
 using GarteTo.Framework.Drawing;
 using GarteTo.Reporting.Export;
-using GarteTo.Reporting.Design;
-using GarteTo.Reporting.Export.Flash;
 
 using rensaFen.Reporting;
 
@@ -231,7 +228,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Printdef " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.TOP);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Printdef " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -249,7 +246,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Layout " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.TOP);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Layout " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -264,7 +261,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Layout " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.TOP);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error deleting Layout " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -517,7 +514,7 @@ namespace rensaFen
                 }
                 abortPopup = true;
                 string msg = "zenterel Designer : Error openning PrintDef Chooser" + ex1.Message + " Tracer : " + tracer;
-                SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
             SwissAddonFramework.Messaging.Debug.WLine("zenterel Designer : Finished Opening PrintPopup");
         }
@@ -559,7 +556,7 @@ namespace rensaFen
                 }
                 catch (Exception ex)
                 {
-                    SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                     SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("System Error Filling Comboboxes: " + ex.Message, 1, "OK", "Cancel", "");
                 }
 
@@ -579,7 +576,7 @@ namespace rensaFen
             catch (Exception ex)
             {
                 SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error Open Subscriptionform: " + ex.Message, 1, "OK", "Cancel", "");
-                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -669,7 +666,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
             finally
             {
@@ -741,7 +738,7 @@ namespace rensaFen
                 {
                     msg = "Error in " + path + " : " + ex.Message;
                     SwissAddonFramework.UI.Dialogs.MessageBox.Show(msg, "Ok");
-                    SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                 }
 
                 XmlNodeList xEntrys = doc.SelectNodes("text/textentry");
@@ -831,7 +828,7 @@ namespace rensaFen
                         }
                         catch (Exception ex)
                         {
-                            SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error adding Main - Text " + code + " " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                            SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error adding Main - Text " + code + " " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         }
                     }
                     else
@@ -855,7 +852,7 @@ namespace rensaFen
                             }
                             catch (Exception ex)
                             {
-                                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error updating Main - Text " + code + " " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error updating Main - Text " + code + " " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                             }
                         }
                     }
@@ -954,7 +951,7 @@ namespace rensaFen
                         }
                         catch (Exception ex)
                         {
-                            SwissAddonFramework.Messaging.Debug.WriteMessage("General Error updating Translation for Code : " + code + "Msg: " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                            SwissAddonFramework.Messaging.Debug.WriteMessage("General Error updating Translation for Code : " + code + "Msg: " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         }
 
                     }
@@ -1027,7 +1024,7 @@ namespace rensaFen
                         sql = "SELECT T2.[ShortName],T1.[Trans] FROM " +
                         "[OMLT] T0 INNER JOIN [MLT1] T1 ON T0.[TranEntry] = T1.[TranEntry] " +
                         "INNER JOIN [OLNG] T2 ON T1.[LangCode] = T2.[Code] " +
-                        " WHERE T0.[TableName]='@TALLANIX_Text' AND T0.[FieldAlias]='U_Text'" +
+                        " WHERE T0.[TableName]='@TALLANIX_TEXT' AND T0.[FieldAlias]='U_Text'" +
                         " AND [PK] = '" + SqlEscape(reader["Code"].ToString()) + "' AND T2.[ShortName] <> '" + SqlEscape(mainLang) + "' " +
                         " ORDER BY T1.[LangCode]";
 
@@ -1051,7 +1048,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error in TextExport " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Error in TextExport " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
             finally
             {
@@ -1131,7 +1128,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Generic backup message : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Generic backup message : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
 
         }
@@ -1179,7 +1176,7 @@ namespace rensaFen
                             }
                             catch (Exception ex)
                             {
-                                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer FillCombo AddValidValues: " + ex.Message + " Val: " + val + " Desc: " + desc, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer FillCombo AddValidValues: " + ex.Message + " Val: " + val + " Desc: " + desc, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                             }
                         }
                     }
@@ -1188,7 +1185,7 @@ namespace rensaFen
             catch (Exception ex)
             {
                 SwissAddonFramework.B1Connector.GetB1Connector().Application.SetStatusBarMessage("zenterel Designer FillCombo : " + ex.Message, BoMessageTime.bmt_Medium, true);
-                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer FillCombo : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer FillCombo : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -1635,7 +1632,7 @@ namespace rensaFen
             int pos = sql.IndexOf("/*@@HANA");
             if (pos > -1)
             {
-                if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANADB)
+                if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                     sql = sql.Substring(pos, sql.Length - pos);
                 else
                     sql = sql.Substring(0, pos);
@@ -2217,7 +2214,7 @@ namespace rensaFen
             {
                 string s = "Error in zenterel - Init\n" + ex.Message;
                 SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox(s, 1, "&OK", "", "");
-                SwissAddonFramework.Messaging.Debug.WriteMessage(s, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(s, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
 
             FillMenuList();
@@ -2297,7 +2294,7 @@ namespace rensaFen
             {
                 SwissAddonFramework.Messaging.StatusBar.WriteError("zenterel designer: please restart the add-on. zenterel framework has been upgraded.");
 
-                SwissAddonFramework.Messaging.Debug.WriteMessage("SwissAddonFramework.UI.Components.MenuItem.SAPMenuList.GetAsXML() not found. zenterel needs restart", SwissAddonFramework.Messaging.Debug.DebugLevel.TOP);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("SwissAddonFramework.UI.Components.MenuItem.SAPMenuList.GetAsXML() not found. zenterel needs restart", SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                 return;
             }
 
@@ -2315,7 +2312,7 @@ namespace rensaFen
                 try
                 {
                     SwissAddonFramework.Messaging.StatusBar.WriteError(msg);
-                    SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer invalid MenuXml1: " + msg, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer invalid MenuXml1: " + msg, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
 
                     try { File.WriteAllText(TempFolder + "\\error_menu.xml", strRoot); }
                     catch (Exception) { }
@@ -2326,7 +2323,7 @@ namespace rensaFen
                 {
                     msg = "Error loading MenuTree in zenterel Init : " + e.Message;
                     SwissAddonFramework.Messaging.StatusBar.WriteError(msg);
-                    SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer invalid MenuXml2: " + e.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer invalid MenuXml2: " + e.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                 }
             }
 
@@ -2364,7 +2361,7 @@ namespace rensaFen
             {
                 msg = "Error loading MenuList SortedList : " + e.Message;
                 SwissAddonFramework.Messaging.StatusBar.WriteError(msg);
-                SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(msg, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -2459,7 +2456,7 @@ namespace rensaFen
             if (!Install.MainClass.AllUDOInstalled())
                 return;
 
-            if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANADB)
+            if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
                 BackupData();
 
             bool tempInst = true;
@@ -2505,7 +2502,7 @@ namespace rensaFen
                     catch (Exception ex)
                     {
                         SwissAddonFramework.Messaging.StatusBar.WriteError("zenterel designer: Outlook not found!");
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Can not use Outlook Mailer : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Can not use Outlook Mailer : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         success = false;
                         emailer = null;
                     }
@@ -2520,7 +2517,7 @@ namespace rensaFen
                         }
                         catch (Exception ex)
                         {
-                            SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                            SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                             SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Email could not be sent. Neither Outlook nor Outlook Express are installed", 1, "&OK", "", "");
                             success = false;
                         }
@@ -2535,7 +2532,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error emailing. " + ex.Message, 1, "OK", "", "");
                         success = false;
                     }
@@ -2548,7 +2545,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.Messaging.StatusBar.WriteError("Error emailing. " + ex.Message);
                         success = false;
                     }
@@ -2562,7 +2559,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error emailing. " + ex.Message, 1, "OK", "", "");
                         success = false;
                     }
@@ -2576,7 +2573,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.Messaging.StatusBar.WriteError("Error emailing. " + ex.Message);
                         success = false;
                     }
@@ -2590,7 +2587,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error emailing. " + ex.Message, 1, "OK", "", "");
                         success = false;
                     }
@@ -2604,7 +2601,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.Messaging.StatusBar.WriteError("Error emailing. " + ex.Message);
                         success = false;
                     }
@@ -2663,7 +2660,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error emailing. " + ex.Message, 1, "OK", "", "");
                         success = false;
                     }
@@ -2677,7 +2674,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Error emailing. " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                         SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error faxing. " + ex.Message, 1, "OK", "", "");
                         success = false;
                     }
@@ -2704,7 +2701,7 @@ namespace rensaFen
                 LayoutPerms = new Hashtable();
 
                 string sql = "";
-                if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANADB)
+                if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
                 {
                     sql = "SELECT  T0.[Code] FROM [@TALLANIX_LAYOUT] T0 " +
                             "LEFT OUTER JOIN [@TALLANIX_LAYOUTPERMS] T1 ON T0.[Code] = T1.[Code] " +
@@ -3323,7 +3320,7 @@ namespace rensaFen
                     msg += Environment.NewLine + LogSpecificProcess(b1Processes[0]);
                 }
 
-                SwissAddonFramework.Messaging.Debug.WriteMessage(startmsg + Environment.NewLine + msg, SwissAddonFramework.Messaging.Debug.DebugLevel.TOP);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(startmsg + Environment.NewLine + msg, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -3356,7 +3353,7 @@ namespace rensaFen
             catch (Exception ex)
             {
                 SwissAddonFramework.UI.Dialogs.MessageBox.Show("Extension Path : " + ExtensionsPath + " not found. Please check Business One Path Settings!", "OK");
-                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.ToString(), SwissAddonFramework.Messaging.Debug.DebugLevel.EXEC);
+                SwissAddonFramework.Messaging.Debug.WriteMessage(ex.ToString(), SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                 return false;
             }
             return true;

@@ -10,7 +10,6 @@ using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
-using TALLANIX.SemanticLayer.Queryinfo;
 
 namespace rensaFen
 {
@@ -209,7 +208,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("Remove menus: " + ex, Debug.DebugLevel.STANDARD);
+                Debug.WriteMessage("Remove menus: " + ex, Debug.DebugLevel.INFO);
             }
         }
 
@@ -234,7 +233,7 @@ namespace rensaFen
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("Remove menus: " + ex, Debug.DebugLevel.STANDARD);
+                Debug.WriteMessage("Remove menus: " + ex, Debug.DebugLevel.INFO);
             }
         }
 

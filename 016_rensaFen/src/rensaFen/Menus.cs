@@ -10,7 +10,6 @@ using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
-using TALLANIX.SemanticLayer.Queryinfo;
 
 namespace rensaFen
 {

@@ -63,7 +63,7 @@ namespace rensaFen
                         xmlDoc.Load(reader);
                         if (IsValidPackageForThisDB(xmlDoc))
                         {
-                            Debug.WriteMessage("zenterel designer : " + file.Name + " validated against DB...", Debug.DebugLevel.Verbose);
+                            Debug.WriteMessage("zenterel designer : " + file.Name + " validated against DB...", Debug.DebugLevel.VERBOSE);
                             // Parsed with Globals.nfi so the version does not depend on the user's
                             // culture.
                             pkgVersion = double.Parse(xmlDoc.SelectSingleNode("/package/packagedef").Attributes["pkgversion"].Value, Globals.nfi);
@@ -97,7 +97,7 @@ namespace rensaFen
 
             if (reinstall)
             {
-                Debug.WriteMessage("zenterel designer : File Package Installer Reinstall started.", Debug.DebugLevel.Verbose);
+                Debug.WriteMessage("zenterel designer : File Package Installer Reinstall started.", Debug.DebugLevel.VERBOSE);
                 try
                 {
                     // Clears every folder under StartFolder except the one ending in
@@ -137,7 +137,7 @@ namespace rensaFen
                         // finishes. A failed copy therefore triggers another reinstall on the next
                         // start.
                         File.Delete(this.CheckFileName);
-                        Debug.WriteMessage("zenterel designer : File Package Installer before moving :" + file.Name, Debug.DebugLevel.Verbose);
+                        Debug.WriteMessage("zenterel designer : File Package Installer before moving :" + file.Name, Debug.DebugLevel.VERBOSE);
                         movePackage(xmlDoc);
                         DTOPackageInstalled dtoPInst = new DTOPackageInstalled();
                         // One row per name and version; the row is not added again if it already
@@ -186,7 +186,7 @@ namespace rensaFen
             {
                 // The LIKE pattern uses each row's own U_FileId, so only paths under that row's
                 // folder match.
-                string query = "SELECT [Code], [U_DesPath], [U_FileId] FROM [@TALLANIX_LAYOUT] WHERE [U_LayTypId] = 'T0000030' AND [U_FileId] IS NOT NULL AND [U_DesPath] LIKE '%swa_ld\\externalreport\\'/**/+ [U_FileId] /**/+ '\\FileToDesign%'";
+                string query = "SELECT [Code], [U_DesPath], [U_FileId] FROM [@TALLANIX_LAYOUT] WHERE [U_LayTypId] = 'T0000030' AND [U_FileId] IS NOT NULL AND [U_DesPath] LIKE '%tallanix\\externalreport\\'/**/+ [U_FileId] /**/+ '\\FileToDesign%'";
 
                 using (var reader = LayoutHelper.QueryUtils.ExecuteQueries(query, true))
                 {
@@ -218,7 +218,7 @@ namespace rensaFen
                     catch (Exception) { }
                 }
 
-                query = "SELECT [Code], [U_PrwPath], [U_FileId] FROM [@TALLANIX_LAYOUT] WHERE [U_LayTypId] = 'T0000030' AND [U_FileId] IS NOT NULL AND [U_PrwPath] LIKE '%swa_ld\\externalreport\\' /**/+ [U_FileId] /**/+ '\\FileToView%'";
+                query = "SELECT [Code], [U_PrwPath], [U_FileId] FROM [@TALLANIX_LAYOUT] WHERE [U_LayTypId] = 'T0000030' AND [U_FileId] IS NOT NULL AND [U_PrwPath] LIKE '%tallanix\\externalreport\\' /**/+ [U_FileId] /**/+ '\\FileToView%'";
                 using (var reader = LayoutHelper.QueryUtils.ExecuteQueries(query, true))
                 {                    
                     try
@@ -249,7 +249,7 @@ namespace rensaFen
             }
             catch(Exception ex)
             {
-                Debug.WriteMessage("zenterel designer : error updating external report paths " + ex.Message, Debug.DebugLevel.Error);
+                Debug.WriteMessage("zenterel designer : error updating external report paths " + ex.Message, Debug.DebugLevel.ERROR);
             }
         }
 

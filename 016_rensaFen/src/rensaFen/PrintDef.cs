@@ -500,7 +500,7 @@ namespace rensaFen
 
             // Matrix queries are built only for this database type. A failure is shown on the
             // status bar, and the selection is still returned.
-            if (Global.DbType == Global.DATABASE.SAP && Globals.selectedPrintDef != null)
+            if (Global.DbType == Global.DATABASE.MSSQL && Globals.selectedPrintDef != null)
             {
                 try {
                     pr.layoutMatrixQueries = FillMatrixData(Globals.selectedPrintDef);               

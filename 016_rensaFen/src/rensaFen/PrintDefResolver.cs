@@ -8,7 +8,7 @@ using SwissAddonFramework.Messaging;
 using System.Data.Common;
 using System.Linq;
 using LayoutHelper;
-using LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter;
+using static LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter;
 
 namespace rensaFen
 {
@@ -95,17 +95,17 @@ namespace rensaFen
             set {
                 switch (value)
                 {
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.PRINT:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Print:
                         Mode = "Print"; break;
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.PREVIEW:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Preview:
                         Mode = "Preview"; break;
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.FAX:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Fax:
                         Mode = "Fax"; break;
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.EMAIL:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Email:
                         Mode = "Email"; break;
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.EXCEL:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Excel:
                         Mode = "Excel"; break;
-                    case LayoutHelper.LayoutOpener.OpenLayoutModes.WORD:
+                    case LayoutHelper.LayoutOpener.OpenLayoutModes.Word:
                         Mode = "Word"; break;
                     case LayoutHelper.LayoutOpener.OpenLayoutModes.PDF:
                         Mode = "PDF"; break;
@@ -173,26 +173,26 @@ namespace rensaFen
                 {
                     case "PrnAfterSave":
                     case "Print":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.PRINT;
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Print;
                         break;
                     case "Fax":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.FAX;
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Fax;
                         break;
                     case "Email":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.EMAIL;
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Email;
                         break;
                     case "Excel":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.EXCEL;
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Excel;
                         break;
                     case "Word":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.WORD;
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Word;
                         break;
                     case "PDF":
                         layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.PDF;
                         break;
                     case "UserQuery":
                     case "Preview":
-                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.PREVIEW; // fallbacks
+                        layoutMode = LayoutHelper.LayoutOpener.OpenLayoutModes.Preview; // fallbacks
                         break;
                 }
             }

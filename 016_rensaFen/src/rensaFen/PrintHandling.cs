@@ -26,7 +26,7 @@ namespace rensaFen
             string[] strArray = freeText.Split(new char[] { ';' });
             string str = " ';' + ISNULL(U_FreeText1,'') + ';' LIKE '%;@Val;%' OR ";
             // SQL Server uses + and ISNULL; HANA uses || and IFNULL with a quoted column name.
-            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA_DB)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 str = " ';' || IFNULL(\"U_FreeText1\",'') || ';' LIKE '%;@Val;%' OR ";
             }

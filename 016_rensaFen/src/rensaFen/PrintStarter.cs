@@ -419,7 +419,7 @@ namespace rensaFen
                                                     pd.expPath = jobPath + fn;
                                                     ArchiveDefinition ad = new ArchiveDefinition(l.DataSet, l.LDParams.Param, null, printOrder.code, printOrder.lineid, pr.Mode, true, pr.isDocPrinting, copy, "", "", l.Code);
                                                     LD.StartBeforeArchiveEvent(ad);
-                                                    TALLANIX.ExternalReport.ExternalReportOpener.StartExternalReport(l, pr, pd, printOrder);
+                                                    new TALLANIX.ExternalReport.ExternalReport().ExternalReportOpener_ExternalReport(l, pr, pd, printOrder);
                                                     LD.StartArchiveEvent(ad);
                                                     // The print flag is set for the first copy only.
                                                     if (copy == 0 && htt.Contains("FormType"))

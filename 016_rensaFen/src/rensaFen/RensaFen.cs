@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using SAPbouiCOM;
 using SwissAddonFramework;
-using SwissAddonFramework.Licensing;
 using SwissAddonFramework.Messaging;
-using ICSharpCode.SharpZipLib.Zip;
-using Loader;
 using rensaFen.DI;
 
 
@@ -74,7 +71,7 @@ namespace rensaFen
 			{
 				// Failures are only logged, so the row may stay in place without any message to
 				// the user.
-				Debug.WriteMessage(ex.Message, Debug.DebugLevel.Errors);
+				Debug.WriteMessage(ex.Message, Debug.DebugLevel.ERROR);
 			}
 		}
 

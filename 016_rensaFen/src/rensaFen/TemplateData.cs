@@ -215,7 +215,7 @@ namespace rensaFen {
                             msg += " Inner Message : " + e.InnerException.Message;
                         }
                         B1Connector.GetB1Connector().Application.MessageBox(msg, 1, "OK", "", "");
-                        Debug.WriteMessage(msg, Debug.DebugLevel.Error);
+                        Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
                     }
                 }
 
@@ -239,7 +239,7 @@ namespace rensaFen {
                         msg += " Inner Message : " + e.InnerException.Message;
                     }
                     StatusBar.WriteWarning(msg, StatusBar.MessageTime.Long);
-                    Debug.WriteMessage(msg, Debug.DebugLevel.Error);
+                    Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
                 }
             }
             catch (Exception e) {
@@ -249,7 +249,7 @@ namespace rensaFen {
                     msg += " Inner Message : " + e.InnerException.Message;
                 }
                 B1Connector.GetB1Connector().Application.MessageBox(msg, 1, "OK", "", "");
-                Debug.WriteMessage(msg, Debug.DebugLevel.Error);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
             }
 
             //fill DataSources
@@ -371,7 +371,7 @@ namespace rensaFen {
                 }
             } catch (Exception e) {
                 string msg = "zenterel Designer : Error Reading the Root - Queries " + e.Message;
-                Debug.WriteMessage(msg, Debug.DebugLevel.Error);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
                 B1Connector.GetB1Connector().Application.MessageBox(msg, 1, "OK", "", "");
             }
         }
@@ -435,7 +435,7 @@ namespace rensaFen {
                 }
             } catch (Exception e) {
                 string msg = "zenterel Designer : Error Reading the Root - Querydefs " + e.Message;
-                Debug.WriteMessage(msg, Debug.DebugLevel.Error);
+                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
                 B1Connector.GetB1Connector().Application.MessageBox(msg, 1, "OK", "", "");
             }
         }

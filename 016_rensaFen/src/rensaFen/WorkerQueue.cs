@@ -91,7 +91,7 @@ namespace rensaFen
             catch (Exception ex)
             {
                 // The job is logged and dropped. The caller never sees the exception.
-                SwissAddonFramework.Messaging.Debug.WriteMessage("LD Enqueue has thrown an execption: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.Errors);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("LD Enqueue has thrown an execption: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
             }
         }
 
@@ -239,7 +239,7 @@ namespace rensaFen
                     }
                     catch (Exception ex)
                     {
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue job has thrown an execption: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.Errors);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue job has thrown an execption: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                     }
                     finally
                     {
@@ -266,13 +266,13 @@ namespace rensaFen
             }
             catch (ThreadAbortException)
             {
-                SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue aborted", SwissAddonFramework.Messaging.Debug.DebugLevel.Verbose);
+                SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue aborted", SwissAddonFramework.Messaging.Debug.DebugLevel.VERBOSE);
             }
             catch (Exception ex)
             {
                 try
                 {
-                    SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue thread excpetion: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.Errors);
+                    SwissAddonFramework.Messaging.Debug.WriteMessage("LD worker queue thread excpetion: " + ex, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
                     // The thread ends here. Clearing the instance makes the next GetQueue start a
                     // fresh worker.
                     wq = null;

@@ -174,13 +174,13 @@ namespace rensaFen {
 					}
 					catch (Exception e) {
 						string msg = "zenterel designer save package : " + e.Message;
-						Debug.WriteMessage(msg, Debug.DebugLevel.IMPORTANT);
+						Debug.WriteMessage(msg, Debug.DebugLevel.WARNING);
 						MessageBox.Show(msg, "Ok");
 					}
 				}
 				catch (Exception e) {
 					string msg = "zenterel designer package installer " + pkgId + " :" + e.Message;
-					Debug.WriteMessage(msg, Debug.DebugLevel.IMPORTANT);
+					Debug.WriteMessage(msg, Debug.DebugLevel.WARNING);
 					MessageBox.Show(msg, "Ok");
 				}
 				finally {
@@ -273,7 +273,7 @@ namespace rensaFen {
 								mssql = dbs.Contains("mssql");
 							}
 
-							if ((mssql && Global.DbType == Global.DATABASE.mssql) || (hana && Global.DbType == Global.DATABASE.Hana)) {
+							if ((mssql && Global.DbType == Global.DATABASE.MSSQL) || (hana && Global.DbType == Global.DATABASE.HANA)) {
 								table.addDataDML("Code", "'" + parentCode + "'");
 								// lineid counts only rows kept for the current database type, so
 								// LineId runs 0, 1, 2 without gaps.
@@ -314,7 +314,7 @@ namespace rensaFen {
 								mssql = dbs.Contains("mssql");
 							}
 
-							if ((mssql && Global.DbType == Global.DATABASE.mssql) || (hana && Global.DbType == Global.DATABASE.Hana)) {
+							if ((mssql && Global.DbType == Global.DATABASE.MSSQL) || (hana && Global.DbType == Global.DATABASE.HANA)) {
 								table.addDataDML("Code", "'" + parentCode + "'");
 								table.addDataDML("LineId", lineid.ToString());
 								lineid++;
@@ -386,7 +386,7 @@ namespace rensaFen {
 				// rethrown, so the caller counts the call as done.
 				RemovePackageFromDB(pkgId);
 				string msg = "zenterel designer reading package " + pkgId + " :" + e.Message;
-				Debug.WriteMessage(msg, Debug.DebugLevel.IMPORTANT);
+				Debug.WriteMessage(msg, Debug.DebugLevel.WARNING);
 				MessageBox.Show(msg, "Ok");
 			}
 
@@ -562,7 +562,7 @@ namespace rensaFen {
 
 				string message = "";
 				string query = "";
-				if (Global.DbType != Global.DATABASE.Hana) {
+				if (Global.DbType != Global.DATABASE.HANA) {
 					// Reinstall is 'A' when the layout is absent, and 'O' when the package version
 					// is higher and the package marks it a template, or when the installed layout
 					// has status 9. Otherwise it is 'N' and the row is dropped. A missing version
@@ -633,7 +633,7 @@ namespace rensaFen {
 
 				if (message != "") {
 					string msg = "zenterel designer : Future Reinstalls or updates to the following zenterel System Templates will be done automatically!\nHint: Before changing System Templates be sure to duplicate them!\nAffected Layouts:\n" + message;
-					Debug.WriteMessage(msg, Debug.DebugLevel.INFORMATION);
+					Debug.WriteMessage(msg, Debug.DebugLevel.INFO);
 					MessageBox.Show(msg, "Ok");					
 				}
 
@@ -646,7 +646,7 @@ namespace rensaFen {
 				QueryUtils.ExecuteNonQuery(query);
 
 				query = "";
-				if (Global.DbType != Global.DATABASE.Hana) {
+				if (Global.DbType != Global.DATABASE.HANA) {
 					query = @"/* Get all the printdefs to reinstall */
                     SELECT T1.Code,T3.U_PkgId,T3.U_PkgVers,T3.U_ValidCty,T1.U_NameId, T1.U_Code
 		                    ,CASE WHEN T2.U_NameId IS NULL THEN 'A' 
@@ -729,14 +729,14 @@ namespace rensaFen {
 					}
 					catch (System.Exception e) {
 						string msg = "zenterel designer error installing package : " + pName + " Message : " + e.Message;
-						Debug.WriteMessage(msg, Debug.DebugLevel.IMPORTANT);
+						Debug.WriteMessage(msg, Debug.DebugLevel.WARNING);
 						MessageBox.Show(msg, "Ok");
 					}
 				}
 			}
 			catch (System.Exception e) {
 				string msg = "zenterel designer error in package reinstall : " + e.Message;
-				Debug.WriteMessage(msg, Debug.DebugLevel.IMPORTANT);
+				Debug.WriteMessage(msg, Debug.DebugLevel.WARNING);
 				MessageBox.Show(msg, "Ok");
 			}
 			finally {

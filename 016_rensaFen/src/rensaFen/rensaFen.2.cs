@@ -6,22 +6,15 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Diagnostics;
 using GarteTo.Reporting;
-using GarteTo.Reporting.Barcoding;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Data;
-using GarteTo.Reporting.XmlTransformation;
-using GarteTo.Reporting.Serialization;
 using System.Text;
-using GarteTo.Reporting.Functions;
 using System.Management;
 
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.Engine;
 using System.Security.Cryptography;
 
 using System.IO.Compression;
-using GarteTo.Reporting.Components.Viewing;
-using GarteTo.Reporting.Formatting;
 
 using TALLANIX.View;
 using GarteTo.Framework.Serialization;
@@ -164,15 +157,15 @@ class LayoutStarter
 
 			// Describes this layout to the report event script. The true argument marks the event
 			// as coming from the designer.
-			TALLANIX.LayoutHelper.ReportEvent.Definitions.DefinitionPos reportDefinition = new TALLANIX.LayoutHelper.ReportEvent.Definitions.DefinitionPos(l.Code, null, l.Desc, l.DataSet, l.LDParams.Param, null);
+			LayoutHelper.ReportEvent.Definitions.DefinitionPos reportDefinition = new LayoutHelper.ReportEvent.Definitions.DefinitionPos(l.Code, null, l.Desc, l.DataSet, l.LDParams.Param, null);
 
-			TALLANIX.LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter param = new TALLANIX.LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter(reso.GetSubmittedParamList(l.LDParams.P),0);
+			LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter param = new LayoutHelper.ReportEvent.Definitions.General.SubmittedParameter(reso.GetSubmittedParamList(l.LDParams.P),0);
 
-			TALLANIX.LayoutHelper.ReportEvent.Definitions.General genDef = new TALLANIX.LayoutHelper.ReportEvent.Definitions.General(reso.OrigFormType, param);
+			LayoutHelper.ReportEvent.Definitions.General genDef = new LayoutHelper.ReportEvent.Definitions.General(reso.OrigFormType, param);
 
-			TALLANIX.LayoutHelper.ReportEvent.ReportEvent ev = new TALLANIX.LayoutHelper.ReportEvent.ReportEvent(true, reso.LayoutMode, genDef, null, reportDefinition);
+			LayoutHelper.ReportEvent.ReportEvent ev = new LayoutHelper.ReportEvent.ReportEvent(true, reso.LayoutMode, genDef, null, reportDefinition);
 
-			TALLANIX.LayoutHelper.ReportEvent.Definitions.ReportEventHandler.StartReportEvent(ev);
+			LayoutHelper.ReportEvent.Definitions.ReportEventHandler.StartReportEvent(ev);
 
 			// Check if some event script
 
@@ -183,7 +176,7 @@ class LayoutStarter
 			// Check is external report
 			if (l.IsDashBoard)
 			{
-				TALLANIX.ExternalReport.ExternalReportOpener.StartExternalReport(l, reso, null, null);
+				new TALLANIX.ExternalReport.ExternalReport().ExternalReportOpener_ExternalReport(l, reso, null, null);
 				return;
 			}
 			#endregion
@@ -226,7 +219,7 @@ class LayoutStarter
 		{
 			// Any failure is written to the debug log and also shown in a B1 message box. No
 			// exception leaves this method.
-			SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Printhandler StartLayouter " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.Error);
+			SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Printhandler StartLayouter " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
 			((SAPbouiCOM.IApplication)SwissAddonFramework.B1Connector.GetB1Connector().Application).MessageBox("zenterel Designer : Printhandler StartLayouter " + ex.Message, 1, "OK", "", "");
 		}
 	}
@@ -405,7 +398,6 @@ namespace rensaFen
 		using System.Windows.Forms;
 		using GarteTo.Reporting.DOM;
 		using GarteTo.Reporting.Components;
-		using GarteTo.Reporting.Components.Viewing;
 		using GarteTo.Reporting.Rendering;
 		using GarteTo.Reporting.Data;
 
@@ -501,7 +493,7 @@ namespace rensaFen
 				// ProgressStart.
 				if (Config.ShowStatus != "X")
 				{
-					TALLANIX.LayoutHelper.View.ProgressForm.StopIndicate();
+					LayoutHelper.View.ProgressForm.StopIndicate();
 				}
 
 				if (exception != "")
@@ -515,7 +507,7 @@ namespace rensaFen
 			{
 				if (Config.ShowStatus != "X")
 				{
-					TALLANIX.LayoutHelper.View.ProgressForm.SetSpinningIndicator();
+					LayoutHelper.View.ProgressForm.SetSpinningIndicator();
 				}
 
 				// Starts every render with an empty message text, so ProgressEnd shows only this
@@ -588,7 +580,7 @@ namespace rensaFen
 		using System.Collections;
 		using System.Data;
 		using System.Text;
-		using TALLANIX.LayoutHelper;
+		using LayoutHelper;
 
 		internal class DataSourceResolver
 		{
@@ -797,7 +789,7 @@ namespace rensaFen
 				#region Errorhandling
 				catch (Exception ex)
 				{
-					SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer: Error extracting tablenames in datasourceresolver : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.Error);
+					SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel designer: Error extracting tablenames in datasourceresolver : " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
 					string optLayoutCode = "UPDATE [@TALLANIX_LAYOUT] SET [U_UsedTables] = '', [U_OptimizeQ] = 'N' WHERE [Code] = '" + EscapeQuote(layoutCode) + "'";
 					QueryUtils.ExecuteNonQuery(optLayoutCode, true);
 				}

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using SAPbobsCOM;
 
 namespace SwissAddonFramework.DI.UserTables
@@ -35,7 +36,7 @@ namespace SwissAddonFramework.DI.UserTables
         private static List<PropertyInfo> PersistedProperties(Type dtoType)
         {
             List<PropertyInfo> list = new List<PropertyInfo>();
-            foreach (PropertyInfo p in dtoType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            foreach (PropertyInfo p in dtoType.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
                 if (Attribute.IsDefined(p, typeof(ToPersistAttribute)))
                 {
@@ -99,14 +100,23 @@ namespace SwissAddonFramework.DI.UserTables
                 SizeAttribute size = Attr<SizeAttribute>(p);
                 DescriptionAttribute descr = Attr<DescriptionAttribute>(p);
                 DefaultValueAttribute def = Attr<DefaultValueAttribute>(p);
+                SubTypeAttribute sub = Attr<SubTypeAttribute>(p);
+                LinkedTableAttribute link = Attr<LinkedTableAttribute>(p);
                 AddField(p.Name, descr != null ? descr.Text : p.Name,
                     type != null ? type.FieldType : DTOUserTable.FieldTypes.db_Alpha,
                     size != null ? size.Size : 0,
-                    def != null ? def.Value : null);
+                    def != null ? def.Value : null,
+                    sub != null ? sub.SubType : DTOUserTable.SubTypes.st_None,
+                    link != null ? link.Table : null);
             }
         }
 
         private void AddField(string name, string description, DTOUserTable.FieldTypes type, int size, string defaultValue)
+        {
+            AddField(name, description, type, size, defaultValue, DTOUserTable.SubTypes.st_None, null);
+        }
+
+        private void AddField(string name, string description, DTOUserTable.FieldTypes type, int size, string defaultValue, DTOUserTable.SubTypes subType, string linkedTable)
         {
             UserFieldsMD md = (UserFieldsMD)Company.GetBusinessObject(BoObjectTypes.oUserFields);
             md.TableName = "@" + tableName;
@@ -124,6 +134,14 @@ namespace SwissAddonFramework.DI.UserTables
             else if (type == DTOUserTable.FieldTypes.db_Float)
             {
                 md.SubType = BoFldSubTypes.st_Sum;
+            }
+            if (subType != DTOUserTable.SubTypes.st_None)
+            {
+                md.SubType = (BoFldSubTypes)Enum.Parse(typeof(BoFldSubTypes), subType.ToString());
+            }
+            if (!string.IsNullOrEmpty(linkedTable))
+            {
+                md.LinkedTable = linkedTable;
             }
             if (!string.IsNullOrEmpty(defaultValue))
             {
@@ -166,7 +184,7 @@ namespace SwissAddonFramework.DI.UserTables
             {
                 con.Open();
                 DbCommand cmd = con.CreateCommand();
-                cmd.CommandText = Sql("SELECT * FROM [@" + tableName + "] " + whereClause);
+                cmd.CommandText = Sql("SELECT * FROM [@" + tableName + "] " + (Global.DbType == Global.DATABASE.HANA ? QuoteColumns(whereClause) : whereClause));
                 for (int i = 0; i < values.Length; i++)
                 {
                     DbParameter p = cmd.CreateParameter();
@@ -209,6 +227,30 @@ namespace SwissAddonFramework.DI.UserTables
                 }
                 p.SetValue(row, value, null);
             }
+        }
+
+        /// <summary>
+        /// The callers' where clauses name the table's columns unquoted, as T-SQL allows; HANA folds
+        /// unquoted names to upper case, so outside string literals each column of this table
+        /// (Code, Name, U_...) is quoted as the table spells it.
+        /// </summary>
+        private string QuoteColumns(string whereClause)
+        {
+            Dictionary<string, string> columns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            columns["Code"] = "Code";
+            columns["Name"] = "Name";
+            columns["U_DeletedF"] = "U_DeletedF";
+            foreach (PropertyInfo p in PersistedProperties(dto.GetType()))
+            {
+                columns["U_" + p.Name] = "U_" + p.Name;
+            }
+            string pattern = @"(?<![\[""\w.@])(" + string.Join("|", new List<string>(columns.Keys).ToArray()) + @")(?![\]""\w])";
+            string[] parts = whereClause.Split('\'');
+            for (int i = 0; i < parts.Length; i += 2)
+            {
+                parts[i] = Regex.Replace(parts[i], pattern, m => "[" + columns[m.Value] + "]", RegexOptions.IgnoreCase);
+            }
+            return string.Join("'", parts);
         }
 
         public void Load()

@@ -17,6 +17,22 @@ namespace SwissAddonFramework.DI.UserTables
             db_Date
         }
 
+        public enum SubTypes
+        {
+            st_None,
+            st_Address,
+            st_Phone,
+            st_Time,
+            st_Rate,
+            st_Sum,
+            st_Price,
+            st_Quantity,
+            st_Percentage,
+            st_Measurement,
+            st_Link,
+            st_Image
+        }
+
         protected string code;
         protected string name;
         protected bool deleted;

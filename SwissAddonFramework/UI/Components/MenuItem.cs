@@ -9,14 +9,63 @@ namespace SwissAddonFramework.UI.Components
     /// </summary>
     public class MenuItem
     {
+        /// <summary>The kind of a menu entry (the client's BoMenuType).</summary>
+        public enum MenuType
+        {
+            mt_STRING = SAPbouiCOM.BoMenuType.mt_STRING,
+            mt_POPUP = SAPbouiCOM.BoMenuType.mt_POPUP,
+            mt_SEPERATOR = SAPbouiCOM.BoMenuType.mt_SEPERATOR
+        }
+
         private static readonly Dictionary<string, List<MenuEventHandler>> clickHandlers = new Dictionary<string, List<MenuEventHandler>>();
         private static bool listening;
 
         private readonly SAPbouiCOM.MenuItem sapMenuItem;
 
+        // An entry made with CreateNew is not in the client until its parent's Load adds it.
+        private readonly string newUid;
+        private string newValue;
+        private bool newEnabled = true;
+        internal readonly List<MenuItem> pendingItems = new List<MenuItem>();
+
         protected MenuItem(SAPbouiCOM.MenuItem sapMenuItem)
         {
             this.sapMenuItem = sapMenuItem;
+        }
+
+        private MenuItem(string uid)
+        {
+            newUid = uid;
+            Type = MenuType.mt_STRING;
+        }
+
+        /// <summary>A new entry; it is added to the client under the parent it is given to (SubMenus.AddMenuItem, then Load).</summary>
+        public static MenuItem CreateNew(string uid)
+        {
+            return new MenuItem(uid);
+        }
+
+        public MenuType Type { get; set; }
+
+        /// <summary>Adds the entries given to SubMenus.AddMenuItem to the client (those not there yet).</summary>
+        public void Load()
+        {
+            SAPbouiCOM.Menus menus = sapMenuItem.SubMenus;
+            foreach (MenuItem item in pendingItems)
+            {
+                if (menus.Exists(item.UniqueID))
+                {
+                    continue;
+                }
+                SAPbouiCOM.MenuCreationParams creation = B1Connector.GetB1Connector().Application.Menus.CreateMenuCreationParams();
+                creation.UniqueID = item.UniqueID;
+                creation.String = item.newValue;
+                creation.Type = (SAPbouiCOM.BoMenuType)(int)item.Type;
+                creation.Enabled = item.newEnabled;
+                creation.Position = -1;
+                menus.AddEx(creation);
+            }
+            pendingItems.Clear();
         }
 
         public static MenuItem GetFromUID(string uid)
@@ -24,21 +73,27 @@ namespace SwissAddonFramework.UI.Components
             return new MenuItem(B1Connector.GetB1Connector().Application.Menus.Item(uid));
         }
 
-        public string UniqueID { get { return sapMenuItem.UID; } }
+        public string UniqueID { get { return sapMenuItem == null ? newUid : sapMenuItem.UID; } }
 
         public string Value
         {
-            get { return sapMenuItem.String; }
-            set { sapMenuItem.String = value; }
+            get { return sapMenuItem == null ? newValue : sapMenuItem.String; }
+            set { if (sapMenuItem == null) newValue = value; else sapMenuItem.String = value; }
         }
 
         public bool Enabled
         {
-            get { return sapMenuItem.Enabled; }
-            set { sapMenuItem.Enabled = value; }
+            get { return sapMenuItem == null ? newEnabled : sapMenuItem.Enabled; }
+            set { if (sapMenuItem == null) newEnabled = value; else sapMenuItem.Enabled = value; }
         }
 
-        public SubMenus SubMenus { get { return new SubMenus(sapMenuItem.SubMenus); } }
+        public SubMenus SubMenus { get { return new SubMenus(sapMenuItem.SubMenus, this); } }
+
+        /// <summary>Clicks the entry as the user does.</summary>
+        public void Activate()
+        {
+            B1Connector.GetB1Connector().Application.ActivateMenuItem(UniqueID);
+        }
 
         public void AddHandler_Click(MenuEventHandler handler)
         {

@@ -12,6 +12,20 @@ namespace SwissAddonFramework.UI.Components
             this.sapMenus = sapMenus;
         }
 
+        private readonly MenuItem owner;
+
+        internal SubMenus(SAPbouiCOM.Menus sapMenus, MenuItem owner)
+            : this(sapMenus)
+        {
+            this.owner = owner;
+        }
+
+        /// <summary>Queues a new entry (MenuItem.CreateNew) under this menu; the menu's Load adds it to the client.</summary>
+        public void AddMenuItem(MenuItem item)
+        {
+            owner.pendingItems.Add(item);
+        }
+
         /// <summary>The entries by their UID.</summary>
         public Dictionary<string, MenuItem> MenuItems
         {

@@ -5,9 +5,9 @@ namespace JalteTix.Data.UDO
         public OptimizerUDO()
         {
             // Code and TableName are the same string, so the object and its table share one name.
-            Code = "RENROLOR_CUSTOM_FIELD2";
+            Code = "COR_CUSTOM_FIELD2";
             Name = "Optimizer Rules";
-            TableName = "RENROLOR_CUSTOM_FIELD2";
+            TableName = "COR_CUSTOM_FIELD2";
             CanCancel = false;
             CanDelete = true;
             CanFind = true;

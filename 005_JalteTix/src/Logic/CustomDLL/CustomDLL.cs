@@ -100,12 +100,12 @@ namespace JalteTix.Logic.CustomDLL {
                         string moduleGuid = (string)t.GetProperty("ModuleGuid").GetValue(module, null);
                         string moduleName = (string)t.GetProperty("ModuleName").GetValue(module, null);
                         string moduleVersion = (string)t.GetProperty("ModuleVersion").GetValue(module, null);
-                        Global.ModuleInfo info = new Global.ModuleInfo();
+                        SwissAddonFramework.Global.ModuleInfo info = new SwissAddonFramework.Global.ModuleInfo();
                         info.ModuleGuid = moduleGuid;
                         info.ModuleName = moduleName;
                         info.ModuleVersion = moduleVersion;
-                        if (!Global.LoadedModules.ContainsKey(moduleGuid)) {
-                            Global.LoadedModules.Add(moduleGuid, info);
+                        if (!SwissAddonFramework.Global.LoadedModules.ContainsKey(moduleGuid)) {
+                            SwissAddonFramework.Global.LoadedModules.Add(moduleGuid, info);
                         }
                     }
                 }

@@ -8,7 +8,7 @@ namespace JalteTix.Logic.DTO {
     abstract class ACustomizeDTO<DataType>
         : LogicDTOUserTable<DataType>
     where DataType
-        : DTOUserTable {
+        : DTOUserTable, new() {
 
         private string creator;
         private string lastModified;

@@ -79,7 +79,7 @@ namespace JalteTix.Logic.EasyFunction
             // Single quotes are doubled so the key stays inside the SQL string literal. A null key
             // becomes empty.
             string formattedQuery = QueryUtils.FormatQuery(string.Format("SELECT [Code], ISNULL([U_ConditionName],'') AS [ConditionName], ISNULL([U_Rule],'') AS [Rule], ISNULL([U_Commands],'') AS [Commands], " +
-                                                                         "ISNULL([U_StopB1Action],'N') AS [StopB1Action], ISNULL([U_ActiveForm],'N') AS [ActiveForm] FROM [@RENROLOR_CUSTOM_EFCOND] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
+                                                                         "ISNULL([U_StopB1Action],'N') AS [StopB1Action], ISNULL([U_ActiveForm],'N') AS [ActiveForm] FROM [@COR_CUSTOM_EFCOND] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
 
             using (DbDataReader dr = QueryUtils.ExecuteReader(formattedQuery))
             {

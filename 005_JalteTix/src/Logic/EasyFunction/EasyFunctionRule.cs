@@ -164,7 +164,7 @@ namespace JalteTix.Logic.EasyFunction
             if (rule == null)
                 return false;
             string query = QueryUtils.FormatQuery(string.Format(
-                @"SELECT COUNT(*) FROM [@COR_CUSTOM_FIELD] WHERE ISNULL([U_EasyFunctionRule],'') = '{0}' AND ISNULL([U_DeletedF],'N') != 'Y'"
+                @"SELECT COUNT(*) FROM [@LANVAVEL_FIELD] WHERE ISNULL([U_EasyFunctionRule],'') = '{0}' AND ISNULL([U_DeletedF],'N') != 'Y'"
                             , EscapeSqlValue(rule.RuleName)));
             int usedAsEFRule = Convert.ToInt32(QueryUtils.ExecuteScalar(query));
             query = QueryUtils.FormatQuery(string.Format(
@@ -180,7 +180,7 @@ namespace JalteTix.Logic.EasyFunction
 
             string query = QueryUtils.FormatQuery(string.Format(@"
                 SELECT DISTINCT [U_EasyFunctionRule]
-                FROM [@COR_CUSTOM_FIELD]
+                FROM [@LANVAVEL_FIELD]
                 WHERE ISNULL([U_Type],-1) = 30 AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'
                 AND ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_Column],'') = '{2}'",
                             EscapeSqlValue(formType), EscapeSqlValue(itemUID), EscapeSqlValue(colUID)));
@@ -321,7 +321,7 @@ namespace JalteTix.Logic.EasyFunction
         {
             bool debugMode = CodeManager.GetCSManager().DebugMode || CodeManager.GetVBManager().DebugMode;
             if (debugMode)
-                Debug.WriteMessage(message, Debug.DebugLevel.INFORMATION);
+                Debug.WriteMessage(message, Debug.DebugLevel.INFO);
         }
         #endregion
     }

@@ -29,7 +29,7 @@ namespace JalteTix.Logic.EasyFunction {
             return instance;
         }
         private FormTracker() {
-            Global.ItemEvent += new Global.ItemEventHandler(Global_ItemEvent);
+            SwissAddonFramework.Global.ItemEvent += new SwissAddonFramework.Global.ItemEventHandler(Global_ItemEvent);
         }
         #endregion
 

@@ -108,7 +108,7 @@ namespace JalteTix.Logic.FieldOptimizer
             // Any U_DeletedF other than 'Y', including null, counts as not deleted. Rules are
             // matched by name here, not by Code.
             string query = QueryUtils.FormatQuery(string.Format(@"
-                SELECT COUNT(*) FROM [@COR_CUSTOM_FIELD]
+                SELECT COUNT(*) FROM [@LANVAVEL_FIELD]
                 WHERE ISNULL([U_RuleName],'') = '{0}'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (ruleName ?? string.Empty).Replace("'", "''")));
             int searchResult = Convert.ToInt32(QueryUtils.ExecuteScalar(query));
@@ -123,7 +123,7 @@ namespace JalteTix.Logic.FieldOptimizer
         {
             string query = QueryUtils.FormatQuery(@"
                 SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName]
-                FROM [@COR_CUSTOM_FIELD]
+                FROM [@LANVAVEL_FIELD]
                 WHERE ISNULL([U_DeletedF],'') != 'Y'
                 AND [Code] NOT IN (SELECT [U_RuleCode] FROM [@COR_CUSTOM_FIELD2])");
 
@@ -157,7 +157,7 @@ namespace JalteTix.Logic.FieldOptimizer
             string query = QueryUtils.FormatQuery(@"
                 SELECT F2.[U_RuleCode] AS [RuleCode]
                 FROM [@COR_CUSTOM_FIELD2] AS F2 
-                LEFT JOIN [@COR_CUSTOM_FIELD] AS F ON (F.[Code] = F2.[U_RuleCode])
+                LEFT JOIN [@LANVAVEL_FIELD] AS F ON (F.[Code] = F2.[U_RuleCode])
                 WHERE ISNULL(F.[U_DeletedF],'') = 'Y'");
 
             List<string> rulesToRemove = new List<string>();

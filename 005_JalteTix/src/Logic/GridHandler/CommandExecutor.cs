@@ -47,9 +47,9 @@ namespace JalteTix.Logic.GridHandler
                     command.SetCurrentRow(row);
                     command.Execute();
 
-                    // Commands run in source order; once one leaves Global.SAPAction false, the
+                    // Commands run in source order; once one leaves SwissAddonFramework.Global.SAPAction false, the
                     // remaining ones are skipped.
-                    if (!Global.SAPAction)
+                    if (!SwissAddonFramework.Global.SAPAction)
                         break;
                 }
             }

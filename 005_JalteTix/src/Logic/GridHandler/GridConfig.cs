@@ -47,7 +47,7 @@ namespace JalteTix.Logic.GridHandler
 	            ,ISNULL([U_CollapseLevel],'') AS [CollapseLevel]
                 ,ISNULL([U_WBNewLine],'') AS [WBNewLine]
                 ,ISNULL([U_FormType],'') AS [FormType]
-            FROM [@RENROLOR_CUSTOM_GRID]";
+            FROM [@COR_CUSTOM_GRID]";
 
         #endregion
 
@@ -127,7 +127,7 @@ namespace JalteTix.Logic.GridHandler
 	                ,ISNULL([U_ParamSyntax],'') AS [ParamSyntax]	                
 	                ,ISNULL([U_ParamDesc],'') AS [ParamDesc]
 	                ,ISNULL([U_DesignValue],'') AS [DesignValue]
-                FROM [@RENROLOR_CUSTOM_GRIDDESP]
+                FROM [@COR_CUSTOM_GRIDDESP]
                 WHERE [U_Parameter] IS NOT NULL";
 
             #endregion
@@ -187,7 +187,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
 	                ,ISNULL([U_Parameter],'') AS [Parameter]	                	                
 	                ,ISNULL([U_ParamDesc],'') AS [ParamDesc]
 	                ,ISNULL([U_DesignValue],'') AS [DesignValue]
-                FROM [@RENROLOR_CUSTOM_GRIDEFP]
+                FROM [@COR_CUSTOM_GRIDEFP]
                 WHERE [U_Parameter] IS NOT NULL";
 
             #endregion
@@ -237,7 +237,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
 	                ,ISNULL([U_Command],'') AS [Command]
 	                ,ISNULL([U_WriteBackEF],'') AS [WriteBackEF]
 	                ,ISNULL([U_WriteBackDES],'') AS [WriteBackDES]                    
-                FROM [@RENROLOR_CUSTOM_GRIDCOL]";
+                FROM [@COR_CUSTOM_GRIDCOL]";
 
             #endregion
 
@@ -761,7 +761,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
         /// </summary>
         public void Delete()
         {
-            SAPbobsCOM.GeneralService udtGeneralService = B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("RENROLOR_CUSTOM_GRID");
+            SAPbobsCOM.GeneralService udtGeneralService = B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("COR_CUSTOM_GRID");
             SAPbobsCOM.GeneralDataParams CustomSearchIDSubPair = ((SAPbobsCOM.GeneralDataParams)(udtGeneralService.GetDataInterface(SAPbobsCOM.GeneralServiceDataInterfaces.gsGeneralDataParams)));
             CustomSearchIDSubPair.SetProperty("Code", ObjectKey);            
             udtGeneralService.Delete(CustomSearchIDSubPair);
@@ -845,7 +845,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
         public void Import()
         {
             // Get a new object code
-            this.ObjectKey = QueryUtils.GetNextAvailableUDTCode("RENROLOR_CUSTOM_GRID");
+            this.ObjectKey = QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_GRID");
 
             // If the designer params are not empty
             if (this.Parameters != null && this.Parameters.Count > 0 && this.LDParams != null)
@@ -916,7 +916,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
                 }
             }
             
-            SAPbobsCOM.GeneralService oGeneralService = B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("RENROLOR_CUSTOM_GRID");
+            SAPbobsCOM.GeneralService oGeneralService = B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("COR_CUSTOM_GRID");
             SAPbobsCOM.GeneralData headerData = (SAPbobsCOM.GeneralData)oGeneralService.GetDataInterface(SAPbobsCOM.GeneralServiceDataInterfaces.gsGeneralData);
             headerData.SetProperty("Code", ObjectKey);
             headerData.SetProperty("U_NameId", NameId);
@@ -938,7 +938,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
             headerData.SetProperty("U_CollapseLevel", ((int)CollapseLevel).ToString());
             headerData.SetProperty("U_WBNewLine", (WriteBackToNewLine) ? "Y" : "N");
 
-            GeneralDataCollection childColumns = headerData.Child("RENROLOR_CUSTOM_GRIDCOL");
+            GeneralDataCollection childColumns = headerData.Child("COR_CUSTOM_GRIDCOL");
             foreach (GridColumn gridColumn in Columns)
             {
                 SAPbobsCOM.GeneralData row = childColumns.Add();
@@ -956,11 +956,11 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
             GeneralDataCollection childParams = null;
             if (this.ParamSyntax == ParamSyntaxType.EasyFunction)
             {
-                childParams = headerData.Child("RENROLOR_CUSTOM_GRIDEFP");
+                childParams = headerData.Child("COR_CUSTOM_GRIDEFP");
             }
             else if (this.ParamSyntax == ParamSyntaxType.Designer)
             {
-                childParams = headerData.Child("RENROLOR_CUSTOM_GRIDDESP");
+                childParams = headerData.Child("COR_CUSTOM_GRIDDESP");
             }
             else
             {

@@ -49,7 +49,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                 return false;
             }
 
-            string sql = string.Format("SELECT COUNT(*) FROM [@MIMEVEX] WHERE [Code] = '{0}'", objectKey.Replace("'", "''"));
+            string sql = string.Format("SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_MDM] WHERE [Code] = '{0}'", objectKey.Replace("'", "''"));
             sql = QueryUtils.FormatQuery(sql);
             int exists = Convert.ToInt32(SQL.ExecuteScalar(sql));
             return exists > 0;
@@ -62,7 +62,7 @@ namespace JalteTix.Logic.MasterDataManagement {
 
             MasterDataManagementConfig config = null;
 
-            string sql = string.Format("SELECT * FROM [@MIMEVEX] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''"));
+            string sql = string.Format("SELECT * FROM [@RENROLOR_CUSTOM_MDM] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''"));
             sql = QueryUtils.FormatQuery(sql);
             using (DbDataReader reader = SQL.ExecuteReader(sql)) {
                 if (reader.Read()) {

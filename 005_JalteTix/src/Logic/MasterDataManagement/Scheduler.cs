@@ -68,7 +68,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                 }                                
             } catch (Exception ex) {
                 // An exception ends this tick, so the remaining jobs wait for the next tick.
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Mayor);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 StatusBar.WriteError("Error in Master Data Scheduling");
             } finally {
                 this.timer.Start();
@@ -81,7 +81,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                 string.Format("MasterData scheduled update: {0} {1}", 
                     result.Key, 
                     result.ErrorMessage), 
-                Debug.DebugLevel.Minor);
+                Debug.DebugLevel.WARNING);
         }
 
         private List<ScheduledObject> GetScheduledObjects() {
@@ -103,7 +103,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                     ,[U_LastExecDate]
                     ,ISNULL([U_LastExecTime],0) AS [U_LastExecTime]
                     ,ISNULL([U_ExecCount],0) AS [U_ExecCount]
-                FROM [@MIMEVEX]
+                FROM [@RENROLOR_CUSTOM_MDM]
                 WHERE ISNULL([U_Active],'') = 'Y'
                 AND ISNULL([U_Processing],'') != 'Y'");
 
@@ -232,7 +232,7 @@ namespace JalteTix.Logic.MasterDataManagement {
 
             public void SetProcessingFlag() {
                 string sql = QueryUtils.FormatQuery(string.Format(
-                    "UPDATE [@MIMEVEX] SET [U_Processing] = 'Y' WHERE [Code] = '{0}'", 
+                    "UPDATE [@RENROLOR_CUSTOM_MDM] SET [U_Processing] = 'Y' WHERE [Code] = '{0}'", 
                     (this.ObjectKey ?? string.Empty).Replace("'", "''")));
                 SQL.ExecuteNonQuery(sql);
             }
@@ -243,7 +243,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                 string hourNow = DateTime.Now.Hour + DateTime.Now.Minute.ToString("D2");
                 short timeNow = short.Parse(hourNow);
                 string sql = QueryUtils.FormatQuery(string.Format(@"
-                    UPDATE [@MIMEVEX] 
+                    UPDATE [@RENROLOR_CUSTOM_MDM] 
                     SET 
                         [U_Processing] = 'N'
                         ,[U_LastExecDate] = '{1}'

@@ -25,7 +25,7 @@ namespace JalteTix.Logic.NewMenu
             protected string position = "-1";
             protected string parentUniqueId = "43520";
             protected string value = "";
-            protected MenuItem.MenuType type = MenuItem.MenuType.Item;
+            protected MenuItem.MenuType type = MenuItem.MenuType.mt_STRING;
             protected string picture = "";
             protected bool enabled = true;
 

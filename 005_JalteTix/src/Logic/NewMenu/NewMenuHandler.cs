@@ -240,12 +240,12 @@ namespace JalteTix.Logic.NewMenu
 
                             // A new pop-up is fetched and loaded again so that groups handled
                             // later can add their children under it.
-                            if (nm.Type == MenuItem.MenuType.PopUp)
+                            if (nm.Type == MenuItem.MenuType.mt_POPUP)
                             {
                                 mi = MenuItem.GetFromUID(nm.MenuUID);
                                 mi.Load();
                             }
-                            else if (nm.Type == MenuItem.MenuType.Function)
+                            else if (nm.Type == MenuItem.MenuType.mt_STRING)
                             {
                                 // Existing handlers are cleared first so a click is handled only
                                 // once, even if the menu was set up before.
@@ -354,7 +354,7 @@ namespace JalteTix.Logic.NewMenu
             // having no Parent.
             foreach (NewMenu nm in this.newMenuList.Values)
             {
-                if (nm.Type == MenuItem.MenuType.Function)
+                if (nm.Type == MenuItem.MenuType.mt_STRING)
                 {
                     mi = MenuItem.GetFromUID(nm.MenuUID);
                     mi.RemoveAllHandlers();
@@ -450,7 +450,7 @@ namespace JalteTix.Logic.NewMenu
                     // menus already stored and their scripts registered.
                     this.newMenuList.Add(nm.MenuUID, nm);
                     // Only Function menus get a script registered; a pop-up's Function is ignored.
-                    if (nm.Type == MenuItem.MenuType.Function)
+                    if (nm.Type == MenuItem.MenuType.mt_STRING)
                     {
                         if(nm.FunctionType == FunctionButton.FunctionType.CSCODE)
                         {

@@ -6,7 +6,6 @@ using SAPbouiCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Exceptions;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;
@@ -135,7 +134,7 @@ namespace JalteTix.Logic.Optimizer
                         // basisFormTypes depends only on the form type's position.
                         i++;
                     }
-                    // Only CODE and VBCODE snippets get the trailing return of Global.SAPAction.
+                    // Only CODE and VBCODE snippets get the trailing return of SwissAddonFramework.Global.SAPAction.
                     // EASYFUNCTION and ROWFUNCTION are compiled as configured. This has to happen
                     // before AddMethod below.
                     if (entry.Settings.ExpressionType == ExpressionType.CODE)

@@ -107,12 +107,12 @@ namespace JalteTix.Logic.RowFunction
                 ,ISNULL([U_StopB1Action],'') AS [StopB1Action]
                 ,ISNULL([U_Description],'') AS [Description]
                 ,ISNULL([U_QueryDisp],'') AS [QueryDisp]
-            FROM [@RENROLOR_CUSTOM_RFACT]
+            FROM [@COR_CUSTOM_RFACT]
             WHERE [Code] = '{0}'";
 
         /// <summary>
         /// Returns whether the B1 action may continue. Unlike RowFunctionRow.Execute, it never
-        /// assigns Global.SAPAction itself.
+        /// assigns SwissAddonFramework.Global.SAPAction itself.
         /// </summary>
         public bool Execute(CustomizeEvent pVal)
         {
@@ -200,7 +200,7 @@ namespace JalteTix.Logic.RowFunction
                     }
                     break;
             }
-            // False if this action stops the B1 action or any command cleared Global.SAPAction.
+            // False if this action stops the B1 action or any command cleared SwissAddonFramework.Global.SAPAction.
             return !this.StopB1Action && SwissAddonFramework.Global.SAPAction;
         }
 

@@ -153,7 +153,7 @@ namespace JalteTix.Logic.RowFunction
                 ,ISNULL([U_ParamValue],'') AS [ParamValue]
                 ,ISNULL([U_StopScanning],'') AS [StopScanning]
                 ,ISNULL([U_StopB1Action],'') AS [StopB1Action]
-            FROM [@RENROLOR_CUSTOM_RFROW]
+            FROM [@COR_CUSTOM_RFROW]
             WHERE [Code] = '{0}'";
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace JalteTix.Logic.RowFunction
                         foreach (ICommand command in commands)
                         {
                             // Each command gets the form and this row. The loop stops at the first
-                            // command that clears Global.SAPAction.
+                            // command that clears SwissAddonFramework.Global.SAPAction.
                             command.SetSAPForm(pVal.Form);
                             command.SetCurrentRow(row);
                             command.Execute();

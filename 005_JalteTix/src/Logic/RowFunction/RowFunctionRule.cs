@@ -26,7 +26,7 @@ namespace JalteTix.Logic.RowFunction
                 ,ISNULL([U_IgnoreSubTotals],'') AS [IgnoreSubTotals]
                 ,ISNULL([U_MatrixId],'') AS [MatrixId]
                 ,ISNULL([U_ScanDirection],0) AS [ScanDirection]
-            FROM  [@LANVAVEL_RFRULE]
+            FROM  [@COR_CUSTOM_RFRULE]
             ORDER BY [U_RuleName]";
 
         public enum ScanDirection
@@ -172,7 +172,7 @@ namespace JalteTix.Logic.RowFunction
 
         public static string GetNextAvailableObjectKey()
         {
-            return QueryUtils.GetNextAvailableUDTCode("LANVAVEL_RFRULE");
+            return QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_RFRULE");
         }
 
         public static bool LinkedRulesExist(string objectKey)
@@ -279,10 +279,10 @@ SwissAddonFramework.Global.SAPAction = returnValue;
     this.ObjectKey = GetNextAvailableObjectKey();
 
     // Save changes
-    GeneralService objService = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("LANVAVEL_RFRULE");
+    GeneralService objService = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("COR_CUSTOM_RFRULE");
     GeneralData objData = (GeneralData)objService.GetDataInterface(GeneralServiceDataInterfaces.gsGeneralData);
-    GeneralDataCollection objRows = objData.Child("LANVAVEL_RFROW");
-    GeneralDataCollection objActions = objData.Child("LANVAVEL_RFACT");
+    GeneralDataCollection objRows = objData.Child("COR_CUSTOM_RFROW");
+    GeneralDataCollection objActions = objData.Child("COR_CUSTOM_RFACT");
 
     // Set the header info
     objData.SetProperty("Code", this.ObjectKey);
@@ -330,7 +330,7 @@ SwissAddonFramework.Global.SAPAction = returnValue;
         public void Delete()
 {
     // Prepare the key
-    GeneralService objService = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("LANVAVEL_RFRULE");
+    GeneralService objService = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetCompanyService().GetGeneralService("COR_CUSTOM_RFRULE");
     GeneralDataParams param = (GeneralDataParams)objService.GetDataInterface(GeneralServiceDataInterfaces.gsGeneralDataParams);
     param.SetProperty("Code", this.ObjectKey);
     objService.Delete(param);

@@ -43,7 +43,7 @@ namespace JalteTix.Logic.Wizards
             String selectQuery = QueryUtils.FormatQuery(string.Format(@"
                 SELECT [Code], 
                         ISNULL([U_Active],'') AS [Active]
-                FROM [@RENROLOR_CUSTOM_FIELD] 
+                FROM [@LANVAVEL_FIELD] 
                 WHERE [U_FormType] = '{0}' 
                 AND ISNULL([U_EventType],'') = '16' 
                 AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? "").Replace("'", "''")));

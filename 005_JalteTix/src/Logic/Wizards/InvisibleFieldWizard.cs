@@ -29,7 +29,7 @@ namespace JalteTix.Logic.Wizards
             Item                    i   = f.Items[itemUID];
             string                  q   = QueryUtils.FormatQuery(string.Format(@"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active] 
-                FROM [@RENROLOR_CUSTOM_PLACE] 
+                FROM [@COR_CUSTOM_PLACE] 
                 WHERE ISNULL([U_FormType],'') = '{0}'
                 AND ISNULL([U_ItemUID],'') = '{1}'
                 AND ISNULL([U_From_pane],'') = '42'
@@ -59,7 +59,7 @@ namespace JalteTix.Logic.Wizards
             List<string>            items = new List<string>();
             string                  q   = QueryUtils.FormatQuery(string.Format(@"
                 SELECT ISNULL([U_ItemUID],'') AS [ItemUID]
-                FROM [@RENROLOR_CUSTOM_PLACE] 
+                FROM [@COR_CUSTOM_PLACE] 
                 WHERE ISNULL([U_FormType],'') = '{0}'                
                 AND ISNULL([U_From_pane],'') = '42'
                 AND ISNULL([U_To_pane],'') = '42'
@@ -210,7 +210,7 @@ namespace JalteTix.Logic.Wizards
                                 // This lookup does not filter on panes, so any non-deleted
                                 // placement rule for the label is reused and turned into a hide
                                 // rule.
-                                string qq   = QueryUtils.FormatQuery(string.Format(@"SELECT [Code] FROM [@RENROLOR_CUSTOM_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), (labelUid ?? string.Empty).Replace("'", "''")));
+                                string qq   = QueryUtils.FormatQuery(string.Format(@"SELECT [Code] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), (labelUid ?? string.Empty).Replace("'", "''")));
                                 using (DbDataReader dr = QueryUtils.ExecuteReader(qq))
                                 {
                                     if (dr.Read())

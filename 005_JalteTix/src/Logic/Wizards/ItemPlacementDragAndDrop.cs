@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using JalteTix.Data;
 using JalteTix.View;
 using SwissAddonFramework;
-using SwissAddonFramework.Exceptions;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
@@ -211,7 +210,7 @@ namespace JalteTix.Logic.Wizards
 
             // Quotes are doubled because both values go inside SQL literals. Deleted rules are
             // skipped, and only the first match is used.
-            string query = QueryUtils.FormatQuery(string.Format("SELECT [Code] FROM [@LANVAVEL_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(form.Type), EscapeSql(itemUID)));
+            string query = QueryUtils.FormatQuery(string.Format("SELECT [Code] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(form.Type), EscapeSql(itemUID)));
 
             string ruleCode = "";
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
@@ -326,13 +325,13 @@ namespace JalteTix.Logic.Wizards
         {
             // Removing a new delegate works because delegates for the same method on the same
             // instance compare equal.
-            Global.ItemEvent -= new Global.ItemEventHandler(Global_ItemEvent);
+            SwissAddonFramework.Global.ItemEvent -= new SwissAddonFramework.Global.ItemEventHandler(Global_ItemEvent);
             this.uah.Stop(true, false, true);
         }
 
         public void Register()
         {
-            Global.ItemEvent += new Global.ItemEventHandler(Global_ItemEvent);
+            SwissAddonFramework.Global.ItemEvent += new SwissAddonFramework.Global.ItemEventHandler(Global_ItemEvent);
 
             this.uah.Start(true, false);
 

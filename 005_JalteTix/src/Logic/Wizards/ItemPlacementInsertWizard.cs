@@ -22,7 +22,7 @@ namespace JalteTix.Logic.Wizards
 
             String query = QueryUtils.FormatQuery(String.Format(@"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active] 
-                FROM [@RENROLOR_CUSTOM_PLACE] 
+                FROM [@COR_CUSTOM_PLACE] 
                 WHERE ISNULL([U_FormType],'') = '{0}' 
                 AND ISNULL([U_ItemUID],'') = '{1}' 
                 AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? String.Empty).Replace("'", "''"), (item.UniqueID ?? String.Empty).Replace("'", "''")));

@@ -48,7 +48,7 @@ namespace JalteTix.Logic.Wizards
             // For UDF forms the target form type is the main form's type.
             String query = QueryUtils.FormatQuery(String.Format(@"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active]
-                FROM [@RENROLOR_CUSTOM_FIELD] 
+                FROM [@LANVAVEL_FIELD] 
                 WHERE ISNULL([U_FormTypeBasis],'') = '{0}'
                 AND ISNULL([U_ItemUIDBasis],'') = '{1}'
                 {2}

@@ -38,7 +38,7 @@ namespace JalteTix.Logic.Wizards
             // row is used.
             String selectQuery = QueryUtils.FormatQuery(string.Format(@"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active]
-                FROM [@RENROLOR_CUSTOM_PLACE]
+                FROM [@COR_CUSTOM_PLACE]
                 WHERE ISNULL([U_FormType],'') = '{0}'
                 AND ISNULL([U_ItemUID],'') = '{1}'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? "").Replace("'", "''"), (itemUID ?? "").Replace("'", "''")));

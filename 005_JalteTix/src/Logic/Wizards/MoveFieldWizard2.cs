@@ -33,7 +33,7 @@ namespace JalteTix.Logic.Wizards
 
             var selectQ = QueryUtils.FormatQuery(string.Format(@"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active]
-                FROM [@RENROLOR_CUSTOM_PLACE]
+                FROM [@COR_CUSTOM_PLACE]
                 WHERE ISNULL([U_FormType],'') = '{0}'
                 AND ISNULL([U_ItemUID],'') = '{1}'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), (itemUID ?? string.Empty).Replace("'", "''")));
@@ -183,7 +183,7 @@ namespace JalteTix.Logic.Wizards
         {
             var selectQ = QueryUtils.FormatQuery(string.Format(@"
                 SELECT ISNULL(U_FormType,'') AS [FormType]
-                FROM [@RENROLOR_CUSTOM_PLACE]
+                FROM [@COR_CUSTOM_PLACE]
                 WHERE [U_RefItem] = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", (refItemUID ?? string.Empty).Replace("'", "''")));
             int count = 0;
             using (var dr = SQL.ExecuteReader(selectQ))

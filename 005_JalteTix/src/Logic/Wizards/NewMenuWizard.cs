@@ -202,7 +202,7 @@ namespace JalteTix.Logic.Wizards
                 Parent = ParentMenuUID,
                 Position = "",
                 PicturePath = string.Empty,
-                MenuType = MenuItem.MenuType.Action,
+                MenuType = MenuItem.MenuType.mt_STRING,
                 Function = "\"" + FilePath + "\"",
                 Permission = string.Empty,
                 FunctionType = JalteTix.Logic.FunctionButton.FunctionType.SHELL

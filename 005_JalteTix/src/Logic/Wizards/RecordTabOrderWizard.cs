@@ -44,7 +44,7 @@ namespace JalteTix.Logic.Wizards
         {
             if (!globalItemEventRegistered)
             {
-                Global.ItemEvent += Global_ItemEvent;
+                SwissAddonFramework.Global.ItemEvent += Global_ItemEvent;
                 globalItemEventRegistered = true;
             }
             // Starting again on a form that is already recording discards the clicks gathered so

@@ -66,7 +66,7 @@ namespace JalteTix.Logic.Wizards
                         leftDown = true;
                         startPoint = e.Location;
                         SwissAddonFramework.Messaging.StatusBar.WriteWarning("LeftDown: " + startPoint);
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("LeftDown: " + startPoint , SwissAddonFramework.Messaging.Debug.DebugLevel.c_WARNING);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("LeftDown: " + startPoint , SwissAddonFramework.Messaging.Debug.DebugLevel.WARNING);
                         
                     }
                     else if (((UserActivityHook)sender).ClickType == 514) //Left Up
@@ -84,7 +84,7 @@ namespace JalteTix.Logic.Wizards
                     {             
                         Point newPoint = CalcCrossLinePosition(e.Location);
                         SwissAddonFramework.Messaging.StatusBar.WriteWarning("Move: " + (e.X - startPoint.X) + " / " + (e.Y - startPoint.Y));
-                        SwissAddonFramework.Messaging.Debug.WriteMessage("Move: " + (e.X - startPoint.X) + " / " + (e.Y - startPoint.Y), SwissAddonFramework.Messaging.Debug.DebugLevel.c_WARNING);
+                        SwissAddonFramework.Messaging.Debug.WriteMessage("Move: " + (e.X - startPoint.X) + " / " + (e.Y - startPoint.Y), SwissAddonFramework.Messaging.Debug.DebugLevel.WARNING);
 
                         CrossLine.GetCrossLineObject().MoveCrossLine(newPoint.X, newPoint.Y);
 
@@ -265,7 +265,7 @@ namespace JalteTix.Logic.Wizards
             else
             {
                 moved = true;
-                Debug.WriteMessage("ItemType '" + item.Type + "' not supported.", Debug.DebugLevel.c_WARNING);
+                Debug.WriteMessage("ItemType '" + item.Type + "' not supported.", Debug.DebugLevel.WARNING);
                 return;
             }
 

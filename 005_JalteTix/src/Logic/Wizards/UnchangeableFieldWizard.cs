@@ -40,7 +40,7 @@ namespace JalteTix.Logic.Wizards
             string                  q   = QueryUtils.FormatQuery(string.Format(
                                         @"
                 SELECT [Code], ISNULL([U_Active],'') AS [Active]
-                FROM [@RENROLOR_CUSTOM_FIELD]
+                FROM [@LANVAVEL_FIELD]
                 WHERE ISNULL([U_FormType],'') = '{0}'
                 AND ISNULL([U_EventType],'') = '16'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (f.Type ?? string.Empty).Replace("'", "''")));

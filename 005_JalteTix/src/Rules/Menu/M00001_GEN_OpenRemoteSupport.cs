@@ -46,7 +46,7 @@ namespace JalteTix.Rules.Menu
         {
             get
             {
-                return MenuType.STRING;
+                return MenuType.mt_STRING;
             }
         }
         internal override FunctionType FunctionType

@@ -48,7 +48,7 @@ namespace JalteTix.Rules.Menu
         {
             get
             {
-                return MenuType.STRING;
+                return MenuType.mt_STRING;
             }
         }
         internal override FunctionType FunctionType

@@ -148,7 +148,7 @@ namespace GarsaTia.Logic.SearchObjects
             {
 
                 String query = @"SELECT U_Table, U_Field 
-                            FROM [@RENROLOR_SEARCH_USERFS]
+                            FROM [@COR_SEARCH_USERFS]
                             WHERE U_Category='BPA' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 // Reset to null so the += below starts fresh; null plus a string gives just that

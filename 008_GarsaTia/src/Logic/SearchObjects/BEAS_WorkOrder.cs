@@ -148,7 +148,7 @@ namespace GarsaTia.Logic.SearchObjects
             try
             {
                 string SQL = @"SELECT U_Table, U_Field 
-                                FROM [@RENROLOR_SEARCH_USERFS]
+                                FROM [@COR_SEARCH_USERFS]
                                 WHERE U_Category='BEAS_WORK_ORD' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 // Reset before appending, because += would otherwise add to the clause from an

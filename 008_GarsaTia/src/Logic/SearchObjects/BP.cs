@@ -233,7 +233,7 @@ namespace GarsaTia.Logic.SearchObjects
 			try
 			{
 				string cmdString = "SELECT U_Table, U_Field \r\n" +
-				                   "                                FROM [@RENROLOR_SEARCH_USERFS]\r\n                                " +
+				                   "                                FROM [@COR_SEARCH_USERFS]\r\n                                " +
 				                   "WHERE U_Category='BP' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
 				queryWhere = null;

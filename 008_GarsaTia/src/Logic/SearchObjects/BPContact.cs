@@ -266,7 +266,7 @@ namespace GarsaTia.Logic.SearchObjects
             {
                 // get searchwhere conditions from search settings
                 string select = @"SELECT U_Table, U_Field 
-                            FROM [@RENROLOR_SEARCH_USERFS]
+                            FROM [@COR_SEARCH_USERFS]
                             WHERE U_Category='BPC' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 // Reset to null so the loop starts fresh and a result with no configured rows can

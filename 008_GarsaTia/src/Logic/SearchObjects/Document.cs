@@ -330,7 +330,7 @@ namespace GarsaTia.Logic.SearchObjects
             {
                 // Get additional search fields
                 string Qstr = "SELECT U_Table, U_Field \r\n" +
-                            "FROM [@RENROLOR_SEARCH_USERFS]\r\n" +
+                            "FROM [@COR_SEARCH_USERFS]\r\n" +
                             "WHERE U_Category='DOC' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 // The fragments are reset to null so that each call rebuilds them from scratch.

@@ -267,7 +267,7 @@ namespace GarsaTia.Logic.SearchObjects
 				// Loads the active, non-deleted search fields configured for drafts, grouped by
 				// table.
 				string cmdString = "SELECT U_Table, U_Field \r\n" +
-				                   "                            FROM [@RENROLOR_SEARCH_USERFS]\r\n                            " +
+				                   "                            FROM [@COR_SEARCH_USERFS]\r\n                            " +
 				                   "WHERE U_Category='DRF' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
 				// Both parts restart at null so the += below builds them from scratch; appending

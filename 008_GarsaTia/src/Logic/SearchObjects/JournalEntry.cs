@@ -135,7 +135,7 @@ namespace GarsaTia.Logic.SearchObjects
                 // Only active, non-deleted JDT field settings with both table and field set are
                 // used.
                 string cmdUSERFS = @"SELECT U_Table, U_Field 
-                                FROM [@RENROLOR_SEARCH_USERFS]
+                                FROM [@COR_SEARCH_USERFS]
                                 WHERE U_Category='JDT' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 this.queryWhere = null;

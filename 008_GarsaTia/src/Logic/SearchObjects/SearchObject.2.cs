@@ -143,7 +143,7 @@ namespace GarsaTia.Logic.SearchObjects
                 try
                 {
                     string strSQL = @"SELECT U_Table, U_Field 
-                            FROM [@RENROLOR_SEARCH_USERFS]
+                            FROM [@COR_SEARCH_USERFS]
                             WHERE U_Category='OP' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                     // Reset to null so += rebuilds the list from scratch. C# treats a null left
@@ -489,7 +489,7 @@ namespace GarsaTia.Logic.SearchObjects
                 try
                 {
                     string strSQL = @"SELECT U_Table, U_Field 
-                               FROM [@RENROLOR_SEARCH_USERFS]
+                               FROM [@COR_SEARCH_USERFS]
                                WHERE U_Category='SWA_CT_PRJ' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                     queryWhere = null;

@@ -172,7 +172,7 @@ namespace GarsaTia.Logic.SearchObjects
             try
             {
                 string query = @"SELECT U_Table, U_Field 
-                            FROM [@RENROLOR_SEARCH_USERFS]
+                            FROM [@COR_SEARCH_USERFS]
                             WHERE U_Category='SC' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
 
                 // Reset to null so the appends start fresh. Still null after the loop means no

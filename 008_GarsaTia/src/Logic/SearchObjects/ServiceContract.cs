@@ -160,7 +160,7 @@ namespace GarsaTia.Logic.SearchObjects
             try
             {
                 string queryString = @"SELECT U_Table, U_Field 
-                            FROM [@RENROLOR_SEARCH_USERFS]
+                            FROM [@COR_SEARCH_USERFS]
                             WHERE U_Category='CTR' AND U_Act='Y' AND U_DeletedF<>'Y' AND U_Table IS NOT NULL AND U_Field IS NOT NULL ORDER BY U_Table";
                 // Reset to null so += starts fresh; null afterwards means no row matched.
                 queryWhere = null;

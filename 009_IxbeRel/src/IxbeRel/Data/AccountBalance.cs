@@ -29,7 +29,7 @@ namespace IxbeRel.Data
             // Both queries come from the same resource, and HANA databases read its ".hana"
             // variant.
             string lqueryRessource = "IxbeRel.Data.Queries.Base.V25.AccountCalc";
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                 lqueryRessource += ".hana";
 
             string ls_Query = Helper.GetRessource(lqueryRessource, key);
@@ -39,7 +39,7 @@ namespace IxbeRel.Data
             key = "Balance";
             // Releases at or above 910000 on a non-HANA database load the "Balance9_1" query,
             // while HANA always loads plain "Balance".
-            if (Global.SAPVersion >= 910000 && Global.DbType != Global.DATABASE.HANA)
+            if (Global.SAPVersion >= 910000 && SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
                 key += "9_1";
 
             ls_Query = Helper.GetRessource(lqueryRessource, key);

@@ -23,7 +23,7 @@ namespace IxbeRel.Data
             // initialize the account data
             string key = "Prepare";
             string lqueryRessource = "IxbeRel.Data.Queries.Base.V25.AccountCalc";
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                 lqueryRessource += ".hana";
 
             // Prepare is added before AccountCalc, and AddSource copies entries in this order.
@@ -45,7 +45,7 @@ namespace IxbeRel.Data
             {
                 qkey += "_881";
             }
-            else if (version >= 910000 && Global.DbType != Global.DATABASE.HANA)
+            else if (version >= 910000 && SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
             {
                 qkey += "9_1";
             }

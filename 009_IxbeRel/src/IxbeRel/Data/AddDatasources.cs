@@ -7,6 +7,7 @@ using SwissAddonFramework;
 using SwissAddonFramework.Utils;
 
 using IxbeRel;
+using IxbeRel.Logic;
 
 namespace IxbeRel.Data
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using TALLANIX;
-using TALLANIX.SQL;
-using TALLANIX.GraphicEditor;
-using TALLANIX.Business;
 using System.Data;
 using SAPbouiCOM;
 using SAPbobsCOM;
@@ -29,7 +26,7 @@ namespace IxbeRel.Data
 
       // On HANA every query below is loaded from the ".hana" sub-location.
       String fileLocation = "IxbeRel.Data.Queries.Base.Ageing";
-      if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.DB_HANA)
+      if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
       {
         fileLocation += ".hana";
       }
@@ -45,7 +42,7 @@ namespace IxbeRel.Data
       {
         myServerVersion = src + "2007";
       }
-      else if (version >= 910000 && SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.DB_HANA)
+      else if (version >= 910000 && SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
       {
         myServerVersion = src + "9_1";
       }

@@ -23,7 +23,7 @@ namespace IxbeRel.Data
             // Both queries come from the ChartOfAccount resource, or its ".hana" variant on HANA.
             // There is no variant by release.
             string lqueryRessource = "IxbeRel.Data.Queries.Base.ChartOfAccount";
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                 lqueryRessource += ".hana";
 
             string ls_Query = Helper.GetRessource(lqueryRessource, key);

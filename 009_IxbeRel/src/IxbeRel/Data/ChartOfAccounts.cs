@@ -21,7 +21,7 @@ namespace IxbeRel.Data
 
             // Only non-HANA databases get Prepare and AccountPlan. HANA gets OACT_Account as a
             // source of its own.
-            if (Global.DbType != Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
             {
                 // initialize the account data
                 string key = "Prepare";

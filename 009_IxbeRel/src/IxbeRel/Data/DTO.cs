@@ -58,7 +58,7 @@ namespace IxbeRel.Data
                 if (dtoObject.DAO.TableExists() == false)
                 {
                     if (Global.additionalDebugInfo)
-                        Debug.WriteMessage("zenterel accounting & reports: CreateTables - User Table " + dtoObject.GetType().Name + "...", Debug.DebugLevel.Debug);
+                        Debug.WriteMessage("zenterel accounting & reports: CreateTables - User Table " + dtoObject.GetType().Name + "...", Debug.DebugLevel.DEBUG);
 
                     try
                     {
@@ -67,7 +67,7 @@ namespace IxbeRel.Data
                     catch (Exception e)
                     {
                         var strMessage = "zenterel accounting & reports: CreateTables - Error creating User Table " + dtoObject.GetType().Name ;
-                        Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", strMessage, e.Message, e.StackTrace), Debug.DebugLevel.Error);
+                        Debug.WriteMessage(string.Format("{0}\n{1}\n{2}", strMessage, e.Message, e.StackTrace), Debug.DebugLevel.ERROR);
                     }
                 }
                 
@@ -85,7 +85,7 @@ namespace IxbeRel.Data
 
                 if (dtoObject.DAO.TableExists() == false)
                 {
-                    Debug.WriteMessage("zenterel accounting & reports: CheckTables - User Table " + dtoObject.GetType().Name + " is missing. Restart zenterel", Debug.DebugLevel.Debug);
+                    Debug.WriteMessage("zenterel accounting & reports: CheckTables - User Table " + dtoObject.GetType().Name + " is missing. Restart zenterel", Debug.DebugLevel.DEBUG);
                     allTablesCreated = false;
                     break;
                 }

@@ -47,7 +47,7 @@ namespace IxbeRel.Data
         /// <summary>
         /// Persisted as an integer field of size 4 rather than as text.
         /// </summary>
-        [FieldType(FieldTypes.Integer)]
+        [FieldType(FieldTypes.db_Numeric)]
         [Size(4)]
         [ToPersist]
         public int SortCustom

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data.Common;
+using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.DI.UserTables;
@@ -100,7 +101,7 @@ namespace IxbeRel.Data
             catch (Exception)
             {
                 var strMessage = "zenterel accounting & reports exception: Get version from accouting config - Not the new version? ...";
-                Debug.WriteMessage(strMessage, Debug.DebugLevel.Info);
+                Debug.WriteMessage(strMessage, Debug.DebugLevel.INFO);
             }
 
             return versionInfo;
@@ -111,7 +112,7 @@ namespace IxbeRel.Data
         /// </summary>
         [ToPersist]
         [Description("Version")]
-        [FieldType(FieldTypes.Custom)]
+        [FieldType(FieldTypes.db_Alpha)]
         [Size(50)]
         public string Version { get; set; }
 

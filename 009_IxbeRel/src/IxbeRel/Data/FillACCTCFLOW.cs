@@ -28,7 +28,7 @@ namespace IxbeRel.Data
             if (tablesEmpty == false)
             {
                 // Add mapping
-                Debug.WriteMessage("zenterel accounting & reports: Check Account Cash Flow ...", Debug.DebugLevel.Info);
+                Debug.WriteMessage("zenterel accounting & reports: Check Account Cash Flow ...", Debug.DebugLevel.INFO);
                 // read specific file
                 string filePath = SwissAddonFramework.Global.BaseDirectory + @"\IxbeRel\CountryClasses\cashflowgroup.xml";
                 // Without the country file there is no cash-flow data at all, so setup stops with

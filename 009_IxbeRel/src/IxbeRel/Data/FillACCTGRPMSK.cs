@@ -2,7 +2,6 @@ using SAPbobsCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.UI.Menu;
 using SwissAddonFramework.Utils;
 using System;
 using System.Data.Common;

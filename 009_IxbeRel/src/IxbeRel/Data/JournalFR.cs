@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using SAPbobsCOM;
 using TALLANIX.SemanticLayer.Sql;
 using TALLANIX.SemanticLayer;
-using TALLANIX.SemanticLayer.Enums;
 namespace IxbeRel.Data
 {
     /// <summary>

@@ -13,8 +13,8 @@ namespace IxbeRel.Data
         /// query name, so renaming a query means renaming its resource too.
         /// </summary>
         public List<SqlSourceParam> SourcesList = new List<SqlSourceParam>();
-        public Dictionary<string, LDFormType> validFormTypes = new Dictionary<string, TALLANIX.SemanticLayer.LDFormType>();
-        public Dictionary<string, LDParam> validParameters = new Dictionary<string, TALLANIX.SemanticLayer.LDParam>();
+        public Dictionary<string, LDFormType> validFormTypes = new Dictionary<string, TALLANIX.SemanticLayer.Sql.LDFormType>();
+        public Dictionary<string, LDParam> validParameters = new Dictionary<string, TALLANIX.SemanticLayer.Sql.LDParam>();
         public bool paramsSet = false;
 
         public PaymentWizard()

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Common;
+using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;
-using SeldaRix.Data;
 
 namespace IxbeRel.Data
 {
@@ -56,7 +56,7 @@ namespace IxbeRel.Data
                 }
                 catch (Exception e)
                 {
-                    Debug.WriteMessage("zenterel accounting & reports: Error checking if view " + viewName + " exists: " + e.Message, Debug.DebugLevel.Debug);
+                    Debug.WriteMessage("zenterel accounting & reports: Error checking if view " + viewName + " exists: " + e.Message, Debug.DebugLevel.DEBUG);
                     return false;
                 }
             }
@@ -137,7 +137,7 @@ namespace IxbeRel.Data
 
                     if (viewCreationNeeded)
                     {
-                        Debug.WriteMessage("zenterel accounting & reports: Drop view " + viewName + "...", Debug.DebugLevel.Debug);
+                        Debug.WriteMessage("zenterel accounting & reports: Drop view " + viewName + "...", Debug.DebugLevel.DEBUG);
                         var query = Hana.ConvertSqlQuery2HanaQuery("DROP VIEW [" + viewName + "]");
                         using (var dbReader = B1Connector.GetB1Connector().ExecuteReader(query))
                         {
@@ -146,7 +146,7 @@ namespace IxbeRel.Data
 
                     if (viewCreationAllowed)
                     {
-                        Debug.WriteMessage("zenterel accounting & reports: Creating view " + viewName + "...", Debug.DebugLevel.Debug);
+                        Debug.WriteMessage("zenterel accounting & reports: Creating view " + viewName + "...", Debug.DebugLevel.DEBUG);
                         SwissAddonFramework.Messaging.StatusBar.Write("Create View " + viewName + " ...");
 
                         if (SwissAddonFramework.Global.DbType != SwissAddonFramework.Global.DATABASE.HANA)
@@ -173,7 +173,7 @@ namespace IxbeRel.Data
                 }
                 catch (Exception e)
                 {
-                    Debug.WriteMessage("zenterel accounting & reports: Error creating view " + viewName + ": " + e.Message, Debug.DebugLevel.Debug);
+                    Debug.WriteMessage("zenterel accounting & reports: Error creating view " + viewName + ": " + e.Message, Debug.DebugLevel.DEBUG);
                     return false;
                 }
             }
@@ -217,25 +217,25 @@ namespace IxbeRel.Data
                 {
                     strMessage = "zenterel accounting & reports: Create view " + viewName + " ...";
                     if (Global.additionalDebugInfo)
-                        Debug.WriteMessage(strMessage, Debug.DebugLevel.Debug);
+                        Debug.WriteMessage(strMessage, Debug.DebugLevel.DEBUG);
 
                     if (SqlView.CreateView(viewName, viewVersion, b1VersionFrom, b1VersionTo))
                     {
                         strMessage = "zenterel accounting & reports: View " + viewName + " Version " + viewVersion + " created successfully or already existed.";
                         if (Global.additionalDebugInfo)
-                            Debug.WriteMessage(strMessage, Debug.DebugLevel.Debug);
+                            Debug.WriteMessage(strMessage, Debug.DebugLevel.DEBUG);
                     }
                     else
                     {
                         strMessage = "zenterel accounting & reports: View " + viewName + " Version " + viewVersion + " was not created.";
                         if (Global.additionalDebugInfo)
-                            Debug.WriteMessage(strMessage, Debug.DebugLevel.Debug);
+                            Debug.WriteMessage(strMessage, Debug.DebugLevel.DEBUG);
                     }
                 }
                 catch (Exception e)
                 {
                     strMessage = "zenterel accounting & reports: Create View " + e.Message;
-                    Debug.WriteMessage(strMessage, Debug.DebugLevel.Debug);
+                    Debug.WriteMessage(strMessage, Debug.DebugLevel.DEBUG);
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace IxbeRel.Data
 
                 if (SqlView.ViewExists(viewName) == false)
                 {
-                    Debug.WriteMessage("zenterel accounting & reports: SQL View " + viewName + " is missing. Restart zenterel", Debug.DebugLevel.Debug);
+                    Debug.WriteMessage("zenterel accounting & reports: SQL View " + viewName + " is missing. Restart zenterel", Debug.DebugLevel.DEBUG);
                     allViewsCreated = false;
                     break;
                 }

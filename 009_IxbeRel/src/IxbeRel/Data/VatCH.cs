@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 
 using TALLANIX;
-using TALLANIX.SQL;
-using TALLANIX.GraphicEditor;
-using TALLANIX.Business;
 using SAPbouiCOM;
 using SAPbobsCOM;
 using TALLANIX.SemanticLayer;

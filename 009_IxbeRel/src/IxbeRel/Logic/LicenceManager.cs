@@ -20,7 +20,20 @@ namespace IxbeRel.Logic
         #region Known LicenceModules
         internal enum ModuleGUID
         {
-            RENROLOR_CASHFLOW
+            RENROLOR_CASHFLOW,
+            Posting,
+            Accounting,
+            Liquidity,
+            BookingWizard
+        }
+
+        /// <summary>
+        /// True when a licence for the feature (its GUID is the enum name) is installed for the company:
+        /// the signed licences the loader reads (privoRa.Licencing.LicenceManager.GetLicences).
+        /// </summary>
+        internal static bool IsModuleLicenced(ModuleGUID moduleGuid)
+        {
+            return privoRa.Licencing.LicenceManager.GetLicences().ContainsKey(moduleGuid.ToString());
         }
 
         #endregion Known LicenceModules
@@ -69,7 +82,7 @@ namespace IxbeRel.Logic
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex, Debug.DebugLevel.Warning);
+                Debug.WriteMessage(ex, Debug.DebugLevel.WARNING);
                 StatusBar.WriteError("An error occurred validating the licence signature, please contact your SAP Partner");
                 return false;
             }
@@ -99,14 +112,14 @@ namespace IxbeRel.Logic
                         }
                         catch (Exception ex)
                         {
-                            Debug.WriteMessage("Loading licensefile from database: " + ex.Message, Debug.DebugLevel.Error);
+                            Debug.WriteMessage("Loading licensefile from database: " + ex.Message, Debug.DebugLevel.ERROR);
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("An error occurred getting the licence file from database: " + ex.Message, Debug.DebugLevel.Error);
+                Debug.WriteMessage("An error occurred getting the licence file from database: " + ex.Message, Debug.DebugLevel.ERROR);
             }
             return null;
         }
@@ -138,18 +151,18 @@ namespace IxbeRel.Logic
                 if (countUsers > oModule.LicenceNum)
                 {
                     StatusBar.WriteError("Assigned licences (" + countUsers +") are more than allwed (" + oModule.LicenceNum + ")");
-                    Debug.WriteMessage("Assigned licences (" + countUsers +") are more than allwed (" + oModule.LicenceNum + ") for user " + userId, Debug.DebugLevel.Warning);
+                    Debug.WriteMessage("Assigned licences (" + countUsers +") are more than allwed (" + oModule.LicenceNum + ") for user " + userId, Debug.DebugLevel.WARNING);
                     return false;
                 }
                 if (!isUserAuthorized)
                 {
-                    Debug.WriteMessage("User " + userId + " is not authorized to use module " + oModule.Guid, Debug.DebugLevel.Warning);
+                    Debug.WriteMessage("User " + userId + " is not authorized to use module " + oModule.Guid, Debug.DebugLevel.WARNING);
                 }
                 return isUserAuthorized;
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("An error occurred validating the user licence: " + ex.Message, Debug.DebugLevel.Error);
+                Debug.WriteMessage("An error occurred validating the user licence: " + ex.Message, Debug.DebugLevel.ERROR);
             }
             return false;
         }
@@ -165,7 +178,7 @@ namespace IxbeRel.Logic
                 var licenceFileDoc = GetLicenceFile();
                 if (licenceFileDoc == null)
                 {
-                    Debug.WriteMessage("ActivateModule: Not able to load the licence file", Debug.DebugLevel.Warning);
+                    Debug.WriteMessage("ActivateModule: Not able to load the licence file", Debug.DebugLevel.WARNING);
                     return false;
                 }
                 // The signature is checked before any content is read, so values from a file that
@@ -173,7 +186,7 @@ namespace IxbeRel.Logic
                 if (!IsLicenceSignatureOK(licenceFileDoc))
                 {
                     StatusBar.WriteError("License signature is wrong. License not installed.");
-                    Debug.WriteMessage("ActivateModule: License signature is wrong", Debug.DebugLevel.Warning);
+                    Debug.WriteMessage("ActivateModule: License signature is wrong", Debug.DebugLevel.WARNING);
                     return false;
                 }
                 // The enum name is matched as text, e.g. "RENROLOR_CASHFLOW". Only the first
@@ -183,7 +196,7 @@ namespace IxbeRel.Logic
                 {
                     Debug.WriteMessage(
                         "Licence validation: The licence file does not contain licences for module " +
-                        moduleGuid.ToString(), Debug.DebugLevel.Warning);
+                        moduleGuid.ToString(), Debug.DebugLevel.WARNING);
                     return false;
                 }
                 oModule.Name = node.SelectSingleNode("modulename").InnerText;
@@ -197,7 +210,7 @@ namespace IxbeRel.Logic
             catch (Exception ex)
             {
                 StatusBar.WriteError("An error occurred validating the licence, please contact your SAP Partner");
-                Debug.WriteMessage("ActivateModule: An error occured " + ex, Debug.DebugLevel.Error);
+                Debug.WriteMessage("ActivateModule: An error occured " + ex, Debug.DebugLevel.ERROR);
                 return false;
             }
         }
@@ -228,7 +241,7 @@ namespace IxbeRel.Logic
             catch (Exception ex)
             {
                 StatusBar.WriteError("An error occurred validating the licence, please contact your SAP Partner");
-                Debug.WriteMessage("ActivateModule: An error occured " + ex, Debug.DebugLevel.Error);
+                Debug.WriteMessage("ActivateModule: An error occured " + ex, Debug.DebugLevel.ERROR);
                 return false;
             }
         }

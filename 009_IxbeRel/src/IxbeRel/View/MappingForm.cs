@@ -141,7 +141,7 @@ namespace IxbeRel.View
             b.Value = SwissAddonFramework.Language.LanguageManager.T("CSA", "Collapse/Expand");
 
             string query = "";
-            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANADB)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 query = "CREATE LOCAL TEMPORARY TABLE \"#CLSLANG\" AS (SELECT \"T0\".\"U_ClsGroup\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\"FROM \"@RENROLOR_FIN_ACCTCLSGRP\" \"T0\"INNER JOIN \"@TALLANIX_TEXT\" \"T10\" ON \"T0\".\"U_GroupDesc\" = \"T10\".\"Code\" INNER JOIN \"OMLT\" \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') CREATE LOCAL TEMPORARY TABLE \"#CLSLANG1\" AS (SELECT \"T0\".\"U_ClsCode\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\" FROM \"@RENROLOR_FIN_AcctClass\" \"T0\" INNER JOIN \"@TALLANIX_TEXT\" \"T10\"ON \"T0\".\"U_ClsDesc\" = \"T10\".\"Code\" INNER JOIN OMLT \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') SELECT  \"U_ClsGroup\" AS \"Sort\",'0' AS \"Typ\",\"T1\".\"U_ClsGroup\" AS \"Class\", \"T2\".\"Description\" FROM \"@RENROLOR_FIN_ACCTCLSGRP\" \"T1\" LEFT OUTER JOIN \"#CLSLANG\" \"T2\" ON \"T1\".\"U_ClsGroup\" = \"T2\".\"Code\" UNION SELECT  \"U_ClsGroup\"  AS \"Sort\",'1' AS \"Typ\",\"T1\".\"U_ClsCode\" AS \"Class\", \"T2\".\"Description\" FROM \"@RENROLOR_FIN_ACCTCLASS\" \"T1\" LEFT OUTER JOIN \"#CLSLANG1\" \"T2\" ON \"T1\".\"U_ClsCode\" = \"T2\".\"Code\" Order By 1,2 DROP TABLE \"#CLSLANG\" DROP TABLE \"#CLSLANG1\"";
                 // The placeholder becomes the numeric value of the client language, so it is
@@ -480,7 +480,7 @@ namespace IxbeRel.View
                     mapped = Hana.ConvertSqlQuery2HanaQuery("AND ISNULL([T0].[U_RENROLOR_FIN_Cls],'') = ''");
 
                 string where = Hana.ConvertSqlQuery2HanaQuery("WHERE [T0].[Postable] = 'Y' AND [T0].[Levels] > 1 AND [T0].[GroupMask] = ") + grpMaskNo + " " + mapped;
-                if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANADB)
+                if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                 {
                     // The HANA twin of the SQL Server query below. Both must keep the @@WHERE and
                     // @@DESC placeholders and return Desc1 to Desc8, AcctCode, AcctCodeDisp,

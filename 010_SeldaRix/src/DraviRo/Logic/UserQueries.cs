@@ -1,6 +1,5 @@
 using SAPbobsCOM;
 using SwissAddonFramework;
-using SwissAddonFramework.Data;
 using SwissAddonFramework.Utils;
 using System;
 using System.Collections.Generic;

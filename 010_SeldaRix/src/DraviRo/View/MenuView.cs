@@ -43,7 +43,7 @@ namespace DraviRo.View {
             MenuItem wizardMenu = MenuItem.CreateNew(WizardMenuUID);
             // The label is translated through the DraviRo language set.
             wizardMenu.Value = LanguageManager.T("DraviRo", "Booking Wizard");
-            wizardMenu.Type = MenuItem.MenuType.ADDITIONAL;
+            wizardMenu.Type = MenuItem.MenuType.mt_STRING;
             wizardMenu.AddHandler_Click(new MenuEventHandler(wizardMenuClicked));
             parentMenu.SubMenus.AddMenuItem(wizardMenu);
             // Load the menu structure

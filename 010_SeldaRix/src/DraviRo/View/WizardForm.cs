@@ -6,7 +6,6 @@ using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.Logging;
 using SwissAddonFramework.Utils;
 using System.Reflection;
 

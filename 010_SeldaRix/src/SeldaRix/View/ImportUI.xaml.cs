@@ -355,7 +355,7 @@ namespace SeldaRix.View
             catch (Exception ex)
             {
                 StatusBar.WriteError(ex.Message);
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 return;
             }
 
@@ -371,7 +371,7 @@ namespace SeldaRix.View
                 catch (Exception ex)
                 {
                     StatusBar.WriteError($"{Utils.Translate("An error occurred while parsing the file")}: {ex.Message}");
-                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     return;
                 }
 
@@ -382,7 +382,7 @@ namespace SeldaRix.View
                 catch (Exception ex)
                 {
                     StatusBar.WriteError(ex.Message);
-                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 }
             }
         }
@@ -418,7 +418,7 @@ namespace SeldaRix.View
             catch (Exception ex)
             {
                 StatusBar.WriteError(ex.Message);
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 return;
             }
 
@@ -432,7 +432,7 @@ namespace SeldaRix.View
                 catch (Exception ex)
                 {
                     StatusBar.WriteError($"{Utils.Translate("An error occurred while parsing the file")}: {ex.Message}");
-                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     return;
                 }
 
@@ -443,7 +443,7 @@ namespace SeldaRix.View
                 catch (Exception ex)
                 {
                     StatusBar.WriteError(ex.Message);
-                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                    Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 }
             }
         }
@@ -475,7 +475,7 @@ namespace SeldaRix.View
                     catch (Exception ex)
                     {
                         StatusBar.WriteError($"{Utils.Translate("An error occurred while validating the file")}: {ex.Message}");
-                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     }
                     break;
                 case Mode.Import:
@@ -500,7 +500,7 @@ namespace SeldaRix.View
                     catch (Exception ex)
                     {
                         StatusBar.WriteError($"{Utils.Translate("An error occurred while importing the file")}: {ex.Message}");
-                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     }
                     break;
                 default:
@@ -529,7 +529,7 @@ namespace SeldaRix.View
             catch (Exception ex)
             {
                 StatusBar.WriteError($"{Utils.Translate("Unable to open the Journal Voucher")}: {ex.Message}");
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
             }
         }
 
@@ -556,7 +556,7 @@ namespace SeldaRix.View
                     catch (Exception ex)
                     {
                         StatusBar.WriteError($"{Utils.Translate("Failed to export template")}: {ex.Message}");
-                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                        Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                     }
                 };
 
@@ -565,7 +565,7 @@ namespace SeldaRix.View
             catch (Exception ex)
             { 
                 StatusBar.WriteError($"{Utils.Translate("Unable to save the Excel template")}: {ex.Message}");
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
             }
         }
 

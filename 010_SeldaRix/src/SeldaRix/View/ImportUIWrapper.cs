@@ -5,7 +5,6 @@ using System.Drawing;
 using SAPbouiCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components.Windows;
-using SwissAddonFramework.UI.EventHandling.FormEvents;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using System.Windows.Forms;
 using SwissAddonFramework.Utils;

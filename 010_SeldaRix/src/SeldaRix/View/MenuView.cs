@@ -52,7 +52,7 @@ namespace SeldaRix.View
                 MenuItem finMenu = MenuItem.GetFromUID(FinancialsMenuUID);
                 MenuItem importJVMenu = MenuItem.CreateNew(MenuUID);
                 importJVMenu.Value = Utils.Translate("Import JV from Excel");
-                importJVMenu.Type = MenuItem.MenuType.String;
+                importJVMenu.Type = MenuItem.MenuType.mt_STRING;
                 finMenu.SubMenus.AddMenuItem(importJVMenu);
                 importJVMenu.AddHandler_Click(this.OpenImportJE);
 
@@ -88,7 +88,7 @@ namespace SeldaRix.View
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Error);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
                 SwissAddonFramework.Messaging.StatusBar.WriteError($"{Utils.Translate("Failed to load Journal Voucher import form")}: {ex.Message}");
             }
         }

@@ -19,7 +19,7 @@ namespace rensaFen.UI.Controls
         private SAPButton btnSend, btnCancel;
 
         public EMailForm(IEmailer emailer)
-            : base(true, "TALLANIX_EMAIL", SwissAddonFramework.Utils.UniqueStringGenerator.Next())
+            : base(false, "TALLANIX_EMAIL", SwissAddonFramework.Utils.UniqueStringGenerator.Next())
         {
             this.emailer = emailer;
             Text = "E-Mail";

@@ -619,7 +619,7 @@ namespace GarteTo.Charts
 				for (int i = 0; i < count; i++) {
 					if (items[i].Argument == argument) {
 						Vector vector1 = series.GetPoint(argument, items[i].Value);
-						double value1 = Stacked100BarSeriesView.GetValueAxisCoordinate(TopValue, items[i].SumValues, series.ValueAxis.Maximum, value.Value);
+						double value1 = Stacked100BarSeriesView.GetValueAxisCoordinate(TopValue, items[i].SumValues, ((IScale)series.ValueAxis).Maximum, value.Value);
 						// items[i].Value is updated in place, so it becomes the base for the next
 						// series stacked at this argument.
 						items[i].Value = value1 + items[i].Value;

@@ -133,6 +133,13 @@ namespace GarteTo.Framework.Drawing
 		/// <summary>
 		/// Makes the GDI+ font; the caller disposes it.
 		/// </summary>
+		/// <summary>
+		/// Nothing is cached: each GetFont makes a font that its caller disposes.
+		/// </summary>
+		public void Dispose()
+		{
+		}
+
 		public Font GetFont()
 		{
 			return new Font(familyName, size > 0 ? size : 1, Style, GraphicsUnit.Point);
@@ -162,7 +169,7 @@ namespace GarteTo.Framework.Drawing
 	[Editor(typeof(GarteTo.Framework.Drawing.Design.BorderEditor), typeof(UITypeEditor))]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	[ComVisible(true)]
-	public class Border : ICloneable
+	public class Border : Atom, ICloneable
 	{
 		private BorderLine topLine = new BorderLine(LineStyle.None, Color.Black, 1);
 		private BorderLine bottomLine = new BorderLine(LineStyle.None, Color.Black, 1);
@@ -209,6 +216,11 @@ namespace GarteTo.Framework.Drawing
 		/// <summary>
 		/// Draws the four lines on the edges of the rectangle; line widths are scaled by the unit.
 		/// </summary>
+		public void DrawBorder(Graphics g, RectangleF rect)
+		{
+			DrawBorder(g, rect, Unit.Document);
+		}
+
 		public void DrawBorder(Graphics g, RectangleF rect, Unit unit)
 		{
 			DrawLine(g, topLine, unit, rect.Left, rect.Top, rect.Right, rect.Top);
@@ -226,7 +238,7 @@ namespace GarteTo.Framework.Drawing
 			}
 		}
 
-		public object Clone()
+		public override object Clone()
 		{
 			Border clone = new Border();
 			clone.topLine = topLine;

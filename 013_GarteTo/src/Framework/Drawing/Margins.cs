@@ -28,6 +28,11 @@ namespace GarteTo.Framework.Drawing
 			this.right = right;
 		}
 
+		public object Clone()
+		{
+			return this;
+		}
+
 		public Margins(double all) : this(all, all, all, all)
 		{
 		}

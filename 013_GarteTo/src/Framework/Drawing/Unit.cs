@@ -9,6 +9,8 @@ namespace GarteTo.Framework.Drawing
 	/// </summary>
 	[Serializable]
 	[ComVisible(true)]
+	[System.ComponentModel.TypeConverter(typeof(GarteTo.Framework.Drawing.Design.UnitConverter))]
+	[GarteTo.Framework.Serialization.XSerializer(typeof(GarteTo.Framework.Serialization.BuiltInTypeSerializer))]
 	public class Unit : IMeasureUnit
 	{
 		private string name;

@@ -34,6 +34,10 @@ namespace GarteTo.Framework.Drawing
 		{
 		}
 
+		public Vector(Point p) : this(p.X, p.Y)
+		{
+		}
+
 		public Vector(SizeF s) : this(s.Width, s.Height)
 		{
 		}
@@ -75,6 +79,13 @@ namespace GarteTo.Framework.Drawing
 		public double Length
 		{
 			get { return Math.Sqrt(x * x + y * y); }
+			set
+			{
+				// Setting it keeps the direction (Rotation).
+				double rotation = Rotation;
+				x = value * Math.Cos(rotation);
+				y = value * Math.Sin(rotation);
+			}
 		}
 
 		/// <summary>
@@ -278,7 +289,7 @@ namespace GarteTo.Framework.Drawing
 			return new Vector(s.Width, s.Height);
 		}
 
-		public static explicit operator PointF(Vector v)
+		public static implicit operator PointF(Vector v)
 		{
 			return new PointF((float)v.x, (float)v.y);
 		}
@@ -288,7 +299,7 @@ namespace GarteTo.Framework.Drawing
 			return new Point((int)Math.Round(v.x), (int)Math.Round(v.y));
 		}
 
-		public static explicit operator SizeF(Vector v)
+		public static implicit operator SizeF(Vector v)
 		{
 			return new SizeF((float)v.x, (float)v.y);
 		}

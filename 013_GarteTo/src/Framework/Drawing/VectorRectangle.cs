@@ -64,6 +64,10 @@ namespace GarteTo.Framework.Drawing
 
 		public Vector Center { get { return location + size / 2; } }
 
+		public double CenterX { get { return Left + Width / 2; } }
+
+		public double CenterY { get { return Top + Height / 2; } }
+
 		public Vector TopCenter { get { return new Vector(Left + Width / 2, Top); } }
 
 		public Vector BottomCenter { get { return new Vector(Left + Width / 2, Bottom); } }
@@ -215,7 +219,7 @@ namespace GarteTo.Framework.Drawing
 			return new VectorRectangle(r.X, r.Y, r.Width, r.Height);
 		}
 
-		public static explicit operator RectangleF(VectorRectangle r)
+		public static implicit operator RectangleF(VectorRectangle r)
 		{
 			return new RectangleF((float)r.Left, (float)r.Top, (float)r.Width, (float)r.Height);
 		}

@@ -145,6 +145,13 @@ namespace GarteTo.Framework.Localization
 			this.provider = provider;
 		}
 
+		public LocalizationBindCollection(LocalizationProvider provider, System.Collections.IList binds) : this(provider)
+		{
+			if(binds != null)
+				foreach(LocalizationBind bind in binds)
+					Add(bind);
+		}
+
 		public LocalizationBindCollection(LocalizationProvider provider, LocalizationBind[] binds) : this(provider)
 		{
 			if(binds != null)

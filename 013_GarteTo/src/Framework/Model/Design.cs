@@ -14,6 +14,16 @@ using View = GarteTo.Framework.Model.Viewing.View;
 namespace GarteTo.Framework.Model.Design
 {
 	/// <summary>
+	/// How a selection takes an object: in place of the others, beside them, or toggled.
+	/// </summary>
+	public enum SelectionMode
+	{
+		Replace,
+		Add,
+		Xor
+	}
+
+	/// <summary>
 	/// The selected objects of a designer; Primary is the one selected last.
 	/// </summary>
 	public interface ISelection
@@ -22,7 +32,7 @@ namespace GarteTo.Framework.Model.Design
 
 		object Primary { get; }
 
-		void Select(ICollection objects, bool add);
+		void Select(object element, SelectionMode mode);
 
 		void Clear();
 
@@ -39,6 +49,11 @@ namespace GarteTo.Framework.Model.Design
 		void BeginTransaction();
 
 		void Commit();
+
+		/// <summary>
+		/// Undoes the commands added since the open BeginTransaction and closes it.
+		/// </summary>
+		void Rollback();
 
 		bool CanUndo();
 
@@ -127,6 +142,11 @@ namespace GarteTo.Framework.Model.Design
 		/// </summary>
 		public virtual void DragNew(Vector startPoint, Vector endPoint)
 		{
+		}
+
+		public void Add(IList list)
+		{
+			Add(list, list.Count);
 		}
 
 		public virtual void Add(IList list, int position)
@@ -457,15 +477,14 @@ namespace GarteTo.Framework.Model.Design
 			get { return selected.Count > 0 ? selected[selected.Count - 1] : null; }
 		}
 
-		public void Select(ICollection objects, bool add)
+		public void Select(object element, SelectionMode mode)
 		{
-			if (!add)
+			bool wasSelected = selected.Contains(element);
+			if (mode == SelectionMode.Replace)
 				selected.Clear();
-			foreach (object o in objects)
-			{
-				selected.Remove(o);
-				selected.Add(o);
-			}
+			selected.Remove(element);
+			if (mode != SelectionMode.Xor || !wasSelected)
+				selected.Add(element);
 			OnSelectionChanged(EventArgs.Empty);
 		}
 
@@ -517,6 +536,16 @@ namespace GarteTo.Framework.Model.Design
 				if (command.Commands.Count > 0)
 					AddCommand(command);
 			}
+		}
+
+		public void Rollback()
+		{
+			if (transactionLevel == 0)
+				throw ExceptionBuilder.OperationShouldCorrespondOperation("BeginTransaction");
+			CompositeCommand command = transaction;
+			transactionLevel = 0;
+			transaction = null;
+			command.Undo();
 		}
 
 		public bool CanUndo()
@@ -573,6 +602,125 @@ namespace GarteTo.Framework.Model.Design
 				CommandStackChanged(this, new CommandStackEventArgs(command));
 		}
 		#endregion
+	}
+
+	/// <summary>
+	/// Changes the z-order (the order in the parent's list) of some children of one composite, as one undo step.
+	/// </summary>
+	[ComVisible(true)]
+	public static class ZOrderModifier
+	{
+		private static int[] GetIndexes(ICompositeElement composite, IElementCollection elements)
+		{
+			ArrayList indexes = new ArrayList();
+			foreach (IElement element in elements)
+			{
+				int index = composite.Elements.IndexOf(element);
+				if (index >= 0)
+					indexes.Add(index);
+			}
+			indexes.Sort();
+			return (int[])indexes.ToArray(typeof(int));
+		}
+
+		public static bool CanMoveBack(ICompositeElement composite, IElementCollection elements)
+		{
+			int[] indexes = GetIndexes(composite, elements);
+			for (int i = 0; i < indexes.Length; i++)
+				if (indexes[i] != i)
+					return true;
+			return false;
+		}
+
+		public static bool CanMoveForward(ICompositeElement composite, IElementCollection elements)
+		{
+			int[] indexes = GetIndexes(composite, elements);
+			int count = composite.Elements.Count;
+			for (int i = 0; i < indexes.Length; i++)
+				if (indexes[indexes.Length - 1 - i] != count - 1 - i)
+					return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Puts the elements at the new positions (in the order given) and records the move.
+		/// </summary>
+		private static void Reorder(ICompositeElement composite, ArrayList order, IUndoStack undoStack)
+		{
+			IElementList list = composite.Elements;
+			ArrayList old = new ArrayList(list);
+			CompositeCommand command = new CompositeCommand();
+			for (int i = old.Count - 1; i >= 0; i--)
+				command.Commands.Add(new DeleteCommand(old[i], list, i));
+			for (int i = 0; i < order.Count; i++)
+				command.Commands.Add(new AddCommand(order[i], list, i));
+			command.Redo();
+			if (undoStack != null)
+				undoStack.AddCommand(command);
+		}
+
+		private static void Move(ICompositeElement composite, IElementCollection elements, IUndoStack undoStack, int step)
+		{
+			ArrayList order = new ArrayList(composite.Elements);
+			int[] indexes = GetIndexes(composite, elements);
+			if (step < 0)
+			{
+				for (int i = 0; i < indexes.Length; i++)
+				{
+					int index = indexes[i];
+					if (index > 0 && !elements.Contains((IElement)order[index - 1]))
+					{
+						object item = order[index];
+						order[index] = order[index - 1];
+						order[index - 1] = item;
+					}
+				}
+			}
+			else
+			{
+				for (int i = indexes.Length - 1; i >= 0; i--)
+				{
+					int index = indexes[i];
+					if (index < order.Count - 1 && !elements.Contains((IElement)order[index + 1]))
+					{
+						object item = order[index];
+						order[index] = order[index + 1];
+						order[index + 1] = item;
+					}
+				}
+			}
+			Reorder(composite, order, undoStack);
+		}
+
+		public static void MoveBackward(ICompositeElement composite, IElementCollection elements, IUndoStack undoStack)
+		{
+			Move(composite, elements, undoStack, -1);
+		}
+
+		public static void MoveForward(ICompositeElement composite, IElementCollection elements, IUndoStack undoStack)
+		{
+			Move(composite, elements, undoStack, 1);
+		}
+
+		public static void SendToBack(ICompositeElement composite, IElementCollection elements, IUndoStack undoStack)
+		{
+			ArrayList order = new ArrayList();
+			ArrayList rest = new ArrayList();
+			foreach (object element in composite.Elements)
+				(elements.Contains((IElement)element) ? order : rest).Add(element);
+			order.AddRange(rest);
+			Reorder(composite, order, undoStack);
+		}
+
+		public static void BringToFront(ICompositeElement composite, IElementCollection elements, IUndoStack undoStack)
+		{
+			ArrayList order = new ArrayList();
+			ArrayList front = new ArrayList();
+			foreach (object element in composite.Elements)
+				(elements.Contains((IElement)element) ? front : order).Add(element);
+			order.AddRange(front);
+			Reorder(composite, order, undoStack);
+		}
 	}
 
 	/// <summary>

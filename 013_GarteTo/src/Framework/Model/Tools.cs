@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.Viewing;
+using View = GarteTo.Framework.Model.Viewing.View;
 
 namespace GarteTo.Framework.Model.Viewing
 {
@@ -262,8 +263,10 @@ namespace GarteTo.Framework.Model.Design
 				Manager.Invalidate();
 				return;
 			}
-			if (!selection.SelectedObjects.Contains(element) || args.Ctrl)
-				selection.Select(new object[] { element }, args.Ctrl);
+			if (args.Ctrl)
+				selection.Select(element, SelectionMode.Xor);
+			else if (!selection.SelectedObjects.Contains(element))
+				selection.Select(element, SelectionMode.Replace);
 			designer = GetDesigner();
 			if (designer != null)
 			{
@@ -323,6 +326,8 @@ namespace GarteTo.Framework.Model.Design
 	public class NewElementTool : Tool
 	{
 		private Type elementType;
+		private ElementDesigner designer;
+		private Tool switchedTool;
 		private bool dragging;
 		private Vector start;
 		private Vector end;
@@ -336,6 +341,32 @@ namespace GarteTo.Framework.Model.Design
 		public Type ElementType
 		{
 			get { return elementType; }
+		}
+
+		/// <summary>
+		/// The designer of the element this tool adds (the element is made on first use).
+		/// </summary>
+		public ElementDesigner Designer
+		{
+			get
+			{
+				if (designer == null)
+				{
+					IElementDesignerHost host = (IElementDesignerHost)Manager.GetService(typeof(IElementDesignerHost));
+					if (host != null)
+						designer = host.GetDesigner(Activator.CreateInstance(elementType));
+				}
+				return designer;
+			}
+		}
+
+		/// <summary>
+		/// The tool the manager gets back once the element has been added.
+		/// </summary>
+		public Tool SwitchedTool
+		{
+			get { return switchedTool; }
+			set { switchedTool = value; }
 		}
 
 		public override Cursor GetCursor()
@@ -366,18 +397,15 @@ namespace GarteTo.Framework.Model.Design
 				return;
 			dragging = false;
 			end = args.Position;
-			IElementDesignerHost host = (IElementDesignerHost)Manager.GetService(typeof(IElementDesignerHost));
 			IUndoStack undoStack = (IUndoStack)Manager.GetService(typeof(IUndoStack));
 			View view = Manager.View;
 			ICompositeElement parent = view.GetElementAt(start) as ICompositeElement;
 			if (parent == null)
 				parent = view.GetElement() as ICompositeElement;
-			if (host == null || parent == null)
+			ElementDesigner designer = Designer;
+			if (designer == null || parent == null || !designer.IsValidParent(parent))
 				return;
-			IElement element = (IElement)Activator.CreateInstance(elementType);
-			ElementDesigner designer = host.GetDesigner(element);
-			if (!designer.IsValidParent(parent))
-				return;
+			IElement element = (IElement)designer.Element;
 			IElementList list = parent.Elements;
 			designer.Add(list, list.Count);
 			designer.InitNew();
@@ -386,7 +414,9 @@ namespace GarteTo.Framework.Model.Design
 				undoStack.AddCommand(new CommandsModel.AddCommand(element, list, list.IndexOf(element)));
 			ISelection selection = (ISelection)Manager.GetService(typeof(ISelection));
 			if (selection != null)
-				selection.Select(new object[] { element }, false);
+				selection.Select(element, SelectionMode.Replace);
+			if (switchedTool != null)
+				Manager.Tool = switchedTool;
 			Manager.Invalidate();
 		}
 

@@ -41,6 +41,12 @@ namespace GarteTo.Framework.Model.Viewing
 	[ComVisible(true)]
 	public abstract class View
 	{
+		/// <summary>
+		/// Dots per inch of the internal unit the elements are measured in, and of the screen.
+		/// </summary>
+		protected static readonly double DocumentDPI = 1 / Unit.InternalUnit.K;
+		protected static readonly double ScreenDPI = 1 / Unit.Pixel.K;
+
 		private ViewManager manager;
 		private Zoom zoom = new Zoom(1);
 		private Vector origin = Vector.Empty;
@@ -254,7 +260,7 @@ namespace GarteTo.Framework.Model.Viewing
 		private Control control;
 		private View view;
 		private Tool tool;
-		private IServiceProvider serviceProvider;
+		private ArrayList serviceProviders = new ArrayList();
 		private int invalidateInterval;
 		private System.Windows.Forms.Timer invalidateTimer;
 		private bool invalidatePending;
@@ -272,10 +278,18 @@ namespace GarteTo.Framework.Model.Viewing
 			get { return control; }
 		}
 
-		public IServiceProvider ServiceProvider
+		/// <summary>
+		/// A provider the manager asks for the services its tools need (selection, undo, designers).
+		/// </summary>
+		public void AddServiceProvider(IServiceProvider provider)
 		{
-			get { return serviceProvider; }
-			set { serviceProvider = value; }
+			if (provider != null && !serviceProviders.Contains(provider))
+				serviceProviders.Add(provider);
+		}
+
+		public void RemoveServiceProvider(IServiceProvider provider)
+		{
+			serviceProviders.Remove(provider);
 		}
 
 		public View View
@@ -387,8 +401,12 @@ namespace GarteTo.Framework.Model.Viewing
 		{
 			if (serviceType == typeof(ViewManager))
 				return this;
-			if (serviceProvider != null)
-				return serviceProvider.GetService(serviceType);
+			foreach (IServiceProvider provider in serviceProviders)
+			{
+				object service = provider.GetService(serviceType);
+				if (service != null)
+					return service;
+			}
 			return null;
 		}
 

@@ -50,7 +50,7 @@ namespace GarteTo.Framework.Text
 
 		public bool IsCalculated { get { return isCalculated; } }
 
-		public bool IsLastLine { get { return isLastLine; } }
+		public bool IsBreak { get { return isLastLine; } }
 	}
 
 	/// <summary>
@@ -117,6 +117,54 @@ namespace GarteTo.Framework.Text
 		private Paragraph CurrentParagraph
 		{
 			get { return paragraphs.Count > 0 ? paragraphs[paragraphs.Count - 1] : paragraphs.Add(new Paragraph(new ParagraphStyle(ParagraphAlignment.Left))); }
+		}
+
+		public VerticalTextAlignment VerticalTextAlignment { get; set; }
+
+		public void Clear()
+		{
+			paragraphs.Clear();
+		}
+
+		/// <summary>
+		/// The height the paragraphs take when laid out in the given width.
+		/// </summary>
+		public double GetFormattedTextHeight(IFormattedTextBuilder builder, double width)
+		{
+			return Build(builder, new VectorRectangle(0, 0, width, double.MaxValue / 2)).Top;
+		}
+
+		/// <summary>
+		/// The paragraphs as HTML that HtmlReader reads back: one p per paragraph, br for line
+		/// breaks, a font tag per fragment with its style.
+		/// </summary>
+		public string GetHtmlText()
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			foreach(Paragraph paragraph in paragraphs)
+			{
+				sb.Append("<p>");
+				foreach(Fragment fragment in paragraph.Fragments)
+				{
+					if(fragment.FragmentType == FragmentType.AlwaysBreak)
+					{
+						sb.Append("<br>");
+						continue;
+					}
+					FontDescriptor font = fragment.Style.Font;
+					sb.AppendFormat("<font face=\"{0}\" color=\"{1}\">", font.FamilyName, ColorTranslator.ToHtml(fragment.Style.TextColor));
+					if((font.Style & FontStyle.Bold) != 0) sb.Append("<b>");
+					if((font.Style & FontStyle.Italic) != 0) sb.Append("<i>");
+					if((font.Style & FontStyle.Underline) != 0) sb.Append("<u>");
+					sb.Append(System.Security.SecurityElement.Escape(fragment.Text));
+					if((font.Style & FontStyle.Underline) != 0) sb.Append("</u>");
+					if((font.Style & FontStyle.Italic) != 0) sb.Append("</i>");
+					if((font.Style & FontStyle.Bold) != 0) sb.Append("</b>");
+					sb.Append("</font>");
+				}
+				sb.Append("</p>");
+			}
+			return sb.ToString();
 		}
 
 		public void AddParagraph(ParagraphStyle style)

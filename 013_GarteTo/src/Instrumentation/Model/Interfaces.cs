@@ -41,21 +41,42 @@ namespace GarteTo.Instrumentation.Model
 	[ComVisible(true)]
 	public interface IScaleElement
 	{
+		ScaleDocking Dock { get; }
+
+		double Padding { get; }
+
+		bool Visible { get; }
+
+		double GetSize();
+
+		void SetStartDistance(double distance);
+
+		void ResetMeasure();
 	}
 
 	[ComVisible(true)]
 	public interface IStyleService
 	{
+		GarteTo.Instrumentation.Styles.StyleCollection Styles { get; }
 	}
 
+	/// <summary>
+	/// The line a scale runs along: a share of it (0..1) at a distance from it gives a point.
+	/// </summary>
 	[ComVisible(true)]
 	public interface ITrajectory
 	{
+		double StartDistance { get; }
+
+		Vector PercentToPoint(double portion, double radius);
+
+		double PointToPercent(Vector point);
 	}
 
 	[ComVisible(true)]
 	public interface ILinkedSupported
 	{
+		double GetRadius(Vector point);
 	}
 
 	[ComVisible(true)]
@@ -74,8 +95,12 @@ namespace GarteTo.Instrumentation.Model
 		string[] GetDataListNames();
 	}
 
+	/// <summary>
+	/// An element that takes its values from the instrument's data context and rebuilds them when the data changes.
+	/// </summary>
 	[ComVisible(true)]
 	public interface IDataReceiver
 	{
+		void DataSourceChanged();
 	}
 }

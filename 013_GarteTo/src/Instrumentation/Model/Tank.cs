@@ -11,6 +11,7 @@ namespace GarteTo.Instrumentation.Model
   using GarteTo.Framework.Model;
   using GarteTo.Framework.Model.Design;
   using GarteTo.Framework.Drawing;
+  using static GarteTo.Instrumentation.Model.ElementPainter;
   using GarteTo.Framework.Drawing.Design;
   using GarteTo.Framework.Geometry;
   

@@ -731,7 +731,7 @@ namespace GarteTo.Reporting.Components {
         /// </summary>
         GarteTo.Reporting.DOM.Document GarteTo.Reporting.Rendering.IResolveSubReport.GetSubReportTemplate(string templateName) {
             if (this.ResolveSubReport != null) {
-                ResolveSubReportEventArgs args = new GarteTo.Reporting.ResolveSubReportEventArgs(templateName);
+                ResolveSubReportEventArgs args = new GarteTo.Reporting.Components.ResolveSubReportEventArgs(templateName);
                 this.ResolveSubReport(this, args);
                 return args.Template;
             }
@@ -753,7 +753,7 @@ namespace GarteTo.Reporting.Components {
 
         System.Collections.Specialized.StringCollection GarteTo.Reporting.Rendering.IResolveSubReport.GetAvailableTemplateNames() {
             // This always returns a collection, which is empty when no handler adds names.
-            GarteTo.Reporting.GetAvailableTemplateNamesEventArgs args = new GarteTo.Reporting.GetAvailableTemplateNamesEventArgs(new System.Collections.Specialized.StringCollection());
+            GarteTo.Reporting.Components.GetAvailableTemplateNamesEventArgs args = new GarteTo.Reporting.Components.GetAvailableTemplateNamesEventArgs(new System.Collections.Specialized.StringCollection());
             if (this.GetAvailableTemplateNames != null) {
                 this.GetAvailableTemplateNames(this, args);
             }

@@ -16,6 +16,7 @@ namespace GarteTo.Reporting.Components
 		void OnRenderCompleted();
 		void OnGetReportParameter(GetReportParameterEventArgs args);
 		void OnHyperlinkClick(HyperlinkEventArgs args);
+		void Prepare();
 		void Prepare(GarteTo.Reporting.Rendering.IRenderSite renderSite);
 	}
 

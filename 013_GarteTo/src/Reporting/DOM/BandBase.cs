@@ -48,14 +48,14 @@ namespace GarteTo.Reporting.DOM
 							// The caption strip sits above the band's origin, at negative Y, so it
 							// does not cover the band's own area; ControlAt extends the hit area
 							// to match.
-							g.FillRectangle(gr,0, -captionHeight,this.Size.X,captionHeight);
-							g.DrawRectangle(blackPen,0, -captionHeight,this.Size.X,captionHeight);
+							g.FillRectangle(gr,0, -captionHeight,(float)this.Size.X,captionHeight);
+							g.DrawRectangle(blackPen,0, -captionHeight,(float)this.Size.X,captionHeight);
 							// The offset works out to about -44.98, just inside the strip's top
 							// edge.
 							g.DrawString(this.GetSectionCaption(),font,Brushes.Black,0.4f,-captionHeight *(44.98f /(45f)));
 						}
 
-						g.DrawRectangle(blackPen,0,0,this.Size.X,this.Size.Y); 		
+						g.DrawRectangle(blackPen,0,0,(float)this.Size.X,(float)this.Size.Y); 		
 					}
 				}
 			}

@@ -69,7 +69,7 @@ namespace GarteTo.Reporting.DOM
 
                     // Children render in the order GetSortedBands returns, which need not be their
                     // order in Controls.
-                    List<RegularBandBase> childrens = GetSortedBands(this.Controls);
+                    IRegularBand[] childrens = GetSortedBands(this.Controls);
                     foreach (RegularBandBase control in childrens )
                     {
                         control.Render();

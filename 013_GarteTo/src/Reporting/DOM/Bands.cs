@@ -8,6 +8,7 @@ namespace GarteTo.Reporting.DOM
 	using GarteTo.Framework.Drawing.Design;
 	using GarteTo.Framework.Localization;
 	using GarteTo.Framework.Serialization;
+	using GarteTo.Reporting.Rendering;
 
 	/// <summary>
 	/// Base of the bands that belong to the page rather than to the data flow (page header,

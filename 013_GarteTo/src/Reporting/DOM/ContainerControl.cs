@@ -5,6 +5,7 @@ using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Drawing;
 
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Design;
 
 

@@ -20,7 +20,7 @@ namespace GarteTo.Reporting.DOM
 	/// The base class for all the bands containing data.
 	/// </summary>
 	[ToolboxBitmap(typeof(DataBandBase))]
-	public abstract class DataBandBase : AggregatesRegularBand
+	public abstract class DataBandBase : AggregatesRegularBand, IDataBand
 	{
 		/// <summary>
 		/// Initializes a new instance of the DataBandBase class with the default settings.

@@ -55,6 +55,14 @@ namespace GarteTo.Reporting.DOM
 	}
 
 	/// <summary>
+	/// A band iterating over data: DataItem is its current record.
+	/// </summary>
+	public interface IDataBand
+	{
+		object DataItem { get; }
+	}
+
+	/// <summary>
 	/// A produced control that can be split at a height, the rest going to the next page.
 	/// </summary>
 	public interface IBreakable
@@ -280,6 +288,14 @@ namespace GarteTo.Reporting.DOM
 		{
 			List.Add(value);
 			return value;
+		}
+
+		public Parameter Add(string name, object value)
+		{
+			Parameter parameter = new Parameter();
+			parameter.Name = name;
+			parameter.Value = value;
+			return Add(parameter);
 		}
 
 		public void AddRange(Parameter[] values)

@@ -7,6 +7,11 @@ namespace GarteTo.Reporting.DOM
 	// Represents params for painting routine	
 	public class PaintArguments
 	{
+		public PaintArguments(Graphics graphics)
+			: this(graphics, VectorRectangle.Empty, false)
+		{
+		}
+
 		public PaintArguments(Graphics graphics, VectorRectangle clip)
 			: this(graphics, clip, false)
 		{

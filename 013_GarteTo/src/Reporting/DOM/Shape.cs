@@ -240,7 +240,7 @@ namespace GarteTo.Reporting.DOM
 
 				if( Line.Style != GarteTo.Framework.Drawing.LineStyle.None ) 
 				{
-                    IPen pen = new SimpleStroke(Line.Style, Line.Color, Line.Width * Unit.Pixel.K );
+                    Stroke pen = new SimpleStroke(Line.Style, Line.Color, Line.Width * Unit.Pixel.K );
                     shapeStyle.DrawShape(new GDIPlusStream(graphics), pen, (VectorRectangle)rect);
 				}
 			}

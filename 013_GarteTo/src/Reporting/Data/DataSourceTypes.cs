@@ -26,7 +26,7 @@ namespace GarteTo.Reporting.Data
 	/// <summary>
 	/// A data source stored in the report template itself (for example a SQL query).
 	/// </summary>
-	public abstract class DocumentDataSource : IDataSource
+	public abstract class DocumentDataSource : IDataSource, ICloneable
 	{
 		private string name = string.Empty;
 
@@ -41,6 +41,14 @@ namespace GarteTo.Reporting.Data
 		}
 
 		public abstract DataNavigator GetDataNavigator();
+
+		/// <summary>
+		/// A copy for editing; subclasses copy their own settings.
+		/// </summary>
+		public virtual object Clone()
+		{
+			return MemberwiseClone();
+		}
 
 		public override string ToString()
 		{

@@ -40,6 +40,12 @@ namespace GarteTo.Reporting.Data
         {
         }
         
+        public override System.Collections.IList GetList()
+        {
+            // Describes a type only and holds no records.
+            return new object[0];
+        }
+
         public override bool HasMoreItems
         {
             get { return false; }

@@ -603,8 +603,8 @@ namespace GarteTo.Reporting.Rendering
                     }
                 }
 
-                // CompilerResults.Errors also holds warnings, so any warning throws as well.
-                if ((res != null) && (res.Errors.Count > 0))
+                // CompilerResults.Errors also holds warnings; only errors stop the render.
+                if ((res != null) && res.Errors.HasErrors)
                     throw new ScriptException(res);
                 this.scriptAssembly = res.CompiledAssembly;
             }

@@ -13,7 +13,7 @@ namespace GarteTo.Reporting.View
 	{
 		private FindTextArgument argument;
 		private EventHandler<FindEventArgs> find;
-		private TextBox textBox = new TextBox();
+		private System.Windows.Forms.TextBox textBox = new System.Windows.Forms.TextBox();
 		private CheckBox matchCase = new CheckBox();
 		private CheckBox up = new CheckBox();
 

@@ -18,13 +18,16 @@ using GarteTo.Reporting.Designer;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Export;
 using GarteTo.Reporting.Licensing;
+using GarteTo.Reporting.View.Design;
 using GarteTo.Reporting.Windows.Forms;
 #if REPORT_DESIGNER
 using GarteTo.Reporting.Designer.RibbonUI;
 #endif
+using GarteTo.Reporting.Properties;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.Components.Design;
 using Action = GarteTo.Reporting.Windows.Forms.Action;
+using ActionCollection = GarteTo.Reporting.Windows.Forms.ActionCollection;
 
 namespace GarteTo.Reporting.View
 {

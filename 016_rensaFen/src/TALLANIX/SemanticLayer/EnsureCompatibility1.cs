@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using LayoutHelper;
 using SwissAddonFramework;
-using Log;
 
 namespace TALLANIX.SemanticLayer
 {

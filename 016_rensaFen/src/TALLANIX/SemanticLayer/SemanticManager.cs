@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TALLANIX.SemanticLayer.Document;
 using SwissAddonFramework.Language;
-using TALLANIX.SemanticLayer.MasterData;
 using TALLANIX.SemanticLayer.Sql;
 using System.Collections;
 

@@ -1,14 +1,12 @@
 using System;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
-using sapex.dialogs;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.Messaging;
 using TALLANIX.Logic;
 using rensaFen;
 using SAPbobsCOM;
-using TALLANIX.SemanticLayer.Queryinfo;
 using TALLANIX.SemanticLayer;
 
 namespace TALLANIX.View

@@ -4,7 +4,6 @@ using System.Linq;
 using SAPbobsCOM;
 using rensaFen;
 using SwissAddonFramework;
-using SwissAddonFramework.B1Api;
 using SwissAddonFramework.UI.FunctionButton;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;

@@ -6,7 +6,6 @@ using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Dialogs;
-using TALLANIX.Router;
 using rensaFen;
 using SwissAddonFramework;
 using System.Runtime.InteropServices;
@@ -15,7 +14,6 @@ using TALLANIX.ExternalReport;
 using LayoutHelper;
 using TALLANIX.SemanticLayer;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
-using SwissAddonFramework.UI.EventHandling.Global;
 using System.IO;
 using SwissAddonFramework.Messaging;
 using System.Data.Common;
@@ -209,7 +207,7 @@ namespace TALLANIX.View
             catch (Exception ex)
             {
                 String txt = "zenterel designer: Error setting sample param " + ex.Message;
-                Debug.WriteMessage(txt, Debug.DebugLevel.Normal);
+                Debug.WriteMessage(txt, Debug.DebugLevel.INFO);
                 StatusBar.WriteError(txt);
             }
         }
@@ -235,7 +233,7 @@ namespace TALLANIX.View
                 catch (Exception ex)
                 {
                     String txt = "zenterel designer: Error adding contextmenus for parameter placeholders " + ex.ToString();
-                    Debug.WriteMessage(txt, Debug.DebugLevel.Normal);
+                    Debug.WriteMessage(txt, Debug.DebugLevel.INFO);
                     StatusBar.WriteError(txt);
                 }
             }

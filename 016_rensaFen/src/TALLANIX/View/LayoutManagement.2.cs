@@ -115,7 +115,7 @@ namespace TALLANIX.View
 	                    T0.Code, T0.LineId, T10.Code AS LayoutCode, T1.Code AS PrintdefCode,T1.U_NameId As PrintdefId,T1.U_Status  AS ObjectStatus,T10.U_Status  AS LObjectStatus, ISNULL(T4.CatNr,99) AS CatNr
 	                    FROM [@TALLANIX_PRNDEF] T1 LEFT 
 	                    OUTER JOIN [@TALLANIX_PRNDEFORD] T0 ON T1.Code = T0.Code 
-	                    LEFT OUTER JOIN [@TALLANIX_FormType] T2 ON T1.U_FormType=T2.Code 
+	                    LEFT OUTER JOIN [@TALLANIX_FORMTYPE] T2 ON T1.U_FormType=T2.Code 
                         LEFT OUTER JOIN [@TALLANIX_LAYOUT] T10 ON T0.U_LayoutId = T10.Code 
 	                    LEFT OUTER JOIN #cat T4 ON T10.U_Category = T4.Code 
                         LEFT OUTER JOIN #cat T5 ON T2.U_Category = T5.Code 
@@ -124,7 +124,7 @@ namespace TALLANIX.View
 	                    '' AS Code, '' AS LineId, T10.Code AS LayoutCode,'' AS PrintdefCode , '' AS PrintdefId,T10.U_Status AS ObjectStatus,T10.U_Status AS LObjectStatus,ISNULL(T1.CatNr,99) AS CatNr
 	                    FROM #cat T1 INNER JOIN [@TALLANIX_LAYOUT] T10 ON T1.Code = T10.U_Category
                         LEFT OUTER JOIN [@TALLANIX_PRNDEFORD] T3 ON T10.Code = T3.U_LayoutId
-                        LEFT OUTER JOIN [@TALLANIX_FormType] T2 ON T10.U_FormType=T2.Code 
+                        LEFT OUTER JOIN [@TALLANIX_FORMTYPE] T2 ON T10.U_FormType=T2.Code 
                         WHERE T3.U_LayoutId IS NULL " + this.filterWhere + @"
 	                    /* ORDER BY ISNULL(CatNr,99), Formtype */
                     ";
@@ -176,7 +176,7 @@ namespace TALLANIX.View
             cImpQ.ValidValues.Add("Auto assign", "");
             // Names are cut to 25 characters before DISTINCT, so categories sharing those first 25
             // characters appear once. The three listed category names are left out.
-            string gs1 = QueryUtils.FormatQuery("SELECT DISTINCT LEFT([CatName],25) FROM [OQCN] WHERE [CategoryId] > 0 AND [CatName] NOT IN('TALLANIX_COPY','TALLANIX_LANGUAGE','TALLANIX_DOCUMENT')");
+            string gs1 = QueryUtils.FormatQuery("SELECT DISTINCT LEFT([CatName],25) FROM [OQCN] WHERE [CategoryId] > 0 AND [CatName] NOT IN('TALLANIX_Copy','TALLANIX_Language','TALLANIX_Document')");
             using(DbDataReader con = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(gs1))
                 while (con.Read())
                 {

@@ -1,6 +1,5 @@
 using System;
 using rensaFen;
-using rensaFen.UIHelper;
 using rensaFen.DI;
 using LayoutHelper;
 using SwissAddonFramework;
@@ -9,7 +8,6 @@ using System.Data;
 using System.Data.Common;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Interfaces;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Messaging;

@@ -8,7 +8,6 @@ using System.Globalization;
 
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Dialogs;
-using TALLANIX_email;
 using SwissAddonFramework;
 using Utils = SwissAddonFramework.Utils;
 using UserTable = rensaFen.DI.UserTable;

@@ -5,12 +5,11 @@ using System.Xml;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.Messaging;
 using rensaFen.DI;
-using ICSharpCode.SharpZipLib.Zip;
 using rensaFen.Install;
 using rensaFen;
-using LayoutHelper.Content;
 using CrystalDecisions.CrystalReports.Engine;
 using Environment = rensaFen.DI.Environment;
+using UserTable = rensaFen.DI.UserTable;
 
 namespace TALLANIX.View
 {
@@ -407,15 +406,6 @@ namespace TALLANIX.View
 
         #endregion
         #region Object operations
-
-        /// <summary>
-        /// Doubles single quotes so the value fits inside a '...' SQL literal, e.g. it's becomes
-        /// it''s. Null stays null.
-        /// </summary>
-        private static string EscapeSqlValue(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         public static int ObjectNextLineId(string pkfield, string id, string table, string notNullField)
         {

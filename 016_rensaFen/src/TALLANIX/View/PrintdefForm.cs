@@ -6,12 +6,8 @@ using SwissAddonFramework;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling;
-using SwissAddonFramework.UI.EventHandling.BaseEvents;
-using SwissAddonFramework.UI.EventHandling.Global;
-using SwissAddonFramework.UI.EventHandling.BaseEvents.EventArgs;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
-using SwissAddonFramework.UI.EventHandling.MenuEvents.EventArgs;
 
 namespace TALLANIX.View
 {

@@ -8,14 +8,12 @@ using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
-using SwissAddonFramework.Xml;
 using System.Data.SqlClient;
 using SwissAddonFramework.Messaging;
 using rensaFen;
 using rensaFen.DI;
 using TALLANIX.Logic;
 using TALLANIX.SemanticLayer;
-using TALLANIX.IO;
 
 namespace TALLANIX.View
 {

@@ -1,9 +1,8 @@
 using System;
 using TALLANIX;
-using TALLANIX.LayoutHelper;
+using LayoutHelper;
 using SAPbobsCOM;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Components.Menu;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework;
 namespace TALLANIX.View
@@ -66,7 +65,7 @@ namespace TALLANIX.View
 
 				// Falls back to the already shortened formType.
 				if (selParam.description == "") selParam.description = selParam.formType;
-				frmManager.Value = TALLANIX.LayoutHelper.LD.ReplaceTextParam(selParam.description);
+				frmManager.Value = LayoutHelper.LD.ReplaceTextParam(selParam.description);
 				frmManager.DefButton = "bSwap";
 				frmManager.Update();
 			}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Components.Menu;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using System.Collections;
 using rensaFen.PrintHandlers;

@@ -1,5 +1,4 @@
 using System;
-using SwissAddonFramework.Licensing;
 using SwissAddonFramework;
 
 namespace rensaFen.DI
@@ -19,7 +18,7 @@ namespace rensaFen.DI
 			get
 			{
 				string startBracket = "[";
-				if (Global.DbType == Global.DATABASE.DATABASE_HANA)
+				if (Global.DbType == Global.DATABASE.HANA)
 				{
 					startBracket = "\"";
 				}
@@ -33,7 +32,7 @@ namespace rensaFen.DI
 			get
 			{
 				string EndBracket = "]";
-				if (Global.DbType == Global.DATABASE.DATABASE_HANA)
+				if (Global.DbType == Global.DATABASE.HANA)
 				{
 					EndBracket = "\"";
 				}

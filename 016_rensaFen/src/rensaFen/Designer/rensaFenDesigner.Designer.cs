@@ -4,12 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using GarteTo.Reporting.Chart;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.View;
-using GarteTo.Reporting.Winforms.Designer;
-using GarteTo.TaskBoard.Winforms;
 using SwissAddonFramework.Messaging;
 using LayoutHelper;
 

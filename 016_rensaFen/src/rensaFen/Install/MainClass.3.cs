@@ -9,10 +9,6 @@ using rensaFen.DI;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.UI.Menu;
-using SwissAddonFramework.UI.Forms;
-using SwissAddonFramework.Messaging.Alerts;
-using TALLANIX_email;
 
 using CrystalDecisions.CrystalReports.Engine;
 
@@ -64,7 +60,7 @@ namespace rensaFen.Install
                         }
                         catch (Exception ex)
                         {
-                            Debug.WriteMessage("Error Filling in " + row + " " + ex.Message, Debug.DebugLevel.Info);
+                            Debug.WriteMessage("Error Filling in " + row + " " + ex.Message, Debug.DebugLevel.INFO);
                             continue;
                         }
 
@@ -91,7 +87,7 @@ namespace rensaFen.Install
                                 }
                                 catch (Exception ex2)
                                 {
-                                    Debug.WriteMessage("Error Filling in " + row + " " + ex2.Message, Debug.DebugLevel.Info);
+                                    Debug.WriteMessage("Error Filling in " + row + " " + ex2.Message, Debug.DebugLevel.INFO);
                                 }
                             }
                         }
@@ -419,7 +415,7 @@ namespace rensaFen.Install
 
                 // Errors are only logged at Debug level, so callers get no signal that the fill
                 // stopped early.
-                Debug.WriteMessage("zenterel Designer : Error in Fill Values : " + ex.Message, Debug.DebugLevel.Debug);
+                Debug.WriteMessage("zenterel Designer : Error in Fill Values : " + ex.Message, Debug.DebugLevel.DEBUG);
             }
 
         }
@@ -731,7 +727,7 @@ namespace rensaFen.Install
 
 
                         string msg = "zenterel designer : Create Authorization " + permissionID;
-                        Debug.WriteMessage(msg, Debug.DebugLevel.Info);
+                        Debug.WriteMessage(msg, Debug.DebugLevel.INFO);
 
                         oPer.Name = permissionName;
                         oPer.PermissionID = permissionID;
@@ -749,7 +745,7 @@ namespace rensaFen.Install
                         if (tmp != 0)
                         {
                             msg = "zenterel designer : Error creating Authorization : " + Environment.NewLine + B1Connector.GetB1Connector().Company.GetLastErrorDescription();
-                            Debug.WriteMessage(msg, Debug.DebugLevel.Info);
+                            Debug.WriteMessage(msg, Debug.DebugLevel.INFO);
                             MessageBox.Show(msg, "Ok");
                         }
                     }
@@ -777,7 +773,7 @@ namespace rensaFen.Install
                 // are not rethrown.
                 string errMSg = "zenterel designer error creating permission " + permissionName + "\n" + ex;
                 StatusBar.WriteError("zenterel designer: Error in Permission Creation: " + ex.Message);
-                Debug.WriteMessage(errMSg, Debug.DebugLevel.Debug);
+                Debug.WriteMessage(errMSg, Debug.DebugLevel.DEBUG);
             }
         }
     }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data.Common;
 using LayoutHelper;
 using System.IO.Compression;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Runtime.InteropServices;
 
 namespace rensaFen.Install

@@ -6,10 +6,8 @@ using System.Runtime.InteropServices;
 using SAPbobsCOM;
 using SAPbouiCOM;
 using rensaFen.Install;
-using rensaFen.Loader;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.IO;
 using System.Linq;
 
 namespace rensaFen.Install

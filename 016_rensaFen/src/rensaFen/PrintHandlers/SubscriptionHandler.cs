@@ -11,21 +11,13 @@ using Timer = System.Timers.Timer;
 
 using SwissAddonFramework;
 using SAPbobsCOM;
-using SWA_Layouter;
-using SWA_Layouter.Layouts;
-using SWA_LayoutHelper;
-using SWA_RTF;
-using SWA_Email;
-using SWA_Email.forms;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Dialogs;
-using SwissAddonFramework.UI.Forms;
 using SwissAddonFramework.Utils;
 
 
 
 using SwissAddonFramework.Messaging;
-using SwissAddonFramework.Interfaces;
 
 namespace rensaFen.PrintHandlers
 {

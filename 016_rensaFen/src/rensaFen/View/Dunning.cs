@@ -1,11 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using static SwissAddonFramework.UI.Components.ModeComponent;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
-using SwissAddonFramework.UI.EventHandling.Forms;
-using SwissAddonFramework.UI.EventHandling.Global;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
 using LayoutHelper;
 

@@ -11,14 +11,10 @@ using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework;
-using TALLANIX.SemanticLayer.Sql.Sql;
 using TALLANIX.SemanticLayer;
 using TALLANIX.SemanticLayer.Sql;
-using TALLANIX.SemanticLayer.MasterData;
-using TALLANIX.SemanticLayer.Document;
 
 using System.Xml;
-using LayoutHelper.Properties;
 using System.Threading;
 using System.Collections;
 
@@ -253,7 +249,7 @@ namespace rensaFen.View
                         }
                         else if (bi.FormTypeEx == "60014" && Globals.dunnWizardId != "")
                         {
-                            LayoutOpener.OpenLayout(LayoutOpener.OpenLayoutModes.ExternalCall, "60014", "DunnName", Globals.dunnWizardId);
+                            LayoutOpener.OpenLayout(LayoutOpener.OpenLayoutModes.UserQuery, "60014", "DunnName", Globals.dunnWizardId);
                             Globals.dunnWizardId = "";
                         }
                         else if (bi.EventType == BoEventTypes.et_FORM_DATA_ADD && bi.ActionSuccess && !bi.BeforeAction)
@@ -416,7 +412,7 @@ namespace rensaFen.View
                                                 }
                                                 else
                                                 {
-                                                    LayoutOpener.OpenLayout(LayoutOpener.OpenLayoutModes.AktSQLPrint, formtyp, new string[] { fieldName, fieldValue, "AfterSave", "Y" });
+                                                    LayoutOpener.OpenLayout(LayoutOpener.OpenLayoutModes.PrnAfterSave, formtyp, new string[] { fieldName, fieldValue, "AfterSave", "Y" });
                                                 }
                                             }
                                         }

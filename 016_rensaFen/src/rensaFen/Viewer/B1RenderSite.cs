@@ -238,7 +238,7 @@ namespace rensaFen.Viewer
 		public bool HandleRenderingException(Exception e)
 		{
 			StatusBar.WriteError(e.Message, StatusBar.MessageTime.Long );
-			Debug.WriteMessage(e.Message, Debug.DebugLevel.Warning);
+			Debug.WriteMessage(e.Message, Debug.DebugLevel.WARNING);
 			return true;
 		}
 		public void NotifyCancelRendering()

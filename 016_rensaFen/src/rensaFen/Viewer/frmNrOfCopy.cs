@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using SwissAddonFramework.Language;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using static SwissAddonFramework.UI.Components.ModeComponent;
 using SwissAddonFramework.UI.Components.Windows;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 

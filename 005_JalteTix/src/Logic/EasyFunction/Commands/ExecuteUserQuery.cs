@@ -24,11 +24,11 @@ namespace JalteTix.Logic.EasyFunction.Commands {
                 ResolvePlaceHolders(ref Args[0]);
                 ResolvePlaceHolders(ref Args[1]);
                 
-                MenuItem categoryMenu = GetMenuItem(UserQueriesMenuUID, Args[0], MenuItem.MenuType.SubMenu);
+                MenuItem categoryMenu = GetMenuItem(UserQueriesMenuUID, Args[0], MenuItem.MenuType.mt_POPUP);
                 if (categoryMenu == null) {
                     throw new EasyFunctionException(String.Format("{0}: {1}", LanguageManager.TranslateKey("EVVILIX", "Invalid query category"), Args[0]));
                 }
-                MenuItem queryMenu = GetMenuItem(categoryMenu.UniqueID, Args[1], MenuItem.MenuType.Entry);
+                MenuItem queryMenu = GetMenuItem(categoryMenu.UniqueID, Args[1], MenuItem.MenuType.mt_STRING);
                 if (queryMenu == null) {
                     throw new EasyFunctionException(String.Format("{0}: {1}", LanguageManager.TranslateKey("EVVILIX", "Invalid query name"), Args[1]));
                 }

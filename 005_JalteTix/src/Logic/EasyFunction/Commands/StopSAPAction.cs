@@ -34,7 +34,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
                     throw new EasyFunctionException(string.Format("{0}: {1}", LanguageManager.TranslateKey("EVVILIX","Invalid argument"), Args[0]));
                 }
 
-                Global.SAPAction = !stopSAPAction;
+                SwissAddonFramework.Global.SAPAction = !stopSAPAction;
             }
             catch (Exception ex)
             {

@@ -40,10 +40,9 @@ public class ChartViewer : UserControl, Instrumentation.Model.IDataContext
 	/// <param name="type"></param>
 	internal ChartViewer(Type type)
 	{
-		// Both instances are dropped at once, so only the side effects of constructing them take
+		// The instance is dropped at once, so only the side effects of constructing it take
 		// effect.
 		new Writers.Flash.FlashWriter(null);
-		new Writers.Svg.SVGWriter(null);
 	
 		try
 		{

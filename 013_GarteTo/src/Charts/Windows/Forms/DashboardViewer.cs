@@ -30,7 +30,7 @@ namespace GarteTo.Charts.Windows.Forms
 
 		private static void ShowAboutForm(object sender, EventArgs args)
 		{
-			using (AboutForm form = new AboutForm())
+			using (GarteTo.Charts.Windows.Forms.Design.AboutForm form = new GarteTo.Charts.Windows.Forms.Design.AboutForm())
 			{
 				form.ShowDialog();
 			}
@@ -51,14 +51,14 @@ namespace GarteTo.Charts.Windows.Forms
 			// already present are skipped. Hashtable.Add throws on a duplicate key, so
 			// ControlTypes must have distinct Types.
 			Hashtable addedCategories = new Hashtable();
-			foreach(CategoryType control in GarteTo.Instrumentation.Model.Element.ControlTypes)
+			foreach(GarteTo.Instrumentation.Model.Element.CategoryType control in GarteTo.Instrumentation.Model.Element.ControlTypes)
 			{
 				designer.ToolBarElements.Add(control);
 				addedCategories.Add(control.Type, control.Type);
 			}
 			
-			CategoryType [] categories = GarteTo.Charts.Chart.GetCategoryTypes();
-			foreach(CategoryType category in categories)
+			GarteTo.Instrumentation.Model.Element.CategoryType [] categories = GarteTo.Charts.Chart.GetCategoryTypes();
+			foreach(GarteTo.Instrumentation.Model.Element.CategoryType category in categories)
 			{
 				if(!addedCategories.ContainsKey(category.Type))
 				{

@@ -228,6 +228,10 @@ namespace GarteTo.Framework.Drawing.Design
 		private PropertyGrid propertyGrid = new PropertyGrid();
 		private Stroke stroke;
 
+		public StrokeEditorControl() : this(null)
+		{
+		}
+
 		public StrokeEditorControl(Stroke stroke)
 		{
 			Size = new Size(260, 240);

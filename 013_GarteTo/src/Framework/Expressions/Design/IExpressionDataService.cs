@@ -6,7 +6,7 @@ namespace GarteTo.Framework.Expressions.Design
 	/// What an expression editor offers to pick from: fields of the data source, functions, variables.
 	/// </summary>
 	[ComVisible(true)]
-	public interface IExpressionDataService
+	public interface IExpressionDataService : System.IServiceProvider
 	{
 		ExpressionDataTreeNodeCollection GetCustomFuntions();
 

@@ -25,6 +25,16 @@ namespace GarteTo.Framework.Windows.Forms
 		private ActionList actionList;
 		private ArrayList binds = new ArrayList();
 
+		public Action()
+		{
+		}
+
+		public Action(IContainer container)
+		{
+			if(container != null)
+				container.Add(this);
+		}
+
 		[DefaultValue("")]
 		public string Id { get { return id; } set { id = value; } }
 

@@ -1,4 +1,5 @@
 using GarteTo.Framework.Drawing;
+using static GarteTo.Instrumentation.Model.ElementPainter;
 using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.Design;
 using GarteTo.Framework.Utilities;

@@ -168,7 +168,7 @@ namespace GarteTo.Instrumentation.Model.Specialized
 				{
 					graphics.DrawString(Text, font, Brushes.White, 0, 0);
 				}
-				Rectangle bitmapPixelsDataRectangle = new Rectangle(0, 0, matrix.Width, matrix.Height);
+				System.Drawing.Rectangle bitmapPixelsDataRectangle = new System.Drawing.Rectangle(0, 0, matrix.Width, matrix.Height);
 				System.Drawing.Imaging.BitmapData matrixData = matrix.LockBits(
 					bitmapPixelsDataRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, matrix.PixelFormat);
 				IntPtr matrixPointer = matrixData.Scan0;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
@@ -48,11 +49,10 @@ namespace GarteTo.Instrumentation.Windows.Forms
 		/// </summary>
 		public Widget() 
 		{	
-			// For registration SVG and Flash writer classes
+			// For registration of the Flash writer class
 			new BmpExport();
 			// These instances are discarded. Only their construction is needed.
 			new FlashWriter(null);
-			new SVGWriter(null);
 			SetStyle(ControlStyles.Selectable, true);
 			try 
 			{

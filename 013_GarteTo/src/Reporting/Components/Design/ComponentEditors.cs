@@ -92,7 +92,7 @@ namespace GarteTo.Reporting.Components.Design
 		{
 			if (context == null || context.Container == null)
 				return new object[0];
-			object[] result = new object[context.Container.Components.Count];
+			IComponent[] result = new IComponent[context.Container.Components.Count];
 			context.Container.Components.CopyTo(result, 0);
 			return result;
 		}

@@ -3,6 +3,7 @@ namespace GarteTo.Reporting.DOM.Design
   using System;
   using System.ComponentModel;
   using System.Windows.Forms;
+  using IContainerControl = GarteTo.Reporting.DOM.IContainerControl;
   using System.Collections;
 
   using GarteTo.Reporting.Data;

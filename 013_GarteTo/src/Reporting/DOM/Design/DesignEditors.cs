@@ -95,7 +95,7 @@ namespace GarteTo.Reporting.DOM.Design
 	/// </summary>
 	public class ScriptEditorForm : Form
 	{
-		private TextBox textBox = new TextBox();
+		private System.Windows.Forms.TextBox textBox = new System.Windows.Forms.TextBox();
 		private IReportDesignerService service;
 
 		public ScriptEditorForm(IReportDesignerService service)
@@ -107,7 +107,7 @@ namespace GarteTo.Reporting.DOM.Design
 			textBox.AcceptsReturn = true;
 			textBox.AcceptsTab = true;
 			textBox.ScrollBars = ScrollBars.Both;
-			textBox.Font = new Font(FontFamily.GenericMonospace, 10f);
+			textBox.Font = new System.Drawing.Font(FontFamily.GenericMonospace, 10f);
 			textBox.Dock = DockStyle.Fill;
 			Button ok = new Button();
 			ok.Text = "OK";

@@ -13,6 +13,10 @@ namespace GarteTo.Reporting.DOM.Design
 	/// </summary>
 	public class DesignerCollectionEditor: CollectionEditor
 	{
+		public DesignerCollectionEditor(Type type) : base(type)
+		{
+		}
+
 		public override void OnCollectionChanged(ITypeDescriptorContext context, IServiceProvider provider, IList originalCollection, IList newCollection)
 		{
 			CompositeCommand cmd = new CompositeCommand();

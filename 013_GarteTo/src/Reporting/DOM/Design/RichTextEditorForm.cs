@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using GarteTo.Framework.Windows.Forms;
 using GarteTo.Framework.Localization;
+using GarteTo.Reporting.Properties;
 
 namespace GarteTo.Reporting.DOM.Design
 {

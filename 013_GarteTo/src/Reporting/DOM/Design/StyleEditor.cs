@@ -43,6 +43,7 @@ namespace GarteTo.Reporting.DOM.Design
                         }
                     }
 
+#if REPORT_DESIGNER
                     ReportDesigner reportDesigner = s as ReportDesigner;
                     if (((reportDesigner != null) && (reportDesigner.reportSlot != null))
                         && (reportDesigner.reportSlot.Manager != null) && (reportDesigner.Document != null))
@@ -59,6 +60,7 @@ namespace GarteTo.Reporting.DOM.Design
                             }
                         }
                     }
+#endif
 
                     if (value != null)
                     {

@@ -538,11 +538,13 @@ namespace GarteTo.Reporting.DOM.Design
 				this(provider)
 		{
 			this.StyleSheet = styleSheet;
+#if REPORT_DESIGNER
 			var d = provider.GetService(typeof(GarteTo.Reporting.Designer.IReportDesignerService)) as GarteTo.Reporting.Designer.ReportDesigner;
 			if (d != null && d.reportSlot != null && d.Document != null && d.reportSlot.Manager != null)
 			{
 				document = d.reportSlot.Manager.GetSubReportTemplate(d.Document.MasterReport);
 			}
+#endif
 			copyFromMasterToolStripButton.Visible = (document != null && document.StyleSheet != null && document.StyleSheet.Styles.Count != 0);
 		}
 

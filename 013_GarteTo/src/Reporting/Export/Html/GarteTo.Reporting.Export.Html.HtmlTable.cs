@@ -31,7 +31,7 @@ namespace GarteTo.Reporting.Export.Html
 		public void Save(IHtmlContext context)
 		{
 			// In PageLayout mode nothing is written as a table.
-			if (context.Filter.ExportMode != HtmlExportMode.PageLayout)
+			if (context.Filter.ExportMode != ExportMode.PageLayout)
 				InternalWrite(context);
 		}
 

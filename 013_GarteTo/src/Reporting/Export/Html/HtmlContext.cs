@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
+using GarteTo.Framework.Drawing;
 using System.Web.UI;
 using System.Text;
 using System.Globalization;
@@ -132,7 +133,7 @@ namespace GarteTo.Reporting.Export.Html
 		/// </summary>
 		public void IncIndent()
 		{
-			if (Filter.Formatting == HtmlExportFormatting.Readable)
+			if (Filter.Formatting == Formatting.Readable)
 			{
 				writer.Indent++;
 			}
@@ -140,7 +141,7 @@ namespace GarteTo.Reporting.Export.Html
 
 		public void DecIndent()
 		{
-			if (Filter.Formatting == HtmlExportFormatting.Readable)
+			if (Filter.Formatting == Formatting.Readable)
 			{
 				writer.Indent--;
 			}
@@ -148,7 +149,7 @@ namespace GarteTo.Reporting.Export.Html
 
 		public void WriteLine()
 		{
-			if (Filter.Formatting == HtmlExportFormatting.Readable)
+			if (Filter.Formatting == Formatting.Readable)
 			{
 				Writer.WriteLine();
 			}

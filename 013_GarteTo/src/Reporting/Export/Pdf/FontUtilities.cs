@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using GarteTo.Reporting.Export.Pdf.Writer;
+using FontFactory = GarteTo.Reporting.Export.Pdf.Writer.FontFactory;
 
 namespace GarteTo.Reporting.Export.Pdf
 {

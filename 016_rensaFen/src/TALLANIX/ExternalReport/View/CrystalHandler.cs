@@ -16,7 +16,6 @@ using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using LayoutHelper;
 using rensaFen;
-using rensaFen.Utils;
 using rensaFen.Viewer;
 
 namespace TALLANIX.ExternalReport.View

@@ -16,9 +16,9 @@ namespace TALLANIX.ExternalReport.View
 	using SwissAddonFramework.UI.EventHandling.ItemEvents;
     using SwissAddonFramework.Utils;
 	using SwissAddonFramework.Messaging;
-	using TALLANIX_email;
     using rensaFen;
     using Label = SwissAddonFramework.UI.Components.Label;
+    using Rectangle = System.Drawing.Rectangle;
     using Form = SwissAddonFramework.UI.Components.Form;
     using MessageBox = SwissAddonFramework.UI.Dialogs.MessageBox;
 
@@ -143,8 +143,8 @@ namespace TALLANIX.ExternalReport.View
             // are logged.
             var decodedPath = System.Web.HttpUtility.UrlDecode(file);
     
-            Debug.WriteMessage("Flash file path encoded: " + file, Debug.DebugLevel.DEBUG_LOW);
-            Debug.WriteMessage("Flash file path decoded: " + decodedPath, Debug.DebugLevel.DEBUG_LOW);
+            Debug.WriteMessage("Flash file path encoded: " + file, Debug.DebugLevel.DEBUG);
+            Debug.WriteMessage("Flash file path decoded: " + decodedPath, Debug.DebugLevel.DEBUG);
 
             // The handler is attached before LoadMovie so commands sent while the movie starts are
             // received.
@@ -302,7 +302,7 @@ namespace TALLANIX.ExternalReport.View
             }
             catch (System.Exception e)
             {
-                Debug.WriteMessage(e.Message, Debug.DebugLevel.DEBUG_NORMAL);
+                Debug.WriteMessage(e.Message, Debug.DebugLevel.DEBUG);
             }
         }
 
@@ -468,7 +468,7 @@ namespace TALLANIX.ExternalReport.View
                                 {
                                     ar2[ii - 3] = ar[ii];
                                 }
-                                LayoutHelper.LayoutOpener.OpenLayoutModes flags = LayoutHelper.LayoutOpener.OpenLayoutModes.Default;
+                                LayoutHelper.LayoutOpener.OpenLayoutModes flags = LayoutHelper.LayoutOpener.OpenLayoutModes.Preview;
                                 // A mode other than the five listed keeps Default.
                                 switch (ar[2])
                                 {

@@ -33,6 +33,11 @@ namespace GarteTo.Framework.Model.Windows.Forms
 			get { return manager; }
 		}
 
+		public void AddServiceProvider(IServiceProvider provider)
+		{
+			manager.AddServiceProvider(provider);
+		}
+
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public View View
@@ -74,8 +79,9 @@ namespace GarteTo.Framework.Model.Windows.Forms
 			{
 				Rectangle rect = ViewRectangle;
 				g.SetClip(rect);
-				g.TranslateTransform(rect.Left, rect.Top);
 				g.PageUnit = GraphicsUnit.Document;
+				Vector offset = new Vector(rect.Left, rect.Top).ConvertUnits(Unit.Pixel, Unit.InternalUnit);
+				g.TranslateTransform((float)offset.X, (float)offset.Y);
 				g.SmoothingMode = SmoothingMode.AntiAlias;
 				GDIPlusStream stream = new GDIPlusStream(g);
 				manager.Paint(new PaintArguments(stream, VectorRectangle.Empty, manager.View));

@@ -154,7 +154,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design {
 	    this.toolStripSeparator7 = new System.Windows.Forms.ToolStripSeparator();
 	    this.toolStripSeparator8 = new System.Windows.Forms.ToolStripSeparator();
 	    this.treeView1 = new GarteTo.Instrumentation.Windows.Forms.Design.TreeViewControl();
-	    this.designerService = new GarteTo.Instrumentation.Design.Windows.Forms.InstrumentationDesignerService(this.components);
+	    this.designerService = new GarteTo.Instrumentation.Windows.Forms.Design.InstrumentationDesignerService(this.components);
 	    this.panel1.SuspendLayout();
 	    this.tableLayoutPanel1.SuspendLayout();
 	    ((System.ComponentModel.ISupportInitialize)(this.actionList1)).BeginInit();

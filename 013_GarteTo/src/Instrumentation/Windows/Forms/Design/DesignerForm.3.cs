@@ -12,6 +12,7 @@ using System.Reflection;
 using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Utilities;
 using GarteTo.Framework.Model.Design;
+using GarteTo.Framework.Model;
 using GarteTo.Framework.Model.CommandsModel;
 using GarteTo.Framework.Windows.Forms;
 using GarteTo.Framework.Model.Viewing;

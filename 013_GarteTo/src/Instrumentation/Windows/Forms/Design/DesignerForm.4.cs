@@ -1056,7 +1056,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 					if (((FontDescriptor)oldValue).Size != (double)newValue) 
 					{
 						FontDescriptor fontDescriptor = new FontDescriptor((FontDescriptor)oldValue);
-						fontDescriptor.Size = (double)newValue;
+						fontDescriptor.Size = (float)(double)newValue;
 						return fontDescriptor;
 					}
 					else 

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.ComponentModel.Design;

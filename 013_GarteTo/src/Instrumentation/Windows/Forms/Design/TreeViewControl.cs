@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 using System.Windows.Forms;
 
 using GarteTo.Instrumentation.Model;
@@ -10,6 +11,7 @@ using GarteTo.Instrumentation.Model.Design;
 using GarteTo.Instrumentation.Model.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model.Design;
+using SelectionMode = GarteTo.Framework.Model.Design.SelectionMode;
 using GarteTo.Framework.Model.Viewing;
 using GarteTo.Framework.Model.CommandsModel;
 using System.Runtime.InteropServices;

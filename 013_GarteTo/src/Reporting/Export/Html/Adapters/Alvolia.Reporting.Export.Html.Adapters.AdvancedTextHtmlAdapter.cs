@@ -221,7 +221,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 
 			// Only PageLayout adds vertical-align as CSS. Table mode relies on the valign
 			// attribute from RenderStyle.
-			if (context.Filter.ExportMode == HtmlExportMode.PageLayout)
+			if (context.Filter.ExportMode == ExportMode.PageLayout)
 				return cellStyle + GetVerticalAlign(control, context);
 			else
 				return cellStyle;

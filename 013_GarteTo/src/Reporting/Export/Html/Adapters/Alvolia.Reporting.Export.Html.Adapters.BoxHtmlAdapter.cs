@@ -86,7 +86,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 			Box box = control as Box;
 			// Only in PageLayout mode does the fill go into CSS. In table mode,
 			// WriteCellAttributes has already written it as the bgcolor attribute.
-			if (context.Filter.ExportMode == HtmlExportMode.PageLayout 
+			if (context.Filter.ExportMode == ExportMode.PageLayout 
 				&& !context.Filter.IgnoreFills
 				&& box.Fill != null)
 				buffer.Append("background-color:" + ColorTranslator.ToHtml(box.Fill.GetReplaceColor()) + ";");
@@ -140,7 +140,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 			{
                 // When all lines share the style None, this falls to the per-side branch. Every
                 // side is then skipped and the result is empty.
-                if (box.Border.AllLinesSameStyle && box.Border.All.Style != BorderLineStyle.None)
+                if (box.Border.AllLinesSameStyle && box.Border.All.Style != LineStyle.None)
                 {
                     buffer.Append("border:");
                     buffer.Append(HtmlCreateLineStyle(box.Border.All, contex));
@@ -149,22 +149,22 @@ namespace GarteTo.Reporting.Export.Html.Adapters
                 {
                     // Each side is written only when it is not None, so a box with only a bottom
                     // rule gives just "border-bottom:...".
-                    if (box.Border.TopLine.Style != BorderLineStyle.None)
+                    if (box.Border.TopLine.Style != LineStyle.None)
                     {
                         buffer.Append("border-top:");
                         buffer.Append(HtmlCreateLineStyle(box.Border.TopLine, contex));
                     }
-                    if (box.Border.LeftLine.Style != BorderLineStyle.None)
+                    if (box.Border.LeftLine.Style != LineStyle.None)
                     {
                         buffer.Append("border-left:");
                         buffer.Append(HtmlCreateLineStyle(box.Border.LeftLine, contex));
                     }
-                    if (box.Border.RightLine.Style != BorderLineStyle.None)
+                    if (box.Border.RightLine.Style != LineStyle.None)
                     {
                         buffer.Append("border-right:");
                         buffer.Append(HtmlCreateLineStyle(box.Border.RightLine, contex));
                     }
-                    if (box.Border.BottomLine.Style != BorderLineStyle.None)
+                    if (box.Border.BottomLine.Style != LineStyle.None)
                     {
                         buffer.Append("border-bottom:");
                         buffer.Append(HtmlCreateLineStyle(box.Border.BottomLine, contex));

@@ -61,7 +61,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 
 			// Outside PageLayout, styles are written as b/i/s/u tags. In PageLayout, bold and
 			// italic go into the CSS font rule in RenderStyleCell instead.
-			if (context.Filter.ExportMode != HtmlExportMode.PageLayout && !context.Filter.IgnoreFonts)
+			if (context.Filter.ExportMode != ExportMode.PageLayout && !context.Filter.IgnoreFonts)
 			{
 				if (textBox.Font.Bold == FontStyleMode.On)
 					styleText.Append("<b>");
@@ -107,7 +107,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 			{
 				textStyle.Append("font:");
 
-				if (context.Filter.ExportMode == HtmlExportMode.PageLayout)
+				if (context.Filter.ExportMode == ExportMode.PageLayout)
 				{
 					if (textBox.Font.Bold == FontStyleMode.On)
 						textStyle.Append("bold ");
@@ -125,7 +125,7 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 				textStyle.Append("color:" + ColorTranslator.ToHtml(textBox.TextFill.GetReplaceColor()) + ";");
 			// In table mode, alignment is written as td attributes by RenderStyle. Here it is
 			// written as CSS.
-			if (context.Filter.ExportMode == HtmlExportMode.PageLayout)
+			if (context.Filter.ExportMode == ExportMode.PageLayout)
 			{
 				textStyle.Append(GetVerticalAlign(control, context));
 				textStyle.Append(GetHorizontalAlign(control, context));

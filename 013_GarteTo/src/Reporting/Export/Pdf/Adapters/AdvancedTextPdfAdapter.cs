@@ -26,7 +26,7 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
             {
                 FormattedText formattedText = control.GetFormattedText();
 
-                VectorRectangle textRect = null;
+                VectorRectangle textRect = VectorRectangle.Empty;
                 // Angles that are multiples of 180 keep the box's width and height. Any other
                 // angle swaps them, so text turned 90 or 270 degrees wraps along the box's height.
                 // A 45-degree angle is swapped too.
@@ -98,7 +98,7 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                 }
 
                 // NewParagraph must have run first, because _curParagraph is null until then.
-                _curParagraph.Add(_fontUtilities.GetPhrases(text, font, new iTextSharp.text.Color(style.TextColor.ToArgb())));
+                _curParagraph.Add(_fontUtilities.GetPhrases(text, font, new iTextSharp.text.BaseColor(style.TextColor.ToArgb())));
             }
 
             public void OutLine(System.Drawing.Color color, double width, double startX, double endX, double y)
@@ -141,7 +141,7 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                         ((Chunk)(_curParagraph[_curParagraph.Count - 1])).Append("\n");
                     else
                         _curParagraph.Add(new Chunk('\n', _fontUtilities.GetFont(_control.Font.FamilyName,
-                            (float)_control.Font.Size, _control.Font.GetFont().Style, new iTextSharp.text.Color(0, 0, 0))));
+                            (float)_control.Font.Size, _control.Font.GetFont().Style, new iTextSharp.text.BaseColor(0, 0, 0))));
                     // This records whether the line ended in a hard break, for the next
                     // paragraph's first line.
                     _prevLineIsBreak = lineMetric.IsBreak;
@@ -275,8 +275,8 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                 {
                     foreach (object element in _cell.CompositeElements)
                     {
-                        if (element is Paragraph)
-                            (element as Paragraph).MultipliedLeading *= height / checkTable.TotalHeight;
+                        if (element is iTextSharp.text.Paragraph)
+                            (element as iTextSharp.text.Paragraph).MultipliedLeading *= height / checkTable.TotalHeight;
                     }
                 }
                 else

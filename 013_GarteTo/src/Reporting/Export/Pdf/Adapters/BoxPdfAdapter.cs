@@ -64,15 +64,38 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                 return;
             cb.SaveState();
             cb.SetColorStroke(new BaseColor(line.Color.R, line.Color.G, line.Color.B));
-            cb.SetLineWidth((float)line.Width);
-            if (line.Style == LineStyle.Dash)
-                cb.SetLineDash(3f * (float)line.Width, 2f * (float)line.Width, 0f);
-            else if (line.Style == LineStyle.Dot)
-                cb.SetLineDash((float)line.Width, (float)line.Width, 0f);
+            SetLineStyle(cb, line.Style, (float)line.Width);
             cb.MoveTo(x1, y1);
             cb.LineTo(x2, y2);
             cb.Stroke();
             cb.RestoreState();
+        }
+
+        /// <summary>
+        /// Sets the line width and the dash pattern of a line style; the pattern scales with the
+        /// width.
+        /// </summary>
+        protected static void SetLineStyle(PdfContentByte cb, LineStyle style, float width)
+        {
+            cb.SetLineWidth(width);
+            switch (style)
+            {
+                case LineStyle.Dash:
+                    cb.SetLineDash(new float[] { 3 * width, 2 * width }, 0);
+                    break;
+                case LineStyle.Dot:
+                    cb.SetLineDash(new float[] { width, width }, 0);
+                    break;
+                case LineStyle.DashDot:
+                    cb.SetLineDash(new float[] { 3 * width, width, width, width }, 0);
+                    break;
+                case LineStyle.DashDotDot:
+                    cb.SetLineDash(new float[] { 3 * width, width, width, width, width, width }, 0);
+                    break;
+                default:
+                    cb.SetLineDash(0);
+                    break;
+            }
         }
 
         /// <summary>

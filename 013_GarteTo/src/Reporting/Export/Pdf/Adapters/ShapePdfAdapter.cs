@@ -109,7 +109,7 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                         cb.NewPath();
                         // A width of zero or less is stroked as 1.
                         SetLineStyle(cb, shape.Line.Style, (float)(shape.Line.Width > 0 ? shape.Line.Width : 1));
-                        cb.SetColorStroke(new iTextSharp.text.Color(shape.Line.Color.ToArgb()));
+                        cb.SetColorStroke(new iTextSharp.text.BaseColor(shape.Line.Color.ToArgb()));
                         cb.MoveTo((float)Unit.Convert(path.PathPoints[0].X, Unit.InternalUnit, Unit.Point),
                             document.PageSize.Height - (float)Unit.Convert(path.PathPoints[0].Y, Unit.InternalUnit,
                             Unit.Point));

@@ -1,8 +1,8 @@
 using System;
-using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
+using GarteTo.Reporting.Rendering;
 
-namespace GarteTo.Reporting.Rendering
+namespace GarteTo.Reporting.Components
 {
 	/// <summary>
 	/// The render site used when the caller gives none: no progress is shown, errors follow the
@@ -16,6 +16,11 @@ namespace GarteTo.Reporting.Rendering
 		public EmptyRenderSite(IReportSource source)
 		{
 			this.source = source;
+		}
+
+		protected IReportSource Source
+		{
+			get { return source; }
 		}
 
 		public ExceptionMode ExceptionMode
@@ -49,12 +54,12 @@ namespace GarteTo.Reporting.Rendering
 				throw e;
 		}
 
-		public bool HandleRenderingException(Exception e)
+		public virtual bool HandleRenderingException(Exception e)
 		{
 			return false;
 		}
 
-		public void NotifyCancelRendering()
+		public virtual void NotifyCancelRendering()
 		{
 		}
 
@@ -65,6 +70,30 @@ namespace GarteTo.Reporting.Rendering
 				source.Document = document;
 				source.OnRenderCompleted();
 			}
+		}
+	}
+
+	/// <summary>
+	/// The render site of a report slot that renders on its own: rendering errors and a cancel
+	/// are reported through the slot's events.
+	/// </summary>
+	internal class ReportSlotRenderSite : EmptyRenderSite
+	{
+		public ReportSlotRenderSite(ReportSlot slot) : base(slot)
+		{
+		}
+
+		public override bool HandleRenderingException(Exception e)
+		{
+			RenderingErrorEventArgs args = new RenderingErrorEventArgs(e);
+			args.Handled = false;
+			((ReportSlot)Source).OnRenderingError(args);
+			return args.Handled;
+		}
+
+		public override void NotifyCancelRendering()
+		{
+			((ReportSlot)Source).OnRenderCanceled(EventArgs.Empty);
 		}
 	}
 }

@@ -1,0 +1,12 @@
+namespace GarteTo.Framework.Text
+{
+	/// <summary>
+	/// Where a formatted text is placed vertically in its rectangle.
+	/// </summary>
+	public enum VerticalTextAlignment
+	{
+		Top,
+		Center,
+		Bottom
+	}
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using SwissAddonFramework.UI.Components;
+
+namespace SwissAddonFramework.UI.FunctionButton
+{
+    /// <summary>What a function button hands its handler: the form it was pressed on.</summary>
+    public class FunctionButtonEvent
+    {
+        public FunctionButtonEvent(Form form)
+        {
+            Form = form;
+        }
+
+        public Form Form { get; private set; }
+    }
+
+    /// <summary>
+    /// A button the add-on puts on every form of a type (a client form such as 149, or its own): when such a
+    /// form is loaded the button is added to it, and pressing it calls the handler with that form.
+    /// </summary>
+    public class FunctionButton
+    {
+        public delegate void FunctionButtonDelegate(FunctionButtonEvent e);
+
+        private static readonly List<FunctionButton> buttons = new List<FunctionButton>();
+        private static bool listening;
+
+        private readonly string uniqueID;
+        private readonly string caption;
+        private readonly string formType;
+        private readonly FunctionButtonDelegate handler;
+        private readonly string image;
+        private readonly bool activateForChooseFromList;
+
+        public FunctionButton(string uniqueID, string caption, string formType, FunctionButtonDelegate handler, string image, bool activateForChooseFromList)
+        {
+            this.uniqueID = uniqueID;
+            this.caption = caption;
+            this.formType = formType;
+            this.handler = handler;
+            this.image = image;
+            this.activateForChooseFromList = activateForChooseFromList;
+        }
+
+        public string UniqueID { get { return uniqueID; } }
+
+        /// <summary>Puts the button on the forms of its type loaded from now on.</summary>
+        public void Add()
+        {
+            lock (buttons)
+            {
+                if (!listening)
+                {
+                    Global.ItemEvent += Global_ItemEvent;
+                    listening = true;
+                }
+                buttons.Add(this);
+            }
+        }
+
+        private static void Global_ItemEvent(string formUID, ref SAPbouiCOM.ItemEvent pVal, ref bool bubbleEvent)
+        {
+            if (pVal.BeforeAction)
+            {
+                return;
+            }
+            string type = pVal.FormTypeEx;
+            List<FunctionButton> list;
+            lock (buttons)
+            {
+                list = buttons.FindAll(b => b.formType == type);
+            }
+            foreach (FunctionButton button in list)
+            {
+                if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_LOAD)
+                {
+                    SAPbouiCOM.Form form = B1Connector.GetB1Connector().Application.Forms.Item(formUID);
+                    SAPbouiCOM.Item item = form.Items.Add(button.uniqueID, SAPbouiCOM.BoFormItemTypes.it_BUTTON);
+                    ((SAPbouiCOM.Button)item.Specific).Caption = button.caption;
+                }
+                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == button.uniqueID)
+                {
+                    button.handler(new FunctionButtonEvent(Form.GetFormFromUID(formUID)));
+                }
+            }
+        }
+    }
+}

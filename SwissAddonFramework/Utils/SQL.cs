@@ -1,0 +1,49 @@
+using System.Data.Common;
+using System.Data.SqlClient;
+using Npgsql;
+
+namespace SwissAddonFramework.Utils
+{
+    /// <summary>
+    /// Database access on the company's own connection: ADO.NET objects of the company's database
+    /// (SQL Server, or HANA - here PostgreSQL) and queries that convert T-SQL on HANA.
+    /// </summary>
+    public static class SQL
+    {
+        /// <summary>The provider factory of the company's database.</summary>
+        public static DbProviderFactory ProviderFactory
+        {
+            get
+            {
+                if (Global.DbType == Global.DATABASE.MSSQL)
+                {
+                    return SqlClientFactory.Instance;
+                }
+                return NpgsqlFactory.Instance;
+            }
+        }
+
+        /// <summary>A new (closed) connection to the company's database.</summary>
+        public static DbConnection CreateConnection()
+        {
+            return B1Connector.GetB1Connector().CreateConnection();
+        }
+
+        private static string Convert(string sql)
+        {
+            return Global.DbType == Global.DATABASE.HANA ? Hana.ConvertSqlQuery2HanaQuery(sql) : sql;
+        }
+
+        /// <summary>A reader on its own connection (closed with the reader); T-SQL is converted on HANA.</summary>
+        public static DbDataReader ExecuteQuery(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteReader(Convert(sql));
+        }
+
+        /// <summary>The first column of the first row (null for none or DBNull); T-SQL is converted on HANA.</summary>
+        public static object ExecuteQueryScalar(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteScalar(Convert(sql));
+        }
+    }
+}

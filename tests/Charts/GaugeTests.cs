@@ -1,0 +1,90 @@
+using System;
+using System.Drawing;
+using GarteTo.Framework.Drawing;
+using GarteTo.Framework.Model;
+using GarteTo.Instrumentation.Model;
+using Xunit;
+
+namespace Tests.Charts
+{
+	/// <summary>
+	/// A gauge: an instrument with a round joint, a scale 0..100, ticks, labels and a needle on a
+	/// slider; it paints through PaintArguments onto a 96-dpi bitmap (1000 internal units = 320 px).
+	/// </summary>
+	public class GaugeTests
+	{
+		internal static Instrument CreateGauge(double value, out Scale scale, out Slider slider, out Needle needle)
+		{
+			Instrument instrument = new Instrument();
+			instrument.Size = new Vector(1000, 1000);
+			Joint joint = new Joint();
+			joint.Center = new Vector(500, 500);
+			joint.Radius = 300;
+			joint.StartAngle = 135;
+			joint.TotalAngle = 270;
+			scale = new Scale();
+			scale.Minimum = 0;
+			scale.Maximum = 100;
+			slider = new Slider();
+			slider.Value = value;
+			needle = new Needle();
+			needle.StartWidth = 30;
+			needle.EndWidth = 10;
+			needle.Fill = new SolidFill(Color.Red);
+			needle.Expressions.Add(new ExpressionBinding("StartPoint", "r(0)"));
+			needle.Expressions.Add(new ExpressionBinding("EndPoint", "r(250)"));
+			Ticks ticks = new Ticks();
+			ScaleLabels labels = new ScaleLabels();
+			instrument.Elements.Add(joint);
+			joint.Elements.Add(scale);
+			scale.Elements.Add(ticks);
+			scale.Elements.Add(labels);
+			scale.Elements.Add(slider);
+			slider.Elements.Add(needle);
+			instrument.Recalculate();
+			return instrument;
+		}
+
+		internal static Bitmap Paint(IElement element, int width, int height)
+		{
+			Bitmap bitmap = new Bitmap(width, height);
+			bitmap.SetResolution(96, 96);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				element.Paint(new PaintArguments(new GDIPlusStream(g), VectorRectangle.Empty));
+			}
+			return bitmap;
+		}
+
+		private static bool IsRed(Color c)
+		{
+			return c.R > 200 && c.G < 80 && c.B < 80;
+		}
+
+		[Fact]
+		public void Gauge_PaintsNeedleAtTheValuesAngle()
+		{
+			Scale scale; Slider slider; Needle needle;
+			Instrument gauge = CreateGauge(50, out scale, out slider, out needle);
+			// 50 of 0..100 is half of the 270 degree sweep from 135: 270 degrees, straight up.
+			Assert.Equal(new Vector(500, 250).X, needle.EndPoint.X, 6);
+			Assert.Equal(250, needle.EndPoint.Y, 6);
+			using (Bitmap bitmap = Paint(gauge, 320, 320))
+			{
+				Assert.True(IsRed(bitmap.GetPixel(160, 110)));   // on the needle, above the center
+				Assert.False(IsRed(bitmap.GetPixel(110, 210)));  // where 0 would point
+			}
+			slider.Value = 0;
+			// The needle follows the value: 0 points to 135 degrees, down-left.
+			Vector tip = new Vector(500, 500) + Vector.FromPolar(250, Vector.ToRadians(135));
+			Assert.Equal(tip.X, needle.EndPoint.X, 6);
+			Assert.Equal(tip.Y, needle.EndPoint.Y, 6);
+			using (Bitmap bitmap = Paint(gauge, 320, 320))
+			{
+				Assert.True(IsRed(bitmap.GetPixel(115, 205)));
+				Assert.False(IsRed(bitmap.GetPixel(160, 110)));
+			}
+		}
+	}
+}
