@@ -195,6 +195,15 @@ namespace SwissAddonFramework
             }
         }
 
+        public int ExecuteNonQuery(DbCommand command)
+        {
+            using (DbConnection con = CreateConnection())
+            {
+                con.Open();
+                return OnCompany(command, con).ExecuteNonQuery();
+            }
+        }
+
         /// <summary>SQL Server reader (MSSQL companies only).</summary>
         public SqlDataReader ExecuteQuery(SqlCommand command)
         {

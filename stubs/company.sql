@@ -187,10 +187,10 @@ INSERT INTO "JDT1" ("TransId", "Line_ID", "Account", "ShortName", "Debit", "Cred
     (1, 0, '1000', '1000', 1500, 0, 'Eröffnung', '2026-01-05', '2026-01-05'),
     (1, 1, '1020', '1020', 25000, 0, 'Eröffnung', '2026-01-05', '2026-01-05'),
     (1, 2, '2800', '2800', 0, 20000, 'Eröffnung', '2026-01-05', '2026-01-05'),
-    (1, 3, '2000', '2000', 0, 6500, 'Eröffnung', '2026-01-05', '2026-01-05');
+    (1, 3, '2000', 'S2000', 0, 6500, 'Eröffnung', '2026-01-05', '2026-01-05');
 INSERT INTO "OJDT" VALUES (2, NULL, '13', '2026-02-10', '2026-03-12', '2026-02-10', 'Rechnung 1', '1', NULL, NULL, 'Y', 'N', NULL, 8600, 1);
 INSERT INTO "JDT1" ("TransId", "Line_ID", "Account", "ShortName", "Debit", "Credit", "LineMemo", "RefDate", "DueDate", "VatGroup") VALUES
-    (2, 0, '1100', '1100', 8600, 0, 'Rechnung 1', '2026-02-10', '2026-03-12', NULL),
+    (2, 0, '1100', 'C1000', 8600, 0, 'Rechnung 1', '2026-02-10', '2026-03-12', NULL),
     (2, 1, '3200', '3200', 0, 8000, 'Rechnung 1', '2026-02-10', '2026-03-12', 'UN81'),
     (2, 2, '2200', '2200', 0, 600, 'Rechnung 1', '2026-02-10', '2026-03-12', 'UN81');
 
@@ -301,3 +301,63 @@ CREATE TABLE "OUQR" (
     "QName" varchar(100),
     "QString" text
 );
+
+-- Business partners (OCRD) with their groups (OCRG) and payment terms (OCTG), item groups (OITB), service
+-- calls (OSCL): read by the accounting reports (009), the semantic layer (004) and the KPI install (009)
+CREATE TABLE "OCRG" (
+    "GroupCode" smallint PRIMARY KEY,
+    "GroupName" varchar(20),
+    "GroupType" char(1)
+);
+INSERT INTO "OCRG" VALUES (100, 'Kunden', 'C'), (101, 'Lieferanten', 'S');
+CREATE TABLE "OCTG" (
+    "GroupNum" smallint PRIMARY KEY,
+    "PymntGroup" varchar(100),
+    "ExtraDays" smallint
+);
+INSERT INTO "OCTG" VALUES (-1, 'Bar', 0), (1, '30 Tage netto', 30);
+CREATE TABLE "OCRD" (
+    "CardCode" varchar(15) PRIMARY KEY,
+    "CardName" varchar(100),
+    "CardFName" varchar(100),
+    "CardType" char(1),
+    "GroupCode" smallint,
+    "GroupNum" smallint,
+    "Balance" numeric(19,6) DEFAULT 0,
+    "CreditLine" numeric(19,6) DEFAULT 0,
+    "Currency" varchar(3),
+    "Country" varchar(3),
+    "Phone1" varchar(20),
+    "E_Mail" varchar(100),
+    "LangCode" integer,
+    "LicTradNum" varchar(32),
+    "BankCode" varchar(30),
+    "SlpCode" integer,
+    "validFor" char(1) DEFAULT 'Y'
+);
+INSERT INTO "OCRD" VALUES ('C1000', 'Muster AG', NULL, 'C', 100, 1, 8600, 20000, 'CHF', 'CH', '044 000 00 00', 'info@muster.example', 3, 'CHE-000.000.001', NULL, 1, 'Y');
+INSERT INTO "OCRD" VALUES ('S2000', 'Lieferant GmbH', NULL, 'S', 101, 1, -6500, 0, 'CHF', 'DE', NULL, NULL, 9, NULL, NULL, NULL, 'Y');
+CREATE TABLE "OITB" (
+    "ItmsGrpCod" smallint PRIMARY KEY,
+    "ItmsGrpNam" varchar(20)
+);
+INSERT INTO "OITB" VALUES (100, 'Handelswaren'), (101, 'Dienstleistungen');
+CREATE TABLE "OSCL" (
+    "callID" integer PRIMARY KEY,
+    "subject" varchar(254),
+    "customer" varchar(15),
+    "custmrName" varchar(100),
+    "contctCode" integer,
+    "contractID" integer,
+    "createDate" date,
+    "closeDate" date,
+    "descrption" text,
+    "internalSN" varchar(36),
+    "itemCode" varchar(50),
+    "itemName" varchar(100),
+    "priority" char(1),
+    "status" smallint,
+    "assignee" smallint
+);
+INSERT INTO "OSCL" VALUES (1, 'Drucker defekt', 'C1000', 'Muster AG', NULL, NULL, '2026-02-01', NULL, NULL, NULL, NULL, NULL, 'H', -3, 1);
+INSERT INTO "OSCL" VALUES (2, 'Installation', 'C1000', 'Muster AG', NULL, NULL, '2026-01-15', '2026-01-20', NULL, NULL, NULL, NULL, 'L', -1, 1);

@@ -160,7 +160,7 @@ namespace JalteTix
             // set is used.
             DataSet dataSet = new DataSet();
             
-            using (DbConnection dbConn = Utils.SQL.CreateConnection())
+            using (DbConnection dbConn = SwissAddonFramework.Utils.SQL.CreateConnection())
             {
                 dbConn.Open();
 

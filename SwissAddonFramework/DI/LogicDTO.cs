@@ -11,7 +11,8 @@ namespace SwissAddonFramework.DI
     {
         private T data = new T();
 
-        protected T DataObject
+        /// <summary>The data DTO this object is stored through.</summary>
+        public T DataDTO
         {
             get { return data; }
         }

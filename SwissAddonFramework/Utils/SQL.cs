@@ -40,6 +40,24 @@ namespace SwissAddonFramework.Utils
             return B1Connector.GetB1Connector().ExecuteReader(Convert(sql));
         }
 
+        /// <summary>A reader on its own connection (closed with the reader); the SQL runs as given.</summary>
+        public static DbDataReader ExecuteReader(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteReader(sql);
+        }
+
+        /// <summary>The first column of the first row (null for none or DBNull); the SQL runs as given.</summary>
+        public static object ExecuteScalar(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteScalar(sql);
+        }
+
+        /// <summary>The number of rows changed; the SQL runs as given.</summary>
+        public static int ExecuteNonQuery(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteNonQuery(sql);
+        }
+
         /// <summary>The first column of the first row (null for none or DBNull); T-SQL is converted on HANA.</summary>
         public static object ExecuteQueryScalar(string sql)
         {

@@ -51,12 +51,12 @@ namespace JalteTix.Logic
             // CheckTableConsistency checks exactly these DTOs, so a table added here is also part
             // of that check.
             dtoList.Add(new CustomizeConfigDTO());
-            dtoList.Add(new FunctionButtonDTO());
-            dtoList.Add(new GlobalScriptDTO());
+            dtoList.Add(new Data.FunctionButtonDTO());
+            dtoList.Add(new Data.GlobalScriptDTO());
             dtoList.Add(new NewItemsDTO());
-            dtoList.Add(new NewMenuDTO());
-            dtoList.Add(new PlacementDTO());            
-            dtoList.Add(new UtilityDTO());
+            dtoList.Add(new Data.NewMenuDTO());
+            dtoList.Add(new Data.PlacementDTO());            
+            dtoList.Add(new Data.UtilityDTO());
             dtoList.Add(new UserSettingsDTO());
 
             schemaList.AddRange(SchemaFactory.CreateAll());

@@ -5,20 +5,20 @@ namespace SwissAddonFramework.DI.UserTables
     {
         public override string Code
         {
-            get { return DataObject.Code; }
-            set { DataObject.Code = value; }
+            get { return DataDTO.Code; }
+            set { DataDTO.Code = value; }
         }
 
         public string Name
         {
-            get { return DataObject.Name; }
-            set { DataObject.Name = value; }
+            get { return DataDTO.Name; }
+            set { DataDTO.Name = value; }
         }
 
         public override bool Deleted
         {
-            get { return DataObject.Deleted; }
-            set { DataObject.Deleted = value; }
+            get { return DataDTO.Deleted; }
+            set { DataDTO.Deleted = value; }
         }
 
         /// <summary>Marks the row deleted and saves it.</summary>

@@ -54,6 +54,10 @@ namespace JalteTix.Data.Schema {
 			: this(tableName, alias, description, type, size, defaultValue, false) {
 		}
 
+		public UDF (string tableName, string alias, string description, BoFieldTypes type, BoFldSubTypes subType, int size)
+			: this(tableName, alias, description, type, subType, size, null, false) {
+		}
+
 		public void Add() {
 			UserFieldsMD oUDF = null;
 			Company company = B1Connector.GetB1Connector().Company;

@@ -28,7 +28,7 @@ namespace JalteTix.Rules.Optimizer
         {
             get
             {
-                return Action.CHANGE_VALUES;
+                return JalteTix.Logic.FieldOptimizer.Action.CHANGE_VALUES;
             }
         }
 

@@ -28,7 +28,7 @@ namespace JalteTix.Rules.Optimizer
         {
             get
             {
-                return Action.VALIDATE;
+                return JalteTix.Logic.FieldOptimizer.Action.VALIDATE;
             }
         }
 

@@ -54,6 +54,7 @@ namespace JalteTix.Rules.Optimizer
         /// A fresh list on every read.
         /// </summary>
         internal override List<Rule.RuleLocalisation> Localisations { get { return new List<Rule.RuleLocalisation> { Rule.RuleLocalisation.Default }; } }
+        internal override bool IsActive { get { return false; } }
 
         internal override string FunctionFileName { get { return "O0012_BUP_PreventAddingSameBP.txt"; } }
     }

@@ -78,10 +78,11 @@ namespace GarteTo.Framework.Model.Windows.Forms
 			try
 			{
 				Rectangle rect = ViewRectangle;
-				g.SetClip(rect);
 				g.PageUnit = GraphicsUnit.Document;
 				Vector offset = new Vector(rect.Left, rect.Top).ConvertUnits(Unit.Pixel, Unit.InternalUnit);
+				Vector size = new Vector(rect.Width, rect.Height).ConvertUnits(Unit.Pixel, Unit.InternalUnit);
 				g.TranslateTransform((float)offset.X, (float)offset.Y);
+				g.SetClip(new RectangleF(0, 0, (float)size.X, (float)size.Y), CombineMode.Intersect);
 				g.SmoothingMode = SmoothingMode.AntiAlias;
 				GDIPlusStream stream = new GDIPlusStream(g);
 				manager.Paint(new PaintArguments(stream, VectorRectangle.Empty, manager.View));
