@@ -109,6 +109,24 @@ namespace SwissAddonFramework
             return new NpgsqlCommand(sql);
         }
 
+        /// <summary>
+        /// HANA reads "SELECT TOP n ..."; the company database stand-in (PostgreSQL) reads it as "SELECT ... LIMIT n"
+        /// (a statement with one TOP, at its start).
+        /// </summary>
+        private static string HanaSelectTop(string sql)
+        {
+            if (Global.DbType != Global.DATABASE.HANA)
+            {
+                return sql;
+            }
+            System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
+            {
+                return sql;
+            }
+            return "SELECT " + sql.Substring(top.Length).TrimEnd().TrimEnd(';') + " LIMIT " + top.Groups[1].Value;
+        }
+
         /// <summary>Each reader has its own connection, closed with the reader.</summary>
         public DbDataReader ExecuteReader(string sql)
         {
@@ -117,7 +135,7 @@ namespace SwissAddonFramework
             try
             {
                 DbCommand cmd = con.CreateCommand();
-                cmd.CommandText = sql;
+                cmd.CommandText = HanaSelectTop(sql);
                 return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch
@@ -134,7 +152,7 @@ namespace SwissAddonFramework
         private DbCommand OnCompany(DbCommand command, DbConnection con)
         {
             DbCommand cmd = con.CreateCommand();
-            cmd.CommandText = command.CommandText;
+            cmd.CommandText = HanaSelectTop(command.CommandText);
             cmd.CommandType = command.CommandType;
             foreach (DbParameter p in command.Parameters)
             {
@@ -178,7 +196,7 @@ namespace SwissAddonFramework
             {
                 con.Open();
                 DbCommand cmd = con.CreateCommand();
-                cmd.CommandText = sql;
+                cmd.CommandText = HanaSelectTop(sql);
                 object result = cmd.ExecuteScalar();
                 return result == DBNull.Value ? null : result;
             }
@@ -190,7 +208,7 @@ namespace SwissAddonFramework
             {
                 con.Open();
                 DbCommand cmd = con.CreateCommand();
-                cmd.CommandText = sql;
+                cmd.CommandText = HanaSelectTop(sql);
                 return cmd.ExecuteNonQuery();
             }
         }

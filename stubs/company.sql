@@ -48,9 +48,10 @@ INSERT INTO "CINF" VALUES (1000190, '0020123456', 'CH');
 CREATE TABLE "OUTB" (
     "TableName" varchar(19) PRIMARY KEY,
     "Descr" varchar(30),
-    "ObjectType" integer
+    "ObjectType" varchar(1),
+    "UsedInObj" varchar(20)
 );
-CREATE VIEW outb AS SELECT "TableName" AS tablename, "Descr" AS descr, "ObjectType" AS objecttype FROM "OUTB";
+CREATE VIEW outb AS SELECT "TableName" AS tablename, "Descr" AS descr, "ObjectType" AS objecttype, "UsedInObj" AS usedinobj FROM "OUTB";
 CREATE TABLE "CUFD" (
     "TableID" varchar(20) NOT NULL,
     "FieldID" integer NOT NULL,
@@ -78,6 +79,13 @@ CREATE TABLE "DUMMY" ("DUMMY" char(1));
 INSERT INTO "DUMMY" VALUES ('X');
 CREATE VIEW dummy AS SELECT "DUMMY" AS dummy FROM "DUMMY";
 CREATE FUNCTION ifnull(anyelement, anyelement) RETURNS anyelement LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+-- HANA's IFNULL also takes a decimal with an integer (e.g. IFNULL(MAX(amount), 0))
+CREATE FUNCTION ifnull(numeric, integer) RETURNS numeric LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+-- HANA compares a string column with a number (e.g. "U_GroupMask" = 9); string = string stays as it is
+CREATE FUNCTION varchar_eq_varchar(varchar, varchar) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS text) = CAST($2 AS text)';
+CREATE OPERATOR = (LEFTARG = varchar, RIGHTARG = varchar, FUNCTION = varchar_eq_varchar);
+CREATE FUNCTION varchar_eq_integer(varchar, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS text) = CAST($2 AS text)';
+CREATE OPERATOR = (LEFTARG = varchar, RIGHTARG = integer, FUNCTION = varchar_eq_integer);
 CREATE FUNCTION to_nvarchar(anyelement) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS varchar)';
 CREATE FUNCTION to_int(text) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS integer)';
 
@@ -96,6 +104,19 @@ CREATE TABLE "UPT1" (
     PRIMARY KEY ("PermId", "LineNum")
 );
 CREATE VIEW upt1 AS SELECT "PermId" AS permid, "LineNum" AS linenum, "FormId" AS formid FROM "UPT1";
+
+-- User-defined objects (OUDO) with their child tables (UDO1) and find columns (UDO2), written by the DI
+-- stand-in's UserObjectsMD
+CREATE TABLE "OUDO" (
+    "Code" varchar(20) PRIMARY KEY,
+    "Name" varchar(100),
+    "TableName" varchar(20),
+    "ObjectType" integer,
+    "CanDelete" char(1),
+    "CanFind" char(1)
+);
+CREATE TABLE "UDO1" ("Code" varchar(20), "SonNum" integer, "TableName" varchar(20), PRIMARY KEY ("Code", "SonNum"));
+CREATE TABLE "UDO2" ("Code" varchar(20), "ColumnNumber" integer, "ColAlias" varchar(20), PRIMARY KEY ("Code", "ColumnNumber"));
 
 -- Users' system permissions (USR3), read by SBObob.GetSystemPermission: 0 none, 1 read-only, 2 full;
 -- superusers have full permission on everything
@@ -361,3 +382,6 @@ CREATE TABLE "OSCL" (
 );
 INSERT INTO "OSCL" VALUES (1, 'Drucker defekt', 'C1000', 'Muster AG', NULL, NULL, '2026-02-01', NULL, NULL, NULL, NULL, NULL, 'H', -3, 1);
 INSERT INTO "OSCL" VALUES (2, 'Installation', 'C1000', 'Muster AG', NULL, NULL, '2026-01-15', '2026-01-20', NULL, NULL, NULL, NULL, 'L', -1, 1);
+
+-- Multiple branches on/off (OADM.MltpBrnchs), read by the booking wizard (010)
+ALTER TABLE "OADM" ADD COLUMN "MltpBrnchs" char(1) DEFAULT 'N';

@@ -9,6 +9,7 @@ using SAPbouiCOM;
 using rensaFen;
 using TALLANIX.ExternalReport;
 using SwissAddonFramework.Messaging;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using System;
 using System.Collections;
 using System.Data.Common;

@@ -87,6 +87,19 @@ namespace SwissAddonFramework.Language
             return text;
         }
 
+        /// <summary>
+        /// Translates the texts of a client form definition (form title, item captions and
+        /// descriptions, column titles) with the module's texts.
+        /// </summary>
+        public static void TranslateXml(string module, XmlDocument doc)
+        {
+            foreach (XmlAttribute a in doc.SelectNodes("//form/@title|//item/@description|//specific/@caption|//column/@title|//column/@description"))
+            {
+                if (a.Value != "")
+                    a.Value = T(module, a.Value);
+            }
+        }
+
         public static string TranslateKey(string module, string key)
         {
             return T(module, key);

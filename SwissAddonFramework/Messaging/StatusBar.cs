@@ -34,7 +34,26 @@ namespace SwissAddonFramework.Messaging
         /// <summary>How long a message stays on the status bar.</summary>
         public enum MessageTime
         {
-            DOUBLE
+            DOUBLE,
+            Short,
+            Medium,
+            Long,
+            Always
+        }
+
+        public static void WriteWarning(string message, MessageTime time)
+        {
+            B1Connector.GetB1Connector().Application.StatusBar.SetText(message, ToBoMessageTime(time), BoStatusBarMessageType.smt_Warning);
+        }
+
+        public static void WriteSucess(string message, MessageTime time)
+        {
+            B1Connector.GetB1Connector().Application.StatusBar.SetText(message, ToBoMessageTime(time), BoStatusBarMessageType.smt_Success);
+        }
+
+        private static BoMessageTime ToBoMessageTime(MessageTime time)
+        {
+            return time == MessageTime.Short ? BoMessageTime.bmt_Short : (time == MessageTime.Medium ? BoMessageTime.bmt_Medium : BoMessageTime.bmt_Long);
         }
 
         public static void WriteError(string message, MessageTime time)
@@ -86,6 +105,12 @@ namespace SwissAddonFramework.Messaging
             {
                 this.step = step;
                 Show();
+            }
+
+            /// <summary>One step further.</summary>
+            public void Increment()
+            {
+                SetStep(step + 1);
             }
 
             public void Stop()

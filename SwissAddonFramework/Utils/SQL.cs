@@ -23,6 +23,12 @@ namespace SwissAddonFramework.Utils
             }
         }
 
+        /// <summary>The connection string of the company's database.</summary>
+        public static string ConnectionString
+        {
+            get { return B1Connector.ConnectionString; }
+        }
+
         /// <summary>A new (closed) connection to the company's database.</summary>
         public static DbConnection CreateConnection()
         {
@@ -44,6 +50,18 @@ namespace SwissAddonFramework.Utils
         public static DbDataReader ExecuteReader(string sql)
         {
             return B1Connector.GetB1Connector().ExecuteReader(sql);
+        }
+
+        /// <summary>A command with this SQL (no connection yet; the Execute methods give it one).</summary>
+        public static DbCommand CreateCommand(string sql)
+        {
+            return B1Connector.GetB1Connector().CreateCommand(sql);
+        }
+
+        /// <summary>A reader on its own connection (closed with the reader).</summary>
+        public static DbDataReader ExecuteReader(DbCommand command)
+        {
+            return B1Connector.GetB1Connector().ExecuteReader(command);
         }
 
         /// <summary>The first column of the first row (null for none or DBNull); the SQL runs as given.</summary>

@@ -83,6 +83,10 @@ namespace SAPbobsCOM
                     return new UserFieldsMD(this);
                 case BoObjectTypes.oUserPermissionTree:
                     return new UserPermissionTree(this);
+                case BoObjectTypes.oUserObjectsMD:
+                    return new UserObjectsMD(this);
+                case BoObjectTypes.oUsers:
+                    return new Users(this);
                 case BoObjectTypes.BoBridge:
                     return new SBObob(this);
                 case BoObjectTypes.oJournalEntries:

@@ -13,6 +13,12 @@ namespace SAPbobsCOM
             this.company = company;
         }
 
+        /// <summary>The service of the user-defined object with this code.</summary>
+        public GeneralService GetGeneralService(string pServiceCode)
+        {
+            return new GeneralService(company, pServiceCode);
+        }
+
         public AdminInfo GetAdminInfo()
         {
             AdminInfo info = new AdminInfo();

@@ -83,6 +83,26 @@ namespace SAPbobsCOM
             }
         }
 
+        /// <summary>As the DI API, a field takes its value also as text (e.g. "12" for a numeric field).</summary>
+        private static object OfFieldType(Field f)
+        {
+            string text = f.Value as string;
+            if (text == null || f.Type == BoFieldTypes.db_Alpha || f.Type == BoFieldTypes.db_Memo)
+            {
+                return f.Value;
+            }
+            if (text.Trim() == "")
+            {
+                return null;
+            }
+            switch (f.Type)
+            {
+                case BoFieldTypes.db_Numeric: return Convert.ToInt32(text, System.Globalization.CultureInfo.InvariantCulture);
+                case BoFieldTypes.db_Float: return Convert.ToDecimal(text, System.Globalization.CultureInfo.InvariantCulture);
+                default: return Convert.ToDateTime(text, System.Globalization.CultureInfo.InvariantCulture);
+            }
+        }
+
         private int Write(string pattern, bool insert)
         {
             try
@@ -92,7 +112,7 @@ namespace SAPbobsCOM
                 foreach (Field f in userFields.Fields.All)
                 {
                     if (!f.Changed && insert) continue;
-                    values.Add(f.Value);
+                    values.Add(OfFieldType(f));
                     cols += insert ? ", \"" + f.Name + "\"" : ", \"" + f.Name + "\" = @p" + (values.Count - 1);
                     vals += ", @p" + (values.Count - 1);
                 }

@@ -44,8 +44,16 @@ namespace SAPbobsCOM
                     company.SetError(-2035, "Table already exists: " + TableName);
                     return -2035;
                 }
-                company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100))");
-                company.ExecuteNonQuery("INSERT INTO \"OUTB\" (\"TableName\", \"Descr\", \"ObjectType\") VALUES (@p0, @p1, @p2)", TableName, TableDescription ?? TableName, (int)TableType);
+                if (TableType == BoUTBTableType.bott_MasterDataLines || TableType == BoUTBTableType.bott_DocumentLines)
+                {
+                    // Lines of a user-defined object: one row per parent Code and line number.
+                    company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50), \"LineId\" integer, \"Object\" varchar(20), \"LogInst\" integer, PRIMARY KEY (\"Code\", \"LineId\"))");
+                }
+                else
+                {
+                    company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100))");
+                }
+                company.ExecuteNonQuery("INSERT INTO \"OUTB\" (\"TableName\", \"Descr\", \"ObjectType\") VALUES (@p0, @p1, @p2)", TableName, TableDescription ?? TableName, ((int)TableType).ToString());
                 return 0;
             }
             catch (Exception ex)

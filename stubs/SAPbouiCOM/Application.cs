@@ -42,6 +42,7 @@ namespace SAPbouiCOM
             // The client's own menus that the add-ons hang their entries under.
             MenuItem modules = menus.AddMenu("43520", "Modules", BoMenuType.mt_POPUP, 0, false);
             modules.SubMenus.AddMenu("43523", "Add-Ons", BoMenuType.mt_POPUP, 0, false);
+            modules.SubMenus.AddMenu("1536", "Financials", BoMenuType.mt_POPUP, 1, false);
             MenuItem data = menus.AddMenu("1280", "Data", BoMenuType.mt_POPUP, 1, false);
             data.SubMenus.AddMenu("1281", "Find", BoMenuType.mt_STRING, 0, false);
             data.SubMenus.AddMenu("1282", "Add", BoMenuType.mt_STRING, 1, false);
@@ -62,6 +63,17 @@ namespace SAPbouiCOM
         public Desktop Desktop { get { return desktop; } }
         public BoLanguages Language { get; set; }
         public bool MetadataAutoRefresh { get; set; }
+
+        /// <summary>Height of the client's font (the client's default is 10); add-ons scale their forms by it.</summary>
+        public int FontHeight { get; set; } = 10;
+
+        /// <summary>A new object of the UI API (here: the creation package of a form).</summary>
+        public object CreateObject(BoCreatableObjectType ObjectType)
+        {
+            if (ObjectType == BoCreatableObjectType.cot_FormCreationParams)
+                return new FormCreationParams();
+            throw new System.NotSupportedException("CreateObject " + ObjectType + " is not in the UI API stand-in");
+        }
         public bool FocusRestored { get; set; }
         public int AppId { get { return 1; } }
 

@@ -29,6 +29,17 @@ namespace SAPbouiCOM
         public string DatabaseName { get { return ((SAPbobsCOM.Company)GetDICompany()).CompanyDB; } }
         public string UserName { get { return ((SAPbobsCOM.Company)GetDICompany()).UserName; } }
         public string ServerName { get { return ((SAPbobsCOM.Company)GetDICompany()).Server; } }
+
+        /// <summary>The company's localization (country code of its laws set, CINF.LawsSet).</summary>
+        public string Localization
+        {
+            get
+            {
+                SAPbobsCOM.Recordset rs = (SAPbobsCOM.Recordset)((SAPbobsCOM.Company)GetDICompany()).GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
+                rs.DoQuery("SELECT \"LawsSet\" FROM \"CINF\"");
+                return rs.EoF ? "" : System.Convert.ToString(rs.Fields.Item(0).Value);
+            }
+        }
     }
 
     public class SboGuiApi

@@ -41,6 +41,7 @@ namespace SAPbouiCOM
         et_UDO_FORM_BUILD = 41,
         et_UDO_FORM_OPEN = 42,
         et_FORM_VISIBLE = 45,
+        et_QUERY_MANAGER_OPERATION = 50,
         et_B1I_FUNCTION = 46,
         et_FORMAT_SEARCH_COMPLETED = 47,
         et_PRINT_LAYOUT_KEY = 48,
@@ -122,5 +123,10 @@ namespace SAPbouiCOM
         ln_Japanese_Jp = 30,
         ln_Turkish_Tr = 35,
         ln_TrdtnlChinese_Hk = 39
+    }
+
+    public enum BoCreatableObjectType
+    {
+        cot_FormCreationParams = 6
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Model;
+using GarteTo.Framework.Model.Runtime;
+using GarteTo.Framework.Model.Viewing;
 using GarteTo.Instrumentation.Model;
 using Xunit;
 
@@ -11,6 +14,7 @@ namespace Tests.Charts
 	/// A gauge: an instrument with a round joint, a scale 0..100, ticks, labels and a needle on a
 	/// slider; it paints through PaintArguments onto a 96-dpi bitmap (1000 internal units = 320 px).
 	/// </summary>
+	[Collection("gdiplus")]
 	public class GaugeTests
 	{
 		internal static Instrument CreateGauge(double value, out Scale scale, out Slider slider, out Needle needle)
@@ -34,7 +38,10 @@ namespace Tests.Charts
 			needle.Expressions.Add(new ExpressionBinding("StartPoint", "r(0)"));
 			needle.Expressions.Add(new ExpressionBinding("EndPoint", "r(250)"));
 			Ticks ticks = new Ticks();
+			ticks.Dock = ScaleDocking.Inside;
 			ScaleLabels labels = new ScaleLabels();
+			labels.Dock = ScaleDocking.Inside;
+			labels.Font = new FontDescriptor("Arial", 12);
 			instrument.Elements.Add(joint);
 			joint.Elements.Add(scale);
 			scale.Elements.Add(ticks);
@@ -85,6 +92,49 @@ namespace Tests.Charts
 				Assert.True(IsRed(bitmap.GetPixel(115, 205)));
 				Assert.False(IsRed(bitmap.GetPixel(160, 110)));
 			}
+		}
+
+		[Fact]
+		public void Scale_MapsValuesToAnglesAlongTheJointAndBack()
+		{
+			Scale scale; Slider slider; Needle needle;
+			CreateGauge(0, out scale, out slider, out needle);
+			Vector center = new Vector(500, 500);
+			// Minimum at the start angle (135), maximum after the whole sweep (135 + 270 = 405 = 45).
+			AssertPoint(center + Vector.FromPolar(300, Vector.ToRadians(135)), scale.ValueToPoint(0, 300));
+			AssertPoint(center + Vector.FromPolar(300, Vector.ToRadians(45)), scale.ValueToPoint(100, 300));
+			AssertPoint(center + Vector.FromPolar(100, Vector.ToRadians(135 + 270 * 0.25)), scale.ValueToPoint(25, 100));
+			Assert.Equal(75, scale.PointToValue(center + Vector.FromPolar(50, Vector.ToRadians(135 + 270 * 0.75))), 6);
+			// Reverse swaps the ends: the maximum now stands at the start angle.
+			scale.Reverse = true;
+			AssertPoint(center + Vector.FromPolar(300, Vector.ToRadians(135)), scale.ValueToPoint(100, 300));
+			Assert.Equal(0.75, scale.ValueToPercent(25), 6);
+		}
+
+		[Fact]
+		public void Gauge_DraggingTheNeedleSetsTheSlidersValue()
+		{
+			Scale scale; Slider slider; Needle needle;
+			Instrument gauge = CreateGauge(50, out scale, out slider, out needle);
+			ViewManager manager = new ViewManager(null);
+			manager.View = new ElementView(gauge, manager);
+			manager.Tool = new PickTool(manager);
+			// Press on the needle (pointing up at 50), drag to where 75 lies and let go.
+			Vector center = new Vector(500, 500);
+			Vector to = center + Vector.FromPolar(200, Vector.ToRadians(135 + 270 * 0.75));
+			manager.MouseDown(new MouseArguments(manager.View, new Vector(500, 350), MouseButtons.Left, Keys.None));
+			Assert.True(slider.Dragged);
+			manager.MouseMove(new MouseArguments(manager.View, to, MouseButtons.Left, Keys.None));
+			manager.MouseUp(new MouseArguments(manager.View, to, MouseButtons.None, Keys.None));
+			Assert.False(slider.Dragged);
+			Assert.Equal(75, slider.Value, 6);
+			AssertPoint(center + Vector.FromPolar(250, Vector.ToRadians(135 + 270 * 0.75)), needle.EndPoint);
+		}
+
+		private static void AssertPoint(Vector expected, Vector actual)
+		{
+			Assert.Equal(expected.X, actual.X, 6);
+			Assert.Equal(expected.Y, actual.Y, 6);
 		}
 	}
 }

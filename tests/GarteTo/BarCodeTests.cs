@@ -4,7 +4,7 @@ using GarteTo.Framework.Drawing.PDF417BarCode;
 using GarteTo.Framework.Drawing.QRBarCode;
 using Xunit;
 
-namespace Tests.GarteTo
+namespace Tests.EngineFramework
 {
 	public class BarCodeTests
 	{

@@ -2,7 +2,7 @@ using System.Drawing;
 using GarteTo.Framework.Drawing;
 using Xunit;
 
-namespace Tests.GarteTo
+namespace Tests.EngineFramework
 {
 	/// <summary>
 	/// The engine paints through GDIPlusStream in its internal unit (1/300 inch) on a 96-dpi

@@ -4,7 +4,7 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Serialization;
 using Xunit;
 
-namespace Tests.GarteTo
+namespace Tests.EngineFramework
 {
 	public class SerializationTests
 	{

@@ -7,7 +7,7 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Writers.Excel;
 using Xunit;
 
-namespace Tests.GarteTo
+namespace Tests.EngineFramework
 {
 	public class WriterTests
 	{

@@ -6,7 +6,7 @@ namespace JalteTix.Data
     /// <summary>
     /// One row per function button; all columns are strings except Position, which is an integer.
     /// </summary>
-    [Tablename("RENROLOR_CUSTOM_FUNCB")]
+    [Tablename("COR_CUSTOM_FUNCB")]
     [Description("customize function button")]
     class FunctionButtonDTO : ACustomizeDTO
     {

@@ -6,7 +6,7 @@ using SwissAddonFramework.DI.UserTables;
 namespace JalteTix.Data
 {
     [Description("customize global script")]
-    [Tablename("RENROLOR_CUSTOM_GSCRIPT")]
+    [Tablename("COR_CUSTOM_GSCRIPT")]
     class GlobalScriptDTO : DTOUserTable
     {
         private string script;

@@ -7,7 +7,7 @@ namespace JalteTix.Data
     /// Each row describes one item rule; every column, even sizes and coordinates, is held as a
     /// string property.
     /// </summary>
-    [Tablename("RENROLOR_CUSTOM_NEWITEMS")]
+    [Tablename("COR_CUSTOM_NEWITEMS")]
     [Description("customize new items")]
     class NewItemsDTO : ACustomizeDTO
     {

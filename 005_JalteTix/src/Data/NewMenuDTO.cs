@@ -7,7 +7,7 @@ namespace JalteTix.Data
     /// Each instance maps to one row of this user table; only properties marked ToPersist are
     /// stored as its columns.
     /// </summary>
-    [Tablename("RENROLOR_CUSTOM_NEWMENU")]
+    [Tablename("COR_CUSTOM_NEWMENU")]
     [Description("customize new menu")]
     class NewMenuDTO : ACustomizeDTO
     {

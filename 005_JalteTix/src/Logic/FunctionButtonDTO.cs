@@ -36,7 +36,7 @@ namespace JalteTix.Logic
 
             string code;
             string query = QueryUtils.FormatQuery(@"SELECT [Code] "
-                                                + @" FROM [@RENROLOR_CUSTOM_FUNCB]"
+                                                + @" FROM [@COR_CUSTOM_FUNCB]"
                                                 + @" WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
 
             using (System.Data.Common.DbDataReader rs = QueryUtils.ExecuteReader(query))
@@ -64,7 +64,7 @@ namespace JalteTix.Logic
 
             string code;
             string query = QueryUtils.FormatQuery(@"SELECT [Code] ,ISNULL([U_Description],'') AS [RuleName]"
-                                                + @" FROM [@RENROLOR_CUSTOM_FUNCB]"
+                                                + @" FROM [@COR_CUSTOM_FUNCB]"
                                                 + @" WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_Description],'') != ''"
                                                 + @" ORDER BY [U_Description]");
 

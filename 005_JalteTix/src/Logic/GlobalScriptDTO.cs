@@ -53,7 +53,7 @@ namespace JalteTix.Logic
             Dictionary<string, GlobalScriptDTO> ret = new Dictionary<string, GlobalScriptDTO>();
 
             // Rows flagged deleted are skipped. A NULL U_DeletedF counts as not deleted.
-            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@RENROLOR_CUSTOM_GSCRIPT] WHERE ISNULL([U_DeletedF], 'N') != 'Y'");
+            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@COR_CUSTOM_GSCRIPT] WHERE ISNULL([U_DeletedF], 'N') != 'Y'");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
                 while (reader.Read())

@@ -260,9 +260,9 @@ namespace JalteTix.Logic
                 SELECT SUM(Counter) FROM
                 (
                     SELECT COUNT(*) [Counter] FROM [@LANVAVEL_FIELD]
-                    UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_FUNCB]
-                    UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_NEWITEMS]
-                    UNION ALL SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_NEWMENU]
+                    UNION ALL SELECT COUNT(*) FROM [@COR_CUSTOM_FUNCB]
+                    UNION ALL SELECT COUNT(*) FROM [@COR_CUSTOM_NEWITEMS]
+                    UNION ALL SELECT COUNT(*) FROM [@COR_CUSTOM_NEWMENU]
                     UNION ALL SELECT COUNT(*) FROM [@COR_CUSTOM_PLACE]
                 ) T";
 
@@ -272,9 +272,9 @@ namespace JalteTix.Logic
                 SELECT SUM($Counter$) FROM
                 (
                     SELECT COUNT(*) $Counter$ FROM $@LANVAVEL_FIELD$
-                    UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_FUNCB$
-                    UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_NEWITEMS$
-                    UNION ALL SELECT COUNT(*) FROM $@RENROLOR_CUSTOM_NEWMENU$
+                    UNION ALL SELECT COUNT(*) FROM $@COR_CUSTOM_FUNCB$
+                    UNION ALL SELECT COUNT(*) FROM $@COR_CUSTOM_NEWITEMS$
+                    UNION ALL SELECT COUNT(*) FROM $@COR_CUSTOM_NEWMENU$
                     UNION ALL SELECT COUNT(*) FROM $@COR_CUSTOM_PLACE$
                 ) T".Replace('$', '"');
 

@@ -97,7 +97,7 @@ namespace JalteTix.Logic
                     form2.updateList.Add(dto);
                     this.WizardMode = false;
                     form2.buttonWizard.Value = SwissAddonFramework.Language.LanguageManager.T("EVVILIX", "Wizard On");
-                    form2.form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.UPDATE;
+                    form2.form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.Update;
                 }
             }
             catch (Exception ex)

@@ -51,7 +51,7 @@ namespace JalteTix.Logic
             // Keyed by Code. Rows with U_DeletedF 'Y' are skipped, and a NULL flag counts as not
             // deleted. Each row is loaded by its own Load call while the reader is still open.
             Dictionary<string, NewItemDTO> return_value = new Dictionary<string, NewItemDTO>();
-            string query = QueryUtils.FormatQuery(@"SELECT [Code] FROM [@RENROLOR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
+            string query = QueryUtils.FormatQuery(@"SELECT [Code] FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
             using (System.Data.Common.DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
                 while (reader.Read())
@@ -74,7 +74,7 @@ namespace JalteTix.Logic
             // empty rule name are left out. When two rows share a name, only the first one read is
             // kept.
             Dictionary<string, string> return_value = new Dictionary<string, string>();
-            string query = QueryUtils.FormatQuery(@"SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@RENROLOR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != '' ORDER BY [U_RuleName]");
+            string query = QueryUtils.FormatQuery(@"SELECT [Code], ISNULL([U_RuleName],'') AS [RuleName] FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_RuleName],'') != '' ORDER BY [U_RuleName]");
             using (System.Data.Common.DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
                 while (reader.Read())

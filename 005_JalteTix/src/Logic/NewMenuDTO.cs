@@ -157,7 +157,7 @@ namespace JalteTix.Logic
         {
             Dictionary<string, NewMenuDTO> list = new Dictionary<string, NewMenuDTO>();
 
-            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
+            string query = QueryUtils.FormatQuery("SELECT [Code] FROM [@COR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {
@@ -183,7 +183,7 @@ namespace JalteTix.Logic
         {
             Dictionary<string, string> list = new Dictionary<string, string>();
 
-            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_MenuName],'') AS [RuleName] FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_MenuName],'') != '' ORDER BY [U_MenuName]");
+            string query = QueryUtils.FormatQuery("SELECT [Code], ISNULL([U_MenuName],'') AS [RuleName] FROM [@COR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' AND ISNULL([U_MenuName],'') != '' ORDER BY [U_MenuName]");
 
             using (DbDataReader reader = QueryUtils.ExecuteReader(query))
             {

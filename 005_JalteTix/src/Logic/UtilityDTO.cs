@@ -265,7 +265,7 @@ namespace JalteTix.Logic
             {
                 if (String.IsNullOrEmpty(formMode))
                 {
-                    return ModeComponent.FormModes.NewAndExistingMode;
+                    return (ModeComponent.FormModes.Add | ModeComponent.FormModes.Update);
                 }
                 else
                 {

@@ -239,7 +239,7 @@ namespace JalteTix.View
 				this.InitializeComponent();
 				// Registering with the complement of NONE covers every form mode, so the save
 				// prompt runs whatever mode the form is in.
-				this.sapForm.AddHandler_Close(~SwissAddonFramework.UI.Components.ModeComponent.FormModes.NONE, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose eventInfo)
+				this.sapForm.AddHandler_Close(~SwissAddonFramework.UI.Components.ModeComponent.FormModes.Undefined, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose eventInfo)
 				{
 					this.CodeEditor_FormClosing(eventInfo);
 				});

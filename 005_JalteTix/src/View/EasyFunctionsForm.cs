@@ -143,14 +143,14 @@ namespace JalteTix.View
             try
             {
                 showMode = EasyFunctionsForm.ShowModes.ShowExisting;
-                form.Mode = FormModes.FIND_MODE;
+                form.Mode = FormModes.Find;
                 txtObjectKey.Visible = true;
                 txtObjectKey.Value = rule.ObjectKey;
 
                 Button button = Button.GetFromUID(form, "1");
                 button.Click(Item.ClickType.Regular);
 
-                if (form.Mode == FormModes.FIND_MODE)
+                if (form.Mode == FormModes.Find)
                 {
                     allowClose = true;
                     form.Close();
@@ -160,7 +160,7 @@ namespace JalteTix.View
                 }
 
                 PostFormLoad();
-                form.Mode = FormModes.OK_MODE;
+                form.Mode = FormModes.OK;
             }
             catch (Exception ex)
             {
@@ -206,7 +206,7 @@ namespace JalteTix.View
             cmbQueryTemplate = ComboBox.GetFromUID(form, "C_QRYTMPL");
             txtQuery = ExtendedTextEdit.GetFromUID(form, "T_QUERY");
 
-            form.Mode = FormModes.ADD_MODE;
+            form.Mode = FormModes.Add;
             form.PaneLevel = PaneLevelQuery;
             RegisterHandlers();
             SetRuleValidValues();
@@ -307,7 +307,7 @@ namespace JalteTix.View
 
         private void RegisterHandlers()
         {
-            form.AddHandler_Close(FormModes.ALL_MODE, FormClosed);
+            form.AddHandler_Close(FormModes.All, FormClosed);
             form.AddHandler_FormData(Form.FormDataType.FORM_DATA_LOAD, null, FormDataLoaded);
             form.AddHandler_FormData(Form.FormDataType.FORM_DATA_ADD, FormDataValidate, FormDataUpdated);
             form.AddHandler_FormData(Form.FormDataType.FORM_DATA_UPDATE, FormDataValidate, FormDataUpdated);
@@ -326,16 +326,16 @@ namespace JalteTix.View
 
             Button btn1;
             btn1 = Button.GetFromUID(form, "1");
-            btn1.AddHandler_ItemPressed(FormModes.ALL_MODE, UpdatePressed);
+            btn1.AddHandler_ItemPressed(FormModes.All, UpdatePressed);
             btn1 = Button.GetFromUID(form, "B_INSTEMP");
-            btn1.AddHandler_ItemPressed(FormModes.ALL_MODE, InsertQueryTemplate);
+            btn1.AddHandler_ItemPressed(FormModes.All, InsertQueryTemplate);
             btn1 = Button.GetFromUID(form, "B_PARM");
-            btn1.AddHandler_ItemPressed(FormModes.ALL_MODE, GetParametersFromQueryClicked);
+            btn1.AddHandler_ItemPressed(FormModes.All, GetParametersFromQueryClicked);
             btn1 = Button.GetFromUID(form, "B_ADVEDIT");
-            btn1.AddHandler_ItemPressed(FormModes.ALL_MODE, AdvancedEditorClicked);
+            btn1.AddHandler_ItemPressed(FormModes.All, AdvancedEditorClicked);
             btn1 = Button.GetFromUID(form, "2");
             // Cancel sets allowClose, so the close that follows is not refused.
-            btn1.AddHandler_ItemPressed(FormModes.ALL_MODE,
+            btn1.AddHandler_ItemPressed(FormModes.All,
                 new ItemPressedEventHandler(delegate(ItemPressed e)
                 {
                     allowClose = true;
@@ -344,7 +344,7 @@ namespace JalteTix.View
 
             Folder fld1;
             fld1 = Folder.GetFromUID(form, "F1");
-            fld1.AddHandler_Click(FormModes.ALL_MODE, null,
+            fld1.AddHandler_Click(FormModes.All, null,
                 delegate(Click e)
                 {
                     form.PaneLevel = PaneLevelQuery;
@@ -353,7 +353,7 @@ namespace JalteTix.View
                 }
             );
             fld1 = Folder.GetFromUID(form, "F2");
-            fld1.AddHandler_Click(FormModes.ALL_MODE, null,
+            fld1.AddHandler_Click(FormModes.All, null,
                 new ClickEventHandler(delegate(Click e)
                 {
                     form.PaneLevel = PaneLevelConditions;
@@ -384,7 +384,7 @@ namespace JalteTix.View
                 })
             );
 
-            matrix.Columns["Expr"].AddHandler_LinkPressed(FormModes.ALL_MODE, EditLinkPressed);
+            matrix.Columns["Expr"].AddHandler_LinkPressed(FormModes.All, EditLinkPressed);
             RuleModified += new RuleModifiedEvent(EasyFunctionsForm_RuleModified);
         }
 
@@ -442,8 +442,8 @@ namespace JalteTix.View
 
                                 // Moving from OK to UPDATE mode marks the edit as unsaved, which
                                 // turns on the close guard.
-                                if (form.Mode == FormModes.OK_MODE)
-                                    form.Mode = FormModes.UPDATE_MODE;
+                                if (form.Mode == FormModes.OK)
+                                    form.Mode = FormModes.Update;
                             };
 
                         string windowText = string.Format("{0} * {1}",
@@ -468,8 +468,8 @@ namespace JalteTix.View
                     {
                         txtQuery.Value = sourcecode;
 
-                        if (form.Mode == FormModes.OK_MODE)
-                            form.Mode = FormModes.UPDATE_MODE;
+                        if (form.Mode == FormModes.OK)
+                            form.Mode = FormModes.Update;
                     };
 
                     string windowText = string.Format("{0} * {1}",
@@ -525,7 +525,7 @@ namespace JalteTix.View
             if (row > 0)
             {
                 string tableName = matrix.Columns[0].DataBind.TableName;
-                if (form.Mode == FormModes.ADD_MODE)
+                if (form.Mode == FormModes.Add)
                     matrix.Rows.Delete(row);
                 else if (!string.IsNullOrEmpty(tableName))
                 {
@@ -536,7 +536,7 @@ namespace JalteTix.View
                     form.SystemDataSources[tableName].RemoveRecord(row - 1);
                     matrix.Rows.Clear();
                     matrix.LoadFromDataSource();
-                    form.Mode = FormModes.UPDATE_MODE;
+                    form.Mode = FormModes.Update;
                 }
 
                 // LineIds are renumbered 1..n after every delete. Deleting row 2 of 4 leaves 1, 2,
@@ -563,7 +563,7 @@ namespace JalteTix.View
                 EventType = (SAPbouiCOM.BoEventTypes)Int32.Parse(cmbValidationEvent.Value),
                 Expression = CustomizeCodeGenerator.CreateOptimizerCode(CustomizeCodeGenerator.RuleType.EasyFunction, txtRuleName.Value),
                 ExpressionType = FieldOptimizer.ExpressionType.EASYFUNCTION,
-                FormMode = FormModes.ALL_MODE,
+                FormMode = FormModes.All,
                 FormType = triggerFormType,
                 IsActive = true,
                 ItemUID = (cmbValidationEvent.Value != "-7") ? triggerItemUID : string.Empty,
@@ -587,7 +587,7 @@ namespace JalteTix.View
                 // handlers and the openForms entry are removed.
                 if (!allowClose)
                 {
-                    if (e.Form.Mode == FormModes.ADD_MODE || e.Form.Mode == FormModes.UPDATE_MODE)
+                    if (e.Form.Mode == FormModes.Add || e.Form.Mode == FormModes.Update)
                     {
                         e.ExecuteSAPAction = false;
                         StatusBar.WriteError(LanguageManager.T("EVVILIX", "Please save the configuration first or press Cancel"));
@@ -642,14 +642,14 @@ namespace JalteTix.View
 
         private void UpdatePressed(ItemPressed e)
         {
-            if (e.Form.Mode != FormModes.ADD_MODE && e.Form.Mode != FormModes.UPDATE_MODE)
+            if (e.Form.Mode != FormModes.Add && e.Form.Mode != FormModes.Update)
                 return;
 
             try
             {
                 form.Freeze(true);
 
-                if (e.Form.Mode == FormModes.ADD_MODE || e.Form.Mode == FormModes.UPDATE_MODE)
+                if (e.Form.Mode == FormModes.Add || e.Form.Mode == FormModes.Update)
                 {
                     for (int row = 0; row < matrix.Rows.Count; row++)
                     {
@@ -664,7 +664,7 @@ namespace JalteTix.View
                 }
 
                 // if add mode has been invoked and there are no rows, add an empty row to assist the saving process
-                if (e.Form.Mode == FormModes.ADD_MODE && matrix.Rows.Count == 0)
+                if (e.Form.Mode == FormModes.Add && matrix.Rows.Count == 0)
                     AddRow();
             }
             catch (Exception ex)
@@ -748,7 +748,7 @@ namespace JalteTix.View
                 // With a Save subscriber, a loaded rule opens in UPDATE mode, so it must be saved
                 // or cancelled before closing.
                 if (Save != null)
-                    form.Mode = FormModes.UPDATE_MODE;
+                    form.Mode = FormModes.Update;
             }
             catch (Exception ex)
             {
@@ -841,7 +841,7 @@ namespace JalteTix.View
         {
             try
             {
-                if (form.Mode == FormModes.ADD_MODE || form.Mode == FormModes.UPDATE_MODE)
+                if (form.Mode == FormModes.Add || form.Mode == FormModes.Update)
                 {
                     form.Freeze(true);
                     // Trimmed values are written back, so the stored fields and the length checks
@@ -854,7 +854,7 @@ namespace JalteTix.View
                     string ruleDesc = txtRuleDesc.Value;
                     string query = txtQuery.Value;
 
-                    if (form.Mode == FormModes.ADD_MODE)
+                    if (form.Mode == FormModes.Add)
                     {
                         // The name must start with a letter, followed by any word characters. The
                         // name length, up to 50, is checked only in ADD mode, since the name field
@@ -938,7 +938,7 @@ namespace JalteTix.View
                     }
                 }
 
-                if (form.Mode == FormModes.ADD_MODE)
+                if (form.Mode == FormModes.Add)
                 {
                     string ruleName = txtRuleName.Value;
                     if (EasyFunctionRule.RuleExists(ruleName))
@@ -953,7 +953,7 @@ namespace JalteTix.View
 
                 // The object key is assigned only after every check has passed, so a cancelled add
                 // consumes no key.
-                if (e.Form.Mode == FormModes.ADD_MODE)
+                if (e.Form.Mode == FormModes.Add)
                 {
                     txtObjectKey.Value = EasyFunctionRule.GetNextAvailableObjectKey();
                 }
@@ -1046,7 +1046,7 @@ namespace JalteTix.View
         {
             // Every open dialog receives this menu click, so only the selected form reacts. FIND
             // mode has no condition rows to edit.
-            if (!form.Selected || form.Mode == FormModes.FIND_MODE)
+            if (!form.Selected || form.Mode == FormModes.Find)
                 return;
 
             try
@@ -1068,7 +1068,7 @@ namespace JalteTix.View
 
         private void RowDelClicked(MenuClick e)
         {
-            if (!form.Selected || form.Mode == FormModes.FIND_MODE)
+            if (!form.Selected || form.Mode == FormModes.Find)
                 return;
 
             try
@@ -1101,13 +1101,13 @@ namespace JalteTix.View
                 // After the find or add menus, the name field must be editable again. In ADD mode
                 // the Rule list is rebuilt, because the previous rule's exclusion no longer
                 // applies.
-                if (form.Mode == FormModes.ADD_MODE || form.Mode == FormModes.FIND_MODE)
+                if (form.Mode == FormModes.Add || form.Mode == FormModes.Find)
                 {
                     form.Freeze(true);
                     txtRuleName.Enabled = true;
                 }
 
-                if (form.Mode == FormModes.ADD_MODE)
+                if (form.Mode == FormModes.Add)
                     SetRuleValidValues();
             }
             catch (Exception ex)

@@ -257,9 +257,9 @@ namespace JalteTix.View
                 this.filter0.ValidValues.Add("-6", "Designer Queue Event");
                 this.filter0.ValidValues.Add("-7", "FormDataUpdate");
                 #region setting form event handlers
-                form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.ANY_MODE, new FormCloseEventHandler(this.FormClosedBefore));
-                b.AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.ANY_MODE, null, new ItemPressedEventHandler(this.RefreshPressed));
-                b1.AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.ANY_MODE, null, new ItemPressedEventHandler(this.ClearPressed));
+                form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, new FormCloseEventHandler(this.FormClosedBefore));
+                b.AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, new ItemPressedEventHandler(this.RefreshPressed));
+                b1.AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, new ItemPressedEventHandler(this.ClearPressed));
                 #endregion
                 // Set only after the build succeeds. If it fails, the next ShowWindow builds the
                 // window again.

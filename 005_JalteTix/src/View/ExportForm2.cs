@@ -76,7 +76,7 @@ namespace JalteTix.View
                 // Drawing is frozen while the grid is filled. The finally block releases the
                 // freeze even when filling fails.
                 exportForm.Freeze(true);
-                exportForm.Mode = Framework.Components.ModeComponent.FormModes.Ok;
+                exportForm.Mode = Framework.Components.ModeComponent.FormModes.OK;
                 JalteTix.Logic.ImportExport.UDTCache.Instance.Load();
                 grid = (Framework.Components.Grid)exportForm.Items["G_RULES"];
                 // The table is cleared first, so only the rows built in FillGrid are shown.

@@ -93,7 +93,7 @@ namespace JalteTix.View
                 extendedCodeForm.UserDataSources[chb_Debug.DataBind.Alias].Value = csGlobalScript.DebugMode ? "Y" : "N";
                 // OK mode keeps the Update handler, registered for UPDATE_MODE only, inactive
                 // until an editor save changes something.
-                extendedCodeForm.Mode = Form.FormModes.OK_MODE;
+                extendedCodeForm.Mode = Form.FormModes.OK;
                 return true;
             }
             catch (Exception ex)
@@ -112,7 +112,7 @@ namespace JalteTix.View
         {
             // Clearing the static instance makes the next GetExtendedCodeForm build a fresh form
             // instead of showing a closed one.
-            extendedCodeForm.AddHandler_Close(Form.FormModes.BOTH, new FormCloseEventHandler((ev) => { ecForm = null; extendedCodeForm.RemoveAllHandlers(); }));
+            extendedCodeForm.AddHandler_Close((Form.FormModes.Add | Form.FormModes.Update), new FormCloseEventHandler((ev) => { ecForm = null; extendedCodeForm.RemoveAllHandlers(); }));
 
             Button b_Update = (Button)extendedCodeForm.Items["1"];
 
@@ -145,14 +145,14 @@ namespace JalteTix.View
             b_ReloadRules =(Button)extendedCodeForm.Items["B_RELOAD"];
 
             //Handler
-            b_Update.AddHandler_Click(Form.FormModes.UPDATE_MODE, new ClickEventHandler(ButtonUpdateClicked));
-            cb_CodeType.AddHandler_Select(Form.FormModes.BOTH,null, new ComboSelectEventHandler(CB_CodeType_Selected)); 
-            et_Script.AddHandler_DoubleClick(Form.FormModes.BOTH, null, new DoubleClickEventHandler(ET_Script_DoubleClick));
-            et_Using.AddHandler_DoubleClick(Form.FormModes.BOTH, null, new DoubleClickEventHandler(ET_Usings_DoubleClick));
-            chb_Debug.AddHandler_ItemPressed(Form.FormModes.BOTH, null, new ItemPressedEventHandler(chb_Debug_Clicked));
-            b_Code.AddHandler_ItemPressed(Form.FormModes.BOTH, new ItemPressedEventHandler(ButtonEditCodeClicked));
-            b_Using.AddHandler_ItemPressed(Form.FormModes.BOTH, new ItemPressedEventHandler(ButtonEditUsingClicked));
-            b_ReloadRules.AddHandler_ItemPressed(Form.FormModes.BOTH, new ItemPressedEventHandler(ButtonReloadRulesClicked));
+            b_Update.AddHandler_Click(Form.FormModes.Update, new ClickEventHandler(ButtonUpdateClicked));
+            cb_CodeType.AddHandler_Select((Form.FormModes.Add | Form.FormModes.Update),null, new ComboSelectEventHandler(CB_CodeType_Selected)); 
+            et_Script.AddHandler_DoubleClick((Form.FormModes.Add | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Script_DoubleClick));
+            et_Using.AddHandler_DoubleClick((Form.FormModes.Add | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Usings_DoubleClick));
+            chb_Debug.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), null, new ItemPressedEventHandler(chb_Debug_Clicked));
+            b_Code.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditCodeClicked));
+            b_Using.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditUsingClicked));
+            b_ReloadRules.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonReloadRulesClicked));
         }
 
         private void CB_CodeType_Selected(ComboSelected eventVal)
@@ -165,7 +165,7 @@ namespace JalteTix.View
             }
             // The form leaves OK mode only after an editor save, so the prompt appears only when
             // there are unsaved edits.
-            if (extendedCodeForm.Mode != Form.FormModes.OK_MODE && MessageBox.Show(LanguageManager.T("EVVILIX", "Data not saved. Do you really want to switch?"), "Ok", "Abbrechen", MessageBox.Buttons.ok) == MessageBox.Buttons.cancel)
+            if (extendedCodeForm.Mode != Form.FormModes.OK && MessageBox.Show(LanguageManager.T("EVVILIX", "Data not saved. Do you really want to switch?"), "Ok", "Abbrechen", MessageBox.Buttons.ok) == MessageBox.Buttons.cancel)
             {
                 cb_CodeType.Select(actualDTO.CodeType, ComboBox.SearchKey.BY_VALUE);
                 return;
@@ -188,7 +188,7 @@ namespace JalteTix.View
                 }
                 // Freshly loaded data counts as unchanged. This disables Update and suppresses the
                 // unsaved prompt for the next switch.
-                eventVal.Form.Mode = Form.FormModes.OK_MODE;
+                eventVal.Form.Mode = Form.FormModes.OK;
             }
             catch (Exception ex)
             {
@@ -291,7 +291,7 @@ namespace JalteTix.View
                         extendedCodeForm.UserDataSources[et_Script.DataBind.Alias].Value = sourcecode;
                         // UPDATE_MODE enables the Update button and makes a language switch ask
                         // before discarding.
-                        extendedCodeForm.Mode = Form.FormModes.UPDATE_MODE;
+                        extendedCodeForm.Mode = Form.FormModes.Update;
                         actualDTO.Script = sourcecode;
                     };
                 }
@@ -311,7 +311,7 @@ namespace JalteTix.View
                     editor.Save += delegate (string sourcecode)
                     {
                         extendedCodeForm.UserDataSources[et_Using.DataBind.Alias].Value = sourcecode;
-                        extendedCodeForm.Mode = Form.FormModes.UPDATE_MODE;
+                        extendedCodeForm.Mode = Form.FormModes.Update;
                         actualDTO.Usings = sourcecode;
                     };
                 }

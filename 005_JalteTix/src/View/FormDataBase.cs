@@ -454,7 +454,7 @@ namespace JalteTix.View
 
             // In add mode, or for a row with no LineId, nothing is stored yet, so only the screen
             // row is removed.
-            if (Form.Mode == ModeComponent.FormModes.mode_ADD || string.IsNullOrEmpty(lineId))
+            if (Form.Mode == ModeComponent.FormModes.Add || string.IsNullOrEmpty(lineId))
             {
                 matrix.Rows.Delete(row);
             }
@@ -471,7 +471,7 @@ namespace JalteTix.View
                 matrix.LoadFromDataSource();
 
                 // Switches to update mode so the removal is treated as a change to save.
-                Form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.mode_UPDATE;
+                Form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.Update;
             }
         }   
     }

@@ -124,7 +124,7 @@ namespace JalteTix.View
                     [U_DisplayOnSide] AS [DisplayOnSide],
                     '{Logic.Constants.EDITTEXT}' AS [Function],
                     '{Logic.Constants.PERMISSIONTEXT}' AS [Permission]                            
-                FROM [@RENROLOR_CUSTOM_FUNCB] WHERE ISNULL([U_DeletedF], 'N') != 'Y'  ORDER BY [U_Description]");
+                FROM [@COR_CUSTOM_FUNCB] WHERE ISNULL([U_DeletedF], 'N') != 'Y'  ORDER BY [U_Description]");
             
             SetGrid(query);
         }
@@ -259,7 +259,7 @@ namespace JalteTix.View
                     string code = grid.GetValue("Code", eventVal.Row);
                     // Single quotes are doubled so the Code stays inside the SQL string literal. A
                     // null Code is queried as an empty string.
-                    string query = QueryUtils.FormatQuery($@"SELECT ISNULL([U_Dependency],'') FROM [@RENROLOR_CUSTOM_FUNCB] WHERE [Code] = '{(code ?? string.Empty).Replace("'", "''")}'");
+                    string query = QueryUtils.FormatQuery($@"SELECT ISNULL([U_Dependency],'') FROM [@COR_CUSTOM_FUNCB] WHERE [Code] = '{(code ?? string.Empty).Replace("'", "''")}'");
                     object sqlResult = SQL.ExecuteScalar(query);
 
                     // A null scalar means no row or no value and counts as no dependency. A
@@ -922,7 +922,7 @@ namespace JalteTix.View
         {
             // Any mode other than Ok means unsaved edits. "No" is the default button, so
             // confirming by accident keeps the user on this form.
-            if (e.Form.Mode != Form.FormModes.Ok)
+            if (e.Form.Mode != Form.FormModes.OK)
             {
                 MessageBox.Buttons messageBox = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.button2);
 

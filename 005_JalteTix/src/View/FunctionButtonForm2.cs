@@ -157,7 +157,7 @@ namespace JalteTix.View
                 }
 
                 this.form.Freeze(true);
-                this.form.Mode = ModeComponent.FormModes.FIND;
+                this.form.Mode = ModeComponent.FormModes.Find;
                 // The key field is made visible before its value is set and the search runs.
                 this.txtObjectKey.Visible = true;
                 this.txtObjectKey.Value = link.ObjectKey;
@@ -166,7 +166,7 @@ namespace JalteTix.View
                 // the rule name is reported.
                 Button.GetFromUID(this.form, "1").Click(Item.ClickType.Regular);
 
-                if (this.form.Mode == ModeComponent.FormModes.FIND)
+                if (this.form.Mode == ModeComponent.FormModes.Find)
                 {
                     this.form.Close();
                     string msg = string.Format("{0}: {1}", SwissAddonFramework.Language.LanguageManager.TranslateKey(Name, "Failed to load rule"), link.RuleName);
@@ -237,7 +237,7 @@ namespace JalteTix.View
             // Handlers and combo values are set up before ADD mode is set.
             RegisterHandlers();
             SetValidValues();
-            this.form.Mode = ModeComponent.FormModes.ADD;
+            this.form.Mode = ModeComponent.FormModes.Add;
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace JalteTix.View
         /// </summary>
         private void RegisterHandlers()
         {
-            this.form.AddHandler_Close(ModeComponent.FormModes.ANY, new ItemEvents.FormCloseEventHandler(this.FormClosed));
+            this.form.AddHandler_Close(ModeComponent.FormModes.All, new ItemEvents.FormCloseEventHandler(this.FormClosed));
             this.form.AddHandler_FormData(Form.FormDataType.LOADED, null, new ItemEvents.FormDataEventHandler(this.FormDataLoaded));
             this.form.AddHandler_FormData(Form.FormDataType.ADD, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
             this.form.AddHandler_FormData(Form.FormDataType.UPDATE, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
@@ -271,13 +271,13 @@ namespace JalteTix.View
             MenuItem.GetFromUID("1281").AddHandler_Click(null, new MenuEvents.MenuEventHandler(this.FormModeChanged));
             MenuItem.GetFromUID("1282").AddHandler_Click(null, new MenuEvents.MenuEventHandler(this.FormModeChanged));
 
-            this.chkActive.AddHandler_ItemPressed(ModeComponent.FormModes.ANY, new ItemEvents.ItemPressedEventHandler(this.chkActive_PressedBefore));
-            this.btnEditor.AddHandler_ItemPressed(ModeComponent.FormModes.ANY, new ItemEvents.ItemPressedEventHandler(this.EditorPressed));
+            this.chkActive.AddHandler_ItemPressed(ModeComponent.FormModes.All, new ItemEvents.ItemPressedEventHandler(this.chkActive_PressedBefore));
+            this.btnEditor.AddHandler_ItemPressed(ModeComponent.FormModes.All, new ItemEvents.ItemPressedEventHandler(this.EditorPressed));
             // This handler is registered for ADD mode only.
-            this.btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.ADD, new ItemEvents.ItemPressedEventHandler(this.OKPressed));
-            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_ItemPressed(ModeComponent.FormModes.ANY, new ItemEvents.ItemPressedEventHandler(this.SwitchPressed));
+            this.btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.Add, new ItemEvents.ItemPressedEventHandler(this.OKPressed));
+            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_ItemPressed(ModeComponent.FormModes.All, new ItemEvents.ItemPressedEventHandler(this.SwitchPressed));
 
-            this.lnkAuth.AddHandler_ItemPressed(ModeComponent.FormModes.ANY, new ItemEvents.ItemPressedEventHandler(this.AuthorizationPressed));
+            this.lnkAuth.AddHandler_ItemPressed(ModeComponent.FormModes.All, new ItemEvents.ItemPressedEventHandler(this.AuthorizationPressed));
 			
 			FormTypeCFLManager.Instance.RegisterCFL(this.txtFormType);
         }
@@ -329,7 +329,7 @@ namespace JalteTix.View
                 this.txtExpression.Value = CustomizeCodeGenerator.CreateFunctionButtonCode(CustomizeCodeGenerator.RuleType.EasyFunction, ruleName);
                 if (form.Mode == ModeComponent.FormModes.OK)
                 {
-                    form.Mode = ModeComponent.FormModes.UPDATE;
+                    form.Mode = ModeComponent.FormModes.Update;
                 }
             });
 
@@ -343,7 +343,7 @@ namespace JalteTix.View
             }
             else
             {
-                easyForm.Show(ModeComponent.FormModes.ADD, this.GenerateSuggestedRuleName());
+                easyForm.Show(ModeComponent.FormModes.Add, this.GenerateSuggestedRuleName());
             }
         }
 
@@ -360,7 +360,7 @@ namespace JalteTix.View
                 this.txtExpression.Value = CustomizeCodeGenerator.CreateFunctionButtonCode(CustomizeCodeGenerator.RuleType.RowFunction, ruleName);
                 if (form.Mode == ModeComponent.FormModes.OK)
                 {
-                    form.Mode = ModeComponent.FormModes.UPDATE;
+                    form.Mode = ModeComponent.FormModes.Update;
                 }
             });
 
@@ -373,7 +373,7 @@ namespace JalteTix.View
             else
             {
                 // Same fallback as the easy function editor, checked against row function rules.
-                easyForm.Show(ModeComponent.FormModes.ADD, this.GenerateSuggestedRuleName());
+                easyForm.Show(ModeComponent.FormModes.Add, this.GenerateSuggestedRuleName());
             }
         }
 
@@ -456,7 +456,7 @@ namespace JalteTix.View
                             // Only OK moves to UPDATE so the change gets saved. ADD stays ADD.
                             if (form.Mode == ModeComponent.FormModes.OK)
                             {
-                                form.Mode = ModeComponent.FormModes.UPDATE;
+                                form.Mode = ModeComponent.FormModes.Update;
                             }
                         }
                     });
@@ -692,7 +692,7 @@ namespace JalteTix.View
         {
             // In ADD mode OK is disabled as soon as it is pressed and stays disabled until
             // FormDataValidate finishes.
-            if (this.form.Mode == ModeComponent.FormModes.ADD)
+            if (this.form.Mode == ModeComponent.FormModes.Add)
             {
                 this.btnOK.Enabled = false;
             }
@@ -717,7 +717,7 @@ namespace JalteTix.View
 
             // The dependency is checked only in UPDATE mode. Activating during ADD is not checked
             // here.
-            if (e.Form.Mode == ModeComponent.FormModes.UPDATE)
+            if (e.Form.Mode == ModeComponent.FormModes.Update)
             {
                 // If its in Edit mode...
 
@@ -731,7 +731,7 @@ namespace JalteTix.View
                         string objectKey = this.txtObjectKey.Value;
                         // Single quotes are doubled before the key goes into the SQL literal. A
                         // null key becomes an empty string.
-                        string query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@RENROLOR_CUSTOM_FUNCB] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
+                        string query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@COR_CUSTOM_FUNCB] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
                         object result = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
                         string dependency = (result != null) ? (string)result : string.Empty;
 
@@ -808,7 +808,7 @@ namespace JalteTix.View
         {
             try
             {
-                if (this.form.Mode != ModeComponent.FormModes.FIND)
+                if (this.form.Mode != ModeComponent.FormModes.Find)
                 {
                     PermissionForm.GetForm(this, this.txtRuleCode.Value, this.permission, this.txtRuleName.Value);
                 }
@@ -843,7 +843,7 @@ namespace JalteTix.View
             {
                 // The mode is read after the menu action. Switching to ADD or FIND clears all
                 // fields and the red labels.
-                if (this.form.Mode == ModeComponent.FormModes.ADD || this.form.Mode == ModeComponent.FormModes.FIND)
+                if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Find)
                 {
                     this.form.Freeze(true);
                     this.ResetForm();
@@ -866,7 +866,7 @@ namespace JalteTix.View
         {
             // OK and FIND modes hold no unsaved edits, so only other modes prompt before
             // switching.
-            if (e.Form.Mode != ModeComponent.FormModes.OK && e.Form.Mode != ModeComponent.FormModes.FIND)
+            if (e.Form.Mode != ModeComponent.FormModes.OK && e.Form.Mode != ModeComponent.FormModes.Find)
             {
                 // Button2 (No) is the default, so a hasty Enter keeps the user on this form.
                 var result = MessageBox.Show(LanguageManager.T(Name, "You will lose your changes if you switch forms. Continue?"), LanguageManager.T(Name, "Yes"), LanguageManager.T(Name, "No"), MessageBox.Buttons.Button2);
@@ -1034,7 +1034,7 @@ namespace JalteTix.View
             {
                 // Validation and saving run only in ADD and UPDATE. Other modes pass through
                 // unchanged.
-                if (form.Mode == ModeComponent.FormModes.ADD || form.Mode == ModeComponent.FormModes.UPDATE)
+                if (form.Mode == ModeComponent.FormModes.Add || form.Mode == ModeComponent.FormModes.Update)
                 {
                     form.Freeze(true);
                     // Labels are reset first, so only failures from this pass stay red.
@@ -1093,14 +1093,14 @@ namespace JalteTix.View
                         return;
                     }
 
-                    if (e.Form.Mode == ModeComponent.FormModes.ADD)
+                    if (e.Form.Mode == ModeComponent.FormModes.Add)
                     {
                         // For a new rule the next object key is assigned before saving. The code
                         // returned by the save is kept in the rule code field.
                         this.txtObjectKey.Value = FunctionButtonUDOLink.GetNextAvailableObjectKey();
                         this.txtRuleCode.Value = this.SaveDTO(null);
                     }
-                    else if (this.form.Mode == ModeComponent.FormModes.UPDATE)
+                    else if (this.form.Mode == ModeComponent.FormModes.Update)
                     {
                         // An update reloads the stored record before overwriting the edited
                         // fields. Values not on the form, such as the creator, are kept.
@@ -1285,7 +1285,7 @@ namespace JalteTix.View
                 this.permission = value;
                 // The permission string is only held in memory until SaveDTO writes it. Switching
                 // to UPDATE makes the next OK save it.
-                this.form.Mode = ModeComponent.FormModes.UPDATE;
+                this.form.Mode = ModeComponent.FormModes.Update;
             }
             catch (Exception ex)
             {

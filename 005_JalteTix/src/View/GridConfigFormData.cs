@@ -423,7 +423,7 @@ namespace JalteTix.View
             SetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_MenuName", MenuName);
             SetSystemDatasourceValue("@COR_CUSTOM_GRID", "U_QueryId", QueryId);
 
-            if (Form.Mode == Form.FormModes.fm_ADD_MODE && string.IsNullOrEmpty(ObjectKey))
+            if (Form.Mode == Form.FormModes.Add && string.IsNullOrEmpty(ObjectKey))
             {
                 this.GenerateObjectKey();
             }

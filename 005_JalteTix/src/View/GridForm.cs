@@ -112,7 +112,7 @@ namespace JalteTix.View
                 this.btnSelect.Top = this.form.Height - 60;
                 this.btnSelect.Value = "Select";
                 this.form.AddItem(this.btnSelect);
-                this.btnSelect.AddHandler_ItemPressed(Form.FormModes.fm_ALL_MODE, new ItemPressedEventHandler(this.SelectPressed));
+                this.btnSelect.AddHandler_ItemPressed(Form.FormModes.All, new ItemPressedEventHandler(this.SelectPressed));
 
                 // UIDs "1" and "2" are the standard SAP Business One OK and Cancel items, so no
                 // press handler is attached to them here.

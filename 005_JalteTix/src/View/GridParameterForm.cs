@@ -106,7 +106,7 @@ namespace JalteTix.View
 
         void RegisterHandlers()
         {
-            form.AddHandler_Close(ModeComponent.FormModes.Any, null, (FormClose e) =>
+            form.AddHandler_Close(ModeComponent.FormModes.All, null, (FormClose e) =>
             {
                 if (formClosedHandler != null)
                 {
@@ -114,7 +114,7 @@ namespace JalteTix.View
                 }
             });
 
-            form.AddHandler_Deactivate(ModeComponent.FormModes.Any, null, (FormDeactivate e) =>
+            form.AddHandler_Deactivate(ModeComponent.FormModes.All, null, (FormDeactivate e) =>
             {
                 var activeForm = B1Connector.GetB1Connector().Application.Forms.ActiveForm;
                 // If the dialog loses activation while still reported as the active form, it is
@@ -291,7 +291,7 @@ namespace JalteTix.View
             okBtn.Top = 40 + y * 20;
             okBtn.Value = "OK";
             form.AddItem(okBtn);
-            okBtn.AddHandler_ItemPressed(ModeComponent.FormModes.Any, new ItemPressedEventHandler(OK_Pressed));
+            okBtn.AddHandler_ItemPressed(ModeComponent.FormModes.All, new ItemPressedEventHandler(OK_Pressed));
 
             // UID "2" is the standard cancel item in SAP Business One, so it closes the form
             // without an own handler.

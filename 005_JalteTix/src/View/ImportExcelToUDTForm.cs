@@ -221,7 +221,7 @@ namespace JalteTix.View
 
         private void InitHandlers()
         {
-            this.ie2UDTForm.AddHandler_Close(Form.FormModes.ALL,
+            this.ie2UDTForm.AddHandler_Close(Form.FormModes.All,
                     delegate(FormClose ev)
                     {
                         // Handlers are detached and the singleton is cleared, so a closed form is
@@ -229,9 +229,9 @@ namespace JalteTix.View
                         this.ie2UDTForm.RemoveAllHandlers();
                         staticForm = null;
                     });
-            this.xlsLoadBtn.AddHandler_ItemPressed(Form.FormModes.ALL, LoadHandler);
-            this.udtList.AddHandler_Select(Form.FormModes.ALL, null, SelectUDTHandler);
-            this.importBtn.AddHandler_ItemPressed(Form.FormModes.ALL, null, this.ImportHandler);
+            this.xlsLoadBtn.AddHandler_ItemPressed(Form.FormModes.All, LoadHandler);
+            this.udtList.AddHandler_Select(Form.FormModes.All, null, SelectUDTHandler);
+            this.importBtn.AddHandler_ItemPressed(Form.FormModes.All, null, this.ImportHandler);
         }
 
         #region Data

@@ -85,7 +85,7 @@ namespace JalteTix.View
                 // The unique suffix gives every opened form its own UID.
                 importForm = Form.GetFormFromXML(doc.OuterXml, "COR_CUSTOM_IM" + SwissAddonFramework.Utils.UniqueStringGenerator.Next());
                 importForm.Freeze(true);
-                importForm.Mode = ModeComponent.FormModes.fm_OK_MODE;
+                importForm.Mode = ModeComponent.FormModes.OK;
                 SetGrid();
                 JalteTix.Logic.ImportExport.UDTCache.Instance.Load();
                 return true;
@@ -349,11 +349,11 @@ namespace JalteTix.View
                 // The delete form gets its own unique UID, like the import form.
                 deleteForm = Form.GetFormFromXML(doc.OuterXml, "COR_CUSTOM_DL" + SwissAddonFramework.Utils.UniqueStringGenerator.Next());
                 deleteForm.Freeze(true);
-                deleteForm.Mode = ModeComponent.FormModes.fm_OK_MODE;
+                deleteForm.Mode = ModeComponent.FormModes.OK;
 
-                Button.GetFromUID(deleteForm, "B_DEL").AddHandler_ItemPressed(ModeComponent.FormModes.fm_ALL_MODES, ButtonDeleteFinalPressed);
+                Button.GetFromUID(deleteForm, "B_DEL").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonDeleteFinalPressed);
                 // Clicking the header label toggles all category checkboxes at once.
-                Label.GetFromUID(deleteForm, "L_HEADER").AddHandler_ItemPressed(ModeComponent.FormModes.fm_ALL_MODES, LabelPressed);
+                Label.GetFromUID(deleteForm, "L_HEADER").AddHandler_ItemPressed(ModeComponent.FormModes.All, LabelPressed);
             }
             catch (Exception e)
             {

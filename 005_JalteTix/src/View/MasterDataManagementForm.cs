@@ -231,7 +231,7 @@ namespace JalteTix.View
             SetValidValues();
 
             // set mode
-            form.Mode = ModeComponent.FormModes.ADD_MODE;
+            form.Mode = ModeComponent.FormModes.Add;
         }
 
         /// <summary>
@@ -328,25 +328,25 @@ namespace JalteTix.View
             MenuItem.GetFromUID("1283").AddHandler_Click(DataMenuClickedBefore, DataMenuClickedAfter);
 
             // Each folder uses the same method for its before and after click events.
-            Folder.GetFromUID(form, "F_QUERY").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_ACTION").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_RESULT").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_SCHED").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_QUERY").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_ACTION").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_RESULT").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_SCHED").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
 
-            Folder.GetFromUID(form, "F_BP1").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_BP2").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_BP3").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_BP4").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_BP5").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_BP6").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP1").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP2").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP3").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP4").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP5").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_BP6").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
 
-            Folder.GetFromUID(form, "F_IT1").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT2").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT3").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT4").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT5").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT6").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
-            Folder.GetFromUID(form, "F_IT7").AddHandler_Click(ModeComponent.FormModes.ANY_MODE, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT1").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT2").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT3").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT4").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT5").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT6").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
+            Folder.GetFromUID(form, "F_IT7").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
 
             form.AddHandler_FormData(Form.FormDataType.DATA_LOAD, null, FormDataLoaded);
             form.AddHandler_FormData(Form.FormDataType.DATA_ADD, FormValidate, FormUpdated);
@@ -355,7 +355,7 @@ namespace JalteTix.View
 
             // Both option buttons share this after handler. By the time it runs, QuerySource
             // already holds the new choice.
-            OptionButton.GetFromUID(form, "O_USRQUERY").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, null, e =>
+            OptionButton.GetFromUID(form, "O_USRQUERY").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -367,7 +367,7 @@ namespace JalteTix.View
                 }
             });
 
-            OptionButton.GetFromUID(form, "O_QEDITOR").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, null, e =>
+            OptionButton.GetFromUID(form, "O_QEDITOR").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -379,7 +379,7 @@ namespace JalteTix.View
                 }
             });
 
-            Button.GetFromUID(form, "B_PREVIEW").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, null, e =>
+            Button.GetFromUID(form, "B_PREVIEW").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -392,13 +392,13 @@ namespace JalteTix.View
             });
 
             // prevent executing an unsaved configuration
-            Button.GetFromUID(form, "B_EXEC").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, e =>
+            Button.GetFromUID(form, "B_EXEC").AddHandler_ItemPressed(ModeComponent.FormModes.All, e =>
             {
                 try
                 {
                     // Setting ExecuteSAPAction to false cancels the press, so the after handler
                     // below, which calls Execute, does not run.
-                    if (form.Mode != ModeComponent.FormModes.OK_MODE)
+                    if (form.Mode != ModeComponent.FormModes.OK)
                     {
                         StatusBar.WriteError(ModuleUtils.Translate("Please save the configuration first"));
                         e.ExecuteSAPAction = false;
@@ -411,7 +411,7 @@ namespace JalteTix.View
             });
 
             // Errors from a run go to the status bar and to the log.
-            Button.GetFromUID(form, "B_EXEC").AddHandler_ItemPressed(ModeComponent.FormModes.ANY_MODE, null, e =>
+            Button.GetFromUID(form, "B_EXEC").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -424,7 +424,7 @@ namespace JalteTix.View
                 }
             });
 
-            Grid.GetFromUID(form, "G_ERES").AddHandler_LinkPressed(ModeComponent.FormModes.ANY_MODE, e =>
+            Grid.GetFromUID(form, "G_ERES").AddHandler_LinkPressed(ModeComponent.FormModes.All, e =>
             {
                 try
                 {
@@ -444,7 +444,7 @@ namespace JalteTix.View
             });
 
             // Choosing a recurrence updates which schedule controls are enabled.
-            ComboBox.GetFromUID(form, "C_REC").AddHandler_Select(ModeComponent.FormModes.ANY_MODE, null, e =>
+            ComboBox.GetFromUID(form, "C_REC").AddHandler_Select(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -864,7 +864,7 @@ namespace JalteTix.View
                     int folderPaneLevel = Convert.ToInt32(folder.ValOn);
 
                     // prevent selecting active folder
-                    if (form.PaneLevel == folderPaneLevel || form.Mode == ModeComponent.FormModes.FIND_MODE)
+                    if (form.PaneLevel == folderPaneLevel || form.Mode == ModeComponent.FormModes.Find)
                     {
                         e.ExecuteSAPAction = false;
                         return;
@@ -888,7 +888,7 @@ namespace JalteTix.View
 
                     // The Result tab opens only in OK mode, meaning the rule is saved and
                     // unchanged, because execution reads the stored configuration.
-                    if (folderPaneLevel == PaneLevelResult && form.Mode != ModeComponent.FormModes.OK_MODE)
+                    if (folderPaneLevel == PaneLevelResult && form.Mode != ModeComponent.FormModes.OK)
                     {
                         StatusBar.WriteError(ModuleUtils.Translate("Please save the configuration first"));
                         e.ExecuteSAPAction = false;
@@ -991,7 +991,7 @@ namespace JalteTix.View
                 // The mode is set in finally, after the loaded values are written. A loaded rule
                 // therefore counts as saved, even if the load failed, and the Result tab and
                 // Execute become available.
-                form.Mode = ModeComponent.FormModes.OK_MODE;
+                form.Mode = ModeComponent.FormModes.OK;
                 form.Freeze(false);
             }
         }
@@ -1007,7 +1007,7 @@ namespace JalteTix.View
                 form.Freeze(true);
                 // Validation runs only when adding or updating. In other modes the save goes ahead
                 // unchecked.
-                if (form.Mode == ModeComponent.FormModes.ADD_MODE || form.Mode == ModeComponent.FormModes.UPDATE_MODE)
+                if (form.Mode == ModeComponent.FormModes.Add || form.Mode == ModeComponent.FormModes.Update)
                 {
                     validator.ResetLabels();
 
@@ -1146,7 +1146,7 @@ namespace JalteTix.View
                 this.permission = value;
                 // Switching to update mode marks the form as changed, so the new permission value
                 // is saved with the rule.
-                this.form.Mode = ModeComponent.FormModes.UPDATE_MODE;
+                this.form.Mode = ModeComponent.FormModes.Update;
             }
             catch (Exception ex)
             {

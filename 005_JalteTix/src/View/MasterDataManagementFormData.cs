@@ -624,7 +624,7 @@ namespace JalteTix.View
         {
             // A key is generated only for a new record that has none yet. An existing Code is
             // never replaced.
-            if (Form.Mode == ModeComponent.FormModes.fm_ADD_MODE && string.IsNullOrEmpty(ObjectKey))
+            if (Form.Mode == ModeComponent.FormModes.Add && string.IsNullOrEmpty(ObjectKey))
             {
                 GenerateObjectKey();
             }

@@ -166,7 +166,7 @@ namespace JalteTix.View
                     [U_LinkedObjType] AS [Golden Arrow],
                     [U_Query] AS [Query],
                     '" + Constants.PERMISSIONTEXT + @"' AS [Permission]                            
-                FROM [@RENROLOR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
+                FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_RuleName]");
 
             SetGrid(query);
         }

@@ -101,7 +101,7 @@ namespace JalteTix.View
                     [U_FunctionType] AS [FunctionType],
                     '" + Constants.EDITTEXT + @"' AS [Function],
                     '" + Constants.PERMISSIONTEXT + @"' AS [Permission]                           
-                FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
+                FROM [@COR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF], 'N') != 'Y' ORDER BY [U_Description]");
             SetGrid(queryString);
             
         }
@@ -230,7 +230,7 @@ namespace JalteTix.View
                     string code = grid.GetValue("Code", eventVal.Row);
                     // Quotes are doubled because the code is inlined into the SQL literal.
                     string safeCode = code != null ? code.Replace("'", "''") : code;
-                    string queryString = QueryUtils.FormatQuery(string.Format(@"SELECT ISNULL([U_Dependency],'') FROM [@RENROLOR_CUSTOM_NEWMENU] WHERE [Code] = '{0}'", safeCode));
+                    string queryString = QueryUtils.FormatQuery(string.Format(@"SELECT ISNULL([U_Dependency],'') FROM [@COR_CUSTOM_NEWMENU] WHERE [Code] = '{0}'", safeCode));
                     object dependency = SQL.ExecuteScalar(queryString);
                     // ISNULL turns a stored NULL into an empty string. A missing row makes
                     // ExecuteScalar return null, which is also treated as no dependency.
@@ -272,7 +272,7 @@ namespace JalteTix.View
                         dtoList[grid.GetValue("Code", i)].IsActive = isActive;
                         this.AddDTO(dtoList[grid.GetValue("Code", i)]);
                     }
-                    form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                    form.Mode = ModeComponent.FormModes.Update;
                     // Returning inside the try still runs the finally, so the form is always
                     // unfrozen.
                     return;
@@ -547,7 +547,7 @@ namespace JalteTix.View
                     {
                         editor.Save += (string sourcecode) =>
                         {
-                            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                            form.Mode = ModeComponent.FormModes.Update;
                             dtoList[key].Function = sourcecode;
                             this.AddDTO(dtoList[key]);
                         };
@@ -570,7 +570,7 @@ namespace JalteTix.View
                     {
                         editor.Save += (string sourcecode) =>
                         {
-                            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                            form.Mode = ModeComponent.FormModes.Update;
                             dtoList[key].Function = sourcecode;
                             this.AddDTO(dtoList[key]);
                         };
@@ -590,7 +590,7 @@ namespace JalteTix.View
                     {
                         editor.Save += (string sourcecode) =>
                         {
-                            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                            form.Mode = ModeComponent.FormModes.Update;
                             dtoList[key].Function = sourcecode;
                             this.AddDTO(dtoList[key]);
                         };
@@ -744,7 +744,7 @@ namespace JalteTix.View
                 // types, combo values and colours it applies.
                 this.SetGrid();
                 this.SetColumns();
-                form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                form.Mode = ModeComponent.FormModes.Update;
             }
             catch (Exception ex)
             {
@@ -840,7 +840,7 @@ namespace JalteTix.View
             {
                 grid.DataTable.Rows.Remove(row[i]);
             }
-            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+            form.Mode = ModeComponent.FormModes.Update;
         }
 
         #endregion
@@ -927,7 +927,7 @@ namespace JalteTix.View
         {
             dtoList[dtoCode].Permission = value;
             this.AddDTO(dtoList[dtoCode]);
-            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+            form.Mode = ModeComponent.FormModes.Update;
         }
 
         protected override string NameSpace()

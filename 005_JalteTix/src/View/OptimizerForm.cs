@@ -805,7 +805,7 @@ namespace JalteTix.View
 
                     // Update mode is set explicitly because the values were written by code, not
                     // typed.
-                    this.form.Mode = ModeComponent.FormModes.UPDATE;
+                    this.form.Mode = ModeComponent.FormModes.Update;
                     return;
                 }
 
@@ -1149,7 +1149,7 @@ namespace JalteTix.View
                     {
                         // Any editor save puts the form in update mode, so the changed expression
                         // is written on the next update.
-                        this.form.Mode = ModeComponent.FormModes.UPDATE;
+                        this.form.Mode = ModeComponent.FormModes.Update;
                         this.dtoList[code].Expression = sourcecode;
                         this.AddDTO(this.dtoList[code]);
                     };
@@ -1168,7 +1168,7 @@ namespace JalteTix.View
                 {
                     editor.Save += delegate(string sourcecode)
                     {
-                        this.form.Mode = ModeComponent.FormModes.UPDATE;
+                        this.form.Mode = ModeComponent.FormModes.Update;
                         this.dtoList[code].Expression = sourcecode;
                         this.AddDTO(this.dtoList[code]);
                     };
@@ -1182,7 +1182,7 @@ namespace JalteTix.View
                 {
                     editor.Save += delegate(string sourcecode)
                     {
-                        this.form.Mode = ModeComponent.FormModes.UPDATE;
+                        this.form.Mode = ModeComponent.FormModes.Update;
                         this.dtoList[code].Expression = sourcecode;
                         this.AddDTO(this.dtoList[code]);
                     };
@@ -1195,7 +1195,7 @@ namespace JalteTix.View
                 RegExEditor ex = new RegExEditor(expression);
                 ex.Save += delegate(string expr)
                 {
-                    this.form.Mode = ModeComponent.FormModes.UPDATE;
+                    this.form.Mode = ModeComponent.FormModes.Update;
                     this.dtoList[code].Expression = expr;
                     this.AddDTO(this.dtoList[code]);
                 };
@@ -1206,7 +1206,7 @@ namespace JalteTix.View
 
                 easy.Save += delegate(string ruleName)
                 {
-                    this.form.Mode = ModeComponent.FormModes.UPDATE;
+                    this.form.Mode = ModeComponent.FormModes.Update;
                     // Saving stores the chosen function rule's name and regenerates Expression
                     // from it. The name in Expression and the one in EasyFunctionRule must stay in
                     // step.
@@ -1225,7 +1225,7 @@ namespace JalteTix.View
                 }
                 else
                 {
-                    easy.Show(ModeComponent.FormModes.BROWSE);
+                    easy.Show(ModeComponent.FormModes.OK);
                 }
             }
             else if (this.grid.GetValue("Type", row) == ((int)ExpressionType.ROWFUNCTION).ToString())
@@ -1234,7 +1234,7 @@ namespace JalteTix.View
 
                 rowFunction.Save += delegate(string ruleName)
                 {
-                    this.form.Mode = ModeComponent.FormModes.UPDATE;
+                    this.form.Mode = ModeComponent.FormModes.Update;
                     // RowFunction rules also keep their rule name in EasyFunctionRule.
                     this.dtoList[code].EasyFunctionRule = ruleName;
                     this.dtoList[code].Expression = CustomizeCodeGenerator.CreateOptimizerCode(CustomizeCodeGenerator.RuleType.RowFunction, ruleName);
@@ -1249,7 +1249,7 @@ namespace JalteTix.View
                 }
                 else
                 {
-                    rowFunction.Show(ModeComponent.FormModes.BROWSE);
+                    rowFunction.Show(ModeComponent.FormModes.OK);
                 }
             }
         }
@@ -1477,7 +1477,7 @@ namespace JalteTix.View
                 this.SetColumns();
                 // The form is put into update mode explicitly, because the copy was written by
                 // code and not by typing in the grid.
-                form.Mode = ModeComponent.FormModes.UPDATE;
+                form.Mode = ModeComponent.FormModes.Update;
             }
             catch (Exception e)
             {
@@ -1618,7 +1618,7 @@ namespace JalteTix.View
                 this.grid.DataTable.Rows.Remove(removeRows[i]);
             }
 
-            this.form.Mode = ModeComponent.FormModes.UPDATE;
+            this.form.Mode = ModeComponent.FormModes.Update;
         }
 
         /// <summary>
@@ -1692,7 +1692,7 @@ namespace JalteTix.View
             e.Form.Close();
             OptimizerForm2 oOptimizerForm2 = new OptimizerForm2();
             oOptimizerForm2.Show();
-            oOptimizerForm2.SetFormMode(ModeComponent.FormModes.ADD);
+            oOptimizerForm2.SetFormMode(ModeComponent.FormModes.Add);
         }
 
         /// <summary>
@@ -1727,7 +1727,7 @@ namespace JalteTix.View
             // marks the form as changed.
             this.dtoList[dtoCode].Permission = value;
             this.AddDTO(this.dtoList[dtoCode]);
-            this.form.Mode = ModeComponent.FormModes.UPDATE;
+            this.form.Mode = ModeComponent.FormModes.Update;
         }
 
         /// <summary>

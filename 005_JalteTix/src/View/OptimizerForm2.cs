@@ -190,7 +190,7 @@ namespace JalteTix.View
                 }
 
                 this.form.Freeze(true);
-                this.form.Mode = FormModes.FIND_MODE;
+                this.form.Mode = FormModes.Find;
 
                 this.txtObjectKey.Visible = true;
                 this.txtObjectKey.Value = link.ObjectKey;
@@ -199,7 +199,7 @@ namespace JalteTix.View
                 button.Click();
 
                 // if we don't have a document loaded then find returns quietly
-                if (this.form.Mode == FormModes.FIND_MODE)
+                if (this.form.Mode == FormModes.Find)
                 {
                     // Still being in find mode means no rule matched the key. The form is closed
                     // and the rule name is reported instead.
@@ -292,7 +292,7 @@ namespace JalteTix.View
 
             this.SetValidValues();
 
-            this.form.Mode = FormModes.ADD_MODE;
+            this.form.Mode = FormModes.Add;
         }
 
         #region Helper Methods
@@ -315,7 +315,7 @@ namespace JalteTix.View
 
         private void RegisterHandlers()
         {
-            this.form.AddHandler_Close(FormModes.ANY_MODE, this.FormClosed);
+            this.form.AddHandler_Close(FormModes.All, this.FormClosed);
             this.form.AddHandler_FormData(Form.FormDataType.FORM_LOAD, this.FormDataLoad, this.FormDataLoaded);
             this.form.AddHandler_FormData(Form.FormDataType.FORM_ADD, this.FormDataValidate, this.FormDataUpdated);
             this.form.AddHandler_FormData(Form.FormDataType.FORM_UPDATE, this.FormDataValidate, this.FormDataUpdated);
@@ -325,13 +325,13 @@ namespace JalteTix.View
             MenuItem.GetFromUID("1281").AddHandler_Click(null, this.FormModeChanged);
             MenuItem.GetFromUID("1282").AddHandler_Click(null, this.FormModeChanged);
 
-            this.btnEditor.AddHandler_ItemPressed(FormModes.ANY_MODE, this.EditorPressed);
-            this.btnUpdate.AddHandler_ItemPressed(FormModes.ADD_MODE, this.UpdatePressed);
-            this.cmbRuleType.AddHandler_Select(FormModes.ANY_MODE, this.cmbRuleType_SelectedBefore, this.cmbRuleType_Selected);
-            this.cmbEventType.AddHandler_Select(FormModes.ANY_MODE, null, this.cmbEventType_Selected);
-            this.lnkAuth.AddHandler_ItemPressed(FormModes.ANY_MODE, this.AuthorizationPressed);
-            this.chkActive.AddHandler_ItemPressed(FormModes.ANY_MODE, this.chkActive_PressedBefore);
-            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_ItemPressed(FormModes.ANY_MODE, this.SwitchPressed);
+            this.btnEditor.AddHandler_ItemPressed(FormModes.All, this.EditorPressed);
+            this.btnUpdate.AddHandler_ItemPressed(FormModes.Add, this.UpdatePressed);
+            this.cmbRuleType.AddHandler_Select(FormModes.All, this.cmbRuleType_SelectedBefore, this.cmbRuleType_Selected);
+            this.cmbEventType.AddHandler_Select(FormModes.All, null, this.cmbEventType_Selected);
+            this.lnkAuth.AddHandler_ItemPressed(FormModes.All, this.AuthorizationPressed);
+            this.chkActive.AddHandler_ItemPressed(FormModes.All, this.chkActive_PressedBefore);
+            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_ItemPressed(FormModes.All, this.SwitchPressed);
 
             FormTypeCFLManager.Instance.RegisterCFL(this.txtFormType);
             FormTypeCFLManager.Instance.RegisterCFL(this.txtTargetFormType);
@@ -419,9 +419,9 @@ namespace JalteTix.View
                 this.txtEasyFunctionRule.Value = ruleName;
                 this.txtExpression.Value = CustomizeCodeGenerator.CreateOptimizerCode(CustomizeCodeGenerator.RuleType.EasyFunction, ruleName);
 
-                if (this.form.Mode == FormModes.OK_MODE)
+                if (this.form.Mode == FormModes.OK)
                 {
-                    this.form.Mode = FormModes.UPDATE_MODE;
+                    this.form.Mode = FormModes.Update;
                 }
             };
 
@@ -435,7 +435,7 @@ namespace JalteTix.View
             }
             else
             {
-                frm.Show(FormModes.ADD_MODE, this.GenerateSuggestedRuleName());
+                frm.Show(FormModes.Add, this.GenerateSuggestedRuleName());
             }
         }
 
@@ -447,9 +447,9 @@ namespace JalteTix.View
                 this.txtEasyFunctionRule.Value = ruleName;
                 this.txtExpression.Value = CustomizeCodeGenerator.CreateOptimizerCode(CustomizeCodeGenerator.RuleType.RowFunction, ruleName);
 
-                if (this.form.Mode == FormModes.OK_MODE)
+                if (this.form.Mode == FormModes.OK)
                 {
-                    this.form.Mode = FormModes.UPDATE_MODE;
+                    this.form.Mode = FormModes.Update;
                 }
             };
 
@@ -461,7 +461,7 @@ namespace JalteTix.View
             }
             else
             {
-                frm.Show(FormModes.ADD_MODE, this.GenerateSuggestedRuleName());
+                frm.Show(FormModes.Add, this.GenerateSuggestedRuleName());
             }
         }
 
@@ -548,9 +548,9 @@ namespace JalteTix.View
                                                       {
                                                           this.txtExpression.Value = sourcecode;
 
-                                                          if (this.form.Mode == FormModes.OK_MODE)
+                                                          if (this.form.Mode == FormModes.OK)
                                                           {
-                                                              this.form.Mode = FormModes.UPDATE_MODE;
+                                                              this.form.Mode = FormModes.Update;
                                                           }
                                                       }
                                                   };
@@ -948,7 +948,7 @@ namespace JalteTix.View
         {
             try
             {
-                if (this.form.Mode != FormModes.FIND_MODE)
+                if (this.form.Mode != FormModes.Find)
                 {
                     PermissionForm.GetForm(this, this.txtRuleCode.Value, this.permission, this.txtRuleName.Value);
                 }
@@ -979,7 +979,7 @@ namespace JalteTix.View
                 return;
             }
 
-            if (e.Form.Mode == FormModes.UPDATE_MODE)
+            if (e.Form.Mode == FormModes.Update)
             {
                 try
                 {
@@ -1023,7 +1023,7 @@ namespace JalteTix.View
         /// </summary>
         private void SwitchPressed(ItemPressed e)
         {
-            if (e.Form.Mode != FormModes.OK_MODE && e.Form.Mode != FormModes.FIND_MODE)
+            if (e.Form.Mode != FormModes.OK && e.Form.Mode != FormModes.Find)
             {
                 var result = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.SECOND);
                 if (result != MessageBox.Buttons.FIRST)
@@ -1048,7 +1048,7 @@ namespace JalteTix.View
 
                 // For a stored rule (not in add or find mode), the select is cancelled while the
                 // combo reads EASYFUNCTION or ROWFUNCTION. Such a rule keeps its type.
-                if (e.ItemChanged == true && this.form.Mode != FormModes.ADD_MODE && this.form.Mode != FormModes.FIND_MODE)
+                if (e.ItemChanged == true && this.form.Mode != FormModes.Add && this.form.Mode != FormModes.Find)
                 {
                     var value = -1;
                     var text = this.cmbRuleType.Value;
@@ -1092,7 +1092,7 @@ namespace JalteTix.View
 
                 // Unlike the before handler, this check also runs in add mode. Field enabling has
                 // already run at this point, whatever the check decides.
-                if (e.ItemChanged == true && this.form.Mode != FormModes.FIND_MODE)
+                if (e.ItemChanged == true && this.form.Mode != FormModes.Find)
                 {
                     var value = -1;
                     var text = this.cmbRuleType.Value;
@@ -1155,7 +1155,7 @@ namespace JalteTix.View
         /// </summary>
         private void UpdatePressed(ItemPressed e)
         {
-            if (this.form.Mode == FormModes.ADD_MODE)
+            if (this.form.Mode == FormModes.Add)
             {
                 this.btnUpdate.Enabled = false;
             }
@@ -1221,7 +1221,7 @@ namespace JalteTix.View
             {
                 // Switching to add or find mode releases a preset rule type and clears every
                 // field.
-                if (this.form.Mode == FormModes.ADD_MODE || this.form.Mode == FormModes.FIND_MODE)
+                if (this.form.Mode == FormModes.Add || this.form.Mode == FormModes.Find)
                 {
                     this.form.Freeze(true);
                     this.fixedRuleType = false;
@@ -1304,7 +1304,7 @@ namespace JalteTix.View
                 this.EnableFieldsByEventType();
 
                 // Set last, so the values just written do not leave the form looking modified.
-                this.form.Mode = FormModes.OK_MODE;
+                this.form.Mode = FormModes.OK;
             }
             catch (Exception ex)
             {
@@ -1394,7 +1394,7 @@ namespace JalteTix.View
         {
             try
             {
-                if (this.form.Mode == FormModes.ADD_MODE || this.form.Mode == FormModes.UPDATE_MODE)
+                if (this.form.Mode == FormModes.Add || this.form.Mode == FormModes.Update)
                 {
                     this.form.Freeze(true);
 
@@ -1533,7 +1533,7 @@ namespace JalteTix.View
                     }
                     else
                     {
-                        if (e.Form.Mode == FormModes.ADD_MODE)
+                        if (e.Form.Mode == FormModes.Add)
                         {
                             // A new rule gets its object key before it is saved. The C# and VB
                             // editors build the method name from this key, and Show(link) finds
@@ -1543,7 +1543,7 @@ namespace JalteTix.View
                             // reads it right after the add to look up the rule's link.
                             this.txtRuleCode.Value = this.SaveDTO(null);
                         }
-                        else if (this.form.Mode == FormModes.UPDATE_MODE)
+                        else if (this.form.Mode == FormModes.Update)
                         {
                             // The stored record is loaded and then overwritten field by field.
                             // Properties the form does not show, such as Creator, keep their saved
@@ -1609,7 +1609,7 @@ namespace JalteTix.View
                         this.btnUpdate.Enabled = true;
 
                         this.Show(link);
-                        this.form.Mode = FormModes.OK_MODE;
+                        this.form.Mode = FormModes.OK;
                     });
 
                     var newThread = new Thread(thread);
@@ -1682,7 +1682,7 @@ namespace JalteTix.View
             try
             {
                 this.permission = value;
-                this.form.Mode = FormModes.UPDATE_MODE;
+                this.form.Mode = FormModes.Update;
             }
             catch (Exception ex)
             {

@@ -249,7 +249,7 @@ namespace JalteTix.View
                         dtoList[grid.GetValue("Code", i)].IsActive = val;
                         AddDTO(dtoList[grid.GetValue("Code", i)]);
                     }
-                    form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                    form.Mode = ModeComponent.FormModes.Update;
                     return;
                 }
                 string active = grid.GetValue("Active", eventVal.Row);
@@ -706,7 +706,7 @@ namespace JalteTix.View
                     // applied again to restore column types and colours.
                     SetGrid();
                     SetColumns();
-                    form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                    form.Mode = ModeComponent.FormModes.Update;
                 }
                 catch (Exception ex)
                 {
@@ -804,7 +804,7 @@ namespace JalteTix.View
             {
                 grid.DataTable.Rows.Remove(selRows[i]);
             }
-            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+            form.Mode = ModeComponent.FormModes.Update;
         }
 
         protected override void RefreshRules()
@@ -867,7 +867,7 @@ namespace JalteTix.View
         {
             this.dtoList[dtoCode].Permission = value;
             this.AddDTO(dtoList[dtoCode]);
-            form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+            form.Mode = ModeComponent.FormModes.Update;
         }
 
         protected override void OpenPermissionForm(int row)

@@ -161,7 +161,7 @@ namespace JalteTix.View
                     return;
                 }
 
-                this.form.Mode = FormModes.Ok;
+                this.form.Mode = FormModes.OK;
             }
             catch (Exception ex)
             {
@@ -263,7 +263,7 @@ namespace JalteTix.View
         #region [Handlers]
         private void RegisterHandlers()
         {
-            this.form.AddHandler_Close(FormModes.Any, FormClosed);
+            this.form.AddHandler_Close(FormModes.All, FormClosed);
             this.form.AddHandler_FormData(Form.FormDataType.DataLoaded, null, FormDataLoaded);
             this.form.AddHandler_FormData(Form.FormDataType.DataAdd, FormDataValidate, FormDataUpdated);
             this.form.AddHandler_FormData(Form.FormDataType.DataUpdate, FormDataValidate, FormDataUpdated);
@@ -281,26 +281,26 @@ namespace JalteTix.View
             lmeniu1282.AddHandler_Click(null, FormModeChanged);
 
             Button buttonOk = Button.GetFromUID(this.form, "1");
-            buttonOk.AddHandler_ItemPressed(FormModes.Any, UpdatePressed);
+            buttonOk.AddHandler_ItemPressed(FormModes.All, UpdatePressed);
 
             Button buttonInsertTemplate = Button.GetFromUID(this.form, "B_INSTEMP");
-            buttonInsertTemplate.AddHandler_ItemPressed(FormModes.Any, InsertQueryTemplate);
+            buttonInsertTemplate.AddHandler_ItemPressed(FormModes.All, InsertQueryTemplate);
 
             Button buttonGetParameters = Button.GetFromUID(this.form, "B_PARM");
-            buttonGetParameters.AddHandler_ItemPressed(FormModes.Any, GetParametersFromQueryClicked);
+            buttonGetParameters.AddHandler_ItemPressed(FormModes.All, GetParametersFromQueryClicked);
             
             Button buttonAdvEdit = Button.GetFromUID(form, "B_ADVEDIT");
-            buttonAdvEdit.AddHandler_ItemPressed(FormModes.Any, AdvancedEditorClicked);
+            buttonAdvEdit.AddHandler_ItemPressed(FormModes.All, AdvancedEditorClicked);
 
             Button buttonCancel = Button.GetFromUID(this.form, "2");
-            buttonCancel.AddHandler_ItemPressed(FormModes.Any,
+            buttonCancel.AddHandler_ItemPressed(FormModes.All,
                 e =>
                     {
                         this.allowClose = true;
                     });
 
             Folder f1t = Folder.GetFromUID(this.form, "F1");
-            f1t.AddHandler_Click(FormModes.Any, null,
+            f1t.AddHandler_Click(FormModes.All, null,
                 e =>
                     {
                         this.form.PaneLevel = PaneLevelQuery;
@@ -309,7 +309,7 @@ namespace JalteTix.View
                         this.form.EnableMenu("1293", false);
                     });
             Folder f2t = Folder.GetFromUID(this.form, "F2");
-            f2t.AddHandler_Click(FormModes.Any, null,
+            f2t.AddHandler_Click(FormModes.All, null,
                 e =>
                     {
                         this.form.PaneLevel = PaneLevelConditions;
@@ -345,7 +345,7 @@ namespace JalteTix.View
                         }
                     });
             Folder f3t = Folder.GetFromUID(this.form, "F3");
-            f3t.AddHandler_Click(FormModes.Any, null,
+            f3t.AddHandler_Click(FormModes.All, null,
                 e =>
                     {
                         this.form.PaneLevel = PaneLevelEndResult;
@@ -354,11 +354,11 @@ namespace JalteTix.View
                         this.form.EnableMenu("1293", true);
                     });
 
-            this.rowMatrix.Columns["RuleLink"].AddHandler_LinkPressed(FormModes.Any, CondRuleLinkPressed);
-            this.actionMatrix.Columns["QueryLink"].AddHandler_LinkPressed(FormModes.Any, EndResQueryLinkPressed);
-            this.actionMatrix.Columns["RuleLink"].AddHandler_LinkPressed(FormModes.Any, EndResRuleLinkPressed);
+            this.rowMatrix.Columns["RuleLink"].AddHandler_LinkPressed(FormModes.All, CondRuleLinkPressed);
+            this.actionMatrix.Columns["QueryLink"].AddHandler_LinkPressed(FormModes.All, EndResQueryLinkPressed);
+            this.actionMatrix.Columns["RuleLink"].AddHandler_LinkPressed(FormModes.All, EndResRuleLinkPressed);
 
-            this.pbInfo.AddHandler_Click(FormModes.Any, InfoPictureClicked);
+            this.pbInfo.AddHandler_Click(FormModes.All, InfoPictureClicked);
         }
         private void SetRuleValidValues()
         {
@@ -592,7 +592,7 @@ namespace JalteTix.View
                                 writeBackMatrix.SetValue(writeBackField, row, sourcecode);
                                 // Saving from an editor only marks a form that is in Ok mode as
                                 // Update. Add and Update already allow saving.
-                                if (this.form.Mode == FormModes.Ok)
+                                if (this.form.Mode == FormModes.OK)
                                 {
                                     this.form.Mode = FormModes.Update;
                                 }
@@ -632,7 +632,7 @@ namespace JalteTix.View
                                 sourcecodeDisp = sourcecodeDisp.Substring(0, 254);
                             }
                             this.actionMatrix.SetValue("QueryDisp", row, sourcecodeDisp);
-                            if(this.form.Mode == FormModes.Ok)
+                            if(this.form.Mode == FormModes.OK)
                             {
                                 this.form.Mode = FormModes.Update;
                             }
@@ -657,7 +657,7 @@ namespace JalteTix.View
                             sourcecode =>
                             {
                                 this.txtQuery.Value = sourcecode;
-                                if (this.form.Mode == FormModes.Ok)
+                                if (this.form.Mode == FormModes.OK)
                                 {
                                     this.form.Mode = FormModes.Update;
                                 }

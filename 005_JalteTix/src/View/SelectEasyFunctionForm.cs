@@ -122,8 +122,8 @@ namespace JalteTix.View
 
         private void RegisterHandlers()
         {
-            ((TextEditGridColumn)this.grid.Columns["Rule"].SpecificGridColumn).AddHandler_LinkPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.AnyModeFlag, this.OpenRulePressed);
-            Button.GetFromUID(this.form, "B_CREATE").AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.AnyModeFlag, this.ButtonCreatePressed);
+            ((TextEditGridColumn)this.grid.Columns["Rule"].SpecificGridColumn).AddHandler_LinkPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, this.OpenRulePressed);
+            Button.GetFromUID(this.form, "B_CREATE").AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, this.ButtonCreatePressed);
         }
 
         private void OpenRulePressed(LinkPressed e)

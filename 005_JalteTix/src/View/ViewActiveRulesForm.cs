@@ -37,7 +37,7 @@ namespace JalteTix.View
                    "[Code], "+
                    "ISNULL([U_FunctionName],'') AS [RuleName], "+
                    "ISNULL([U_FormType],'') AS [FormType] "+
-            "FROM [@RENROLOR_CUSTOM_FUNCB] "+
+            "FROM [@COR_CUSTOM_FUNCB] "+
             "WHERE ISNULL([U_DeletedF],'') != 'Y'";
 
         private const string NewItemsQuery =
@@ -46,7 +46,7 @@ namespace JalteTix.View
                    "[Code], "+
                    "ISNULL([U_RuleName],'') AS [RuleName], "+
                    "ISNULL([U_FormType],'') AS [FormType] "+
-            "FROM [@RENROLOR_CUSTOM_NEWITEMS] "+
+            "FROM [@COR_CUSTOM_NEWITEMS] "+
             "WHERE ISNULL([U_DeletedF],'') != 'Y'";
 
         private const string ItemPlacementQuery =
@@ -79,7 +79,7 @@ namespace JalteTix.View
                    "ISNULL([U_NameId],'') AS [RuleName] ,"+
                    "ISNULL([U_SrcFType],'') AS [FormType],"+
                    "'' AS [EventType] "+
-            "FROM [@RENROLOR_CUSTOM_UDTCONF] "+
+            "FROM [@COR_CUSTOM_UDTCONF] "+
             "WHERE ISNULL([U_NameId],'') != ''";
 
         private const string RuleType_OPT = "OPT";

@@ -138,7 +138,7 @@ namespace BrilaNix.Data
             ,ISNULL([U_FnBtn],'') AS [FunctionButton]
             ,ISNULL([U_DIAPI],'') AS [DIAPI]
             FROM
-            [@RENROLOR_CUSTOM_UDTCONF]";
+            [@COR_CUSTOM_UDTCONF]";
             string textsql;
             textsql = QueryUtils.FormatQuery(configDataSqlText);
             using (DbDataReader dr = SQL.ExecuteReader(textsql))
@@ -174,7 +174,7 @@ namespace BrilaNix.Data
                     StringBuilder placeholderText = new StringBuilder();
                     // Parameters are gathered as paramId|description|expression lines, the format
                     // GetParameter parses.
-                    string sqlParam = QueryUtils.FormatQuery("SELECT [U_ParamId],[U_Description],[U_Expression] FROM [@RENROLOR_CUSTOM_UDTPARAM] WHERE [Code] = '" + EscapeSql(code) + "'");
+                    string sqlParam = QueryUtils.FormatQuery("SELECT [U_ParamId],[U_Description],[U_Expression] FROM [@COR_CUSTOM_UDTPARAM] WHERE [Code] = '" + EscapeSql(code) + "'");
                     using (DbDataReader drParam = SQL.ExecuteReader(sqlParam))
                     {
                         while (drParam.Read())
@@ -232,7 +232,7 @@ namespace BrilaNix.Data
             List<string> linkedTables = new List<string>();
             string linkedTableSqlText = string.Format(@"
                             SELECT ISNULL([U_LinkedTbl],'') AS [LinkedTable] 
-                            FROM [@RENROLOR_CUSTOM_UDTFLD]
+                            FROM [@COR_CUSTOM_UDTFLD]
                             WHERE [Code] = '{0}'", EscapeSql(code));
             string sqlLinkedTable;
             sqlLinkedTable = QueryUtils.FormatQuery(linkedTableSqlText);

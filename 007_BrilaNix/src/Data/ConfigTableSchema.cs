@@ -20,7 +20,7 @@ namespace BrilaNix.Data
 
         private ConfigTableSchema()
         {
-            TableName = "RENROLOR_CUSTOM_UDTCONF";
+            TableName = "COR_CUSTOM_UDTCONF";
             TableDescription = "zenterel udt config";
             TableType = BoUTBTableType.bott_MasterData;
         }

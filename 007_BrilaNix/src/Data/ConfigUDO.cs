@@ -15,9 +15,9 @@ namespace BrilaNix.Data
         /// Same value as ConfigTableSchema's table name. It serves as both the UDO code and its
         /// main table.
         /// </summary>
-        private const string TableNameConfig = "RENROLOR_CUSTOM_UDTCONF";
+        private const string TableNameConfig = "COR_CUSTOM_UDTCONF";
 
-        private const string TableNameParam = "RENROLOR_CUSTOM_UDTPARAM";
+        private const string TableNameParam = "COR_CUSTOM_UDTPARAM";
 
         private static ConfigUDO _instance;
         public static ConfigUDO Instance
@@ -183,8 +183,8 @@ namespace BrilaNix.Data
         {
             var hasRightName = false;
 
-            var query = string.Format("SELECT [Name] FROM [OUDO] WHERE [Code] = '{0}'", TableNameConfig).FormatQuery();
-            using (var reader = Utils.SQL.ExecuteReader(query))
+            var query = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT [Name] FROM [OUDO] WHERE [Code] = '{0}'", TableNameConfig));
+            using (var reader = SwissAddonFramework.Utils.SQL.ExecuteReader(query))
             {
                 if (reader.Read())
                 {
@@ -200,8 +200,8 @@ namespace BrilaNix.Data
         {
             var exists = false;
 
-            var query = string.Format("SELECT 1 FROM [OUDO] WHERE [Code] = '{0}'", TableNameConfig).FormatQuery();
-            using (var reader = Utils.SQL.ExecuteReader(query))
+            var query = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT 1 FROM [OUDO] WHERE [Code] = '{0}'", TableNameConfig));
+            using (var reader = SwissAddonFramework.Utils.SQL.ExecuteReader(query))
             {
                 if (reader.Read())
                 {
@@ -219,8 +219,8 @@ namespace BrilaNix.Data
         {
             var columns = new List<string>();
 
-            var query = string.Format("SELECT [ColAlias] FROM [UDO2] WHERE [Code] = '{0}'", TableNameConfig).FormatQuery();
-            using (var reader = Utils.SQL.ExecuteReader(query))
+            var query = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT [ColAlias] FROM [UDO2] WHERE [Code] = '{0}'", TableNameConfig));
+            using (var reader = SwissAddonFramework.Utils.SQL.ExecuteReader(query))
             {
                 while (reader.Read())
                 {

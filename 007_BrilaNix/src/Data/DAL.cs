@@ -14,7 +14,7 @@ namespace BrilaNix.Data
         /// </summary>
         public static void ExecuteCommandsInTransaction(List<string> commands)
         {
-            using (var conn = Utils.SQL.CreateConnection())
+            using (var conn = SwissAddonFramework.Utils.SQL.CreateConnection())
             {
                 using (var command = conn.CreateCommand())
                 {
@@ -24,7 +24,7 @@ namespace BrilaNix.Data
 
                         conn.Open();                        
 
-                        if (Global.DbType == Global.DATABASE.HANA)
+                        if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                         {
                             UDTUtils.SetHanaSchema(command);
                         }

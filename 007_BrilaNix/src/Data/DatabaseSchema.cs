@@ -21,7 +21,7 @@ namespace BrilaNix.Data
             var query = string.Empty;
 
             // On HANA the schema is the company database. Names are compared exactly as passed.
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 query = string.Format(
                     @"
@@ -42,7 +42,7 @@ namespace BrilaNix.Data
                     AND [type] = 'U'", escapeLiteral(tableName));
             }
 
-            object result = Utils.SQL.ExecuteScalar(query);
+            object result = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
 
             return result != null;
         }
@@ -51,7 +51,7 @@ namespace BrilaNix.Data
         {
             var query = string.Empty;
 
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 query = string.Format(
                     @"
@@ -77,7 +77,7 @@ namespace BrilaNix.Data
                     AND sc.[name] = '{1}'", escapeLiteral(tableName), escapeLiteral(columnName));
             }
 
-            object result = Utils.SQL.ExecuteScalar(query);
+            object result = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
 
             return result != null;
         }
@@ -92,7 +92,7 @@ namespace BrilaNix.Data
             // sys.data_types, e.g. "nvarchar" on SQL Server or "NVARCHAR" on HANA.
             var query = string.Empty;
 
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 query = string.Format(@"
                 SELECT dt.type_name
@@ -117,7 +117,7 @@ namespace BrilaNix.Data
                     AND sc.[name] = '{1}'", escapeLiteral(tableName), escapeLiteral(columnName));
             }
 
-            object result = Utils.SQL.ExecuteScalar(query);
+            object result = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
 
             if (result == null)
             {

@@ -101,14 +101,14 @@ namespace BrilaNix.Data
             var safeTableName = tableName == null ? null : tableName.Replace("'", "''");
 
             var query = string.Format(ColExistsQueryTemplate, safeTableName);
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 // On HANA the SQL Server query built above is discarded; the schema is the company
                 // database.
                 query = string.Format(ColExistsQueryTemplate_Hana, B1Connector.GetB1Connector().Company.CompanyDB, safeTableName);
             }
             
-            var scalar = Utils.SQL.ExecuteScalar(query);
+            var scalar = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
 
             return scalar != null;
         }

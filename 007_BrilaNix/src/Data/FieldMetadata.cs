@@ -40,9 +40,9 @@ namespace BrilaNix.Data {
 		                ,ISNULL(T2.[Action],'') AS [Action]
 		                ,ISNULL(T2.[Sys],'N') AS [Sys]
 		                ,NULL AS [DfltDate]
-              FROM  [@RENROLOR_CUSTOM_UDTCONF] T1 
+              FROM  [@COR_CUSTOM_UDTCONF] T1 
               JOIN [CUFD] T2 ON '@' /**/+ T1.[U_TableName] = T2.[TableID] 
-              LEFT JOIN [@RENROLOR_CUSTOM_UDTFLD] T3 ON T3.[U_Field] = 'U_' /**/+ T2.[AliasID] AND T3.[Code] = '{0}'
+              LEFT JOIN [@COR_CUSTOM_UDTFLD] T3 ON T3.[U_Field] = 'U_' /**/+ T2.[AliasID] AND T3.[Code] = '{0}'
               WHERE T1.[Code] = '{0}'
               AND T2.[AliasID] != 'DeletedF'
               ORDER BY ISNULL(T3.[U_Pos],0), T2.[FieldID]";
@@ -77,8 +77,8 @@ namespace BrilaNix.Data {
 		                ,ISNULL(T2.[Action],'') AS [Action]
 		                ,ISNULL(T2.[Sys],'N') AS [Sys]
 		                ,T2.[DfltDate]
-              FROM  [@RENROLOR_CUSTOM_UDTCONF] T1 JOIN [CUFD] AS T2 ON '@' /**/+ T1.[U_TableName] = T2.[TableID] 
-              LEFT JOIN [@RENROLOR_CUSTOM_UDTFLD] AS T3 ON T3.[U_Field] = 'U_' /**/+ T2.[AliasID] AND T3.[Code] = '{0}'
+              FROM  [@COR_CUSTOM_UDTCONF] T1 JOIN [CUFD] AS T2 ON '@' /**/+ T1.[U_TableName] = T2.[TableID] 
+              LEFT JOIN [@COR_CUSTOM_UDTFLD] AS T3 ON T3.[U_Field] = 'U_' /**/+ T2.[AliasID] AND T3.[Code] = '{0}'
               WHERE T1.[Code] = '{0}'
               AND T2.[AliasID] != 'DeletedF'
               ORDER BY ISNULL(T3.[U_Pos],0), T2.[FieldID]";

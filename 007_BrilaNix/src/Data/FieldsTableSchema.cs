@@ -21,7 +21,7 @@ namespace BrilaNix.Data {
 		}
 
 		private FieldsTableSchema() {
-			TableName = "RENROLOR_CUSTOM_UDTFLD";
+			TableName = "COR_CUSTOM_UDTFLD";
 			TableDescription = "zenterel udt fields";
 			TableType = SAPbobsCOM.BoUTBTableType.bott_MasterDataLines;
 		}

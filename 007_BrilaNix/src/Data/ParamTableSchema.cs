@@ -20,7 +20,7 @@ namespace BrilaNix.Data {
 		}
 
 		private ParamTableSchema() {
-			TableName = "RENROLOR_CUSTOM_UDTPARAM";
+			TableName = "COR_CUSTOM_UDTPARAM";
 			TableDescription = "zenterel udt param";
 			TableType = SAPbobsCOM.BoUTBTableType.bott_MasterDataLines;
 		}

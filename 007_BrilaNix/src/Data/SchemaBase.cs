@@ -60,11 +60,11 @@ namespace BrilaNix.Data
         protected void InitSchema()
         {
             var query = string.Format(FIELDS_QUERY, FullTableName);
-            if (Global.DbType == Global.DATABASE.HANA)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 // On HANA the SQL Server query built above is discarded and this one is used
                 // instead.
-                query = string.Format(FIELDS_QUERY_HANA, B1Connector.GetB1Connector().Company.CompanyDB, FullTableName).FormatQuery();
+                query = LayoutHelper.QueryUtils.FormatQuery(string.Format(FIELDS_QUERY_HANA, B1Connector.GetB1Connector().Company.CompanyDB, FullTableName));
             }
 
             using (var reader = B1Connector.GetB1Connector().ExecuteReader(query))
@@ -282,9 +282,9 @@ namespace BrilaNix.Data
         /// </summary>
         private short GetFieldId(string fieldName)
         {
-            var query = string.Format("SELECT [FieldID] FROM [CUFD] WHERE [TableID] = '@{0}' AND [AliasID] = '{1}'", TableName, fieldName).FormatQuery();
+            var query = LayoutHelper.QueryUtils.FormatQuery(string.Format("SELECT [FieldID] FROM [CUFD] WHERE [TableID] = '@{0}' AND [AliasID] = '{1}'", TableName, fieldName));
 
-            var scalar = Utils.SQL.ExecuteScalar(query);
+            var scalar = SwissAddonFramework.Utils.SQL.ExecuteScalar(query);
             if (scalar == null)
             {
                 throw new Exception(string.Format("Invalid field: U_{0} in table: @{1}", fieldName, TableName));

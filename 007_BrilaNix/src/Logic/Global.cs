@@ -12,16 +12,16 @@ namespace BrilaNix.Logic {
         }
 
         public class Tables {
-            public const string ConfigTable = "RENROLOR_CUSTOM_UDTCONF";
-            public const string FieldsTable = "RENROLOR_CUSTOM_UDTFLD";
-            public const string ParamTable = "RENROLOR_CUSTOM_UDTPARAM";
+            public const string ConfigTable = "COR_CUSTOM_UDTCONF";
+            public const string FieldsTable = "COR_CUSTOM_UDTFLD";
+            public const string ParamTable = "COR_CUSTOM_UDTPARAM";
         }
 
         public class UDO {
             /// <summary>
             /// Has the same name as the config table.
             /// </summary>
-            public const string ConfigUDO = "RENROLOR_CUSTOM_UDTCONF";
+            public const string ConfigUDO = "COR_CUSTOM_UDTCONF";
         }
     }
 }

@@ -11,14 +11,14 @@ namespace BrilaNix.Logic
     {
         const string GetAllTablesQuery = @"
             SELECT C.[Code], ISNULL(C.[U_NameId],'') AS [NameId], ISNULL(C.[U_TableName],'') AS [TableName], O.[TableName]
-            FROM [@RENROLOR_CUSTOM_UDTCONF] AS [C]
+            FROM [@COR_CUSTOM_UDTCONF] AS [C]
             LEFT JOIN [OUTB] AS [O] ON (O.[TableName] = ISNULL(C.[U_TableName],''))
             WHERE ISNULL(C.[U_InActive],'') != 'Y'";
 
         const string GetAllFieldsQuery = @"
             SELECT C.[Code], ISNULL(F.[U_Field],'') AS [Field], CU.[AliasID] 
-            FROM [@RENROLOR_CUSTOM_UDTCONF] AS [C]
-            JOIN [@RENROLOR_CUSTOM_UDTFLD] AS [F] ON (F.[Code] = C.[Code])
+            FROM [@COR_CUSTOM_UDTCONF] AS [C]
+            JOIN [@COR_CUSTOM_UDTFLD] AS [F] ON (F.[Code] = C.[Code])
             LEFT JOIN [CUFD] AS [CU] ON (CU.[TableID] = '@' /**/+ ISNULL(C.[U_TableName],'') AND ('U_' /**/+ CU.[AliasID] = ISNULL(F.[U_Field],'')))
             WHERE ISNULL(F.[U_Field],'') != 'Code'
             AND ISNULL(C.[U_InActive],'') != 'Y'";
@@ -26,7 +26,7 @@ namespace BrilaNix.Logic
         public class UDTHandler
         {
             const string DisableQueryTemplate = @"
-                UPDATE [@RENROLOR_CUSTOM_UDTCONF]
+                UPDATE [@COR_CUSTOM_UDTCONF]
                 SET [U_InActive] = 'Y'
                 WHERE [Code] = '{0}'";
 

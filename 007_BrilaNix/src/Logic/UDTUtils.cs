@@ -244,7 +244,7 @@ namespace BrilaNix.Logic {
             // ISNULL treats a null flag as not set.
             string query = @"
                 SELECT COUNT(*)
-                FROM [@RENROLOR_CUSTOM_GSCRIPT]
+                FROM [@COR_CUSTOM_GSCRIPT]
                 WHERE ISNULL([U_DeletedF],'') != 'Y'
                 AND ISNULL([U_Debug],'') = 'Y'";
             query = QueryUtils.FormatQuery(query);

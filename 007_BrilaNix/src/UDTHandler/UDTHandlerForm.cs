@@ -52,7 +52,7 @@ namespace UDTHandler
                 t.Add(columnUniqueId, value);
                 udtForm._dataTableHandler.SetValues(gridRowIndex, t);
                 // A cell written from code switches the form to update mode, as a user edit would.
-                this.udtForm._form.Mode = ModeComponent.FormModes.fm_UPDATE_MODE;
+                this.udtForm._form.Mode = ModeComponent.FormModes.Update;
             }
             finally
             {

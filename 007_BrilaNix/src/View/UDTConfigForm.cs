@@ -163,10 +163,10 @@ namespace BrilaNix.View {
         /// </summary>
         private string Code {
             get {
-                return _form.SystemDataSources["@RENROLOR_CUSTOM_UDTCONF"].GetValue("Code", 0).Trim();
+                return _form.SystemDataSources["@COR_CUSTOM_UDTCONF"].GetValue("Code", 0).Trim();
             }
             set {
-                _form.SystemDataSources["@RENROLOR_CUSTOM_UDTCONF"].SetValue("Code", 0, value);
+                _form.SystemDataSources["@COR_CUSTOM_UDTCONF"].SetValue("Code", 0, value);
             }
         }
         #endregion
@@ -424,7 +424,7 @@ namespace BrilaNix.View {
         private void udtChanged(ComboSelected e) {
             if (e.Form.Mode == Form.FormModes.Update) {
                 _udtChanged = true;
-                string delete = QueryUtils.FormatQuery(string.Format("DELETE FROM [@{0}] WHERE [Code] = '{1}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code)));
+                string delete = QueryUtils.FormatQuery(string.Format("DELETE FROM [@{0}] WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
                 SwissAddonFramework.Utils.SQL.ExecuteNonQuery(delete);
             }
         }
@@ -490,7 +490,7 @@ namespace BrilaNix.View {
         private readonly string GRID_FIELDS_QUERY = string.Format(@"SELECT [LineId],[U_Field] AS [Field],[U_Sys] AS [Sys],[U_Visible] AS [Visible], [U_Enabled] AS [Editable],[U_Title] AS [Title],[U_Pos] AS [Pos],[U_LinkedTbl] AS [Linked Table],[U_LinkedFld] AS [Value], [U_LinkedDesc] AS [Description], [U_LinkedTitle] AS [Description Title], [U_ShowAs] AS [Type]
 FROM [@{0}]
 WHERE [Code] = '@@Code' AND ISNULL([U_Field],'') <> ''
-ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
+ORDER BY [LineId]", "COR_CUSTOM_UDTFLD");
         #endregion
 
         #region Event Handlers
@@ -649,7 +649,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
                 // Assign menu id.
                 if (e.FormDataEventType == Form.FormDataType.Add) {
                     string menuId = UniqueStringGenerator.Next(8);
-                    string updatemenu = QueryUtils.FormatQuery(string.Format("UPDATE [@{0}] SET [U_MenuId] = '{1}' WHERE [Code] = '{2}'", "RENROLOR_CUSTOM_UDTCONF", sqlEscape(menuId), sqlEscape(Code)));
+                    string updatemenu = QueryUtils.FormatQuery(string.Format("UPDATE [@{0}] SET [U_MenuId] = '{1}' WHERE [Code] = '{2}'", "COR_CUSTOM_UDTCONF", sqlEscape(menuId), sqlEscape(Code)));
                     SwissAddonFramework.Utils.SQL.ExecuteNonQuery(updatemenu);
                 }
 
@@ -658,7 +658,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
                     for (int i = 0; i < _grdFields.Rows.Count; i++) {
                         string lineId = _grdFields.GetValue("LineId", i);
                         string udt = @"
-                            UPDATE [@RENROLOR_CUSTOM_UDTFLD] SET
+                            UPDATE [@COR_CUSTOM_UDTFLD] SET
                                 [U_Field] = '{2}'
                                 ,[U_Visible] = '{3}'
                                 ,[U_Enabled] = '{4}'
@@ -760,7 +760,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
 
                     // Check if NameId is unique.
                     if (!string.IsNullOrEmpty(_txtNameId.Value)) {
-                        string nameIdOccurrences = QueryUtils.FormatQuery(string.Format("SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_UDTCONF] WHERE [Code] != '{0}' AND ISNULL([U_NameId],'') = '{1}'", sqlEscape(Code), sqlEscape(_txtNameId.Value)));
+                        string nameIdOccurrences = QueryUtils.FormatQuery(string.Format("SELECT COUNT(*) FROM [@COR_CUSTOM_UDTCONF] WHERE [Code] != '{0}' AND ISNULL([U_NameId],'') = '{1}'", sqlEscape(Code), sqlEscape(_txtNameId.Value)));
                         int numberOfOccurrences = Convert.ToInt32(SwissAddonFramework.Utils.SQL.ExecuteScalar(nameIdOccurrences));
                         if (numberOfOccurrences > 0) {
                             MessageBox.Show(UDTUtils.Translate("ERR_NameIdMustBeUnique"), OK);
@@ -986,7 +986,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
                 if(response == MessageBox.Buttons.Button2) {
                     e.ExecuteSAPAction = false;
                 } else {
-                    string sQuery = QueryUtils.FormatQuery("DELETE FROM [@RENROLOR_CUSTOM_UDTFLD] WHERE [Code] = '" + sqlEscape(Code) + "'");
+                    string sQuery = QueryUtils.FormatQuery("DELETE FROM [@COR_CUSTOM_UDTFLD] WHERE [Code] = '" + sqlEscape(Code) + "'");
                     SwissAddonFramework.Utils.SQL.ExecuteNonQuery(sQuery);
                 }
             } catch (Exception exc) {
@@ -1025,7 +1025,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
             // Assign Code
             if (e.Form.Mode == Form.FormModes.Add || e.Form.Mode == Form.FormModes.Update) {
                 try {
-                    string cQuery = QueryUtils.FormatQuery(string.Format("SELECT ISNULL(MAX([Code]),0) FROM [@{0}]", "RENROLOR_CUSTOM_UDTCONF"));
+                    string cQuery = QueryUtils.FormatQuery(string.Format("SELECT ISNULL(MAX([Code]),0) FROM [@{0}]", "COR_CUSTOM_UDTCONF"));
                     if (string.IsNullOrEmpty(Code)) {
                         int newCode = Convert.ToInt32(SwissAddonFramework.Utils.SQL.ExecuteScalar(cQuery)) + 1;
                         Code = newCode.ToString("00000000");
@@ -1067,12 +1067,12 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
                     if (!fields.Contains(field.FieldName)) fields.Add(field.FieldName, string.Empty);
                 }
 
-                string query = QueryUtils.FormatQuery(string.Format("SELECT [U_Field] FROM [@{0}] WHERE [Code] = '{1}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code)));
+                string query = QueryUtils.FormatQuery(string.Format("SELECT [U_Field] FROM [@{0}] WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
                 using (var r = SwissAddonFramework.Utils.SQL.ExecuteReader(query)) {
                     while (r.Read()) {
                         string field = r["U_Field"].ToString();
                         if (!string.IsNullOrEmpty(field) && !fields.Contains(field) && field != "Code") {
-                            string delete = QueryUtils.FormatQuery(string.Format("DELETE [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field)));
+                            string delete = QueryUtils.FormatQuery(string.Format("DELETE [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field)));
                             SwissAddonFramework.Utils.SQL.ExecuteNonQuery(delete);
                         }
                     }
@@ -1165,21 +1165,21 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
         /// Syncronize fields from UDT: Check if fields declared exist in the UDT; if not, write them to database.
         /// </summary>
         private void syncFields() {
-            string LineCode = QueryUtils.FormatQuery(string.Format("SELECT [LineId] FROM [@{0}] WHERE [Code] = '{1}' AND [U_Field] = 'Code'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code)));
+            string LineCode = QueryUtils.FormatQuery(string.Format("SELECT [LineId] FROM [@{0}] WHERE [Code] = '{1}' AND [U_Field] = 'Code'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
             object codeLine = SwissAddonFramework.Utils.SQL.ExecuteScalar(LineCode);
             if (codeLine == null) {
-                string checkLines = QueryUtils.FormatQuery(string.Format("UPDATE [@{0}] SET [LineId] = [LineId] + 1 WHERE [Code] = '{1}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code)));
-                string createCode = QueryUtils.FormatQuery(string.Format("INSERT INTO [@{0}] ([Code],[LineId],[Object],[U_Field],[U_Sys],[U_Visible],[U_Enabled],[U_Title],[U_LinkedTbl],[U_LinkedFld],[U_LinkedDesc],[U_ShowAs]) VALUES ('{1}', 1, '{2}', 'Code','Y','N','N','Code','','','','D1') ", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code), "RENROLOR_CUSTOM_UDTCONF"));
+                string checkLines = QueryUtils.FormatQuery(string.Format("UPDATE [@{0}] SET [LineId] = [LineId] + 1 WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
+                string createCode = QueryUtils.FormatQuery(string.Format("INSERT INTO [@{0}] ([Code],[LineId],[Object],[U_Field],[U_Sys],[U_Visible],[U_Enabled],[U_Title],[U_LinkedTbl],[U_LinkedFld],[U_LinkedDesc],[U_ShowAs]) VALUES ('{1}', 1, '{2}', 'Code','Y','N','N','Code','','','','D1') ", "COR_CUSTOM_UDTFLD", sqlEscape(Code), "COR_CUSTOM_UDTCONF"));
                 SwissAddonFramework.Utils.SQL.ExecuteNonQuery(checkLines);
                 SwissAddonFramework.Utils.SQL.ExecuteNonQuery(createCode);               
             }
             var udtMetadata = FieldMetadata.GetMetadata(Code);
             foreach (var field in udtMetadata) {
-                string sQuery = QueryUtils.FormatQuery(string.Format("SELECT [LineId] FROM [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field.FieldName)));
+                string sQuery = QueryUtils.FormatQuery(string.Format("SELECT [LineId] FROM [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field.FieldName)));
                 object retval = SwissAddonFramework.Utils.SQL.ExecuteScalar(sQuery);
                 if (retval == null) {
                     // Insert metadata.
-                    string maxQuery = QueryUtils.FormatQuery(string.Format("SELECT ISNULL(MAX([LineId]),0) FROM [@{0}] WHERE [Code] = '{1}'", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code)));
+                    string maxQuery = QueryUtils.FormatQuery(string.Format("SELECT ISNULL(MAX([LineId]),0) FROM [@{0}] WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
                     int newCode = Convert.ToInt32(SwissAddonFramework.Utils.SQL.ExecuteScalar(maxQuery)) + 1;
 
                     string LinkedTableUDF = "";
@@ -1190,7 +1190,7 @@ ORDER BY [LineId]", "RENROLOR_CUSTOM_UDTFLD");
                         LinkedDescUDF = "Name";
                         LinkedTableUDF = "@" + field.LinkedTableUDF;
                     }
-                    string sFieldCreation = QueryUtils.FormatQuery(string.Format("INSERT INTO [@{0}] ([Code],[LineId],[Object],[U_Field],[U_Sys],[U_Visible],[U_Enabled],[U_Title],[U_LinkedTbl],[U_LinkedFld],[U_LinkedDesc],[U_ShowAs]) Values ('{1}', {2}, '{3}', '{4}','Y','Y','Y','{5}','{6}','{7}','{8}','D1') ", "RENROLOR_CUSTOM_UDTFLD", sqlEscape(Code), newCode, "RENROLOR_CUSTOM_UDTCONF", sqlEscape(field.FieldName), sqlEscape(field.DescriptionUDF), sqlEscape(LinkedTableUDF), sqlEscape(LinkedValueUDF), sqlEscape(LinkedDescUDF)));
+                    string sFieldCreation = QueryUtils.FormatQuery(string.Format("INSERT INTO [@{0}] ([Code],[LineId],[Object],[U_Field],[U_Sys],[U_Visible],[U_Enabled],[U_Title],[U_LinkedTbl],[U_LinkedFld],[U_LinkedDesc],[U_ShowAs]) Values ('{1}', {2}, '{3}', '{4}','Y','Y','Y','{5}','{6}','{7}','{8}','D1') ", "COR_CUSTOM_UDTFLD", sqlEscape(Code), newCode, "COR_CUSTOM_UDTCONF", sqlEscape(field.FieldName), sqlEscape(field.DescriptionUDF), sqlEscape(LinkedTableUDF), sqlEscape(LinkedValueUDF), sqlEscape(LinkedDescUDF)));
                     SwissAddonFramework.Utils.SQL.ExecuteNonQuery(sFieldCreation);
                 } 
             }            

@@ -346,7 +346,7 @@ namespace BrilaNix.View
                             // if it's supplied as an SQL select
                             if ((" " + p.ComboExpression).Contains(" SELECT "))
                             {
-                                using (DbDataReader rd = Utils.SQL.ExecuteReader(p.ComboExpression))
+                                using (DbDataReader rd = SwissAddonFramework.Utils.SQL.ExecuteReader(p.ComboExpression))
                                     while (rd.Read())
                                     {
                                         string comboKey = rd[0].ToString();
@@ -437,11 +437,11 @@ namespace BrilaNix.View
                         // Update the parameter values when exiting
                         if (addCombo)
                         {
-                            cbName.AddHandler_LostFocus(Item.FormModes.Any, null, UpdateParam);
+                            cbName.AddHandler_LostFocus(Item.FormModes.All, null, UpdateParam);
                         }
                         else
                         {
-                            tbName.AddHandler_LostFocus(Item.FormModes.Any, null, UpdateParam);
+                            tbName.AddHandler_LostFocus(Item.FormModes.All, null, UpdateParam);
                         }
 
                         _form.AddUserDatasource(ud1);
@@ -460,12 +460,12 @@ namespace BrilaNix.View
                             b.Height = tbName.Height;
                             b.Top = tbName.Top;
 
-                            tbName.AddHandler_Validate(Item.FormModes.Any, textEditValidate);
-                            tbName.AddHandler_KeyDown(Item.FormModes.Any, textEditKeyDown);
+                            tbName.AddHandler_Validate(Item.FormModes.All, textEditValidate);
+                            tbName.AddHandler_KeyDown(Item.FormModes.All, textEditKeyDown);
 
                             _form.AddItem(b);
 
-                            b.AddHandler_Click(Item.FormModes.Any, null, this.cflButtonPressed);
+                            b.AddHandler_Click(Item.FormModes.All, null, this.cflButtonPressed);
 
                         }
                         else if (!addCombo)
@@ -509,8 +509,8 @@ namespace BrilaNix.View
                     }
 
                     // set button handlers, send active form
-                    _btnOK.AddHandler_ItemPressed(Item.FormModes.Any, this.btnOKPressed);
-                    _btnCancel.AddHandler_ItemPressed(Item.FormModes.Any, this.btnCancelPressed);
+                    _btnOK.AddHandler_ItemPressed(Item.FormModes.All, this.btnOKPressed);
+                    _btnCancel.AddHandler_ItemPressed(Item.FormModes.All, this.btnCancelPressed);
 
                     // Enable Add Row, Set Focus
                     _form.EnableMenu("1292", true);

@@ -294,7 +294,7 @@ namespace IxbeRel
             cStamm = "zenterel accounting & reports: Add Translation & Forms ...";
             Debug.WriteMessage(cStamm, Debug.DebugLevel.VERBOSE);
             // Translations are loaded before the forms are created below.
-            string pathToTranslationsXML = SwissAddonFramework.Global.BaseDirectory + @"\IXBEREL\translations.xml";
+            string pathToTranslationsXML = SwissAddonFramework.Global.BaseDirectory + @"\IxbeRel\translations.xml";
             LanguageManager.AddLanguageResourceFromFile(pathToTranslationsXML);
 
             //CREATE FORMS

@@ -59,7 +59,7 @@ namespace IxbeRel
                 delLayouts = MessageBox.Show(msgTxt
                                             , LanguageManager.T("CSA", "Export and Remove")
                                             , LanguageManager.T("CSA", "Remind me again")
-                                                        , MessageBox.Buttons.Yes) == MessageBox.Buttons.Yes;
+                                                        , MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1;
             }
 
             if (hasOldReports && delLayouts)

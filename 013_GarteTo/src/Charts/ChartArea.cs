@@ -264,11 +264,8 @@ namespace GarteTo.Charts
 		/// </summary>
 		public override void OnPaint(PaintArguments args)
 		{
-			args.Stream.BeginGroup();
-			args.Stream.ClipRectangle(Bounds);
 			foreach (ChartLayer layer in System.Enum.GetValues(typeof(ChartLayer)))
 				PaintLayer(args, layer);
-			args.Stream.EndGroup();
 		}
 
 		public override IElement GetElementAt(Vector point)

@@ -15,6 +15,7 @@ using System.Xml;
 using System.Globalization;
 
 using rensaFen.DI;
+using Environment = System.Environment;
 
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
@@ -1528,7 +1529,7 @@ namespace rensaFen
                     float fsize = (float)(size.X / 38.75);
                     fsize = Math.Max(12f, fsize);
                     fsize = Math.Min(128f, fsize);
-                    tb.Font = new FontDescriptor("Arial", fsize, FontStyleMode.Bold, FontStyleMode.Yes, FontStyleMode.Yes);
+                    tb.Font = new FontDescriptor("Arial", fsize, FontStyleMode.On, FontStyleMode.On, FontStyleMode.On);
                     tb.TextFill = new SolidFill(System.Drawing.Color.FromArgb(40, 255, 0, 0));
                     tb.Location = new Vector(0, 0);
                     tb.Size = new Vector(page.Size.X, page.Size.Y);
@@ -2365,7 +2366,7 @@ namespace rensaFen
             }
         }
 
-        public static void GetMenuList(Menus menus)
+        public static void GetMenuList(SAPbouiCOM.Menus menus)
         {
             if (menus.Count > 0)
             {

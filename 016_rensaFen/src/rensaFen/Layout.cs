@@ -11,15 +11,15 @@ namespace rensaFen
     /// One layout definition (@TALLANIX_LAYOUT) with its report XML (@TALLANIX_LAYOUTBLOB row of the
     /// same code, Base64 in the columns U_LdData, U_LdData01 .. U_LdData39) and, after PrepareData, its data: DataSet
     /// "B1_Data" with one table per query of the layout (@TALLANIX_LAYOUTSRC -> OUQR) and of its
-    /// semantic-layer data source, the parameters (LDParams, "LD") and the calling form's data
-    /// ("B1_Form").
+    /// semantic-layer data source, the parameters (LDParams, "LD") and the data of the form the job
+    /// came from ("B1_Form").
     /// </summary>
     public class Layout
     {
         public const string ExternalReportType = "T0000030";
         public const string GridOnlyType = "T0000020";
 
-        /// <summary>Text that fills one U_LdData column.</summary>
+        /// <summary>Text that fills one U_LdData column at least; a larger layout fills the 40 columns evenly.</summary>
         const int blobPartLength = 20000;
         const int blobParts = 40;
 
@@ -145,14 +145,31 @@ namespace rensaFen
         /// </summary>
         public void PrepareData(Hashtable ht, PrintdefResolver pr)
         {
+            PrepareData(ht, pr, pr == null ? null : pr.FormDataSet, false);
+        }
+
+        /// <summary>
+        /// As PrepareData(ht, pr) with the form's data given; unattended (a data refresh) asks
+        /// nothing of the user, as this preparation never does: the parameters come from ht.
+        /// </summary>
+        public void PrepareData(Hashtable ht, PrintdefResolver pr, DataSet formData, bool unattended)
+        {
             LDParams = new LDParams(ht);
             DataRow sysPar = LDParams.Param.Tables["SysPar"].Rows[0];
             sysPar["LayoutDefCode"] = Code;
             sysPar["LayoutDefName"] = Desc;
             sysPar["LayoutDefVersion"] = LayoutVersion;
             sysPar["NoNull"] = NoNull.ToString();
-            if (pr != null && pr.FormDataSet != null)
-                FormData = pr.FormDataSet;
+            if (formData == null)
+            {
+                // The form the job came from (LD.FormUID; none for jobs without a form), read once
+                // per job.
+                formData = new DataSet("B1_Form");
+                LD.GetAllFormData(formData);
+                if (pr != null)
+                    pr.FormDataSet = formData;
+            }
+            FormData = formData;
 
             DataSet = new DataSet("B1_Data");
             foreach (DictionaryEntry query in GetQueries())
@@ -272,28 +289,32 @@ namespace rensaFen
         }
 
         /// <summary>
-        /// Stores the report XML of the layout in its @TALLANIX_LAYOUTBLOB row (Code = layout code;
-        /// Base64 in 40 parts of 20000 characters).
+        /// Stores the report XML of the layout in its @TALLANIX_LAYOUTBLOB row (Code = layout code,
+        /// Base64 in the 40 columns U_LdData .. U_LdData39); an external report file kept in the
+        /// database (ExtRepFromDB) comes already in Base64 and is stored as given. userSave
+        /// reports the save on the status bar.
         /// </summary>
-        public void SaveLayout(string xml)
+        public void SaveLayout(string xml, bool userSave)
         {
-            string data = Convert.ToBase64String(Encoding.UTF8.GetBytes(xml ?? ""));
-            if (data.Length > blobPartLength * blobParts)
-                throw new LayoutException("Layout " + Code + " is too large to be saved.");
-            LayoutData = xml;
+            string data = ExtRepFromDB || IsDashBoard ? (xml ?? "") : Convert.ToBase64String(Encoding.UTF8.GetBytes(xml ?? ""));
+            int partLength = Math.Max(blobPartLength, (data.Length + blobParts - 1) / blobParts);
             StringBuilder columns = new StringBuilder("[Code], [Name], [U_LayoutId]");
             StringBuilder values = new StringBuilder("'" + Escape(Code) + "', '" + Escape(Code) + "', '" + Escape(Code) + "'");
-            for (int i = 0; i * blobPartLength < data.Length || i == 0; i++)
+            for (int i = 0; i * partLength < data.Length || i == 0; i++)
             {
                 columns.Append(i == 0 ? ", [U_LdData]" : ", [U_LdData" + i.ToString("00") + "]");
-                values.Append(", '" + data.Substring(i * blobPartLength, Math.Min(blobPartLength, data.Length - i * blobPartLength)) + "'");
+                values.Append(", '" + Escape(data.Substring(i * partLength, Math.Min(partLength, data.Length - i * partLength))) + "'");
             }
             QueryUtils.ExecuteNonQuery("DELETE FROM [@TALLANIX_LAYOUTBLOB] WHERE [Code] = '" + Escape(Code) + "'", true);
             QueryUtils.ExecuteNonQuery("INSERT INTO [@TALLANIX_LAYOUTBLOB] (" + columns + ") VALUES (" + values + ")", true);
+            if (!ExtRepFromDB && !IsDashBoard)
+                LayoutData = xml;
+            if (userSave)
+                SwissAddonFramework.Messaging.StatusBar.WriteSucess("zenterel designer : " + Desc + " saved.");
         }
 
         /// <summary>Text that is not valid Base64 is returned unchanged.</summary>
-        public static string base64Decode(string data)
+        public string base64Decode(string data)
         {
             try
             {

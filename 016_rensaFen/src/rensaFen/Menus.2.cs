@@ -6,6 +6,7 @@ using System.Xml;
 
 using SAPbobsCOM;
 using TALLANIX.SemanticLayer;
+using TALLANIX.SemanticLayer.Sql;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;

@@ -9,6 +9,7 @@ using rensaFen.Data;
 
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
+using Messaging = SwissAddonFramework.Messaging;
 using SAPbouiCOM;
 
 namespace rensaFen

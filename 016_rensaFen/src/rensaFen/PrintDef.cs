@@ -8,6 +8,7 @@ using SAPbouiCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using TALLANIX.View;
 using LayoutHelper;
 

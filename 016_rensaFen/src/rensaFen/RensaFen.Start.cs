@@ -23,6 +23,7 @@ namespace rensaFen
         public string ModuleInfoLink { get { return ""; } }
 
         private static bool needsReinstall = false;
+        private static bool tablesCreated = false;
 
         private SAPbouiCOM.Application application;
         private SAPbouiCOM.Matrix contextMtx = null;
@@ -56,10 +57,18 @@ namespace rensaFen
                 needsReinstall = MainClass.AllInPlace() != 0;
                 if (needsReinstall)
                 {
+                    // A new version or missing tables: tables, fields and UDOs are added (which
+                    // writes the version once all UDOs are there), the settings row is created,
+                    // and the check runs again. The package install in Install sees the version
+                    // change of the first check.
+                    bool versionChanged = Globals.versionChanged;
                     Debug.WriteMessage("zenterel designer : Create User Tables ...", Debug.DebugLevel.INFO);
                     MainClass.AddTablesAndUDOs();
+                    tablesCreated = true;
                     MainClass.FixupSubscriptionUDO();
+                    MainClass.InitMainTable();
                     needsReinstall = MainClass.AllInPlace() != 0;
+                    Globals.versionChanged = versionChanged;
                 }
             }
             finally
@@ -76,8 +85,11 @@ namespace rensaFen
                 Debug.WriteMessage("zenterel designer : Reinstall required RensaFen.Install(). Exit Point 1.");
                 return;
             }
-            MainClass.InitMainTable();
-            Globals.LDInit();
+            // Layout packages (*ldpack.xml beside the add-on) are copied to StartFolder and their
+            // form types, parameters and queries installed; that run ends with LDInit.
+            PackageHandler packages = new PackageHandler(tablesCreated, false);
+            if (!packages.PackageInstalled)
+                Globals.LDInit();
             EvnoDor.EvnoDor.Install();
         }
 
@@ -100,7 +112,7 @@ namespace rensaFen
                 return;
             }
             GarteTo.Reporting.Export.Pdf.PdfExportFilter.RegisterAdapter(typeof(rensaFen.Reporting.AdvancedPicture), typeof(rensaFen.Reporting.AdvancedPicturePdfAdapter));
-            new TemplateData();
+            Globals.tplData = new TemplateData();
             new GlobalEvent();
             new TALLANIX.View.FormControl();
             new Dunning();
@@ -116,7 +128,6 @@ namespace rensaFen
         public void Terminate()
         {
             LayoutHelper.LayoutOpener.DoLayout -= new LayoutHelper.LayoutOpener.DoLayoutEvent_Handler(LayoutOpener_DoLayout);
-            WorkerQueue.GetQueue().Abort();
         }
 
         public void LanguageChanged()
@@ -165,6 +176,21 @@ namespace rensaFen
                     formHistory.Add(formUID);
                 }
             }
+            // Adding a document whose form type has a print-after-save definition: its values are
+            // taken now; GlobalEvent.FormDataEvent queues the job with the new key once it is saved.
+            if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.BeforeAction && pVal.ItemUID == "1"
+                && pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_ADD_MODE)
+            {
+                try
+                {
+                    if (Globals.IsAfterSaveFormType(pVal.FormTypeEx) != "N")
+                        Globals.prnSavePr = new PrintdefResolver(application.Forms.Item(formUID), "PrnAfterSave");
+                }
+                catch (Exception ex)
+                {
+                    Debug.WriteMessage("zenterel designer : print after save " + ex.Message, Debug.DebugLevel.ERROR);
+                }
+            }
             if (pVal.FormTypeEx == "TALLANIX_PRNDEFPOP" && !pVal.BeforeAction)
             {
                 if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == "1"
@@ -177,7 +203,15 @@ namespace rensaFen
                     {
                         Globals.selectedPrintDef = (PrintDef)Globals.printDefs[row - 1];
                         form.Close();
+                        // Design does not wait for the choice: the chosen definition opens here.
+                        if (Globals.prnMode == "Design")
+                            Globals.OpenPrnDefForm(Globals.selectedPrintDef.code);
                     }
+                }
+                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == "bNew")
+                {
+                    application.Forms.Item(formUID).Close();
+                    Globals.OpenPrnDefForm("");
                 }
                 else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_CLOSE && Globals.selectedPrintDef == null)
                 {
@@ -217,9 +251,11 @@ namespace rensaFen
                 string outputMenu = GetOutputMenu(uid);
                 if (outputMenu != null)
                 {
-                    SAPbouiCOM.Form form = lastActivatedForm;
+                    // The output menus act on the client's active form.
+                    SAPbouiCOM.Form form = application.Forms.ActiveForm;
                     if (form == null || Globals.ignoredFormTypes.Contains(form.TypeEx))
                         return;
+                    lastActivatedForm = form;
                     bubbleEvent = false;
                     LayoutHelper.LD.FormUID = form.UniqueID;
                     PrintdefResolver pr = new PrintdefResolver(form, outputMenu);
@@ -301,6 +337,8 @@ namespace rensaFen
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
             XmlElement type = (XmlElement)doc.SelectSingleNode("/job/type");
+            // A job handed in this way comes from no client form.
+            LayoutHelper.LD.FormUID = "";
             PrintdefResolver pr = new PrintdefResolver(type.GetAttribute("mode"));
             pr.LayoutId = type.GetAttribute("layoutid");
             pr.OnlyData = onlyData;

@@ -68,7 +68,7 @@ namespace rensaFen
                 // The second collection reclaims objects whose finalizers ran in the wait just
                 // before.
                 GC.Collect();
-                SwissAddonFramework.Messaging.StatusBar.WriteSucess("Actions canceled...", SwissAddonFramework.Messaging.StatusBar.MessageTime.seconds6);
+                SwissAddonFramework.Messaging.StatusBar.WriteSucess("Actions canceled...", SwissAddonFramework.Messaging.StatusBar.MessageTime.Short);
             }
             catch (Exception)
             {

@@ -9,6 +9,7 @@ namespace rensaFen {
 	using System.Xml;
 	using LayoutHelper;
 	using SAPbobsCOM;
+	using UserTable = rensaFen.DI.UserTable;
 	using TALLANIX;
 	using TALLANIX.View;
 	using rensaFen.DI;

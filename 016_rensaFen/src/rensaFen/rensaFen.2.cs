@@ -22,6 +22,7 @@ using System.Collections.Generic;
 using System.Reflection.Emit;
 using SwissAddonFramework.Language;
 using rensaFen.Reporting;
+using rensaFen;
 
 /// <summary>
 /// Opens the designer for one layout or, when optimizeQueries is set, only records which DataSet

@@ -196,7 +196,7 @@ namespace SwissAddonFramework.DI.UserTables
                 {
                     while (r.Read())
                     {
-                        DTOUserTable row = (DTOUserTable)Activator.CreateInstance(dto.GetType());
+                        DTOUserTable row = (DTOUserTable)Activator.CreateInstance(dto.GetType(), true);
                         Fill(row, r);
                         result.Add(row);
                     }

@@ -26,6 +26,7 @@ namespace SwissAddonFramework.UI.Components
         private readonly string newUid;
         private string newValue;
         private bool newEnabled = true;
+        private string newImage;
         internal readonly List<MenuItem> pendingItems = new List<MenuItem>();
 
         protected MenuItem(SAPbouiCOM.MenuItem sapMenuItem)
@@ -62,6 +63,7 @@ namespace SwissAddonFramework.UI.Components
                 creation.String = item.newValue;
                 creation.Type = (SAPbouiCOM.BoMenuType)(int)item.Type;
                 creation.Enabled = item.newEnabled;
+                creation.Image = item.newImage;
                 creation.Position = -1;
                 menus.AddEx(creation);
             }
@@ -85,6 +87,13 @@ namespace SwissAddonFramework.UI.Components
         {
             get { return sapMenuItem == null ? newEnabled : sapMenuItem.Enabled; }
             set { if (sapMenuItem == null) newEnabled = value; else sapMenuItem.Enabled = value; }
+        }
+
+        /// <summary>The entry's picture (a file path).</summary>
+        public string Image
+        {
+            get { return sapMenuItem == null ? newImage : sapMenuItem.Image; }
+            set { if (sapMenuItem == null) newImage = value; else sapMenuItem.Image = value; }
         }
 
         public SubMenus SubMenus { get { return new SubMenus(sapMenuItem.SubMenus, this); } }

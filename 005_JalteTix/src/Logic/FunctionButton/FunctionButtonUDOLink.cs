@@ -108,7 +108,7 @@ namespace JalteTix.Logic.FunctionButton
             // excludes a row.
             string query = QueryUtils.FormatQuery(string.Format(@"
                 SELECT COUNT(*) 
-                FROM [@RENROLOR_CUSTOM_FUNCB]
+                FROM [@COR_CUSTOM_FUNCB]
                 WHERE ISNULL([U_FunctionName],'') = '{0}'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (ruleName ?? string.Empty).Replace("'", "''")));
             int searchResult = Convert.ToInt32(QueryUtils.ExecuteScalar(query));
@@ -124,7 +124,7 @@ namespace JalteTix.Logic.FunctionButton
         {
             string query = QueryUtils.FormatQuery(@"
                 SELECT [Code], ISNULL([U_FunctionName],'') AS [RuleName]
-                FROM [@RENROLOR_CUSTOM_FUNCB]
+                FROM [@COR_CUSTOM_FUNCB]
                 WHERE ISNULL([U_DeletedF],'') != 'Y'
                 AND [Code] NOT IN (SELECT [U_RuleCode] FROM [@COR_CUSTOM_FUNCB2])");
 
@@ -158,7 +158,7 @@ namespace JalteTix.Logic.FunctionButton
             string query = QueryUtils.FormatQuery(@"
                 SELECT F2.[U_RuleCode] AS [RuleCode]
                 FROM [@COR_CUSTOM_FUNCB2] AS F2 
-                LEFT JOIN [@RENROLOR_CUSTOM_FUNCB] AS F ON (F.[Code] = F2.[U_RuleCode])
+                LEFT JOIN [@COR_CUSTOM_FUNCB] AS F ON (F.[Code] = F2.[U_RuleCode])
                 WHERE ISNULL(F.[U_DeletedF],'') = 'Y'");
 
             List<string> rulesToRemove = new List<string>();

@@ -38,8 +38,8 @@ namespace JalteTix.Logic.GridHandler
         {
             // No value is read while the form is in Create or OK_NotFound mode; null is returned
             // instead.
-            if ((form != null) && (form.Mode != ModeComponent.FormModes.Create)
-                && (form.Mode != ModeComponent.FormModes.OK_NotFound))
+            if ((form != null) && (form.Mode != ModeComponent.FormModes.Add)
+                && (form.Mode != ModeComponent.FormModes.Find))
             {
                 string uid = string.IsNullOrEmpty(MatrixUID) ? ItemUID : MatrixUID;
                 Item item = null;

@@ -86,8 +86,8 @@ namespace JalteTix.Logic.GridHandler
             {
                 // Removing before adding keeps a repeated Initialize from calling FormLoaded twice
                 // per load.
-                Form.RemoveHandler(formType, SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ALL_MODE, new SwissAddonFramework.UI.EventHandling.ItemEvents.FormLoadEventHandler(FormLoaded));
-                Form.AddHandler_Load(formType, SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ALL_MODE, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormLoadEventHandler)FormLoaded);
+                Form.RemoveHandler(formType, SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, new SwissAddonFramework.UI.EventHandling.ItemEvents.FormLoadEventHandler(FormLoaded));
+                Form.AddHandler_Load(formType, SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormLoadEventHandler)FormLoaded);
             }
         }
 
@@ -131,7 +131,7 @@ namespace JalteTix.Logic.GridHandler
                 Form form = loadEvent.Form;
                 // The close handler drops the form's entries so that a later form with the same
                 // UID can be registered again.
-                form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ALL_MODE, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormCloseEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose closeEvent) =>
+                form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormCloseEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose closeEvent) =>
                {
                    formUIDList.Remove(closeEvent.FormUID);
                    gridList.Remove(closeEvent.FormUID);
@@ -211,8 +211,8 @@ namespace JalteTix.Logic.GridHandler
                         grid.Config.ResetParameters();
                         // Add and Find modes have no loaded record to read parameters from, so the
                         // grid is cleared instead.
-                        if (form.Mode != SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ADD_MODE
-                            && form.Mode != SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_FIND_MODE)
+                        if (form.Mode != SwissAddonFramework.UI.Components.ModeComponent.FormModes.Add
+                            && form.Mode != SwissAddonFramework.UI.Components.ModeComponent.FormModes.Find)
                         {
                             ParameterResolver resolver = new ParameterResolver(grid.Config, form);
                             resolver.ParametersResolved += Resolver_ParametersResolved;
@@ -301,8 +301,8 @@ namespace JalteTix.Logic.GridHandler
                 folder.GroupWith(refFolder.UniqueID);
                 // paneLevel is declared inside the loop, so each click handler switches to its own
                 // tab's pane.
-                folder.AddHandler_Click(SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ALL_MODE, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.ClickEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.Click folderClick) => { folderClick.Form.PaneLevel = paneLevel; RefreshGrid(folderClick.Form); }));
-                form.AddHandler_Resize(SwissAddonFramework.UI.Components.ModeComponent.FormModes.fm_ALL_MODE, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormResizeEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.FormResize resizeEvent) => { folder.Top = origTop; }));
+                folder.AddHandler_Click(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.ClickEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.Click folderClick) => { folderClick.Form.PaneLevel = paneLevel; RefreshGrid(folderClick.Form); }));
+                form.AddHandler_Resize(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, (SwissAddonFramework.UI.EventHandling.ItemEvents.FormResizeEventHandler)((SwissAddonFramework.UI.EventHandling.ItemEvents.FormResize resizeEvent) => { folder.Top = origTop; }));
                 String gridUID = "COR_G_" + paneLevel.ToString();
                 GHGrid grid = new GHGrid(config, form, gridUID);
                 grid.SetPaneLevel(paneLevel, paneLevel);

@@ -113,27 +113,27 @@ namespace JalteTix.Logic.ImportExport
                 FunctionButtonDTO func = (FunctionButtonDTO)dto;
                 elements.Add("U_Function");
                 elements.Add("U_PicturePath");
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_FUNCB", func.Code, elements);
+                WriteElement(_textWriter, "COR_CUSTOM_FUNCB", func.Code, elements);
             }
             else if (dto is NewItemDTO)
             {
                 NewItemDTO newItem = (NewItemDTO)dto;
                 elements.Add("U_Query");
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_NEWITEMS", newItem.Code, elements);
+                WriteElement(_textWriter, "COR_CUSTOM_NEWITEMS", newItem.Code, elements);
             }
             else if (dto is NewMenuDTO)
             {
                 NewMenuDTO newMenu = (NewMenuDTO)dto;
                 elements.Add("U_Function");
                 elements.Add("U_PicturePath");
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_NEWMENU", newMenu.Code, elements);
+                WriteElement(_textWriter, "COR_CUSTOM_NEWMENU", newMenu.Code, elements);
             }
             else if (dto is GlobalScriptDTO)
             {
                 GlobalScriptDTO global = (GlobalScriptDTO)dto;
                 elements.Add("U_Script");
                 elements.Add("U_Usings");
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_GSCRIPT", global.Code, elements);
+                WriteElement(_textWriter, "COR_CUSTOM_GSCRIPT", global.Code, elements);
             }
         }
 

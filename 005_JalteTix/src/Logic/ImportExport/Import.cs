@@ -157,7 +157,7 @@ namespace JalteTix.Logic.ImportExport
             xdoc.XmlResolver = null;
             xdoc.Load(path);
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_UDTCONF"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_UDTCONF"))
             {
                 var conf = BrilaNix.Logic.ImportExport.Config.GetFromXml(node);
                 if (conf != null && !string.IsNullOrEmpty(conf.NameId))
@@ -246,7 +246,7 @@ namespace JalteTix.Logic.ImportExport
                 list.Add(dto);
             }
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_FUNCB"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_FUNCB"))
             {
                 var dto = new JalteTix.Data.FunctionButtonDTO();
 
@@ -298,7 +298,7 @@ namespace JalteTix.Logic.ImportExport
                 list.Add(dto);
             }
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_NEWITEMS"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_NEWITEMS"))
             {
                 var dto = new JalteTix.Data.NewItemsDTO();
 
@@ -329,7 +329,7 @@ namespace JalteTix.Logic.ImportExport
                 list.Add(dto);
             }
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_NEWMENU"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_NEWMENU"))
             {
                 var dto = new JalteTix.Data.NewMenuDTO();
 
@@ -368,7 +368,7 @@ namespace JalteTix.Logic.ImportExport
                 }
             }
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_GSCRIPT"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_GSCRIPT"))
             {
                 var dto = new JalteTix.Data.GlobalScriptDTO();
                 // U_CodeType and U_Debug must be present on every script entry; a missing one

@@ -878,7 +878,7 @@ namespace JalteTix.Logic.NewItem
                     // Assumes the form opened by Activate is now the active form; the close
                     // handler is attached to that form.
                     var form = SwissAddonFramework.UI.Components.Form.GetFormFromUID(SwissAddonFramework.B1Connector.GetB1Connector().Application.Forms.ActiveForm.UniqueID);
-                    form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.AllModes, new SwissAddonFramework.UI.EventHandling.ItemEvents.FormCloseEventHandler(HandleFormClose));
+                    form.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, new SwissAddonFramework.UI.EventHandling.ItemEvents.FormCloseEventHandler(HandleFormClose));
                 }
                 else
                 {

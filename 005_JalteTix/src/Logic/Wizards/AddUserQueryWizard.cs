@@ -85,7 +85,7 @@ namespace JalteTix.Logic.Wizards
             // Handlers are attached after Load, once the form exists in the client.
             btnOK.AddHandler_ItemPressed(Form.FormModes.All, OKPressedBefore, OKPressedAfter);
 
-            form.Mode = Form.FormModes.Ok;
+            form.Mode = Form.FormModes.OK;
             form.Visible = true;
 
             try

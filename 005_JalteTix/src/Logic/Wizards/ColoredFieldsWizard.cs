@@ -206,7 +206,7 @@ namespace JalteTix.Logic.Wizards
             dto.FormType = formType;
             dto.EventType = BoEventTypes.et_FORM_LOAD;
             dto.BeforeEvent = false;
-            dto.FormMode = ModeComponent.FormModes.ALL;
+            dto.FormMode = ModeComponent.FormModes.All;
             dto.ExpressionType = ExpressionType.CSCODE;
             dto.Action = JalteTix.Logic.FieldOptimizer.Action.VALIDATE;
         }

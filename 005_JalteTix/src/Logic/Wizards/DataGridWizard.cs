@@ -103,7 +103,7 @@ public void RefreshDataOnGrid(Form form, string gridId, string query, string par
                 String selectQuery = QueryUtils.FormatQuery(string.Format(@"
                     SELECT [Code]
                            ,ISNULL([U_Script],'') AS [Script]
-                    FROM [@RENROLOR_CUSTOM_GSCRIPT] 
+                    FROM [@COR_CUSTOM_GSCRIPT] 
                     WHERE ISNULL([U_CodeType],'') = '0' 
                     AND ISNULL([U_DeletedF],'') != 'Y'"));
 
@@ -182,7 +182,7 @@ public void RefreshDataOnGrid(Form form, string gridId, string query, string par
             dto.FormType = formType;
             dto.EventType = BoEventTypes.et_FORM_LOAD;
             dto.BeforeEvent = false;
-            dto.FormMode = ModeComponent.FormModes.ALL;
+            dto.FormMode = ModeComponent.FormModes.All;
             dto.ExpressionType = ExpressionType.CSCODE;
             dto.Action = JalteTix.Logic.FieldOptimizer.Action.VALIDATE;
 
@@ -196,7 +196,7 @@ public void RefreshDataOnGrid(Form form, string gridId, string query, string par
             dto2.FormType = formType;
             dto2.EventType = BoEventTypes.et_FORM_DATA_LOAD;
             dto2.BeforeEvent = false;
-            dto2.FormMode = ModeComponent.FormModes.ALL;
+            dto2.FormMode = ModeComponent.FormModes.All;
             dto2.ExpressionType = ExpressionType.CSCODE;
             dto2.Action = JalteTix.Logic.FieldOptimizer.Action.VALIDATE;
         }
@@ -241,7 +241,7 @@ try
     Folder f = Folder.GetFromUID(pVal.Form, folderId);
 
     // update information when clicking on the folder
-    f.AddHandler_Click(SwissAddonFramework.UI.Components.ModeComponent.FormModes.ALL, null, new SwissAddonFramework.UI.EventHandling.ItemEvents.ClickEventHandler(delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.Click eventVal) {
+    f.AddHandler_Click(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, null, new SwissAddonFramework.UI.EventHandling.ItemEvents.ClickEventHandler(delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.Click eventVal) {
                 RefreshDataOnGrid(pVal.Form, gridId, query, docNumId);
                 }));
     }

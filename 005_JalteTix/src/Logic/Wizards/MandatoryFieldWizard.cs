@@ -206,7 +206,7 @@ namespace JalteTix.Logic.Wizards
             dto.EventType = SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED;
             dto.BeforeEvent = true;
             // Applies in every form mode except FIND.
-            dto.FormMode = ~ModeComponent.FormModes.FIND;
+            dto.FormMode = ~ModeComponent.FormModes.Find;
 
             dto.ExpressionType = ExpressionType.REGEX;
             dto.Action = JalteTix.Logic.FieldOptimizer.Action.VALIDATE;

@@ -35,7 +35,7 @@ namespace JalteTix.Logic.Wizards
 
                 var selectQ = QueryUtils.FormatQuery(string.Format(@"
                     SELECT [Code]
-                    FROM [@RENROLOR_CUSTOM_NEWITEMS]
+                    FROM [@COR_CUSTOM_NEWITEMS]
                     WHERE ISNULL([U_FormType],'') = '{0}'
                     AND (ISNULL([U_ItemUID],'') = '{1}' OR ISNULL([U_Alias],'') = '{1}')
                     AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), itemUID.Replace("'", "''")));
@@ -50,7 +50,7 @@ namespace JalteTix.Logic.Wizards
             }
             // When nothing is found, the out value carries the table's last code instead of a
             // match.
-            code = QueryUtils.GetLastUDTCode("RENROLOR_CUSTOM_NEWITEMS");
+            code = QueryUtils.GetLastUDTCode("COR_CUSTOM_NEWITEMS");
             return false;
         }
 

@@ -35,7 +35,7 @@ namespace JalteTix.Logic.Wizards
             {
                 string sql = QueryUtils.FormatQuery(string.Format(@"
                     SELECT [Code], ISNULL([U_Active],'') AS [Active]
-                    FROM [@RENROLOR_CUSTOM_NEWITEMS]
+                    FROM [@COR_CUSTOM_NEWITEMS]
                     WHERE ISNULL([U_FormType],'') = '{0}'
                     AND (ISNULL([U_ItemUID],'') = '{1}' OR ISNULL([U_Alias],'') = '{1}')
                     AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(form.Type), EscapeSql(itemUID)));
@@ -133,7 +133,7 @@ namespace JalteTix.Logic.Wizards
             // Only the last five characters of the next table code are kept as the suffix. For
             // example, "0000000012" gives "00012", so the item UID is "NI_00012". The code must be
             // at least five characters long, or Substring throws.
-            string ruleCode = QueryUtils.GetNextAvailableUDTCode("RENROLOR_CUSTOM_NEWITEMS");
+            string ruleCode = QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_NEWITEMS");
             ruleCode = ruleCode.Substring(ruleCode.Length - 5, 5);
             newItemDTO.IsActive = true;
             newItemDTO.Creator = "Wizard";
@@ -225,14 +225,14 @@ namespace JalteTix.Logic.Wizards
             int countRules = 0;
             if (refItemUID.StartsWith("NI_") && refItemUID.EndsWith("L"))
             {
-                string sqlGetParent = QueryUtils.FormatQuery(string.Format(@"SELECT TOP 1 [U_RefItem] FROM [@RENROLOR_CUSTOM_NEWITEMS] WHERE [U_ItemUID] = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID.Substring(0, refItemUID.Length - 1))));
+                string sqlGetParent = QueryUtils.FormatQuery(string.Format(@"SELECT TOP 1 [U_RefItem] FROM [@COR_CUSTOM_NEWITEMS] WHERE [U_ItemUID] = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID.Substring(0, refItemUID.Length - 1))));
                 object parent = SwissAddonFramework.Utils.SQL.ExecuteScalar(sqlGetParent);
                 // If the generated item has no active rule, the reference stays unchanged and the
                 // count stays 0.
                 if (parent != null)
                 {
                     refItemUID = (string)parent;
-                    string sqlCountRules = QueryUtils.FormatQuery(string.Format(@"SELECT COUNT(*) FROM [@RENROLOR_CUSTOM_NEWITEMS] WHERE ISNULL(U_RefItem,'') = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID)));
+                    string sqlCountRules = QueryUtils.FormatQuery(string.Format(@"SELECT COUNT(*) FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL(U_RefItem,'') = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID)));
                     object objCountRules = SwissAddonFramework.Utils.SQL.ExecuteScalar(sqlCountRules);
                     countRules = Convert.ToInt32(objCountRules);
                 }
@@ -241,7 +241,7 @@ namespace JalteTix.Logic.Wizards
             {
                 string sql = QueryUtils.FormatQuery(string.Format(@"
                 SELECT ISNULL([U_FormType],'') AS [FormType]
-                FROM [@RENROLOR_CUSTOM_NEWITEMS]
+                FROM [@COR_CUSTOM_NEWITEMS]
                 WHERE [U_RefItem] = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID)));
 
                 using (DbDataReader rs = SwissAddonFramework.Utils.SQL.ExecuteReader(sql))

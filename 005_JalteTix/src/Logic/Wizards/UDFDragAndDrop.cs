@@ -274,7 +274,7 @@ namespace JalteTix.Logic.Wizards
             String query = QueryUtils.FormatQuery(String.Format
                 (@"
                 SELECT [Code]
-                FROM [@RENROLOR_CUSTOM_NEWITEMS]
+                FROM [@COR_CUSTOM_NEWITEMS]
                 WHERE ISNULL([U_Alias],'') = '{0}'
                 AND ISNULL([U_Source],'') = '{1}'
                 AND ISNULL([U_DeletedF],'') != 'Y'", (db.Alias ?? String.Empty).Replace("'", "''"), (db.TableName ?? String.Empty).Replace("'", "''")));

@@ -136,7 +136,7 @@ namespace JalteTix.Logic.Wizards
                 // Only the first non-deleted global script of code type 0 is read and extended.
                 string updateQuery          = QueryUtils.FormatQuery(@"
                     SELECT [Code], ISNULL([U_Script],'') AS [Script]
-                    FROM [@RENROLOR_CUSTOM_GSCRIPT] 
+                    FROM [@COR_CUSTOM_GSCRIPT] 
                     WHERE ISNULL([U_CodeType],'') = '0'
                     AND ISNULL([U_DeletedF],'') != 'Y'");
                 using (DbDataReader dr      = QueryUtils.ExecuteReader(updateQuery))
@@ -221,7 +221,7 @@ namespace JalteTix.Logic.Wizards
             dto.FormType            = formType;
             dto.EventType           = SAPbouiCOM.BoEventTypes.et_FORM_LOAD;
             dto.BeforeEvent         = false; 
-            dto.FormMode            = ModeComponent.FormModes.ALL;
+            dto.FormMode            = ModeComponent.FormModes.All;
             dto.ExpressionType      = ExpressionType.CSCODE;
             dto.Action              = JalteTix.Logic.FieldOptimizer.Action.VALIDATE;
             // The first line is the marker that RuleExist searches for.
@@ -299,17 +299,17 @@ return true;";
                                                 Item item = form.Items[itemUID];
                                                 if(item is ComboBox)
                                                 {
-                                                    ((ComboBox)item).AddHandler_Click(ModeComponent.FormModes.ALL, LockFieldsClick);
-                                                    ((ComboBox)item).AddHandler_Select(ModeComponent.FormModes.ALL, LockFieldsComboSelected);
+                                                    ((ComboBox)item).AddHandler_Click(ModeComponent.FormModes.All, LockFieldsClick);
+                                                    ((ComboBox)item).AddHandler_Select(ModeComponent.FormModes.All, LockFieldsComboSelected);
                                                 }
                                                 else if(item is TextEdit)
                                                 {
-                                                    ((TextEdit)item).AddHandler_Click(ModeComponent.FormModes.ALL, LockFieldsClick);
-                                                    ((TextEdit)item).AddHandler_GotFocus(ModeComponent.FormModes.ALL, null, LockFieldsGotFocus);
+                                                    ((TextEdit)item).AddHandler_Click(ModeComponent.FormModes.All, LockFieldsClick);
+                                                    ((TextEdit)item).AddHandler_GotFocus(ModeComponent.FormModes.All, null, LockFieldsGotFocus);
                                                 }
                                                 else if(item is CheckBox)
                                                 {
-                                                    ((CheckBox)item).AddHandler_Click(ModeComponent.FormModes.ALL, LockFieldsClick);
+                                                    ((CheckBox)item).AddHandler_Click(ModeComponent.FormModes.All, LockFieldsClick);
                                                 }
                                             }
                                         }
@@ -324,7 +324,7 @@ return true;";
 
                                         private static void LockFieldsGotFocus(SwissAddonFramework.UI.EventHandling.ItemEvents.GotFocus ev)
                                         {
-                                            if(ev.Form.Mode != ModeComponent.FormModes.FIND)
+                                            if(ev.Form.Mode != ModeComponent.FormModes.Find)
                                             {
                                                 SendKeys.Send(""{TAB}"");
                                             }
@@ -339,7 +339,7 @@ return true;";
 
                                         private static void LockFieldsClick(SwissAddonFramework.UI.EventHandling.ItemEvents.Click ev)
                                         {
-                                            if(ev.Form.Mode != ModeComponent.FormModes.FIND)
+                                            if(ev.Form.Mode != ModeComponent.FormModes.Find)
                                             {
                                                 ev.ExecuteSAPAction = false;
                                                 StatusBar.WriteError(""This field is locked."", 
@@ -356,7 +356,7 @@ return true;";
 
                                         private static void LockFieldsComboSelected(SwissAddonFramework.UI.EventHandling.ItemEvents.ComboSelected ev)
                                         {
-                                            if(ev.Form.Mode != ModeComponent.FormModes.FIND)
+                                            if(ev.Form.Mode != ModeComponent.FormModes.Find)
                                             {
                                                 ev.ExecuteSAPAction = false;
                                                 StatusBar.WriteError(""This field is locked."",   

@@ -48,7 +48,7 @@ namespace JalteTix.Rules.Optimizer
         internal override BoEventTypes EventType { get { return unchecked((BoEventTypes)(-3)); } }
         internal override bool BeforeEvent { get { return false; } }
 
-        internal override ModeComponent.FormModes FormMode { get { return ModeComponent.FormModes.None; } }
+        internal override ModeComponent.FormModes FormMode { get { return ModeComponent.FormModes.Undefined; } }
 
         internal override bool RefreshItem { get { return false; } }
 

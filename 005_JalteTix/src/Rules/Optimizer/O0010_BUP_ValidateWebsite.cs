@@ -143,7 +143,7 @@ namespace JalteTix.Rules.Optimizer
             get
             {
                 // ADD_OR_UPDATE, where the other optimizer rules use OK.
-                return FormModes.ADD_OR_UPDATE;
+                return (FormModes.Add | FormModes.Update);
             }
         }
 

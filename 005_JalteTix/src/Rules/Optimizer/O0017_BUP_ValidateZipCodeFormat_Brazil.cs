@@ -87,7 +87,7 @@ namespace JalteTix.Rules.Optimizer
         }
         internal override ModeComponent.FormModes FormMode
         {
-            get { return ModeComponent.FormModes.NONE; }
+            get { return ModeComponent.FormModes.Undefined; }
         }
         internal override bool RefreshItem
         {

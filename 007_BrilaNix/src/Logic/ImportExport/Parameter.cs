@@ -15,7 +15,7 @@ namespace BrilaNix.Logic.ImportExport
 	            ,ISNULL([U_ParamId],'') AS [ParamId]
 	            ,ISNULL([U_Expression],'') AS [Expression]
 	            ,ISNULL([U_Description],'') AS [Description]
-            FROM [@RENROLOR_CUSTOM_UDTPARAM]
+            FROM [@COR_CUSTOM_UDTPARAM]
             WHERE [Code] = '{0}'
             ORDER BY [LineId]";
 
@@ -52,7 +52,7 @@ namespace BrilaNix.Logic.ImportExport
             List<Parameter> paramList = new List<Parameter>();
             foreach (XmlNode node in nodeList)
             {
-                if (node.Name == "RENROLOR_CUSTOM_UDTPARAM")
+                if (node.Name == "COR_CUSTOM_UDTPARAM")
                 {
                     Parameter param = new Parameter();
                     param.Code = XmlUtils.GetAttributeValue(node, "Code");
@@ -67,7 +67,7 @@ namespace BrilaNix.Logic.ImportExport
 
         public XmlNode ToXml(XmlDocument xml)
         {
-            XmlNode rootNode = xml.CreateNode(XmlNodeType.Element, "RENROLOR_CUSTOM_UDTPARAM", string.Empty);
+            XmlNode rootNode = xml.CreateNode(XmlNodeType.Element, "COR_CUSTOM_UDTPARAM", string.Empty);
             XmlUtils.AddXmlAttribute(rootNode, "ParamId", this.ParamId);
             XmlUtils.AddXmlAttribute(rootNode, "Expression", this.Expression);
             XmlUtils.AddXmlAttribute(rootNode, "Description", this.Description);

@@ -21,7 +21,7 @@ namespace IxbeRel.Data
             {
                 while (dbReader.Read())
                 {
-                    ActualKPIEntry = int.Parse(dbReader["maxKPIEntry"].ToString()) + 1;
+                    ActualKPIEntry = Convert.ToInt32(dbReader["maxKPIEntry"]) + 1;
                 }
             }
 

@@ -63,7 +63,7 @@ namespace IxbeRel.View
         {
             // Checked before anything is loaded. A user without the right gets an exception and no
             // form or uid is used up.
-            if (!rensaFen.Globals.CheckUserRight("RENROLOR_FIN_MAPPING"))
+            if (!rensaFen.Globals.CheckUserRight("COR_FIN_MAPPING"))
             {
                 throw new Exception("No access rights!");
             }
@@ -143,7 +143,7 @@ namespace IxbeRel.View
             string query = "";
             if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
-                query = "CREATE LOCAL TEMPORARY TABLE \"#CLSLANG\" AS (SELECT \"T0\".\"U_ClsGroup\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\"FROM \"@RENROLOR_FIN_ACCTCLSGRP\" \"T0\"INNER JOIN \"@TALLANIX_TEXT\" \"T10\" ON \"T0\".\"U_GroupDesc\" = \"T10\".\"Code\" INNER JOIN \"OMLT\" \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') CREATE LOCAL TEMPORARY TABLE \"#CLSLANG1\" AS (SELECT \"T0\".\"U_ClsCode\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\" FROM \"@RENROLOR_FIN_AcctClass\" \"T0\" INNER JOIN \"@TALLANIX_TEXT\" \"T10\"ON \"T0\".\"U_ClsDesc\" = \"T10\".\"Code\" INNER JOIN OMLT \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') SELECT  \"U_ClsGroup\" AS \"Sort\",'0' AS \"Typ\",\"T1\".\"U_ClsGroup\" AS \"Class\", \"T2\".\"Description\" FROM \"@RENROLOR_FIN_ACCTCLSGRP\" \"T1\" LEFT OUTER JOIN \"#CLSLANG\" \"T2\" ON \"T1\".\"U_ClsGroup\" = \"T2\".\"Code\" UNION SELECT  \"U_ClsGroup\"  AS \"Sort\",'1' AS \"Typ\",\"T1\".\"U_ClsCode\" AS \"Class\", \"T2\".\"Description\" FROM \"@RENROLOR_FIN_ACCTCLASS\" \"T1\" LEFT OUTER JOIN \"#CLSLANG1\" \"T2\" ON \"T1\".\"U_ClsCode\" = \"T2\".\"Code\" Order By 1,2 DROP TABLE \"#CLSLANG\" DROP TABLE \"#CLSLANG1\"";
+                query = "CREATE LOCAL TEMPORARY TABLE \"#CLSLANG\" AS (SELECT \"T0\".\"U_ClsGroup\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\"FROM \"@COR_FIN_ACCTCLSGRP\" \"T0\"INNER JOIN \"@TALLANIX_TEXT\" \"T10\" ON \"T0\".\"U_GroupDesc\" = \"T10\".\"Code\" INNER JOIN \"OMLT\" \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') CREATE LOCAL TEMPORARY TABLE \"#CLSLANG1\" AS (SELECT \"T0\".\"U_ClsCode\" AS \"Code\",CASE WHEN '[%LangCode]' = (SELECT \"U_Lang\" FROM \"@TALLANIX_MAIN\") THEN CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)) ELSE CAST(IFNULL(\"T12\".\"Trans\",CASE WHEN IFNULL(CAST(\"T10\".\"U_Text\" AS NVARCHAR(4000)),'') <> '' THEN \"T10\".\"U_Text\" ELSE \"T13\".\"Trans\" END) AS NVARCHAR(4000)) END AS   \"Description\" FROM \"@COR_FIN_ACCTCLASS\" \"T0\" INNER JOIN \"@TALLANIX_TEXT\" \"T10\"ON \"T0\".\"U_ClsDesc\" = \"T10\".\"Code\" INNER JOIN OMLT \"T11\" ON  \"T10\".\"Code\" = \"T11\".\"PK\" AND \"T11\".\"TableName\" = '@TALLANIX_TEXT' AND \"T11\".\"FieldAlias\" = 'U_Text' LEFT OUTER JOIN \"MLT1\" \"T12\" ON \"T11\".\"TranEntry\" = \"T12\".\"TranEntry\" AND \"T12\".\"LangCode\" = '[%LangCode]' LEFT OUTER JOIN \"MLT1\" \"T13\" ON \"T11\".\"TranEntry\" = \"T13\".\"TranEntry\" AND \"T13\".\"LangCode\" = '3') SELECT  \"U_ClsGroup\" AS \"Sort\",'0' AS \"Typ\",\"T1\".\"U_ClsGroup\" AS \"Class\", \"T2\".\"Description\" FROM \"@COR_FIN_ACCTCLSGRP\" \"T1\" LEFT OUTER JOIN \"#CLSLANG\" \"T2\" ON \"T1\".\"U_ClsGroup\" = \"T2\".\"Code\" UNION SELECT  \"U_ClsGroup\"  AS \"Sort\",'1' AS \"Typ\",\"T1\".\"U_ClsCode\" AS \"Class\", \"T2\".\"Description\" FROM \"@COR_FIN_ACCTCLASS\" \"T1\" LEFT OUTER JOIN \"#CLSLANG1\" \"T2\" ON \"T1\".\"U_ClsCode\" = \"T2\".\"Code\" Order By 1,2 DROP TABLE \"#CLSLANG\" DROP TABLE \"#CLSLANG1\"";
                 // The placeholder becomes the numeric value of the client language, so it is
                 // compared with stored language codes as a number string.
                 query = query.Replace("[%LangCode]", ((int)B1Connector.GetB1Connector().Application.Language).ToString());
@@ -159,7 +159,7 @@ namespace IxbeRel.View
                 query = "DECLARE @DefLangCode AS VARCHAR(2) SET @DefLangCode = (SELECT U_Lang FROM [@TALLANIX_MAIN])\r\n" +
                         "SELECT T0.U_ClsGroup AS Code,CASE WHEN '[%LangCode]' = @DefLangCode THEN CAST(T10.U_Text AS NVARCHAR(4000)) ELSE CAST(ISNULL(T12.Trans,CASE WHEN ISNULL(CAST(T10.U_Text AS NVARCHAR(4000)),'') <> '' THEN T10.U_Text ELSE T13.Trans END) AS NVARCHAR(4000)) END AS   Description\r\n" +
                         "INTO #ClsLang\r\n" +
-                        "FROM [@RENROLOR_FIN_ACCTCLSGRP] T0\r\n" +
+                        "FROM [@COR_FIN_ACCTCLSGRP] T0\r\n" +
                         "INNER JOIN [@TALLANIX_TEXT] T10 ON T0.U_GroupDesc = T10.Code \r\n" +
                         "INNER JOIN OMLT T11 ON  T10.Code = T11.PK AND T11.TableName = '@TALLANIX_TEXT' AND T11.FieldAlias = 'U_Text' \r\n" +
                         "LEFT OUTER JOIN MLT1 T12 ON T11.TranEntry = T12.TranEntry AND T12.LangCode = '[%LangCode]'\r\n" +
@@ -167,15 +167,15 @@ namespace IxbeRel.View
 
                         "SELECT T0.U_ClsCode AS Code,CASE WHEN '[%LangCode]' = @DefLangCode THEN CAST(T10.U_Text AS NVARCHAR(4000)) ELSE CAST(ISNULL(T12.Trans,CASE WHEN ISNULL(CAST(T10.U_Text AS NVARCHAR(4000)),'') <> '' THEN T10.U_Text ELSE T13.Trans END) AS NVARCHAR(4000)) END AS   Description\r\n" +
                         "INTO #ClsLang1\r\n" +
-                        "FROM [@RENROLOR_FIN_AcctClass] T0\r\n" +
+                        "FROM [@COR_FIN_AcctClass] T0\r\n" +
                         "INNER JOIN [@TALLANIX_TEXT] T10 ON T0.U_ClsDesc = T10.Code \r\n" +
                         "INNER JOIN OMLT T11 ON  T10.Code = T11.PK AND T11.TableName = '@TALLANIX_TEXT' AND T11.FieldAlias = 'U_Text' \r\n" +
                         "LEFT OUTER JOIN MLT1 T12 ON T11.TranEntry = T12.TranEntry AND T12.LangCode = '[%LangCode]'\r\n" +
                         "LEFT OUTER JOIN MLT1 T13 ON T11.TranEntry = T13.TranEntry AND T13.LangCode = '3'\r\n\r\n" +
 
-                        "SELECT  U_ClsGroup Sort,'0' AS Typ,T1.U_ClsGroup AS Class, T2.Description FROM [@RENROLOR_FIN_ACCTCLSGRP] T1 \r\n" +
+                        "SELECT  U_ClsGroup Sort,'0' AS Typ,T1.U_ClsGroup AS Class, T2.Description FROM [@COR_FIN_ACCTCLSGRP] T1 \r\n" +
                         "LEFT OUTER JOIN #ClsLang T2 ON T1.U_ClsGroup = T2.Code \r\n" +
-                        "UNION SELECT  U_ClsGroup  AS Sort,'1' AS Typ,T1.U_ClsCode AS Class, T2.Description FROM [@RENROLOR_FIN_ACCTCLASS] T1 \r\n" +
+                        "UNION SELECT  U_ClsGroup  AS Sort,'1' AS Typ,T1.U_ClsCode AS Class, T2.Description FROM [@COR_FIN_ACCTCLASS] T1 \r\n" +
                         "LEFT OUTER JOIN #ClsLang1 T2 ON T1.U_ClsCode = T2.Code \r\n" +
                         "Order By 1,2\r\n\r\n" +
                         "DROP TABLE #ClsLang\r\n" +
@@ -340,7 +340,7 @@ namespace IxbeRel.View
                     // Clears the class of every account in every group, not only the selected one,
                     // before the file is read. If the import throws, the accounts stay without a
                     // class.
-                    string sql = Hana.ConvertSqlQuery2HanaQuery("UPDATE [OACT] SET [U_RENROLOR_FIN_Cls] = NULL");
+                    string sql = Hana.ConvertSqlQuery2HanaQuery("UPDATE [OACT] SET [U_COR_FIN_Cls] = NULL");
                     // The reader is opened only to run the statement and is disposed at once.
                     using (System.Data.Common.DbDataReader oDR = B1Connector.GetB1Connector().ExecuteReader(sql))
                     {
@@ -376,7 +376,7 @@ namespace IxbeRel.View
                 // The output is written as UTF-16 in the form <mapping><plan id><map acct
                 // class/>...</plan></mapping>. Only accounts with a non-empty class are exported.
                 XmlWriter xmlTextWriter = XmlWriter.Create(selectedFile, xmlSettings);
-                string query = Hana.ConvertSqlQuery2HanaQuery("SELECT [AcctCode],[U_RENROLOR_FIN_Cls] FROM [OACT] WHERE ISNULL([U_RENROLOR_FIN_Cls],'') <> ''");
+                string query = Hana.ConvertSqlQuery2HanaQuery("SELECT [AcctCode],[U_COR_FIN_Cls] FROM [OACT] WHERE ISNULL([U_COR_FIN_Cls],'') <> ''");
 
                 xmlTextWriter.WriteStartElement("mapping");
                 xmlTextWriter.WriteStartElement("plan");
@@ -387,7 +387,7 @@ namespace IxbeRel.View
                     {
                         xmlTextWriter.WriteStartElement("map");
                         xmlTextWriter.WriteAttributeString("acct", oDR["AcctCode"].ToString());
-                        xmlTextWriter.WriteAttributeString("class", oDR["U_RENROLOR_FIN_Cls"].ToString());
+                        xmlTextWriter.WriteAttributeString("class", oDR["U_COR_FIN_Cls"].ToString());
                         xmlTextWriter.WriteEndElement();
                     }
                 }
@@ -424,7 +424,7 @@ namespace IxbeRel.View
                 string typ = "P";
                 // Quotes are doubled because the mask is placed inside a SQL string literal. A
                 // group with no record defaults to "P".
-                string sql = Hana.ConvertSqlQuery2HanaQuery("SELECT [U_Typ] FROM [@RENROLOR_FIN_ACCTGRPMSK] [T0] WHERE [U_GroupMask] = '" + grpMask.Replace("'", "''") + "'");
+                string sql = Hana.ConvertSqlQuery2HanaQuery("SELECT [U_Typ] FROM [@COR_FIN_ACCTGRPMSK] [T0] WHERE [U_GroupMask] = '" + grpMask.Replace("'", "''") + "'");
 
                 using (System.Data.Common.DbDataReader oDR = B1Connector.GetB1Connector().ExecuteReader(sql))
                 {
@@ -477,7 +477,7 @@ namespace IxbeRel.View
 
                 string mapped = "";
                 if (openMappedAccounts)
-                    mapped = Hana.ConvertSqlQuery2HanaQuery("AND ISNULL([T0].[U_RENROLOR_FIN_Cls],'') = ''");
+                    mapped = Hana.ConvertSqlQuery2HanaQuery("AND ISNULL([T0].[U_COR_FIN_Cls],'') = ''");
 
                 string where = Hana.ConvertSqlQuery2HanaQuery("WHERE [T0].[Postable] = 'Y' AND [T0].[Levels] > 1 AND [T0].[GroupMask] = ") + grpMaskNo + " " + mapped;
                 if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
@@ -487,7 +487,7 @@ namespace IxbeRel.View
                     // AcctName and Class. DescK holds the name of the ancestor at level K. For an
                     // account at level 4, Desc1 comes from T3, Desc3 from T1, and Desc4 is its own
                     // name.
-                    sql = "CREATE LOCAL TEMPORARY TABLE \"#TMP1\" AS (SELECT CASE WHEN \"T0\".\"Levels\" = 1 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 2 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 3 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T5\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T6\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T7\".\"AcctName\" ELSE '' END AS \"Desc1\",CASE WHEN \"T0\".\"Levels\" = 2 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 3 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T5\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T6\".\"AcctName\" ELSE '' END AS \"Desc2\", CASE WHEN \"T0\".\"Levels\" = 3 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T5\".\"AcctName\" ELSE  '' END AS \"Desc3\" ,CASE WHEN \"T0\".\"Levels\" = 4 THEN \"T0\".\"AcctName\"WHEN \"T0\".\"Levels\" = 5 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T4\".\"AcctName\" ELSE   ''  END AS \"Desc4\" ,CASE WHEN \"T0\".\"Levels\" = 5 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T3\".\"AcctName\" ELSE '' END AS \"Desc5\" ,CASE WHEN \"T0\".\"Levels\" = 6 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T2\".\"AcctName\" ELSE ''  END AS \"Desc6\", CASE WHEN \"T0\".\"Levels\" = 7 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T1\".\"AcctName\" ELSE ''  END AS \"Desc7\" ,CASE WHEN \"T0\".\"Levels\" = 8 THEN \"T0\".\"AcctName\" ELSE ''  END AS \"Desc8\", CASE WHEN (SELECT TOP 1 IFNULL(\"EnbSgmnAct\",'N') FROM CINF) = 'N' THEN LTRIM(RTRIM(\"T0\".\"AcctCode\")) ELSE REPLACE(IFNULL(\"T0\".\"Segment_0\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_1\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_2\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_3\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_4\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_5\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_6\", 'x')+ (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_7\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_8\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_9\", 'x'),(SELECT TOP 1 \"ActSep\" FROM \"OADM\")+'x', '') END AS \"AcctCodeDisp\", \"T0\".\"AcctCode\",\"T0\".\"AcctName\",\"T0\".\"U_RENROLOR_FIN_Cls\" AS \"Class\" FROM \"OACT\" \"T0\" LEFT OUTER JOIN \"OACT\" \"T1\" ON \"T0\".\"FatherNum\" = \"T1\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T2\" ON \"T1\".\"FatherNum\" = \"T2\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T3\" ON \"T2\".\"FatherNum\" = \"T3\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T4\" ON \"T3\".\"FatherNum\" = \"T4\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T5\" ON \"T4\".\"FatherNum\" = \"T5\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T6\" ON \"T5\".\"FatherNum\" = \"T6\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T7\" ON \"T6\".\"FatherNum\" = \"T7\".\"AcctCode\" @@WHERE  ORDER BY \"T0\".\"GroupMask\" * 10000 + \"T0\".\"GrpLine\" )  SELECT @@DESC, \"AcctCode\" AS \"Account\", \"AcctCodeDisp\" AS \"AccountCode\", \"AcctName\" AS \"Name\",\"Class\" FROM \"#TMP1\"  DROP TABLE \"#TMP1\"";
+                    sql = "CREATE LOCAL TEMPORARY TABLE \"#TMP1\" AS (SELECT CASE WHEN \"T0\".\"Levels\" = 1 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 2 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 3 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T5\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T6\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T7\".\"AcctName\" ELSE '' END AS \"Desc1\",CASE WHEN \"T0\".\"Levels\" = 2 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 3 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T5\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T6\".\"AcctName\" ELSE '' END AS \"Desc2\", CASE WHEN \"T0\".\"Levels\" = 3 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 4 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 5 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T4\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T5\".\"AcctName\" ELSE  '' END AS \"Desc3\" ,CASE WHEN \"T0\".\"Levels\" = 4 THEN \"T0\".\"AcctName\"WHEN \"T0\".\"Levels\" = 5 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T3\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T4\".\"AcctName\" ELSE   ''  END AS \"Desc4\" ,CASE WHEN \"T0\".\"Levels\" = 5 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 6 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T2\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T3\".\"AcctName\" ELSE '' END AS \"Desc5\" ,CASE WHEN \"T0\".\"Levels\" = 6 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 7 THEN \"T1\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T2\".\"AcctName\" ELSE ''  END AS \"Desc6\", CASE WHEN \"T0\".\"Levels\" = 7 THEN \"T0\".\"AcctName\" WHEN \"T0\".\"Levels\" = 8 THEN \"T1\".\"AcctName\" ELSE ''  END AS \"Desc7\" ,CASE WHEN \"T0\".\"Levels\" = 8 THEN \"T0\".\"AcctName\" ELSE ''  END AS \"Desc8\", CASE WHEN (SELECT TOP 1 IFNULL(\"EnbSgmnAct\",'N') FROM CINF) = 'N' THEN LTRIM(RTRIM(\"T0\".\"AcctCode\")) ELSE REPLACE(IFNULL(\"T0\".\"Segment_0\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_1\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_2\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_3\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_4\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_5\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_6\", 'x')+ (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_7\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_8\", 'x') + (SELECT TOP 1 \"ActSep\" FROM \"OADM\") + IFNULL(\"T0\".\"Segment_9\", 'x'),(SELECT TOP 1 \"ActSep\" FROM \"OADM\")+'x', '') END AS \"AcctCodeDisp\", \"T0\".\"AcctCode\",\"T0\".\"AcctName\",\"T0\".\"U_COR_FIN_Cls\" AS \"Class\" FROM \"OACT\" \"T0\" LEFT OUTER JOIN \"OACT\" \"T1\" ON \"T0\".\"FatherNum\" = \"T1\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T2\" ON \"T1\".\"FatherNum\" = \"T2\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T3\" ON \"T2\".\"FatherNum\" = \"T3\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T4\" ON \"T3\".\"FatherNum\" = \"T4\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T5\" ON \"T4\".\"FatherNum\" = \"T5\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T6\" ON \"T5\".\"FatherNum\" = \"T6\".\"AcctCode\" LEFT OUTER JOIN \"OACT\" \"T7\" ON \"T6\".\"FatherNum\" = \"T7\".\"AcctCode\" @@WHERE  ORDER BY \"T0\".\"GroupMask\" * 10000 + \"T0\".\"GrpLine\" )  SELECT @@DESC, \"AcctCode\" AS \"Account\", \"AcctCodeDisp\" AS \"AccountCode\", \"AcctName\" AS \"Name\",\"Class\" FROM \"#TMP1\"  DROP TABLE \"#TMP1\"";
                 }
                 else
                 {
@@ -562,7 +562,7 @@ namespace IxbeRel.View
                            "\t\t\t\t\t\t\t\t    ,(SELECT TOP 1 ActSep FROM OADM)+'x', '') END AS 'AcctCodeDisp'\r\n" +
                            "                                ,T0.AcctCode\r\n" +
                            "\t\t\t\t\t\t        ,T0.AcctName\r\n" +
-                           "\t\t\t\t\t\t\t\t,T0.U_RENROLOR_FIN_Cls AS Class\r\n\r\n\r\n" +
+                           "\t\t\t\t\t\t\t\t,T0.U_COR_FIN_Cls AS Class\r\n\r\n\r\n" +
 
                            "INTO #tmp1\r\n" +
                            "FROM OACT T0\r\n\r\n" +
@@ -765,7 +765,7 @@ namespace IxbeRel.View
                 try
                 {
                     acct.GetByKey(pk);
-                    acct.UserFields.Fields.Item("U_RENROLOR_FIN_Cls").Value = (string)changeList[pk];
+                    acct.UserFields.Fields.Item("U_COR_FIN_Cls").Value = (string)changeList[pk];
                     int retVal = acct.Update();
                     // A non-zero result means the update failed. The DI error text is shown and
                     // the key is not added to pkList.
@@ -797,7 +797,7 @@ namespace IxbeRel.View
                 string grpMask = (cboGroupMask.Value ?? "").Replace("'", "''");
                 // A group with no record counts as "P", so choosing "P" for such a group writes
                 // nothing.
-                string sql = Hana.ConvertSqlQuery2HanaQuery("SELECT [U_Typ] FROM [@RENROLOR_FIN_ACCTGRPMSK] [T0] WHERE [U_GroupMask] = '" + grpMask + "'");
+                string sql = Hana.ConvertSqlQuery2HanaQuery("SELECT [U_Typ] FROM [@COR_FIN_ACCTGRPMSK] [T0] WHERE [U_GroupMask] = '" + grpMask + "'");
 
                 using (System.Data.Common.DbDataReader oDR = B1Connector.GetB1Connector().ExecuteReader(sql))
                 {

@@ -79,10 +79,6 @@ namespace GarteTo.Framework.Model
 
 		public bool Ctrl { get { return (modifiers & System.Windows.Forms.Keys.Control) != 0; } }
 
-		public bool Shift { get { return (modifiers & System.Windows.Forms.Keys.Shift) != 0; } }
-
-		public bool Alt { get { return (modifiers & System.Windows.Forms.Keys.Alt) != 0; } }
-
 		public View View { get { return view; } }
 
 		/// <summary>
@@ -148,11 +144,6 @@ namespace GarteTo.Framework.Model
 		public int Add(IElement element)
 		{
 			return List.Add(element);
-		}
-
-		public IElement this[int index]
-		{
-			get { return (IElement)List[index]; }
 		}
 
 		public bool Contains(IElement element)

@@ -84,14 +84,6 @@ namespace GarteTo.Framework.Model.Viewing
 			}
 		}
 
-		/// <summary>
-		/// The size of the shown content in view coordinates.
-		/// </summary>
-		public virtual Vector Size
-		{
-			get { return Vector.Empty; }
-		}
-
 		public event PropertyEventHandler ZoomChanged;
 
 		protected virtual void OnZoomChanged(PropertyEventArgs args)
@@ -181,17 +173,6 @@ namespace GarteTo.Framework.Model.Viewing
 			return element;
 		}
 
-		public override Vector Size
-		{
-			get
-			{
-				PropertyDescriptor size = TypeDescriptor.GetProperties(element)["Size"];
-				if (size != null && size.PropertyType == typeof(Vector))
-					return (Vector)size.GetValue(element) * Zoom.Scale;
-				return Vector.Empty;
-			}
-		}
-
 		private void RootInvalidated(object sender, InvalidateEventArgs args)
 		{
 			Invalidate();
@@ -247,8 +228,6 @@ namespace GarteTo.Framework.Model.Viewing
 		public static Cursor Move { get { return Cursors.SizeAll; } }
 
 		public static Cursor Cross { get { return Cursors.Cross; } }
-
-		public static Cursor No { get { return Cursors.No; } }
 	}
 
 	/// <summary>
@@ -264,7 +243,6 @@ namespace GarteTo.Framework.Model.Viewing
 		private int invalidateInterval;
 		private System.Windows.Forms.Timer invalidateTimer;
 		private bool invalidatePending;
-		private IElement hotElement;
 
 		public ViewManager(Control control)
 		{
@@ -287,11 +265,6 @@ namespace GarteTo.Framework.Model.Viewing
 				serviceProviders.Add(provider);
 		}
 
-		public void RemoveServiceProvider(IServiceProvider provider)
-		{
-			serviceProviders.Remove(provider);
-		}
-
 		public View View
 		{
 			get { return view; }
@@ -304,8 +277,6 @@ namespace GarteTo.Framework.Model.Viewing
 					if (view != null)
 						view.Close();
 					view = value;
-					hotElement = null;
-					OnViewChanged(EventArgs.Empty);
 					Invalidate();
 				}
 			}
@@ -323,8 +294,6 @@ namespace GarteTo.Framework.Model.Viewing
 					if (tool != null)
 						tool.Deactivate();
 					tool = value;
-					tool.Activate();
-					OnToolChanged(EventArgs.Empty);
 					if (control != null)
 						control.Cursor = tool.GetCursor();
 					Invalidate();
@@ -354,28 +323,6 @@ namespace GarteTo.Framework.Model.Viewing
 					invalidateTimer.Enabled = true;
 				}
 			}
-		}
-
-		internal IElement HotElement
-		{
-			get { return hotElement; }
-			set { hotElement = value; }
-		}
-
-		public event EventHandler ViewChanged;
-
-		public event EventHandler ToolChanged;
-
-		protected virtual void OnViewChanged(EventArgs e)
-		{
-			if (ViewChanged != null)
-				ViewChanged(this, e);
-		}
-
-		protected virtual void OnToolChanged(EventArgs e)
-		{
-			if (ToolChanged != null)
-				ToolChanged(this, e);
 		}
 
 		private void InvalidateTimerTick(object sender, EventArgs e)
@@ -458,10 +405,6 @@ namespace GarteTo.Framework.Model.Viewing
 		public virtual Cursor GetCursor()
 		{
 			return ViewCursors.Default;
-		}
-
-		public virtual void Activate()
-		{
 		}
 
 		public virtual void Deactivate()

@@ -419,7 +419,11 @@ namespace GarteTo.Instrumentation.Model
 						}
 						if (fill != null)
 							stream.FillRectangle(fill, whole);
-						stream.FillPath(GetLevelFill(), level, whole);
+						// The pocket holds the colour of the lowest value; the gradient runs along the bar only.
+						if (showAsThermometer && pocketRadius > 0)
+							stream.FillCircle(new SolidFill(colors.Count > 0 ? colors[0].Color : startColor), Vector.Empty, pocketRadius);
+						using (GraphicsPath bar = GetWholePath(pocketRadius, width, Vector.Empty, levelLength, showAsThermometer, false, startCap, endCap))
+							stream.FillPath(GetLevelFill(), bar, whole);
 						if (effect3D == Effect3D.Raised)
 							stream.FillPath(GetShadeFill(), level, whole);
 						if (divisions > 1 && divisionsStroke != null)

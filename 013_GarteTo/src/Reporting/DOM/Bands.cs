@@ -124,6 +124,12 @@ namespace GarteTo.Reporting.DOM
 			RaiseGenerate();
 			if (!Visible)
 				return;
+			// As for the other bands: the column break before the page break, and after the
+			// content the page break before the column break.
+			if (NewColumnBefore)
+				Engine.NewColumn();
+			if (NewPageBefore)
+				Engine.NewPage();
 			PrepareControls();
 			CalculateRenderHeight();
 			GrowControls();
@@ -142,6 +148,10 @@ namespace GarteTo.Reporting.DOM
 			Engine.IsClearPage = false;
 			Engine.IsClearColumn = false;
 			OnRenderVisibleInstance();
+			if (NewPageAfter)
+				Engine.NewPage();
+			if (NewColumnAfter)
+				Engine.NewColumn();
 		}
 	}
 

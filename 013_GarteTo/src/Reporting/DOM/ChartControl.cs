@@ -17,7 +17,6 @@ using GarteTo.Reporting.DOM.Design;
 using GarteTo.Reporting.Licensing;
 
 using GarteTo.Instrumentation.Windows.Forms.Design;
-using GarteTo.Instrumentation.Data;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Instrumentation.Model.Design;
 

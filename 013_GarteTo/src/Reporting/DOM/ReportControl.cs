@@ -908,6 +908,8 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(WinFormsControl));
 #if GARTETO_CHARTS
                     RegisterControlType(typeof(ChartControl));
+#endif
+#if GAUGE_WIDGET
                     RegisterControlType(typeof(Widget));
 #endif
                     RegisterControlType(typeof(PageHeader));

@@ -228,7 +228,7 @@ namespace GarteTo.Reporting.DOM
             {
                 if (textRect.Width > 0 && textRect.Height > 0)
                 {
-					g.DrawString(outText, font, textBrush, textRect, format);
+					GraphicsText.DrawString(g, outText, font, textBrush, textRect, format);
                 }
             }
         }

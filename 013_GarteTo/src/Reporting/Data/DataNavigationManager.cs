@@ -219,9 +219,12 @@ namespace GarteTo.Reporting.Data
                 }
                 result = strPath;
 
+                // Checked again under the lock: another thread may have added the path since the
+                // unlocked lookup.
                 lock (stringToPathCashe)
                 {
-                    stringToPathCashe.Add(stringPath, result);
+                    if (!stringToPathCashe.ContainsKey(stringPath))
+                        stringToPathCashe.Add(stringPath, result);
                 }
             }
             return result;

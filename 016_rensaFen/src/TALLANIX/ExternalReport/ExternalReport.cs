@@ -235,13 +235,13 @@ namespace TALLANIX.ExternalReport
                     // removed first, so the Add calls below do not find a duplicate key.
                     if (DataRefresh.FileTimerList.Contains(externalReportData.LayoutCode))
                     {
-                        DataRefresh dr = (DataRefresh)DataRefresh.FileTimerList[externalReportData.LayoutCode];
-                        if (dr.RefreshTimer != null)
+                        DataRefresh running = (DataRefresh)DataRefresh.FileTimerList[externalReportData.LayoutCode];
+                        if (running.RefreshTimer != null)
                         {
-                            dr.RefreshTimer.Stop();
+                            running.RefreshTimer.Stop();
 
-                            dr.RefreshTimer.Close();
-                            dr.RefreshTimer = null;
+                            running.RefreshTimer.Close();
+                            running.RefreshTimer = null;
                         }
                         DataRefresh.FileTimerList.Remove(externalReportData.LayoutCode);
                     }
@@ -251,8 +251,8 @@ namespace TALLANIX.ExternalReport
                     {
                         if (this.externalReportData.ExtRepExpDataId != "" && externalReportData.ExtRepExpDataId != "0")
                         {
-                            DataRefresh dr = new DataRefresh(this.externalReportData);
-                            DataRefresh.FileTimerList.Add(externalReportData.LayoutCode, dr);
+                            DataRefresh refresh = new DataRefresh(this.externalReportData);
+                            DataRefresh.FileTimerList.Add(externalReportData.LayoutCode, refresh);
                         }
                         return;
                     }

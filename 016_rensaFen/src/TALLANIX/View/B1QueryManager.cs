@@ -49,7 +49,7 @@ namespace TALLANIX.View
             // cancels or lacks the layout right.
             e.ExecuteSAPAction = false;
             MessageBox.Buttons result = MessageBox.Show(LanguageManager.T("TALLANIX", "Create new Userreport?"), "Ok", "Cancel");
-            if (result == MessageBox.Buttons.Btn2)
+            if (result == MessageBox.Buttons.Button2)
             {
                 return;
             }

@@ -827,7 +827,7 @@ namespace TALLANIX.View
                     String msg = "Deploy " + Path.GetFileName(path) + " via DB?";
                     if (CheckBox.GetFromUID(e.Form,"cFromDB").Checked)
                         msg = "Update " + Path.GetFileName(path) + " in DB?";
-                    if (MessageBox.Show(msg, "Ok", "Cancel", MessageBox.Buttons.First) != MessageBox.Buttons.First)
+                    if (MessageBox.Show(msg, "Ok", "Cancel", MessageBox.Buttons.Button1) != MessageBox.Buttons.Button1)
                         return;
 
                     String code = TextEdit.GetFromUID(e.Form, "txtCode").Value;
@@ -908,13 +908,13 @@ namespace TALLANIX.View
                 {
                     if (e.Form.Mode == Form.FormModes.OK)
                     {
-                        if (MessageBox.Show("Remove Deployment via DB?", "Ok", "Cancel", MessageBox.Buttons.First) != MessageBox.Buttons.First)
+                        if (MessageBox.Show("Remove Deployment via DB?", "Ok", "Cancel", MessageBox.Buttons.Button1) != MessageBox.Buttons.Button1)
                             return;
                         String code = TextEdit.GetFromUID(e.Form, "txtCode").Value;
 
                         // The write-back overwrites the existing preview file with the decoded DB
                         // content. Declining it still removes the deployment.
-                        if (MessageBox.Show("Save DB Content back to Preview File?", "Ok", "Cancel", MessageBox.Buttons.First) == MessageBox.Buttons.First)
+                        if (MessageBox.Show("Save DB Content back to Preview File?", "Ok", "Cancel", MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1)
                         {
                             String path = TextEdit.GetFromUID(e.Form, "tPrwPath").Value;
                             if (!File.Exists(path))

@@ -13,6 +13,7 @@ using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Messaging;
 using System.Security.Cryptography;
 using SwissAddonFramework.Utils;
+using Utils = SwissAddonFramework.Utils;
 using System.Xml;
 using System.Collections;
 
@@ -193,7 +194,7 @@ namespace TALLANIX.View
                 {
                     servvers = impDoc.SelectSingleNode("/Export").Attributes["LDVersion"].Value;
                     if (int.Parse(servvers.Substring(0, 1)) < 2)
-                        if (MessageBox.Show("You are using an old import file (Version " + servvers.ToString() + ")", "Ignore", "Cancel", MessageBox.Buttons.Secondary) == MessageBox.Buttons.SecondaryPressed)
+                        if (MessageBox.Show("You are using an old import file (Version " + servvers.ToString() + ")", "Ignore", "Cancel", MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
                             return;
                     // Kompatibilität!!
                     nameSpace = impDoc.SelectSingleNode("/Export").Attributes["Namespace"].Value;

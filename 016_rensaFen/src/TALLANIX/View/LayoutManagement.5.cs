@@ -9,6 +9,7 @@ using rensaFen.Install;
 using rensaFen;
 using CrystalDecisions.CrystalReports.Engine;
 using Environment = rensaFen.DI.Environment;
+using static LayoutHelper.LD;
 using UserTable = rensaFen.DI.UserTable;
 
 namespace TALLANIX.View
@@ -323,12 +324,12 @@ namespace TALLANIX.View
                 // from the same row.
                 UQRY.GetByKey(int.Parse(queryId),int.Parse(catIdStr));
                 UQRY.Query = queryString;
-                // A failed update is shown with MessageTime.Forever and logged. The existing key
+                // A failed update is shown with MessageTime.Always and logged. The existing key
                 // is returned either way.
                 if (UQRY.Update() > 0)
                 {
                     string retVal = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription();
-                    StatusBar.WriteError(retVal, StatusBar.MessageTime.Forever);
+                    StatusBar.WriteError(retVal, StatusBar.MessageTime.Always);
                     Debug.WriteMessage("zenterel designer error queryhandling : " + retVal, Debug.DebugLevel.WARNING);
                 }
                 
@@ -384,7 +385,7 @@ namespace TALLANIX.View
             if (UQuery.Add() > 0)
             {
                 string retVal = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription();
-                StatusBar.WriteError(retVal, StatusBar.MessageTime.Forever);
+                StatusBar.WriteError(retVal, StatusBar.MessageTime.Always);
                 Debug.WriteMessage("zenterel designer error queryhandling : " + retVal, Debug.DebugLevel.WARNING);
             }
 

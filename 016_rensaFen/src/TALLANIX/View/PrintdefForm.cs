@@ -8,6 +8,8 @@ using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
+using ItemEvents = SwissAddonFramework.UI.EventHandling.ItemEvents;
+using Messaging = SwissAddonFramework.Messaging;
 
 namespace TALLANIX.View
 {

@@ -14,6 +14,7 @@ using rensaFen;
 using rensaFen.DI;
 using TALLANIX.Logic;
 using TALLANIX.SemanticLayer;
+using TALLANIX.SemanticLayer.Sql;
 
 namespace TALLANIX.View
 {
@@ -595,7 +596,7 @@ namespace TALLANIX.View
             //Standard Print definition creation
             if (reportMode == ReportModes.form)
             {
-                if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("TALLANIX", "Create Printdefinition?"), "Ok", "Cancel") == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Ok)
+                if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("TALLANIX", "Create Printdefinition?"), "Ok", "Cancel") == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1)
                 {
 
                     string prdefCode = GenerateLayout.GetMaxEntry("[@TALLANIX_PRNDEF]", "G");

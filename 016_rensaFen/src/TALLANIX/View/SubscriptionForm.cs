@@ -238,7 +238,7 @@ namespace TALLANIX.View
         void HandleResetPressed(SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressed e)
         {
             // btn2 is the second button, Cancel.
-            if (MessageBox.Show(LanguageManager.T("TALLANIX", "Reset trigger date and counter?"), "Ok",LanguageManager.T("TALLANIX", "Cancel")) == MessageBox.Buttons.btn2)
+            if (MessageBox.Show(LanguageManager.T("TALLANIX", "Reset trigger date and counter?"), "Ok",LanguageManager.T("TALLANIX", "Cancel")) == MessageBox.Buttons.Button2)
             {
                 return;
             }
@@ -384,7 +384,7 @@ namespace TALLANIX.View
                         // their new value.
                         if (!setNonempty && !String.IsNullOrEmpty(mapTo))
                         {
-                            if (MessageBox.Show(LanguageManager.T("TALLANIX", "Overwrite existing mapping?"), "Ok",LanguageManager.T("TALLANIX", "Cancel")) == MessageBox.Buttons.btn2)
+                            if (MessageBox.Show(LanguageManager.T("TALLANIX", "Overwrite existing mapping?"), "Ok",LanguageManager.T("TALLANIX", "Cancel")) == MessageBox.Buttons.Button2)
                             {
                                 return;
                             }
@@ -802,7 +802,7 @@ namespace TALLANIX.View
                 docSel.Columns["Type"].Editable = false;
 
                 docSel.Columns["MappedTo"].Value = "MappedTo";
-                docSel.Columns["MappedTo"].Type = GridColumn.Types.COMBOBOX;
+                docSel.Columns["MappedTo"].Type = GridColumn.Types.ComboBox;
                 docSel.Columns["MappedTo"].FontStyle = GridColumn.FontStyles.Bold;
 
 
@@ -870,7 +870,7 @@ namespace TALLANIX.View
                 docs.Columns["Category"].Value = "Category";
                 docs.Columns["LayoutName"].Value = "Report name";
                 docs.Columns["Selected"].Value = "Selected";
-                docs.Columns["Selected"].Type = GridColumn.Types.CHECKBOX;
+                docs.Columns["Selected"].Type = GridColumn.Types.CheckBox;
 
                
                 docs.Columns["Code"].Editable = false;

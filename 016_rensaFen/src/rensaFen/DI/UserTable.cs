@@ -81,7 +81,7 @@ namespace rensaFen.DI
 		/// <param name="defaultValue">DefaultValue of Field</param>
 		/// <param name="linkedTable">Foreign Key to other table</param>
 		/// <param name="validValues">Hashtable of ValidValues ('Value'='Description')</param>
-		public void addField(string fieldName, string description, SAPbobsCOM.BoFieldTypes type, int editSize, SAPbobsCOM.BoYesNoEnum mandatory, string defaultValue, string linkedTable, Hashtable validValues)
+		public void addField(string fieldName, string description, SAPbobsCOM.BoFieldTypes type, int editSize, SAPbobsCOM.BoYesNoEnum mandatory, string defaultValue, string linkedTable, Hashtable validValues = null)
 		{
 			addField(fieldName, description, type, SAPbobsCOM.BoFldSubTypes.st_None, editSize, mandatory, defaultValue, linkedTable, validValues);
 		}

@@ -1625,7 +1625,7 @@ namespace rensaFen.Install
                     oUd.addChildTables(prefix + "STARTLAYOUTS", 1);
                     oUd.addChildTables(prefix + "BATCHPRINT", 2);
 
-                    int irt = oUd.update();
+                    oUd.update();
                 }
                 catch (Exception excp)
                 {
@@ -1789,7 +1789,7 @@ namespace rensaFen.Install
 
                     oUd.addChildTables(prefix + "LAYOUTPERMS", 4);
 
-                    int irt = oUd.update();
+                    oUd.update();
                 }
                 catch (Exception excp)
                 {
@@ -1804,7 +1804,7 @@ namespace rensaFen.Install
                     oUd.addChildTables(prefix + "LAYOUTMENU", 5);
                     oUd.addChildTables(prefix + "LAYOUTMENU_S", 6);
 
-                    int irt = oUd.update();
+                    oUd.update();
                 }
                 catch (Exception excp)
                 {

@@ -6,9 +6,11 @@ using System.Xml;
 using System.Data.Common;
 using System.Collections;
 using rensaFen.DI;
+using Environment = System.Environment;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 using CrystalDecisions.CrystalReports.Engine;
 

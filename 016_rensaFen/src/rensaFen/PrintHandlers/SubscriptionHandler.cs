@@ -503,8 +503,8 @@ namespace rensaFen.PrintHandlers
                     // handled below.
                     if (test && testCnt % 3 == 0 && testCnt > 0)
                     {
-                        MessageBox.Buttons result = MessageBox.Show(LanguageManager.T("TALLANIX", "There are @num jobs to be tested. Do you wanna test more?").Replace("@num", testCnt.ToString()), "Ok", LanguageManager.T("TALLANIX", "Cancel"), MessageBox.Buttons.Ok_Cancel);
-                        if (result == MessageBox.Buttons.Cancel)
+                        MessageBox.Buttons result = MessageBox.Show(LanguageManager.T("TALLANIX", "There are @num jobs to be tested. Do you wanna test more?").Replace("@num", testCnt.ToString()), "Ok", LanguageManager.T("TALLANIX", "Cancel"), MessageBox.Buttons.Button1);
+                        if (result == MessageBox.Buttons.Button2)
                         {
                             break;
                         }

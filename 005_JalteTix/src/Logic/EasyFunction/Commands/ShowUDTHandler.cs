@@ -80,7 +80,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
         private void ValidateUDTHandlerCode(string code)
         {    
             string escapedCode = code == null ? code : code.Replace("'", "''");
-            string query = QueryUtils.FormatQuery(string.Format("SELECT TOP 1 [Code] FROM [@RENROLOR_CUSTOM_UDTCONF] WHERE [Code] = '{0}' AND ISNULL([U_InActive],'') != 'Y'", escapedCode));
+            string query = QueryUtils.FormatQuery(string.Format("SELECT TOP 1 [Code] FROM [@COR_CUSTOM_UDTCONF] WHERE [Code] = '{0}' AND ISNULL([U_InActive],'') != 'Y'", escapedCode));
             object result = QueryUtils.ExecuteScalar(query);
             
             if (result == null)

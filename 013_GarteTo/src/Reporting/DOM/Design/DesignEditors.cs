@@ -267,3 +267,41 @@ namespace GarteTo.Reporting.DOM.Design
 		}
 	}
 }
+
+#if GARTETO_CHARTS
+namespace GarteTo.Reporting.DOM.Design
+{
+	/// <summary>
+	/// The property-grid editor of a chart control's chart: the chart designer on a copy of the
+	/// chart, with the control's data source as its data context.
+	/// </summary>
+	public class ChartEditor : UITypeEditor
+	{
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+		{
+			ChartControl control = context != null ? context.Instance as ChartControl : null;
+			if (control == null || provider == null)
+				return value;
+			IWindowsFormsEditorService edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
+			if (edSvc == null)
+				return value;
+			IReportDesignerService service = provider.GetService(typeof(IReportDesignerService)) as IReportDesignerService;
+			using (GarteTo.Instrumentation.Windows.Forms.Design.DesignerForm form = GarteTo.Charts.Chart.CreateChartDesignerForm())
+			{
+				if (value != null)
+					form.Instrument = (GarteTo.Charts.Chart)GarteTo.Framework.Serialization.XSerializationManager.Clone(value);
+				if (service != null)
+					form.DataContext = ChartControl.CreateDataContext(control.DataSource, service);
+				if (edSvc.ShowDialog(form) == DialogResult.OK)
+					return form.Instrument;
+			}
+			return value;
+		}
+
+		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
+		{
+			return UITypeEditorEditStyle.Modal;
+		}
+	}
+}
+#endif

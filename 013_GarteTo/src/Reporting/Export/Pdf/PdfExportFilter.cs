@@ -400,9 +400,9 @@ namespace GarteTo.Reporting.Export.Pdf
         /// <param name="fileName">The appropriate file name, where the output file would be saved.</param>
         protected override void ExportDocument(Document document, string fileName)
         {
-            // The FileStream is closed when pdfDocument.Close runs, because CloseStream stays at
-            // its default of true for non-memory streams.
-            ExportDocument(document, new FileStream(fileName, FileMode.Create, FileAccess.Write));
+            // The file is closed here even when the PDF writer leaves its stream open.
+            using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                ExportDocument(document, stream);
         }
 
         /// <summary>

@@ -78,11 +78,12 @@ namespace GarteTo.Framework.Model.Windows.Forms
 			try
 			{
 				Rectangle rect = ViewRectangle;
+				// The whole view is painted (the control's buffer bounds it): libgdiplus loses a clip
+				// set before the page unit changes, and so do the clips the elements set.
+				g.ResetClip();
 				g.PageUnit = GraphicsUnit.Document;
 				Vector offset = new Vector(rect.Left, rect.Top).ConvertUnits(Unit.Pixel, Unit.InternalUnit);
-				Vector size = new Vector(rect.Width, rect.Height).ConvertUnits(Unit.Pixel, Unit.InternalUnit);
 				g.TranslateTransform((float)offset.X, (float)offset.Y);
-				g.SetClip(new RectangleF(0, 0, (float)size.X, (float)size.Y), CombineMode.Intersect);
 				g.SmoothingMode = SmoothingMode.AntiAlias;
 				GDIPlusStream stream = new GDIPlusStream(g);
 				manager.Paint(new PaintArguments(stream, VectorRectangle.Empty, manager.View));
@@ -109,7 +110,6 @@ namespace GarteTo.Framework.Model.Windows.Forms
 		{
 			base.OnMouseMove(e);
 			manager.MouseMove(CreateArguments(e));
-			Cursor = manager.Tool.GetCursor();
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -153,13 +153,6 @@ namespace GarteTo.Framework.Model.Windows.Forms
 				rulersVisible = value;
 				Invalidate();
 			}
-		}
-
-		[DefaultValue(true)]
-		public bool ShowRulers
-		{
-			get { return RulersVisible; }
-			set { RulersVisible = value; }
 		}
 
 		[DefaultValue(false)]

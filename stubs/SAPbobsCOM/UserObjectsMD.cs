@@ -1,0 +1,162 @@
+// Stand-in for the ERP client's DI API (SAPbobsCOM.UserObjectsMD): registers a user-defined object (UDO) over
+// an existing user table in OUDO, with its find columns and child tables in UDO1/UDO2.
+using System;
+using System.Collections.Generic;
+using Npgsql;
+
+namespace SAPbobsCOM
+{
+    public class UserObjectsMD
+    {
+        private readonly Company company;
+        private readonly UserObjectMD_FindColumns findColumns = new UserObjectMD_FindColumns();
+        private readonly UserObjectMD_ChildTables childTables = new UserObjectMD_ChildTables();
+
+        internal UserObjectsMD(Company company)
+        {
+            this.company = company;
+            ObjectType = BoUDOObjType.boud_MasterData;
+        }
+
+        public string Code { get; set; }
+        public string Name { get; set; }
+        public string TableName { get; set; }
+        public BoUDOObjType ObjectType { get; set; }
+        public BoYesNoEnum CanCancel { get; set; }
+        public BoYesNoEnum CanClose { get; set; }
+        public BoYesNoEnum CanDelete { get; set; }
+        public BoYesNoEnum CanFind { get; set; }
+        public BoYesNoEnum CanLog { get; set; }
+        public BoYesNoEnum CanYearTransfer { get; set; }
+        public BoYesNoEnum CanCreateDefaultForm { get; set; }
+        public BoYesNoEnum ManageSeries { get; set; }
+        public BoYesNoEnum UseUniqueFormType { get; set; }
+        public BoYesNoEnum OverwriteDllfile { get; set; }
+        public UserObjectMD_FindColumns FindColumns { get { return findColumns; } }
+        public UserObjectMD_ChildTables ChildTables { get { return childTables; } }
+
+        public bool GetByKey(string Code)
+        {
+            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"Name\", \"TableName\" FROM \"OUDO\" WHERE \"Code\" = @p0", Code))
+            using (NpgsqlDataReader r = cmd.ExecuteReader())
+            {
+                if (!r.Read()) return false;
+                this.Code = Code;
+                Name = r.IsDBNull(0) ? "" : r.GetString(0);
+                TableName = r.IsDBNull(1) ? "" : r.GetString(1);
+            }
+            findColumns.Names.Clear();
+            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"ColAlias\" FROM \"UDO2\" WHERE \"Code\" = @p0 ORDER BY \"ColumnNumber\"", Code))
+            using (NpgsqlDataReader r = cmd.ExecuteReader())
+            {
+                while (r.Read()) findColumns.Names.Add(r.GetString(0));
+            }
+            if (findColumns.Names.Count == 0) findColumns.Names.Add("");
+            childTables.Names.Clear();
+            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"TableName\" FROM \"UDO1\" WHERE \"Code\" = @p0 ORDER BY \"SonNum\"", Code))
+            using (NpgsqlDataReader r = cmd.ExecuteReader())
+            {
+                while (r.Read()) childTables.Names.Add(r.GetString(0));
+            }
+            return true;
+        }
+
+        /// <summary>Writes the name and the find columns of an object read with GetByKey.</summary>
+        public int Update()
+        {
+            try
+            {
+                if (company.ExecuteNonQuery("UPDATE \"OUDO\" SET \"Name\" = @p1 WHERE \"Code\" = @p0", Code, Name) == 0)
+                {
+                    company.SetError(-2028, "No matching records found: " + Code);
+                    return -2028;
+                }
+                findColumns.Names.RemoveAll(string.IsNullOrEmpty);
+                company.ExecuteNonQuery("DELETE FROM \"UDO2\" WHERE \"Code\" = @p0", Code);
+                for (int i = 0; i < findColumns.Names.Count; i++)
+                    company.ExecuteNonQuery("INSERT INTO \"UDO2\" (\"Code\", \"ColumnNumber\", \"ColAlias\") VALUES (@p0, @p1, @p2)", Code, i + 1, findColumns.Names[i]);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                company.SetError(-1, ex.Message);
+                return -1;
+            }
+        }
+
+        /// <summary>Registers the object; its table (and each child table) must exist as a user table.</summary>
+        public int Add()
+        {
+            try
+            {
+                if (company.ExecuteScalar("SELECT 1 FROM \"OUDO\" WHERE \"Code\" = @p0", Code) != null)
+                {
+                    company.SetError(-2035, "This entry already exists in the following tables: OUDO " + Code);
+                    return -2035;
+                }
+                childTables.Names.RemoveAll(string.IsNullOrEmpty);
+                List<string> tables = new List<string>(childTables.Names);
+                tables.Insert(0, TableName);
+                foreach (string table in tables)
+                {
+                    if (company.ExecuteScalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = @p0", table.TrimStart('@')) == null)
+                    {
+                        company.SetError(-1, "User table " + table + " does not exist");
+                        return -1;
+                    }
+                }
+                company.ExecuteNonQuery("INSERT INTO \"OUDO\" (\"Code\", \"Name\", \"TableName\", \"ObjectType\", \"CanDelete\", \"CanFind\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                    Code, Name, TableName.TrimStart('@'), (int)ObjectType, CanDelete == BoYesNoEnum.tYES ? "Y" : "N", CanFind == BoYesNoEnum.tYES ? "Y" : "N");
+                for (int i = 0; i < childTables.Names.Count; i++)
+                    company.ExecuteNonQuery("INSERT INTO \"UDO1\" (\"Code\", \"SonNum\", \"TableName\") VALUES (@p0, @p1, @p2)", Code, i + 1, childTables.Names[i].TrimStart('@'));
+                findColumns.Names.RemoveAll(string.IsNullOrEmpty);
+                for (int i = 0; i < findColumns.Names.Count; i++)
+                    company.ExecuteNonQuery("INSERT INTO \"UDO2\" (\"Code\", \"ColumnNumber\", \"ColAlias\") VALUES (@p0, @p1, @p2)", Code, i + 1, findColumns.Names[i]);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                company.SetError(-1, ex.Message);
+                return -1;
+            }
+        }
+    }
+
+    /// <summary>The find columns of a UDO: one current line, Add appends a new current line.</summary>
+    public class UserObjectMD_FindColumns
+    {
+        internal readonly List<string> Names = new List<string> { "" };
+
+        public string ColumnAlias
+        {
+            get { return Names[Names.Count - 1]; }
+            set { Names[Names.Count - 1] = value; }
+        }
+
+        public int Count { get { return Names.Count; } }
+
+        public void Add() { Names.Add(""); }
+    }
+
+    /// <summary>The child tables of a UDO; Add appends a line whose TableName is then set.</summary>
+    public class UserObjectMD_ChildTables
+    {
+        internal readonly List<string> Names = new List<string>();
+
+        public string TableName
+        {
+            get { return Names.Count == 0 ? "" : Names[Names.Count - 1]; }
+            set { if (Names.Count == 0) Names.Add(value); else Names[Names.Count - 1] = value; }
+        }
+
+        public int Count { get { return Names.Count; } }
+
+        public void Add() { Names.Add(""); }
+    }
+
+    public enum BoUDOObjType
+    {
+        boud_Document = 3,
+        boud_MasterData = 1
+    }
+}

@@ -1,0 +1,235 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DraviRo.Logic;
+using SpineTests;
+using SwissAddonFramework;
+using SwissAddonFramework.Utils;
+using TALLANIX.SemanticLayer.Sql;
+using Xunit;
+
+namespace AccountingTests
+{
+    /// <summary>
+    /// The accounting module (009 IxbeRel.AccountingStart, with 010's booking wizard) on the host stand-in:
+    /// its start tried with zenterel.exe --try, its install, report data sources and postings in process.
+    /// </summary>
+    [Collection("company")]
+    public class AccountingTests
+    {
+        private const string Module = "IxbeRel.AccountingStart";
+
+        private static object Scalar(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteScalar(sql);
+        }
+
+        /// <summary>The designer module's layout table, which that module creates when it installs before this one.</summary>
+        private static void DesignerInstalled()
+        {
+            B1Connector.GetB1Connector().ExecuteNonQuery("CREATE TABLE IF NOT EXISTS \"@TALLANIX_LAYOUT\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100), \"U_IsTemplate\" varchar(1), \"U_UseDataId\" varchar(100))");
+        }
+
+        /// <summary>The module installed in process, as the Loader's PreInstall and Install do.</summary>
+        private static void Installed()
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            DesignerInstalled();
+            SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            IxbeRel.AccountingStart module = new IxbeRel.AccountingStart();
+            module.PreInstall();
+            module.Install();
+        }
+
+        [Fact]
+        public void StartInstallsTablesMapsTheAccountsAndAddsTheMenu()
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            DesignerInstalled();
+            string folder = CompanyDatabase.CopyAddonFolder(true);
+            try
+            {
+                string source = Path.Combine(CompanyDatabase.AddonFolder, "IxbeRel");
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(folder, "IxbeRel", file.Substring(source.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+                int exitCode;
+                string output = CompanyDatabase.RunZenterel(folder, "--try " + Module + " \"" + CompanyDatabase.ConnectionString + "\"", "quit\n", out exitCode);
+
+                Assert.Equal(0, exitCode);
+                Assert.Contains("TRY: PreInstall zenterel accounting -> False", output);
+                Assert.Contains("MENU ADDED: CORFIN \"zenterel accounting\" under 1536 (popup)", output);
+                Assert.Contains("MENU ADDED: CORFINMAP \"Mapping\" under CORFIN", output);
+                Assert.Contains("TRY: Run done", output);
+                // 010 starts only on SQL Server: no JV import menu on this HANA company.
+                Assert.DoesNotContain("COR_JVImport", output);
+                Assert.Equal("4.60.20947", Scalar("SELECT \"U_Version\" FROM \"@COR_ACCT_CONF\""));
+                Assert.Equal("100", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '1000'"));
+                Assert.Equal("650", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '6500'"));
+                Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'COR_DOC6'"));
+                Assert.Equal("COR_FIN", Scalar("SELECT \"ParentID\" FROM \"OUPT\" WHERE \"PermId\" = 'COR_FIN_MAPPING'"));
+                Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"@COR_FIN_ACCTCLSGRP\" WHERE \"U_ClsGroup\" = '1080'"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void EveryDataSourceRunsItsQueriesAndReturnsItsLinkFields()
+        {
+            Installed();
+            Type[] types;
+            try
+            {
+                types = typeof(IxbeRel.AccountingStart).Assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException ex)
+            {
+                // The WPF view of the JV import does not load here (no WPF under Mono).
+                types = ex.Types;
+            }
+            List<Type> sources = types.Where(t => t != null && typeof(ISqlDataSource).IsAssignableFrom(t) && !t.IsAbstract).ToList();
+            Assert.True(sources.Count >= 40, sources.Count + " data sources");
+            Dictionary<string, int> rows = new Dictionary<string, int>();
+            foreach (Type type in sources)
+            {
+                ISqlDataSource source = (ISqlDataSource)Activator.CreateInstance(type, true);
+                foreach (SqlSourceParam param in source.GetSources())
+                {
+                    CheckQuery(type.Name + "." + param.QueryName, param.QueryString, param.LinkFld, rows);
+                    if (!string.IsNullOrEmpty(param.QueryName2))
+                    {
+                        CheckQuery(type.Name + "." + param.QueryName2, param.QueryString2, param.LinkFld2, rows);
+                    }
+                }
+            }
+            // The demo company: 10 postable accounts, two journal lines to business partners, one VAT code used.
+            Assert.Equal(10, rows["AccountBalance.Balance"]);
+            Assert.True(rows["AccountCalc.AccountCalc"] > 0);
+            Assert.Equal(2, rows["BusinessPartnerAgeing.BusinessPartnerAgeing"]);
+            Assert.Equal(1, rows["VatByCode.VatByCode"]);
+        }
+
+        private static void CheckQuery(string name, string query, string linkFields, Dictionary<string, int> rows)
+        {
+            // The designer fills the parameters ([%FromDate] ...) before it runs a query.
+            string sql = Regex.Replace(query, @"\[%(\w+)\]", "2026-12-31");
+            List<string> columns = new List<string>();
+            int count = 0;
+            try
+            {
+                using (DbDataReader reader = B1Connector.GetB1Connector().ExecuteReader(Hana.ConvertSqlQuery2HanaQuery(sql)))
+                {
+                    for (int i = 0; i < reader.FieldCount; i++)
+                    {
+                        columns.Add(reader.GetName(i));
+                    }
+                    while (reader.Read())
+                    {
+                        count++;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(name + ": " + ex.Message, ex);
+            }
+            foreach (string field in (linkFields ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                Assert.True(columns.Contains(field), name + " lacks its link field " + field);
+            }
+            rows[name] = count;
+        }
+
+        [Fact]
+        public void MappingFromFileAssignsTheClassesOfTheFileAndKeepsTheOthers()
+        {
+            Installed();
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"OACT\" SET \"U_COR_FIN_Cls\" = '650' WHERE \"AcctCode\" = '6000'");
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<mapping><plan id=\"CH\"><map acct=\"1000\" class=\"102\"/><map acct=\"4200\" class=\"392\"/></plan></mapping>");
+                IxbeRel.Install.MappingFromFile(file);
+
+                Assert.Equal("102", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '1000'"));
+                Assert.Equal("392", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '4200'"));
+                Assert.Equal("650", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '6000'"));
+            }
+            finally
+            {
+                File.Delete(file);
+                IxbeRel.Install.MappingFromFile(Path.Combine(CompanyDatabase.AddonFolder, "IxbeRel", "CountryClasses", "CH", "mapping.xml"));
+            }
+        }
+
+        private static JournalEntryManager TwoGroups()
+        {
+            JournalEntryManager manager = new JournalEntryManager();
+            DateTime date = new DateTime(2026, 3, 31);
+            manager.AddRow(0, "A", date, "6000", "", 1200, 0, 0, 0, "", "ADMIN", "Miete März", "BW", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(1, "A", date, "1020", "", 0, 1200, 0, 0, "", "", "Miete März", "", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(2, "B", date, "4200", "", 300, 0, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(3, "B", date, "1000", "", 0, 300, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
+            return manager;
+        }
+
+        [Fact]
+        public void BookingWizardPostsOneJournalEntryPerGroup()
+        {
+            object before = Scalar("SELECT COALESCE(MAX(\"TransId\"), 0) FROM \"OJDT\"");
+            JournalEntryManager manager = TwoGroups();
+
+            Assert.True(manager.ValidateJERows());
+            Assert.Equal(2, manager.CreateJournalEntries(false));
+
+            string newEntries = "FROM \"JDT1\" WHERE \"TransId\" > " + before;
+            Assert.Equal(2L, Scalar("SELECT COUNT(DISTINCT \"TransId\") " + newEntries));
+            Assert.Equal(4L, Scalar("SELECT COUNT(*) " + newEntries));
+            Assert.Equal(1500m, Scalar("SELECT SUM(\"Debit\") " + newEntries));
+            Assert.Equal(0m, Scalar("SELECT SUM(\"Debit\" - \"Credit\") " + newEntries));
+            Assert.Equal("ADMIN", Scalar("SELECT \"ProfitCode\" " + newEntries + " AND \"Account\" = '6000'"));
+            Assert.Equal("Miete März", Scalar("SELECT \"Memo\" FROM \"OJDT\" WHERE \"TransId\" = " + before + " + 1"));
+        }
+
+        [Fact]
+        public void BookingWizardPostsTheGroupsAsOneVoucher()
+        {
+            object before = Scalar("SELECT COALESCE(MAX(\"BatchNum\"), 0) FROM \"OBTD\"");
+
+            Assert.Equal(1, TwoGroups().CreateJournalEntries(true));
+
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM \"OBTF\" WHERE \"BatchNum\" = " + before + " + 1"));
+            Assert.Equal(4L, Scalar("SELECT COUNT(*) FROM \"BTF1\" WHERE \"BatchNum\" = " + before + " + 1"));
+        }
+
+        [Fact]
+        public void BookingWizardValidationRejectsMixedRows()
+        {
+            DateTime date = new DateTime(2026, 3, 31);
+            JournalEntryManager bpAndAccount = new JournalEntryManager();
+            bpAndAccount.AddRow(0, "A", date, "1100", "C1000", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(bpAndAccount.ValidateJERows());
+
+            JournalEntryManager debitAndCredit = new JournalEntryManager();
+            debitAndCredit.AddRow(0, "A", date, "1000", "", 100, 0, 0, 5, "EUR", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(debitAndCredit.ValidateJERows());
+
+            JournalEntryManager stornoWithoutFlag = new JournalEntryManager();
+            stornoWithoutFlag.AddRow(0, "A", date, "1000", "", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "y", date.AddDays(1), null);
+            Assert.False(stornoWithoutFlag.ValidateJERows());
+
+            JournalEntryManager fcWithoutCurrency = new JournalEntryManager();
+            fcWithoutCurrency.AddRow(0, "A", date, "1000", "", 0, 0, 50, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(fcWithoutCurrency.ValidateJERows());
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using System.Linq;
+using GarteTo.Reporting.DOM;
+using Xunit;
+
+namespace Tests.Reporting
+{
+	public class RenderTests
+	{
+		[Fact]
+		public void DataBandWithGroupBandRendersEachGroupWithItsTotalAndTheGrandTotal()
+		{
+			Document result = ReportFixture.Render(ReportFixture.SalesReport(), 9);
+
+			Assert.Single(result.Pages.Cast<Page>());
+			Page page = result.Pages[0];
+			Assert.Equal(new[] { "Sales report" }, ReportFixture.Texts(page, "title"));
+			Assert.Equal(new[] { "Customer: Acme", "Customer: Bolt", "Customer: Cargo" }, ReportFixture.Texts(page, "gName"));
+			Assert.Equal(new[] { "Item1", "Item4", "Item7", "Item2", "Item5", "Item8", "Item3", "Item6", "Item9" }, ReportFixture.Texts(page, "dItem"));
+			Assert.Equal(new[] { "Group total: 120", "Group total: 150", "Group total: 180" }, ReportFixture.Texts(page, "gTotal"));
+			Assert.Equal(new[] { "Grand total: 450" }, ReportFixture.Texts(page, "grand"));
+		}
+
+		[Fact]
+		public void BandsAreStackedDownThePageInRenderOrder()
+		{
+			Page page = ReportFixture.Render(ReportFixture.SalesReport(), 3).Pages[0];
+
+			double header = page.Controls.Cast<ReportControl>().First(c => c.Name == "hCustomer").Location.Y;
+			double[] groups = page.Controls.Cast<ReportControl>().Where(c => c.Name == "gName").Select(c => c.Location.Y).ToArray();
+			double grand = page.Controls.Cast<ReportControl>().First(c => c.Name == "grand").Location.Y;
+			double footer = page.Controls.Cast<ReportControl>().First(c => c.Name == "pageNo").Location.Y;
+
+			// The page header takes the top 10 mm below the 10 mm margin; the page footer sits at
+			// the bottom of the printable area.
+			Assert.Equal(ReportFixture.Mm(20), header, 3);
+			Assert.True(groups[0] > header && groups[1] > groups[0] && groups[2] > groups[1]);
+			Assert.True(grand > groups[2]);
+			Assert.Equal(ReportFixture.Mm(297 - 10 - 10), footer, 3);
+		}
+
+		[Fact]
+		public void TextBoxExpressionsAreEvaluatedForEveryRecord()
+		{
+			Document template = ReportFixture.SalesReport();
+			TextBox amount = (TextBox)template.ControlByName("dAmount");
+			amount.DataBindings[0].Expression = "GetData(\"Orders.Item\") + \"=\" + ((decimal)GetData(\"Orders.Amount\") * 2)";
+
+			Page page = ReportFixture.Render(template, 3).Pages[0];
+
+			Assert.Equal(new[] { "Item1=20", "Item2=40", "Item3=60" }, ReportFixture.Texts(page, "dAmount"));
+		}
+
+		[Fact]
+		public void RowsThatDoNotFitContinueOnNewPagesWithThePageBandsRepeated()
+		{
+			Document result = ReportFixture.Render(ReportFixture.SalesReport(), 120);
+
+			Assert.Equal(4, result.Pages.Count);
+			Assert.All(result.Pages.Cast<Page>(), p => Assert.Equal(new[] { "Sales report" }, ReportFixture.Texts(p, "title")));
+			Assert.Equal(120, result.Pages.Cast<Page>().Sum(p => ReportFixture.Texts(p, "dItem").Length));
+			// Without a second pass the page count is the count so far.
+			Assert.Equal(new[] { "Page 2 of 2" }, ReportFixture.Texts(result.Pages[1], "pageNo"));
+			Assert.Equal(new[] { "Grand total: 72600" }, ReportFixture.Texts(result.Pages[3], "grand"));
+			// No band crosses the printable area's bottom (the page footer).
+			double limit = ReportFixture.Mm(297 - 10 - 10);
+			Assert.All(result.Pages.Cast<Page>(), p => Assert.All(p.Controls.Cast<ReportControl>().Where(c => c.Name != "pageNo"),
+				c => Assert.True(c.Location.Y + c.Size.Height <= limit + 0.01, c.Name + " at " + c.Location.Y)));
+		}
+
+		[Fact]
+		public void DoublePassKnowsThePageCountOnEveryPage()
+		{
+			Document template = ReportFixture.SalesReport();
+			template.DoublePass = true;
+
+			Document result = ReportFixture.Render(template, 120);
+
+			Assert.Equal(4, result.Pages.Count);
+			Assert.Equal(new[] { "Page 1 of 4" }, ReportFixture.Texts(result.Pages[0], "pageNo"));
+			Assert.Equal(new[] { "Page 4 of 4" }, ReportFixture.Texts(result.Pages[3], "pageNo"));
+		}
+
+		[Fact]
+		public void NewPageBeforeOnTheGroupHeaderStartsEachGroupOnItsOwnPage()
+		{
+			Document template = ReportFixture.SalesReport();
+			((Header)template.ControlByName("groupHeader")).NewPageBefore = true;
+
+			Document result = ReportFixture.Render(template, 9);
+
+			// The first page keeps the data band's header; every group then starts a page.
+			Assert.Equal(4, result.Pages.Count);
+			Assert.Equal(new[] { "Customer" }, ReportFixture.Texts(result.Pages[0], "hCustomer"));
+			Assert.Empty(ReportFixture.Texts(result.Pages[0], "gName"));
+			Assert.Equal(new[] { "Customer: Acme" }, ReportFixture.Texts(result.Pages[1], "gName"));
+			Assert.Equal(new[] { "Customer: Bolt" }, ReportFixture.Texts(result.Pages[2], "gName"));
+			Assert.Equal(new[] { "Customer: Cargo" }, ReportFixture.Texts(result.Pages[3], "gName"));
+			Assert.Equal(new[] { "Group total: 180" }, ReportFixture.Texts(result.Pages[3], "gTotal"));
+		}
+
+		[Fact]
+		public void AnEmptyDataSourceRendersNoHeaderOrFooterOfTheBand()
+		{
+			Document result = ReportFixture.Render(ReportFixture.SalesReport(), 0);
+
+			Page page = result.Pages[0];
+			Assert.Equal(new[] { "Sales report" }, ReportFixture.Texts(page, "title"));
+			Assert.Empty(ReportFixture.Texts(page, "hCustomer"));
+			Assert.Empty(ReportFixture.Texts(page, "grand"));
+		}
+	}
+}
