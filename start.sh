@@ -3,6 +3,8 @@
 # in the add-on folder (bin/). Type the user's actions on standard input (see README).
 # "start.sh --try ClassName" starts one module class instead (the module try).
 cd "$(dirname "$0")"
+# The report scripts' VB.NET compiler (stubs/vbnc).
+export PATH="$PWD/stubs/vbnc:$PATH"
 stubs/db.sh >/dev/null || exit 1
 cd bin
 db="${ZENTEREL_DB:-Host=127.0.0.1;Port=5432;Database=zenterel;Username=zenterel;Password=zenterel}"

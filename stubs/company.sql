@@ -61,10 +61,11 @@ CREATE TABLE "CUFD" (
     "EditType" char(1),
     "EditSize" integer,
     "Dflt" varchar(254),
+    "NotNull" char(1) DEFAULT 'N',
     PRIMARY KEY ("TableID", "FieldID")
 );
 CREATE VIEW cufd AS SELECT "TableID" AS tableid, "FieldID" AS fieldid, "AliasID" AS aliasid, "Descr" AS descr, "TypeID" AS typeid,
-    "EditType" AS edittype, "EditSize" AS editsize, "Dflt" AS dflt FROM "CUFD";
+    "EditType" AS edittype, "EditSize" AS editsize, "Dflt" AS dflt, "NotNull" AS notnull FROM "CUFD";
 
 -- The client's hook for add-on checks on every business transaction (empty as the client ships it)
 CREATE PROCEDURE sbo_sp_transactionnotification(object_type varchar, transaction_type varchar, num_of_cols_in_key integer,
@@ -74,6 +75,19 @@ BEGIN
 END;
 $$;
 
+-- HANA's system views SYS.OBJECTS / SYS.COLUMNS / SYS.DATA_TYPES over the company's tables (schema = the company
+-- database), as the code's HANA branches read them
+CREATE SCHEMA sys;
+CREATE VIEW sys.objects AS SELECT CAST(current_database() AS varchar) AS schema_name, CAST(c.relname AS varchar) AS object_name,
+    CAST('TABLE' AS varchar) AS object_type, CAST(c.oid AS bigint) AS object_oid
+    FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace WHERE n.nspname = 'public' AND c.relkind = 'r';
+CREATE VIEW sys.columns AS SELECT CAST(current_database() AS varchar) AS schema_name, CAST(c.oid AS bigint) AS table_oid,
+    CAST(c.relname AS varchar) AS table_name, CAST(a.attname AS varchar) AS column_name, CAST(a.attnum AS integer) AS position,
+    CAST(a.atttypid AS integer) AS data_type_id
+    FROM pg_attribute a JOIN pg_class c ON c.oid = a.attrelid JOIN pg_namespace n ON n.oid = c.relnamespace
+    WHERE n.nspname = 'public' AND c.relkind = 'r' AND a.attnum > 0 AND NOT a.attisdropped;
+CREATE VIEW sys.data_types AS SELECT CAST(oid AS integer) AS type_id, CAST(upper(typname) AS varchar) AS type_name FROM pg_type;
+
 -- HANA built-ins the code's SQL uses
 CREATE TABLE "DUMMY" ("DUMMY" char(1));
 INSERT INTO "DUMMY" VALUES ('X');
@@ -81,11 +95,9 @@ CREATE VIEW dummy AS SELECT "DUMMY" AS dummy FROM "DUMMY";
 CREATE FUNCTION ifnull(anyelement, anyelement) RETURNS anyelement LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
 -- HANA's IFNULL also takes a decimal with an integer (e.g. IFNULL(MAX(amount), 0))
 CREATE FUNCTION ifnull(numeric, integer) RETURNS numeric LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
--- HANA compares a string column with a number (e.g. "U_GroupMask" = 9); string = string stays as it is
-CREATE FUNCTION varchar_eq_varchar(varchar, varchar) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS text) = CAST($2 AS text)';
-CREATE OPERATOR = (LEFTARG = varchar, RIGHTARG = varchar, FUNCTION = varchar_eq_varchar);
-CREATE FUNCTION varchar_eq_integer(varchar, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS text) = CAST($2 AS text)';
-CREATE OPERATOR = (LEFTARG = varchar, RIGHTARG = integer, FUNCTION = varchar_eq_integer);
+-- HANA compares a string column with a number (e.g. "U_GroupMask" = 9)
+CREATE FUNCTION text_eq_integer(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = CAST($2 AS text)';
+CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = text_eq_integer);
 CREATE FUNCTION to_nvarchar(anyelement) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS varchar)';
 CREATE FUNCTION to_int(text) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS integer)';
 

@@ -240,13 +240,13 @@ namespace JalteTix
                 FormTracker.GetInstance();
 
                 //load all user rules
-                OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());
-                PlacementForm2.RefreshUserRules(PlacementDTO.GetPlacements());
-                FunctionButtonForm.RefreshUserRules(FunctionButtonDTO.GetFunctionButtons());
+                OptimizerForm.RefreshUserRules(Logic.UtilityDTO.GetUtilities());
+                PlacementForm2.RefreshUserRules(Logic.PlacementDTO.GetPlacements());
+                FunctionButtonForm.RefreshUserRules(Logic.FunctionButtonDTO.GetFunctionButtons());
                 NewItemForm2.RefreshUserRules(NewItemDTO.GetAllDTOs());
-                NewMenuForm.RefreshUserRules(NewMenuDTO.GetDTOs());
-                ExtendedCodeForm.RefreshUserRules(GlobalScriptDTO.GetCSInstance());
-                ExtendedCodeForm.RefreshUserRules(GlobalScriptDTO.GetVBInstance());
+                NewMenuForm.RefreshUserRules(Logic.NewMenuDTO.GetDTOs());
+                ExtendedCodeForm.RefreshUserRules(Data.GlobalScriptDTO.GetCSInstance());
+                ExtendedCodeForm.RefreshUserRules(Data.GlobalScriptDTO.GetVBInstance());
                 EasyFunctionRule.RefreshRules();
                 RowFunctionRule.RefreshRules();
 

@@ -97,6 +97,8 @@ namespace SAPbobsCOM
                     return new UserQueries(this);
                 case BoObjectTypes.oQueryCategories:
                     return new QueryCategories(this);
+                case BoObjectTypes.oChartOfAccounts:
+                    return new ChartOfAccounts(this);
             }
             throw new NotSupportedException("Business object " + Object + " is not in the DI API stand-in");
         }

@@ -14,7 +14,8 @@ namespace SAPbobsCOM
         oQueryCategories = 167,
         oUserPermissionTree = 251,
         oJournalEntries = 30,
-        oJournalVouchers = 28
+        oJournalVouchers = 28,
+        oChartOfAccounts = 1
     }
 
     public enum BoDataServerTypes

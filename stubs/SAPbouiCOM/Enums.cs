@@ -129,4 +129,17 @@ namespace SAPbouiCOM
     {
         cot_FormCreationParams = 6
     }
+
+    /// <summary>The object a link opens (value = the object type).</summary>
+    public enum BoLinkedObject
+    {
+        lf_GLAccounts = 1,
+        lf_BusinessPartner = 2,
+        lf_Items = 4,
+        lf_Invoice = 13,
+        lf_Order = 17,
+        lf_PurchaseInvoice = 18,
+        lf_JournalVoucher = 28,
+        lf_JournalPosting = 30
+    }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace SAPbouiCOM
 {
-    public class Menus
+    public class Menus : System.Collections.IEnumerable
     {
         private readonly Application application;
         private readonly MenuItem owner;
@@ -104,6 +104,33 @@ namespace SAPbouiCOM
         public MenuCreationParams CreateMenuCreationParams()
         {
             return new MenuCreationParams();
+        }
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return new List<MenuItem>(items).GetEnumerator();
+        }
+
+        /// <summary>The menu tree as the client writes it: Application/Menus/action/Menu, each with its own Menus.</summary>
+        public string GetAsXML()
+        {
+            System.Text.StringBuilder xml = new System.Text.StringBuilder("<Application>");
+            AppendXml(xml);
+            return xml.Append("</Application>").ToString();
+        }
+
+        private void AppendXml(System.Text.StringBuilder xml)
+        {
+            xml.Append("<Menus><action type=\"add\">");
+            foreach (MenuItem m in items)
+            {
+                xml.Append("<Menu Checked=\"" + (m.Checked ? 1 : 0) + "\" Enabled=\"" + (m.Enabled ? 1 : 0) + "\" FatherUID=\""
+                    + System.Security.SecurityElement.Escape(owner == null ? "" : owner.UID) + "\" String=\"" + System.Security.SecurityElement.Escape(m.String ?? "")
+                    + "\" Type=\"" + (int)m.Type + "\" UniqueID=\"" + System.Security.SecurityElement.Escape(m.UID) + "\">");
+                m.SubMenus.AppendXml(xml);
+                xml.Append("</Menu>");
+            }
+            xml.Append("</action></Menus>");
         }
     }
 

@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using DraviRo.Logic;
 using SpineTests;
 using SwissAddonFramework;
 using SwissAddonFramework.Utils;
@@ -169,67 +168,6 @@ namespace AccountingTests
                 File.Delete(file);
                 IxbeRel.Install.MappingFromFile(Path.Combine(CompanyDatabase.AddonFolder, "IxbeRel", "CountryClasses", "CH", "mapping.xml"));
             }
-        }
-
-        private static JournalEntryManager TwoGroups()
-        {
-            JournalEntryManager manager = new JournalEntryManager();
-            DateTime date = new DateTime(2026, 3, 31);
-            manager.AddRow(0, "A", date, "6000", "", 1200, 0, 0, 0, "", "ADMIN", "Miete März", "BW", "", "", "", null, "", "", "", "", "N", null, null);
-            manager.AddRow(1, "A", date, "1020", "", 0, 1200, 0, 0, "", "", "Miete März", "", "", "", "", null, "", "", "", "", "N", null, null);
-            manager.AddRow(2, "B", date, "4200", "", 300, 0, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
-            manager.AddRow(3, "B", date, "1000", "", 0, 300, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
-            return manager;
-        }
-
-        [Fact]
-        public void BookingWizardPostsOneJournalEntryPerGroup()
-        {
-            object before = Scalar("SELECT COALESCE(MAX(\"TransId\"), 0) FROM \"OJDT\"");
-            JournalEntryManager manager = TwoGroups();
-
-            Assert.True(manager.ValidateJERows());
-            Assert.Equal(2, manager.CreateJournalEntries(false));
-
-            string newEntries = "FROM \"JDT1\" WHERE \"TransId\" > " + before;
-            Assert.Equal(2L, Scalar("SELECT COUNT(DISTINCT \"TransId\") " + newEntries));
-            Assert.Equal(4L, Scalar("SELECT COUNT(*) " + newEntries));
-            Assert.Equal(1500m, Scalar("SELECT SUM(\"Debit\") " + newEntries));
-            Assert.Equal(0m, Scalar("SELECT SUM(\"Debit\" - \"Credit\") " + newEntries));
-            Assert.Equal("ADMIN", Scalar("SELECT \"ProfitCode\" " + newEntries + " AND \"Account\" = '6000'"));
-            Assert.Equal("Miete März", Scalar("SELECT \"Memo\" FROM \"OJDT\" WHERE \"TransId\" = " + before + " + 1"));
-        }
-
-        [Fact]
-        public void BookingWizardPostsTheGroupsAsOneVoucher()
-        {
-            object before = Scalar("SELECT COALESCE(MAX(\"BatchNum\"), 0) FROM \"OBTD\"");
-
-            Assert.Equal(1, TwoGroups().CreateJournalEntries(true));
-
-            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM \"OBTF\" WHERE \"BatchNum\" = " + before + " + 1"));
-            Assert.Equal(4L, Scalar("SELECT COUNT(*) FROM \"BTF1\" WHERE \"BatchNum\" = " + before + " + 1"));
-        }
-
-        [Fact]
-        public void BookingWizardValidationRejectsMixedRows()
-        {
-            DateTime date = new DateTime(2026, 3, 31);
-            JournalEntryManager bpAndAccount = new JournalEntryManager();
-            bpAndAccount.AddRow(0, "A", date, "1100", "C1000", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
-            Assert.False(bpAndAccount.ValidateJERows());
-
-            JournalEntryManager debitAndCredit = new JournalEntryManager();
-            debitAndCredit.AddRow(0, "A", date, "1000", "", 100, 0, 0, 5, "EUR", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
-            Assert.False(debitAndCredit.ValidateJERows());
-
-            JournalEntryManager stornoWithoutFlag = new JournalEntryManager();
-            stornoWithoutFlag.AddRow(0, "A", date, "1000", "", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "y", date.AddDays(1), null);
-            Assert.False(stornoWithoutFlag.ValidateJERows());
-
-            JournalEntryManager fcWithoutCurrency = new JournalEntryManager();
-            fcWithoutCurrency.AddRow(0, "A", date, "1000", "", 0, 0, 50, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
-            Assert.False(fcWithoutCurrency.ValidateJERows());
         }
     }
 }

@@ -21,6 +21,7 @@ namespace CustomizeTests
 
         private static void PreInstalled()
         {
+            SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
             if (Count("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'COR_CUSTOM_CONF'") == 0)
             {
                 Assert.False(new Installer().PreInstall());
@@ -33,8 +34,8 @@ namespace CustomizeTests
             PreInstalled();
 
             // the DTO tables under the names their classes create, the schema tables and the UDOs over them
-            foreach (string table in new[] { "COR_CUSTOM_CONF", "RENROLOR_CUSTOM_FUNCB", "RENROLOR_CUSTOM_GSCRIPT", "RENROLOR_CUSTOM_NEWITEMS",
-                "RENROLOR_CUSTOM_NEWMENU", "COR_CUSTOM_PLACE", "LANVAVEL_FIELD", "LANVAVEL_USRSET", "COR_CUSTOM_FIELD2", "COR_CUSTOM_FUNCB2",
+            foreach (string table in new[] { "COR_CUSTOM_CONF", "COR_CUSTOM_FUNCB", "COR_CUSTOM_GSCRIPT", "COR_CUSTOM_NEWITEMS",
+                "COR_CUSTOM_NEWMENU", "COR_CUSTOM_PLACE", "LANVAVEL_FIELD", "LANVAVEL_USRSET", "COR_CUSTOM_FIELD2", "COR_CUSTOM_FUNCB2",
                 "COR_CUSTOM_EFRULE", "COR_CUSTOM_EFCOND", "COR_CUSTOM_RFRULE", "COR_CUSTOM_RFROW", "COR_CUSTOM_RFACT", "COR_CUSTOM_GRID",
                 "COR_CUSTOM_GRIDCOL", "COR_CUSTOM_GRIDDESP", "COR_CUSTOM_GRIDEFP", "RENROLOR_CUSTOM_MDM" })
             {
@@ -57,6 +58,79 @@ namespace CustomizeTests
             long tables = Count("SELECT COUNT(*) FROM \"OUTB\"");
             Assert.False(new Installer().PreInstall());
             Assert.Equal(tables, Count("SELECT COUNT(*) FROM \"OUTB\""));
+        }
+
+        [Fact]
+        public void OptimizerRuleIsSavedWithItsLinkAndLoadedFromTheRuleTable()
+        {
+            PreInstalled();
+            UtilityDTO rule = new UtilityDTO();
+            rule.RuleName = "C1 mail check";
+            rule.ExpressionType = JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX;
+            rule.FormType = "134";
+            rule.ItemUID = "60";
+            rule.EventType = SAPbouiCOM.BoEventTypes.et_VALIDATE;
+            rule.Expression = "^\\w+@\\w+\\.\\w+$";
+            rule.IsActive = true;
+            rule.Save();
+            Assert.False(string.IsNullOrEmpty(rule.Code));
+
+            // the row is in the table its class creates, its link in the UDO's table
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"Code\" = '" + rule.Code + "' AND \"U_Active\" = 'Y' AND \"U_Type\" = '" + (int)JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX + "'"));
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" = '" + rule.Code + "' AND \"U_RuleName\" = 'C1 mail check'"));
+
+            UtilityDTO loaded = UtilityDTO.GetUtilities()[rule.Code];
+            Assert.Equal("C1 mail check", loaded.RuleName);
+            Assert.Equal(JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX, loaded.ExpressionType);
+            Assert.Equal(SAPbouiCOM.BoEventTypes.et_VALIDATE, loaded.EventType);
+            Assert.Equal("134", loaded.FormType);
+            Assert.True(loaded.IsActive);
+
+            // a deleted rule is no longer loaded and takes its link with it
+            loaded.Deleted = true;
+            loaded.Save();
+            Assert.False(UtilityDTO.GetUtilities().ContainsKey(rule.Code));
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" = '" + rule.Code + "'"));
+        }
+
+        [Fact]
+        public void InstallSavesThePredefinedRulesInactiveOnlyIntoEmptyRuleTables()
+        {
+            PreInstalled();
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@LANVAVEL_FIELD\"");
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB\"");
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_NEWMENU\"");
+
+            new Installer().Install();
+
+            // the company is Swiss (CINF.LawsSet): the default rules without the Brazilian ones
+            long optimizer = Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\"");
+            Assert.True(optimizer > 10);
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" LIKE '%Brazil%'"));
+            Assert.True(Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FUNCB\"") > 0);
+            Assert.True(Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_NEWMENU\"") > 0);
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_Active\" = 'Y'"));
+            // each optimizer rule got its link record (UDO COR_CUSTOM_FIELD2)
+            Assert.Equal(optimizer, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\""));
+
+            // the rules are read back through the rule table: the e-mail rule validates the BP's e-mail field
+            Dictionary<string, UtilityDTO> rules = UtilityDTO.GetUtilities();
+            Assert.Equal(optimizer, (long)rules.Count);
+            UtilityDTO email = null;
+            foreach (UtilityDTO rule in rules.Values)
+            {
+                if (rule.RuleName == "Validate email address on business partner")
+                    email = rule;
+            }
+            Assert.NotNull(email);
+            Assert.Equal(JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX, email.ExpressionType);
+            Assert.Equal("134", email.FormTypeBasis);
+            Assert.Equal("60", email.ItemUIDBasis);
+            Assert.False(email.IsActive);
+
+            // with rules present a second Install adds none
+            new Installer().Install();
+            Assert.Equal(optimizer, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\""));
         }
     }
 }

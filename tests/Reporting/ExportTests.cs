@@ -82,6 +82,26 @@ namespace Tests.Reporting
 			Assert.Contains("Grand total: 450", rtf);
 		}
 
+		/// <summary>
+		/// Whether the workbook's string table holds the text (BIFF8: length, flags, UTF-16).
+		/// </summary>
+		private static bool HasString(byte[] xls, string text)
+		{
+			byte[] entry = new byte[3 + 2 * text.Length];
+			entry[0] = (byte)text.Length;
+			entry[2] = 1;
+			Encoding.Unicode.GetBytes(text, 0, text.Length, entry, 3);
+			for (int i = 0; i + entry.Length <= xls.Length; i++)
+			{
+				int j = 0;
+				while (j < entry.Length && xls[i + j] == entry[j])
+					j++;
+				if (j == entry.Length)
+					return true;
+			}
+			return false;
+		}
+
 		[Fact]
 		public void ExcelExportWritesAWorkbookWithTheTextsAndTheAmountsAsNumbers()
 		{
@@ -89,14 +109,14 @@ namespace Tests.Reporting
 
 			byte[] xls = File.ReadAllBytes(Export(new ExcelExportFilter(), document, "report.xls"));
 
-			// An OLE compound file whose workbook holds the strings of the text boxes.
+			// An OLE compound file whose workbook holds the texts of the text boxes.
 			Assert.Equal(0xE011CFD0u, BitConverter.ToUInt32(xls, 0));
-			string content = Encoding.GetEncoding(1252).GetString(xls);
-			Assert.Contains("Customer: Acme", content);
-			Assert.Contains("Grand total: 450", content);
-			// "Item1" and its amount 10 share a row: the amount is a number cell (RK or NUMBER
-			// record), so the text "10" is not in the string table.
-			Assert.DoesNotContain("\u0002\u000010", content.Replace("\0", "\u0000"));
+			Assert.True(HasString(xls, "Customer: Acme"));
+			Assert.True(HasString(xls, "Grand total: 450"));
+			Assert.True(HasString(xls, "Item1"));
+			// The amounts are number cells, not texts.
+			Assert.False(HasString(xls, "10"));
+			Assert.False(HasString(xls, "90"));
 		}
 
 		[Fact]
@@ -114,6 +134,14 @@ namespace Tests.Reporting
 				Assert.Equal(793, image.Width);
 				Assert.Equal(1122, image.Height);
 				Assert.Equal(Color.White.ToArgb(), image.GetPixel(5, 5).ToArgb());
+				// The title "Sales report" is painted in its text box, 10 mm from the top and 20
+				// mm from the left (38 and 76 pixels).
+				int ink = 0;
+				for (int y = 38; y < 60; y++)
+					for (int x = 76; x < 400; x++)
+						if (image.GetPixel(x, y).R < 128)
+							ink++;
+				Assert.True(ink > 20, "title ink " + ink);
 			}
 		}
 

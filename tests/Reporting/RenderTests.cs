@@ -51,6 +51,28 @@ namespace Tests.Reporting
 		}
 
 		[Fact]
+		public void VisualBasicExpressionsAreCompiledAndEvaluated()
+		{
+			// Mono runs "vbnc" from PATH for VB.NET; the repository's stand-in is stubs/vbnc.
+			string dir = System.AppDomain.CurrentDomain.BaseDirectory;
+			while (dir != null && !System.IO.File.Exists(System.IO.Path.Combine(dir, "stubs/vbnc/vbnc")))
+				dir = System.IO.Path.GetDirectoryName(dir);
+			if (dir != null)
+				System.Environment.SetEnvironmentVariable("PATH", System.IO.Path.Combine(dir, "stubs/vbnc") + ":" + System.Environment.GetEnvironmentVariable("PATH"));
+			Document template = ReportFixture.SalesReport();
+			template.ScriptLanguage = ScriptLanguage.VisualBasicNET;
+			((TextBox)template.ControlByName("gTotal")).DataBindings[0].Expression = "\"Group total: \" & GetTotal(\"Total\")";
+			((TextBox)template.ControlByName("grand")).DataBindings[0].Expression = "\"Grand total: \" & GetTotal(\"Total\")";
+			((TextBox)template.ControlByName("gName")).DataBindings[0].Expression = "\"Customer: \" & GetData(\"Orders.Customer\")";
+			((TextBox)template.ControlByName("pageNo")).DataBindings[0].Expression = "\"Page \" & PageNumber";
+
+			Page page = ReportFixture.Render(template, 9).Pages[0];
+
+			Assert.Equal(new[] { "Group total: 120", "Group total: 150", "Group total: 180" }, ReportFixture.Texts(page, "gTotal"));
+			Assert.Equal(new[] { "Page 1" }, ReportFixture.Texts(page, "pageNo"));
+		}
+
+		[Fact]
 		public void RowsThatDoNotFitContinueOnNewPagesWithThePageBandsRepeated()
 		{
 			Document result = ReportFixture.Render(ReportFixture.SalesReport(), 120);
@@ -65,6 +87,58 @@ namespace Tests.Reporting
 			double limit = ReportFixture.Mm(297 - 10 - 10);
 			Assert.All(result.Pages.Cast<Page>(), p => Assert.All(p.Controls.Cast<ReportControl>().Where(c => c.Name != "pageNo"),
 				c => Assert.True(c.Location.Y + c.Size.Height <= limit + 0.01, c.Name + " at " + c.Location.Y)));
+		}
+
+		[Fact]
+		public void CanGrowTextBoxesAndBandsGrowToTheirWrappedText()
+		{
+			Document template = ReportFixture.SalesReport();
+			TextBox item = (TextBox)template.ControlByName("dItem");
+			item.DataBindings[0].Expression = "GetData(\"Orders.Item\") + \" is an item with a long description that wraps\"";
+			item.CanGrow = true;
+			((Detail)template.ControlByName("detail1")).CanGrow = true;
+
+			Page page = ReportFixture.Render(template, 3).Pages[0];
+
+			ReportControl[] items = page.Controls.Cast<ReportControl>().Where(c => c.Name == "dItem").ToArray();
+			// 50 mm wide at 12 pt: more than two lines, so well above the 6 mm of the template.
+			Assert.True(items[0].Size.Height > ReportFixture.Mm(12), "height " + items[0].Size.Height);
+			Assert.True(items[1].Location.Y >= items[0].Location.Y + items[0].Size.Height);
+		}
+
+		[Fact]
+		public void BorderLinesOfATemplateReachTheRenderedControls()
+		{
+			// Rendering works on a copy of the template made by writing and reading it, so every
+			// property has to survive that round trip.
+			Document template = ReportFixture.SalesReport();
+			TextBox title = (TextBox)template.ControlByName("title");
+			title.Border = new GarteTo.Framework.Drawing.Border(new GarteTo.Framework.Drawing.BorderLine(GarteTo.Framework.Drawing.LineStyle.Dash, System.Drawing.Color.Red, 2.5));
+
+			Page page = ReportFixture.Render(template, 3).Pages[0];
+
+			TextBox rendered = (TextBox)page.Controls.Cast<ReportControl>().First(c => c.Name == "title");
+			Assert.Equal(GarteTo.Framework.Drawing.LineStyle.Dash, rendered.Border.TopLine.Style);
+			Assert.Equal(System.Drawing.Color.Red.ToArgb(), rendered.Border.BottomLine.Color.ToArgb());
+			Assert.Equal(2.5, rendered.Border.LeftLine.Width);
+		}
+
+		[Fact]
+		public void AHeaderRepeatedOnEveryPageComesFirstOnEachPage()
+		{
+			Document template = ReportFixture.SalesReport();
+			((Header)template.ControlByName("header1")).RepeatEveryPage = true;
+
+			Document result = ReportFixture.Render(template, 120);
+
+			Assert.Equal(4, result.Pages.Count);
+			foreach (Page page in result.Pages)
+			{
+				double header = page.Controls.Cast<ReportControl>().Single(c => c.Name == "hCustomer").Location.Y;
+				double firstRow = page.Controls.Cast<ReportControl>().Where(c => c.Name == "dItem" || c.Name == "gName").Min(c => c.Location.Y);
+				Assert.Equal(ReportFixture.Mm(20), header, 3);
+				Assert.True(firstRow > header);
+			}
 		}
 
 		[Fact]

@@ -29,13 +29,13 @@ namespace JalteTix.View
             VB
         }
 
-        private GlobalScriptDTO csGlobalScript;
-        private GlobalScriptDTO vbGlobalScript;
+        private JalteTix.Data.GlobalScriptDTO csGlobalScript;
+        private JalteTix.Data.GlobalScriptDTO vbGlobalScript;
         /// <summary>
         /// Always points at csGlobalScript or vbGlobalScript, whichever the combo shows. Editor
         /// saves and debug toggles write straight into that object.
         /// </summary>
-        private GlobalScriptDTO actualDTO;
+        private JalteTix.Data.GlobalScriptDTO actualDTO;
 
         private static ExtendedCodeForm ecForm;
         public static ExtendedCodeForm GetExtendedCodeForm()
@@ -84,8 +84,8 @@ namespace JalteTix.View
                 // Must run before the data-source lines below, because it assigns et_Script,
                 // et_Using, chb_Debug and cb_CodeType, whose bindings they read.
                 RegisterHandler();
-                csGlobalScript = GlobalScriptDTO.GetCSInstance();
-                vbGlobalScript = GlobalScriptDTO.GetVBInstance();
+                csGlobalScript = JalteTix.Data.GlobalScriptDTO.GetCSInstance();
+                vbGlobalScript = JalteTix.Data.GlobalScriptDTO.GetVBInstance();
                 extendedCodeForm.UserDataSources[et_Script.DataBind.Alias].Value = csGlobalScript.Script;
                 extendedCodeForm.UserDataSources[et_Using.DataBind.Alias].Value = csGlobalScript.Usings;
                 actualDTO = csGlobalScript;
@@ -249,8 +249,8 @@ namespace JalteTix.View
             NewItemForm2.RefreshUserRules(NewItemDTO.GetAllDTOs());
             NewMenuForm.RefreshUserRules(NewMenuDTO.GetDTOs());
             // Rules for both languages are refreshed, not just the one shown in the combo.
-            RefreshUserRules(GlobalScriptDTO.GetCSInstance());
-            RefreshUserRules(GlobalScriptDTO.GetVBInstance());
+            RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
+            RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetVBInstance());
 
             try
             {
@@ -322,7 +322,7 @@ namespace JalteTix.View
         /// CodeType "0" selects the C# manager and "1" the VB manager. Any other value throws
         /// before any manager is changed.
         /// </summary>
-        public static void RefreshUserRules(GlobalScriptDTO globalScriptRule)
+        public static void RefreshUserRules(JalteTix.Data.GlobalScriptDTO globalScriptRule)
         {
             Code.CodeManager manager = null;
             switch (globalScriptRule.CodeType)

@@ -5,6 +5,8 @@ using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling;
+using ItemEvents = SwissAddonFramework.UI.EventHandling.ItemEvents;
+using MenuEvents = SwissAddonFramework.UI.EventHandling.MenuEvents;
 using SwissAddonFramework.Messaging;
 
 namespace JalteTix.View

@@ -8,7 +8,6 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
-using IUsers = SAPbobsCOM.IUsers;
 
 namespace JalteTix.View
 {

@@ -7,6 +7,8 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling;
+using ItemEvents = SwissAddonFramework.UI.EventHandling.ItemEvents;
+using MenuEvents = SwissAddonFramework.UI.EventHandling.MenuEvents;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.UI.Dialogs;
 

@@ -166,7 +166,7 @@ namespace BrilaNix.Data
             {
                 if (oUserObjectsMD != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserObjectsMD);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(oUserObjectsMD)) System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserObjectsMD);
                     oUserObjectsMD = null;
                 }
 

@@ -86,7 +86,7 @@ namespace BrilaNix.Data
                 {
                     if (oUserFieldsMD != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserFieldsMD);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(oUserFieldsMD)) System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserFieldsMD);
                         oUserFieldsMD = null;
                     }
 

@@ -134,7 +134,7 @@ namespace BrilaNix.Data
 
                 if (oUserTablesMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserTablesMD);
+                    if (Marshal.IsComObject(oUserTablesMD)) Marshal.ReleaseComObject(oUserTablesMD);
                     oUserTablesMD = null;
                 }
 
@@ -216,7 +216,7 @@ namespace BrilaNix.Data
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                     oUserFieldsMD = null;
                 }
 
@@ -268,7 +268,7 @@ namespace BrilaNix.Data
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                     oUserFieldsMD = null;
                 }
 

@@ -78,7 +78,7 @@ namespace SwissAddonFramework.UI.FunctionButton
                     SAPbouiCOM.Item item = form.Items.Add(button.uniqueID, SAPbouiCOM.BoFormItemTypes.it_BUTTON);
                     ((SAPbouiCOM.Button)item.Specific).Caption = button.caption;
                 }
-                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == button.uniqueID)
+                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == button.uniqueID && button.handler != null)
                 {
                     button.handler(new FunctionButtonEvent(Form.GetFormFromUID(formUID)));
                 }

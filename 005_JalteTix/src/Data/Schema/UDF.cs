@@ -109,7 +109,7 @@ namespace JalteTix.Data.Schema {
 				throw new Exception(msg, ex);
 			} finally {
 				if (oUDF != null) {
-					Marshal.ReleaseComObject(oUDF);
+					if (Marshal.IsComObject(oUDF)) Marshal.ReleaseComObject(oUDF);
 					oUDF = null;
 				}
 				// Releases the COM object now instead of waiting for the finalizer.

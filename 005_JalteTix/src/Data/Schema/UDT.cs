@@ -56,7 +56,7 @@ namespace JalteTix.Data.Schema {
 				throw new Exception(msg, ex);
 			} finally {
 				if (oUDT != null) {
-					Marshal.ReleaseComObject(oUDT);
+					if (Marshal.IsComObject(oUDT)) Marshal.ReleaseComObject(oUDT);
 					oUDT = null;
 				}
 				GC.Collect();

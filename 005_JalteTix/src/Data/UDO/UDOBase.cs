@@ -98,7 +98,7 @@ namespace JalteTix.Data.UDO {
                 if (oUserObject != null) {
                     // Releases the COM reference at once instead of waiting for finalization;
                     // GC.Collect runs on every call, success or failure.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserObject);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(oUserObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(oUserObject);
                     oUserObject = null;
                 }
                 GC.Collect();

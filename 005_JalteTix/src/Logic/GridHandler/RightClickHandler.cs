@@ -6,7 +6,6 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
 using SwissAddonFramework.Utils;
-using Event = SwissAddonFramework.UI.EventHandling.Global.Event;
 
 namespace JalteTix.Logic.GridHandler
 {

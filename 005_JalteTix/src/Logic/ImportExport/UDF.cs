@@ -162,7 +162,7 @@ namespace JalteTix.Logic.ImportExport
                 // The COM object is released whether Add succeeded or failed.
                 if (row != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(row)) System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
                     row = null;
                 }
                 GC.Collect();

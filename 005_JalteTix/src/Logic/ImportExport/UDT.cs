@@ -82,7 +82,7 @@ namespace JalteTix.Logic.ImportExport
             {
                 if (row != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(row)) System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
                     row = null;
                 }
                 GC.Collect();
@@ -131,7 +131,7 @@ namespace JalteTix.Logic.ImportExport
             {
                 if (row != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(row)) System.Runtime.InteropServices.Marshal.ReleaseComObject(row);
                     row = null;
                 }
                 GC.Collect();

@@ -14,7 +14,6 @@ using Form = SwissAddonFramework.UI.Components.Form;
 using Item = SwissAddonFramework.UI.Components.Item;
 using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using MessageBox = SwissAddonFramework.UI.Dialogs.MessageBox;
-using Function = JalteTix.Functions.Function;
 using JalteTix.Logic;
 using JalteTix.Logic.FieldOptimizer;
 using LayoutHelper.ReportEvent;

@@ -321,7 +321,7 @@ return true;";
 
             // Reloads cached global scripts and rules so the new code takes effect without
             // restarting.
-            ExtendedCodeForm.RefreshUserRules(GlobalScriptDTO.GetCSInstance());
+            ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
 
             //Refresh collections
             View.OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());

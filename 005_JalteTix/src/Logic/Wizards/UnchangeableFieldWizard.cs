@@ -277,7 +277,7 @@ return true;";
                OptimizerForm.GetOptimizerForm().RefereshGrid();
             }
             //Update the table caches
-            ExtendedCodeForm.RefreshUserRules(GlobalScriptDTO.GetCSInstance());
+            ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
             OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());
         }
 

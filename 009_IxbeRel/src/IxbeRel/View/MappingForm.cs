@@ -6,7 +6,7 @@ using SwissAddonFramework;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Components;
-using SwissAddonFramework.UI.Components.ModeComponent;
+using FormModes = SwissAddonFramework.UI.Components.ModeComponent.FormModes;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 
@@ -302,7 +302,7 @@ namespace IxbeRel.View
         private void NotInUpdateModeMsg(ItemEvent e)
         {
             // Ok is the default answer. Whatever the choice, the form goes back to Find mode.
-            if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("CSA", "Would you like to save changes?"), "Ok", "Cancel", MessageBox.Buttons.Ok) == MessageBox.Buttons.Ok)
+            if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("CSA", "Would you like to save changes?"), "Ok", "Cancel", MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1)
                 SaveChanges(e);
 
             frm.Mode = FormModes.Find;
@@ -331,7 +331,7 @@ namespace IxbeRel.View
         private void ImportClicked(Click e)
         {
             // Cancel is the default button here, so pressing Enter does not wipe the mapping.
-            if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("CSA", "Existing Mapping will be deleted!"), "Ok", "Cancel", MessageBox.Buttons.Cancel) == MessageBox.Buttons.Ok)
+            if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("CSA", "Existing Mapping will be deleted!"), "Ok", "Cancel", MessageBox.Buttons.Button2) == MessageBox.Buttons.Button1)
             {
                 string file = GetFile();
                 // "@@NOTSET" means the dialog was closed without a file.

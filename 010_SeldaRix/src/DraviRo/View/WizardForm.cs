@@ -402,7 +402,7 @@ namespace DraviRo.View
 
                     // Button2 ("No") is the default and cancels. Only "Yes" books despite failed
                     // validation.
-                    if (MessageBox.Show(LanguageManager.T("DraviRo", "Validation errors have been detected. Do you want to try to create the JE anyway?") , "Yes", "No", MessageBox.Buttons.BT_Button2) == MessageBox.Buttons.BT_Button2)
+                    if (MessageBox.Show(LanguageManager.T("DraviRo", "Validation errors have been detected. Do you want to try to create the JE anyway?") , "Yes", "No", MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
                     {
                         return;
                     }

@@ -34,6 +34,35 @@ namespace GarteTo.Framework.Drawing
 		}
 
 		/// <summary>
+		/// The size the text takes when laid out in the area, as Graphics.MeasureString gives it.
+		/// With Mono's GDI+ and a page unit other than the pixel the text is laid out as a path:
+		/// its width is the path's right edge and its height a whole number of lines.
+		/// </summary>
+		public static SizeF MeasureString(Graphics g, string text, Font font, SizeF layoutArea, StringFormat format)
+		{
+			if (!drawAsPath || g.PageUnit == GraphicsUnit.Pixel || g.PageUnit == GraphicsUnit.Display)
+				return g.MeasureString(text, font, layoutArea, format);
+			if (string.IsNullOrEmpty(text))
+				return SizeF.Empty;
+			float emSize = GetEmSize(g, font);
+			float lineHeight = emSize * font.FontFamily.GetLineSpacing(font.Style) / font.FontFamily.GetEmHeight(font.Style);
+			// An unbounded side is laid out in a large finite one; the text starts at the top.
+			float height = float.IsInfinity(layoutArea.Height) || layoutArea.Height <= 0 ? 1e6f : layoutArea.Height;
+			float width = float.IsInfinity(layoutArea.Width) || layoutArea.Width <= 0 ? 1e6f : layoutArea.Width;
+			using (StringFormat topFormat = format != null ? (StringFormat)format.Clone() : new StringFormat())
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				topFormat.LineAlignment = StringAlignment.Near;
+				path.AddString(text, font.FontFamily, (int)font.Style, emSize, new RectangleF(0, 0, width, height), topFormat);
+				RectangleF bounds = path.GetBounds();
+				if (bounds.IsEmpty)
+					return new SizeF(0, lineHeight);
+				int lines = (int)Math.Floor(bounds.Bottom / lineHeight) + 1;
+				return new SizeF(Math.Min(bounds.Right, width), lines * lineHeight);
+			}
+		}
+
+		/// <summary>
 		/// The font's height in the page units of the graphics: 12 pt in GraphicsUnit.Document
 		/// (1/300 inch) is 50.
 		/// </summary>

@@ -219,11 +219,12 @@ namespace GarteTo.Reporting.DOM
 		public override void Render()
 		{
 			RaiseGenerate();
+			// A page its script hides produces nothing; the document then does not move on.
+			if (!Visible)
+				return;
 			Engine.TemplatePage = this;
 			RenderInstance();
 			Engine.isFirstPageInstance = true;
-			if (!Visible)
-				return;
 			foreach (IRegularBand band in GetSortedBands())
 			{
 				if (!(band is PageBand))

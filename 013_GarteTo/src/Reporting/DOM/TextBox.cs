@@ -247,7 +247,7 @@ namespace GarteTo.Reporting.DOM
                 string content = this.Text;
                 if (this.Value != null && this.TextFormat != null)
                     content = TextFormat.FormatValue(this.Value);
-                SizeF newSize = g.MeasureString(content, f, size, format);
+                SizeF newSize = GraphicsText.MeasureString(g, content, f, size, format);
                 return newSize.Height;
             }
         }

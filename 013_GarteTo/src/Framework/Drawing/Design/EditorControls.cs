@@ -336,6 +336,32 @@ namespace GarteTo.Framework.Drawing.Design
 			return new BorderLine((LineStyle)propertyValues["Style"], (Color)propertyValues["Color"], (double)propertyValues["Width"]);
 		}
 
+		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+		{
+			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
+		}
+
+		/// <summary>
+		/// Reads "style, color, width" as ConvertTo writes it (the color by name, or as its ARGB
+		/// hex value when it has no name), so layouts keep their lines.
+		/// </summary>
+		public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+		{
+			string text = value as string;
+			if(text == null)
+				return base.ConvertFrom(context, culture, value);
+			string[] parts = text.Split(',');
+			if(parts.Length != 3)
+				throw ExceptionBuilder.ArgumentInvalid("value");
+			LineStyle style = (LineStyle)Enum.Parse(typeof(LineStyle), parts[0].Trim(), true);
+			string colorName = parts[1].Trim();
+			int argb;
+			Color color = colorName.Length == 8 && int.TryParse(colorName, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out argb)
+				? Color.FromArgb(argb) : Color.FromName(colorName);
+			double width = double.Parse(parts[2].Trim(), culture ?? System.Globalization.CultureInfo.CurrentCulture);
+			return new BorderLine(style, color, width);
+		}
+
 		public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
 		{
 			if(destinationType == typeof(string) && value is BorderLine)

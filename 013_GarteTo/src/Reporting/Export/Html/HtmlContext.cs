@@ -177,8 +177,9 @@ namespace GarteTo.Reporting.Export.Html
 
 		private int GetSystemDpi()
 		{
+			// A new bitmap has the screen's resolution; Mono's GDI+ leaves it at 0, read as 96 dpi.
 			Bitmap bmp = new Bitmap(1, 1);
-			return (int)bmp.HorizontalResolution;
+			return bmp.HorizontalResolution > 0 ? (int)bmp.HorizontalResolution : 96;
 		}
 
 		private NumberFormatInfo nfi = new NumberFormatInfo();

@@ -85,21 +85,23 @@ namespace GarteTo.Reporting.Export.Html.Adapters
 
 		private static int GetSystemHorizontalDpi()
 		{
+			// A new bitmap has the screen's resolution; Mono's GDI+ leaves it at 0, read as 96 dpi.
 			Bitmap bmp = new Bitmap(1, 1);
-			return (int)bmp.HorizontalResolution;
+			return bmp.HorizontalResolution > 0 ? (int)bmp.HorizontalResolution : 96;
 		}
 
 		private static int GetSystemVerticalDpi()
 		{
+			// A new bitmap has the screen's resolution; Mono's GDI+ leaves it at 0, read as 96 dpi.
 			Bitmap bmp = new Bitmap(1, 1);
-			return (int)bmp.VerticalResolution;
+			return bmp.VerticalResolution > 0 ? (int)bmp.VerticalResolution : 96;
 		}
 
 		private static double GetSystemDpi()
 		{
 			using (Bitmap bmp = new Bitmap(1, 1))
 			{
-				return bmp.HorizontalResolution;
+				return bmp.HorizontalResolution > 0 ? bmp.HorizontalResolution : 96;
 			}
 		}
 		

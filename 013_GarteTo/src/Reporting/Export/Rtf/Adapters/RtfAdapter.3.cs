@@ -148,6 +148,10 @@ namespace GarteTo.Reporting.Export.Rtf.Adapters
         {
             // With no source image a 1 by 1 bitmap is made, so only the fill is exported.
             Image result = (image != null) ? new Bitmap(image.Width, image.Height) : new Bitmap(1, 1);
+            // A new bitmap has the screen's 96 dpi; Mono's GDI+ leaves it at 0, which the scale
+            // below cannot divide by.
+            if (result.HorizontalResolution == 0)
+                ((Bitmap)result).SetResolution(96f, 96f);
             using (Graphics graphics = Graphics.FromImage(result))
             {
                 // A null or empty fill becomes white, as JPEG has no transparency and uncovered

@@ -1,0 +1,82 @@
+using System;
+using DraviRo.Logic;
+using SpineTests;
+using SwissAddonFramework;
+using Xunit;
+
+namespace AccountingTests
+{
+    /// <summary>
+    /// The booking wizard's postings (010 DraviRo, behind the BookingWizard licence in the module): the rows of a query,
+    /// grouped, validated and posted as journal entries or one voucher through the DI stand-in.
+    /// </summary>
+    [Collection("company")]
+    public class BookingWizardTests
+    {
+        private static object Scalar(string sql)
+        {
+            return B1Connector.GetB1Connector().ExecuteScalar(sql);
+        }
+
+        private static JournalEntryManager TwoGroups()
+        {
+            JournalEntryManager manager = new JournalEntryManager();
+            DateTime date = new DateTime(2026, 3, 31);
+            manager.AddRow(0, "A", date, "6000", "", 1200, 0, 0, 0, "", "ADMIN", "Miete März", "BW", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(1, "A", date, "1020", "", 0, 1200, 0, 0, "", "", "Miete März", "", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(2, "B", date, "4200", "", 300, 0, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
+            manager.AddRow(3, "B", date, "1000", "", 0, 300, 0, 0, "", "", "Umbuchung", "", "", "", "", null, "", "", "", "", "N", null, null);
+            return manager;
+        }
+
+        [Fact]
+        public void BookingWizardPostsOneJournalEntryPerGroup()
+        {
+            object before = Scalar("SELECT COALESCE(MAX(\"TransId\"), 0) FROM \"OJDT\"");
+            JournalEntryManager manager = TwoGroups();
+
+            Assert.True(manager.ValidateJERows());
+            Assert.Equal(2, manager.CreateJournalEntries(false));
+
+            string newEntries = "FROM \"JDT1\" WHERE \"TransId\" > " + before;
+            Assert.Equal(2L, Scalar("SELECT COUNT(DISTINCT \"TransId\") " + newEntries));
+            Assert.Equal(4L, Scalar("SELECT COUNT(*) " + newEntries));
+            Assert.Equal(1500m, Scalar("SELECT SUM(\"Debit\") " + newEntries));
+            Assert.Equal(0m, Scalar("SELECT SUM(\"Debit\" - \"Credit\") " + newEntries));
+            Assert.Equal("ADMIN", Scalar("SELECT \"ProfitCode\" " + newEntries + " AND \"Account\" = '6000'"));
+            Assert.Equal("Miete März", Scalar("SELECT \"Memo\" FROM \"OJDT\" WHERE \"TransId\" = " + before + " + 1"));
+        }
+
+        [Fact]
+        public void BookingWizardPostsTheGroupsAsOneVoucher()
+        {
+            object before = Scalar("SELECT COALESCE(MAX(\"BatchNum\"), 0) FROM \"OBTD\"");
+
+            Assert.Equal(1, TwoGroups().CreateJournalEntries(true));
+
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM \"OBTF\" WHERE \"BatchNum\" = " + before + " + 1"));
+            Assert.Equal(4L, Scalar("SELECT COUNT(*) FROM \"BTF1\" WHERE \"BatchNum\" = " + before + " + 1"));
+        }
+
+        [Fact]
+        public void BookingWizardValidationRejectsMixedRows()
+        {
+            DateTime date = new DateTime(2026, 3, 31);
+            JournalEntryManager bpAndAccount = new JournalEntryManager();
+            bpAndAccount.AddRow(0, "A", date, "1100", "C1000", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(bpAndAccount.ValidateJERows());
+
+            JournalEntryManager debitAndCredit = new JournalEntryManager();
+            debitAndCredit.AddRow(0, "A", date, "1000", "", 100, 0, 0, 5, "EUR", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(debitAndCredit.ValidateJERows());
+
+            JournalEntryManager stornoWithoutFlag = new JournalEntryManager();
+            stornoWithoutFlag.AddRow(0, "A", date, "1000", "", 100, 0, 0, 0, "", "", "", "", "", "", "", null, "", "", "", "", "y", date.AddDays(1), null);
+            Assert.False(stornoWithoutFlag.ValidateJERows());
+
+            JournalEntryManager fcWithoutCurrency = new JournalEntryManager();
+            fcWithoutCurrency.AddRow(0, "A", date, "1000", "", 0, 0, 50, 0, "", "", "", "", "", "", "", null, "", "", "", "", "N", null, null);
+            Assert.False(fcWithoutCurrency.ValidateJERows());
+        }
+    }
+}
