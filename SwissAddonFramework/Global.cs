@@ -50,6 +50,12 @@ namespace SwissAddonFramework
 
         public static bool IsB1OnDemand { get; set; }
 
+        /// <summary>
+        /// Whether the client's action of the event being handled goes on: the add-on's scripts clear it to stop the
+        /// action (the handler hands it on as BubbleEvent); true unless a script cleared it.
+        /// </summary>
+        public static bool SAPAction { get; set; } = true;
+
         /// <summary>Folder of the add-on's assemblies and files.</summary>
         public static string BaseDirectory
         {

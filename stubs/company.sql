@@ -397,3 +397,35 @@ INSERT INTO "OSCL" VALUES (2, 'Installation', 'C1000', 'Muster AG', NULL, NULL, 
 
 -- Multiple branches on/off (OADM.MltpBrnchs), read by the booking wizard (010)
 ALTER TABLE "OADM" ADD COLUMN "MltpBrnchs" char(1) DEFAULT 'N';
+
+-- The client's path settings (OADP; ExtPath = extensions folder, empty = none set) and user-defined keys (OUKD):
+-- read by the designer's install (016)
+CREATE TABLE "OADP" (
+    "PrintId" varchar(20) PRIMARY KEY,
+    "ExtPath" varchar(254),
+    "AttachPath" varchar(254),
+    "PicturPath" varchar(254)
+);
+INSERT INTO "OADP" VALUES ('1', '', '', '');
+CREATE TABLE "OUKD" (
+    "TableName" varchar(20),
+    "KeyId" integer,
+    "KeyName" varchar(20),
+    "UniqueKey" char(1),
+    PRIMARY KEY ("TableName", "KeyId")
+);
+
+-- The client's translations of field values (OMLT: one entry per table/field/key, MLT1: the text per language):
+-- read by the designer's text table (014 Settings.RefreshTextTable, 016)
+CREATE TABLE "OMLT" (
+    "TranEntry" integer PRIMARY KEY,
+    "TableName" varchar(20),
+    "FieldAlias" varchar(50),
+    "PK" varchar(254)
+);
+CREATE TABLE "MLT1" (
+    "TranEntry" integer,
+    "LangCode" integer,
+    "Trans" text,
+    PRIMARY KEY ("TranEntry", "LangCode")
+);

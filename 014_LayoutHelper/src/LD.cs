@@ -19,6 +19,8 @@ using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Utils;
 using Form = SwissAddonFramework.UI.Components.Form;
+using DataTable = System.Data.DataTable;
+using DataColumn = System.Data.DataColumn;
 
 
 namespace LayoutHelper
@@ -871,10 +873,10 @@ namespace LayoutHelper
                         switch (item.Type)
                         {
                             case Item.ItemType.STATIC:
-                            case Item.ItemType.EDIT:
-                            case Item.ItemType.EXTEDIT:
-                            case Item.ItemType.CHECKBOX:
-                            case Item.ItemType.OPTIONBUTTON:
+                            case Item.ItemType.EditText:
+                            case Item.ItemType.ExtendedEditText:
+                            case Item.ItemType.CheckBox:
+                            case Item.ItemType.OPTION_BUTTON:
                                 {
                                     try
                                     {
@@ -892,7 +894,7 @@ namespace LayoutHelper
                                 }
                             // A combo box gives two columns: "<uid>_Desc" with the shown
                             // description and "<uid>" with the value.
-                            case Item.ItemType.COMBOBOX:
+                            case Item.ItemType.ComboBox:
                                 try
                                 {
                                     val = ((ComboBox)item).Selected.Description;
@@ -916,7 +918,7 @@ namespace LayoutHelper
                                 dr[item.UniqueID] = val;
 
                                 break;
-                            case Item.ItemType.GRID:
+                            case Item.ItemType.Grid:
                                 {
                                     Grid grid = (Grid)item;
                                     DataTable gDT = result.Tables.Add(formDataPrefix + grid.UniqueID);
@@ -1528,6 +1530,8 @@ namespace LayoutHelper
             if (IsEmpty(dt)) { return 0; }
             DateTime d = Convert.ToDateTime(dt);
             GregorianCalendar gCal = new GregorianCalendar();
+            // Monday to Wednesday share their ISO week with the Thursday after them (e.g. 2024-12-30 is week 1).
+            if (d.DayOfWeek >= DayOfWeek.Monday && d.DayOfWeek <= DayOfWeek.Wednesday) { d = d.AddDays(3); }
             int week = gCal.GetWeekOfYear(d, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
             return week;
         }
@@ -2394,7 +2398,7 @@ namespace LayoutHelper
             Boolean result = false;
             foreach (KeyValuePair<String, MenuItem> mi in Menu.MainMenu.MenuItems[anyParentMenuUID].SubMenus.MenuItems)
             {
-                if ((MenuItem.GetFromUID(mi.Key).Type == MenuItem.MenuType.MenuFolder) && (OpenMenuByParentAndName(mi.Key, name)))
+                if ((MenuItem.GetFromUID(mi.Key).Type == MenuItem.MenuType.mt_POPUP) && (OpenMenuByParentAndName(mi.Key, name)))
                 {
                     result = true;
                     break;

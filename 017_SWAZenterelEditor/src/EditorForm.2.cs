@@ -33,7 +33,7 @@ namespace SWA_ZenterelEditor
                 + "LEFT OUTER JOIN [OMLT] ON CAST(OPDT.[AbsEntry] AS NVARCHAR) = "
                 + "OMLT.[PK] AND OMLT.[FieldAlias] = 'Text' LEFT OUTER JOIN [MLT1] "
                 + "ON OMLT.[TranEntry] = MLT1.[TranEntry] AND MLT1.[LangCode] = '@@LangCode' ");
-            this.cfl = new SwissAddonFramework.UI.Dialogs.ChooseFromList(cflSQL, "AbsEntry", true, false);
+            this.cfl = new SwissAddonFramework.UI.Dialogs.ChooseFromList(new SwissAddonFramework.UI.Dialogs.ChooseFromList.DefaultSQLQuery(cflSQL), "AbsEntry", true, false);
             this.cfl.ChooseFromListEvent += new SwissAddonFramework.UI.Dialogs.ChooseFromList.ChooseFromListHandler(cfl_ChooseFromListEvent);
         }
 
@@ -58,7 +58,7 @@ namespace SWA_ZenterelEditor
             {
                 GridContainer gc = (GridContainer)currentControl;
                 EditorEnabled = gc.Enabled;
-                return gc.Grid.DataTable.GetValue(gc.Column, gc.Row);
+                return Convert.ToString(gc.Grid.DataTable.GetValue(gc.Column, gc.Row));
             }
             return "";
         }

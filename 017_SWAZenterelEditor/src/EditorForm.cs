@@ -414,7 +414,7 @@ namespace SWA_ZenterelEditor
 
         }
 
-        void EditorActivated(ItemEvents.FormActivate fe)
+        void EditorActivated(SwissAddonFramework.UI.EventHandling.ItemEvents.FormActivate fe)
         {
             // Refilled only when the flag is set. Clearing it makes later activations skip the
             // query.

@@ -168,7 +168,7 @@ namespace SWA_ZenterelEditor
             Item.ItemType type = item.Type;
             switch (type)
             {
-                case Item.ItemType.Matrix:
+                case Item.ItemType.MATRIX:
                     var matrixColumn = ((Matrix)item).Columns[columnUID];
                     if (((matrixColumn.Type == MatrixColumn.MatrixItemType.EditText) || (matrixColumn.Type == MatrixColumn.MatrixItemType.EditTextCustomizable)))
                     {
@@ -211,7 +211,7 @@ namespace SWA_ZenterelEditor
                         }
                     }
                     break;
-                case Item.ItemType.Edittext:
+                case Item.ItemType.EditText:
                 case Item.ItemType.UserText:
                     currentControl = (TextEdit)item;
                     if (((TextEdit)currentControl).DataBind.DataBound)
@@ -315,7 +315,7 @@ namespace SWA_ZenterelEditor
         {
             SwissAddonFramework.UI.Components.DataColumn dataColumn = g.DataTable.Columns[column];
 
-            if (dataColumn.Type == SwissAddonFramework.UI.Components.DataColumn.DataColumnTypes.Alphanumeric)
+            if (dataColumn.Type == SwissAddonFramework.UI.Components.DataColumn.DataColumnTypes.db_Alpha)
                 return dataColumn.MaxLength;
             else if (dataColumn.Type == SwissAddonFramework.UI.Components.DataColumn.DataColumnTypes.Rich_Text)
                 return 64000; 

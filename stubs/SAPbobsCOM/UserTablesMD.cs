@@ -27,6 +27,9 @@ namespace SAPbobsCOM
             }
             TableName = tableName;
             TableDescription = descr.ToString();
+            object type = company.ExecuteScalar("SELECT \"ObjectType\" FROM \"OUTB\" WHERE \"TableName\" = @p0", tableName);
+            int typeValue;
+            TableType = type != null && int.TryParse(type.ToString(), out typeValue) ? (BoUTBTableType)typeValue : BoUTBTableType.bott_NoObject;
             return true;
         }
 
@@ -48,6 +51,11 @@ namespace SAPbobsCOM
                 {
                     // Lines of a user-defined object: one row per parent Code and line number.
                     company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50), \"LineId\" integer, \"Object\" varchar(20), \"LogInst\" integer, PRIMARY KEY (\"Code\", \"LineId\"))");
+                }
+                else if (TableType == BoUTBTableType.bott_MasterData || TableType == BoUTBTableType.bott_Document)
+                {
+                    // Header of a user-defined object: the client's object columns beside Code and Name.
+                    company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100), \"DocEntry\" integer, \"Canceled\" char(1), \"Object\" varchar(20), \"LogInst\" integer, \"UserSign\" integer, \"Transfered\" char(1), \"CreateDate\" date, \"CreateTime\" integer, \"UpdateDate\" date, \"UpdateTime\" integer, \"DataSource\" char(1))");
                 }
                 else
                 {

@@ -53,6 +53,8 @@ namespace SAPbouiCOM
             window.SubMenus.AddMenu("1025", "Cascade", BoMenuType.mt_STRING, 0, false);
             window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
             menus.AddMenu("43564", "Help", BoMenuType.mt_POPUP, 3, false);
+            menus.AddMenu("768", "Edit", BoMenuType.mt_POPUP, 4, false);
+            menus.AddMenu("4864", "Tools", BoMenuType.mt_POPUP, 5, false);
             Language = BoLanguages.ln_English;
             MetadataAutoRefresh = true;
         }

@@ -103,6 +103,7 @@ namespace AdminTests
             }
             finally
             {
+                SettingsDTO.SetValue(SettingsDTO.KEYS.InternetUpdateTimeout, "30");
                 Directory.Delete(folder, true);
             }
         }

@@ -94,6 +94,26 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void StartLinksRulesWithoutLinkAndDropsLinksOfDeletedRules()
+        {
+            PreInstalled();
+            UtilityDTO rule = new UtilityDTO();
+            rule.RuleName = "C1 unlinked";
+            rule.SaveDontCreateLink();
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" = '" + rule.Code + "'"));
+
+            // as Run does at every start
+            JalteTix.Logic.FieldOptimizer.OptimizerUDOLink.SynchronizeLinks();
+            JalteTix.Logic.FieldOptimizer.OptimizerUDOLink.RemoveStaleLinks();
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" = '" + rule.Code + "' AND \"U_RuleName\" = 'C1 unlinked'"));
+
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@LANVAVEL_FIELD\" SET \"U_DeletedF\" = 'Y' WHERE \"Code\" = '" + rule.Code + "'");
+            JalteTix.Logic.FieldOptimizer.OptimizerUDOLink.SynchronizeLinks();
+            JalteTix.Logic.FieldOptimizer.OptimizerUDOLink.RemoveStaleLinks();
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" = '" + rule.Code + "'"));
+        }
+
+        [Fact]
         public void InstallSavesThePredefinedRulesInactiveOnlyIntoEmptyRuleTables()
         {
             PreInstalled();

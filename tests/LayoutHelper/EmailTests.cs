@@ -77,3 +77,51 @@ namespace LayoutHelperTests
         }
     }
 }
+
+namespace LayoutHelperTests
+{
+    [Collection("company")]
+    public class EmailFormTests
+    {
+        public EmailFormTests(SpineTests.CompanyDatabase db)
+        {
+            SwissAddonFramework.B1Connector.GetB1Connector();
+        }
+
+        [Fact]
+        public void SmtpMailerWithPromptSendsWhatTheUserConfirmsInTheMailForm()
+        {
+            using (SmtpListener smtp = new SmtpListener())
+            {
+                EmailInfo e = new EmailInfo();
+                e.Sender = "sales@example.com";
+                e.To = "anna@example.com";
+                e.Subject = "Offer 12";
+                e.Body = "Hello";
+                new SmtpMailer("127.0.0.1", smtp.Port.ToString(), "", "", "0", false).GenEmail(e, 1);
+
+                System.Windows.Forms.Form form = null;
+                for (int i = 0; i < 100 && form == null; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                        if (f is rensaFen.UI.Controls.EMailForm) form = f;
+                }
+                Assert.NotNull(form);
+                Assert.Empty(smtp.Messages);
+                form.Invoke(new System.Windows.Forms.MethodInvoker(delegate
+                {
+                    foreach (System.Windows.Forms.Control c in form.Controls)
+                    {
+                        if (c is System.Windows.Forms.TextBox && c.Text == "Offer 12") c.Text = "Offer 12 (revised)";
+                        if (c is System.Windows.Forms.Button && c.Text == "Send") ((System.Windows.Forms.Button)c).PerformClick();
+                    }
+                }));
+                for (int i = 0; i < 50 && smtp.Messages.Count == 0; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Single(smtp.Messages);
+                Assert.Contains("Subject: Offer 12 (revised)", smtp.Messages[0]);
+            }
+        }
+    }
+}

@@ -14,7 +14,9 @@ namespace SpineTests
     public class CompanyDatabase
     {
         public const string Server = "Host=127.0.0.1;Port=5432;Username=zenterel;Password=zenterel";
-        public static readonly string ConnectionString = Server + ";Database=zenterel_test";
+        // ZENTEREL_TEST_DB names another database, so that two test runs on one server keep apart.
+        public static readonly string Name = Environment.GetEnvironmentVariable("ZENTEREL_TEST_DB") ?? "zenterel_test";
+        public static readonly string ConnectionString = Server + ";Database=" + Name;
 
         public CompanyDatabase()
         {
@@ -22,8 +24,8 @@ namespace SpineTests
             using (NpgsqlConnection con = new NpgsqlConnection(Server + ";Database=postgres"))
             {
                 con.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS zenterel_test", con).ExecuteNonQuery();
-                new NpgsqlCommand("CREATE DATABASE zenterel_test", con).ExecuteNonQuery();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS " + Name, con).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE DATABASE " + Name, con).ExecuteNonQuery();
             }
             using (NpgsqlConnection con = new NpgsqlConnection(ConnectionString))
             {

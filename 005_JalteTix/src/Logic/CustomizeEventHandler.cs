@@ -13,6 +13,8 @@ using JalteTix.Logic.GridHandler;
 using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.UI.Components;
+using ComboBox = SwissAddonFramework.UI.Components.ComboBox;
+using Form = SwissAddonFramework.UI.Components.Form;
 using JalteTix.Logic.EasyFunction;
 using RenvaTia.EventHandling;
 using System.Linq.Expressions;

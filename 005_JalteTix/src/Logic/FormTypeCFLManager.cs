@@ -71,7 +71,7 @@ namespace JalteTix.Logic
 
             switch (item.Type)
             {
-                case Item.ItemType.TextEdit:
+                case Item.ItemType.EditText:
                     cfl = new ChooseFromList(query, "FormType", true, true, false, (TextEdit)item);
                     break;
                 case Item.ItemType.Grid:
@@ -108,7 +108,7 @@ namespace JalteTix.Logic
                     string targetColumnUID = targetColumns[e.ChooseFromList.GetHashCode()];
                     ((Grid)e.TargetItem).SetValue(targetColumnUID, e.TargetRow, sb.ToString());
                     break;
-                case Item.ItemType.TextEdit:
+                case Item.ItemType.EditText:
                     ((TextEdit)e.TargetItem).Value = sb.ToString();
                     break;
             }
@@ -121,7 +121,7 @@ namespace JalteTix.Logic
 
             switch (e.TargetItem.Type)
             {
-                case Item.ItemType.TextEdit:
+                case Item.ItemType.EditText:
                     value = ((TextEdit)e.TargetItem).Value.Trim();
                     break;
                 case Item.ItemType.Grid:

@@ -349,7 +349,7 @@ namespace JalteTix.Logic
                     switch (itemType)
                     {
                         case Item.ItemType.BUTTON:
-                        case Item.ItemType.GRID:
+                        case Item.ItemType.Grid:
                         case Item.ItemType.OPTION_BUTTON:
                             invisibleFieldMenu.Enabled = true;
                             moveFieldMenu.Enabled = true;
@@ -371,7 +371,7 @@ namespace JalteTix.Logic
                             colorFieldMenu.Enabled = true;
                             break;
 
-                        case Item.ItemType.EDIT:
+                        case Item.ItemType.EditText:
                             // Items whose UID starts with "NI_", or any item on a form whose type
                             // starts with "-", get the UDF add/remove entry. All other items get
                             // hide, lock and move instead. The remaining entries are enabled
@@ -391,8 +391,8 @@ namespace JalteTix.Logic
                             copyPlaceholderMenu.Enabled = true;
                             break;
 
-                        case Item.ItemType.COMBO_BOX:
-                        case Item.ItemType.EXTEDIT:
+                        case Item.ItemType.ComboBox:
+                        case Item.ItemType.ExtendedEditText:
                             if (itemUID.StartsWith("NI_") || myForm.Type.StartsWith("-"))
                                 newItemMenu.Enabled = true;
                             else
@@ -407,7 +407,7 @@ namespace JalteTix.Logic
                             copyPlaceholderMenu.Enabled = true;
                             break;
 
-                        case Item.ItemType.CHECK_BOX:
+                        case Item.ItemType.CheckBox:
                             manFieldMenu.Enabled = true;
                             colorFieldMenu.Enabled = true;
                             invisibleFieldMenu.Enabled = true;
@@ -445,7 +445,7 @@ namespace JalteTix.Logic
                             break;
 
                         case Item.ItemType.LINKED_BUTTON:
-                        case Item.ItemType.PANE_COMBO_BOX:
+                        case Item.ItemType.ComboBox:
                         case Item.ItemType.PICTURE:
                             invisibleFieldMenu.Enabled = true;
                             moveFieldMenu.Enabled = true;

@@ -138,7 +138,7 @@ namespace JalteTix.View
                 SwissAddonFramework.Messaging.SendKeys.Send("+{TAB}");
 
                 StatusBar.WriteWarning("Updating (" + updateList.Count + ") and/or deleting (" + deleteList.Count + ")..."
-                                                   , SwissAddonFramework.Messaging.StatusBar.MessageTime.NoLimit);
+                                                   , SwissAddonFramework.Messaging.StatusBar.MessageTime.Always);
 
                 foreach (var dto in updateList)
                 {
@@ -162,7 +162,7 @@ namespace JalteTix.View
                 catch { }
 
                 StatusBar.WriteWarning("Refresh rules..."
-                                                   , SwissAddonFramework.Messaging.StatusBar.MessageTime.NoLimit);
+                                                   , SwissAddonFramework.Messaging.StatusBar.MessageTime.Always);
 
                 RefreshRules();
 

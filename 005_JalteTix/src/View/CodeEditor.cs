@@ -159,10 +159,10 @@ namespace JalteTix.View
 			{
 				// The dialog defaults to BUTTON2 ("No"). No makes the existing window visible, Yes
 				// falls through and opens another instance, and any other result just returns.
-				var txt = SwissAddonFramework.UI.Dialogs.MessageBox.Show("There is already a code window open for this rule. Do you really want to open it again?", "Yes", "No", SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON2);
-				if (txt != SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON1)
+				var txt = SwissAddonFramework.UI.Dialogs.MessageBox.Show("There is already a code window open for this rule. Do you really want to open it again?", "Yes", "No", SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button2);
+				if (txt != SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1)
 				{
-					if (txt == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON2)
+					if (txt == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button2)
 					{
 						CodeEditor.openForms[name].SAPForm.Visible = true;
 					}
@@ -640,7 +640,7 @@ namespace JalteTix.View
 			}
 			else
 			{
-				bool flag3 = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA_DATABASE;
+				bool flag3 = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA;
 				if (flag3)
 				{
 					string text2 = "SQL parsing is not yet available for SAP Hana.";
@@ -728,9 +728,9 @@ namespace JalteTix.View
 			{
 				// Cancel (BUTTON3) keeps the form open by suppressing the close, and No closes
 				// without saving.
-				SwissAddonFramework.UI.Dialogs.MessageBox.Buttons buttons = SwissAddonFramework.UI.Dialogs.MessageBox.Show(LanguageManager.T("EVVILIX", "Do you want to save your changes?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), LanguageManager.T("EVVILIX", "Cancel"), SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON1);
-				e.ExecuteSAPAction = (buttons != SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON3);
-				bool flag2 = buttons == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.BUTTON1;
+				SwissAddonFramework.UI.Dialogs.MessageBox.Buttons buttons = SwissAddonFramework.UI.Dialogs.MessageBox.Show(LanguageManager.T("EVVILIX", "Do you want to save your changes?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), LanguageManager.T("EVVILIX", "Cancel"), SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1);
+				e.ExecuteSAPAction = (buttons != SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button3);
+				bool flag2 = buttons == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1;
 				if (flag2)
 				{
 					this.SaveText();

@@ -268,7 +268,7 @@ namespace JalteTix.View
                 cmbValidationEvent.ValidValues.Add("7", "DoubleClick");
                 // ComboSelect is offered only for a combo box; every other item gets Validate
                 // instead.
-                if (item != null && item.Type == Item.ItemType.COMBO_BOX)
+                if (item != null && item.Type == Item.ItemType.ComboBox)
                     cmbValidationEvent.ValidValues.Add("5", "ComboSelect");
                 else
                     cmbValidationEvent.ValidValues.Add("10", "Validate");
@@ -281,7 +281,7 @@ namespace JalteTix.View
                 {
                     if (item.Type == Item.ItemType.BUTTON)
                         cmbValidationEvent.Value = "6";
-                    else if (item.Type == Item.ItemType.COMBO_BOX)
+                    else if (item.Type == Item.ItemType.ComboBox)
                         cmbValidationEvent.Value = "5";
                     else
                         cmbValidationEvent.Value = "10";

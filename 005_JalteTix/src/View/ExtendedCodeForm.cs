@@ -165,7 +165,7 @@ namespace JalteTix.View
             }
             // The form leaves OK mode only after an editor save, so the prompt appears only when
             // there are unsaved edits.
-            if (extendedCodeForm.Mode != Form.FormModes.OK && MessageBox.Show(LanguageManager.T("EVVILIX", "Data not saved. Do you really want to switch?"), "Ok", "Abbrechen", MessageBox.Buttons.ok) == MessageBox.Buttons.cancel)
+            if (extendedCodeForm.Mode != Form.FormModes.OK && MessageBox.Show(LanguageManager.T("EVVILIX", "Data not saved. Do you really want to switch?"), "Ok", "Abbrechen", MessageBox.Buttons.Button1) == MessageBox.Buttons.Button2)
             {
                 cb_CodeType.Select(actualDTO.CodeType, ComboBox.SearchKey.BY_VALUE);
                 return;
@@ -243,11 +243,11 @@ namespace JalteTix.View
            
         private void ButtonReloadRulesClicked(ItemPressed eventVal)
         {
-            OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());
-            PlacementForm2.RefreshUserRules(PlacementDTO.GetPlacements());
-            FunctionButtonForm.RefreshUserRules(FunctionButtonDTO.GetFunctionButtons());
+            OptimizerForm.RefreshUserRules(JalteTix.Logic.UtilityDTO.GetUtilities());
+            PlacementForm2.RefreshUserRules(JalteTix.Logic.PlacementDTO.GetPlacements());
+            FunctionButtonForm.RefreshUserRules(JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons());
             NewItemForm2.RefreshUserRules(NewItemDTO.GetAllDTOs());
-            NewMenuForm.RefreshUserRules(NewMenuDTO.GetDTOs());
+            NewMenuForm.RefreshUserRules(JalteTix.Logic.NewMenuDTO.GetDTOs());
             // Rules for both languages are refreshed, not just the one shown in the combo.
             RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
             RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetVBInstance());

@@ -84,7 +84,7 @@ namespace JalteTix.View
                         grid.DataTable.Clear();
                         break;
 
-                    case Item.ItemType.Matrix:
+                    case Item.ItemType.MATRIX:
                         var matrix = ((Matrix) item);
                         matrix.Rows.Clear();
                         break;

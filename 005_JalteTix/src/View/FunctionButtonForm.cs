@@ -167,7 +167,7 @@ namespace JalteTix.View
                 
                 grid.Columns["Type"].Type = GridColumn.Types.ComboBoxGridColumn;
                 ComboBoxGridColumn cbgc = (ComboBoxGridColumn) grid.Columns["Type"].SpecificGridColumn;
-                cbgc.DisplayType = ComboBoxGridColumn.DisplayTypes.DisplayDescription;
+                cbgc.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
                 // Enum.GetNames and Enum.GetValues both return members in value order, so index i
                 // refers to the same member in both arrays. The int[] cast requires the enum's
                 // underlying type to be int.
@@ -924,9 +924,9 @@ namespace JalteTix.View
             // confirming by accident keeps the user on this form.
             if (e.Form.Mode != Form.FormModes.OK)
             {
-                MessageBox.Buttons messageBox = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.button2);
+                MessageBox.Buttons messageBox = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Button2);
 
-                if (messageBox != MessageBox.Buttons.button1)
+                if (messageBox != MessageBox.Buttons.Button1)
                 {
                     e.ExecuteSAPAction = false;
                     return;

@@ -501,7 +501,7 @@ namespace JalteTix.View
             // Undoes the red marking that validation puts on labels.
             foreach (Item item in this.form.Items.Values)
             {
-                if (item.Type == Item.ItemType.LABEL)
+                if (item.Type == Item.ItemType.STATIC)
                 {
                     ((Label)item).ForegroundColor = Color.Black;
                 }
@@ -518,10 +518,10 @@ namespace JalteTix.View
             // Only edit texts and combo boxes can take focus here. Other item types are ignored.
             switch (item.Type)
             {
-                case Item.ItemType.EDIT_TEXT:
+                case Item.ItemType.EditText:
                     ((TextEdit)item).Active = true;
                     break;
-                case Item.ItemType.COMBO_BOX:
+                case Item.ItemType.ComboBox:
                     ((ComboBox)item).Active = true;
                     break;
                 default:
@@ -641,10 +641,10 @@ namespace JalteTix.View
 
                 switch (item.Item.Type)
                 {
-                    case Item.ItemType.EDIT_TEXT:
+                    case Item.ItemType.EditText:
                         value = ((TextEdit)item.Item).Value;
                         break;
-                    case Item.ItemType.COMBO_BOX:
+                    case Item.ItemType.ComboBox:
                         value = ((ComboBox)item.Item).Value;
                         break;
                     default:

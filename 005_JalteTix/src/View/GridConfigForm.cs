@@ -905,7 +905,7 @@ namespace JalteTix.View
                 this.form.Freeze(true);
                 // Validation runs only in Add and Edit; in other modes the SAP action goes ahead
                 // unchecked.
-                if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Edit)
+                if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Update)
                 {
                     // Reset all validation labels
                     this.validator.ResetLabels();
@@ -1451,7 +1451,7 @@ namespace JalteTix.View
                     // text always goes to the row the editor was opened for.
                     if (this.form.Mode == ModeComponent.FormModes.OK)
                     {
-                        this.form.Mode = ModeComponent.FormModes.Edit;
+                        this.form.Mode = ModeComponent.FormModes.Update;
                     }
                 };
 
@@ -1563,7 +1563,7 @@ namespace JalteTix.View
 
                 // Outside Add and Edit the option changes, but the parameter matrices are left
                 // untouched.
-                if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Edit)
+                if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Update)
                 {
                     this.form.Freeze(true);
                     bool allowSyntaxChange = true;
@@ -1636,7 +1636,7 @@ namespace JalteTix.View
         {
             // Add and Edit mean unsaved changes that Preview would not see, so the user is asked
             // to save first. Any mode other than these and OK does nothing.
-            if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Edit)
+            if (this.form.Mode == ModeComponent.FormModes.Add || this.form.Mode == ModeComponent.FormModes.Update)
             {
                 MessageBox.Show(ModuleUtils.Translate("Please save the configuration first"), Constants.OK);
             }
@@ -1744,7 +1744,7 @@ namespace JalteTix.View
                 // Add.
                 if (this.form.Mode == ModeComponent.FormModes.OK)
                 {
-                    this.form.Mode = ModeComponent.FormModes.Edit;
+                    this.form.Mode = ModeComponent.FormModes.Update;
                 }
             }
             catch (Exception ex)
@@ -1809,10 +1809,10 @@ namespace JalteTix.View
             // Item types other than these four are left unchanged.
             switch (item.Type)
             {
-                case Item.ItemType.TextEdit:
+                case Item.ItemType.EditText:
                     ((TextEdit)item).Value = string.Empty;
                     break;
-                case Item.ItemType.ExtendedTextEdit:
+                case Item.ItemType.ExtendedEditText:
                     ((ExtendedTextEdit)item).Value = string.Empty;
                     break;
                 case Item.ItemType.ComboBox:
@@ -1902,7 +1902,7 @@ namespace JalteTix.View
             {
                 this.permission = value;
                 // Any permission update puts the form into Edit mode.
-                this.form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.Edit;
+                this.form.Mode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.Update;
             }
             catch (Exception ex)
             {

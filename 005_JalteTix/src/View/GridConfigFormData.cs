@@ -2,7 +2,6 @@ using System;
 using QWhale.Syntax;
 using SwissAddonFramework.UI.Components;
 using Item = SwissAddonFramework.UI.Components.Item;
-using Items = SwissAddonFramework.UI.Components.Items;
 using JalteTix.Logic.GridHandler;
 using JalteTix.Logic;
 

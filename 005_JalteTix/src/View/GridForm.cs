@@ -4,7 +4,6 @@ using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Utils;
 using Item = SwissAddonFramework.UI.Components.Item;
-using Items = SwissAddonFramework.UI.Components.Items;
 using JalteTix.Logic;
 using JalteTix.Logic.GridHandler;
 

@@ -150,7 +150,7 @@ namespace JalteTix.View
                     l.Value = LayoutHelper.LD.ReplaceTextParam(param.ParamDesc);
                     form.AddItem(l);
 
-                    Item.ItemType ctrlType = Item.ItemType.Text;
+                    Item.ItemType ctrlType = Item.ItemType.EditText;
                     Item item;
                     string dsUID = "DS_" + param.LineId;
                     UserDatasource ds = UserDatasource.CreateNew(dsUID);
@@ -206,7 +206,7 @@ namespace JalteTix.View
                     }
                     form.AddUserDatasource(ds);
 
-                    if(ctrlType == Item.ItemType.Text)
+                    if(ctrlType == Item.ItemType.EditText)
                     {
                         // Controls use "T_" + LineId and data sources "DS_" + LineId; OK_Pressed
                         // looks them up by these names.
@@ -359,7 +359,7 @@ namespace JalteTix.View
         {
             switch (item.Type)
             {
-                case Item.ItemType.Text:
+                case Item.ItemType.EditText:
                     return ((TextEdit)item).Value;
 
                 case Item.ItemType.CheckBox:

@@ -261,10 +261,10 @@ namespace JalteTix.View
                         sb.AppendLine(cfg.NameId);
                     }
                     sb.AppendLine("Do you want to continue?");
-                    MessageBox.Buttons res = MessageBox.Show(sb.ToString(), "Yes", "No", MessageBox.Buttons.btn_Button1);
+                    MessageBox.Buttons res = MessageBox.Show(sb.ToString(), "Yes", "No", MessageBox.Buttons.Button1);
                     // The default button is "Yes"; any other answer cancels the press, and no
                     // handler is imported as a copy.
-                    if (res != MessageBox.Buttons.btn_Button1)
+                    if (res != MessageBox.Buttons.Button1)
                     {
                         eventVal.ExecuteSAPAction = false;
                     }
@@ -368,7 +368,7 @@ namespace JalteTix.View
         private void ButtonDeleteFinalPressed(ItemPressed eventVal)
         {
             // The default button is "No"; answering "No" leaves every category untouched.
-            if (MessageBox.Show(LanguageManager.T("EVVILIX", "Are you sure you want to delete all of the selected rules?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.btn_Button2) == MessageBox.Buttons.btn_Button2)
+            if (MessageBox.Show(LanguageManager.T("EVVILIX", "Are you sure you want to delete all of the selected rules?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
                 return;
 
             int i = 0;
@@ -576,18 +576,18 @@ namespace JalteTix.View
             // The default button is "Presettings". "All active" and "All inactive" overwrite the
             // active flag on the read objects themselves, so the choice is carried into the save.
             // Any other answer leaves both flags false, which acts like "All inactive".
-            MessageBox.Buttons res = MessageBox.Show(LanguageManager.T("EVVILIX", "All rules read. Please choose the rules"), LanguageManager.T("EVVILIX", "All active"), LanguageManager.T("EVVILIX","All inactive"), LanguageManager.T("EVVILIX", "Presettings"),MessageBox.Buttons.btn_Button3);
-            if (res == MessageBox.Buttons.btn_Button1)
+            MessageBox.Buttons res = MessageBox.Show(LanguageManager.T("EVVILIX", "All rules read. Please choose the rules"), LanguageManager.T("EVVILIX", "All active"), LanguageManager.T("EVVILIX","All inactive"), LanguageManager.T("EVVILIX", "Presettings"),MessageBox.Buttons.Button3);
+            if (res == MessageBox.Buttons.Button1)
             {
                 act = true;
                 presetting = false;
             }
-            else if (res == MessageBox.Buttons.btn_Button2)
+            else if (res == MessageBox.Buttons.Button2)
             {
                 act = false;
                 presetting = false;
             }
-            else if (res == MessageBox.Buttons.btn_Button3)
+            else if (res == MessageBox.Buttons.Button3)
             {                
                 act = false;
                 presetting = true;                
@@ -600,7 +600,7 @@ namespace JalteTix.View
             grid.CollapseLevel = 1;
             // The progress bar's range is the total item count of all six lists, e.g. 4 rules and
             // 2 UDTs give 6 steps.
-            StatusBar.StatusProgressInfo spi = new StatusBar.StatusProgressInfo("Reading rules from file: ", StatusBar.StatusRotatorInfo.StatusTypes.progressbar, (dtoList.Count + easyFunctionRules.Count + rowFunctionRules.Count + udtHandlers.Count + udts.Count + gridConfigs.Count));
+            StatusBar.StatusProgressInfo spi = new StatusBar.StatusProgressInfo("Reading rules from file: ", StatusBar.StatusRotatorInfo.StatusTypes.ProgressBar, (dtoList.Count + easyFunctionRules.Count + rowFunctionRules.Count + udtHandlers.Count + udts.Count + gridConfigs.Count));
             spi.Start();
             foreach (DTOUserTable dto in dtoList)
             {

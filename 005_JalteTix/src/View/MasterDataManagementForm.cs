@@ -1075,10 +1075,10 @@ namespace JalteTix.View
             try
             {
                 string msg = ModuleUtils.Translate("Are you sure you want to delete this rule?");
-                MessageBox.Buttons resBtn = MessageBox.Show(msg, Logic.Constants.YES, Logic.Constants.NO, MessageBox.Buttons.btn2);
+                MessageBox.Buttons resBtn = MessageBox.Show(msg, Logic.Constants.YES, Logic.Constants.NO, MessageBox.Buttons.Button2);
                 // The rule is deleted only when the first button is pressed. Any other answer
                 // cancels the delete.
-                if (resBtn != MessageBox.Buttons.btn1)
+                if (resBtn != MessageBox.Buttons.Button1)
                 {
                     e.ExecuteSAPAction = false;
                     return;

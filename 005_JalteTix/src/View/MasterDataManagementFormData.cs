@@ -870,7 +870,7 @@ namespace JalteTix.View
 
             // HANA concatenates with || instead of +. Every "+" in the text is replaced, so the
             // query must not use + for anything else.
-            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANADB)
+            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
                 query = query.Replace("+", "||");
             }

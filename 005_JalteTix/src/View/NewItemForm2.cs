@@ -16,6 +16,7 @@ using QWhale.Editor;
 using QWhale.Common;
 
 using JalteTix.Logic;
+using NewItem = JalteTix.Logic.NewItem;
 using JalteTix.Data;
 
 using Button = SwissAddonFramework.UI.Components.Button;

@@ -135,7 +135,7 @@ namespace JalteTix.View
 
                 grid.Columns["FunctionType"].Type = GridColumn.Types.cot_ComboBox;
                 ComboBoxGridColumn functionTypeColumn = (ComboBoxGridColumn)grid.Columns["FunctionType"].SpecificGridColumn;
-                functionTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.bdt_Description;
+                functionTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
                 string[] functionnames = Enum.GetNames(typeof(FunctionButton.FunctionType));
                 int[] functionvalues = (int[])Enum.GetValues(typeof(FunctionButton.FunctionType));
                 for (int i = 0; i < functionnames.Length; i++)
@@ -151,7 +151,7 @@ namespace JalteTix.View
                 }
                 grid.Columns["MenuType"].Type = GridColumn.Types.cot_ComboBox;
                 ComboBoxGridColumn menuTypeColumn = (ComboBoxGridColumn)grid.Columns["MenuType"].SpecificGridColumn;
-                menuTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.bdt_Description;
+                menuTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
                 string[] menuTypenames = Enum.GetNames(typeof(MenuItem.MenuType));
                 int[] menuTypevalues = (int[])Enum.GetValues(typeof(MenuItem.MenuType));
                 for (int i = 0; i < menuTypenames.Length; i++)

@@ -643,8 +643,8 @@ namespace JalteTix.View
             this.form.Freeze(true);
             switch (item.Type)
             {
-                case Item.ItemType.EDIT: ((TextEdit)item).Active = true; break;
-                case Item.ItemType.COMBO_BOX: ((ComboBox)item).Active = true; break;
+                case Item.ItemType.EditText: ((TextEdit)item).Active = true; break;
+                case Item.ItemType.ComboBox: ((ComboBox)item).Active = true; break;
             }
             this.form.Freeze(false);
         }
@@ -664,8 +664,8 @@ namespace JalteTix.View
                 switch (item.Item.Type)
                 {
                     // Item types other than edit and combo count as empty.
-                    case Item.ItemType.EDIT: value = ((TextEdit)item.Item).Value; break;
-                    case Item.ItemType.COMBO_BOX: value = ((ComboBox)item.Item).Value; break;
+                    case Item.ItemType.EditText: value = ((TextEdit)item.Item).Value; break;
+                    case Item.ItemType.ComboBox: value = ((ComboBox)item.Item).Value; break;
                 }
 
                 if (string.IsNullOrEmpty(value)
@@ -1025,8 +1025,8 @@ namespace JalteTix.View
         {
             if (e.Form.Mode != FormModes.OK && e.Form.Mode != FormModes.Find)
             {
-                var result = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.SECOND);
-                if (result != MessageBox.Buttons.FIRST)
+                var result = MessageBox.Show(LanguageManager.T("EVVILIX", "You will lose your changes if you switch forms. Continue?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Button2);
+                if (result != MessageBox.Buttons.Button1)
                 {
                     e.ExecuteSAPAction = false;
                     return;
@@ -1253,8 +1253,8 @@ namespace JalteTix.View
                 if (CodeEditor.IsCodeEditorOpen(this.txtRuleName.Value) == true)
                 {
                     var message = LanguageManager.TranslateKey("EVVILIX", "There are still code editor windows open...");
-                    var result = MessageBox.Show(message, YES, NO, MessageBox.Buttons.SECOND);
-                    if (result != MessageBox.Buttons.FIRST)
+                    var result = MessageBox.Show(message, YES, NO, MessageBox.Buttons.Button2);
+                    if (result != MessageBox.Buttons.Button1)
                     {
                         e.ExecuteSAPAction = false;
                         return;
@@ -1332,8 +1332,8 @@ namespace JalteTix.View
             {
                 this.form.Freeze(true);
                 var message = LanguageManager.TranslateKey("EVVILIX", "Are you sure you want to delete this rule?");
-                var result = MessageBox.Show(message, YES, NO, MessageBox.Buttons.SECOND);
-                if (result == MessageBox.Buttons.FIRST)
+                var result = MessageBox.Show(message, YES, NO, MessageBox.Buttons.Button2);
+                if (result == MessageBox.Buttons.Button1)
                 {
                     var dto = new UtilityDTO(this.txtRuleCode.Value);
                     dto.Load();

@@ -193,7 +193,7 @@ namespace JalteTix.View
                 // Enter triggers the OK button.
                 addonForm.DefButton = "BU1";
 
-                button1.AddHandler_ItemPressed(Form.AllModes,
+                button1.AddHandler_ItemPressed(Form.FormModes.All,
                                                OKButtonPressedBefore);
 
 

@@ -105,7 +105,7 @@ namespace JalteTix.View
 
         private void RegisterHandler()
         {
-            permissionForm.AddHandler_Close(Form.AllModes, delegate(FormClose ev)
+            permissionForm.AddHandler_Close(Form.FormModes.All, delegate(FormClose ev)
             {
                 // Releasing handlers and the static instance lets a new form be created. Without
                 // this, GetForm would keep returning the closed one.
@@ -113,7 +113,7 @@ namespace JalteTix.View
                 perForm = null;
             });
             Button.GetFromUID(permissionForm, "1").AddHandler_ItemPressed(Form.UpdateModes, ButtonOKPressed);
-            Button.GetFromUID(permissionForm, "B_Perm").AddHandler_ItemPressed(Form.AllModes, ButtonPermissionPressed);
+            Button.GetFromUID(permissionForm, "B_Perm").AddHandler_ItemPressed(Form.FormModes.All, ButtonPermissionPressed);
             grid = Grid.GetFromUID(permissionForm, "Grid");
         }
 
@@ -127,10 +127,10 @@ namespace JalteTix.View
                 // is reported by the catch below.
                 switch (SwissAddonFramework.Global.DbType)
                 {
-                    case SwissAddonFramework.Global.DATABASE.SQL:
+                    case SwissAddonFramework.Global.DATABASE.MSSQL:
                         queryText = Query_Permission_MSSQL(permissionCode);
                         break;
-                    case SwissAddonFramework.Global.DATABASE.HANADB:
+                    case SwissAddonFramework.Global.DATABASE.HANA:
                         queryText = Query_Permission_Hana(permissionCode);
                         break;
                     default:
@@ -148,8 +148,8 @@ namespace JalteTix.View
                 grid.AutoResizeColumns();
                 // Handlers are attached after ExecuteQuery, because the columns exist only once
                 // the query has run.
-                grid.Columns["Permission"].AddHandler_DoubleClick(Form.AllModes, PermissionColumnDoubleClick);
-                grid.Columns["Group"].AddHandler_Click(Form.AllModes, GroupColumnClicked);
+                grid.Columns["Permission"].AddHandler_DoubleClick(Form.FormModes.All, PermissionColumnDoubleClick);
+                grid.Columns["Group"].AddHandler_Click(Form.FormModes.All, GroupColumnClicked);
                 // Reset to Find after loading, so filling the grid does not enable OK.
                 permissionForm.Mode = Form.FormModes.Find;
             }
@@ -199,7 +199,7 @@ namespace JalteTix.View
             {
                 // The load handler is registered before the menu is activated, so it is in place
                 // when that form loads.
-                Form.AddHandler_Load("951", Form.AllModes, PermissionFormLoad);
+                Form.AddHandler_Load("951", Form.FormModes.All, PermissionFormLoad);
                 MenuItem.GetFromUID("3332").Activate();
             }
             catch (Exception ex)
@@ -215,7 +215,7 @@ namespace JalteTix.View
             {
                 // The handler removes itself first, so it runs only once even if the steps below
                 // throw.
-                Form.RemoveHandler("951", Form.AllModes, PermissionFormLoad);
+                Form.RemoveHandler("951", Form.FormModes.All, PermissionFormLoad);
                 Button.GetFromUID(eventVal.Form, "12").Click(Item.ClickType.Single);
                 // The search starts after row 15, once row 15 has been clicked.
                 int count = 15;

@@ -583,7 +583,7 @@ namespace BrilaNix.Data
                     SwissAddonFramework.UI.Components.Item item = SwissAddonFramework.UI.Components.Item.GetFromUID(form, param.MatrixId);
                     switch (item.Type)
                     {
-                        case Item.ItemType.Matrix:
+                        case Item.ItemType.MATRIX:
                             Matrix matrix = (Matrix)item;
                             rowNr = matrix.SelectedRows.GetNextSelected();
                             // With no selection in the matrix, matrixRow is used as one-based:
@@ -661,10 +661,10 @@ namespace BrilaNix.Data
                         // an empty value.
                         switch (item.Type)
                         {
-                            case Item.ItemType.EditBox:
+                            case Item.ItemType.EditText:
                                 itemValue = ((TextEdit)item).Value;
                                 break;
-                            case Item.ItemType.ExtendedEditBox:
+                            case Item.ItemType.ExtendedEditText:
                                 itemValue = ((ExtendedTextEdit)item).Value;
                                 break;
                             case Item.ItemType.ComboBox:

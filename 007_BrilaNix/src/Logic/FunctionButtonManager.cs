@@ -12,6 +12,7 @@ using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.FunctionButton;
 using SwissAddonFramework.Utils;
 using Form = SwissAddonFramework.UI.Components.Form;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 namespace BrilaNix.Logic {
     public class FunctionButtonManager {

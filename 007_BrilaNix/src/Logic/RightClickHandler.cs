@@ -203,7 +203,7 @@ namespace BrilaNix.Logic {
                 // row id validation
                 if (param.HasValue == false && string.IsNullOrEmpty(param.MatrixId) == false) {
                     string msg = UDTUtils.Translate(TranslationKeys.ERR_NoSelectedRow);
-                    StatusBar.WriteError(msg, StatusBar.MessageTime.SHORT);
+                    StatusBar.WriteError(msg, StatusBar.MessageTime.Short);
                     return;
                 }
                 // item id validation

@@ -69,7 +69,7 @@ namespace BrilaNix.View
                 }
                 else if (udtH.HasMissingFields)
                 {
-                    foreach (Field f in udtH.Fields)
+                    foreach (InconsistentUDTHandlers.Field f in udtH.Fields)
                     {
                         if (f.FieldMissing)
                         {

@@ -546,7 +546,7 @@ namespace BrilaNix.View
                             {
                                 _grid.Columns["RowsHeader"].Cells[rowCount].Click();
 
-                                if (MessageBox.Show(UDTUtils.Translate("MSG_FoundMatch"), OK, UDTUtils.Translate("LBL_Next"), MessageBox.Buttons.Cancel) == MessageBox.Buttons.Cancel)
+                                if (MessageBox.Show(UDTUtils.Translate("MSG_FoundMatch"), OK, UDTUtils.Translate("LBL_Next"), MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1)
                                     return;
                             }
                         }

@@ -7,6 +7,7 @@ using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.Language;
+using SendKeys = System.Windows.Forms.SendKeys;
 
 namespace DefineInstalments{
     /// <summary>
@@ -65,7 +66,7 @@ namespace DefineInstalments{
             _b1Form.Left = parentForm.Left + parentForm.Width / 2 - _b1Form.Width / 2;
             _b1Form.Top = parentForm.Top + parentForm.Height / 2 - _b1Form.Height / 2;
 
-            _b1Form.BorderStyle = Form.FormBorderStyle.sizable;
+            _b1Form.BorderStyle = Form.FormBorderStyle.Sizable;
 
             _udsTotalAmount = UserDatasource.CreateNew(UniqueStringGenerator.Next());
             // Both totals sources are sum-typed and hold the figures shown under the Amount and
@@ -91,7 +92,7 @@ namespace DefineInstalments{
 
             _grid = Grid.CreateNew(UniqueStringGenerator.Next());
             _grid.DisplayDesc = true;
-            _grid.SelectionMode = Grid.SelectionModes.ss_AutoMulti;
+            _grid.SelectionMode = Grid.SelectionModes.Rows;
             _grid.SetPosition(5, 30);
             _grid.SetSize(380, 120);
             _b1Form.AddItem(_grid);
@@ -201,7 +202,7 @@ namespace DefineInstalments{
 
                     // The parent's mode is read at OK time. An unsaved document keeps its rows in
                     // memory until the document gets a key.
-                    if (_parentForm.Mode == Form.FormModes.fm_ADD_MODE){
+                    if (_parentForm.Mode == Form.FormModes.Add){
                         saveToCache(dtos);
                     }
                     else{
@@ -283,7 +284,7 @@ namespace DefineInstalments{
 
                 //Add mode -> Load from cache.
                 //In any other case, load from database.
-                if (_parentForm.Mode == Form.FormModes.fm_ADD_MODE){
+                if (_parentForm.Mode == Form.FormModes.Add){
                     // The cache is keyed by the parent form's UID, so each open document window
                     // keeps its own rows.
                     if (InstalmentCache.Instance.ContainsIntalments(_parentForm.UniqueID)){
@@ -420,8 +421,8 @@ namespace DefineInstalments{
                 InstalmentCache.Instance.RemoveInstalments(_parentForm.UniqueID);
             }
             else{
-                _parentForm.AddHandler_FormData(Form.FormDataType.fdt_ADD, null, parentFormSaved);
-                _parentForm.AddHandler_Close(Form.FormModes.fm_ADD_MODE, null, parentFormClosed);
+                _parentForm.AddHandler_FormData(Form.FormDataType.Add, null, parentFormSaved);
+                _parentForm.AddHandler_Close(Form.FormModes.Add, null, parentFormClosed);
             }
             InstalmentCache.Instance.AddInstalments(_parentForm.UniqueID, dtos);
         }
@@ -537,7 +538,7 @@ namespace DefineInstalments{
                 _b1Form.Freeze(true);
                 _grid.ExecuteQuery(query);
                 _grid.Columns["LiqRelevant"].Value = LanguageManager.T("CSA", "Relev. for Liq.");
-                _grid.Columns["LiqRelevant"].Type = GridColumn.Types.BINARYCHOICE;
+                _grid.Columns["LiqRelevant"].Type = GridColumn.Types.CheckBox;
                 _grid.Columns["DueDate"].Value = LanguageManager.T("CSA", "Due Date");
                 _grid.Columns["Percent"].Value = LanguageManager.T("CSA", "Percent");
                 _grid.Columns["Percent"].RightJustified = true;

@@ -5,8 +5,41 @@ namespace SwissAddonFramework.UI.Components
     /// </summary>
     public class Button : Item
     {
+        public enum ButtonTypes
+        {
+            CAPTION = SAPbouiCOM.BoButtonTypes.bt_Caption,
+            /// <summary>A button that shows only its picture (Image).</summary>
+            TRANSPARENT_BUTTON = SAPbouiCOM.BoButtonTypes.bt_Image
+        }
+
+        private ButtonTypes buttonType;
+        private string image = "";
+
         private Button(string uniqueID) : base(uniqueID)
         {
+        }
+
+        internal override void Attach(SAPbouiCOM.Form sapForm)
+        {
+            base.Attach(sapForm);
+            Specific.Type = (SAPbouiCOM.BoButtonTypes)buttonType;
+            if (image != "")
+                Specific.Image = image;
+        }
+
+        private SAPbouiCOM.Button Specific { get { return (SAPbouiCOM.Button)item.Specific; } }
+
+        public ButtonTypes ButtonType
+        {
+            get { return item != null ? (ButtonTypes)Specific.Type : buttonType; }
+            set { buttonType = value; if (item != null) Specific.Type = (SAPbouiCOM.BoButtonTypes)value; }
+        }
+
+        /// <summary>The picture file of the button.</summary>
+        public string Image
+        {
+            get { return item != null ? Specific.Image : image; }
+            set { image = value ?? ""; if (item != null) Specific.Image = image; }
         }
 
         public static Button CreateNew(string uniqueID)

@@ -19,19 +19,39 @@ namespace SwissAddonFramework.UI.Components
 
         public bool DataBound { get; set; }
 
+        /// <summary>The DB data source (table) bound to; empty for a user data source.</summary>
+        public string TableName { get; set; }
+
+        /// <summary>The binding of a client item's specific object, null when it has none.</summary>
+        internal static DataBind Of(object specific)
+        {
+            SAPbouiCOM.DataBind bind = SapBind(specific);
+            if (bind == null)
+                return null;
+            DataBind d = new DataBind(bind.Alias);
+            d.DataBound = bind.DataBound;
+            d.TableName = bind.TableName;
+            return d;
+        }
+
+        private static SAPbouiCOM.DataBind SapBind(object specific)
+        {
+            if (specific is SAPbouiCOM.CheckBox)
+                return ((SAPbouiCOM.CheckBox)specific).DataBind;
+            if (specific is SAPbouiCOM.OptionBtn)
+                return ((SAPbouiCOM.OptionBtn)specific).DataBind;
+            if (specific is SAPbouiCOM.EditText)
+                return ((SAPbouiCOM.EditText)specific).DataBind;
+            if (specific is SAPbouiCOM.ComboBox)
+                return ((SAPbouiCOM.ComboBox)specific).DataBind;
+            return null;
+        }
+
         internal void Apply(object specific)
         {
-            SAPbouiCOM.DataBind bind = null;
-            if (specific is SAPbouiCOM.CheckBox)
-                bind = ((SAPbouiCOM.CheckBox)specific).DataBind;
-            else if (specific is SAPbouiCOM.OptionBtn)
-                bind = ((SAPbouiCOM.OptionBtn)specific).DataBind;
-            else if (specific is SAPbouiCOM.EditText)
-                bind = ((SAPbouiCOM.EditText)specific).DataBind;
-            else if (specific is SAPbouiCOM.ComboBox)
-                bind = ((SAPbouiCOM.ComboBox)specific).DataBind;
+            SAPbouiCOM.DataBind bind = SapBind(specific);
             if (bind != null)
-                bind.SetBound(DataBound, "", Alias);
+                bind.SetBound(DataBound, TableName ?? "", Alias);
         }
     }
 }

@@ -17,6 +17,15 @@ namespace SwissAddonFramework.UI.Components
             None = SAPbouiCOM.BoFormBorderStyle.fbs_None
         }
 
+        /// <summary>The kinds of form data events (the client's event types).</summary>
+        public enum FormDataType
+        {
+            Add = SAPbouiCOM.BoEventTypes.et_FORM_DATA_ADD,
+            Update = SAPbouiCOM.BoEventTypes.et_FORM_DATA_UPDATE,
+            Delete = SAPbouiCOM.BoEventTypes.et_FORM_DATA_DELETE,
+            Load = SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD
+        }
+
         private SAPbouiCOM.Form sapForm;
         private readonly string uniqueID;
         private readonly string type;
@@ -64,6 +73,46 @@ namespace SwissAddonFramework.UI.Components
             return null;
         }
 
+        /// <summary>The form the user works in, or null.</summary>
+        public static Form GetActiveForm()
+        {
+            SAPbouiCOM.Form f = App.Forms.ActiveForm;
+            return f != null ? new Form(f) : null;
+        }
+
+        /// <summary>Opens the client's own form of the object type (e.g. "2" business partner) on the record with the key.</summary>
+        public static void OpenFormByKey(string objectType, string key)
+        {
+            int type;
+            if (int.TryParse(objectType, out type))
+                App.OpenForm((SAPbouiCOM.BoFormObjectEnum)type, "", key);
+            else
+                App.OpenForm(SAPbouiCOM.BoFormObjectEnum.fo_UserDefinedObject, objectType, key);
+        }
+
+        /// <summary>The handler runs each time a form of the type opens (after the client loaded it).</summary>
+        public static void AddHandler_Load(string formType, FormModes modes, FormLoadEventHandler handler)
+        {
+            ItemEventDispatcher.AddForFormType(formType, SAPbouiCOM.BoEventTypes.et_FORM_LOAD, modes, null, handler);
+        }
+
+        public static void RemoveHandler(string formType, FormModes modes, FormLoadEventHandler handler)
+        {
+            ItemEventDispatcher.RemoveForFormType(formType, handler);
+        }
+
+        /// <summary>Creates the form of a batch XML (the client's form XML) under the unique id and returns it.</summary>
+        public static Form GetFormFromXML(string xml, string uniqueID)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(xml);
+            System.Xml.XmlElement f = (System.Xml.XmlElement)doc.SelectSingleNode("/Application/forms/action/form|/Application/Forms/action/form");
+            f.SetAttribute("uid", uniqueID);
+            string batch = doc.OuterXml;
+            App.LoadBatchActions(ref batch);
+            return GetFormFromUID(uniqueID);
+        }
+
         public static List<Form> GetAllForms()
         {
             List<Form> forms = new List<Form>();
@@ -82,6 +131,74 @@ namespace SwissAddonFramework.UI.Components
         }
 
         public string UniqueID { get { return uniqueID; } }
+
+        /// <summary>The form's mode (one flag); setting it switches the client's form.</summary>
+        public FormModes Mode
+        {
+            get { return sapForm != null ? ToFormModes((int)sapForm.Mode) : FormModes.OK; }
+            set { if (sapForm != null) sapForm.Mode = ToBoFormMode(value); }
+        }
+
+        /// <summary>The pane the form shows; items show on the panes from FromPane to ToPane.</summary>
+        public int PaneLevel
+        {
+            get { return sapForm != null ? sapForm.PaneLevel : 0; }
+            set { if (sapForm != null) sapForm.PaneLevel = value; }
+        }
+
+        /// <summary>The form's DB data sources by table name.</summary>
+        public Dictionary<string, SystemDatasource> SystemDataSources
+        {
+            get
+            {
+                Dictionary<string, SystemDatasource> all = new Dictionary<string, SystemDatasource>();
+                for (int i = 0; sapForm != null && i < sapForm.DataSources.DBDataSources.Count; i++)
+                {
+                    SAPbouiCOM.DBDataSource d = sapForm.DataSources.DBDataSources.Item(i);
+                    all[d.TableName] = new SystemDatasource(d);
+                }
+                return all;
+            }
+        }
+
+        /// <summary>The form's user data sources by unique id.</summary>
+        public Dictionary<string, UserDatasource> UserDataSources
+        {
+            get
+            {
+                Dictionary<string, UserDatasource> all = new Dictionary<string, UserDatasource>();
+                foreach (UserDatasource u in userDatasources)
+                    all[u.UniqueID] = u;
+                for (int i = 0; sapForm != null && i < sapForm.DataSources.UserDataSources.Count; i++)
+                {
+                    SAPbouiCOM.UserDataSource d = sapForm.DataSources.UserDataSources.Item(i);
+                    if (!all.ContainsKey(d.UID))
+                        all[d.UID] = UserDatasource.FromSource(d);
+                }
+                return all;
+            }
+        }
+
+        /// <summary>The items of the form by unique id, each as the component of its type.</summary>
+        public Dictionary<string, Item> Items
+        {
+            get
+            {
+                Dictionary<string, Item> all = new Dictionary<string, Item>();
+                if (sapForm == null)
+                {
+                    foreach (Item item in items)
+                        all[item.UniqueID] = item;
+                    return all;
+                }
+                for (int i = 0; i < sapForm.Items.Count; i++)
+                {
+                    SAPbouiCOM.Item item = sapForm.Items.Item(i);
+                    all[item.UniqueID] = Item.GetFromUID(this, item.UniqueID);
+                }
+                return all;
+            }
+        }
 
         /// <summary>The form type.</summary>
         public string Type { get { return type; } }
@@ -178,10 +295,84 @@ namespace SwissAddonFramework.UI.Components
                 sapForm.Close();
         }
 
+        public int ClientWidth
+        {
+            get { return sapForm != null ? sapForm.ClientWidth : width; }
+            set { width = value; if (sapForm != null) sapForm.ClientWidth = value; }
+        }
+
+        public int ClientHeight
+        {
+            get { return sapForm != null ? sapForm.ClientHeight : height; }
+            set { height = value; if (sapForm != null) sapForm.ClientHeight = value; }
+        }
+
+        /// <summary>Enables or disables one of the client's menu entries (e.g. 1282 Add) for this form.</summary>
+        public void EnableMenu(string menuUID, bool enable)
+        {
+            if (sapForm != null)
+                sapForm.EnableMenu(menuUID, enable);
+        }
+
+        public void Update()
+        {
+            if (sapForm != null)
+                sapForm.Update();
+        }
+
+        /// <summary>Makes the form the active form.</summary>
+        public void Select()
+        {
+            if (sapForm != null)
+                sapForm.Select();
+        }
+
         public void Freeze(bool freeze)
         {
             if (sapForm != null)
                 sapForm.Freeze(freeze);
+        }
+
+        /// <summary>before runs before the client's action (ExecuteSAPAction = false stops it), after when it is done.</summary>
+        public void AddHandler_FormData(FormDataType type, FormDataEventHandler before, FormDataEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, (SAPbouiCOM.BoEventTypes)type, FormModes.All, before, after);
+        }
+
+        /// <summary>The handler runs before the client's action.</summary>
+        public void AddHandler_FormData(FormDataType type, FormDataEventHandler before)
+        {
+            AddHandler_FormData(type, before, null);
+        }
+
+        public void AddHandler_Activate(FormModes modes, FormActiveEventHandler before, FormActiveEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_ACTIVATE, modes, before, after);
+        }
+
+        public void AddHandler_Activate(FormModes modes, FormActiveEventHandler after)
+        {
+            AddHandler_Activate(modes, null, after);
+        }
+
+        public void AddHandler_Deactivate(FormModes modes, FormDeactivateEventHandler before, FormDeactivateEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_DEACTIVATE, modes, before, after);
+        }
+
+        public void AddHandler_Deactivate(FormModes modes, FormDeactivateEventHandler after)
+        {
+            AddHandler_Deactivate(modes, null, after);
+        }
+
+        public void AddHandler_Resize(FormModes modes, FormResizeEventHandler before, FormResizeEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_RESIZE, modes, before, after);
+        }
+
+        public void AddHandler_Resize(FormModes modes, FormResizeEventHandler after)
+        {
+            AddHandler_Resize(modes, null, after);
         }
 
         /// <summary>The handler runs before the form closes; ExecuteSAPAction = false keeps it open.</summary>

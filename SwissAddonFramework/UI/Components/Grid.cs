@@ -10,7 +10,9 @@ namespace SwissAddonFramework.UI.Components
     {
         public enum SelectionModes
         {
-            RowOnly = SAPbouiCOM.BoMatrixSelect.ms_Single
+            RowOnly = SAPbouiCOM.BoMatrixSelect.ms_Single,
+            Rows = SAPbouiCOM.BoMatrixSelect.ms_Auto,
+            Disabled = SAPbouiCOM.BoMatrixSelect.ms_None
         }
 
         private SelectionModes selectionMode = SelectionModes.RowOnly;
@@ -76,6 +78,18 @@ namespace SwissAddonFramework.UI.Components
         }
 
         public SAPbouiCOM.GridRows Rows { get { return SapGrid.Rows; } }
+
+        /// <summary>The data table the grid shows (made when the grid has none yet).</summary>
+        public DataTable DataTable
+        {
+            get
+            {
+                if (SapGrid.DataTable == null)
+                    SapGrid.DataTable = form.SAPForm.DataSources.DataTables.Add("DT_" + UniqueID);
+                return new DataTable(SapGrid.DataTable);
+            }
+            set { SapGrid.DataTable = value.table; }
+        }
 
         public SelectedRows SelectedRows { get { return new SelectedRows(SapGrid.Rows.SelectedRows); } }
 

@@ -9,6 +9,8 @@ namespace SwissAddonFramework.UI.Components
     {
         public enum Types
         {
+            EditText = SAPbouiCOM.BoGridColumnType.gct_EditText,
+            ComboBox = SAPbouiCOM.BoGridColumnType.gct_ComboBox,
             CheckBox = SAPbouiCOM.BoGridColumnType.gct_CheckBox,
             PICTURE = SAPbouiCOM.BoGridColumnType.gct_Picture
         }
@@ -23,6 +25,19 @@ namespace SwissAddonFramework.UI.Components
         }
 
         public string UniqueID { get { return column.UniqueID; } }
+
+        /// <summary>The column as the component of its type (ComboBoxGridColumn, TextEditGridColumn), else itself.</summary>
+        public GridColumn SpecificGridColumn
+        {
+            get
+            {
+                if (column.Type == SAPbouiCOM.BoGridColumnType.gct_ComboBox)
+                    return new ComboBoxGridColumn(grid, column);
+                if (column.Type == SAPbouiCOM.BoGridColumnType.gct_EditText)
+                    return new TextEditGridColumn(grid, column);
+                return this;
+            }
+        }
 
         public Types Type
         {

@@ -13,6 +13,35 @@ namespace SwissAddonFramework.UI.Components
             Bold = SAPbouiCOM.BoTextStyle.ts_BOLD
         }
 
+        /// <summary>The client's item types.</summary>
+        public enum ItemType
+        {
+            BUTTON = SAPbouiCOM.BoFormItemTypes.it_BUTTON,
+            STATIC = SAPbouiCOM.BoFormItemTypes.it_STATIC,
+            EditText = SAPbouiCOM.BoFormItemTypes.it_EDIT,
+            FOLDER = SAPbouiCOM.BoFormItemTypes.it_FOLDER,
+            RECTANGLE = SAPbouiCOM.BoFormItemTypes.it_RECTANGLE,
+            ComboBox = SAPbouiCOM.BoFormItemTypes.it_COMBO_BOX,
+            LINKED_BUTTON = SAPbouiCOM.BoFormItemTypes.it_LINKED_BUTTON,
+            PICTURE = SAPbouiCOM.BoFormItemTypes.it_PICTURE,
+            ExtendedEditText = SAPbouiCOM.BoFormItemTypes.it_EXTEDIT,
+            CheckBox = SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX,
+            OPTION_BUTTON = SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON,
+            MATRIX = SAPbouiCOM.BoFormItemTypes.it_MATRIX,
+            Grid = SAPbouiCOM.BoFormItemTypes.it_GRID,
+            ACTIVE_X = SAPbouiCOM.BoFormItemTypes.it_ACTIVE_X,
+            // Items of the client's own forms that an add-on never makes (no item type of the UI API).
+            EXCHANGERATE = -2,
+            MATRIX_COLUMNS = -3
+        }
+
+        /// <summary>How a click from code is made (the client's cell click types).</summary>
+        public enum ClickType
+        {
+            Regular = SAPbouiCOM.BoCellClickType.ct_Regular,
+            Single = SAPbouiCOM.BoCellClickType.ct_Regular
+        }
+
         internal Form form;
         internal SAPbouiCOM.Item item;
         private string uniqueID;
@@ -27,6 +56,11 @@ namespace SwissAddonFramework.UI.Components
         private Color backgroundColor = Color.Empty;
         private string value = "";
         private DataBind dataBind;
+        private int fromPane;
+        private int toPane;
+        private string linkTo = "";
+        private string description = "";
+        private bool affectsFormMode = true;
 
         protected Item(string uniqueID)
         {
@@ -44,6 +78,29 @@ namespace SwissAddonFramework.UI.Components
             return wrapper;
         }
 
+        /// <summary>The item of the form as the component of its type (Button, TextEdit, ComboBox, Matrix ...).</summary>
+        public static Item GetFromUID(Form form, string uniqueID)
+        {
+            switch ((ItemType)form.SAPForm.Items.Item(uniqueID).Type)
+            {
+                case ItemType.BUTTON: return Button.GetFromUID(form, uniqueID);
+                case ItemType.STATIC: return Label.GetFromUID(form, uniqueID);
+                case ItemType.EditText: return TextEdit.GetFromUID(form, uniqueID);
+                case ItemType.ExtendedEditText: return ExtendedTextEdit.GetFromUID(form, uniqueID);
+                case ItemType.ComboBox: return ComboBox.GetFromUID(form, uniqueID);
+                case ItemType.CheckBox: return CheckBox.GetFromUID(form, uniqueID);
+                case ItemType.OPTION_BUTTON: return OptionButton.GetFromUID(form, uniqueID);
+                case ItemType.PICTURE: return PictureBox.GetFromUID(form, uniqueID);
+                case ItemType.Grid: return Grid.GetFromUID(form, uniqueID);
+                case ItemType.MATRIX: return Matrix.GetFromUID(form, uniqueID);
+                case ItemType.FOLDER: return Folder.GetFromUID(form, uniqueID);
+                case ItemType.LINKED_BUTTON: return LinkedButton.GetFromUID(form, uniqueID);
+            }
+            Rectangle other = Rectangle.CreateNew();
+            other.UniqueID = uniqueID;
+            return FromForm(form, uniqueID, other);
+        }
+
         /// <summary>Creates the item in the client's form and hands it the settings made so far.</summary>
         internal virtual void Attach(SAPbouiCOM.Form sapForm)
         {
@@ -54,6 +111,11 @@ namespace SwissAddonFramework.UI.Components
             item.Height = height;
             item.Enabled = enabled;
             item.Visible = visible;
+            item.FromPane = fromPane;
+            item.ToPane = toPane;
+            item.LinkTo = linkTo;
+            item.Description = description;
+            item.AffectsFormMode = affectsFormMode;
             item.FontSize = fontSize;
             item.TextStyle = (int)fontStyle;
             if (backgroundColor != Color.Empty)
@@ -61,6 +123,51 @@ namespace SwissAddonFramework.UI.Components
             if (dataBind != null)
                 dataBind.Apply(item.Specific);
             SpecificValue = value;
+        }
+
+        /// <summary>The client's item type.</summary>
+        public ItemType Type
+        {
+            get { return (ItemType)(item != null ? item.Type : SapType); }
+        }
+
+        /// <summary>The first pane the item shows on (0 = every pane).</summary>
+        public int FromPane
+        {
+            get { return item != null ? item.FromPane : fromPane; }
+            set { fromPane = value; if (item != null) item.FromPane = value; }
+        }
+
+        public int ToPane
+        {
+            get { return item != null ? item.ToPane : toPane; }
+            set { toPane = value; if (item != null) item.ToPane = value; }
+        }
+
+        /// <summary>The item this one belongs to (a label's field, a linked button's field).</summary>
+        public string LinkTo
+        {
+            get { return item != null ? item.LinkTo : linkTo; }
+            set { linkTo = value; if (item != null) item.LinkTo = value; }
+        }
+
+        public string Description
+        {
+            get { return item != null ? item.Description : description; }
+            set { description = value; if (item != null) item.Description = value; }
+        }
+
+        /// <summary>Whether a change of the item puts the form into update mode.</summary>
+        public bool AffectsFormMode
+        {
+            get { return item != null ? item.AffectsFormMode : affectsFormMode; }
+            set { affectsFormMode = value; if (item != null) item.AffectsFormMode = value; }
+        }
+
+        /// <summary>Clicks the item as the user does; the client raises its click and press events.</summary>
+        public void Click(ClickType clickType = ClickType.Regular)
+        {
+            item.Click((SAPbouiCOM.BoCellClickType)clickType);
         }
 
         public string UniqueID
@@ -139,8 +246,8 @@ namespace SwissAddonFramework.UI.Components
         /// <summary>The data source the item is bound to; takes effect when the item is added to the form.</summary>
         public DataBind DataBind
         {
-            get { return dataBind; }
-            set { dataBind = value; }
+            get { return item != null && dataBind == null ? DataBind.Of(item.Specific) : dataBind; }
+            set { dataBind = value; if (item != null && value != null) value.Apply(item.Specific); }
         }
 
         public void SetPosition(Item other)

@@ -70,6 +70,12 @@ namespace SwissAddonFramework.UI.Components
             pendingItems.Clear();
         }
 
+        /// <summary>The client's whole menu tree (its top menus).</summary>
+        public static SAPbouiCOM.Menus SAPMenuList
+        {
+            get { return B1Connector.GetB1Connector().Application.Menus; }
+        }
+
         public static MenuItem GetFromUID(string uid)
         {
             return new MenuItem(B1Connector.GetB1Connector().Application.Menus.Item(uid));

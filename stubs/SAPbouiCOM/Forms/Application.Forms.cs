@@ -6,9 +6,28 @@ namespace SAPbouiCOM
         // Made with the client, so the user's form commands exist from the start.
         private readonly Forms forms = new Forms();
 
+        private bool mainWindowForms;
+
         public Forms Forms
         {
-            get { return forms; }
+            get
+            {
+                if (!mainWindowForms)
+                {
+                    mainWindowForms = true;
+                    // The status bar of the client's main window is a form of its own (F_1), with the date box 15.
+                    FormCreationParams cp = new FormCreationParams();
+                    cp.UniqueID = "F_1";
+                    cp.FormType = "169";
+                    Form bar = forms.AddEx(cp);
+                    Item date = bar.Items.Add("15", BoFormItemTypes.it_EDIT);
+                    date.Left = 600;
+                    date.Top = 5;
+                    date.Width = 80;
+                    forms.active = null;
+                }
+                return forms;
+            }
         }
 
         /// <summary>
@@ -27,11 +46,24 @@ namespace SAPbouiCOM
                         FormCreationParams cp = new FormCreationParams();
                         cp.UniqueID = f.GetAttribute("uid");
                         cp.FormType = f.GetAttribute("FormType");
+                        int border;
+                        cp.BorderStyle = int.TryParse(f.GetAttribute("BorderStyle"), out border) ? (BoFormBorderStyle)border : BoFormBorderStyle.fbs_Fixed;
                         form = forms.AddEx(cp);
                         form.Title = f.GetAttribute("title");
+                        form.Left = Number(f, "left", form.Left);
+                        form.Top = Number(f, "top", form.Top);
+                        form.Width = Number(f, "width", form.Width);
+                        form.Height = Number(f, "height", form.Height);
+                        form.PaneLevel = Number(f, "pane", form.PaneLevel);
+                        if (f.HasAttribute("default_button"))
+                            form.DefButton = f.GetAttribute("default_button");
                     }
                     else
                         form = forms.Item(f.GetAttribute("uid"));
+                    foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/userdatasources/action[@type='add']/datasource"))
+                        form.DataSources.UserDataSources.Add(d.GetAttribute("uid"), (BoDataType)Number(d, "type", 0), Number(d, "size", 254));
+                    foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/dbdatasources/action[@type='add']/datasource"))
+                        form.DataSources.DBDataSources.Add(d.GetAttribute("tablename"));
                     foreach (System.Xml.XmlElement i in f.SelectNodes("items/action[@type='add']/item"))
                     {
                         Item item = form.Items.Add(i.GetAttribute("uid"), (BoFormItemTypes)int.Parse(i.GetAttribute("type")));
@@ -39,22 +71,62 @@ namespace SAPbouiCOM
                         item.Top = Number(i, "top", item.Top);
                         item.Width = Number(i, "width", item.Width);
                         item.Height = Number(i, "height", item.Height);
+                        item.FromPane = Number(i, "from_pane", 0);
+                        item.ToPane = Number(i, "to_pane", 0);
                         item.LinkTo = i.GetAttribute("linkto");
                         item.Description = i.GetAttribute("description");
+                        item.AffectsFormMode = i.GetAttribute("AffectsFormMode") != "0";
+                        item.Visible = i.GetAttribute("visible") != "0";
+                        item.Enabled = i.GetAttribute("enabled") != "0";
                         System.Xml.XmlElement specific = i.SelectSingleNode("specific") as System.Xml.XmlElement;
-                        if (specific != null && specific.HasAttribute("caption"))
-                        {
-                            object s = item.Specific;
-                            if (s is StaticText) ((StaticText)s).Caption = specific.GetAttribute("caption");
-                            else if (s is Button) ((Button)s).Caption = specific.GetAttribute("caption");
-                            else if (s is CheckBox) ((CheckBox)s).Caption = specific.GetAttribute("caption");
-                            else if (s is OptionBtn) ((OptionBtn)s).Caption = specific.GetAttribute("caption");
-                        }
+                        if (specific != null)
+                            LoadSpecific(item, specific);
                     }
                     if (action.GetAttribute("type") == "add" && f.GetAttribute("visible") != "0")
                         form.Visible = true;
                 }
             }
+        }
+
+        /// <summary>The item's specific part of a batch: caption, bound data source, valid values, matrix columns.</summary>
+        private static void LoadSpecific(Item item, System.Xml.XmlElement specific)
+        {
+            object s = item.Specific;
+            string caption = specific.GetAttribute("caption");
+            if (specific.HasAttribute("caption"))
+            {
+                if (s is StaticText) ((StaticText)s).Caption = caption;
+                else if (s is Button) ((Button)s).Caption = caption;
+                else if (s is CheckBox) ((CheckBox)s).Caption = caption;
+                else if (s is OptionBtn) ((OptionBtn)s).Caption = caption;
+                else if (s is Folder) ((Folder)s).Caption = caption;
+            }
+            System.Xml.XmlElement bind = specific.SelectSingleNode("databind") as System.Xml.XmlElement;
+            if (bind != null)
+            {
+                DataBind db = s is EditText ? ((EditText)s).DataBind : s is CheckBox ? ((CheckBox)s).DataBind : s is OptionBtn ? ((OptionBtn)s).DataBind : s is ComboBox ? ((ComboBox)s).DataBind : s is Folder ? ((Folder)s).DataBind : null;
+                if (db != null)
+                    db.SetBound(bind.GetAttribute("databound") == "1", bind.GetAttribute("table"), bind.GetAttribute("alias"));
+            }
+            if (s is ComboBox)
+                foreach (System.Xml.XmlElement v in specific.SelectNodes("ValidValues/action[@type='add']/ValidValue"))
+                    ((ComboBox)s).ValidValues.Add(v.GetAttribute("value"), v.GetAttribute("description"));
+            if (s is Matrix)
+                foreach (System.Xml.XmlElement c in specific.SelectNodes("columns/action[@type='add']/column"))
+                {
+                    Column column = ((Matrix)s).Columns.Add(c.GetAttribute("uid"), (BoFormItemTypes)Number(c, "type", 16));
+                    column.TitleObject.Caption = c.GetAttribute("title");
+                    column.Description = c.GetAttribute("description");
+                    column.Width = Number(c, "width", column.Width);
+                    column.Visible = c.GetAttribute("visible") != "0";
+                    column.Editable = c.GetAttribute("editable") != "0";
+                    column.AffectsFormMode = c.GetAttribute("AffectsFormMode") != "0";
+                    System.Xml.XmlElement cbind = c.SelectSingleNode("databind") as System.Xml.XmlElement;
+                    if (cbind != null)
+                        column.DataBind.SetBound(cbind.GetAttribute("databound") == "1", cbind.GetAttribute("table"), cbind.GetAttribute("alias"));
+                    foreach (System.Xml.XmlElement v in c.SelectNodes("ValidValues/action[@type='add']/ValidValue"))
+                        column.ValidValues.Add(v.GetAttribute("value"), v.GetAttribute("description"));
+                }
         }
 
         private static int Number(System.Xml.XmlElement e, string attribute, int otherwise)

@@ -12,7 +12,10 @@ namespace SAPbouiCOM
         {
             UserDataSources = new UserDataSources();
             DataTables = new DataTables(form);
+            DBDataSources = new DBDataSources(form);
         }
+
+        public DBDataSources DBDataSources { get; private set; }
 
         public UserDataSources UserDataSources { get; private set; }
         public DataTables DataTables { get; private set; }
@@ -100,12 +103,16 @@ namespace SAPbouiCOM
 
     public class DataColumn
     {
-        internal DataColumn(string name)
+        internal DataColumn(string name, BoFieldsType type = BoFieldsType.ft_AlphaNumeric, int maxLength = 254)
         {
             Name = name;
+            Type = type;
+            MaxLength = maxLength;
         }
 
         public string Name { get; private set; }
+        public BoFieldsType Type { get; private set; }
+        public int MaxLength { get; private set; }
     }
 
     public class DataColumns
@@ -126,7 +133,7 @@ namespace SAPbouiCOM
 
         public void Add(string name, BoFieldsType type = BoFieldsType.ft_AlphaNumeric, int size = 254)
         {
-            list.Add(new DataColumn(name));
+            list.Add(new DataColumn(name, type, size));
         }
     }
 
@@ -151,6 +158,17 @@ namespace SAPbouiCOM
         {
             table.rows.RemoveAt(row);
         }
+
+        public void Clear()
+        {
+            table.rows.Clear();
+        }
+    }
+
+    public enum BoDataTableXmlSelect
+    {
+        dxs_All = 0,
+        dxs_DataOnly = 1
     }
 
     public enum BoFieldsType
@@ -193,6 +211,65 @@ namespace SAPbouiCOM
                 Columns.list.Add(new DataColumn(c.ColumnName));
             foreach (System.Data.DataRow r in result.Rows)
                 rows.Add(r.ItemArray.Select(v => v is DBNull ? null : v).ToArray());
+            foreach (Grid g in grids.ToList())
+                g.Refill();
+        }
+
+        /// <summary>The table as the client's XML: DataTable/Columns/Column (Uid, Type, MaxLength) and Rows/Row/Cells/Cell (ColumnUid, Value).</summary>
+        public string SerializeAsXML(BoDataTableXmlSelect XmlSelect)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            System.Xml.XmlElement top = doc.CreateElement("DataTable");
+            top.SetAttribute("Uid", UniqueID);
+            doc.AppendChild(top);
+            if (XmlSelect == BoDataTableXmlSelect.dxs_All)
+            {
+                System.Xml.XmlElement cols = (System.Xml.XmlElement)top.AppendChild(doc.CreateElement("Columns"));
+                foreach (DataColumn c in Columns.list)
+                {
+                    System.Xml.XmlElement col = (System.Xml.XmlElement)cols.AppendChild(doc.CreateElement("Column"));
+                    col.SetAttribute("Uid", c.Name);
+                    col.SetAttribute("Type", ((int)c.Type).ToString());
+                    col.SetAttribute("MaxLength", c.MaxLength.ToString());
+                }
+            }
+            System.Xml.XmlElement rowsNode = (System.Xml.XmlElement)top.AppendChild(doc.CreateElement("Rows"));
+            foreach (object[] r in rows)
+            {
+                System.Xml.XmlElement cells = (System.Xml.XmlElement)rowsNode.AppendChild(doc.CreateElement("Row")).AppendChild(doc.CreateElement("Cells"));
+                for (int i = 0; i < Columns.list.Count; i++)
+                {
+                    System.Xml.XmlElement cell = (System.Xml.XmlElement)cells.AppendChild(doc.CreateElement("Cell"));
+                    cell.AppendChild(doc.CreateElement("ColumnUid")).InnerText = Columns.list[i].Name;
+                    cell.AppendChild(doc.CreateElement("Value")).InnerText = Convert.ToString(r[i] ?? "");
+                }
+            }
+            return doc.OuterXml;
+        }
+
+        /// <summary>Columns and rows from the client's XML (as SerializeAsXML writes it).</summary>
+        public void LoadFromXML(string XmlData)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(XmlData);
+            Columns.list.Clear();
+            rows.Clear();
+            foreach (System.Xml.XmlElement c in doc.SelectNodes("/DataTable/Columns/Column"))
+            {
+                int type, length;
+                Columns.list.Add(new DataColumn(c.GetAttribute("Uid"), int.TryParse(c.GetAttribute("Type"), out type) ? (BoFieldsType)type : BoFieldsType.ft_AlphaNumeric, int.TryParse(c.GetAttribute("MaxLength"), out length) ? length : 254));
+            }
+            foreach (System.Xml.XmlElement r in doc.SelectNodes("/DataTable/Rows/Row"))
+            {
+                object[] row = new object[Columns.list.Count];
+                foreach (System.Xml.XmlElement cell in r.SelectNodes("Cells/Cell"))
+                {
+                    int i = Columns.list.FindIndex(x => x.Name == cell.SelectSingleNode("ColumnUid").InnerText);
+                    if (i >= 0)
+                        row[i] = cell.SelectSingleNode("Value").InnerText;
+                }
+                rows.Add(row);
+            }
             foreach (Grid g in grids.ToList())
                 g.Refill();
         }

@@ -93,6 +93,19 @@ namespace SAPbouiCOM
         {
         }
 
+        /// <summary>Applies the changes made to the form's items (nothing is drawn here).</summary>
+        public void Update()
+        {
+        }
+
+        /// <summary>The client's menu entries (e.g. 1282 Add, 1281 Find) while this form is active.</summary>
+        public void EnableMenu(string MenuUID, bool EnableFlag)
+        {
+            enabledMenus[MenuUID] = EnableFlag;
+        }
+
+        internal readonly Dictionary<string, bool> enabledMenus = new Dictionary<string, bool>();
+
         /// <summary>
         /// Closing raises et_FORM_CLOSE before and after, then et_FORM_UNLOAD, as the client does for a
         /// close by the user or by code. A before handler that refuses keeps the form open.

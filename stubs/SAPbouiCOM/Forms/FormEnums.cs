@@ -9,6 +9,7 @@ namespace SAPbouiCOM
         it_EDIT = 16,
         it_FOLDER = 99,
         it_RECTANGLE = 100,
+        it_ACTIVE_X = 102,
         it_COMBO_BOX = 113,
         it_LINKED_BUTTON = 116,
         it_PICTURE = 117,
@@ -17,6 +18,12 @@ namespace SAPbouiCOM
         it_OPTION_BUTTON = 122,
         it_MATRIX = 127,
         it_GRID = 128
+    }
+
+    public enum BoButtonTypes
+    {
+        bt_Caption = 0,
+        bt_Image = 1
     }
 
     public enum BoFormBorderStyle

@@ -20,6 +20,10 @@ namespace SAPbouiCOM
             StandIn.Register("cell", a => Cell(a));
             StandIn.Register("select", a => SelectValue(a));
             StandIn.Register("close", a => CloseForm(a));
+            StandIn.Register("link", a => Other(a, "link", BoEventTypes.et_MATRIX_LINK_PRESSED));
+            StandIn.Register("dblclick", a => Other(a, "dblclick", BoEventTypes.et_DOUBLE_CLICK));
+            StandIn.Register("key", a => Other(a, "key", BoEventTypes.et_KEY_DOWN));
+            StandIn.Register("rightclick", a => RightClick(a));
         }
 
         public int Count { get { lock (forms) return forms.Count; } }
@@ -82,7 +86,7 @@ namespace SAPbouiCOM
         /// Hands one item event to the add-on (through the application's ItemEvent) and returns its
         /// BubbleEvent.
         /// </summary>
-        internal bool Raise(Form f, BoEventTypes type, bool before, string itemUID, string colUID, int row, bool itemChanged = false)
+        internal bool Raise(Form f, BoEventTypes type, bool before, string itemUID, string colUID, int row, bool itemChanged = false, int charPressed = 0)
         {
             ItemEvent e = new ItemEvent();
             e.FormUID = f.UniqueID;
@@ -96,6 +100,7 @@ namespace SAPbouiCOM
             e.ColUID = colUID ?? "";
             e.Row = row;
             e.ItemChanged = itemChanged;
+            e.CharPressed = charPressed;
             e.InnerEvent = false;
             return f.app.RaiseItemEvent(f.UniqueID, e);
         }
@@ -186,10 +191,57 @@ namespace SAPbouiCOM
             }
             active = item.form;
             string value = string.Join(" ", a.Skip(2));
+            Raise(item.form, BoEventTypes.et_GOT_FOCUS, false, item.UniqueID, null, -1);
             if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, null, -1))
                 return;
             item.SetUserValue(value);
             Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, null, -1, true);
+            Raise(item.form, BoEventTypes.et_LOST_FOCUS, false, item.UniqueID, null, -1);
+        }
+
+        /// <summary>link|dblclick|key FORM ITEM [COL ROW] [CHAR]: the event before and after (a key: its character code).</summary>
+        private void Other(string[] a, string command, BoEventTypes type)
+        {
+            if (!Need(a, 2, command + " FORM ITEM [COL ROW]" + (type == BoEventTypes.et_KEY_DOWN ? " CHAR" : "")))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            active = item.form;
+            string col = a.Length > 3 ? a[2] : null;
+            int row = -1;
+            if (col != null && !int.TryParse(a[3], out row))
+                row = -1;
+            int charPressed = type == BoEventTypes.et_KEY_DOWN && a.Length % 2 == 1 ? (a[a.Length - 1].Length == 1 ? a[a.Length - 1][0] : int.Parse(a[a.Length - 1])) : 0;
+            if (!Raise(item.form, type, true, item.UniqueID, col, row, false, charPressed))
+                return;
+            if (type == BoEventTypes.et_MATRIX_LINK_PRESSED && item.Specific is LinkedButton)
+                ((LinkedButton)item.Specific).Press();
+            Raise(item.form, type, false, item.UniqueID, col, row, false, charPressed);
+        }
+
+        /// <summary>rightclick FORM ITEM [COL ROW]: the client's right-click event before and after.</summary>
+        private void RightClick(string[] a)
+        {
+            if (!Need(a, 2, "rightclick FORM ITEM [COL ROW]"))
+                return;
+            Item item = FindItem(a[0], a[1]);
+            if (item == null)
+                return;
+            active = item.form;
+            ContextMenuInfo e = new ContextMenuInfo();
+            e.FormUID = item.form.UniqueID;
+            e.ItemUID = item.UniqueID;
+            e.ColUID = a.Length > 3 ? a[2] : "";
+            int row;
+            e.Row = a.Length > 3 && int.TryParse(a[3], out row) ? row : -1;
+            e.EventType = BoEventTypes.et_RIGHT_CLICK;
+            e.BeforeAction = true;
+            if (!item.form.app.RaiseRightClickEvent(e))
+                return;
+            e.BeforeAction = false;
+            e.ActionSuccess = true;
+            item.form.app.RaiseRightClickEvent(e);
         }
 
         private void SelectValue(string[] a)
@@ -221,8 +273,13 @@ namespace SAPbouiCOM
             Item item = FindItem(a[0], a[1]);
             if (item == null)
                 return;
-            Grid grid = item.Specific as Grid;
             int row;
+            if (item.Specific is Matrix && int.TryParse(a[3], out row))
+            {
+                MatrixCell(item, a[2], row, a.Length > 4 ? string.Join(" ", a.Skip(4)) : null);
+                return;
+            }
+            Grid grid = item.Specific as Grid;
             if (grid == null || !int.TryParse(a[3], out row))
             {
                 StandIn.Print("usage: cell FORM ITEM COL ROW [VALUE] on a grid");
@@ -255,6 +312,34 @@ namespace SAPbouiCOM
                 return;
             }
             col.Click(row, null);
+        }
+
+        /// <summary>A click on a matrix cell (row from 1), after typing the value into it when given (a combo cell: selecting it).</summary>
+        private void MatrixCell(Item item, string colUID, int row, string value)
+        {
+            active = item.form;
+            Column col = ((Matrix)item.Specific).Columns.Find(colUID);
+            if (col == null || row < 1 || row > col.cells.Count)
+            {
+                StandIn.Print("no cell " + colUID + " " + row + " in " + item.UniqueID);
+                return;
+            }
+            if (value == null || col.Type == BoFormItemTypes.it_CHECK_BOX)
+            {
+                col.Cells.Item(row).Click();
+                return;
+            }
+            if (!col.Editable)
+            {
+                StandIn.Print("column " + colUID + " is not editable");
+                return;
+            }
+            ItemSpecific cell = col.cells[row - 1];
+            BoEventTypes type = cell is ComboBox ? BoEventTypes.et_COMBO_SELECT : BoEventTypes.et_VALIDATE;
+            if (!Raise(item.form, type, true, item.UniqueID, colUID, row))
+                return;
+            Column.SetCellValue(cell, value);
+            Raise(item.form, type, false, item.UniqueID, colUID, row, true);
         }
 
         private void CloseForm(string[] a)

@@ -144,6 +144,13 @@ namespace SAPbouiCOM
         public bool Editable { get; set; }
         public int Width { get; set; }
 
+        /// <summary>Of a combo box column: the values and whether the description is shown.</summary>
+        public ValidValues ValidValues { get; } = new ValidValues();
+        public BoComboDisplayType DisplayType { get; set; }
+
+        /// <summary>Of an edit text column: the object type its link arrow opens.</summary>
+        public string LinkedObjectType { get; set; }
+
         /// <summary>A click on one cell of the column, as the user's click raises it; selects the row.</summary>
         public void Click(int row, bool doubleClick = false, int modifiers = 0)
         {
@@ -163,6 +170,13 @@ namespace SAPbouiCOM
                     change();
             });
         }
+    }
+
+    public enum BoComboDisplayType
+    {
+        cdt_Value = 0,
+        cdt_Description = 1,
+        cdt_both = 2
     }
 
     public class GridRows

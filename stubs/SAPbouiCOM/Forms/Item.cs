@@ -60,7 +60,7 @@ namespace SAPbouiCOM
             UniqueID = uid;
             Type = type;
             Width = 80;
-            Height = type == BoFormItemTypes.it_GRID ? 100 : 15;
+            Height = type == BoFormItemTypes.it_GRID || type == BoFormItemTypes.it_MATRIX ? 100 : 15;
             switch (type)
             {
                 case BoFormItemTypes.it_EDIT:
@@ -87,6 +87,15 @@ namespace SAPbouiCOM
                     break;
                 case BoFormItemTypes.it_GRID:
                     specific = new Grid(this);
+                    break;
+                case BoFormItemTypes.it_MATRIX:
+                    specific = new Matrix(this);
+                    break;
+                case BoFormItemTypes.it_FOLDER:
+                    specific = new Folder(this);
+                    break;
+                case BoFormItemTypes.it_LINKED_BUTTON:
+                    specific = new LinkedButton(this);
                     break;
             }
         }

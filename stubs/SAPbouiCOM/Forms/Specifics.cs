@@ -15,7 +15,16 @@ namespace SAPbouiCOM
             this.item = item;
         }
 
+        /// <summary>The cell ("COL ROW") when this is a cell of a matrix column, else null.</summary>
+        internal string cell;
+
         internal abstract string Shown { get; }
+
+        /// <summary>Prints a change of a visible form's item or matrix cell.</summary>
+        internal void Changed(string what, string value)
+        {
+            item.Changed(cell == null ? what : "cell " + cell + " " + what, value);
+        }
 
         internal virtual void PrintDetail(string prefix)
         {
@@ -57,6 +66,12 @@ namespace SAPbouiCOM
             Alias = alias;
         }
 
+        /// <summary>The bound DB data source (TableName set), or null.</summary>
+        internal DBDataSource DBSource
+        {
+            get { return DataBound && !string.IsNullOrEmpty(TableName) ? item.form.DataSources.DBDataSources.Find(TableName) : null; }
+        }
+
         /// <summary>The bound user data source, or null when unbound or when the form has no such source.</summary>
         internal UserDataSource Source
         {
@@ -82,14 +97,22 @@ namespace SAPbouiCOM
 
         public string Value
         {
-            get { UserDataSource s = DataBind.Source; return s != null ? s.ValueEx : value; }
+            get
+            {
+                UserDataSource s = DataBind.Source;
+                DBDataSource d = DataBind.DBSource;
+                return s != null ? s.ValueEx : d != null && d.Offset < d.Size ? d.GetValue(DataBind.Alias, d.Offset) : value;
+            }
             set
             {
                 UserDataSource s = DataBind.Source;
+                DBDataSource d = DataBind.DBSource;
                 if (s != null)
                     s.ValueEx = value ?? "";
+                else if (d != null && d.Offset < d.Size)
+                    d.SetValue(DataBind.Alias, d.Offset, value ?? "");
                 this.value = value ?? "";
-                item.Changed("value", Q(this.value));
+                Changed("value", Q(this.value));
             }
         }
 
@@ -114,7 +137,7 @@ namespace SAPbouiCOM
         public string Caption
         {
             get { return caption; }
-            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+            set { caption = value ?? ""; Changed("caption", Q(caption)); }
         }
 
         internal override string Shown { get { return Q(caption); } }
@@ -128,10 +151,21 @@ namespace SAPbouiCOM
         {
         }
 
+        public BoButtonTypes Type { get; set; }
+
+        /// <summary>The picture file of an image button.</summary>
+        public string Image
+        {
+            get { return image; }
+            set { image = value ?? ""; Changed("image", Q(image)); }
+        }
+
+        private string image = "";
+
         public string Caption
         {
             get { return caption; }
-            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+            set { caption = value ?? ""; Changed("caption", Q(caption)); }
         }
 
         internal override string Shown { get { return Q(caption); } }
@@ -156,7 +190,7 @@ namespace SAPbouiCOM
         public string Caption
         {
             get { return caption; }
-            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+            set { caption = value ?? ""; Changed("caption", Q(caption)); }
         }
 
         public bool Checked
@@ -168,7 +202,7 @@ namespace SAPbouiCOM
                 UserDataSource s = DataBind.Source;
                 if (s != null)
                     s.ValueEx = value ? ValOn : ValOff;
-                item.Changed("checked", value ? "yes" : "no");
+                Changed("checked", value ? "yes" : "no");
             }
         }
 
@@ -206,7 +240,7 @@ namespace SAPbouiCOM
         public string Caption
         {
             get { return caption; }
-            set { caption = value ?? ""; item.Changed("caption", Q(caption)); }
+            set { caption = value ?? ""; Changed("caption", Q(caption)); }
         }
 
         public bool Selected
@@ -220,14 +254,14 @@ namespace SAPbouiCOM
                         if (other != this && other.selected)
                         {
                             other.selected = false;
-                            other.item.Changed("selected", "no");
+                            other.Changed("selected", "no");
                         }
                     UserDataSource s = DataBind.Source;
                     if (s != null)
                         s.ValueEx = ValOn;
                 }
                 selected = value;
-                item.Changed("selected", value ? "yes" : "no");
+                Changed("selected", value ? "yes" : "no");
             }
         }
 
@@ -261,7 +295,7 @@ namespace SAPbouiCOM
         public string Picture
         {
             get { return picture; }
-            set { picture = value ?? ""; item.Changed("picture", Q(picture)); }
+            set { picture = value ?? ""; Changed("picture", Q(picture)); }
         }
 
         internal override string Shown { get { return Q(picture); } }
@@ -319,7 +353,7 @@ namespace SAPbouiCOM
         }
 
         public DataBind DataBind { get; private set; }
-        public ValidValues ValidValues { get; private set; }
+        public ValidValues ValidValues { get; internal set; }
         public ValidValue Selected { get { return selected; } }
 
         public string Value { get { return selected != null ? selected.Value : ""; } }
@@ -335,7 +369,7 @@ namespace SAPbouiCOM
             UserDataSource s = DataBind.Source;
             if (s != null)
                 s.ValueEx = selected.Value;
-            item.Changed("selected", Q(selected.Value) + " " + Q(selected.Description));
+            Changed("selected", Q(selected.Value) + " " + Q(selected.Description));
         }
 
         internal override string Shown { get { return selected != null ? Q(selected.Value) : Q(""); } }
@@ -344,6 +378,85 @@ namespace SAPbouiCOM
         {
             if (ValidValues.Count > 0)
                 StandIn.Print(prefix + "values " + string.Join(", ", ValidValues.list.Select(v => v.Value + "=" + v.Description)));
+        }
+    }
+}
+
+namespace SAPbouiCOM
+{
+    /// <summary>A tab of a form: selecting it is a press on it; the add-on's handler switches the form's pane.</summary>
+    public class Folder : ItemSpecific
+    {
+        private string caption = "";
+        private bool selected;
+        private List<Folder> group;
+
+        internal Folder(Item item) : base(item)
+        {
+            DataBind = new DataBind(item);
+            group = new List<Folder> { this };
+            ValOn = item.UniqueID;
+            ValOff = "";
+        }
+
+        public DataBind DataBind { get; private set; }
+        public string ValOn { get; set; }
+        public string ValOff { get; set; }
+        public bool Selected { get { return selected; } }
+
+        public string Caption
+        {
+            get { return caption; }
+            set { caption = value ?? ""; Changed("caption", Q(caption)); }
+        }
+
+        public void GroupWith(string GroupWith)
+        {
+            Folder other = item.form.Items.Item(GroupWith).Specific as Folder;
+            if (other == null || other.group.Contains(this))
+                return;
+            group.Remove(this);
+            other.group.Add(this);
+            group = other.group;
+        }
+
+        /// <summary>Selects the tab as the user's click does (click and press events).</summary>
+        public void Select()
+        {
+            item.form.app.Forms.Click(item, null, -1, Press);
+        }
+
+        internal override void Press()
+        {
+            foreach (Folder other in group)
+                other.selected = other == this;
+            UserDataSource s = DataBind.Source;
+            if (s != null)
+                s.ValueEx = ValOn;
+            Changed("selected", "yes");
+        }
+
+        internal override string Shown { get { return Q(caption) + (selected ? " selected" : ""); } }
+    }
+
+    /// <summary>The arrow beside a field that opens the linked object's form.</summary>
+    public class LinkedButton : ItemSpecific
+    {
+        internal LinkedButton(Item item) : base(item)
+        {
+        }
+
+        public BoLinkedObject LinkedObject { get; set; }
+        public string LinkedObjectType { get; set; }
+
+        internal override string Shown { get { return "object=" + (LinkedObjectType ?? ((int)LinkedObject).ToString()); } }
+
+        /// <summary>Opens the form of the linked object on the key in the field the button is linked to.</summary>
+        internal override void Press()
+        {
+            EditText field = string.IsNullOrEmpty(item.LinkTo) ? null : item.form.Items.Item(item.LinkTo).Specific as EditText;
+            if (field != null && field.Value != "")
+                item.form.app.OpenForm(LinkedObjectType != null ? BoFormObjectEnum.fo_UserDefinedObject : (BoFormObjectEnum)(int)LinkedObject, LinkedObjectType, field.Value);
         }
     }
 }

@@ -202,7 +202,7 @@ namespace JalteTix.Logic.EasyFunction
 				// For a matrix, an explicit row and a selected row are both decremented before
 				// GetValue, e.g. row 3 reads index 2. The fallback row 0 is passed unchanged, and
 				// -1 is passed when the matrix has no rows.
-				case Item.ItemType.Matrix:
+				case Item.ItemType.MATRIX:
 					var matrix = (Matrix)item;
 					if (row < 0)
 					{

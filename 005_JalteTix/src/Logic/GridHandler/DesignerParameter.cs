@@ -56,7 +56,7 @@ namespace JalteTix.Logic.GridHandler
 
                 // Only text edits yield a value; a matrix or any other item type falls through to
                 // null.
-                if (item.Type == Item.ItemType.TextEdit)
+                if (item.Type == Item.ItemType.EditText)
                 {
                     // Dates come out as yyyyMMdd, eight digits with no separators. Numbers use the
                     // current culture's decimal format.

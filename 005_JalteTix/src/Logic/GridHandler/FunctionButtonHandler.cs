@@ -32,7 +32,7 @@ namespace JalteTix.Logic.GridHandler
         /// sits under several keys.
         /// </summary>
         private Dictionary<string, GridConfig> configList = new Dictionary<string, GridConfig>();
-        private Dictionary<string, FunctionButton> fbList = new Dictionary<string, FunctionButton>();
+        private Dictionary<string, SwissAddonFramework.UI.FunctionButton.FunctionButton> fbList = new Dictionary<string, SwissAddonFramework.UI.FunctionButton.FunctionButton>();
 
         private FunctionButtonHandler()
         {
@@ -45,7 +45,7 @@ namespace JalteTix.Logic.GridHandler
         public void Initialize(List<GridConfig> configs)
         {
             // remove all existing buttons
-            foreach (KeyValuePair<string, FunctionButton> fb in fbList)
+            foreach (KeyValuePair<string, SwissAddonFramework.UI.FunctionButton.FunctionButton> fb in fbList)
             {
                 // Buttons are removed from the forms before the maps are cleared. A button left
                 // behind would click with a key no longer in configList.
@@ -77,7 +77,7 @@ namespace JalteTix.Logic.GridHandler
                 // Each form type gets its own generated key, so one config can back several
                 // buttons.
                 string key = UniqueStringGenerator.Next();
-                FunctionButton fb = new FunctionButton(key, LayoutHelper.LD.ReplaceTextParam(config.MenuName),
+                SwissAddonFramework.UI.FunctionButton.FunctionButton fb = new SwissAddonFramework.UI.FunctionButton.FunctionButton(key, LayoutHelper.LD.ReplaceTextParam(config.MenuName),
                     formType, FunctionButtonClick, string.Empty, false);
                 fb.Add();
 

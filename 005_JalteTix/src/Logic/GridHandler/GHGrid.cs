@@ -126,7 +126,7 @@ namespace JalteTix.Logic.GridHandler
                             Item item = Item.GetFromUID(baseForm, info.FieldIndex);
                             // New lines are only added for matrix targets in WriteBackToNewLine
                             // mode; otherwise newRow stays -1, the current row.
-                            if (Config.WriteBackToNewLine && item.Type == Item.ItemType.Matrix)
+                            if (Config.WriteBackToNewLine && item.Type == Item.ItemType.MATRIX)
                             {
                                 if (!writeBack)
                                 {

@@ -10,6 +10,7 @@ using System.Xml;
 using JalteTix.Data;
 using Form = SwissAddonFramework.UI.Components.Form;
 using Item = SwissAddonFramework.UI.Components.Item;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 namespace JalteTix.Logic.ItemPlacement
 {

@@ -5,6 +5,7 @@ using SAPbouiCOM;
 using SwissAddonFramework;
 using SwissAddonFramework.UI;
 using SwissAddonFramework.UI.Components;
+using MenuItem = SwissAddonFramework.UI.Components.MenuItem;
 
 namespace JalteTix.Logic.NewMenu
 {

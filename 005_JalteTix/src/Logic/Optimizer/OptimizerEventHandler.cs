@@ -807,8 +807,8 @@ namespace JalteTix.Logic.Optimizer
                                     }
                                     else if (entry.Settings.WarningBox)
                                     {
-                                        if (MessageBox.Show(entry.Settings.WarningText,LanguageManager.T("EVVILIX","STOP"), LanguageManager.T("EVVILIX","OK"), MessageBox.Buttons.OK) ==
-                                            MessageBox.Buttons.OK)
+                                        if (MessageBox.Show(entry.Settings.WarningText,LanguageManager.T("EVVILIX","STOP"), LanguageManager.T("EVVILIX","OK"), MessageBox.Buttons.Button2) ==
+                                            MessageBox.Buttons.Button2)
                                         {
                                             return true;
                                         }
@@ -856,8 +856,8 @@ namespace JalteTix.Logic.Optimizer
                                         return false;
                                     } else if (entry.Settings.WarningBox)
                                     {
-                                        if (MessageBox.Show(entry.Settings.WarningText, LanguageManager.T("EVVILIX","STOP"), LanguageManager.T("EVVILIX","OK"), MessageBox.Buttons.OK) ==
-                                            MessageBox.Buttons.OK)
+                                        if (MessageBox.Show(entry.Settings.WarningText, LanguageManager.T("EVVILIX","STOP"), LanguageManager.T("EVVILIX","OK"), MessageBox.Buttons.Button2) ==
+                                            MessageBox.Buttons.Button2)
                                         {
                                             return true;
                                         }

@@ -12,6 +12,7 @@ using JalteTix.Logic.FieldOptimizer;
 using SwissAddonFramework.Messaging;
 using Form = SwissAddonFramework.UI.Components.Form;
 using Item = SwissAddonFramework.UI.Components.Item;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using Matrix = SwissAddonFramework.UI.Components.Matrix;
 using MessageBox = SwissAddonFramework.UI.Dialogs.MessageBox;
 
@@ -90,7 +91,7 @@ namespace JalteTix.Logic.Wizards
                 var item = form.Items[itemUID];
 
                 // Multi-line text fields are rejected before any rule is read or written.
-                if (item.Type == Item.ItemType.TEXT_AREA)
+                if (item.Type == Item.ItemType.ExtendedEditText)
                 {
                     MessageBox.Show(LanguageManager.T("EVVILIX", "Not possible for multiline textfields"), "OK");
                     return;

@@ -75,16 +75,16 @@ namespace JalteTix.Logic.Wizards
                     string              itemDescription = string.Empty;
                     switch (item.Type)
                     {
-                        case Item.ItemType.Label:
+                        case Item.ItemType.STATIC:
                             itemDescription = uid + " - " + ((Label)item).Value + " - " + item.Type;
                             break;
-                        case Item.ItemType.Edit:
+                        case Item.ItemType.EditText:
                             itemDescription = uid + " - " + GetDataBindAlias(item, ((TextEdit)item).DataBind) + " - " + item.Type;
                             break;
                         case Item.ItemType.ComboBox:
                             itemDescription = uid + " - " + GetDataBindAlias(item, ((ComboBox)item).DataBind) + " - " + item.Type;
                             break;
-                        case Item.ItemType.Folder:
+                        case Item.ItemType.FOLDER:
                             itemDescription = uid + " - " + ((Folder)item).Value + " - " + item.Type;
                             break;
                         default:
@@ -165,7 +165,7 @@ namespace JalteTix.Logic.Wizards
                 {
                     // Each linked button is toggled from its own stored state. Each lookup
                     // overwrites f and invisible.
-                    if (linkedItem.Type == Item.ItemType.LinkedButton && linkedItem.LinkTo == item.UniqueID)
+                    if (linkedItem.Type == Item.ItemType.LINKED_BUTTON && linkedItem.LinkTo == item.UniqueID)
                     {
                         placement           = null;
                         if (RuleExist(formUID, linkedItem.UniqueID, colUID, row, out f, out invisible))
@@ -189,14 +189,14 @@ namespace JalteTix.Logic.Wizards
                 }
 
                 // Only these field types can have a linked label and need the focus workaround.
-                if (item.Type == Item.ItemType.ExtendedEdit ||
-                    item.Type == Item.ItemType.Edit ||
+                if (item.Type == Item.ItemType.ExtendedEditText ||
+                    item.Type == Item.ItemType.EditText ||
                     item.Type == Item.ItemType.ComboBox)
                 {
                     if (!invisible)
                     {//ask if user wnats to hide the label as well
                         if (MessageBox.Show(LanguageManager.T("EVVILIX", "Do you want to make the label invisible as well?"),
-                            LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Yes) == MessageBox.Buttons.Yes)
+                            LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1)
                         {
                             // The label is the first item in the form XML whose linkto equals the
                             // item UID.

@@ -96,7 +96,7 @@ namespace JalteTix.Logic.Wizards
 
                 // Item types with no value to check are refused, and so is type 128.
                 if (item.Type == Item.ItemType.ACTIVE_X || item.Type == Item.ItemType.BUTTON ||
-                   item.Type == Item.ItemType.FOLDER || item.Type == Item.ItemType.STATIC_TEXT || 
+                   item.Type == Item.ItemType.FOLDER || item.Type == Item.ItemType.STATIC || 
                    item.Type == Item.ItemType.LINKED_BUTTON
                    || item.Type == Item.ItemType.OPTION_BUTTON
                    || item.Type == Item.ItemType.PICTURE || item.Type == Item.ItemType.RECTANGLE
@@ -124,15 +124,15 @@ namespace JalteTix.Logic.Wizards
                     dto = new UtilityDTO();
                     SetBasicDTO(dto, item, this.form.Type);
 
-                    if (item.Type == Item.ItemType.TEXT_EDIT ||  item.Type == Item.ItemType.EXTENDED_TEXT)
+                    if (item.Type == Item.ItemType.EditText ||  item.Type == Item.ItemType.ExtendedEditText)
                     {
                         SetTextDTO(dto);
                     }
-                    else if (item.Type == Item.ItemType.CHECK_BOX)
+                    else if (item.Type == Item.ItemType.CheckBox)
                     {
                         SetCheckBoxDTO(dto);
                     }
-                    else if (item.Type == Item.ItemType.COMBO_BOX)
+                    else if (item.Type == Item.ItemType.ComboBox)
                     {
                         SetComboBoxDTO(dto, item);
                     }

@@ -11,6 +11,7 @@ using JalteTix.View;
 using SwissAddonFramework.Messaging;
 using Form = SwissAddonFramework.UI.Components.Form;
 using Item = SwissAddonFramework.UI.Components.Item;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 using MenuItem = SwissAddonFramework.UI.Components.MenuItem;
 
 namespace JalteTix.Logic.Wizards

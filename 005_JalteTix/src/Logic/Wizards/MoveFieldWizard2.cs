@@ -102,16 +102,16 @@ namespace JalteTix.Logic.Wizards
                     case Item.ItemType.BUTTON:
                         ((Button)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.CHECKBOX:
+                    case Item.ItemType.CheckBox:
                         ((CheckBox)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.COMBOBOX:
+                    case Item.ItemType.ComboBox:
                         ((ComboBox)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.EXTEDIT:
+                    case Item.ItemType.ExtendedEditText:
                         ((ExtendedTextEdit)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.GRID:
+                    case Item.ItemType.Grid:
                         ((Grid)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
                     case Item.ItemType.LINKED_BUTTON:
@@ -126,10 +126,10 @@ namespace JalteTix.Logic.Wizards
                     case Item.ItemType.PICTURE:
                         ((PictureBox)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.STATIC_TEXT:
+                    case Item.ItemType.STATIC:
                         ((Label)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
-                    case Item.ItemType.TEXTEDIT:
+                    case Item.ItemType.EditText:
                         ((TextEdit)it.Value).AddHandler_Click(Form.FormModes.All, ItemClicked);
                         break;
                 }

@@ -108,7 +108,7 @@ namespace JalteTix.Logic.Wizards
         {
             foreach (var labelItem in form.Items)
             {
-                if (labelItem.Value.Type == Item.ItemType.Label)
+                if (labelItem.Value.Type == Item.ItemType.STATIC)
                 {
                     Label label = (Label)form.Items[labelItem.Key];
                     label.AddHandler_Click(Form.FormModes.All, null, e =>

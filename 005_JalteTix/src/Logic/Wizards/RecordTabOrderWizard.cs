@@ -97,7 +97,7 @@ namespace JalteTix.Logic.Wizards
                 Item item = Item.GetFromUID(form, pVal.ItemUID);
                 // Only input items are recorded. Clicks on buttons, labels and other items are
                 // ignored.
-                if (item.Type == Item.ItemType.CheckBox || item.Type == Item.ItemType.ComboBox || item.Type == Item.ItemType.ExtendedEditText || item.Type == Item.ItemType.OptionButton || item.Type == Item.ItemType.EditText)
+                if (item.Type == Item.ItemType.CheckBox || item.Type == Item.ItemType.ComboBox || item.Type == Item.ItemType.ExtendedEditText || item.Type == Item.ItemType.OPTION_BUTTON || item.Type == Item.ItemType.EditText)
                 {
                     // Clicking an item again moves it to the end, so clicks A, B, A record B, A.
                     if(tabOrderList[formUID].Contains(item.UniqueID))

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Form = SwissAddonFramework.UI.Components.Form;
 using ComboBox = SwissAddonFramework.UI.Components.ComboBox;
 using StatusBar = SwissAddonFramework.Messaging.StatusBar;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace JalteTix.Logic.Wizards
 {
@@ -247,17 +248,17 @@ namespace JalteTix.Logic.Wizards
             DataBind db = null;
             // Only text edit, combo box and extended text items carry a DataBind to copy. Any
             // other type ends the drag without saving.
-            if (item.Type == Item.ItemType.TEXT_EDIT)
+            if (item.Type == Item.ItemType.EditText)
             {
                 db = ((TextEdit)item).DataBind;
                 itemType = NewItem.ItemType.TEXTEDIT;
             }
-            else if (item.Type == Item.ItemType.COMBO_BOX)
+            else if (item.Type == Item.ItemType.ComboBox)
             {
                 db = ((ComboBox)item).DataBind;
                 itemType = NewItem.ItemType.COMBOBOX;
             }
-            else if (item.Type == Item.ItemType.EXTENDED_TEXT)
+            else if (item.Type == Item.ItemType.ExtendedEditText)
             {
                 db = ((ExtendedTextEdit)item).DataBind;
                 itemType = NewItem.ItemType.EXTENDEDTEXT;

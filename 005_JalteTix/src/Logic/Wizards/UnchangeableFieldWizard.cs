@@ -87,8 +87,8 @@ namespace JalteTix.Logic.Wizards
                 }
                 item                        = form.Items[itemUID];
 
-                if (item.Type != Item.ItemType.ExtendedEdit &&
-                    item.Type != Item.ItemType.Edit &&
+                if (item.Type != Item.ItemType.ExtendedEditText &&
+                    item.Type != Item.ItemType.EditText &&
                     item.Type != Item.ItemType.ComboBox)
                 {
                     MessageBox.Show(LanguageManager.T("EVVILIX","This item type is not supported to be a unchangeable field"), "OK");

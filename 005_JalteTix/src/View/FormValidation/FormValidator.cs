@@ -74,7 +74,7 @@ namespace JalteTix.View.FormValidation
         {
             foreach (SwissAddonFramework.UI.Components.Item item in form.Items.Values)
             {
-                if (item.Type != SwissAddonFramework.UI.Components.Item.ItemType.Label) continue;
+                if (item.Type != SwissAddonFramework.UI.Components.Item.ItemType.STATIC) continue;
                 ((Label)item).ForegroundColor = System.Drawing.Color.Black;
             }
         }

@@ -458,7 +458,7 @@ namespace IxbeRel.View
                     maxLevel = 4;
                 grdCoA = GetTheGrid(maxLevel);
                 // Multi selection is what enables bulk assignment in ClassSelected.
-                grdCoA.SelectionMode = Grid.SelectionModes.Multi;
+                grdCoA.SelectionMode = Grid.SelectionModes.Rows;
                 grdCoA.Visible = true;
 
 

@@ -24,8 +24,8 @@ namespace DraviRo.Logic {
         /// </summary>
         public Dictionary<string, UserDatasource.DataType> GetParameters(string input) {
             Dictionary<string, UserDatasource.DataType> parameters = new Dictionary<string, UserDatasource.DataType>();
-            if (rxFromDate.IsMatch(input)) parameters.Add("FromDate", UserDatasource.DataType.DATE);
-            if (rxToDate.IsMatch(input)) parameters.Add("ToDate", UserDatasource.DataType.DATE);
+            if (rxFromDate.IsMatch(input)) parameters.Add("FromDate", UserDatasource.DataType.Date);
+            if (rxToDate.IsMatch(input)) parameters.Add("ToDate", UserDatasource.DataType.Date);
             return parameters;
         }
 

@@ -87,7 +87,7 @@ namespace DraviRo.View
             // is known from the parameter count.
             form.Left = baseForm.Left + (baseForm.Width / 2) - (form.Width / 2);
             form.Value = LanguageManager.T("DraviRo", "Query - Selection Criteria");
-            form.BorderStyle = Form.FormBorderStyle.fbs_FixedDialog;
+            form.BorderStyle = Form.FormBorderStyle.Fixed;
 
             int top = 20;
             int counter = 0;
@@ -149,8 +149,8 @@ namespace DraviRo.View
 
         private void RegisterHandlers()
         {
-            btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.AllModes, OKPressed);
-            btnCancel.AddHandler_ItemPressed(ModeComponent.FormModes.AllModes, CancelPressed);
+            btnOK.AddHandler_ItemPressed(ModeComponent.FormModes.All, OKPressed);
+            btnCancel.AddHandler_ItemPressed(ModeComponent.FormModes.All, CancelPressed);
         }
         #region event handlers
         private void OKPressed(ItemPressed e)

@@ -118,7 +118,7 @@ namespace DraviRo.View
         {
             // Freeze is always released in finally. Resize errors are swallowed so a failed
             // auto-resize does not disturb the form.
-            form.AddHandler_Resize(ModeComponent.FormModes.AllModes, null, e =>
+            form.AddHandler_Resize(ModeComponent.FormModes.All, null, e =>
             {
                 try
                 {
@@ -132,11 +132,11 @@ namespace DraviRo.View
                 }
             });
 
-            cmbQuery.AddHandler_Select(ModeComponent.FormModes.AllModes, null, QuerySelected);
-            btnExecQuery.AddHandler_ItemPressed(ModeComponent.FormModes.AllModes, ExecQueryPressed);
-            btnCreateJE.AddHandler_ItemPressed(ModeComponent.FormModes.AllModes, CreateJEPressed);
-            btnClose.AddHandler_ItemPressed(ModeComponent.FormModes.AllModes, CancelPressed);
-            grid.AddHandler_Click(ModeComponent.FormModes.AllModes, null, GridClicked);
+            cmbQuery.AddHandler_Select(ModeComponent.FormModes.All, null, QuerySelected);
+            btnExecQuery.AddHandler_ItemPressed(ModeComponent.FormModes.All, ExecQueryPressed);
+            btnCreateJE.AddHandler_ItemPressed(ModeComponent.FormModes.All, CreateJEPressed);
+            btnClose.AddHandler_ItemPressed(ModeComponent.FormModes.All, CancelPressed);
+            grid.AddHandler_Click(ModeComponent.FormModes.All, null, GridClicked);
         }
 
         private void SetValidValues()

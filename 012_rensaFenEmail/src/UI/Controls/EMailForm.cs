@@ -26,11 +26,6 @@ namespace rensaFen.UI.Controls
             Size = new Size(520, 460);
         }
 
-        public SAPButton SendButton
-        {
-            get { return btnSend; }
-        }
-
         protected override void InitComponents()
         {
             EmailInfo e = emailer.GetEmailInfo();

@@ -78,10 +78,10 @@ namespace GarteTo.Framework.Drawing
 
 		[LocalizableDescription("Framework.Desriptions", "FontDescriptor.Size", "Indicates the font size in points.")]
 		[XSerializable]
-		public float Size
+		public double Size
 		{
 			get { return size; }
-			set { size = value; }
+			set { size = (float)value; }
 		}
 
 		[XSerializable]

@@ -75,6 +75,15 @@ namespace GarteTo.Framework.Drawing
 			}
 		}
 
+		/// <summary>
+		/// Coordinate along an axis.
+		/// </summary>
+		public double this[Direction direction]
+		{
+			get { return this[(int)direction]; }
+			set { this[(int)direction] = value; }
+		}
+
 		[Browsable(false)]
 		public double Length
 		{
@@ -151,6 +160,14 @@ namespace GarteTo.Framework.Drawing
 			if(step == 0)
 				return this;
 			return new Vector(Math.Round(x / step) * step, Math.Round(y / step) * step);
+		}
+
+		/// <summary>
+		/// Rounds X to a multiple of stepX and Y to a multiple of stepY.
+		/// </summary>
+		public Vector Quant(double stepX, double stepY)
+		{
+			return new Vector(stepX == 0 ? x : Math.Round(x / stepX) * stepX, stepY == 0 ? y : Math.Round(y / stepY) * stepY);
 		}
 
 		public Vector GetPositiveVector()

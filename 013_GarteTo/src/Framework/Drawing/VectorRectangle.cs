@@ -89,6 +89,33 @@ namespace GarteTo.Framework.Drawing
 			return new VectorRectangle(left, top, Math.Abs(Width), Math.Abs(Height));
 		}
 
+		/// <summary>
+		/// Snaps the left and right edges to multiples of stepX and the top and bottom edges to
+		/// multiples of stepY (a step of 0 leaves that axis alone).
+		/// </summary>
+		public VectorRectangle Quant(double stepX, double stepY)
+		{
+			return QuantX(stepX).QuantY(stepY);
+		}
+
+		public VectorRectangle QuantX(double step)
+		{
+			if (step == 0)
+				return this;
+			double left = Math.Round(Left / step) * step;
+			double right = Math.Round(Right / step) * step;
+			return new VectorRectangle(left, Top, right - left, Height);
+		}
+
+		public VectorRectangle QuantY(double step)
+		{
+			if (step == 0)
+				return this;
+			double top = Math.Round(Top / step) * step;
+			double bottom = Math.Round(Bottom / step) * step;
+			return new VectorRectangle(Left, top, Width, bottom - top);
+		}
+
 		public bool Contains(Vector point)
 		{
 			VectorRectangle r = GetPositiveRectangle();

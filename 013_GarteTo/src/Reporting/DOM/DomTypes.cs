@@ -42,6 +42,7 @@ namespace GarteTo.Reporting.DOM
 	{
 		ReportControlCollection Controls { get; }
 		ReportComponent Parent { get; }
+		bool IsValidChild(ReportControl c);
 	}
 
 	/// <summary>

@@ -16,7 +16,7 @@ namespace GarteTo.Reporting.Designer
 	public class DesignerDataSourcesTree : DesignerToolControl
 	{
 		private ImageList imageList;
-		private DataSourcesControl dataSourcesControl;
+		private GarteTo.Reporting.DOM.Design.DataSourcesControl dataSourcesControl;
 		private LocalizationProvider lp;
 		private System.ComponentModel.IContainer components;
 
@@ -50,7 +50,7 @@ namespace GarteTo.Reporting.Designer
 		{
 			this.components = new System.ComponentModel.Container();
 			this.imageList = new System.Windows.Forms.ImageList(this.components);
-			this.dataSourcesControl = new GarteTo.Reporting.Designer.DataSourcesControl();
+			this.dataSourcesControl = new GarteTo.Reporting.DOM.Design.DataSourcesControl();
 			this.lp = new GarteTo.Framework.Localization.LocalizationProvider(this.components);
 			this.SuspendLayout();
 			// 

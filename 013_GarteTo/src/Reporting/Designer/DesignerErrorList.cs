@@ -10,7 +10,8 @@ using GarteTo.Framework.Serialization;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Licensing;
 using GarteTo.Reporting.DOM.Design;
-using GarteTo.Reporting.Rendering.ScriptGenerator;
+using static GarteTo.Reporting.Rendering.ScriptGenerator;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GarteTo.Reporting.Designer
 {
@@ -396,6 +397,7 @@ namespace GarteTo.Reporting.Designer
                     string prev = acc.GetValue() as string;
 
                     scriptForm.ScriptText = prev;
+#if SCRIPT_PARSER
                     ScriptParserType type;
                     // The parser kind comes from the property name: CommonScript is a class body,
                     // names without "Script" are binding expressions, and all others are method
@@ -408,6 +410,7 @@ namespace GarteTo.Reporting.Designer
                         type = ScriptParserType.MethodBody;
                     ScriptParser sp = new ScriptParser(this.Designer.Document, type);
                     scriptForm.Parser = sp.CreateParser();
+#endif
                     // Compiler positions are 1-based and the editor position is zero-based, with x
                     // as column and y as line.
                     scriptForm.Position = new Point(err.Column-1, err.Line-1);

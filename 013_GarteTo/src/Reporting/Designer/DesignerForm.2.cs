@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.Task;
 using GarteTo.Framework.Text;
 using GarteTo.Framework.Text.Design;
 using GarteTo.Framework.Drawing;
@@ -11,15 +10,11 @@ using GarteTo.Framework.Drawing.Design;
 using GarteTo.Framework.Windows.Forms;
 using System.ComponentModel.Design;
 using System.Text;
-using PagesType = GarteTo.Reporting.Document.PagesType;
+using GarteTo.Reporting.DOM.Design;
 using Border = GarteTo.Framework.Drawing.Border;
 using Margins = GarteTo.Framework.Drawing.Margins;
 using PaperKind = System.Drawing.Printing.PaperKind;
-using DIText = GarteTo.Reporting.Export.DI;
-using GarteTo.Framework.Block;
-using GarteTo.Reporting.Designer.Docking;
 using GarteTo.Reporting.CommandModel;
-using GarteTo.Reporting.Utility;
 using GarteTo.Reporting.Components;
 
 namespace GarteTo.Reporting.Designer

@@ -1,3 +1,4 @@
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer
 {
     public partial class DesignerForm : System.Windows.Forms.Form, IDesignerTool, GarteTo.Framework.Localization.ILocalize

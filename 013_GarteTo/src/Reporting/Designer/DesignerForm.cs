@@ -6,25 +6,16 @@ using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.XML;
 using GarteTo.Framework.Utilities;
 using GarteTo.Reporting.View;
 using System.Text;
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.DOM.Design;
-using GarteTo.Reporting.Layouting;
-using GarteTo.Reporting.Localization;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Windows.Forms;
-using GarteTo.Reporting.QWhale.Editing;
-using GarteTo.Reporting.QWhale.Common;
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.Rendering.Preview;
-using GarteTo.Framework.Localization.Reflection;
-using GarteTo.Reporting.Tools;
-using GarteTo.Reporting.DataDesigner;
-using GarteTo.Reporting.DataDesigner.Drawing;
+using GarteTo.Reporting.QWhale.Editor;
 
 namespace GarteTo.Reporting.Designer
 {
@@ -235,9 +226,11 @@ namespace GarteTo.Reporting.Designer
             InitStyleNameView();
             if (Designer.Document != null)
             {
+#if SCRIPT_PARSER
                 ScriptParser expressionParser = new ScriptParser(Designer.Document, 
                     ScriptParserType.Expression);
                 bindingScriptToolStripTextBox.Lexer = expressionParser.CreateParser();
+#endif
             }
         }
 
@@ -554,8 +547,10 @@ namespace GarteTo.Reporting.Designer
             lp.Localize();
             if (Designer.Document != null)
             {
+#if SCRIPT_PARSER
                 ScriptParser expressionParser = new ScriptParser(Designer.Document, ScriptParserType.Expression);
                 bindingScriptToolStripTextBox.Lexer = expressionParser.CreateParser(); 
+#endif
             }
         }
 

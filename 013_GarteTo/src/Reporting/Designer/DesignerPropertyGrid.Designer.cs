@@ -9,6 +9,7 @@ using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.DOM.Design;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Windows.Forms;
+using IContainerControl = GarteTo.Reporting.DOM.IContainerControl;
 
 namespace GarteTo.Reporting.Designer
 {
@@ -242,7 +243,7 @@ namespace GarteTo.Reporting.Designer
         private void Init()
         {
             propertyGrid.PropertyTabs.RemoveTabType(propertyGrid.SelectedTab.GetType());
-            propertyGrid.PropertyTabs.AddTabType(typeof(ReportPropertyTab), PropertyTabScope.Static);
+            propertyGrid.PropertyTabs.AddTabType(typeof(GarteTo.Framework.Windows.Forms.Design.LocalizablePropertyTab), PropertyTabScope.Static);
             propertyGrid.PropertyTabs.AddTabType(typeof(BindingsPropertyTab), PropertyTabScope.Static);
         }
         #endregion

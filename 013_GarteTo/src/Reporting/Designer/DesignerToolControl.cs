@@ -1,16 +1,10 @@
+using GarteTo.Reporting.DOM.Design;
 using System.Windows.Forms;
 using System.Collections;
 using System.ComponentModel;
 
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.Components.Design;
-using GarteTo.Reporting.Design;
-using GarteTo.Reporting.Visual;
-using GarteTo.Framework.UICommand;
-using ST = GarteTo.Framework.UICommand.SimpleTextMenuCommand;
-using GarteTo.Framework.Tools;
-using GarteTo.Reporting.Tools;
-using GarteTo.Reporting.Designer.Resources;
 
 namespace GarteTo.Reporting.Designer
 {

@@ -6,11 +6,7 @@ using GarteTo.Reporting.DOM;
 using GarteTo.Framework;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
-using GarteTo.Reporting.Serialization;
-using GarteTo.Reporting.Resources;
 using GarteTo.Reporting.View;
-using GarteTo.Reporting.Designer.Controls;
-using GarteTo.Reporting.MultiColumn;
 using IContainerControl = GarteTo.Reporting.DOM.IContainerControl;
 
 namespace GarteTo.Reporting.Designer

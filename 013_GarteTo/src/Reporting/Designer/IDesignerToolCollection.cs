@@ -1,3 +1,4 @@
+using GarteTo.Reporting.DOM.Design;
 using System.Collections;
 
 namespace GarteTo.Reporting.Designer

@@ -1,9 +1,7 @@
 namespace GarteTo.Reporting.Designer {
 	using System.Windows.Forms;
 	using System.ComponentModel;
-	using GarteTo.Framework.UI;
 	using GarteTo.Reporting.DOM;
-	using GarteTo.Reporting.DOM.Serialization;
 	using GarteTo.Framework.Serialization;
 	using GarteTo.Framework;
 	using GarteTo.Framework.Localization;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using GarteTo.Reporting.Resources;
 using GarteTo.Reporting.View;
 using GarteTo.Reporting.DOM;
 

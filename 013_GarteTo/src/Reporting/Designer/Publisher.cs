@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GarteTo.Reporting.Designer.Listeners;
 
 namespace GarteTo.Reporting.Designer
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.CommandModel;
 using GarteTo.Reporting.View;

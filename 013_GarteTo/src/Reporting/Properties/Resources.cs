@@ -124,5 +124,83 @@ namespace GarteTo.Reporting.Properties
 		internal static Bitmap up { get { return Blank("up"); } }
 
 		internal static Bitmap whitespace { get { return Blank("whitespace"); } }
+
+		internal static Bitmap AddPage { get { return Blank("AddPage"); } }
+
+		internal static Bitmap AlignObject { get { return Blank("AlignObject"); } }
+
+		internal static Bitmap Border { get { return Blank("Border"); } }
+
+		internal static Bitmap BringToFront { get { return Blank("BringToFront"); } }
+
+		internal static Bitmap CheckScript { get { return Blank("CheckScript"); } }
+
+		internal static Bitmap Copy { get { return Blank("Copy"); } }
+
+		internal static Bitmap Cut { get { return Blank("Cut"); } }
+
+		internal static Bitmap DataSources { get { return Blank("DataSources"); } }
+
+		internal static Bitmap Delete { get { return Blank("Delete"); } }
+
+		internal static Bitmap DeletePage { get { return Blank("DeletePage"); } }
+
+		internal static Bitmap DocumentProperties { get { return Blank("DocumentProperties"); } }
+
+		internal static Bitmap LayoutBands { get { return Blank("LayoutBands"); } }
+
+		internal static Bitmap MoveToBack { get { return Blank("MoveToBack"); } }
+
+		internal static Bitmap MoveToForward { get { return Blank("MoveToForward"); } }
+
+		internal static Bitmap New { get { return Blank("New"); } }
+
+		internal static Bitmap ObjectBounds { get { return Blank("ObjectBounds"); } }
+
+		internal static Bitmap PageProperties { get { return Blank("PageProperties"); } }
+
+		internal static Bitmap Paste { get { return Blank("Paste"); } }
+
+		internal static Bitmap PreviewReport { get { return Blank("PreviewReport"); } }
+
+		internal static Bitmap Redo { get { return Blank("Redo"); } }
+
+		internal static Bitmap ScriptEditor { get { return Blank("ScriptEditor"); } }
+
+		internal static Bitmap SelectTool { get { return Blank("SelectTool"); } }
+
+		internal static Bitmap SendToBack { get { return Blank("SendToBack"); } }
+
+		internal static Bitmap ShowGrid { get { return Blank("ShowGrid"); } }
+
+		internal static Bitmap ShowRulers { get { return Blank("ShowRulers"); } }
+
+		internal static Bitmap SnapToGrid { get { return Blank("SnapToGrid"); } }
+
+		internal static Bitmap Undo { get { return Blank("Undo"); } }
+
+		internal static Bitmap backFill { get { return Blank("backFill"); } }
+
+		internal static Bitmap blank { get { return Blank("blank"); } }
+
+		internal static Bitmap bottomAlign { get { return Blank("bottomAlign"); } }
+
+		internal static Bitmap left { get { return Blank("left"); } }
+
+		internal static Bitmap marginsEditor { get { return Blank("marginsEditor"); } }
+
+		internal static Bitmap midleAlign { get { return Blank("midleAlign"); } }
+
+		internal static Bitmap right { get { return Blank("right"); } }
+
+		internal static Bitmap style { get { return Blank("style"); } }
+
+		internal static Bitmap textFill { get { return Blank("textFill"); } }
+
+		internal static Bitmap textFormat { get { return Blank("textFormat"); } }
+
+		internal static Bitmap topAlign { get { return Blank("topAlign"); } }
+
+		internal static Bitmap useStyle { get { return Blank("useStyle"); } }
 	}
 }

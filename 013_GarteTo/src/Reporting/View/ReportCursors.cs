@@ -15,5 +15,11 @@ namespace GarteTo.Reporting.View
 		internal static Cursor ZoomOut { get { return Cursors.Cross; } }
 		internal static Cursor DynamicZoom { get { return Cursors.SizeNS; } }
 		internal static Cursor WindowZoom { get { return Cursors.Cross; } }
+		internal static Cursor Pen { get { return Cursors.Cross; } }
+		internal static Cursor Drag { get { return Cursors.SizeAll; } }
+		internal static Cursor InsertNo { get { return Cursors.No; } }
+		internal static Cursor InsertBefore { get { return Cursors.PanNorth; } }
+		internal static Cursor InsertInto { get { return Cursors.Arrow; } }
+		internal static Cursor InsertBehind { get { return Cursors.PanSouth; } }
 	}
 }

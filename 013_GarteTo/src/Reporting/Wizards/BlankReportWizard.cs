@@ -8,8 +8,6 @@ using System.Drawing.Design;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Designer;
 using GarteTo.Reporting.Rendering;
-using GarteTo.Reporting.Database;
-using GarteTo.Framework.Data;
 using GarteTo.Framework.Localization;
 
 namespace GarteTo.Reporting.Wizards

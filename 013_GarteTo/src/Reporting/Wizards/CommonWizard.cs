@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using GarteTo.Framework;
-using GarteTo.Framework.Collections;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Serialization;
 using GarteTo.Reporting.DOM;

@@ -8,6 +8,7 @@ using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.DOM.Design;
 using GarteTo.Reporting.Designer;
 using GarteTo.Framework.Localization;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GarteTo.Reporting.Wizards
 {

@@ -77,7 +77,9 @@ namespace GarteTo.Reporting.Wizards
 				isRegistered = true;
 				RegisterWizardType(typeof(BlankReportWizard));
 				RegisterWizardType(typeof(StandardWizard));
+#if PIVOT_TABLE
                 RegisterWizardType(typeof(PivotTableWizard.PivotTableWizard));
+#endif
 			}
 		}
 

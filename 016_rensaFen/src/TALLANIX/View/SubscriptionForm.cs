@@ -757,7 +757,7 @@ namespace TALLANIX.View
                 // here, and the loop reads CommonSetting again to get a new one.
                 if (grid22.CommonSetting != null)
                 {
-                    Marshal.ReleaseComObject(grid22.CommonSetting);
+                    if (Marshal.IsComObject(grid22.CommonSetting)) Marshal.ReleaseComObject(grid22.CommonSetting);
                     GC.Collect();
                 }
 

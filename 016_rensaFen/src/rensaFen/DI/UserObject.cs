@@ -35,7 +35,7 @@ namespace rensaFen.DI
                 // is left for the runtime to release.
                 if (global::rensaFen.Globals.isUnInstalling)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(this.userObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
                     this.company = null;
                     this.userObject = null;
                     System.GC.Collect();
@@ -98,7 +98,7 @@ namespace rensaFen.DI
                 throw new System.Exception("Impossible to create UDO Code(" + code + ") -> " + company.GetLastErrorDescription() + "    " + company.GetLastErrorCode());
 			}
 			Debug.WLine("UDO created: Name(" + this.userObject.Name + ") Code(" + this.userObject.Code + ")");
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(this.userObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
             this.userObject = null;
 			System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
@@ -110,14 +110,14 @@ namespace rensaFen.DI
 			int lRetCode = this.userObject.Remove();
             if (lRetCode != 0)
 			{
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.userObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
                 this.userObject = null;
 				System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
 				throw new System.Exception("Impossible to remove UDO " + code + " - " + company.GetLastErrorDescription() + "     " + company.GetLastErrorCode());
 			}
 			Debug.WLine("UDO removed: Name(" + this.userObject.Name + ") Code(" + this.userObject.Code + ")");
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(this.userObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
             this.userObject = null;
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
@@ -141,7 +141,7 @@ namespace rensaFen.DI
             {
                 Debug.WLine("Error UDO Update: Name(" + this.userObject.Name + ") Code(" + this.userObject.Code + ")");
             }
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
+            if (System.Runtime.InteropServices.Marshal.IsComObject(this.userObject)) System.Runtime.InteropServices.Marshal.ReleaseComObject(this.userObject);
             this.userObject = null;
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();

@@ -29,7 +29,7 @@ namespace rensaFen.DI
 				throw new System.Exception("Table "+tableName+" does not exists");
 			}
 			tableType=userTablesMD.TableType;
-			Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
+			if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
 		}
 		/// <summary>
 		///		Constructor for new UserTable
@@ -49,20 +49,20 @@ namespace rensaFen.DI
 			{
 				SwissAddonFramework.Messaging.Debug.WLine("Table not added - Table already exists!");
 			}else{
-				Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
+				if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
 				userTablesMD=(SAPbobsCOM.UserTablesMD)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserTables);
 				userTablesMD.TableName=tableName;
 				userTablesMD.TableDescription=description;
 				userTablesMD.TableType=tableType;
 				if (userTablesMD.Add()!=0)
 				{
-					Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
+					if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
 					throw new System.Exception("Table "+tableName+" not possible to create: "+company.GetLastErrorDescription());
 				}
 				SwissAddonFramework.Messaging.Debug.WLine("Table created: tableName("+tableName+") description("+description+")");
 			}
 			this.tableType=tableType;
-			if (userTablesMD != null) { Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers(); }
+			if (userTablesMD != null) { if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers(); }
 		}
 
 		private static string EscapeSql(string text)
@@ -141,7 +141,7 @@ namespace rensaFen.DI
 
                     }
                     SwissAddonFramework.Messaging.Debug.WLine("Field added: TableName(" + tableName + ") FieldName(" + fieldName + ") Description (" + description + ") Type(" + type.ToString() + ") EditSize(" + editSize + ") linkedTable(" + linkedTable + ")");
-                    Marshal.ReleaseComObject(userFieldsMD); userFieldsMD = null; System.GC.WaitForPendingFinalizers(); System.GC.Collect(); System.GC.WaitForPendingFinalizers();
+                    if (Marshal.IsComObject(userFieldsMD)) Marshal.ReleaseComObject(userFieldsMD); userFieldsMD = null; System.GC.WaitForPendingFinalizers(); System.GC.Collect(); System.GC.WaitForPendingFinalizers();
 
                 }
 
@@ -196,7 +196,7 @@ namespace rensaFen.DI
 
                     }
                     SwissAddonFramework.Messaging.Debug.WLine("Field removed: FieldName(" + fieldName + ") FieldID(" + fieldID + ")");
-                    Marshal.ReleaseComObject(userFieldsMD); userFieldsMD = null; System.GC.WaitForPendingFinalizers(); System.GC.Collect(); System.GC.WaitForPendingFinalizers();
+                    if (Marshal.IsComObject(userFieldsMD)) Marshal.ReleaseComObject(userFieldsMD); userFieldsMD = null; System.GC.WaitForPendingFinalizers(); System.GC.Collect(); System.GC.WaitForPendingFinalizers();
 
                 }
 
@@ -229,11 +229,11 @@ namespace rensaFen.DI
 			}
 			if(userTablesMD.Remove()!=0)
 			{
-				Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
+				if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
 				throw new System.Exception("UserTable "+tableName+" not possible to remove: "+company.GetLastErrorDescription());
 			}
 			SwissAddonFramework.Messaging.Debug.WLine("Table removed: tableName("+tableName+")");
-			Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
+			if (Marshal.IsComObject(userTablesMD)) Marshal.ReleaseComObject(userTablesMD); userTablesMD = null; System.GC.WaitForPendingFinalizers();System.GC.Collect();System.GC.WaitForPendingFinalizers();
 		}
 		/// <summary>
 		///		Add Data to Table

@@ -346,7 +346,7 @@ namespace rensaFen.Install
                 }
                 // Release happens outside the try so the metadata object is freed even after an
                 // exception, before the next UserTable touches table metadata.
-                Marshal.ReleaseComObject(oUserFieldsMD);
+                if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                 oUserFieldsMD = null;
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
@@ -750,7 +750,7 @@ namespace rensaFen.Install
                 // null.
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
 
                     oUserFieldsMD = null;
                     GC.Collect();
@@ -785,7 +785,7 @@ namespace rensaFen.Install
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                     oUserFieldsMD = null;
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
@@ -820,7 +820,7 @@ namespace rensaFen.Install
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                     oUserFieldsMD = null;
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
@@ -858,7 +858,7 @@ namespace rensaFen.Install
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
 
                     oUserFieldsMD = null;
                     GC.Collect();
@@ -897,7 +897,7 @@ namespace rensaFen.Install
 
                 if (oUserFieldsMD != null)
                 {
-                    Marshal.ReleaseComObject(oUserFieldsMD);
+                    if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                     oUserFieldsMD = null;
 
                     GC.Collect();
@@ -1032,7 +1032,7 @@ namespace rensaFen.Install
                     log(excp.Message);
                 }
 
-                Marshal.ReleaseComObject(oUserFieldsMD);
+                if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                 oUserFieldsMD = null;
                 // The finalizer wait runs before and after the collection so the released metadata
                 // object is gone before the next one is created.
@@ -1073,7 +1073,7 @@ namespace rensaFen.Install
                     log(excp.Message);
                 }
 
-                Marshal.ReleaseComObject(oUserFieldsMD);
+                if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                 oUserFieldsMD = null;
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
@@ -1112,7 +1112,7 @@ namespace rensaFen.Install
                     log(excp.Message);
                 }
 
-                Marshal.ReleaseComObject(oUserFieldsMD);
+                if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                 oUserFieldsMD = null;
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
@@ -1860,7 +1860,7 @@ namespace rensaFen.Install
                 {
                     // Only the last UserObject created in the pass is released here. Any error
                     // from the release is ignored so it cannot end the install.
-                    Marshal.ReleaseComObject(oUd);
+                    if (Marshal.IsComObject(oUd)) Marshal.ReleaseComObject(oUd);
                     oUd = null;
                     GC.Collect();
                 }
@@ -1904,7 +1904,7 @@ namespace rensaFen.Install
 
                 try
                 {
-                    Marshal.ReleaseComObject(oUd);
+                    if (Marshal.IsComObject(oUd)) Marshal.ReleaseComObject(oUd);
                     oUd = null;
                     GC.Collect();
                 }

@@ -762,7 +762,7 @@ namespace rensaFen.Install
                     // it now rather than whenever the runtime finalizes it.
                     if ((object)oPer != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(oPer);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(oPer)) System.Runtime.InteropServices.Marshal.ReleaseComObject(oPer);
                         oPer = null;
                         GC.Collect();
                         GC.WaitForPendingFinalizers();

@@ -130,7 +130,7 @@ namespace rensaFen.Install
                         // GetByKey fetches it again.
                         if (userAuthorization != null)
                         {
-                            Marshal.FinalReleaseComObject(userAuthorization);
+                            if (Marshal.IsComObject(userAuthorization)) Marshal.FinalReleaseComObject(userAuthorization);
                             userAuthorization = null;
                             GC.Collect();
                             GC.WaitForPendingFinalizers();
@@ -140,7 +140,7 @@ namespace rensaFen.Install
 
                 if (users != null)
                 {
-                    Marshal.FinalReleaseComObject(users);
+                    if (Marshal.IsComObject(users)) Marshal.FinalReleaseComObject(users);
                     users = null;
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
@@ -200,7 +200,7 @@ namespace rensaFen.Install
             
             if (oUserFieldsMD != null)
             {                
-                Marshal.ReleaseComObject(oUserFieldsMD);
+                if (Marshal.IsComObject(oUserFieldsMD)) Marshal.ReleaseComObject(oUserFieldsMD);
                 oUserFieldsMD = null;
                 GC.Collect();
                 GC.WaitForPendingFinalizers();

@@ -189,7 +189,7 @@ namespace rensaFen.Install
                         // is freed.
                         if (formUDK != null)
                         {
-                            Marshal.ReleaseComObject(formUDK);
+                            if (Marshal.IsComObject(formUDK)) Marshal.ReleaseComObject(formUDK);
                         }
                         formUDK = null;
                         GC.Collect();

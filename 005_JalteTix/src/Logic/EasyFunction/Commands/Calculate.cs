@@ -25,7 +25,7 @@ namespace JalteTix.Logic.EasyFunction.Commands {
 
                 ResolvePlaceHolders(ref Args[1]);
                 
-                DataTable dataTable = new DataTable();
+                System.Data.DataTable dataTable = new System.Data.DataTable();
                 Object computedValue = dataTable.Compute(Args[1], null);
                 double value = Convert.ToDouble(computedValue, CultureInfo.InvariantCulture);
                 // A value outside the decimal range throws on the cast and ends in

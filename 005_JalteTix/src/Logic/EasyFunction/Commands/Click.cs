@@ -38,7 +38,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
 
                         break;
 
-                    case Item.ItemType.GRID:
+                    case Item.ItemType.Grid:
                         Grid grid = (Grid)item;
                         columnId = GetColumnId(Args[0]);
                         CheckColumnExists(grid, columnId);

@@ -23,7 +23,7 @@ namespace JalteTix.Logic.EasyFunction.Commands {
                 
                 CheckItemExists(Args[0]);
                 Item theItem = GetItem(Args[0]);
-                if (theItem.Type != Item.ItemType.Matrix) {
+                if (theItem.Type != Item.ItemType.MATRIX) {
                     throw new EasyFunctionException(String.Format("{0}: {1}", LanguageManager.TranslateKey("EVVILIX", "Item is not a matrix"), Args[0]));
                 }
                 int theRow = 0;

@@ -23,9 +23,9 @@ namespace JalteTix.Logic.EasyFunction.Commands
                 MessageBox.Buttons buttonClicked = MessageBox.Show(Args[0],
                                                                     LanguageManager.TranslateKey("EVVILIX","Yes"), 
                                                                     LanguageManager.TranslateKey("EVVILIX","No"), 
-                                                                    MessageBox.Buttons.btn2);
+                                                                    MessageBox.Buttons.Button2);
 
-                SwissAddonFramework.Global.SAPAction = (buttonClicked == MessageBox.Buttons.btn1);
+                SwissAddonFramework.Global.SAPAction = (buttonClicked == MessageBox.Buttons.Button1);
             }
             catch (Exception ex)
             {

@@ -93,7 +93,7 @@ namespace GarteTo.Reporting.DOM.Design
 	/// <summary>
 	/// Edits a script or expression text in a plain text window.
 	/// </summary>
-	public class ScriptEditorForm : Form
+	public class ScriptEditorForm : Form, GarteTo.Framework.Windows.Forms.IFormBase
 	{
 		private System.Windows.Forms.TextBox textBox = new System.Windows.Forms.TextBox();
 		private IReportDesignerService service;
@@ -137,6 +137,31 @@ namespace GarteTo.Reporting.DOM.Design
 		{
 			get { return textBox.Text; }
 			set { textBox.Text = value; }
+		}
+
+		/// <summary>
+		/// The caret: X is the column and Y the line, both from 0.
+		/// </summary>
+		public Point Position
+		{
+			get
+			{
+				int line = textBox.GetLineFromCharIndex(textBox.SelectionStart);
+				return new Point(textBox.SelectionStart - textBox.GetFirstCharIndexFromLine(line), line);
+			}
+			set
+			{
+				string[] lines = textBox.Lines;
+				int line = Math.Max(0, Math.Min(value.Y, lines.Length - 1));
+				int index = 0;
+				for (int i = 0; i < line; i++)
+					index += lines[i].Length + Environment.NewLine.Length;
+				if (lines.Length > 0)
+					index += Math.Max(0, Math.Min(value.X, lines[line].Length));
+				textBox.SelectionStart = index;
+				textBox.SelectionLength = 0;
+				textBox.ScrollToCaret();
+			}
 		}
 	}
 

@@ -11,6 +11,8 @@ using System.Threading;
 using GarteTo.Framework.Utilities;
 using GarteTo.Reporting.QWhale.Syntax;
 using GarteTo.Reporting.QWhale.Syntax.Parsers;
+using global::QWhale.Syntax;
+using global::QWhale.Syntax.Parsers;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Designer;
 using GarteTo.Reporting.Rendering;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Drawing;
 using GarteTo.Reporting.QWhale.Syntax;
+using global::QWhale.Syntax;
 using SR = System.Reflection;
 using System.ComponentModel.Design;
 using GarteTo.Reporting.Components;

@@ -72,12 +72,20 @@ namespace GarteTo.Reporting.Designer.Actions
             typeof(AdvancedText),
             typeof(Picture),
             typeof(Shape),
+#if BARCODES
             typeof(ZipCode),
+#endif
+#if BARCODES
             typeof(BarCode),
+#endif
             typeof(RichText),
             typeof(WinFormsControl),
+#if GARTETO_CHARTS
             typeof(ChartControl),
+#endif
+#if GAUGE_WIDGET
             typeof(Widget),
+#endif
             typeof(PageHeader),
             typeof(DataBand),
             typeof(BandContainer),
@@ -91,7 +99,9 @@ namespace GarteTo.Reporting.Designer.Actions
             typeof(PageFooter),
             typeof(PageOverlay),
             typeof(CrossBand),
+#if PIVOT_TABLE
             typeof(DOM.Olap.PivotTable),
+#endif
             typeof(GroupHeader),
             typeof(GroupFooter),
         };

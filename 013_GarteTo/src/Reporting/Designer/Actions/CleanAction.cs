@@ -25,12 +25,21 @@ namespace GarteTo.Reporting.Designer.Actions
 			typeof(GarteTo.Reporting.DOM.TextBox),
 			typeof(GarteTo.Reporting.DOM.AdvancedText),
 			typeof(GarteTo.Reporting.DOM.Picture),
+#if BARCODES
 			typeof(GarteTo.Reporting.DOM.ZipCode),
+#endif
+#if BARCODES
 			typeof(GarteTo.Reporting.DOM.BarCode),
+#endif
 			typeof(GarteTo.Reporting.DOM.RichText),
 			typeof(GarteTo.Reporting.DOM.WinFormsControl),
+#if GARTETO_CHARTS
 			typeof(GarteTo.Reporting.DOM.ChartControl),
-			typeof(GarteTo.Reporting.DOM.Widget)};
+#endif
+#if GAUGE_WIDGET
+			typeof(GarteTo.Reporting.DOM.Widget)
+#endif
+			};
 
 		public CleanAction(PropertyAssignerService service, ReportDesigner designer)
 			: base()
@@ -56,12 +65,20 @@ namespace GarteTo.Reporting.Designer.Actions
 			this.cleanerInfoByType.Add(typeof(GarteTo.Reporting.DOM.TextBox), new CleanerInfo(new List<string> { "Text" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(AdvancedText), new CleanerInfo(new List<string> { "Text" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(Picture), new CleanerInfo(new List<string> { "Image" }, new List<Type> { typeof(System.Drawing.Image) }, new List<object> { null }));
+#if BARCODES
 			this.cleanerInfoByType.Add(typeof(ZipCode), new CleanerInfo(new List<string> { "Code" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
+#endif
+#if BARCODES
 			this.cleanerInfoByType.Add(typeof(BarCode), new CleanerInfo(new List<string> { "Code" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
+#endif
 			this.cleanerInfoByType.Add(typeof(RichText), new CleanerInfo(new List<string> { "RTFText" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(WinFormsControl), new CleanerInfo(new List<string> { "ControlTypeName" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
+#if GARTETO_CHARTS
 			this.cleanerInfoByType.Add(typeof(ChartControl), new CleanerInfo(new List<string> { "Chart" }, new List<Type> { typeof(GarteTo.Charts.Chart) }, new List<object> { new GarteTo.Charts.Chart() }));
+#endif
+#if GAUGE_WIDGET
 			this.cleanerInfoByType.Add(typeof(Widget), new CleanerInfo(new List<string> { "Instrument" }, new List<Type> { typeof(GarteTo.Instrumentation.Model.Instrument) }, new List<object> { new GarteTo.Instrumentation.Model.Instrument() }));
+#endif
 		}
 
 		public override bool IsLegalControl(ReportControl rc)

@@ -8,8 +8,6 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.DOM.Design;
-using GarteTo.Reporting.DOM.Serialization;
-using TD.SandDock;
 
 #endregion
 
@@ -34,13 +32,21 @@ namespace GarteTo.Reporting.Designer.Actions
 				 
 				typeof(GarteTo.Reporting.DOM.Picture), 
 				typeof(GarteTo.Reporting.DOM.Shape), 
+#if BARCODES
 				typeof(GarteTo.Reporting.DOM.ZipCode), 
+#endif
 				
+#if BARCODES
 				typeof(GarteTo.Reporting.DOM.BarCode), 
+#endif
 				typeof(GarteTo.Reporting.DOM.RichText),
 				typeof(GarteTo.Reporting.DOM.WinFormsControl),	
+#if GARTETO_CHARTS
 				typeof(GarteTo.Reporting.DOM.ChartControl),
+#endif
+#if GAUGE_WIDGET
 				typeof(GarteTo.Reporting.DOM.Widget),
+#endif
 
 				typeof(GarteTo.Reporting.DOM.PageHeader),
 				typeof(GarteTo.Reporting.DOM.DataBand),
@@ -55,7 +61,9 @@ namespace GarteTo.Reporting.Designer.Actions
 				typeof(GarteTo.Reporting.DOM.PageFooter),
 				typeof(GarteTo.Reporting.DOM.PageOverlay),
 				typeof(GarteTo.Reporting.DOM.CrossBand),
+#if PIVOT_TABLE
 				typeof(GarteTo.Reporting.DOM.Olap.PivotTable),
+#endif
 				
 				typeof(GarteTo.Reporting.DOM.GroupHeader),
 				typeof(GarteTo.Reporting.DOM.GroupFooter)};

@@ -4,6 +4,7 @@ namespace GarteTo.Reporting.Designer.Actions {
     using GarteTo.Reporting.DOM;
     using GarteTo.Reporting.Designer.Services;
     using GarteTo.Reporting.Windows.Forms;
+    using ActionCollection = GarteTo.Reporting.Windows.Forms.ActionCollection;
     using System;
     using System.ComponentModel;
 

@@ -2,7 +2,6 @@ using System;
 using GarteTo.Reporting.Designer.Services;
 using GarteTo.Reporting.DOM.Design;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Designer.Actions.IndividualAction;
 
 namespace GarteTo.Reporting.Designer.Actions
 {

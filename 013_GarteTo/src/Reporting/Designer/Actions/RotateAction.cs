@@ -1,13 +1,8 @@
 using System;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Localization;
 using GarteTo.Reporting.CommandModel;
-using GarteTo.Reporting.Services;
 using System.Windows.Forms;
-using GarteTo.Reporting.Designer.Resources;
 using GarteTo.Reporting.Designer.Services;
-using GarteTo.Reporting.Designer.Documents;
-using GarteTo.Reporting.DocumentView;
 
 
 namespace GarteTo.Reporting.Designer.Actions

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GarteTo.Reporting.Designer.Documents;
 using GarteTo.Reporting.DOM;
 
 namespace GarteTo.Reporting.Designer.Actions

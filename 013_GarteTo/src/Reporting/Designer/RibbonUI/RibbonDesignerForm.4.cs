@@ -12,7 +12,6 @@ using GarteTo.Reporting.CommandModel;
 using ComponentFactory.Krypton.Navigator;
 using GarteTo.Framework.Windows.Forms;
 using ComponentFactory.Krypton.Docking;
-using GarteTo.Reporting.Compiler;
 using ComponentFactory.Krypton.Workspace;
 using GarteTo.Reporting.Designer.RibbonUI;
 using GarteTo.Reporting.DOM.Olap;
@@ -24,7 +23,6 @@ using System.ComponentModel;
 using GarteTo.Reporting.Designer.RibbonUI.Forms;
 using System.Xml.Serialization;
 using RibbonResource = GarteTo.Reporting.Designer.RibbonUI.RibbonResources;
-using CommandResource = GarteTo.Reporting.Compiler.CommandResourcesId;
 
 namespace GarteTo.Reporting.Designer.RibbonUI
 {

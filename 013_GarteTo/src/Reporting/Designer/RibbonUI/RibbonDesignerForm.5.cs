@@ -7,19 +7,10 @@ using ComponentFactory.Krypton.Ribbon;
 using ComponentFactory.Krypton.Toolkit;
 using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Docking;
-using GarteTo.Framework.ComponentModel;
 using GarteTo.Framework.Drawing;
-using GarteTo.Framework.Licensing.Client;
-using GarteTo.Framework.Licensing.Server;
-using GarteTo.Framework.Licensing.Server.Impl;
 using GarteTo.Reporting.CommandModel;
-using GarteTo.Framework.Tracing;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.ReportWizard;
-using GarteTo.Reporting.Tools;
 using GarteTo.Reporting.View;
-using GarteTo.Reporting.ReportDesigner;
-using GarteTo.Reporting.Extenders;
 using ContainerControl = GarteTo.Reporting.DOM.ContainerControl;
 
 namespace GarteTo.Reporting.Designer.RibbonUI

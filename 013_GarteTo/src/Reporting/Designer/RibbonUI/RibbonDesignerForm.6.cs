@@ -10,13 +10,7 @@ using System.Resources;
 
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.Export.Rtf;
-using GarteTo.Reporting.IO;
-using GarteTo.Reporting.DAL;
-using GarteTo.Reporting.Dom;
-using GarteTo.Reporting.ToolboxBitmaps;
 using GarteTo.Reporting.Export;
-using GarteTo.Reporting.Export.Text;
-using GarteTo.Reporting.Export.Image;
 using GarteTo.Reporting.Export.Pdf;
 using GarteTo.Reporting.Export.Excel;
 

@@ -1,18 +1,9 @@
 using System.Drawing;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.Design;
-using GarteTo.Framework.Presentation;
-using GarteTo.Framework.Command;
 using CM = GarteTo.Reporting.CommandModel;
-using PM = GarteTo.Reporting.PresentationModel;
-using GarteTo.Reporting.Visual;
-using GarteTo.Reporting.Documents;
-using GarteTo.Reporting.Geom;
 using GarteTo.Reporting.DOM;
 using GarteTo.Framework.Localization;
-using GarteTo.Framework.Generics;
-using GarteTo.Reporting.HightLevelRuntime.Services.PropertyAssigner;
-using GarteTo.Reporting.Designer.Properties;
 
 namespace GarteTo.Reporting.Designer.Services
 {

@@ -1,5 +1,4 @@
 using System;
-using GarteTo.Framework.Generics;
 using GarteTo.Reporting.CommandModel;
 using GarteTo.Framework.Drawing;
 using PCDOM = GarteTo.Reporting.DOM;

@@ -112,18 +112,42 @@ namespace SwissAddonFramework.UI.Components.Windows {
 		/// Closing either one closes the other.
 		/// </summary>
 		public virtual void LoadToSap(bool insideSAP, bool staThread) {
-			sapForm = Form.CreateNewForm(sapFormType, uniqueID);
+			sapForm = CreateSAPForm();
 			sapForm.Value = Text;
 			sapForm.Load();
-			sapForm.AddHandler_Close(ModeComponent.FormModes.All, delegate(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose e) {
-				if (IsHandleCreated && !IsDisposed)
-					BeginInvoke(new MethodInvoker(Close));
-			});
+			sapForm.AddHandler_Close(Mode, FormClosed);
 			InsideSAP = insideSAP;
 			SAPDotNetFormsManager.GetManager().ShowForm(delegate() {
 				InitComponents();
 				return this;
 			}, staThread);
+		}
+
+		/// <summary>
+		/// The modes of the client form in which its close closes the window.
+		/// </summary>
+		public ModeComponent.FormModes Mode { get; set; } = ModeComponent.FormModes.All;
+
+		/// <summary>
+		/// Makes the client form before it is loaded; a subclass may change it (e.g. its border).
+		/// </summary>
+		protected virtual Form CreateSAPForm() {
+			return Form.CreateNewForm(sapFormType, uniqueID);
+		}
+
+		/// <summary>
+		/// The client form closes: the window closes with it.
+		/// </summary>
+		protected virtual void FormClosed(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose e) {
+			if (IsHandleCreated && !IsDisposed)
+				BeginInvoke(new MethodInvoker(Close));
+		}
+
+		/// <summary>
+		/// Closes the window (and with it the client form); subclasses set their result first.
+		/// </summary>
+		public new virtual void Close() {
+			base.Close();
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e) {

@@ -8,7 +8,6 @@ using System.Drawing;
 using GarteTo.Reporting.Designer.RibbonUI.Localization;
 using Action = GarteTo.Reporting.Windows.Forms.Action;
 using GarteTo.Reporting.Designer.RibbonUI.ActionBinds;
-using GarteTo.Reporting.Designer.RibbonUI.Buttons;
 
 
 namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs

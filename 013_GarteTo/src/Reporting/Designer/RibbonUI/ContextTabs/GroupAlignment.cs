@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using GarteTo.Drawing.Toolkit;
 using ComponentFactory.Krypton.Toolkit;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
 using System.Drawing;
-using GarteTo.Reporting.Services;
 using ComponentFactory.Krypton.Ribbon;
 using GarteTo.Reporting.Designer.RibbonUI.Localization;
 using GarteTo.Reporting.Designer.RibbonUI.Controls;
 using GarteTo.Reporting.Designer.Actions;
-using GarteTo.Reporting.Designer.RibbonUI.Context;
 using GarteTo.Reporting.Designer.RibbonUI.ActionBinds;
 using GarteTo.Reporting.Designer.RibbonUI;
 

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using GarteTo.Framework.Drawing;
-using GarteTo.Drawing.Toolkit;
 using System.Windows.Forms;
 using ComponentFactory.Krypton.Toolkit;
 using ComponentFactory.Krypton.Ribbon;
 using GarteTo.Reporting.Designer.RibbonUI.Localization;
 using System.Drawing;
-using GarteTo.Reporting.Designer.RibbonUI.Context;
 
 namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
 {

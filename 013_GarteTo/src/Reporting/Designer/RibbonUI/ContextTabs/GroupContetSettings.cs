@@ -5,10 +5,8 @@ using ComponentFactory.Krypton.Ribbon;
 using ComponentFactory.Krypton.Toolkit;
 using System.Drawing;
 using System.Windows.Forms;
-using GarteTo.Framework.Globalization;
 using GarteTo.Reporting.Components;
 using GarteTo.Reporting.DOM;
-using GarteTo.Reporting.Resources;
 using GarteTo.Reporting.Components.Design;
 
 namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs

@@ -3,7 +3,6 @@ using GarteTo.Reporting.Designer.RibbonUI.Controls;
 using GarteTo.Reporting.DOM;
 using ComponentFactory.Krypton.Ribbon;
 using System.Drawing;
-using GarteTo.Reporting.Designer.RibbonUI.Images;
 using ComponentFactory.Krypton.Toolkit;
 using System.ComponentModel;
 using System.Reflection;

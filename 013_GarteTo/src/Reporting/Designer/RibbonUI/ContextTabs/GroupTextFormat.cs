@@ -10,7 +10,6 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs {
 	using GarteTo.Framework.Text;
 	using GarteTo.Framework.Text.Design ;
 
-	using GarteTo.Reporting.Designer.RibbonUI.Properties;
 	using GarteTo.Reporting.Designer.RibbonUI.Localization;
 
 	/// <summary>

@@ -11,7 +11,6 @@ namespace GarteTo.Reporting.Designer.RibbonUI.Controls {
 	using GarteTo.Framework.Localization;
 	using GarteTo.Reporting.DOM.Design;
 	using GarteTo.Framework.Windows.Forms;
-	using GarteTo.Reporting.Designer.RibbonUI.Properties;
 
 	/// <summary>
 	/// Ribbon strip that renames the selected element and edits its binding expressions; it

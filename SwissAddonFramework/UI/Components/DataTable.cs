@@ -1,0 +1,65 @@
+namespace SwissAddonFramework.UI.Components
+{
+    /// <summary>
+    /// A data table of a form (the rows and columns a grid shows).
+    /// </summary>
+    public class DataTable
+    {
+        internal readonly SAPbouiCOM.DataTable table;
+
+        internal DataTable(SAPbouiCOM.DataTable table)
+        {
+            this.table = table;
+        }
+
+        public string UniqueID { get { return table.UniqueID; } }
+
+        public DataColumns Columns { get { return new DataColumns(this); } }
+
+        public DataRows Rows { get { return new DataRows(this); } }
+
+        public object GetValue(string column, int row)
+        {
+            return table.GetValue(column, row);
+        }
+
+        public object GetValue(int column, int row)
+        {
+            return table.GetValue(column, row);
+        }
+
+        public void SetValue(string column, int row, object value)
+        {
+            table.SetValue(column, row, value);
+        }
+
+        public void SetValue(int column, int row, object value)
+        {
+            table.SetValue(column, row, value);
+        }
+
+        /// <summary>The result of the query (T-SQL, converted when the company database is HANA) becomes the table.</summary>
+        public void ExecuteQuery(string query)
+        {
+            if (Global.DbType == Global.DATABASE.HANA)
+                query = Utils.Hana.ConvertSqlQuery2HanaQuery(query);
+            table.ExecuteQuery(query);
+        }
+
+        /// <summary>Drops every column and row.</summary>
+        public void Clear()
+        {
+            table.Clear();
+        }
+
+        public string SerializeAsXML()
+        {
+            return table.SerializeAsXML(SAPbouiCOM.BoDataTableXmlSelect.dxs_All);
+        }
+
+        public void LoadFromXml(string xml)
+        {
+            table.LoadFromXML(xml);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace SwissAddonFramework.UI.EventHandling.ItemEvents
+{
+    public delegate void FormDataEventHandler(FormData e);
+}
