@@ -145,6 +145,12 @@ namespace SwissAddonFramework
             }
         }
 
+        /// <summary>A query written in T-SQL; dbindependent converts it for HANA first.</summary>
+        public DbDataReader ExecuteReader(string sql, bool dbindependent)
+        {
+            return ExecuteReader(dbindependent && Global.DbType == Global.DATABASE.HANA ? Utils.Hana.ConvertSqlQuery2HanaQuery(sql) : sql);
+        }
+
         /// <summary>
         /// Runs a command written for SQL Server (SqlCommand with @ parameters) on the company's database:
         /// its text and parameters go into a command of the company's provider, on its own connection.

@@ -212,7 +212,7 @@ namespace SWA_ZenterelEditor
                     }
                     break;
                 case Item.ItemType.EditText:
-                case Item.ItemType.UserText:
+                case Item.ItemType.ExtendedEditText:
                     currentControl = (TextEdit)item;
                     if (((TextEdit)currentControl).DataBind.DataBound)
                     {

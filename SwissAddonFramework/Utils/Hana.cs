@@ -7,12 +7,13 @@ namespace SwissAddonFramework.Utils
     public static class Hana
     {
         /// <summary>
-        /// Bracket-quoted identifiers become double-quoted ones and ISNULL becomes IFNULL; nothing
-        /// else in the query changes.
+        /// Bracket-quoted identifiers become double-quoted ones, ISNULL becomes IFNULL and a string
+        /// concatenation the add-ons mark as "/**/+" becomes "||"; nothing else in the query changes.
         /// </summary>
         public static string ConvertSqlQuery2HanaQuery(string mssqlQuery)
         {
             StringBuilder query = new StringBuilder(mssqlQuery);
+            query.Replace("/**/+", "||");
             query.Replace('[', '"');
             query.Replace(']', '"');
             return Regex.Replace(query.ToString(), "ISNULL", "IFNULL", RegexOptions.IgnoreCase);

@@ -17,7 +17,7 @@ namespace SAPbouiCOM
         public bool ActionSuccess { get; set; }
         public bool InnerEvent { get; set; }
         public bool ItemChanged { get; set; }
-        public bool PopUpIndicator { get; set; }
+        public int PopUpIndicator { get; set; }
         public int CharPressed { get; set; }
         public int Modifiers { get; set; }
     }

@@ -27,12 +27,15 @@ namespace DesignerTests
             B1Connector.GetB1Connector();
         }
 
-        /// <summary>The module's install in this process: folders, tables, UDOs and settings.</summary>
+        /// <summary>The module's install in this process: folders, tables, UDOs, settings, data sources.</summary>
         private static void Install()
         {
             if (installed)
                 return;
-            Assert.False(new RensaFen().PreInstall());
+            RensaFen module = new RensaFen();
+            Assert.False(module.PreInstall());
+            module.Install();
+            Globals.tplData = new TemplateData();
             installed = true;
         }
 
@@ -106,7 +109,7 @@ namespace DesignerTests
             Assert.Equal("Muster AG", customer.Rows[0]["CardName"]);
             // U_NoNull: the database nulls come as empty text.
             Assert.Equal("", customer.Rows[0]["CardFName"]);
-            Assert.Equal("Y", layout.LDParams.Param.Tables["Par"].Rows[0]["Preview"]);
+            Assert.Equal("C1000", layout.LDParams.Param.Tables["Par"].Rows[0]["CardCode"]);
             Assert.Equal("TST01", layout.LDParams.Param.Tables["SysPar"].Rows[0]["LayoutDefCode"]);
         }
 

@@ -42,7 +42,7 @@ namespace LayoutHelperTests
         public void LdQueryFunctionsGiveTheFirstValueOrTheirDefault()
         {
             Assert.Equal("Demo AG", LD.QueryData("SELECT [CompnyName] FROM [OADM]", true));
-            Assert.Equal(3m, LD.QueryDataNum("SELECT COUNT(*) FROM [OUSR]", true));
+            Assert.Equal(2m, LD.QueryDataNum("SELECT [USERID] FROM [OUSR] WHERE [USER_CODE] = 'b1user'", true));
             Assert.Equal(0m, LD.QueryDataNum("SELECT [NoSuchColumn] FROM [OUSR]", true));
             Assert.Equal("", LD.QueryData("SELECT [USER_CODE] FROM [OUSR] WHERE 1 = 0", true));
         }

@@ -503,7 +503,7 @@ namespace rensaFen
                     i++;
                 }
 
-                ((SAPbouiCOM.Column)mtx.Columns.Item("tLineId")).Cells.Item(1).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
+                ((SAPbouiCOM.Column)mtx.Columns.Item("tLineId")).Cells.Item(1).Click(SAPbouiCOM.BoCellClickType.Regular);
                 tracer += " after set tLineId";
             }
             catch (Exception ex1)
@@ -2352,7 +2352,7 @@ namespace rensaFen
                     try
                     {
                         string key = xn.Attributes["UniqueID"].Value;
-                        if (!menuChildList.Contains(key) && key.StartsWith("TALLANIX"))
+                        if (!menuChildList.Contains(key) && key.StartsWith("SWALD"))
                             menuChildList.Add(key, xn.Attributes["String"].Value.Replace("&", ""));
                     }
                     catch (Exception) { }

@@ -161,7 +161,7 @@ namespace rensaFen
                                 // An entry is queued only when its parent menu id is in menuList.
                                 // Rows pointing at other menus are dropped silently.
                                 if (Globals.menuList.Contains(mid))
-                                    BatchMenuItems.Add(new BatchMenuItem("TALLANIX" + type + uuid + code, mid, menudesc, pos));
+                                    BatchMenuItems.Add(new BatchMenuItem("SWALD" + type + uuid + code, mid, menudesc, pos));
                             }
                         }
                         catch (Exception)
@@ -181,7 +181,7 @@ namespace rensaFen
 
         /// <summary>
         /// Removes, in one REMOVE batch, every key of menuChildList plus every menuList id starting
-        /// with "TALLANIX" or "TALLANIX". The latter prefix covers the user entries built in
+        /// with "TALLANIX" or "SWALD". The latter prefix covers the user entries built in
         /// AddUserQueriesMenus.
         /// </summary>
         public static void RemoveAllLDMenus()
@@ -198,7 +198,7 @@ namespace rensaFen
 
                 foreach (string key in Globals.menuList.Keys)
                 {
-                    if (key.StartsWith("TALLANIX") || key.StartsWith("TALLANIX"))
+                    if (key.StartsWith("TALLANIX") || key.StartsWith("SWALD"))
                     {
                         BatchMenuItem item = new BatchMenuItem();
                         item.UniqueId = key;

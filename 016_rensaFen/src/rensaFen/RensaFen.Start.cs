@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data.Common;
 using System.IO;
 using System.Xml;
 using SwissAddonFramework;
@@ -90,6 +91,16 @@ namespace rensaFen
             PackageHandler packages = new PackageHandler(tablesCreated, false);
             if (!packages.PackageInstalled)
                 Globals.LDInit();
+            // The texts ([@T...]) of the menus and layouts.
+            LayoutHelper.Settings.RefreshTextTable();
+            // The data source categories (@TALLANIX_CATEGORIES) with their form types; the data
+            // sources register under them.
+            using (DbDataReader r = LayoutHelper.QueryUtils.ExecuteQueries("SELECT [Code] FROM [@TALLANIX_CATEGORIES]", true))
+            {
+                while (r.Read())
+                    Globals.Categories.AddCategory(r["Code"].ToString());
+            }
+            Globals.RefreshCategories();
             EvnoDor.EvnoDor.Install();
         }
 
@@ -284,12 +295,12 @@ namespace rensaFen
                         Globals.OpenSubscriptionForm("", "");
                         break;
                     default:
-                        // Per-layout entries: "TALLANIX" + S|U + two-digit id + layout code.
-                        if (uid.Length > 11 && uid.StartsWith("TALLANIX") && (uid[8] == 'S' || uid[8] == 'U')
-                            && char.IsDigit(uid[9]) && char.IsDigit(uid[10]))
+                        // Per-layout entries (Menus.AddUserQueriesMenus): "SWALD" + S|U + two-digit id + layout code.
+                        if (uid.Length > 8 && uid.StartsWith("SWALD") && (uid[5] == 'S' || uid[5] == 'U')
+                            && char.IsDigit(uid[6]) && char.IsDigit(uid[7]))
                         {
                             bubbleEvent = false;
-                            LayoutHelper.LayoutOpener.OpenLayout(uid.Substring(11), false);
+                            LayoutHelper.LayoutOpener.OpenLayout(uid.Substring(8), false);
                         }
                         break;
                 }

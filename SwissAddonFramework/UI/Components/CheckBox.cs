@@ -6,6 +6,8 @@ namespace SwissAddonFramework.UI.Components
     public class CheckBox : Item
     {
         private bool check;
+        private string valOn = "Y";
+        private string valOff = "N";
 
         private CheckBox(string uniqueID) : base(uniqueID)
         {
@@ -26,6 +28,8 @@ namespace SwissAddonFramework.UI.Components
         internal override void Attach(SAPbouiCOM.Form sapForm)
         {
             base.Attach(sapForm);
+            Specific.ValOn = valOn;
+            Specific.ValOff = valOff;
             if (check)
                 Specific.Checked = true;
         }
@@ -36,6 +40,19 @@ namespace SwissAddonFramework.UI.Components
         {
             get { return Specific.Caption; }
             set { Specific.Caption = value; }
+        }
+
+        /// <summary>The value the bound data source gets when checked.</summary>
+        public string ValOn
+        {
+            get { return item != null ? Specific.ValOn : valOn; }
+            set { valOn = value; if (item != null) Specific.ValOn = value; }
+        }
+
+        public string ValOff
+        {
+            get { return item != null ? Specific.ValOff : valOff; }
+            set { valOff = value; if (item != null) Specific.ValOff = value; }
         }
 
         public bool Checked

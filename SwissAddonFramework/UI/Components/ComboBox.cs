@@ -47,9 +47,18 @@ namespace SwissAddonFramework.UI.Components
             set { if (!string.IsNullOrEmpty(value)) Specific.Select(value, SAPbouiCOM.BoSearchKey.psk_ByValue); }
         }
 
+        /// <summary>The values to choose from; setting a list (ValidValues.CreateNew) replaces them.</summary>
         public ValidValues ValidValues
         {
             get { return item != null ? new ValidValues(Specific.ValidValues) : pending; }
+            set
+            {
+                ValidValues target = ValidValues;
+                while (target.Count > 0)
+                    target.Remove(0);
+                foreach (SAPbouiCOM.ValidValue v in value.Values)
+                    target.Add(v.Value, v.Description);
+            }
         }
 
         /// <summary>The selected valid value (Value, Description), null when none is selected.</summary>

@@ -19,6 +19,13 @@ namespace SwissAddonFramework.UI.Components
 
         public bool DataBound { get; set; }
 
+        /// <summary>Binds to the user data source with the uid (or unbinds).</summary>
+        public void SetBind(bool dataBound, string alias)
+        {
+            DataBound = dataBound;
+            Alias = alias;
+        }
+
         /// <summary>The DB data source (table) bound to; empty for a user data source.</summary>
         public string TableName { get; set; }
 

@@ -18,14 +18,14 @@ namespace SwissAddonFramework.UI.Components
 
         public DataRows Rows { get { return new DataRows(this); } }
 
-        public object GetValue(string column, int row)
+        public string GetValue(string column, int row)
         {
-            return table.GetValue(column, row);
+            return System.Convert.ToString(table.GetValue(column, row));
         }
 
-        public object GetValue(int column, int row)
+        public string GetValue(int column, int row)
         {
-            return table.GetValue(column, row);
+            return System.Convert.ToString(table.GetValue(column, row));
         }
 
         public void SetValue(string column, int row, object value)

@@ -14,7 +14,21 @@ namespace SwissAddonFramework.UI.Components
         public enum FormBorderStyle
         {
             Fixed = SAPbouiCOM.BoFormBorderStyle.fbs_Fixed,
+            Sizable = SAPbouiCOM.BoFormBorderStyle.fbs_Sizable,
+            FixedDialog = SAPbouiCOM.BoFormBorderStyle.fbs_Fixed,
+            FixedToolWindow = SAPbouiCOM.BoFormBorderStyle.fbs_Floating,
             None = SAPbouiCOM.BoFormBorderStyle.fbs_None
+        }
+
+        /// <summary>The modes a form managed by the client (AutoManaged) supports.</summary>
+        [Flags]
+        public enum AutoFormMode
+        {
+            DefaultOnly = 0,
+            Ok = 1,
+            Add = 2,
+            Find = 4,
+            All = 7
         }
 
         /// <summary>The kinds of form data events (the client's event types).</summary>
@@ -23,7 +37,16 @@ namespace SwissAddonFramework.UI.Components
             Add = SAPbouiCOM.BoEventTypes.et_FORM_DATA_ADD,
             Update = SAPbouiCOM.BoEventTypes.et_FORM_DATA_UPDATE,
             Delete = SAPbouiCOM.BoEventTypes.et_FORM_DATA_DELETE,
-            Load = SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD
+            Load = SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD,
+            /// <summary>Every data event (add, update, delete, load).</summary>
+            All = -1
+        }
+
+        public enum FormStateEnum
+        {
+            Restore = SAPbouiCOM.BoFormStateEnum.fs_Restore,
+            Minimized = SAPbouiCOM.BoFormStateEnum.fs_Minimized,
+            Maximized = SAPbouiCOM.BoFormStateEnum.fs_Maximized
         }
 
         private SAPbouiCOM.Form sapForm;
@@ -102,6 +125,15 @@ namespace SwissAddonFramework.UI.Components
         }
 
         /// <summary>Creates the form of a batch XML (the client's form XML) under the unique id and returns it.</summary>
+        /// <summary>Creates the form of a batch XML under the unique id the XML gives it.</summary>
+        public static Form GetFormFromXML(string xml)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(xml);
+            System.Xml.XmlElement f = (System.Xml.XmlElement)doc.SelectSingleNode("/Application/forms/action/form|/Application/Forms/action/form");
+            return GetFormFromXML(xml, f.GetAttribute("uid"));
+        }
+
         public static Form GetFormFromXML(string xml, string uniqueID)
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
@@ -295,6 +327,55 @@ namespace SwissAddonFramework.UI.Components
                 sapForm.Close();
         }
 
+        /// <summary>The uid of the item with the focus; setting it moves the focus.</summary>
+        public string ActiveItem
+        {
+            get { return sapForm != null ? sapForm.ActiveItem : ""; }
+            set { if (sapForm != null) sapForm.ActiveItem = value; }
+        }
+
+        public bool ContainsItem(string uniqueID)
+        {
+            if (sapForm == null)
+                return items.Exists(i => i.UniqueID == uniqueID);
+            for (int i = 0; i < sapForm.Items.Count; i++)
+                if (sapForm.Items.Item(i).UniqueID == uniqueID)
+                    return true;
+            return false;
+        }
+
+        /// <summary>The form of the user-defined fields beside a client form, null when it has none.</summary>
+        public Form UDFForm
+        {
+            get { return sapForm != null && !string.IsNullOrEmpty(sapForm.UDFFormUID) ? GetFormFromUID(sapForm.UDFFormUID) : null; }
+        }
+
+        /// <summary>The number of this form among the open forms of its type (from 1).</summary>
+        public int TypeCount { get { return sapForm != null ? sapForm.TypeCount : 1; } }
+
+        /// <summary>Whether the client switches the form's modes (find, add, ok) and its items by itself.</summary>
+        public bool AutoManaged
+        {
+            get { return sapForm != null && sapForm.AutoManaged; }
+            set { if (sapForm != null) sapForm.AutoManaged = value; }
+        }
+
+        /// <summary>Minimized, maximized or restored.</summary>
+        public FormStateEnum State
+        {
+            get { return sapForm != null ? (FormStateEnum)sapForm.State : FormStateEnum.Restore; }
+            set { if (sapForm != null) sapForm.State = (SAPbouiCOM.BoFormStateEnum)value; }
+        }
+
+        /// <summary>Whether the client shows its toolbar (find, add, browse) for the form; the stand-in draws none.</summary>
+        public bool ShowToolbar { get; set; }
+
+        public AutoFormMode SupportedModes
+        {
+            get { return sapForm != null ? (AutoFormMode)sapForm.SupportedModes : AutoFormMode.All; }
+            set { if (sapForm != null) sapForm.SupportedModes = (int)value; }
+        }
+
         public int ClientWidth
         {
             get { return sapForm != null ? sapForm.ClientWidth : width; }
@@ -320,6 +401,12 @@ namespace SwissAddonFramework.UI.Components
                 sapForm.Update();
         }
 
+        /// <summary>Whether the form is the active form.</summary>
+        public bool Selected
+        {
+            get { return sapForm != null && App.Forms.ActiveForm == sapForm; }
+        }
+
         /// <summary>Makes the form the active form.</summary>
         public void Select()
         {
@@ -336,7 +423,22 @@ namespace SwissAddonFramework.UI.Components
         /// <summary>before runs before the client's action (ExecuteSAPAction = false stops it), after when it is done.</summary>
         public void AddHandler_FormData(FormDataType type, FormDataEventHandler before, FormDataEventHandler after)
         {
-            ItemEventDispatcher.Add(uniqueID, null, null, (SAPbouiCOM.BoEventTypes)type, FormModes.All, before, after);
+            if (type != FormDataType.All)
+                ItemEventDispatcher.Add(uniqueID, null, null, (SAPbouiCOM.BoEventTypes)type, FormModes.All, before, after);
+            else
+                foreach (FormDataType t in new[] { FormDataType.Add, FormDataType.Update, FormDataType.Delete, FormDataType.Load })
+                    AddHandler_FormData(t, before, after);
+        }
+
+        /// <summary>A key pressed on the form (et_FORM_KEY_DOWN).</summary>
+        public void AddHandler_KeyDown(FormModes modes, FormKeyDownEventHandler before, FormKeyDownEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_KEY_DOWN, modes, before, after);
+        }
+
+        public void AddHandler_KeyDown(FormModes modes, FormKeyDownEventHandler after)
+        {
+            AddHandler_KeyDown(modes, null, after);
         }
 
         /// <summary>The handler runs before the client's action.</summary>
@@ -379,6 +481,11 @@ namespace SwissAddonFramework.UI.Components
         public void AddHandler_Close(FormModes modes, FormCloseEventHandler handler)
         {
             ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_CLOSE, modes, handler, null);
+        }
+
+        public void AddHandler_Close(FormModes modes, FormCloseEventHandler before, FormCloseEventHandler after)
+        {
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_CLOSE, modes, before, after);
         }
 
         protected override string HandlerFormUID { get { return uniqueID; } }

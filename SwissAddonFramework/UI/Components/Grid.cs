@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace SwissAddonFramework.UI.Components
 {
@@ -8,6 +10,16 @@ namespace SwissAddonFramework.UI.Components
     /// </summary>
     public class Grid : Item
     {
+        /// <summary>The selected rows of a grid.</summary>
+        public class SelectedGridRows
+        {
+            public enum OrderTypes
+            {
+                SelectionOrder = SAPbouiCOM.BoOrderType.ot_SelectionOrder,
+                RowOrder = SAPbouiCOM.BoOrderType.ot_RowOrder
+            }
+        }
+
         public enum SelectionModes
         {
             RowOnly = SAPbouiCOM.BoMatrixSelect.ms_Single,
@@ -95,12 +107,49 @@ namespace SwissAddonFramework.UI.Components
 
         public string GetValue(string column, int row)
         {
-            return System.Convert.ToString(SapGrid.DataTable.GetValue(column, row));
+            return Convert.ToString(SapGrid.DataTable.GetValue(column, row));
         }
 
         public void SetValue(string column, int row, string value)
         {
             SapGrid.DataTable.SetValue(column, row, value);
+        }
+
+        /// <summary>Whether combo box columns show descriptions instead of values.</summary>
+        public bool DisplayDesc { get; set; }
+
+        /// <summary>The client's settings of the grid's rows and cells (back colors).</summary>
+        public SAPbouiCOM.CommonSetting CommonSetting { get { return SapGrid.CommonSetting; } }
+
+        public DateTime GetValueAsDate(string column, int row)
+        {
+            object v = SapGrid.DataTable.GetValue(column, row);
+            return v is DateTime ? (DateTime)v : Convert.ToDateTime(v, CultureInfo.InvariantCulture);
+        }
+
+        public decimal GetValueAsDecimal(string column, int row)
+        {
+            object v = SapGrid.DataTable.GetValue(column, row);
+            return v is string ? decimal.Parse((string)v, CultureInfo.InvariantCulture) : Convert.ToDecimal(v, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The data table row shown in the grid row (the grid is not grouped here: the same row).</summary>
+        public int GetDataTableRowIndex(int row)
+        {
+            return row;
+        }
+
+        /// <summary>The number of leading columns the rows are grouped by (collapsible); takes effect on the client's grid.</summary>
+        public int CollapseLevel
+        {
+            get { return SapGrid.CollapseLevel; }
+            set { SapGrid.CollapseLevel = value; }
+        }
+
+        /// <summary>The client's grid object itself.</summary>
+        public T GetSapObject<T>()
+        {
+            return (T)item.Specific;
         }
 
         public void AutoResizeColumns()

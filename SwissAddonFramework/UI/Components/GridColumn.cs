@@ -15,6 +15,23 @@ namespace SwissAddonFramework.UI.Components
             PICTURE = SAPbouiCOM.BoGridColumnType.gct_Picture
         }
 
+        public enum FontStyles
+        {
+            Bold = SAPbouiCOM.BoTextStyle.ts_BOLD
+        }
+
+        public enum ClickTypes
+        {
+            Regular = SAPbouiCOM.BoCellClickType.ct_Regular,
+            /// <summary>A click on the title that sorts the rows by the column.</summary>
+            AutoSort = SAPbouiCOM.BoCellClickType.ct_Regular
+        }
+
+        public enum Modifier
+        {
+            None = 0
+        }
+
         private readonly Grid grid;
         internal readonly SAPbouiCOM.GridColumn column;
 
@@ -63,11 +80,41 @@ namespace SwissAddonFramework.UI.Components
             set { column.Width = value; }
         }
 
+        public System.Drawing.Color BackgroundColor
+        {
+            get { return System.Drawing.ColorTranslator.FromOle(column.BackColor); }
+            set { column.BackColor = System.Drawing.ColorTranslator.ToOle(value); }
+        }
+
+        public bool RightJustified
+        {
+            get { return column.RightJustified; }
+            set { column.RightJustified = value; }
+        }
+
+        public FontStyles FontStyle
+        {
+            get { return (FontStyles)column.TextStyle; }
+            set { column.TextStyle = (int)value; }
+        }
+
+        public bool AffectsFormMode
+        {
+            get { return column.AffectsFormMode; }
+            set { column.AffectsFormMode = value; }
+        }
+
         /// <summary>The column title.</summary>
         public string Value
         {
             get { return column.TitleObject.Caption; }
             set { column.TitleObject.Caption = value; }
+        }
+
+        /// <summary>Clicks the column's title as the user does (a sortable column then sorts the rows).</summary>
+        public void ClickOnTitle(ClickTypes clickType, Modifier modifier)
+        {
+            column.TitleObject.Click((SAPbouiCOM.BoCellClickType)clickType, (int)modifier);
         }
 
         /// <summary>One cell per grid row.</summary>

@@ -61,6 +61,9 @@ namespace SwissAddonFramework.UI.Components
         private string linkTo = "";
         private string description = "";
         private bool affectsFormMode = true;
+        private int tabOrder;
+        private bool rightJustified;
+        private Color foregroundColor = Color.Empty;
 
         protected Item(string uniqueID)
         {
@@ -116,6 +119,10 @@ namespace SwissAddonFramework.UI.Components
             item.LinkTo = linkTo;
             item.Description = description;
             item.AffectsFormMode = affectsFormMode;
+            item.TabOrder = tabOrder;
+            item.RightJustified = rightJustified;
+            if (foregroundColor != Color.Empty)
+                item.ForeColor = ColorTranslator.ToOle(foregroundColor);
             item.FontSize = fontSize;
             item.TextStyle = (int)fontStyle;
             if (backgroundColor != Color.Empty)
@@ -248,6 +255,52 @@ namespace SwissAddonFramework.UI.Components
         {
             get { return item != null && dataBind == null ? DataBind.Of(item.Specific) : dataBind; }
             set { dataBind = value; if (item != null && value != null) value.Apply(item.Specific); }
+        }
+
+        /// <summary>The form the item is on.</summary>
+        public Form Form { get { return form; } }
+
+        /// <summary>Whether the item has the focus; setting true gives it the focus.</summary>
+        public bool Active
+        {
+            get { return item != null && form.SAPForm.ActiveItem == uniqueID; }
+            set { if (item != null && value) form.SAPForm.ActiveItem = uniqueID; }
+        }
+
+        public int TabOrder
+        {
+            get { return item != null ? item.TabOrder : tabOrder; }
+            set { tabOrder = value; if (item != null) item.TabOrder = value; }
+        }
+
+        public bool RightJustified
+        {
+            get { return item != null ? item.RightJustified : rightJustified; }
+            set { rightJustified = value; if (item != null) item.RightJustified = value; }
+        }
+
+        public Color ForegroundColor
+        {
+            get { return item != null ? ColorTranslator.FromOle(item.ForeColor) : foregroundColor; }
+            set { foregroundColor = value; if (item != null) item.ForeColor = ColorTranslator.ToOle(value); }
+        }
+
+        public void SetPosition(int left, int top)
+        {
+            Left = left;
+            Top = top;
+        }
+
+        public void SetSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public void SetSizeAndPosition(int left, int top, int width, int height)
+        {
+            SetPosition(left, top);
+            SetSize(width, height);
         }
 
         public void SetPosition(Item other)

@@ -12,8 +12,8 @@ namespace SwissAddonFramework.UI.Components
         {
             public enum OrderTypes
             {
-                Selection = SAPbouiCOM.BoOrderType.ot_SelectionOrder,
-                Ascending = SAPbouiCOM.BoOrderType.ot_RowOrder
+                SelectionOrder = SAPbouiCOM.BoOrderType.ot_SelectionOrder,
+                RowOrder = SAPbouiCOM.BoOrderType.ot_RowOrder
             }
 
             private readonly Matrix matrix;
@@ -21,6 +21,17 @@ namespace SwissAddonFramework.UI.Components
             internal SelectedMatrixRows(Matrix matrix)
             {
                 this.matrix = matrix;
+            }
+
+            /// <summary>The first selected row (from 0), -1 when none.</summary>
+            public int GetNextSelected()
+            {
+                return GetNextSelected(0, OrderTypes.SelectionOrder);
+            }
+
+            public int GetNextSelected(int afterRow)
+            {
+                return GetNextSelected(afterRow, OrderTypes.SelectionOrder);
             }
 
             /// <summary>The next selected row (from 0) after the row, -1 when none; pass -1 or 0 to start.</summary>
@@ -62,11 +73,11 @@ namespace SwissAddonFramework.UI.Components
         internal SAPbouiCOM.Matrix SapMatrix { get { return (SAPbouiCOM.Matrix)item.Specific; } }
 
         /// <summary>The columns by uid.</summary>
-        public Dictionary<string, MatrixColumn> Columns
+        public MatrixColumns Columns
         {
             get
             {
-                Dictionary<string, MatrixColumn> columns = new Dictionary<string, MatrixColumn>();
+                MatrixColumns columns = new MatrixColumns();
                 for (int i = 0; i < SapMatrix.Columns.Count; i++)
                 {
                     SAPbouiCOM.Column c = SapMatrix.Columns.Item(i);

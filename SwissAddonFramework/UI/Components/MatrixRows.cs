@@ -13,5 +13,26 @@ namespace SwissAddonFramework.UI.Components
         }
 
         public int Count { get { return matrix.SapMatrix.RowCount; } }
+
+        public void Add()
+        {
+            matrix.SapMatrix.AddRow(1, -1);
+        }
+
+        public void Add(int count)
+        {
+            matrix.SapMatrix.AddRow(count, -1);
+        }
+
+        /// <summary>Deletes the row (counted from 1, as the client counts them).</summary>
+        public void Delete(int row)
+        {
+            matrix.SapMatrix.DeleteRow(row);
+        }
+
+        public void Clear()
+        {
+            matrix.SapMatrix.Clear();
+        }
     }
 }

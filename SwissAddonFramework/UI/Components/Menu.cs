@@ -31,6 +31,12 @@ namespace SwissAddonFramework.UI.Components
                 }
             }
 
+            /// <summary>Clicks the entry as the user does.</summary>
+            public static void Activate(string uid)
+            {
+                B1Connector.GetB1Connector().Application.ActivateMenuItem(uid);
+            }
+
             public static bool Exists(string uid)
             {
                 return MenuItem.SAPMenuList.Exists(uid);

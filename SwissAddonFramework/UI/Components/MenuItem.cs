@@ -18,6 +18,7 @@ namespace SwissAddonFramework.UI.Components
         }
 
         private static readonly Dictionary<string, List<MenuEventHandler>> clickHandlers = new Dictionary<string, List<MenuEventHandler>>();
+        private static readonly Dictionary<string, List<MenuEventHandler>> afterHandlers = new Dictionary<string, List<MenuEventHandler>>();
         private static bool listening;
 
         private readonly SAPbouiCOM.MenuItem sapMenuItem;
@@ -115,7 +116,42 @@ namespace SwissAddonFramework.UI.Components
             AddHandler_ClickEvent(UniqueID, handler);
         }
 
+        /// <summary>before runs before the client's action (ExecuteSAPAction = false stops it), after when it is done.</summary>
+        public void AddHandler_Click(MenuEventHandler before, MenuEventHandler after)
+        {
+            if (before != null)
+                AddHandler_ClickEvent(UniqueID, before);
+            if (after != null)
+                AddHandler(afterHandlers, UniqueID, after);
+        }
+
+        public void RemoveHandler(MenuEventHandler handler)
+        {
+            lock (clickHandlers)
+            {
+                List<MenuEventHandler> list;
+                if (clickHandlers.TryGetValue(UniqueID, out list))
+                    list.Remove(handler);
+                if (afterHandlers.TryGetValue(UniqueID, out list))
+                    list.Remove(handler);
+            }
+        }
+
+        public void RemoveAllHandlers()
+        {
+            lock (clickHandlers)
+            {
+                clickHandlers.Remove(UniqueID);
+                afterHandlers.Remove(UniqueID);
+            }
+        }
+
         public static void AddHandler_ClickEvent(string uid, MenuEventHandler handler)
+        {
+            AddHandler(clickHandlers, uid, handler);
+        }
+
+        private static void AddHandler(Dictionary<string, List<MenuEventHandler>> handlers, string uid, MenuEventHandler handler)
         {
             lock (clickHandlers)
             {
@@ -125,10 +161,10 @@ namespace SwissAddonFramework.UI.Components
                     listening = true;
                 }
                 List<MenuEventHandler> list;
-                if (!clickHandlers.TryGetValue(uid, out list))
+                if (!handlers.TryGetValue(uid, out list))
                 {
                     list = new List<MenuEventHandler>();
-                    clickHandlers.Add(uid, list);
+                    handlers.Add(uid, list);
                 }
                 list.Add(handler);
             }
@@ -136,14 +172,10 @@ namespace SwissAddonFramework.UI.Components
 
         private static void Global_MenuEvent(ref SAPbouiCOM.MenuEvent pVal, ref bool bubbleEvent)
         {
-            if (!pVal.BeforeAction)
-            {
-                return;
-            }
             List<MenuEventHandler> list;
             lock (clickHandlers)
             {
-                if (!clickHandlers.TryGetValue(pVal.MenuUID, out list))
+                if (!(pVal.BeforeAction ? clickHandlers : afterHandlers).TryGetValue(pVal.MenuUID, out list))
                 {
                     return;
                 }

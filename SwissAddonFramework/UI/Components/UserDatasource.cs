@@ -51,6 +51,12 @@ namespace SwissAddonFramework.UI.Components
             set { dataSourceType = value; }
         }
 
+        /// <summary>The user data source of a loaded form.</summary>
+        public static UserDatasource GetFromUID(Form form, string uniqueID)
+        {
+            return FromSource(form.SAPForm.DataSources.UserDataSources.Item(uniqueID));
+        }
+
         public static UserDatasource CreateNew(string uniqueID)
         {
             return new UserDatasource(uniqueID);

@@ -3,7 +3,7 @@ using SwissAddonFramework.UI.Components;
 
 namespace SwissAddonFramework.UI.FunctionButton
 {
-    /// <summary>What a function button hands its handler: the form it was pressed on.</summary>
+    /// <summary>What a function button hands its handler: the form it was pressed on and the button (Key).</summary>
     public class FunctionButtonEvent
     {
         public FunctionButtonEvent(Form form)
@@ -11,7 +11,30 @@ namespace SwissAddonFramework.UI.FunctionButton
             Form = form;
         }
 
+        public FunctionButtonEvent(Form form, string key, SAPbouiCOM.ItemEvent innerEvent) : this(form)
+        {
+            Key = key;
+            sapEvent = innerEvent;
+        }
+
+        private readonly SAPbouiCOM.ItemEvent sapEvent;
+
         public Form Form { get; private set; }
+
+        /// <summary>The unique id of the pressed button.</summary>
+        public string Key { get; private set; }
+
+        /// <summary>Whether the client raised the press within another event.</summary>
+        public bool InnerEvent { get { return sapEvent != null && sapEvent.InnerEvent; } }
+
+        /// <summary>The pressed button.</summary>
+        public Item Item { get { return Form != null && Key != null ? Item.GetFromUID(Form, Key) : null; } }
+
+        public int Row { get { return sapEvent != null ? sapEvent.Row : -1; } }
+
+        public string ColUID { get { return sapEvent != null ? sapEvent.ColUID : ""; } }
+
+        public SAPbouiCOM.BoEventTypes EventType { get { return sapEvent != null ? sapEvent.EventType : SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED; } }
     }
 
     /// <summary>
@@ -28,7 +51,8 @@ namespace SwissAddonFramework.UI.FunctionButton
         private readonly string uniqueID;
         private readonly string caption;
         private readonly string formType;
-        private readonly FunctionButtonDelegate handler;
+        /// <summary>Raised when the button is pressed on one of the forms.</summary>
+        public event FunctionButtonDelegate FunctionEvent;
         private readonly string image;
         private readonly bool activateForChooseFromList;
 
@@ -37,12 +61,23 @@ namespace SwissAddonFramework.UI.FunctionButton
             this.uniqueID = uniqueID;
             this.caption = caption;
             this.formType = formType;
-            this.handler = handler;
+            if (handler != null)
+                FunctionEvent += handler;
             this.image = image;
             this.activateForChooseFromList = activateForChooseFromList;
         }
 
         public string UniqueID { get { return uniqueID; } }
+
+        /// <summary>The button's unique id.</summary>
+        public string Key { get { return uniqueID; } }
+
+        /// <summary>Puts the button on no more forms.</summary>
+        public void Remove()
+        {
+            lock (buttons)
+                buttons.Remove(this);
+        }
 
         /// <summary>Puts the button on the forms of its type loaded from now on.</summary>
         public void Add()
@@ -78,9 +113,9 @@ namespace SwissAddonFramework.UI.FunctionButton
                     SAPbouiCOM.Item item = form.Items.Add(button.uniqueID, SAPbouiCOM.BoFormItemTypes.it_BUTTON);
                     ((SAPbouiCOM.Button)item.Specific).Caption = button.caption;
                 }
-                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == button.uniqueID && button.handler != null)
+                else if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.ItemUID == button.uniqueID && button.FunctionEvent != null)
                 {
-                    button.handler(new FunctionButtonEvent(Form.GetFormFromUID(formUID)));
+                    button.FunctionEvent(new FunctionButtonEvent(Form.GetFormFromUID(formUID), button.uniqueID, pVal));
                 }
             }
         }

@@ -282,6 +282,20 @@ namespace SAPbouiCOM
                 g.Refill();
         }
 
+        /// <summary>Orders the rows by the column (numbers by value, other values as text).</summary>
+        internal void Sort(string column)
+        {
+            int c = Col(column);
+            decimal d;
+            List<object[]> sorted = rows.All(r => r[c] == null || decimal.TryParse(Convert.ToString(r[c]), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out d))
+                ? rows.OrderBy(r => r[c] == null ? decimal.MinValue : decimal.Parse(Convert.ToString(r[c]), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture)).ToList()
+                : rows.OrderBy(r => Convert.ToString(r[c]), StringComparer.Ordinal).ToList();
+            rows.Clear();
+            rows.AddRange(sorted);
+            foreach (Grid g in grids.ToList())
+                g.Refill();
+        }
+
         private int Col(object column)
         {
             if (column is int)

@@ -2,10 +2,23 @@
 // when it opens, closes or changes while visible, one line per change goes to standard output.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SAPbouiCOM
 {
-    public class Form
+    public interface IForm
+    {
+        Items Items { get; }
+    }
+
+    /// <summary>The form settings of the client (its table settings dialog) for a matrix or grid of the form.</summary>
+    public class FormSettings
+    {
+        public bool Enabled { get; set; }
+        public string MatrixUID { get; set; }
+    }
+
+    public class Form : IForm
     {
         internal readonly Application app;
         private readonly Items items;
@@ -37,8 +50,41 @@ namespace SAPbouiCOM
         public int Height { get; set; } = 300;
         public int ClientWidth { get { return Width; } set { Width = value; } }
         public int ClientHeight { get { return Height; } set { Height = value; } }
-        public int PaneLevel { get; set; }
+        /// <summary>The pane shown: items with a pane range (FromPane..ToPane) show only on those panes.</summary>
+        public int PaneLevel
+        {
+            get { return paneLevel; }
+            set { if (paneLevel != value) { paneLevel = value; Changed("pane", value.ToString()); } }
+        }
+
+        private int paneLevel;
         public string DefButton { get; set; }
+        public bool AutoManaged { get; set; }
+        public FormSettings Settings { get; } = new FormSettings();
+
+        public BoFormStateEnum State
+        {
+            get { return state; }
+            set { state = value; Changed("state", value.ToString()); }
+        }
+
+        private BoFormStateEnum state;
+        public int SupportedModes { get; set; }
+
+        /// <summary>The form of the user-defined fields beside this one ("" when it has none; the stand-in's forms have none).</summary>
+        public string UDFFormUID { get { return ""; } }
+
+        /// <summary>The number of this form among the open forms of its type.</summary>
+        public int TypeCount { get { return app.Forms.All.Where(f => f.TypeEx == TypeEx).ToList().IndexOf(this) + 1; } }
+
+        /// <summary>The item with the focus; setting it moves the focus there.</summary>
+        public string ActiveItem
+        {
+            get { return activeItem; }
+            set { activeItem = value ?? ""; Changed("focus", activeItem); }
+        }
+
+        private string activeItem = "";
         public Items Items { get { return items; } }
         public DataSources DataSources { get { return dataSources; } }
 
@@ -71,6 +117,7 @@ namespace SAPbouiCOM
                     {
                         shown = true;
                         app.Forms.Raise(this, BoEventTypes.et_FORM_LOAD, false, null, null, -1);
+                        app.Forms.Activate(this, true);
                     }
                 }
                 else
@@ -86,7 +133,7 @@ namespace SAPbouiCOM
 
         public void Select()
         {
-            app.Forms.active = this;
+            app.Forms.Activate(this);
         }
 
         public void Refresh()

@@ -7,5 +7,8 @@ namespace SAPbouiCOM
         public string FormType { get; set; }
         public BoFormBorderStyle BorderStyle { get; set; }
         public string XmlData { get; set; }
+
+        /// <summary>The user-defined object of the form (its code), or empty.</summary>
+        public string ObjectType { get; set; }
     }
 }

@@ -26,6 +26,13 @@ namespace SAPbouiCOM
         bt_Image = 1
     }
 
+    public enum BoFormStateEnum
+    {
+        fs_Restore = 0,
+        fs_Minimized = 1,
+        fs_Maximized = 2
+    }
+
     public enum BoFormBorderStyle
     {
         fbs_Fixed = 0,

@@ -7,7 +7,12 @@ using System.Linq;
 
 namespace SAPbouiCOM
 {
-    public class Forms
+    public interface IForms
+    {
+        Form Item(object index);
+    }
+
+    public class Forms : IForms, System.Collections.IEnumerable
     {
         private readonly List<Form> forms = new List<Form>();
         internal Form active;
@@ -46,6 +51,11 @@ namespace SAPbouiCOM
             }
         }
 
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return All.GetEnumerator();
+        }
+
         public Form GetForm(string formType, int count)
         {
             lock (forms)
@@ -67,9 +77,20 @@ namespace SAPbouiCOM
                 creationPackage.UniqueID = uid;
                 Form f = new Form(Application.Current, creationPackage);
                 forms.Add(f);
-                active = f;
                 return f;
             }
+        }
+
+        /// <summary>The form becomes the active one: et_FORM_DEACTIVATE on the form active before, et_FORM_ACTIVATE on it.</summary>
+        internal void Activate(Form f, bool always = false)
+        {
+            Form before = ActiveForm;
+            if (before == f && !always)
+                return;
+            active = f;
+            if (before != null && before != f && before.Visible)
+                Raise(before, BoEventTypes.et_FORM_DEACTIVATE, false, null, null, -1);
+            Raise(f, BoEventTypes.et_FORM_ACTIVATE, false, null, null, -1);
         }
 
         internal void Remove(Form f)
@@ -86,7 +107,7 @@ namespace SAPbouiCOM
         /// Hands one item event to the add-on (through the application's ItemEvent) and returns its
         /// BubbleEvent.
         /// </summary>
-        internal bool Raise(Form f, BoEventTypes type, bool before, string itemUID, string colUID, int row, bool itemChanged = false, int charPressed = 0)
+        internal bool Raise(Form f, BoEventTypes type, bool before, string itemUID, string colUID, int row, bool itemChanged = false, int charPressed = 0, int popUpIndicator = 0)
         {
             ItemEvent e = new ItemEvent();
             e.FormUID = f.UniqueID;
@@ -101,6 +122,7 @@ namespace SAPbouiCOM
             e.Row = row;
             e.ItemChanged = itemChanged;
             e.CharPressed = charPressed;
+            e.PopUpIndicator = popUpIndicator;
             e.InnerEvent = false;
             return f.app.RaiseItemEvent(f.UniqueID, e);
         }
@@ -168,12 +190,12 @@ namespace SAPbouiCOM
             Item item = FindItem(a[0], a[1]);
             if (item == null)
                 return;
-            if (!item.Enabled)
+            if (!item.Enabled || !item.Visible || !item.OnPane)
             {
-                StandIn.Print("item " + item.UniqueID + " is disabled");
+                StandIn.Print("item " + item.UniqueID + " is " + (!item.Enabled ? "disabled" : !item.Visible ? "hidden" : "not on the form's pane"));
                 return;
             }
-            active = item.form;
+            Activate(item.form);
             Click(item, null, -1, item.PressChange());
         }
 
@@ -184,12 +206,12 @@ namespace SAPbouiCOM
             Item item = FindItem(a[0], a[1]);
             if (item == null)
                 return;
-            if (!item.Enabled)
+            if (!item.Enabled || !item.Visible || !item.OnPane)
             {
-                StandIn.Print("item " + item.UniqueID + " is disabled");
+                StandIn.Print("item " + item.UniqueID + " is " + (!item.Enabled ? "disabled" : !item.Visible ? "hidden" : "not on the form's pane"));
                 return;
             }
-            active = item.form;
+            Activate(item.form);
             string value = string.Join(" ", a.Skip(2));
             Raise(item.form, BoEventTypes.et_GOT_FOCUS, false, item.UniqueID, null, -1);
             if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, null, -1))
@@ -207,7 +229,7 @@ namespace SAPbouiCOM
             Item item = FindItem(a[0], a[1]);
             if (item == null)
                 return;
-            active = item.form;
+            Activate(item.form);
             string col = a.Length > 3 ? a[2] : null;
             int row = -1;
             if (col != null && !int.TryParse(a[3], out row))
@@ -228,7 +250,7 @@ namespace SAPbouiCOM
             Item item = FindItem(a[0], a[1]);
             if (item == null)
                 return;
-            active = item.form;
+            Activate(item.form);
             ContextMenuInfo e = new ContextMenuInfo();
             e.FormUID = item.form.UniqueID;
             e.ItemUID = item.UniqueID;
@@ -257,12 +279,12 @@ namespace SAPbouiCOM
                 StandIn.Print("item " + item.UniqueID + " is no combo box");
                 return;
             }
-            active = item.form;
+            Activate(item.form);
             string value = string.Join(" ", a.Skip(2));
             if (!Raise(item.form, BoEventTypes.et_COMBO_SELECT, true, item.UniqueID, null, -1))
                 return;
             combo.Select(value, BoSearchKey.psk_ByValue);
-            Raise(item.form, BoEventTypes.et_COMBO_SELECT, false, item.UniqueID, null, -1);
+            Raise(item.form, BoEventTypes.et_COMBO_SELECT, false, item.UniqueID, null, -1, true, 0, combo.ValidValues.list.IndexOf(combo.Selected));
         }
 
         /// <summary>cell FORM ITEM COL ROW [VALUE]: a click on a grid cell, after typing VALUE into it when given.</summary>
@@ -285,7 +307,7 @@ namespace SAPbouiCOM
                 StandIn.Print("usage: cell FORM ITEM COL ROW [VALUE] on a grid");
                 return;
             }
-            active = item.form;
+            Activate(item.form);
             GridColumn col = grid.Columns.Find(a[2]);
             if (col == null)
             {
@@ -317,7 +339,7 @@ namespace SAPbouiCOM
         /// <summary>A click on a matrix cell (row from 1), after typing the value into it when given (a combo cell: selecting it).</summary>
         private void MatrixCell(Item item, string colUID, int row, string value)
         {
-            active = item.form;
+            Activate(item.form);
             Column col = ((Matrix)item.Specific).Columns.Find(colUID);
             if (col == null || row < 1 || row > col.cells.Count)
             {
@@ -339,7 +361,7 @@ namespace SAPbouiCOM
             if (!Raise(item.form, type, true, item.UniqueID, colUID, row))
                 return;
             Column.SetCellValue(cell, value);
-            Raise(item.form, type, false, item.UniqueID, colUID, row, true);
+            Raise(item.form, type, false, item.UniqueID, colUID, row, true, 0, cell is ComboBox ? ((ComboBox)cell).ValidValues.list.IndexOf(((ComboBox)cell).Selected) : 0);
         }
 
         private void CloseForm(string[] a)

@@ -21,6 +21,8 @@ namespace SAPbouiCOM
         public GridColumns Columns { get { return columns; } }
         public GridRows Rows { get; private set; }
         public BoMatrixSelect SelectionMode { get; set; }
+        public int CollapseLevel { get; set; }
+        public CommonSetting CommonSetting { get; } = new CommonSetting();
 
         public DataTable DataTable
         {
@@ -77,7 +79,7 @@ namespace SAPbouiCOM
         }
     }
 
-    public class GridColumns
+    public class GridColumns : System.Collections.IEnumerable
     {
         private readonly Grid grid;
         internal readonly List<GridColumn> list = new List<GridColumn>();
@@ -104,6 +106,11 @@ namespace SAPbouiCOM
             return c;
         }
 
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return list.ToList().GetEnumerator();
+        }
+
         internal void Reset(DataTable dt)
         {
             List<GridColumn> old = list.ToList();
@@ -118,20 +125,55 @@ namespace SAPbouiCOM
         }
     }
 
-    public class ColumnTitle
+    public interface IColumnTitle
     {
+        string Caption { get; set; }
+        bool Sortable { get; set; }
+    }
+
+    /// <summary>Back colors of a grid's rows and cells (rows and columns from 1); not drawn here.</summary>
+    public class CommonSetting
+    {
+        private readonly Dictionary<string, int> colors = new Dictionary<string, int>();
+
+        public void SetRowBackColor(int Row, int Color)
+        {
+            colors[Row + ""] = Color;
+        }
+
+        public void SetCellBackColor(int Row, int Column, int Color)
+        {
+            colors[Row + "/" + Column] = Color;
+        }
+    }
+
+    public class ColumnTitle : IColumnTitle
+    {
+        internal GridColumn column;
+
         public string Caption { get; set; }
+        public bool Sortable { get; set; } = true;
+
+        /// <summary>A click on the title, as the user's: the click events (row -1), then a sortable column sorts the rows by it.</summary>
+        public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular, int modifiers = 0)
+        {
+            column.grid.item.form.app.Forms.Click(column.grid.item, column.UniqueID, -1, () =>
+            {
+                if (Sortable && column.grid.DataTable != null)
+                    column.grid.DataTable.Sort(column.UniqueID);
+            });
+        }
     }
 
     public class GridColumn
     {
-        private readonly Grid grid;
+        internal readonly Grid grid;
 
         internal GridColumn(Grid grid, string uid)
         {
             this.grid = grid;
             UniqueID = uid;
-            TitleObject = new ColumnTitle { Caption = uid };
+            TitleObject = new ColumnTitle { Caption = uid, column = this };
             Visible = true;
             Editable = true;
             Width = 80;
@@ -143,6 +185,10 @@ namespace SAPbouiCOM
         public bool Visible { get; set; }
         public bool Editable { get; set; }
         public int Width { get; set; }
+        public int BackColor { get; set; }
+        public bool RightJustified { get; set; }
+        public int TextStyle { get; set; }
+        public bool AffectsFormMode { get; set; }
 
         /// <summary>Of a combo box column: the values and whether the description is shown.</summary>
         public ValidValues ValidValues { get; } = new ValidValues();
@@ -191,6 +237,30 @@ namespace SAPbouiCOM
 
         public int Count { get { return grid.RowCount; } }
         public SelectedRows SelectedRows { get; private set; }
+
+        public bool IsSelected(int RowIndex)
+        {
+            return SelectedRows.IsSelected(RowIndex);
+        }
+
+        /// <summary>Grouped rows (CollapseLevel) are not drawn here: every row is shown, as if expanded.</summary>
+        public bool IsExpanded(int RowIndex)
+        {
+            return true;
+        }
+
+        public bool IsLeaf(int RowIndex)
+        {
+            return true;
+        }
+
+        public void CollapseAll()
+        {
+        }
+
+        public void ExpandAll()
+        {
+        }
     }
 
     public class SelectedRows

@@ -6,7 +6,17 @@ using System.Linq;
 
 namespace SAPbouiCOM
 {
-    public class Items
+    public interface IItems
+    {
+        Item Item(object index);
+    }
+
+    public interface IItem
+    {
+        object Specific { get; }
+    }
+
+    public class Items : IItems
     {
         private readonly Form form;
         private readonly List<Item> items = new List<Item>();
@@ -47,7 +57,7 @@ namespace SAPbouiCOM
         }
     }
 
-    public class Item
+    public class Item : IItem
     {
         internal readonly Form form;
         private readonly object specific;
@@ -115,6 +125,9 @@ namespace SAPbouiCOM
         public string Description { get; set; }
         public string LinkTo { get; set; }
         public bool AffectsFormMode { get; set; }
+        public int TabOrder { get; set; }
+        public bool RightJustified { get; set; }
+        public int ForeColor { get; set; }
 
         public bool Visible
         {
@@ -133,6 +146,12 @@ namespace SAPbouiCOM
             form.app.Forms.Click(this, null, -1, PressChange());
         }
 
+        /// <summary>Whether the item shows on the form's current pane.</summary>
+        internal bool OnPane
+        {
+            get { return (FromPane == 0 && ToPane == 0) || (form.PaneLevel >= FromPane && form.PaneLevel <= ToPane); }
+        }
+
         internal string Kind { get { return Type.ToString().Substring(3).ToLowerInvariant(); } }
 
         internal void Changed(string what, string value)
@@ -144,7 +163,7 @@ namespace SAPbouiCOM
         internal void PrintState(string prefix)
         {
             ItemSpecific s = specific as ItemSpecific;
-            StandIn.Print(prefix + "item " + UniqueID + " " + Kind + (s != null ? " " + s.Shown : "") + (enabled ? "" : " (disabled)") + (visible ? "" : " (hidden)"));
+            StandIn.Print(prefix + "item " + UniqueID + " " + Kind + (s != null ? " " + s.Shown : "") + (enabled ? "" : " (disabled)") + (visible ? "" : " (hidden)") + (OnPane ? "" : " (pane " + FromPane + "-" + ToPane + ")"));
             if (s != null)
                 s.PrintDetail(prefix + "  ");
         }

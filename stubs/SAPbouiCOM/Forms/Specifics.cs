@@ -313,8 +313,13 @@ namespace SAPbouiCOM
         public string Description { get; private set; }
     }
 
-    public class ValidValues
+    public class ValidValues : System.Collections.IEnumerable
     {
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            return list.ToList().GetEnumerator();
+        }
+
         internal readonly List<ValidValue> list = new List<ValidValue>();
 
         public int Count { get { return list.Count; } }
@@ -357,6 +362,12 @@ namespace SAPbouiCOM
         public ValidValue Selected { get { return selected; } }
 
         public string Value { get { return selected != null ? selected.Value : ""; } }
+
+        /// <summary>Selects as Select does (the client raises no selection event for it).</summary>
+        public void SelectExclusive(object index, BoSearchKey searchKey = BoSearchKey.psk_Index)
+        {
+            Select(index, searchKey);
+        }
 
         public void Select(object index, BoSearchKey searchKey = BoSearchKey.psk_Index)
         {

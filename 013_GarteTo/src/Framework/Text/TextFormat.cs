@@ -51,11 +51,68 @@ namespace GarteTo.Framework.Text
 			set { formatMask = value ?? string.Empty; }
 		}
 
+		private static readonly NumberFormatInfo culture = CultureInfo.CurrentCulture.NumberFormat;
+		private int decimalPlaces = 2;
+		private string decimalSeparator = culture.NumberDecimalSeparator;
+		private string groupSeparator = culture.NumberGroupSeparator;
+		private string currencySymbol = culture.CurrencySymbol;
+		private int currencyNegativePattern = culture.CurrencyNegativePattern;
+		private int currencyPositivePattern = culture.CurrencyPositivePattern;
+		private int numberNegativePattern = culture.NumberNegativePattern;
+		private int percentNegativePattern = culture.PercentNegativePattern;
+		private int percentPositivePattern = culture.PercentPositivePattern;
+
+		[XSerializable]
+		[DefaultValue(2)]
+		public int DecimalPlaces { get { return decimalPlaces; } set { decimalPlaces = value; } }
+
+		[XSerializable]
+		public string DecimalSeparator { get { return decimalSeparator; } set { decimalSeparator = value; } }
+
+		[XSerializable]
+		public string GroupSeparator { get { return groupSeparator; } set { groupSeparator = value; } }
+
+		[XSerializable]
+		public string CurrencySymbol { get { return currencySymbol; } set { currencySymbol = value; } }
+
+		[XSerializable]
+		public int CurrencyNegativePattern { get { return currencyNegativePattern; } set { currencyNegativePattern = value; } }
+
+		[XSerializable]
+		public int CurrencyPositivePattern { get { return currencyPositivePattern; } set { currencyPositivePattern = value; } }
+
+		[XSerializable]
+		public int NumberNegativePattern { get { return numberNegativePattern; } set { numberNegativePattern = value; } }
+
+		[XSerializable]
+		public int PercentNegativePattern { get { return percentNegativePattern; } set { percentNegativePattern = value; } }
+
+		[XSerializable]
+		public int PercentPositivePattern { get { return percentPositivePattern; } set { percentPositivePattern = value; } }
+
+		/// <summary>
+		/// The current culture's number format with this format's separators, places, symbol and patterns.
+		/// </summary>
+		private IFormatProvider GetNumberFormat()
+		{
+			NumberFormatInfo format = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
+			format.NumberDecimalDigits = format.CurrencyDecimalDigits = format.PercentDecimalDigits = decimalPlaces;
+			format.NumberDecimalSeparator = format.CurrencyDecimalSeparator = format.PercentDecimalSeparator = decimalSeparator;
+			format.NumberGroupSeparator = format.CurrencyGroupSeparator = format.PercentGroupSeparator = groupSeparator;
+			format.CurrencySymbol = currencySymbol;
+			format.CurrencyNegativePattern = currencyNegativePattern;
+			format.CurrencyPositivePattern = currencyPositivePattern;
+			format.NumberNegativePattern = numberNegativePattern;
+			format.PercentNegativePattern = percentNegativePattern;
+			format.PercentPositivePattern = percentPositivePattern;
+			return format;
+		}
+
 		private string GetMask()
 		{
 			switch(formatStyle)
 			{
-				case TextFormatStyle.Number: return "N2";
+				case TextFormatStyle.Number: return "N";
 				case TextFormatStyle.Currency: return "C";
 				case TextFormatStyle.Date: return "d";
 				case TextFormatStyle.Time: return "t";
@@ -88,7 +145,8 @@ namespace GarteTo.Framework.Text
 			}
 			try
 			{
-				return formattable.ToString(mask, CultureInfo.CurrentCulture);
+				bool number = formatStyle == TextFormatStyle.Number || formatStyle == TextFormatStyle.Currency || formatStyle == TextFormatStyle.Percentage;
+				return formattable.ToString(mask, number ? GetNumberFormat() : CultureInfo.CurrentCulture);
 			}
 			catch(FormatException)
 			{

@@ -27,7 +27,7 @@ namespace GarteTo.Reporting.Designer
 	}
 
 	/// <summary>
-	/// A subscriber of a Publisher: told when the published state changes.
+	/// A subscriber attached to a Publisher (Publisher.Attach).
 	/// </summary>
 	public interface IListener
 	{

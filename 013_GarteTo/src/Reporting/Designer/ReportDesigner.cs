@@ -154,7 +154,7 @@ namespace GarteTo.Reporting.Designer
 		private void Initialize()
 		{
 			hotKeyManager = new HotKeyManager(this);
-			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.Selectable, true);
+			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.UserPaint | ControlStyles.Selectable | ControlStyles.ResizeRedraw, true);
 			BackColor = SystemColors.AppWorkspace;
 			selection.Changed += delegate { if (document != null && !attaching) UpdateView(new DesignerToolArgs() { SelectionChange = true, UpdateView = true }); };
 			MouseMode = new SelectMouseMode();
@@ -204,6 +204,8 @@ namespace GarteTo.Reporting.Designer
 				attaching = true;
 				document = value;
 				selection.Clear();
+				if (document != null && document.Pages.Count > 0)
+					selection.Select(document.Pages[0]);
 				attaching = false;
 				commandStack.Clear();
 				compilerResults = null;
@@ -418,6 +420,24 @@ namespace GarteTo.Reporting.Designer
 		}
 
 		/// <summary>
+		/// Lets the user choose a report wizard (blank, standard, ...), runs it and opens the
+		/// report it builds.
+		/// </summary>
+		private void NewDocumentFromWizard()
+		{
+			GarteTo.Reporting.Wizards.WizardBase.Register();
+			using (GarteTo.Reporting.Wizards.WizardListForm list = new GarteTo.Reporting.Wizards.WizardListForm())
+			{
+				if (list.ShowDialog(FindForm()) != DialogResult.OK)
+					return;
+				GarteTo.Reporting.Wizards.WizardBase wizard = list.Wizard;
+				if (wizard == null || wizard.ShowDialog(FindForm(), this) != DialogResult.OK)
+					return;
+				AttachDocument(string.Empty, wizard.BuildTemplate());
+			}
+		}
+
+		/// <summary>
 		/// Writes the document to its report slot, or to fileName (as XML).
 		/// </summary>
 		public void SaveDocument(string fileName)
@@ -488,7 +508,10 @@ namespace GarteTo.Reporting.Designer
 			{
 				try
 				{
-					ScriptGenerator generator = new ScriptGenerator((Document)XSerializationManager.Clone(document));
+					// Compiled scripts are cached by document GUID: the copy checked gets a new one.
+					Document copy = (Document)XSerializationManager.Clone(document);
+					copy.DocumentGuid = Guid.NewGuid();
+					ScriptGenerator generator = new ScriptGenerator(copy);
 					generator.GenerateScript();
 					generator.CompileScript();
 				}
@@ -499,6 +522,26 @@ namespace GarteTo.Reporting.Designer
 			}
 			UpdateView(new DesignerToolArgs() { UpdateErrorList = true });
 			return compilerResults == null || !compilerResults.Errors.HasErrors;
+		}
+
+		/// <summary>
+		/// Renders a copy of the document with the designer's data sources and shows it in the
+		/// preview window.
+		/// </summary>
+		private void Preview()
+		{
+			if (document == null || !CheckScript())
+				return;
+			ReportGenerator generator = new ReportGenerator();
+			Document copy = (Document)XSerializationManager.Clone(document);
+			copy.DocumentGuid = Guid.NewGuid();
+			generator.Template = copy;
+			if (dataSourceManager != null)
+				foreach (string name in dataSourceManager.GetKnownDataSourceNames())
+					generator.DataSources.Add(name, dataSourceManager.GetDataSource(name));
+			generator.Document = generator.RenderDocument((IRenderSite)null);
+			using (PreviewForm form = new PreviewForm(generator))
+				form.ShowDialog(FindForm());
 		}
 
 		public static Stream OnRequestCodeSnippets(ScriptLanguage language)
@@ -594,12 +637,62 @@ namespace GarteTo.Reporting.Designer
 			AddCommand(new ChangePropertyCommand(component, name, newValue, oldValue));
 		}
 
+		/// <summary>
+		/// Told after a binding of component was edited (name is the bound property, or the path
+		/// DataBindings['Property'].Expression); records the change for undo.
+		/// </summary>
 		public void ObjectBindingChanged(object component, string name, string oldValue, string newValue)
 		{
 			ReportControl control = component as ReportControl;
-			if (control != null)
-				SetBinding(control, name, newValue);
+			if (control != null && oldValue != newValue)
+			{
+				System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(name, @"^DataBindings\['(.*)'\]");
+				AddCommand(new BindingCommand(control, m.Success ? m.Groups[1].Value : name, newValue ?? string.Empty, oldValue ?? string.Empty));
+			}
 			UpdateView(new DesignerToolArgs() { DocumentChanged = true });
+		}
+
+		/// <summary>
+		/// Sets the expression of a binding (a blank one removes the binding).
+		/// </summary>
+		private class BindingCommand : Command
+		{
+			private readonly ReportControl control;
+			private readonly string name;
+			private readonly string newValue;
+			private readonly string oldValue;
+
+			public BindingCommand(ReportControl control, string name, string newValue, string oldValue)
+			{
+				this.control = control;
+				this.name = name;
+				this.newValue = newValue;
+				this.oldValue = oldValue;
+			}
+
+			public override void Undo()
+			{
+				Set(oldValue);
+			}
+
+			public override void Redo()
+			{
+				Set(newValue);
+			}
+
+			private void Set(string expression)
+			{
+				ReportDataBinding binding = control.DataBindings.FindBinding(name);
+				if (expression.Trim().Length == 0)
+				{
+					if (binding != null)
+						control.DataBindings.Remove(binding);
+				}
+				else if (binding == null)
+					control.DataBindings.Add(new ReportDataBinding(name, expression));
+				else
+					binding.Expression = expression;
+			}
 		}
 
 		#endregion
@@ -722,25 +815,12 @@ namespace GarteTo.Reporting.Designer
 		private void SetBinding(ReportControl control, string bindingName, string script)
 		{
 			ReportDataBinding binding = control.DataBindings.FindBinding(bindingName);
-			if (binding == null)
-			{
-				if (string.IsNullOrEmpty(script))
-					return;
-				binding = new ReportDataBinding(bindingName, script);
-				control.DataBindings.Add(binding);
-				AddCommand(new AddCommand(binding, control.DataBindings, control.DataBindings.Count - 1));
-			}
-			else if (string.IsNullOrEmpty(script))
-			{
-				int index = control.DataBindings.IndexOf(binding);
-				control.DataBindings.Remove(binding);
-				AddCommand(new DeleteCommand(binding, control.DataBindings, index));
-			}
-			else
-			{
-				AddCommand(new ChangePropertyCommand(binding, "Expression", script, binding.Expression));
-				binding.Expression = script;
-			}
+			string old = binding != null ? binding.Expression : string.Empty;
+			if (old == (script ?? string.Empty))
+				return;
+			BindingCommand command = new BindingCommand(control, bindingName, script ?? string.Empty, old);
+			command.Redo();
+			AddCommand(command);
 		}
 
 		#endregion
@@ -1140,7 +1220,7 @@ namespace GarteTo.Reporting.Designer
 			AddAction("ZoomOutMode", "Zoom &Out", delegate { if (viewController != null) viewController.ZoomOut(); });
 			AddAction("WindowZoomMode", "Zoom to &Rectangle", delegate { SetMode(new ZoomInMouseMode()); });
 			AddAction("DynamicZoomMode", "&Dynamic Zoom", delegate { SetMode(new ZoomInMouseMode()); });
-			AddAction("NewDocument", "&New", delegate { if (CheckSaveDocument()) AttachDocument(string.Empty, NewDocument()); }, Shortcut.CtrlN);
+			AddAction("NewDocument", "&New...", delegate { if (CheckSaveDocument()) NewDocumentFromWizard(); }, Shortcut.CtrlN);
 			AddAction("Open", "&Open...", delegate
 			{
 				if (!CheckSaveDocument())
@@ -1177,7 +1257,7 @@ namespace GarteTo.Reporting.Designer
 			AddAction("CustomZoom", "&Zoom...", delegate { });
 			AddAction("Undo", "&Undo", delegate { Undo(); }, Shortcut.CtrlZ);
 			AddAction("Redo", "&Redo", delegate { Redo(); }, Shortcut.CtrlY);
-			AddAction("Preview", "Pre&view", delegate { });
+			AddAction("Preview", "Pre&view", delegate { Preview(); });
 			AddAction("CheckScript", "Check &Script", delegate { CheckScript(); });
 			AddAction("BringToFront", "&Bring to Front", delegate { MoveSelection(int.MaxValue); });
 			AddAction("MoveForward", "Move &Forward", delegate { MoveSelection(1); });

@@ -872,7 +872,9 @@ namespace GarteTo.Reporting.Designer
 				{
 					if (resizeRectOld != resizeRect)
 					{
-						Designer.AddCommand(new Reporting.CommandModel.ChangePropertyCommand(Selection.Main, "Bounds", resizeRect, resizeRectOld));
+						// The bounds applied (snapped to the grid), not the raw drag rectangle, so a redo
+						// restores what the user saw.
+						Designer.AddCommand(new Reporting.CommandModel.ChangePropertyCommand(Selection.Main, "Bounds", Selection.Main.Bounds, resizeRectOld));
 					}
 				}
 				drag = false;

@@ -53,9 +53,9 @@ namespace GarteTo.Reporting.Rendering
 
                 string filename = error.FileName;
 
-                // Any directory part is cut off. With no backslash the index is -1 and the whole
-                // name is kept.
-                int si1 = filename.LastIndexOf("\\");
+                // Any directory part is cut off (Windows or Unix separator). With no separator the
+                // index is -1 and the whole name is kept.
+                int si1 = filename.LastIndexOfAny(new char[] { '\\', '/' });
 
                 string name = filename.Substring(si1 + 1);
 

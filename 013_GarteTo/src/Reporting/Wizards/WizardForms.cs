@@ -18,7 +18,7 @@ namespace GarteTo.Reporting.Wizards
 		public CommonWizardForm(CommonWizard wizard, IReportDesignerService rds)
 		{
 			this.rds = rds;
-			Text = wizard.ToString();
+			Text = WizardNameAttribute.GetWizardName(wizard.GetType());
 			ClientSize = new Size(640, 480);
 			StartPosition = FormStartPosition.CenterParent;
 			settingsGrid.Dock = DockStyle.Fill;

@@ -51,7 +51,7 @@ namespace TALLANIX.View
             // Item "1" pressed in UPDATE mode triggers formUpdated, which resets the connection
             // cache flag of the layout.
             SwissAddonFramework.UI.Components.Button cancelButton = SwissAddonFramework.UI.Components.Button.GetFromUID(f, "1");
-            cancelButton.AddHandler_ItemPressed(Form.FormModes.UPDATE, formUpdated);
+            cancelButton.AddHandler_ItemPressed(Form.FormModes.Update, formUpdated);
             RegisterLayoutEvents(f);
             //fill queryLookup
 
@@ -149,7 +149,7 @@ namespace TALLANIX.View
         {
             // Only a saved record (OK or UPDATE mode) has a code and form type to prepare. In any
             // other mode the checkbox only writes an error.
-            if (e.Form.Mode == Form.FormModes.OK || e.Form.Mode == Form.FormModes.UPDATE)
+            if (e.Form.Mode == Form.FormModes.OK || e.Form.Mode == Form.FormModes.Update)
             {
                 if (((SwissAddonFramework.UI.Components.CheckBox)e.EventSource).Checked)
                 {
@@ -292,7 +292,7 @@ namespace TALLANIX.View
 
         private void formDataEvent(FormData e)
         {
-            if (e.FormDataEventType == Form.FormDataType.DataWasLoaded)
+            if (e.FormDataEventType == Form.FormDataType.Load)
             {
                 FormState(e.Form);
             }
@@ -845,7 +845,7 @@ namespace TALLANIX.View
                         if (!CheckBox.GetFromUID(e.Form, "cFromDB").Checked)
                         {
                             e.Form.SystemDataSources["@TALLANIX_LAYOUT"].SetValue("U_FromDB", 0, "Y");
-                            e.Form.Mode = Form.FormModes.UPDATE;
+                            e.Form.Mode = Form.FormModes.Update;
                         }
                         StatusBar.WriteSucess("zenterel designer: Deployment via DB is ready");
                     }
@@ -933,7 +933,7 @@ namespace TALLANIX.View
                         if (CheckBox.GetFromUID(e.Form, "cFromDB").Checked)
                         {
                             e.Form.SystemDataSources["@TALLANIX_LAYOUT"].SetValue("U_FromDB", 0, "N");
-                            e.Form.Mode = Form.FormModes.UPDATE;
+                            e.Form.Mode = Form.FormModes.Update;
 
                         }
 

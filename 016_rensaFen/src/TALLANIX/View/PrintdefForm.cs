@@ -20,7 +20,7 @@ namespace TALLANIX.View
             // Old handlers are removed first so that building this class again for a form does not
             // attach them twice.
             e.Form.RemoveAllHandlers();
-            e.Form.AddHandler_Activate(Form.FormModes.AnyMode, null, formActivate);
+            e.Form.AddHandler_Activate(Form.FormModes.All, null, formActivate);
             e.Form.AddHandler_FormData(Form.FormDataType.Load, null, (FormDataEventHandler)HandleFormDataLoad);
             // Adding a record runs the same locking as loading one, so a new subscription is
             // locked at once.
@@ -122,7 +122,7 @@ namespace TALLANIX.View
         {
             // In every mode but Ok, definitions whose code starts with "T0" may not edit the name
             // id, so focus is moved to tMatrixId.
-            if (e.Form.Mode != Form.FormModes.Ok)
+            if (e.Form.Mode != Form.FormModes.OK)
             {
                 TextEdit textEdit = TextEdit.GetFromUID(e.Form, "txtCode");
                 if (textEdit.Value.StartsWith("T0"))
@@ -139,8 +139,8 @@ namespace TALLANIX.View
             // Handlers are re-attached on every activation, and removing the old ones first keeps
             // each one firing once.
             textEdit.RemoveAllHandlers();
-            textEdit.AddHandler_Validate(Form.FormModes.AnyMode, ValidateNameId);
-            textEdit.AddHandler_GotFocus(Form.FormModes.AnyMode, null, GotFocusNameId);
+            textEdit.AddHandler_Validate(Form.FormModes.All, ValidateNameId);
+            textEdit.AddHandler_GotFocus(Form.FormModes.All, null, GotFocusNameId);
 
             if (Globals.PrintdefFormNeedsRefresh)
             {

@@ -3,6 +3,7 @@ using TALLANIX;
 using LayoutHelper;
 using SAPbobsCOM;
 using SwissAddonFramework.UI.Components;
+using static SwissAddonFramework.UI.Components.Menu;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework;
 namespace TALLANIX.View

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SwissAddonFramework.Utils;
 using SwissAddonFramework.UI.Components;
+using static SwissAddonFramework.UI.Components.Menu;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using System.Collections;
 using rensaFen.PrintHandlers;
@@ -109,9 +110,9 @@ namespace TALLANIX.View
             frm = f;
 
             f.AddHandler_FormData(Form.FormDataType.FORM_DATA_ANY, null, HandleFormData);
-            f.AddHandler_Close(ModeComponent.FormModes.Any, HandleFormClose);
+            f.AddHandler_Close(ModeComponent.FormModes.All, HandleFormClose);
 
-            f.AddHandler_FormData(Form.FormDataType.FORM_DATA_UPDATE,null,HandleFormUpdate);
+            f.AddHandler_FormData(Form.FormDataType.Update,null,HandleFormUpdate);
 
             Button.GetFromUID(f, "1");
 
@@ -140,19 +141,19 @@ namespace TALLANIX.View
             preview = Button.GetFromUID(frm, "bPreview");
             startSubscription = Button.GetFromUID(frm, "bStart");
 
-            cflButton.AddHandler_ItemPressed(ModeComponent.FormModes.Any,HandleUserCFLPressed);
+            cflButton.AddHandler_ItemPressed(ModeComponent.FormModes.All,HandleUserCFLPressed);
 
-            advanced.AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandleAdvancedPressed);
+            advanced.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleAdvancedPressed);
             
-            checkQuery.AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandleCheckQueryPressed);
+            checkQuery.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleCheckQueryPressed);
 
-            autoMap.AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandleAutoMapPressed);
+            autoMap.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleAutoMapPressed);
 
-            preview.AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandlePreviewPressed);
+            preview.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandlePreviewPressed);
 
-            startSubscription.AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandleStartSubscriptionPressed);
+            startSubscription.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleStartSubscriptionPressed);
 
-            Button.GetFromUID(frm, "bReset").AddHandler_ItemPressed(ModeComponent.FormModes.Any, null, HandleResetPressed);
+            Button.GetFromUID(frm, "bReset").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleResetPressed);
 
             docs = Grid.GetFromUID(frm, "grdReports");
             docSel = Grid.GetFromUID(frm, "grdParams");
@@ -166,37 +167,37 @@ namespace TALLANIX.View
             executedEnd = TextEdit.GetFromUID(f, "tExecuted");
             nrOfOcc = TextEdit.GetFromUID(f, "tNrOfRuns");
             
-            nameId.AddHandler_Validate(ModeComponent.FormModes.Any,HandleNameId);
-            recSeconds.AddHandler_Validate(ModeComponent.FormModes.Any, HandleRecSeconds);
-            nameId.AddHandler_GotFocus(ModeComponent.FormModes.Any, null, NameIdGotFocus);
-            startTime.AddHandler_Validate(ModeComponent.FormModes.Any, HandleStartTime);
+            nameId.AddHandler_Validate(ModeComponent.FormModes.All,HandleNameId);
+            recSeconds.AddHandler_Validate(ModeComponent.FormModes.All, HandleRecSeconds);
+            nameId.AddHandler_GotFocus(ModeComponent.FormModes.All, null, NameIdGotFocus);
+            startTime.AddHandler_Validate(ModeComponent.FormModes.All, HandleStartTime);
 
 
             //Plain radio buttons
-            occurs1.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandleOccursPressed);
-            occurs2.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandleOccursPressed);
-            occurs3.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandleOccursPressed);
+            occurs1.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
+            occurs2.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
+            occurs3.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
 
-            email.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandleEmailPressed);
-            export.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandleExportPressed);
-            print.AddHandler_ItemPressed(ModeComponent.FormModes.Any, HandlePrintPressed);
+            email.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleEmailPressed);
+            export.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleExportPressed);
+            print.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandlePrintPressed);
 
-            trigger.AddHandler_Select(ModeComponent.FormModes.Any,null, HandleTriggerSelect);
+            trigger.AddHandler_Select(ModeComponent.FormModes.All,null, HandleTriggerSelect);
 
-            Folder.GetFromUID(frm, "pDocType").AddHandler_Click(ModeComponent.FormModes.Any, DocumentsTabSelected);
-            Folder.GetFromUID(frm, "pDocSel").AddHandler_Click(ModeComponent.FormModes.Any, SelectDocumentsTabSelected);
-            Folder.GetFromUID(frm, "pActions").AddHandler_Click(ModeComponent.FormModes.Any, ActionsTabSelected);
+            Folder.GetFromUID(frm, "pDocType").AddHandler_Click(ModeComponent.FormModes.All, DocumentsTabSelected);
+            Folder.GetFromUID(frm, "pDocSel").AddHandler_Click(ModeComponent.FormModes.All, SelectDocumentsTabSelected);
+            Folder.GetFromUID(frm, "pActions").AddHandler_Click(ModeComponent.FormModes.All, ActionsTabSelected);
 
-            PictureBox.GetFromUID(frm, "bFType").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bFreeText").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bColAdrTo").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bColFrom").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bColSubj").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bColEText").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bFilename").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm, "bGroupBy").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bLayDef").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
-            PictureBox.GetFromUID(frm,"bColExport").AddHandler_ItemPressed(ModeComponent.FormModes.Any, cflButtonPressed);
+            PictureBox.GetFromUID(frm, "bFType").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bFreeText").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bColAdrTo").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bColFrom").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bColSubj").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bColEText").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bFilename").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm, "bGroupBy").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bLayDef").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
+            PictureBox.GetFromUID(frm,"bColExport").AddHandler_ItemPressed(ModeComponent.FormModes.All, cflButtonPressed);
 
 
 
@@ -259,7 +260,7 @@ namespace TALLANIX.View
         private void HandleStartSubscriptionPressed(SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressed e)
         {
             
-            if (e.Form.Mode != ModeComponent.FormModes.Ok)
+            if (e.Form.Mode != ModeComponent.FormModes.OK)
             {
                 SwissAddonFramework.Messaging.StatusBar.WriteError(LanguageManager.T("TALLANIX","Only works in Ok - Mode..."));
                 return;
@@ -274,7 +275,7 @@ namespace TALLANIX.View
         /// </summary>
         private void HandlePreviewPressed(SwissAddonFramework.UI.EventHandling.ItemEvents.ItemPressed e)
         {
-            if (e.Form.Mode!=    ModeComponent.FormModes.Ok)
+            if (e.Form.Mode!=    ModeComponent.FormModes.OK)
             {
                 SwissAddonFramework.Messaging.StatusBar.WriteError(LanguageManager.T("TALLANIX", "Only works in Ok - Mode..."));
                 return;
@@ -354,7 +355,7 @@ namespace TALLANIX.View
             Form f = Form.GetActiveForm();
             Item.GetFromUID(f, "txtCode").Enabled = true;
             TextEdit.GetFromUID(f, "txtCode").Value = printDefCode;
-            Item.GetFromUID(f, "1").Click(Item.ClickType.ct_Regular);
+            Item.GetFromUID(f, "1").Click(Item.ClickType.Regular);
             Item.GetFromUID(f, "txtCode").Enabled = false;
         }
 
@@ -525,7 +526,7 @@ namespace TALLANIX.View
             // print definition is created.
             if (frm.Mode == ModeComponent.FormModes.Add || frm.Mode == ModeComponent.FormModes.Update)
             {
-                Item.GetFromUID(frm, "1").Click(Item.ClickType.ct_Regular);
+                Item.GetFromUID(frm, "1").Click(Item.ClickType.Regular);
                 MainMenu.Activate("1291");
             }
 
@@ -1006,7 +1007,7 @@ namespace TALLANIX.View
 
             if (pane != "")
             {
-                Item.GetFromUID(frm, pane).Click(Item.ClickType.ct_Regular);
+                Item.GetFromUID(frm, pane).Click(Item.ClickType.Regular);
             }
 
         }
@@ -1031,7 +1032,7 @@ namespace TALLANIX.View
         void HandleFormData(SwissAddonFramework.UI.EventHandling.ItemEvents.FormData e)
         {
             columns = new SortedList();
-            if (e.FormDataEventType == Form.FormDataType.FORM_DATA_LOAD)
+            if (e.FormDataEventType == Form.FormDataType.Load)
             {
                 FormState();
             }

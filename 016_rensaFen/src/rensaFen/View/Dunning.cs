@@ -21,7 +21,7 @@ namespace rensaFen.View
 
         public Dunning()
         {
-            Form.AddHandler_Load("60014", FormModes.ALL_MODE, LoadForm);
+            Form.AddHandler_Load("60014", FormModes.All, LoadForm);
         }
 
         private void LoadForm(FormLoad e)
@@ -30,7 +30,7 @@ namespace rensaFen.View
             // Cleared on every load so an id from an earlier run is never used.
             Globals.dunnWizardId = "";
             Button bFinished = Button.GetFromUID((e as ItemEvent).Form, "12");
-            bFinished.AddHandler_ItemPressed(FormModes.ALL_MODE, bFinishPressed);
+            bFinished.AddHandler_ItemPressed(FormModes.All, bFinishPressed);
         }
 
         private void bFinishPressed(ItemPressed e)

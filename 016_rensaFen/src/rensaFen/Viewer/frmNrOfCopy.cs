@@ -49,7 +49,7 @@ namespace rensaFen.Viewer {
 
         protected override void InitComponents() {
             InitializeComponent();
-            SAPForm.AddHandler_Close(FormModes.AllModesMask, CloseSAPForm);
+            SAPForm.AddHandler_Close(FormModes.All, CloseSAPForm);
 
             SAPForm.Value = LanguageManager.T("TALLANIX", "Copies");
             this.txtCopies.Text = InitialCopies.ToString();

@@ -133,8 +133,8 @@ namespace rensaFen.Viewer
         {
             var sapForm = base.CreateSAPForm();
             sapForm.BorderStyle = Form.FormBorderStyle.FixedDialog;
-            sapForm.AddHandler_KeyDown(SwissAddonFramework.UI.Components.ModeComponent.All, FormKeyDown);
-            sapForm.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.All, CloseSAPForm);
+            sapForm.AddHandler_KeyDown(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, FormKeyDown);
+            sapForm.AddHandler_Close(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, CloseSAPForm);
 
 
 

@@ -9,18 +9,18 @@ namespace SwissAddonFramework.UI.EventHandling.ItemEvents
         public FormData(SwissAddonFramework.UI.Components.Form form, SAPbouiCOM.BusinessObjectInfo innerEvent)
         {
             Form = form;
-            InnerEvent = innerEvent;
+            SapEvent = innerEvent;
             ExecuteSAPAction = true;
         }
 
         public SwissAddonFramework.UI.Components.Form Form { get; private set; }
-        public SAPbouiCOM.BusinessObjectInfo InnerEvent { get; private set; }
-        public string FormUID { get { return InnerEvent.FormUID; } }
-        public string FormTypeEx { get { return InnerEvent.FormTypeEx; } }
-        public string ObjectKey { get { return InnerEvent.ObjectKey; } }
-        public bool BeforeAction { get { return InnerEvent.BeforeAction; } }
-        public bool ActionSuccess { get { return InnerEvent.ActionSuccess; } }
-        public SwissAddonFramework.UI.Components.Form.FormDataType FormDataEventType { get { return (SwissAddonFramework.UI.Components.Form.FormDataType)InnerEvent.EventType; } }
+        internal SAPbouiCOM.BusinessObjectInfo SapEvent { get; private set; }
+        public string FormUID { get { return SapEvent.FormUID; } }
+        public string FormTypeEx { get { return SapEvent.FormTypeEx; } }
+        public string ObjectKey { get { return SapEvent.ObjectKey; } }
+        public bool BeforeAction { get { return SapEvent.BeforeAction; } }
+        public bool ActionSuccess { get { return SapEvent.ActionSuccess; } }
+        public SwissAddonFramework.UI.Components.Form.FormDataType FormDataEventType { get { return (SwissAddonFramework.UI.Components.Form.FormDataType)SapEvent.EventType; } }
         public bool ExecuteSAPAction { get; set; }
     }
 }

@@ -8,8 +8,5 @@ namespace SwissAddonFramework.UI.EventHandling.ItemEvents
         public ItemPressed(SwissAddonFramework.UI.Components.Form form, SAPbouiCOM.ItemEvent innerEvent) : base(form, innerEvent)
         {
         }
-
-        /// <summary>The unique id of the pressed item.</summary>
-        public string UniqueId { get { return ItemUID; } }
     }
 }

@@ -14,7 +14,9 @@ using GarteTo.Framework.Windows.Forms;
 using ComponentFactory.Krypton.Docking;
 using ComponentFactory.Krypton.Workspace;
 using GarteTo.Reporting.Designer.RibbonUI;
+#if PIVOT_TABLE
 using GarteTo.Reporting.DOM.Olap;
+#endif
 using System.Reflection;
 using GarteTo.Framework.Drawing;
 using System.Text;
@@ -24,6 +26,7 @@ using GarteTo.Reporting.Designer.RibbonUI.Forms;
 using System.Xml.Serialization;
 using RibbonResource = GarteTo.Reporting.Designer.RibbonUI.RibbonResources;
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI
 {
 	public partial class RibbonDesignerForm : KryptonForm, IDesignerTool

@@ -13,6 +13,7 @@ using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.View;
 using ContainerControl = GarteTo.Reporting.DOM.ContainerControl;
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI
 {
 	public partial class RibbonDesignerForm : KryptonForm, IDesignerTool

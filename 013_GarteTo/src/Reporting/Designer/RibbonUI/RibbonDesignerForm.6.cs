@@ -19,15 +19,15 @@ using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
 using ComponentFactory.Krypton.Ribbon;
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI
 {
    public partial class RibbonDesignerForm : KryptonForm, IDesignerTool
    {
       /// <summary>
-      /// Static, so this value and the next are shared by every designer window in the process
-      /// rather than kept per window.
+      /// Static, so this value (like ignoreObsoleteWarning, declared with IgnoreObsoleteWarning) is
+      /// shared by every designer window in the process rather than kept per window.
       /// </summary>
-      static bool ignoreObsoleteWarning = false;
       static bool againShow = true;
 
       /// <summary>

@@ -1,3 +1,4 @@
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI {
     public partial class RibbonDesignerForm : ComponentFactory.Krypton.Toolkit.KryptonForm, IDesignerTool {
         void InitializeComponent() {

@@ -14,6 +14,7 @@ using GarteTo.Reporting.Designer.RibbonUI.Localization;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.CommandModel;
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI
 {
     public partial class RibbonDesignerForm : KryptonForm, IDesignerTool

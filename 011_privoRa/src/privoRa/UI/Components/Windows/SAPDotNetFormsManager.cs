@@ -68,7 +68,7 @@ namespace SwissAddonFramework.UI.Components.Windows {
             SwissAddonFramework.B1Connector.GetB1Connector().Application.MetadataAutoRefresh = false;
             // Metadata auto-refresh is off only while the settings table is created and is
             // switched back on right after.
-            FormSettings formSettings = new FormSettings();
+            DotNetForms.Data.FormSettings formSettings = new DotNetForms.Data.FormSettings();
             formSettings.DAO.CreateTable();
             SwissAddonFramework.B1Connector.GetB1Connector().Application.MetadataAutoRefresh = true;
             
@@ -137,11 +137,13 @@ namespace SwissAddonFramework.UI.Components.Windows {
                     // created there.
                     SAPDotNetForm frm = createFormDelegate();
                     frm.ShowInTaskbar = !frm.InsideSAP;
-                    dotNetForms.Add(frm);
+                    lock (dotNetForms)
+                        dotNetForms.Add(frm);
                     //remove form on closed
                     frm.FormClosed += delegate(object sender, System.Windows.Forms.FormClosedEventArgs e)
                     {
-                        dotNetForms.Remove(frm);
+                        lock (dotNetForms)
+                            dotNetForms.Remove(frm);
                         //we set the parent manually to null... fixes ctrl+alt+del shortcut to work.
                         SetParent(frm.Handle, IntPtr.Zero);
                     };
@@ -193,9 +195,10 @@ namespace SwissAddonFramework.UI.Components.Windows {
             get {
                 // Returns a snapshot; forms opened or closed later do not change it.
                 var toReturn = new List<System.Windows.Forms.Form>();
-                foreach (var form in dotNetForms) {
-                    toReturn.Add(form);
-                }
+                lock (dotNetForms)
+                    foreach (var form in dotNetForms) {
+                        toReturn.Add(form);
+                    }
 
                 return toReturn;
             }

@@ -10,6 +10,7 @@ using Action = GarteTo.Reporting.Windows.Forms.Action;
 using GarteTo.Reporting.Designer.RibbonUI.ActionBinds;
 
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
 {
     /// <summary>

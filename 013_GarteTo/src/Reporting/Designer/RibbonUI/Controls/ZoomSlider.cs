@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GarteTo.Reporting.View;
 using GarteTo.Reporting.Designer.RibbonUI.Forms;
 
+using GarteTo.Reporting.DOM.Design;
 namespace GarteTo.Reporting.Designer.RibbonUI.Controls
 {
 	public partial class ZoomSlider : UserControl, IDesignerTool

@@ -1,0 +1,163 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using GarteTo.Framework.Drawing;
+using GarteTo.Reporting.DOM;
+using GarteTo.Reporting.Designer;
+using Xunit;
+using TextBox = GarteTo.Reporting.DOM.TextBox;
+
+namespace Tests.ReportDesigner
+{
+	/// <summary>
+	/// The report designer form and its design surface (GarteTo.Reporting.Designer).
+	/// </summary>
+	[Collection("gdiplus")]
+	public class DesignerTests
+	{
+		internal static Document Report(out Detail detail)
+		{
+			Document doc = new Document();
+			doc.Name = "Sales";
+			doc.ScriptLanguage = ScriptLanguage.CSharp;
+			Page page = new Page();
+			page.Name = "page1";
+			doc.Pages.Add(page);
+			DataBand band = new DataBand();
+			band.Name = "dataBand1";
+			page.Controls.Add(band);
+			detail = new Detail();
+			detail.Name = "detail1";
+			detail.Size = new Vector(Unit.Convert(190, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(20, Unit.Millimeter, Unit.InternalUnit));
+			band.Controls.Add(detail);
+			return doc;
+		}
+
+		private static void Mouse(GarteTo.Reporting.Designer.ReportDesigner designer, string kind, Point p)
+		{
+			MethodInfo handler = typeof(Control).GetMethod("OnMouse" + kind, BindingFlags.NonPublic | BindingFlags.Instance);
+			handler.Invoke(designer, new object[] { new MouseEventArgs(MouseButtons.Left, kind == "Move" ? 0 : 1, p.X, p.Y, 0) });
+		}
+
+		[Fact]
+		public void DesignerFormEditsATextBoxWithUndoAndSavesTheReportXml()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			string file = Path.Combine(Path.GetTempPath(), "designer" + Guid.NewGuid().ToString("N") + ".xml");
+			using (DesignerForm form = new DesignerForm())
+			{
+				form.Size = new Size(1000, 700);
+				form.Show();
+				GarteTo.Reporting.Designer.ReportDesigner designer = form.Designer;
+				designer.AttachDocument(string.Empty, doc);
+				Assert.Same(doc.Pages[0], designer.Selection.Main);
+
+				// Insert into the selected band: the text box gets a free name and is selected.
+				designer.Selection.Select(detail);
+				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
+				Assert.Equal("textBox1", box.Name);
+				Assert.Same(detail, box.Parent);
+				Assert.Same(box, designer.Selection.Main);
+				box.Size = new Vector(600, 100);
+
+				// Drag its middle 50 pixels right: it moves on the grid (3 grid steps of 5 mm).
+				Rectangle r = Rectangle.Round((RectangleF)designer.ViewController.ObjectBounds2Screen(box));
+				Point p = new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
+				Mouse(designer, "Down", p);
+				Mouse(designer, "Move", new Point(p.X + 50, p.Y));
+				Mouse(designer, "Up", new Point(p.X + 50, p.Y));
+				double step = doc.GridStep;
+				Assert.Equal(3 * step, box.Location.X, 3);
+				Assert.Equal(0, box.Location.Y, 3);
+
+				// Drag the bottom-right corner: it resizes, the location stays.
+				r = Rectangle.Round((RectangleF)designer.ViewController.ObjectBounds2Screen(box));
+				Mouse(designer, "Down", new Point(r.Right, r.Bottom));
+				Mouse(designer, "Move", new Point(r.Right + 40, r.Bottom + 20));
+				Mouse(designer, "Up", new Point(r.Right + 40, r.Bottom + 20));
+				Assert.Equal(3 * step, box.Location.X, 3);
+				Assert.True(box.Size.X > 600);
+				Vector resized = box.Size;
+
+				designer.Undo();
+				Assert.Equal(new Vector(600, 100), box.Size);
+				designer.Undo();
+				Assert.Equal(0, box.Location.X, 3);
+				designer.Redo();
+				Assert.Equal(3 * step, box.Location.X, 3);
+				designer.Redo();
+				Assert.Equal(resized, box.Size);
+
+				designer.SaveDocument(file);
+				Assert.False(designer.Modified);
+				designer.LoadDocument(file);
+				TextBox loaded = (TextBox)designer.Document.ControlByName("textBox1");
+				Assert.NotSame(box, loaded);
+				Assert.Equal(box.Location.X, loaded.Location.X, 2);
+				Assert.Equal(box.Size.X, loaded.Size.X, 2);
+				Assert.Equal(box.Size.Y, loaded.Size.Y, 2);
+				Assert.Equal("detail1", loaded.Parent.Name);
+			}
+			File.Delete(file);
+		}
+
+		[Fact]
+		public void CommandStackUndoesOneGroupAsOneStepAndRedoIsLostAfterANewChange()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			using (GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner())
+			{
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				TextBox a = (TextBox)designer.InsertControl(typeof(TextBox));
+				designer.Selection.Select(detail);
+				TextBox b = (TextBox)designer.InsertControl(typeof(TextBox));
+				Assert.Equal("textBox2", b.Name);
+
+				// Two property changes of the selection in one group: one undo step.
+				designer.Selection.Select(new ReportControl[] { a, b });
+				designer.BeginCommand();
+				designer.SetSelectionPropertyValue("Text", typeof(string), "x");
+				designer.SetSelectionPropertyValue("Visible", typeof(bool), false);
+				designer.EndCommand();
+				Assert.Equal("x", a.Text);
+				Assert.False(b.Visible);
+				ReportDesignerMerged(designer, "x");
+
+				designer.Undo();
+				Assert.Equal("", a.Text);
+				Assert.True(a.Visible && b.Visible);
+				Assert.True(designer.CanRedo);
+
+				// Undoing the insert takes the control out of its band.
+				designer.Undo();
+				Assert.False(((System.Collections.IList)detail.Controls).Contains(b));
+				designer.Redo();
+				Assert.True(((System.Collections.IList)detail.Controls).Contains(b));
+
+				// A new change drops what could be redone.
+				designer.Selection.Select(a);
+				designer.SetSelectionPropertyValue("Text", typeof(string), "y");
+				Assert.False(designer.CanRedo);
+				designer.Undo();
+				designer.Undo();
+				designer.Undo();
+				Assert.Equal(0, detail.Controls.Count);
+				Assert.False(designer.CanUndo);
+			}
+		}
+
+		private static void ReportDesignerMerged(GarteTo.Reporting.Designer.ReportDesigner designer, string text)
+		{
+			// Both selected boxes show the same text: the merged value is it.
+			GarteTo.Reporting.Designer.ReportDesigner.MergablePropertyValue value = designer.GetSelectionMergablePropertyValue("", "Text", typeof(string));
+			Assert.False(value.IsEmpty);
+			Assert.False(value.IsSingle);
+			Assert.Equal(text, value.Value);
+		}
+	}
+}
