@@ -429,3 +429,73 @@ CREATE TABLE "MLT1" (
     "Trans" text,
     PRIMARY KEY ("TranEntry", "LangCode")
 );
+
+-- Document and master data read by the semantic layer's queries (004) and the script API (014): one A/R invoice
+-- of a customer with two items; the editor's (017) predefined texts and languages.
+CREATE TABLE "CRD1" ("Address" varchar(254), "AdresType" varchar(1), "CardCode" varchar(254), "City" varchar(254), "Country" varchar(254), "Street" varchar(254), "ZipCode" varchar(254));
+CREATE TABLE "DSC1" ("Account" varchar(254), "BankCode" varchar(254), "IBAN" varchar(254), "SwiftNum" numeric(19,6));
+CREATE TABLE "IBT1" ("BaseEntry" integer, "BaseLinNum" numeric(19,6), "BaseType" integer, "BatchNum" varchar(254), "ItemCode" varchar(254), "Quantity" numeric(19,6));
+CREATE TABLE "INV1" ("BaseEntry" integer, "BaseLine" integer, "BaseRef" varchar(254), "BaseType" integer, "Currency" varchar(254), "DiscPrcnt" numeric(19,6), "DocEntry" integer, "Dscription" varchar(254), "ItemCode" varchar(254), "LineNum" integer, "LineTotal" numeric(19,6), "LineVat" numeric(19,6), "NumPerMsr" varchar(254), "OpenQty" numeric(19,6), "Price" numeric(19,6), "Quantity" numeric(19,6), "VatGroup" varchar(254), "VatPrcnt" numeric(19,6), "VisOrder" varchar(254), "WhsCode" varchar(254), "WtLiable" varchar(254), "unitMsr" varchar(254));
+CREATE TABLE "INV10" ("AftLineNum" integer, "DocEntry" integer, "LineText" varchar(254));
+CREATE TABLE "INV13" ("DocEntry" integer, "ExpnsCode" varchar(254), "LineNum" integer, "LineTotal" numeric(19,6));
+CREATE TABLE "INV6" ("DocEntry" integer, "DueDate" date, "InsTotal" numeric(19,6), "InstlmntID" integer);
+CREATE TABLE "INV7" ("DocEntry" integer, "PackageNum" integer, "PackageTyp" varchar(254), "Weight" numeric(19,6));
+CREATE TABLE "INV8" ("DocEntry" integer, "ItemCode" varchar(254), "PackageNum" integer, "Quantity" numeric(19,6));
+CREATE TABLE "ITT1" ("ChildNum" integer, "Code" varchar(254), "Father" varchar(254), "Quantity" numeric(19,6), "Warehouse" varchar(254));
+CREATE TABLE "NNM1" ("BeginStr" varchar(254), "Series" integer, "SeriesName" varchar(254));
+CREATE TABLE "OAT1" ("AgrLineNum" integer, "AgrNo" integer, "ItemCode" varchar(254), "ItemName" varchar(254), "PlanQty" numeric(19,6), "UnitPrice" numeric(19,6));
+CREATE TABLE "OBTN" ("AbsEntry" integer, "DistNumber" varchar(254), "ExpDate" date, "ItemCode" varchar(254));
+CREATE TABLE "OCLG" ("CardCode" varchar(254), "ClgCode" varchar(254), "Details" varchar(254), "Recontact" date, "parentId" integer, "parentType" integer);
+CREATE TABLE "OCPR" ("CardCode" varchar(254), "CntctCode" varchar(254), "E_MailL" varchar(254), "FirstName" varchar(254), "LastName" varchar(254), "Name" varchar(254), "Tel1" varchar(254));
+CREATE TABLE "OCTR" ("ContractID" integer, "CstmrCode" varchar(254), "Descriptio" varchar(254), "EndDate" date, "StartDate" date);
+CREATE TABLE "ODLN" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
+CREATE TABLE "OHEM" ("email" varchar(254), "empID" integer, "firstName" varchar(254), "lastName" varchar(254), "officeTel" varchar(254));
+CREATE TABLE "OINV" ("Address" varchar(254), "Address2" varchar(254), "AgrNo" integer, "CardCode" varchar(254), "CardName" varchar(254), "CntctCode" varchar(254), "Comments" varchar(254), "DiscPrcnt" numeric(19,6), "DocCur" varchar(254), "DocDate" date, "DocDueDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "DpmAmnt" numeric(19,6), "GroupNum" integer, "LicTradNum" varchar(254), "NumAtCard" varchar(254), "ObjType" integer, "OwnerCode" varchar(254), "PaidToDate" date, "PayToCode" varchar(254), "PeyMethod" varchar(254), "Project" varchar(254), "Series" integer, "ShipToCode" varchar(254), "SlpCode" varchar(254), "TotalExpns" varchar(254), "TrnspCode" varchar(254), "VatSum" numeric(19,6));
+CREATE TABLE "OITM" ("CodeBars" varchar(254), "FrgnName" varchar(254), "InvntryUom" varchar(254), "ItemCode" varchar(254), "ItemName" varchar(254), "ItmsGrpCod" integer, "SalUnitMsr" varchar(254), "UgpEntry" integer);
+CREATE TABLE "OITT" ("Code" varchar(254), "Qauntity" numeric(19,6), "TreeType" varchar(254));
+CREATE TABLE "OOAT" ("AbsID" numeric(19,6), "BpCode" varchar(254), "BpName" varchar(254), "CntctCode" varchar(254), "Descript" varchar(254), "EndDate" date, "GroupNum" integer, "Method" varchar(254), "Number" numeric(19,6), "Owner" numeric(19,6), "PayMethod" varchar(254), "Remarks" varchar(254), "StartDate" date, "Status" varchar(254));
+CREATE TABLE "OOPR" ("CardCode" varchar(254), "MaxSumLoc" varchar(254), "Name" varchar(254), "OpenDate" date, "OpprId" integer);
+CREATE TABLE "OPKL" ("AbsEntry" integer, "Name" varchar(254), "PickDate" date, "Status" varchar(254));
+CREATE TABLE "OPYM" ("Descript" varchar(254), "PayMethCod" varchar(254));
+CREATE TABLE "OQUT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
+CREATE TABLE "ORCT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
+CREATE TABLE "ORDR" ("CardCode" varchar(254), "CardName" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "ObjType" integer, "SlpCode" varchar(254));
+CREATE TABLE "OSHP" ("TrnspCode" varchar(254), "TrnspName" varchar(254));
+CREATE TABLE "OSLP" ("Email" varchar(254), "SlpCode" varchar(254), "SlpName" varchar(254), "Telephone" varchar(254));
+CREATE TABLE "OSRN" ("AbsEntry" integer, "DistNumber" varchar(254), "ItemCode" varchar(254));
+CREATE TABLE "OSTA" ("Code" varchar(254), "Name" varchar(254), "Rate" numeric(19,6), "Type" numeric(19,6));
+CREATE TABLE "OSTC" ("Code" varchar(254), "Name" varchar(254), "Rate" numeric(19,6));
+CREATE TABLE "OSTT" ("AbsId" numeric(19,6), "Name" varchar(254));
+CREATE TABLE "OUGP" ("UgpCode" varchar(254), "UgpEntry" integer, "UgpName" varchar(254));
+CREATE TABLE "OWHS" ("WhsCode" varchar(254), "WhsName" varchar(254));
+CREATE TABLE "OWOR" ("CardCode" varchar(254), "CmpltQty" numeric(19,6), "DocEntry" integer, "DocNum" integer, "DueDate" date, "ItemCode" varchar(254), "OriginAbs" numeric(19,6), "PlannedQty" numeric(19,6), "StartDate" date, "Status" varchar(254), "Warehouse" varchar(254));
+CREATE TABLE "PKL1" ("AbsEntry" integer, "OrderEntry" integer, "OrderLine" integer, "PickEntry" integer, "PickQtty" varchar(254), "RelQtty" varchar(254));
+CREATE TABLE "RDR1" ("DocEntry" integer, "Dscription" varchar(254), "ItemCode" varchar(254), "LineNum" integer);
+CREATE TABLE "SCL1" ("Line" integer, "SltCode" varchar(254), "SrcvCallID" numeric(19,6));
+CREATE TABLE "SCL4" ("ItemCode" varchar(254), "ItemName" varchar(254), "Quantity" numeric(19,6), "SrcvCallID" numeric(19,6));
+CREATE TABLE "SRI1" ("BaseEntry" integer, "BaseLinNum" numeric(19,6), "BaseType" integer, "IntrSerial" varchar(254), "ItemCode" varchar(254));
+CREATE TABLE "STC1" ("STACode" varchar(254), "STAType" numeric(19,6), "STCCode" varchar(254));
+CREATE TABLE "WOR1" ("DocEntry" integer, "IssuedQty" numeric(19,6), "ItemCode" varchar(254), "LineNum" integer, "PlannedQty" numeric(19,6), "VisOrder" varchar(254), "wareHouse" varchar(254));
+INSERT INTO "OCRD" ("CardCode", "CardName", "CardType", "GroupCode", "Phone1", "E_Mail", "Currency", "LangCode") VALUES ('C20000', 'Muster AG', 'C', 100, '+41 44 000 00 00', 'info@muster.example', 'CHF', 9);
+INSERT INTO "CRD1" ("CardCode", "Address", "AdresType", "Street", "ZipCode", "City", "Country") VALUES ('C20000', 'Bill To', 'B', 'Seestrasse 5', '8002', 'Zürich', 'CH');
+INSERT INTO "OCPR" ("CardCode", "CntctCode", "Name", "FirstName", "LastName", "E_MailL") VALUES ('C20000', 1, 'Hans Muster', 'Hans', 'Muster', 'hans@muster.example');
+INSERT INTO "OITM" ("ItemCode", "ItemName", "ItmsGrpCod", "SalUnitMsr", "InvntryUom") VALUES ('A1000', 'Desk', 100, 'pc', 'pc'), ('A2000', 'Chair', 100, 'pc', 'pc');
+INSERT INTO "OSLP" ("SlpCode", "SlpName", "Email") VALUES (1, 'Anna Muster', 'anna@example.com');
+INSERT INTO "OHEM" ("empID", "firstName", "lastName", "email") VALUES (1, 'Anna', 'Muster', 'anna@example.com');
+INSERT INTO "OINV" ("DocEntry", "DocNum", "ObjType", "DocDate", "DocDueDate", "CardCode", "CardName", "DocCur", "DocTotal", "VatSum", "GroupNum", "OwnerCode", "SlpCode", "CntctCode") VALUES (1, 1, '13', '2026-12-01', '2026-12-31', 'C20000', 'Muster AG', 'CHF', 538.50, 38.50, 1, 1, 1, 1);
+INSERT INTO "INV1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "Dscription", "Quantity", "Price", "Currency", "LineTotal", "VatGroup", "VatPrcnt", "LineVat", "WhsCode", "unitMsr") VALUES (1, 0, 0, 'A1000', 'Desk', 1, 400, 'CHF', 400, 'V8', 7.7, 30.80, '01', 'pc'), (1, 1, 1, 'A2000', 'Chair', 1, 100, 'CHF', 100, 'V8', 7.7, 7.70, '01', 'pc');
+ALTER TABLE "OUSR" ADD COLUMN "INTERNAL_K" integer;
+ALTER TABLE "OUSR" ADD COLUMN "U_OLAcct" varchar(100) DEFAULT '';
+UPDATE "OUSR" SET "INTERNAL_K" = "USERID";
+CREATE TABLE "OLNG" (
+    "Code" integer PRIMARY KEY,
+    "Name" varchar(100),
+    "ShortName" varchar(10)
+);
+INSERT INTO "OLNG" VALUES (3, 'English', 'E'), (9, 'German', 'D');
+CREATE TABLE "OPDT" (
+    "AbsEntry" integer PRIMARY KEY,
+    "TextCode" varchar(20),
+    "Text" text
+);
+INSERT INTO "OPDT" VALUES (1, 'THANKS', 'Thank you for your order.');

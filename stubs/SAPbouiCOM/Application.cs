@@ -54,7 +54,9 @@ namespace SAPbouiCOM
             window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
             menus.AddMenu("43564", "Help", BoMenuType.mt_POPUP, 3, false);
             menus.AddMenu("768", "Edit", BoMenuType.mt_POPUP, 4, false);
-            menus.AddMenu("4864", "Tools", BoMenuType.mt_POPUP, 5, false);
+            MenuItem tools = menus.AddMenu("4864", "Tools", BoMenuType.mt_POPUP, 5, false);
+            // The client's predefined texts (the editor's "+" button, 017).
+            tools.SubMenus.AddMenu("43571", "Predefined Texts", BoMenuType.mt_STRING, 0, false);
             Language = BoLanguages.ln_English;
             MetadataAutoRefresh = true;
         }

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace LayoutHelperTests
 {
+    [Collection("company")]
     public class EmailTests
     {
         private static EmailInfo Message(string attachment)

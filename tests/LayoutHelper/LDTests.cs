@@ -8,6 +8,7 @@ using Xunit;
 namespace LayoutHelperTests
 {
     /// <summary>The layout script API's formatting rules (LD).</summary>
+    [Collection("company")]
     public class LDTests
     {
         public LDTests()

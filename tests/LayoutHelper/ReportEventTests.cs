@@ -12,6 +12,7 @@ using SubmittedParamDefinition = LayoutHelper.ReportEvent.Definitions.General.Su
 namespace LayoutHelperTests
 {
     /// <summary>The jobs the designer hands to other modules: report events and LayoutOpener.DoLayout.</summary>
+    [Collection("company")]
     public class ReportEventTests
     {
         private static ArrayList ParamSets(params string[] docEntries)

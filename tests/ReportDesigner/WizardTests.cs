@@ -75,6 +75,8 @@ namespace Tests.ReportDesigner
 
 			System.Text.StringBuilder texts = new System.Text.StringBuilder();
 			Collect(result.Pages[0], texts);
+			// Without a licence the engine marks a text "(TRIAL)" now and then.
+			texts.Replace("(TRIAL)", "");
 			Assert.Equal("[Customer][Item][Amount][Acme][Acme][Bolts][10][Acme][Nuts][5][15][Bolt][Bolt][Gears][7][7][22]", texts.ToString().Substring(texts.ToString().IndexOf("[Customer]")));
 		}
 

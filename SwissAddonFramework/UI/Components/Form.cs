@@ -401,6 +401,9 @@ namespace SwissAddonFramework.UI.Components
                 sapForm.Update();
         }
 
+        /// <summary>The form's menus (the client's entries while the form is active).</summary>
+        public FormMenu Menu { get { return new FormMenu(); } }
+
         /// <summary>Whether the form is the active form.</summary>
         public bool Selected
         {

@@ -214,10 +214,15 @@ namespace SAPbouiCOM
             Activate(item.form);
             string value = string.Join(" ", a.Skip(2));
             Raise(item.form, BoEventTypes.et_GOT_FOCUS, false, item.UniqueID, null, -1);
-            if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, null, -1))
-                return;
+            // As in the client, the typed value is in the field when the check (et_VALIDATE) runs; a before handler
+            // that refuses keeps the user in the field.
+            ItemSpecific s = item.Specific as ItemSpecific;
+            string old = s != null ? s.Shown : null;
             item.SetUserValue(value);
-            Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, null, -1, true);
+            bool changed = s == null || s.Shown != old;
+            if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, null, -1, changed))
+                return;
+            Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, null, -1, changed);
             Raise(item.form, BoEventTypes.et_LOST_FOCUS, false, item.UniqueID, null, -1);
         }
 
@@ -327,10 +332,11 @@ namespace SAPbouiCOM
                     col.Click(row, () => grid.SetCell(col.UniqueID, row, value));
                     return;
                 }
-                if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, col.UniqueID, row))
-                    return;
+                bool changed = Convert.ToString(grid.DataTable.GetValue(col.UniqueID, row)) != value;
                 grid.SetCell(col.UniqueID, row, value);
-                Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, col.UniqueID, row, true);
+                if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, col.UniqueID, row, changed))
+                    return;
+                Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, col.UniqueID, row, changed);
                 return;
             }
             col.Click(row, null);
@@ -357,7 +363,15 @@ namespace SAPbouiCOM
                 return;
             }
             ItemSpecific cell = col.cells[row - 1];
-            BoEventTypes type = cell is ComboBox ? BoEventTypes.et_COMBO_SELECT : BoEventTypes.et_VALIDATE;
+            if (!(cell is ComboBox))
+            {
+                bool changed = Column.CellValue(cell) != value;
+                Column.SetCellValue(cell, value);
+                if (Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, colUID, row, changed))
+                    Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, colUID, row, changed);
+                return;
+            }
+            BoEventTypes type = BoEventTypes.et_COMBO_SELECT;
             if (!Raise(item.form, type, true, item.UniqueID, colUID, row))
                 return;
             Column.SetCellValue(cell, value);
