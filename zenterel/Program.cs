@@ -43,7 +43,7 @@ namespace zenterel
         }
 
         /// <summary>
-        /// Creates the module class and runs PreInstall, Install, the Loader's configuration menu,
+        /// Creates the module class and runs, after the Loader's tables, PreInstall, Install, the Loader's configuration menu,
         /// CreateMenu(null) and Run, the phases the Loader runs for a module that is switched on and
         /// licensed. No licence check is made or passed here: the module runs only as far as its own
         /// code allows.
@@ -61,12 +61,25 @@ namespace zenterel
             IModule module = (IModule)Activator.CreateInstance(type);
             Global.LoadedModules.Add(module.ModuleGuid, new Global.ModuleInfo { ModuleGuid = module.ModuleGuid, ModuleName = module.ModuleName, ModuleVersion = module.ModuleVersion });
             // As in the Loader, a phase that fails is reported and the next phase still runs.
+            Phase("the Loader's tables", CreateLoaderTables);
             Phase("PreInstall", delegate { StandIn.Print("TRY: PreInstall " + module.ModuleName + " -> " + module.PreInstall()); });
             Phase("Install", module.Install);
             Phase("configuration menu", new TryLoader().AddConfigurationMenu);
             Phase("CreateMenu", delegate { module.CreateMenu(null); });
             Phase("Run", module.Run);
             StandIn.Print("TRY: waiting for input (help lists the commands)");
+        }
+
+        /// <summary>The Loader's own tables and setting defaults, which it creates before it starts the modules.</summary>
+        private static void CreateLoaderTables()
+        {
+            new privoRa.Loader.Data.ModuleDTO().DAO.CreateTable();
+            new privoRa.Loader.Data.ModuleUserDTO().DAO.CreateTable();
+            new privoRa.Loader.Data.LicenceDTO().DAO.CreateTable();
+            new privoRa.Loader.Data.SettingsDTO().DAO.CreateTable();
+            privoRa.Loader.Data.SettingsDTO.SetDefaultValues();
+            object fs = Assembly.GetAssembly(typeof(B1Connector)).CreateInstance("SwissAddonFramework.UI.Components.Windows.Data.FormSettings");
+            ((SwissAddonFramework.DI.UserTables.DTOUserTable)fs).DAO.CreateTable();
         }
 
         private static void Phase(string name, Action phase)
