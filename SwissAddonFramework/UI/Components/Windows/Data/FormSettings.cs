@@ -1,9 +1,11 @@
+using System.Drawing;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.UserTables;
 
 namespace SwissAddonFramework.UI.Components.Windows.Data
 {
-    /// <summary>Position and size of a user's .NET form (table COR_COR_FS).</summary>
+    using Rectangle = System.Drawing.Rectangle;
+
     [Tablename("COR_COR_FS")]
     public class FormSettings : DTOUserTable
     {
@@ -43,5 +45,7 @@ namespace SwissAddonFramework.UI.Components.Windows.Data
         [FieldType(FieldTypes.db_Numeric)]
         [ToPersist]
         public int Height { get { return height; } set { height = value; } }
+
+        public Rectangle Dimension { get { return new Rectangle(left, top, width, height); } set { left = value.Left; top = value.Top; width = value.Width; height = value.Height; }}
     }
 }

@@ -7,7 +7,7 @@ using privoRa.UI.Components.Windows.Library;
 using privoRa.UI.Components.Windows.Library.Graphic;
 using privoRa.UI.Components.Windows.Library.Extend;
 using privoRa.UI.Components.Windows.Library.WIN32;
-using DotNetForms.Data;
+using SwissAddonFramework.UI.Components.Windows.Data;
 using SwissAddonFramework;
 using SwissAddonFramework.DI;
 using Properties = DotNetForms.Properties;

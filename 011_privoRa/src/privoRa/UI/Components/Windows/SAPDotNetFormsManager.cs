@@ -6,7 +6,7 @@ using SwissAddonFramework.Messaging;
 using System.Drawing;
 using SAPbouiCOM;
 using System.Collections.Generic;
-using DotNetForms.Data;
+using SwissAddonFramework.UI.Components.Windows.Data;
 
 namespace SwissAddonFramework.UI.Components.Windows {
     using Rectangle = System.Drawing.Rectangle;
@@ -68,7 +68,7 @@ namespace SwissAddonFramework.UI.Components.Windows {
             SwissAddonFramework.B1Connector.GetB1Connector().Application.MetadataAutoRefresh = false;
             // Metadata auto-refresh is off only while the settings table is created and is
             // switched back on right after.
-            DotNetForms.Data.FormSettings formSettings = new DotNetForms.Data.FormSettings();
+            SwissAddonFramework.UI.Components.Windows.Data.FormSettings formSettings = new SwissAddonFramework.UI.Components.Windows.Data.FormSettings();
             formSettings.DAO.CreateTable();
             SwissAddonFramework.B1Connector.GetB1Connector().Application.MetadataAutoRefresh = true;
             
