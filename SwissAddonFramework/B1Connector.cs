@@ -110,8 +110,8 @@ namespace SwissAddonFramework
         }
 
         /// <summary>
-        /// HANA reads "SELECT TOP n ..."; the company database stand-in (PostgreSQL) reads it as "SELECT ... LIMIT n"
-        /// (a statement with one TOP, at its start).
+        /// HANA reads "SELECT TOP n ..."; the company database stand-in (PostgreSQL) reads it by the DI API
+        /// stand-in's rule (Recordset.HanaSelectTop).
         /// </summary>
         private static string HanaSelectTop(string sql)
         {
@@ -119,12 +119,7 @@ namespace SwissAddonFramework
             {
                 return sql;
             }
-            System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
-            {
-                return sql;
-            }
-            return "SELECT " + sql.Substring(top.Length).TrimEnd().TrimEnd(';') + " LIMIT " + top.Groups[1].Value;
+            return SAPbobsCOM.Recordset.HanaSelectTop(sql);
         }
 
         /// <summary>Each reader has its own connection, closed with the reader.</summary>

@@ -46,14 +46,14 @@ INSERT INTO "CINF" VALUES (1000190, '0020123456', 'CH');
 
 -- User tables (OUTB) and user fields (CUFD), written by the DI API stand-in
 CREATE TABLE "OUTB" (
-    "TableName" varchar(19) PRIMARY KEY,
+    "TableName" varchar(30) PRIMARY KEY,
     "Descr" varchar(30),
     "ObjectType" varchar(1),
     "UsedInObj" varchar(20)
 );
 CREATE VIEW outb AS SELECT "TableName" AS tablename, "Descr" AS descr, "ObjectType" AS objecttype, "UsedInObj" AS usedinobj FROM "OUTB";
 CREATE TABLE "CUFD" (
-    "TableID" varchar(20) NOT NULL,
+    "TableID" varchar(30) NOT NULL,
     "FieldID" integer NOT NULL,
     "AliasID" varchar(18) NOT NULL,
     "Descr" varchar(30),
@@ -120,15 +120,15 @@ CREATE VIEW upt1 AS SELECT "PermId" AS permid, "LineNum" AS linenum, "FormId" AS
 -- User-defined objects (OUDO) with their child tables (UDO1) and find columns (UDO2), written by the DI
 -- stand-in's UserObjectsMD
 CREATE TABLE "OUDO" (
-    "Code" varchar(20) PRIMARY KEY,
+    "Code" varchar(30) PRIMARY KEY,
     "Name" varchar(100),
-    "TableName" varchar(20),
+    "TableName" varchar(30),
     "ObjectType" integer,
     "CanDelete" char(1),
     "CanFind" char(1)
 );
-CREATE TABLE "UDO1" ("Code" varchar(20), "SonNum" integer, "TableName" varchar(20), PRIMARY KEY ("Code", "SonNum"));
-CREATE TABLE "UDO2" ("Code" varchar(20), "ColumnNumber" integer, "ColAlias" varchar(20), PRIMARY KEY ("Code", "ColumnNumber"));
+CREATE TABLE "UDO1" ("Code" varchar(30), "SonNum" integer, "TableName" varchar(30), PRIMARY KEY ("Code", "SonNum"));
+CREATE TABLE "UDO2" ("Code" varchar(30), "ColumnNumber" integer, "ColAlias" varchar(20), PRIMARY KEY ("Code", "ColumnNumber"));
 
 -- Users' system permissions (USR3), read by SBObob.GetSystemPermission: 0 none, 1 read-only, 2 full;
 -- superusers have full permission on everything

@@ -19,7 +19,21 @@ namespace SAPbobsCOM
 
         public void DoQuery(string QueryStr)
         {
-            DoQuery(QueryStr, new object[0]);
+            DoQuery(HanaSelectTop(QueryStr), new object[0]);
+        }
+
+        /// <summary>
+        /// HANA reads "SELECT TOP n ..."; the company database (PostgreSQL) reads it as "SELECT ... LIMIT n"
+        /// (a statement with one TOP, at its start). The framework's own connection to the company database reads it so too.
+        /// </summary>
+        public static string HanaSelectTop(string sql)
+        {
+            System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
+            {
+                return sql;
+            }
+            return "SELECT " + sql.Substring(top.Length).TrimEnd().TrimEnd(';') + " LIMIT " + top.Groups[1].Value;
         }
 
         /// <summary>The query with its values as parameters @p0, @p1 ...</summary>

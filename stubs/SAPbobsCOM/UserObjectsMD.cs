@@ -61,16 +61,26 @@ namespace SAPbobsCOM
             return true;
         }
 
-        /// <summary>Writes the name and the find columns of an object read with GetByKey.</summary>
+        /// <summary>Writes the name, the child tables (each must exist as a user table) and the find columns of an object read with GetByKey.</summary>
         public int Update()
         {
             try
             {
+                childTables.Names.RemoveAll(string.IsNullOrEmpty);
+                string missing = MissingTable(childTables.Names);
+                if (missing != null)
+                {
+                    company.SetError(-1, "User table " + missing + " does not exist");
+                    return -1;
+                }
                 if (company.ExecuteNonQuery("UPDATE \"OUDO\" SET \"Name\" = @p1 WHERE \"Code\" = @p0", Code, Name) == 0)
                 {
                     company.SetError(-2028, "No matching records found: " + Code);
                     return -2028;
                 }
+                company.ExecuteNonQuery("DELETE FROM \"UDO1\" WHERE \"Code\" = @p0", Code);
+                for (int i = 0; i < childTables.Names.Count; i++)
+                    company.ExecuteNonQuery("INSERT INTO \"UDO1\" (\"Code\", \"SonNum\", \"TableName\") VALUES (@p0, @p1, @p2)", Code, i + 1, childTables.Names[i].TrimStart('@'));
                 findColumns.Names.RemoveAll(string.IsNullOrEmpty);
                 company.ExecuteNonQuery("DELETE FROM \"UDO2\" WHERE \"Code\" = @p0", Code);
                 for (int i = 0; i < findColumns.Names.Count; i++)
@@ -97,13 +107,11 @@ namespace SAPbobsCOM
                 childTables.Names.RemoveAll(string.IsNullOrEmpty);
                 List<string> tables = new List<string>(childTables.Names);
                 tables.Insert(0, TableName);
-                foreach (string table in tables)
+                string missing = MissingTable(tables);
+                if (missing != null)
                 {
-                    if (company.ExecuteScalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = @p0", table.TrimStart('@')) == null)
-                    {
-                        company.SetError(-1, "User table " + table + " does not exist");
-                        return -1;
-                    }
+                    company.SetError(-1, "User table " + missing + " does not exist");
+                    return -1;
                 }
                 company.ExecuteNonQuery("INSERT INTO \"OUDO\" (\"Code\", \"Name\", \"TableName\", \"ObjectType\", \"CanDelete\", \"CanFind\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                     Code, Name, TableName.TrimStart('@'), (int)ObjectType, CanDelete == BoYesNoEnum.tYES ? "Y" : "N", CanFind == BoYesNoEnum.tYES ? "Y" : "N");
@@ -119,6 +127,19 @@ namespace SAPbobsCOM
                 company.SetError(-1, ex.Message);
                 return -1;
             }
+        }
+
+        /// <summary>The first of the tables that is not a user table (OUTB), or null.</summary>
+        private string MissingTable(List<string> tables)
+        {
+            foreach (string table in tables)
+            {
+                if (company.ExecuteScalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = @p0", table.TrimStart('@')) == null)
+                {
+                    return table;
+                }
+            }
+            return null;
         }
     }
 

@@ -37,7 +37,7 @@ namespace SAPbobsCOM
         {
             try
             {
-                if (string.IsNullOrEmpty(TableName) || TableName.Length > 19)
+                if (string.IsNullOrEmpty(TableName) || TableName.Length > 30)
                 {
                     company.SetError(-5002, "Invalid table name: " + TableName);
                     return -5002;
