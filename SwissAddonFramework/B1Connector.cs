@@ -56,7 +56,7 @@ namespace SwissAddonFramework
             guiApi.Connect(connectionString);
             application = guiApi.GetApplication(-1);
             company = (SAPbobsCOM.Company)application.Company.GetDICompany();
-            HANAConnectionString = connectionString;
+            HANAConnectionString = new HanaConnStringBuilder(connectionString);
             Global.DbType = company.DbServerType == SAPbobsCOM.BoDataServerTypes.dst_HANADB ? Global.DATABASE.HANA : Global.DATABASE.MSSQL;
             Global.Attach(application);
         }
@@ -84,7 +84,7 @@ namespace SwissAddonFramework
         public SqlConnStringBuilder SQLConnectionString { get; private set; }
 
         /// <summary>Connection to the HANA company database (here: PostgreSQL).</summary>
-        public string HANAConnectionString { get; private set; }
+        public HanaConnStringBuilder HANAConnectionString { get; private set; }
 
         public void SetDebugLevel(Debug.DebugLevel level)
         {
@@ -97,7 +97,7 @@ namespace SwissAddonFramework
             {
                 return new SqlConnection(SQLConnectionString.ConnectionString);
             }
-            return new NpgsqlConnection(HANAConnectionString);
+            return new Utils.HanaConnection(HANAConnectionString);
         }
 
         public DbCommand CreateCommand(string sql)
@@ -113,7 +113,7 @@ namespace SwissAddonFramework
         /// HANA reads "SELECT TOP n ..."; the company database stand-in (PostgreSQL) reads it by the DI API
         /// stand-in's rule (Recordset.HanaSelectTop).
         /// </summary>
-        private static string HanaSelectTop(string sql)
+        public static string HanaSelectTop(string sql)
         {
             if (Global.DbType != Global.DATABASE.HANA)
             {

@@ -52,7 +52,8 @@ namespace SwissAddonFramework
 
         /// <summary>
         /// Whether the client's action of the event being handled goes on: the add-on's scripts clear it to stop the
-        /// action (the handler hands it on as BubbleEvent); true unless a script cleared it.
+        /// action (the handler hands it on as BubbleEvent); set to true as each event of the client arrives, so it is
+        /// true unless a script cleared it during this event.
         /// </summary>
         public static bool SAPAction { get; set; } = true;
 
@@ -76,6 +77,7 @@ namespace SwissAddonFramework
             application.ItemEvent += delegate(string formUID, ref SAPbouiCOM.ItemEvent pVal, out bool bubbleEvent)
             {
                 bubbleEvent = true;
+                SAPAction = true;
                 if (ItemEvent != null)
                 {
                     ItemEvent(formUID, ref pVal, ref bubbleEvent);
@@ -88,6 +90,7 @@ namespace SwissAddonFramework
             application.MenuEvent += delegate(ref SAPbouiCOM.MenuEvent pVal, out bool bubbleEvent)
             {
                 bubbleEvent = true;
+                SAPAction = true;
                 if (MenuEvent != null)
                 {
                     MenuEvent(ref pVal, ref bubbleEvent);
@@ -96,6 +99,7 @@ namespace SwissAddonFramework
             application.FormDataEvent += delegate(ref SAPbouiCOM.BusinessObjectInfo info, out bool bubbleEvent)
             {
                 bubbleEvent = true;
+                SAPAction = true;
                 if (FormDataEvent != null)
                 {
                     FormDataEvent(ref info, ref bubbleEvent);
@@ -104,6 +108,7 @@ namespace SwissAddonFramework
             application.RightClickEvent += delegate(ref SAPbouiCOM.ContextMenuInfo info, out bool bubbleEvent)
             {
                 bubbleEvent = true;
+                SAPAction = true;
                 if (RightClickEvent != null)
                 {
                     RightClickEvent(ref info, ref bubbleEvent);

@@ -30,10 +30,12 @@ CREATE TABLE "OADM" (
     "DateFormat" char(1),
     "DateSep" char(1),
     "DecSep" char(1),
-    "ThousSep" char(1)
+    "ThousSep" char(1),
+    "CurOnRight" char(1) DEFAULT 'N'
 );
 CREATE VIEW oadm AS SELECT "CompnyName" AS compnyname, "CompnyAddr" AS compnyaddr, "Country" AS country, "MainCurncy" AS maincurncy,
-    "SysCurrncy" AS syscurrncy, "DateFormat" AS dateformat, "DateSep" AS datesep, "DecSep" AS decsep, "ThousSep" AS thoussep FROM "OADM";
+    "SysCurrncy" AS syscurrncy, "DateFormat" AS dateformat, "DateSep" AS datesep, "DecSep" AS decsep, "ThousSep" AS thoussep,
+    "DecSep", "ThousSep", "CurOnRight" FROM "OADM";
 INSERT INTO "OADM" VALUES ('Demo AG', 'Bahnhofstrasse 1, 8000 Zürich', 'CH', 'CHF', 'CHF', '3', '.', '.', '''');
 
 CREATE TABLE "CINF" (
@@ -49,21 +51,25 @@ CREATE TABLE "OUTB" (
     "TableName" varchar(30) PRIMARY KEY,
     "Descr" varchar(30),
     "ObjectType" varchar(1),
-    "UsedInObj" varchar(20)
+    "UsedInObj" varchar(20),
+    "TblNum" integer
 );
-CREATE VIEW outb AS SELECT "TableName" AS tablename, "Descr" AS descr, "ObjectType" AS objecttype, "UsedInObj" AS usedinobj FROM "OUTB";
+-- (also under the client's spelling, for T-SQL that names the table unquoted and its columns in brackets)
+CREATE VIEW outb AS SELECT "TableName" AS tablename, "Descr" AS descr, "ObjectType" AS objecttype, "UsedInObj" AS usedinobj,
+    "TableName", "Descr", "ObjectType", "UsedInObj" FROM "OUTB";
 CREATE TABLE "CUFD" (
     "TableID" varchar(30) NOT NULL,
-    "FieldID" integer NOT NULL,
+    "FieldID" smallint NOT NULL,
     "AliasID" varchar(18) NOT NULL,
     "Descr" varchar(30),
     "TypeID" char(1),
     "EditType" char(1),
-    "EditSize" integer,
+    "EditSize" smallint,
     "Dflt" varchar(254),
     "NotNull" char(1) DEFAULT 'N',
     PRIMARY KEY ("TableID", "FieldID")
 );
+CREATE TABLE "UFD1" ("TableID" varchar(50), "FieldID" smallint, "IndexID" smallint, "FldValue" varchar(254), "Descr" varchar(254), "FldDate" timestamp, PRIMARY KEY ("TableID", "FieldID", "IndexID"));
 CREATE VIEW cufd AS SELECT "TableID" AS tableid, "FieldID" AS fieldid, "AliasID" AS aliasid, "Descr" AS descr, "TypeID" AS typeid,
     "EditType" AS edittype, "EditSize" AS editsize, "Dflt" AS dflt, "NotNull" AS notnull FROM "CUFD";
 
@@ -95,6 +101,12 @@ CREATE VIEW dummy AS SELECT "DUMMY" AS dummy FROM "DUMMY";
 CREATE FUNCTION ifnull(anyelement, anyelement) RETURNS anyelement LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
 -- HANA's IFNULL also takes a decimal with an integer (e.g. IFNULL(MAX(amount), 0))
 CREATE FUNCTION ifnull(numeric, integer) RETURNS numeric LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+-- HANA's IFNULL keeps the first argument's type and converts the second (e.g. IFNULL(TblNum, -1) stays an integer,
+-- IFNULL(ObjectType, 0) on a text column gives text)
+CREATE FUNCTION ifnull(varchar, varchar) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+CREATE FUNCTION ifnull(varchar, integer) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, CAST($2 AS varchar))';
+CREATE FUNCTION ifnull(integer, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+CREATE FUNCTION ifnull(smallint, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
 -- HANA compares a string column with a number (e.g. "U_GroupMask" = 9)
 CREATE FUNCTION text_eq_integer(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = CAST($2 AS text)';
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = text_eq_integer);
@@ -106,7 +118,8 @@ CREATE TABLE "OUPT" (
     "PermId" varchar(20) PRIMARY KEY,
     "Name" varchar(100),
     "ParentID" varchar(20),
-    "Options" integer
+    "Options" integer,
+    "AbsId" varchar(20) GENERATED ALWAYS AS ("PermId") STORED
 );
 CREATE VIEW oupt AS SELECT "PermId" AS permid, "Name" AS name, "ParentID" AS parentid, "Options" AS options FROM "OUPT";
 CREATE TABLE "UPT1" (
@@ -129,6 +142,7 @@ CREATE TABLE "OUDO" (
 );
 CREATE TABLE "UDO1" ("Code" varchar(30), "SonNum" integer, "TableName" varchar(30), PRIMARY KEY ("Code", "SonNum"));
 CREATE TABLE "UDO2" ("Code" varchar(30), "ColumnNumber" integer, "ColAlias" varchar(20), PRIMARY KEY ("Code", "ColumnNumber"));
+CREATE TABLE "UDO3" ("Code" varchar(30), "ColumnNumber" integer, "SonNum" integer, "ColAlias" varchar(20), "ColumnDesc" varchar(100), PRIMARY KEY ("Code", "ColumnNumber"));
 
 -- Users' system permissions (USR3), read by SBObob.GetSystemPermission: 0 none, 1 read-only, 2 full;
 -- superusers have full permission on everything
@@ -326,7 +340,8 @@ INSERT INTO "OBGT" VALUES (1, '3200', '2026-01-01', 0, 60000), (2, '6000', '2026
 -- Saved queries (OUQR) and query categories (OQCN), written by the DI stand-in's UserQueries/QueryCategories
 CREATE TABLE "OQCN" (
     "CategoryId" integer PRIMARY KEY,
-    "CatName" varchar(30)
+    "CatName" varchar(30),
+    "PermMask" varchar(20) DEFAULT 'YYYYYYYYYYYYYYYYYYYY'
 );
 CREATE TABLE "OUQR" (
     "IntrnalKey" integer PRIMARY KEY,
@@ -334,6 +349,9 @@ CREATE TABLE "OUQR" (
     "QName" varchar(100),
     "QString" text
 );
+-- unquoted OUQR / OQCN (upper case on HANA) with quoted columns, as 010's HANA queries name them
+CREATE VIEW ouqr AS SELECT * FROM "OUQR";
+CREATE VIEW oqcn AS SELECT * FROM "OQCN";
 
 -- Business partners (OCRD) with their groups (OCRG) and payment terms (OCTG), item groups (OITB), service
 -- calls (OSCL): read by the accounting reports (009), the semantic layer (004) and the KPI install (009)
@@ -415,6 +433,10 @@ CREATE TABLE "OUKD" (
     PRIMARY KEY ("TableName", "KeyId")
 );
 
+-- Document drafts the client saves (ODRF with lines DRF1): removed by the designer's add-mode draft preview (016)
+CREATE TABLE "ODRF" ("DocEntry" integer PRIMARY KEY, "DocNum" integer, "ObjType" varchar(20), "CardCode" varchar(15), "DocDate" date, "DocTotal" numeric(19,6));
+CREATE TABLE "DRF1" ("DocEntry" integer, "LineNum" integer, "ItemCode" varchar(50), "Quantity" numeric(19,6), "Price" numeric(19,6), PRIMARY KEY ("DocEntry", "LineNum"));
+
 -- The client's translations of field values (OMLT: one entry per table/field/key, MLT1: the text per language):
 -- read by the designer's text table (014 Settings.RefreshTextTable, 016)
 CREATE TABLE "OMLT" (
@@ -450,7 +472,7 @@ CREATE TABLE "OCPR" ("CardCode" varchar(254), "CntctCode" varchar(254), "E_MailL
 CREATE TABLE "OCTR" ("ContractID" integer, "CstmrCode" varchar(254), "Descriptio" varchar(254), "EndDate" date, "StartDate" date);
 CREATE TABLE "ODLN" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "OHEM" ("email" varchar(254), "empID" integer, "firstName" varchar(254), "lastName" varchar(254), "officeTel" varchar(254));
-CREATE TABLE "OINV" ("Address" varchar(254), "Address2" varchar(254), "AgrNo" integer, "CardCode" varchar(254), "CardName" varchar(254), "CntctCode" varchar(254), "Comments" varchar(254), "DiscPrcnt" numeric(19,6), "DocCur" varchar(254), "DocDate" date, "DocDueDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "DpmAmnt" numeric(19,6), "GroupNum" integer, "LicTradNum" varchar(254), "NumAtCard" varchar(254), "ObjType" integer, "OwnerCode" varchar(254), "PaidToDate" date, "PayToCode" varchar(254), "PeyMethod" varchar(254), "Project" varchar(254), "Series" integer, "ShipToCode" varchar(254), "SlpCode" varchar(254), "TotalExpns" varchar(254), "TrnspCode" varchar(254), "VatSum" numeric(19,6));
+CREATE TABLE "OINV" ("Address" varchar(254), "Address2" varchar(254), "AgrNo" integer, "CardCode" varchar(254), "CardName" varchar(254), "CntctCode" varchar(254), "Comments" varchar(254), "DiscPrcnt" numeric(19,6), "DocCur" varchar(254), "DocDate" date, "DocDueDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "DpmAmnt" numeric(19,6), "GroupNum" integer, "LicTradNum" varchar(254), "NumAtCard" varchar(254), "ObjType" integer, "OwnerCode" varchar(254), "PaidToDate" date, "PayToCode" varchar(254), "PeyMethod" varchar(254), "Project" varchar(254), "Segment" varchar(254), "Series" integer, "ShipToCode" varchar(254), "SlpCode" varchar(254), "TotalExpns" varchar(254), "TrnspCode" varchar(254), "VatSum" numeric(19,6));
 CREATE TABLE "OITM" ("CodeBars" varchar(254), "FrgnName" varchar(254), "InvntryUom" varchar(254), "ItemCode" varchar(254), "ItemName" varchar(254), "ItmsGrpCod" integer, "SalUnitMsr" varchar(254), "UgpEntry" integer);
 CREATE TABLE "OITT" ("Code" varchar(254), "Qauntity" numeric(19,6), "TreeType" varchar(254));
 CREATE TABLE "OOAT" ("AbsID" numeric(19,6), "BpCode" varchar(254), "BpName" varchar(254), "CntctCode" varchar(254), "Descript" varchar(254), "EndDate" date, "GroupNum" integer, "Method" varchar(254), "Number" numeric(19,6), "Owner" numeric(19,6), "PayMethod" varchar(254), "Remarks" varchar(254), "StartDate" date, "Status" varchar(254));
@@ -460,8 +482,8 @@ CREATE TABLE "OPYM" ("Descript" varchar(254), "PayMethCod" varchar(254));
 CREATE TABLE "OQUT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "ORCT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "ORDR" ("CardCode" varchar(254), "CardName" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "ObjType" integer, "SlpCode" varchar(254));
-CREATE TABLE "OSHP" ("TrnspCode" varchar(254), "TrnspName" varchar(254));
-CREATE TABLE "OSLP" ("Email" varchar(254), "SlpCode" varchar(254), "SlpName" varchar(254), "Telephone" varchar(254));
+CREATE TABLE "OSHP" ("TrnspCode" smallint, "TrnspName" varchar(254));
+CREATE TABLE "OSLP" ("Email" varchar(254), "SlpCode" integer, "SlpName" varchar(254), "Telephone" varchar(254));
 CREATE TABLE "OSRN" ("AbsEntry" integer, "DistNumber" varchar(254), "ItemCode" varchar(254));
 CREATE TABLE "OSTA" ("Code" varchar(254), "Name" varchar(254), "Rate" numeric(19,6), "Type" numeric(19,6));
 CREATE TABLE "OSTC" ("Code" varchar(254), "Name" varchar(254), "Rate" numeric(19,6));
@@ -499,3 +521,19 @@ CREATE TABLE "OPDT" (
     "Text" text
 );
 INSERT INTO "OPDT" VALUES (1, 'THANKS', 'Thank you for your order.');
+-- Master data columns the DI API's BusinessPartners / Items objects read and write (005's master data management)
+ALTER TABLE "OCRD" ADD COLUMN "ShipType" smallint, ADD COLUMN "ProjectCod" varchar(20), ADD COLUMN "IndustryC" integer, ADD COLUMN "CmpPrivate" char(1) DEFAULT 'C', ADD COLUMN "Notes" varchar(100), ADD COLUMN "Free_Text" text, ADD COLUMN "ChannlBP" varchar(15), ADD COLUMN "DfTcnician" integer, ADD COLUMN "ListNum" smallint, ADD COLUMN "Discount" numeric(19,6), ADD COLUMN "DunTerm" varchar(25), ADD COLUMN "DiscRel" char(1), ADD COLUMN "AvrageLate" smallint, ADD COLUMN "FatherCard" varchar(15), ADD COLUMN "FatherType" char(1), ADD COLUMN "DpmClear" varchar(15), ADD COLUMN "DpmIntAct" varchar(15), ADD COLUMN "VatStatus" char(1) DEFAULT 'Y', ADD COLUMN "VatGroup" varchar(8), ADD COLUMN "DebPayAcct" varchar(15), ADD COLUMN "QryGroup1" char(1) DEFAULT 'N', ADD COLUMN "QryGroup2" char(1) DEFAULT 'N', ADD COLUMN "QryGroup3" char(1) DEFAULT 'N', ADD COLUMN "QryGroup4" char(1) DEFAULT 'N', ADD COLUMN "QryGroup5" char(1) DEFAULT 'N', ADD COLUMN "QryGroup6" char(1) DEFAULT 'N', ADD COLUMN "QryGroup7" char(1) DEFAULT 'N', ADD COLUMN "QryGroup8" char(1) DEFAULT 'N', ADD COLUMN "QryGroup9" char(1) DEFAULT 'N', ADD COLUMN "QryGroup10" char(1) DEFAULT 'N', ADD COLUMN "QryGroup11" char(1) DEFAULT 'N', ADD COLUMN "QryGroup12" char(1) DEFAULT 'N', ADD COLUMN "QryGroup13" char(1) DEFAULT 'N', ADD COLUMN "QryGroup14" char(1) DEFAULT 'N', ADD COLUMN "QryGroup15" char(1) DEFAULT 'N', ADD COLUMN "QryGroup16" char(1) DEFAULT 'N', ADD COLUMN "QryGroup17" char(1) DEFAULT 'N', ADD COLUMN "QryGroup18" char(1) DEFAULT 'N', ADD COLUMN "QryGroup19" char(1) DEFAULT 'N', ADD COLUMN "QryGroup20" char(1) DEFAULT 'N', ADD COLUMN "QryGroup21" char(1) DEFAULT 'N', ADD COLUMN "QryGroup22" char(1) DEFAULT 'N', ADD COLUMN "QryGroup23" char(1) DEFAULT 'N', ADD COLUMN "QryGroup24" char(1) DEFAULT 'N', ADD COLUMN "QryGroup25" char(1) DEFAULT 'N', ADD COLUMN "QryGroup26" char(1) DEFAULT 'N', ADD COLUMN "QryGroup27" char(1) DEFAULT 'N', ADD COLUMN "QryGroup28" char(1) DEFAULT 'N', ADD COLUMN "QryGroup29" char(1) DEFAULT 'N', ADD COLUMN "QryGroup30" char(1) DEFAULT 'N', ADD COLUMN "QryGroup31" char(1) DEFAULT 'N', ADD COLUMN "QryGroup32" char(1) DEFAULT 'N', ADD COLUMN "QryGroup33" char(1) DEFAULT 'N', ADD COLUMN "QryGroup34" char(1) DEFAULT 'N', ADD COLUMN "QryGroup35" char(1) DEFAULT 'N', ADD COLUMN "QryGroup36" char(1) DEFAULT 'N', ADD COLUMN "QryGroup37" char(1) DEFAULT 'N', ADD COLUMN "QryGroup38" char(1) DEFAULT 'N', ADD COLUMN "QryGroup39" char(1) DEFAULT 'N', ADD COLUMN "QryGroup40" char(1) DEFAULT 'N', ADD COLUMN "QryGroup41" char(1) DEFAULT 'N', ADD COLUMN "QryGroup42" char(1) DEFAULT 'N', ADD COLUMN "QryGroup43" char(1) DEFAULT 'N', ADD COLUMN "QryGroup44" char(1) DEFAULT 'N', ADD COLUMN "QryGroup45" char(1) DEFAULT 'N', ADD COLUMN "QryGroup46" char(1) DEFAULT 'N', ADD COLUMN "QryGroup47" char(1) DEFAULT 'N', ADD COLUMN "QryGroup48" char(1) DEFAULT 'N', ADD COLUMN "QryGroup49" char(1) DEFAULT 'N', ADD COLUMN "QryGroup50" char(1) DEFAULT 'N', ADD COLUMN "QryGroup51" char(1) DEFAULT 'N', ADD COLUMN "QryGroup52" char(1) DEFAULT 'N', ADD COLUMN "QryGroup53" char(1) DEFAULT 'N', ADD COLUMN "QryGroup54" char(1) DEFAULT 'N', ADD COLUMN "QryGroup55" char(1) DEFAULT 'N', ADD COLUMN "QryGroup56" char(1) DEFAULT 'N', ADD COLUMN "QryGroup57" char(1) DEFAULT 'N', ADD COLUMN "QryGroup58" char(1) DEFAULT 'N', ADD COLUMN "QryGroup59" char(1) DEFAULT 'N', ADD COLUMN "QryGroup60" char(1) DEFAULT 'N', ADD COLUMN "QryGroup61" char(1) DEFAULT 'N', ADD COLUMN "QryGroup62" char(1) DEFAULT 'N', ADD COLUMN "QryGroup63" char(1) DEFAULT 'N', ADD COLUMN "QryGroup64" char(1) DEFAULT 'N';
+ALTER TABLE "OITM" ADD COLUMN "ItemType" char(1) DEFAULT 'I', ADD COLUMN "FirmCode" smallint, ADD COLUMN "ShipType" smallint, ADD COLUMN "UserText" text, ADD COLUMN "CardCode" varchar(15), ADD COLUMN "NumInBuy" numeric(19,6), ADD COLUMN "PurPackUn" numeric(19,6), ADD COLUMN "CstGrpCode" smallint, ADD COLUMN "VatGroupPu" varchar(8), ADD COLUMN "BLength1" numeric(19,6), ADD COLUMN "BWidth1" numeric(19,6), ADD COLUMN "BHeight1" numeric(19,6), ADD COLUMN "BVolume" numeric(19,6), ADD COLUMN "BWeight1" numeric(19,6), ADD COLUMN "VatGourpSa" varchar(8), ADD COLUMN "SLength1" numeric(19,6), ADD COLUMN "SWidth1" numeric(19,6), ADD COLUMN "SHeight1" numeric(19,6), ADD COLUMN "SVolume" numeric(19,6), ADD COLUMN "SWeight1" numeric(19,6), ADD COLUMN "PlaningSys" char(1) DEFAULT 'N', ADD COLUMN "PrcrmntMtd" char(1) DEFAULT 'B', ADD COLUMN "MinOrdrQty" numeric(19,6), ADD COLUMN "QryGroup1" char(1) DEFAULT 'N', ADD COLUMN "QryGroup2" char(1) DEFAULT 'N', ADD COLUMN "QryGroup3" char(1) DEFAULT 'N', ADD COLUMN "QryGroup4" char(1) DEFAULT 'N', ADD COLUMN "QryGroup5" char(1) DEFAULT 'N', ADD COLUMN "QryGroup6" char(1) DEFAULT 'N', ADD COLUMN "QryGroup7" char(1) DEFAULT 'N', ADD COLUMN "QryGroup8" char(1) DEFAULT 'N', ADD COLUMN "QryGroup9" char(1) DEFAULT 'N', ADD COLUMN "QryGroup10" char(1) DEFAULT 'N', ADD COLUMN "QryGroup11" char(1) DEFAULT 'N', ADD COLUMN "QryGroup12" char(1) DEFAULT 'N', ADD COLUMN "QryGroup13" char(1) DEFAULT 'N', ADD COLUMN "QryGroup14" char(1) DEFAULT 'N', ADD COLUMN "QryGroup15" char(1) DEFAULT 'N', ADD COLUMN "QryGroup16" char(1) DEFAULT 'N', ADD COLUMN "QryGroup17" char(1) DEFAULT 'N', ADD COLUMN "QryGroup18" char(1) DEFAULT 'N', ADD COLUMN "QryGroup19" char(1) DEFAULT 'N', ADD COLUMN "QryGroup20" char(1) DEFAULT 'N', ADD COLUMN "QryGroup21" char(1) DEFAULT 'N', ADD COLUMN "QryGroup22" char(1) DEFAULT 'N', ADD COLUMN "QryGroup23" char(1) DEFAULT 'N', ADD COLUMN "QryGroup24" char(1) DEFAULT 'N', ADD COLUMN "QryGroup25" char(1) DEFAULT 'N', ADD COLUMN "QryGroup26" char(1) DEFAULT 'N', ADD COLUMN "QryGroup27" char(1) DEFAULT 'N', ADD COLUMN "QryGroup28" char(1) DEFAULT 'N', ADD COLUMN "QryGroup29" char(1) DEFAULT 'N', ADD COLUMN "QryGroup30" char(1) DEFAULT 'N', ADD COLUMN "QryGroup31" char(1) DEFAULT 'N', ADD COLUMN "QryGroup32" char(1) DEFAULT 'N', ADD COLUMN "QryGroup33" char(1) DEFAULT 'N', ADD COLUMN "QryGroup34" char(1) DEFAULT 'N', ADD COLUMN "QryGroup35" char(1) DEFAULT 'N', ADD COLUMN "QryGroup36" char(1) DEFAULT 'N', ADD COLUMN "QryGroup37" char(1) DEFAULT 'N', ADD COLUMN "QryGroup38" char(1) DEFAULT 'N', ADD COLUMN "QryGroup39" char(1) DEFAULT 'N', ADD COLUMN "QryGroup40" char(1) DEFAULT 'N', ADD COLUMN "QryGroup41" char(1) DEFAULT 'N', ADD COLUMN "QryGroup42" char(1) DEFAULT 'N', ADD COLUMN "QryGroup43" char(1) DEFAULT 'N', ADD COLUMN "QryGroup44" char(1) DEFAULT 'N', ADD COLUMN "QryGroup45" char(1) DEFAULT 'N', ADD COLUMN "QryGroup46" char(1) DEFAULT 'N', ADD COLUMN "QryGroup47" char(1) DEFAULT 'N', ADD COLUMN "QryGroup48" char(1) DEFAULT 'N', ADD COLUMN "QryGroup49" char(1) DEFAULT 'N', ADD COLUMN "QryGroup50" char(1) DEFAULT 'N', ADD COLUMN "QryGroup51" char(1) DEFAULT 'N', ADD COLUMN "QryGroup52" char(1) DEFAULT 'N', ADD COLUMN "QryGroup53" char(1) DEFAULT 'N', ADD COLUMN "QryGroup54" char(1) DEFAULT 'N', ADD COLUMN "QryGroup55" char(1) DEFAULT 'N', ADD COLUMN "QryGroup56" char(1) DEFAULT 'N', ADD COLUMN "QryGroup57" char(1) DEFAULT 'N', ADD COLUMN "QryGroup58" char(1) DEFAULT 'N', ADD COLUMN "QryGroup59" char(1) DEFAULT 'N', ADD COLUMN "QryGroup60" char(1) DEFAULT 'N', ADD COLUMN "QryGroup61" char(1) DEFAULT 'N', ADD COLUMN "QryGroup62" char(1) DEFAULT 'N', ADD COLUMN "QryGroup63" char(1) DEFAULT 'N', ADD COLUMN "QryGroup64" char(1) DEFAULT 'N';
+-- The rest of the client's field definition columns (007's field metadata reads them); FieldID/IndexID are smallint as in the client
+ALTER TABLE "CUFD" ADD COLUMN "SizeID" smallint, ADD COLUMN "IndexID" char(1) DEFAULT 'N', ADD COLUMN "RTable" varchar(20), ADD COLUMN "RField" smallint, ADD COLUMN "Action" char(1), ADD COLUMN "Sys" char(1) DEFAULT 'N', ADD COLUMN "DfltDate" timestamp;
+-- Lookup tables of the business partner master data (005's master data management reads them); SlpCode/TrnspCode typed as the client has them
+CREATE TABLE "OOND" ("IndCode" integer PRIMARY KEY, "IndName" varchar(30), "IndDesc" varchar(60));
+INSERT INTO "OOND" VALUES (1, 'Trade', 'Wholesale and retail trade'), (2, 'Industry', 'Manufacturing');
+CREATE TABLE "OPLN" ("ListNum" smallint PRIMARY KEY, "ListName" varchar(32));
+INSERT INTO "OPLN" VALUES (1, 'Base Price'), (2, 'Retail');
+CREATE TABLE "ODUT" ("TermCode" varchar(20) PRIMARY KEY, "TermName" varchar(50));
+INSERT INTO "ODUT" VALUES ('D1', 'Standard dunning');
+INSERT INTO "OSHP" ("TrnspCode", "TrnspName") VALUES (1, 'Post'), (2, 'Courier');
+-- The employees' roles (roleID -2 = technician; 005's master data management lists the technicians)
+CREATE TABLE "HEM6" ("empID" integer, "line" integer, "roleID" integer, PRIMARY KEY ("empID", "line"));
+INSERT INTO "HEM6" VALUES (1, 0, -2);

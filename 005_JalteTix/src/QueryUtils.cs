@@ -164,11 +164,11 @@ namespace JalteTix
             {
                 dbConn.Open();
 
-            // The connection type follows the engine: ODBC for HANA, SqlConnection otherwise. The
-            // casts rely on this.
+            // The connection type follows the engine: the framework's HANA connection, SqlConnection
+            // otherwise.
             if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
             {
-                using (OdbcCommand cmd = (OdbcCommand)dbConn.CreateCommand())
+                using (DbCommand cmd = dbConn.CreateCommand())
                 {
                     // Sets the company schema on this connection before the query runs, so
                     // unqualified table names in it resolve there.
@@ -177,8 +177,9 @@ namespace JalteTix
 
                     cmd.CommandText = query;
 
-                    using (DbDataAdapter adapter = new OdbcDataAdapter(cmd))
+                    using (DbDataAdapter adapter = SwissAddonFramework.Utils.SQL.ProviderFactory.CreateDataAdapter())
                     {
+                        adapter.SelectCommand = cmd;
                         adapter.FillSchema(dataSet, SchemaType.Source);
                     }
                 }

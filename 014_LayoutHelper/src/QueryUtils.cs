@@ -109,7 +109,7 @@ namespace LayoutHelper
         private static DbCommand CreateCommand(DbConnection con, string sql, int commandTimeout)
         {
             DbCommand cmd = con.CreateCommand();
-            cmd.CommandText = sql;
+            cmd.CommandText = B1Connector.HanaSelectTop(sql);
             if (commandTimeout > 0)
                 cmd.CommandTimeout = commandTimeout;
             return cmd;

@@ -11,10 +11,14 @@ namespace SwissAddonFramework.DI
     {
         private T data = new T();
 
-        /// <summary>The data DTO this object is stored through.</summary>
+        /// <summary>The data DTO this object is stored through, holding this object's current values.</summary>
         public T DataDTO
         {
-            get { return data; }
+            get
+            {
+                ToData();
+                return data;
+            }
         }
 
         public abstract string Code { get; set; }

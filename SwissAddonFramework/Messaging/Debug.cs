@@ -61,6 +61,11 @@ namespace SwissAddonFramework.Messaging
             WriteMessage(message, DebugLevel.DEBUG);
         }
 
+        public static void WLine(object message)
+        {
+            WLine(Convert.ToString(message));
+        }
+
         public static void SetCommand(string command)
         {
             if (command == "DISABLE@STARTUP")

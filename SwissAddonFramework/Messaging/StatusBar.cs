@@ -69,6 +69,23 @@ namespace SwissAddonFramework.Messaging
                 MEDIUM,
                 ProgressBar
             }
+
+            private readonly string message;
+
+            public StatusRotatorInfo(string message)
+            {
+                this.message = message;
+            }
+
+            /// <summary>Shows the message on the status bar while the work runs.</summary>
+            public void Start()
+            {
+                Write(message, BoStatusBarMessageType.smt_None);
+            }
+
+            public void Stop()
+            {
+            }
         }
 
         /// <summary>

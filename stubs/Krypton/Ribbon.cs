@@ -199,7 +199,10 @@ namespace ComponentFactory.Krypton.Ribbon
                 foreach (ButtonSpecAppMenu spec in appButton.AppButtonSpecs)
                 {
                     ButtonSpecAppMenu current = spec;
+                    if (!spec.Visible)
+                        continue;
                     KryptonContextMenuItem item = new KryptonContextMenuItem(spec.Text);
+                    item.Enabled = spec.Enabled != ButtonEnabled.False;
                     item.Image = spec.Image;
                     item.Click += delegate { current.PerformClick(); };
                     menu.Items.Add(item);
@@ -210,7 +213,10 @@ namespace ComponentFactory.Krypton.Ribbon
             foreach (ButtonSpecAny spec in buttonSpecs)
             {
                 ButtonSpecAny current = spec;
+                if (!spec.Visible)
+                    continue;
                 Button specButton = new Button();
+                specButton.Enabled = spec.Enabled != ButtonEnabled.False;
                 specButton.Image = spec.Image;
                 specButton.Text = spec.Image == null ? spec.Text : null;
                 specButton.Size = new Size(24, 24);

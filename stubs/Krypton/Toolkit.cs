@@ -359,9 +359,17 @@ namespace ComponentFactory.Krypton.Toolkit
         }
     }
 
+    public enum ButtonEnabled { Container, True, False }
+
     public class ButtonSpecAny : Component
     {
         public string UniqueName { get; set; }
+
+        public ButtonEnabled Enabled { get; set; } = ButtonEnabled.Container;
+
+        public bool Visible { get; set; } = true;
+
+        public object Tag { get; set; }
 
         public Image Image { get; set; }
 

@@ -30,6 +30,8 @@ namespace SAPbobsCOM
         /// <summary>The oldest client version the company database still supports: here its own version.</summary>
         public int MinimalSupportedVersion { get { return Version; } }
         public bool InTransaction { get { return transaction != null; } }
+        /// <summary>The client's language: English here.</summary>
+        public BoSuppLangs language { get { return BoSuppLangs.ln_English; } }
 
         public int Connect()
         {
@@ -99,6 +101,22 @@ namespace SAPbobsCOM
                     return new QueryCategories(this);
                 case BoObjectTypes.oChartOfAccounts:
                     return new ChartOfAccounts(this);
+                case BoObjectTypes.oMessages:
+                    return new Messages(this);
+                case BoObjectTypes.oUserKeys:
+                    return new UserKeysMD(this);
+                case BoObjectTypes.oMultiLanguageTranslations:
+                    return new MultiLanguageTranslations(this);
+                case BoObjectTypes.oBusinessPartners:
+                    return new BusinessPartners(this);
+                case BoObjectTypes.oItems:
+                    return new Items(this);
+                case BoObjectTypes.oDrafts:
+                    return new Documents(this);
+                case BoObjectTypes.oOrders:
+                    return new Documents(this, "ORDR");
+                case BoObjectTypes.oContacts:
+                    return new Contacts(this);
             }
             throw new NotSupportedException("Business object " + Object + " is not in the DI API stand-in");
         }

@@ -10,12 +10,19 @@ namespace SAPbobsCOM
         oUserFields = 152,
         oUserObjectsMD = 206,
         oUserKeys = 155,
+        oMessages = 81,
+        oBusinessPartners = 2,
+        oItems = 4,
+        oDrafts = 112,
+        oMultiLanguageTranslations = 223,
         oUserQueries = 110,
         oQueryCategories = 167,
         oUserPermissionTree = 251,
         oJournalEntries = 30,
         oJournalVouchers = 28,
-        oChartOfAccounts = 1
+        oChartOfAccounts = 1,
+        oContacts = 33,
+        oOrders = 17
     }
 
     public enum BoDataServerTypes
@@ -67,6 +74,16 @@ namespace SAPbobsCOM
         bott_Document = 3,
         bott_DocumentLines = 4,
         bott_NoObjectAutoIncrement = 5
+    }
+
+    /// <summary>The client's languages (the same numbers as the UI API's BoLanguages).</summary>
+    public enum BoSuppLangs
+    {
+        ln_English = 3,
+        ln_English_Gb = 8,
+        ln_German = 9,
+        ln_French = 22,
+        ln_Italian = 13
     }
 
     public enum BoYesNoEnum

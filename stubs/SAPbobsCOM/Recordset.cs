@@ -24,10 +24,20 @@ namespace SAPbobsCOM
 
         /// <summary>
         /// HANA reads "SELECT TOP n ..."; the company database (PostgreSQL) reads it as "SELECT ... LIMIT n"
-        /// (a statement with one TOP, at its start). The framework's own connection to the company database reads it so too.
+        /// (a statement with one TOP, at its start). HANA's type NVARCHAR is read as VARCHAR and its function
+        /// CHAR(n) as CHR(n), a capital alias declared quoted and used unquoted as on HANA. The framework's own
+        /// connection to the company database reads it so too.
         /// </summary>
         public static string HanaSelectTop(string sql)
         {
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"\bAS\s+NVARCHAR\b", "AS VARCHAR", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"(?<!\bAS\s+)\bCHAR\s*\(\s*(\d+)\s*\)", "CHR($1)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            // HANA folds an unquoted name to capitals, so a table alias declared quoted in capitals (AS "C") is
+            // also named unquoted (C."Code"); PostgreSQL folds to small letters, so such references get the quotes.
+            foreach (System.Text.RegularExpressions.Match alias in System.Text.RegularExpressions.Regex.Matches(sql, @"\bAS\s+""([A-Z][A-Z0-9_]*)"""))
+            {
+                sql = System.Text.RegularExpressions.Regex.Replace(sql, @"(?<![""\w.])" + alias.Groups[1].Value + @"\.(?="")", "\"" + alias.Groups[1].Value + "\".");
+            }
             System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
             {

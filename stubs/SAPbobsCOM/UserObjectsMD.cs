@@ -11,6 +11,7 @@ namespace SAPbobsCOM
         private readonly Company company;
         private readonly UserObjectMD_FindColumns findColumns = new UserObjectMD_FindColumns();
         private readonly UserObjectMD_ChildTables childTables = new UserObjectMD_ChildTables();
+        private readonly UserObjectMD_FormColumns formColumns = new UserObjectMD_FormColumns();
 
         internal UserObjectsMD(Company company)
         {
@@ -34,6 +35,33 @@ namespace SAPbobsCOM
         public BoYesNoEnum OverwriteDllfile { get; set; }
         public UserObjectMD_FindColumns FindColumns { get { return findColumns; } }
         public UserObjectMD_ChildTables ChildTables { get { return childTables; } }
+        public UserObjectMD_FormColumns FormColumns { get { return formColumns; } }
+        public string LogTableName { get; set; }
+        public string ExtensionName { get; set; }
+        public BoYesNoEnum EnableEnhancedForm { get; set; }
+        public BoYesNoEnum RebuildEnhancedForm { get; set; }
+
+        /// <summary>Unregisters the object read with GetByKey (or named by Code) with its child tables and columns.</summary>
+        public int Remove()
+        {
+            try
+            {
+                if (company.ExecuteNonQuery("DELETE FROM \"OUDO\" WHERE \"Code\" = @p0", Code) == 0)
+                {
+                    company.SetError(-2028, "No matching records found: " + Code);
+                    return -2028;
+                }
+                company.ExecuteNonQuery("DELETE FROM \"UDO1\" WHERE \"Code\" = @p0", Code);
+                company.ExecuteNonQuery("DELETE FROM \"UDO2\" WHERE \"Code\" = @p0", Code);
+                company.ExecuteNonQuery("DELETE FROM \"UDO3\" WHERE \"Code\" = @p0", Code);
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                company.SetError(-1, ex.Message);
+                return -1;
+            }
+        }
 
         public bool GetByKey(string Code)
         {
@@ -120,6 +148,9 @@ namespace SAPbobsCOM
                 findColumns.Names.RemoveAll(string.IsNullOrEmpty);
                 for (int i = 0; i < findColumns.Names.Count; i++)
                     company.ExecuteNonQuery("INSERT INTO \"UDO2\" (\"Code\", \"ColumnNumber\", \"ColAlias\") VALUES (@p0, @p1, @p2)", Code, i + 1, findColumns.Names[i]);
+                for (int i = 0; i < formColumns.Lines.Count; i++)
+                    if (!string.IsNullOrEmpty(formColumns.Lines[i].Alias))
+                        company.ExecuteNonQuery("INSERT INTO \"UDO3\" (\"Code\", \"ColumnNumber\", \"SonNum\", \"ColAlias\", \"ColumnDesc\") VALUES (@p0, @p1, @p2, @p3, @p4)", Code, i + 1, formColumns.Lines[i].SonNumber, formColumns.Lines[i].Alias, formColumns.Lines[i].Description ?? "");
                 return 0;
             }
             catch (Exception ex)
@@ -154,9 +185,24 @@ namespace SAPbobsCOM
             set { Names[Names.Count - 1] = value; }
         }
 
+        public string ColumnDescription { get; set; }
+
         public int Count { get { return Names.Count; } }
 
         public void Add() { Names.Add(""); }
+    }
+
+    /// <summary>The columns of the object's default form (UDO3): one current line, Add appends a new current line.</summary>
+    public class UserObjectMD_FormColumns
+    {
+        internal class Line { public string Alias; public string Description; public int SonNumber; }
+        internal readonly List<Line> Lines = new List<Line> { new Line() };
+
+        public string FormColumnAlias { get { return Lines[Lines.Count - 1].Alias; } set { Lines[Lines.Count - 1].Alias = value; } }
+        public string FormColumnDescription { get { return Lines[Lines.Count - 1].Description; } set { Lines[Lines.Count - 1].Description = value; } }
+        public int SonNumber { get { return Lines[Lines.Count - 1].SonNumber; } set { Lines[Lines.Count - 1].SonNumber = value; } }
+
+        public void Add() { Lines.Add(new Line()); }
     }
 
     /// <summary>The child tables of a UDO; Add appends a line whose TableName is then set.</summary>
@@ -171,6 +217,9 @@ namespace SAPbobsCOM
         }
 
         public int Count { get { return Names.Count; } }
+
+        /// <summary>Number of the current line (1 = the first child table).</summary>
+        public int SonNumber { get { return Math.Max(Names.Count, 1); } }
 
         public void Add() { Names.Add(""); }
     }

@@ -113,6 +113,9 @@ namespace SAPbobsCOM
         public BoYesNoEnum Mandatory { get; set; }
         public string LinkedTable { get; set; }
         public int FieldID { get; private set; }
+        /// <summary>The field's valid values (UFD1): one current line, Add appends a new current line.</summary>
+        public ValidValuesMD ValidValues { get { return validValues; } }
+        private readonly ValidValuesMD validValues = new ValidValuesMD();
 
         private string TableId()
         {
@@ -179,6 +182,10 @@ namespace SAPbobsCOM
                 FieldID = Convert.ToInt32(next);
                 company.ExecuteNonQuery("INSERT INTO \"CUFD\" (\"TableID\", \"FieldID\", \"AliasID\", \"Descr\", \"TypeID\", \"EditType\", \"EditSize\", \"Dflt\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7)",
                     table, FieldID, Name, Description ?? Name, typeCodes[(int)Type].ToString(), subTypeCodes[System.Array.IndexOf(subTypes, SubType)].ToString(), EditSize > 0 ? EditSize : Size, DefaultValue);
+                int index = 0;
+                foreach (string[] v in validValues.Lines)
+                    if (!string.IsNullOrEmpty(v[0]))
+                        company.ExecuteNonQuery("INSERT INTO \"UFD1\" (\"TableID\", \"FieldID\", \"IndexID\", \"FldValue\", \"Descr\") VALUES (@p0, @p1, @p2, @p3, @p4)", table, FieldID, index++, v[0], v[1]);
                 return 0;
             }
             catch (Exception ex)
@@ -223,5 +230,15 @@ namespace SAPbobsCOM
                 return -1;
             }
         }
+    }
+
+    public class ValidValuesMD
+    {
+        internal readonly System.Collections.Generic.List<string[]> Lines = new System.Collections.Generic.List<string[]> { new string[2] };
+
+        public string Value { get { return Lines[Lines.Count - 1][0]; } set { Lines[Lines.Count - 1][0] = value; } }
+        public string Description { get { return Lines[Lines.Count - 1][1]; } set { Lines[Lines.Count - 1][1] = value; } }
+
+        public void Add() { Lines.Add(new string[2]); }
     }
 }

@@ -16,7 +16,7 @@ namespace SAPbobsCOM
     public class Users
     {
         private readonly Company company;
-        private readonly User_Permission permission = new User_Permission();
+        private readonly UserPermission permission = new UserPermission();
         private int userId = -1;
 
         internal Users(Company company)
@@ -27,7 +27,7 @@ namespace SAPbobsCOM
         public string UserCode { get; set; }
         public string UserName { get; set; }
         public BoYesNoEnum Superuser { get; set; }
-        public User_Permission UserPermission { get { return permission; } }
+        public UserPermission UserPermission { get { return permission; } }
 
         public bool GetByKey(int UserID)
         {
@@ -87,7 +87,7 @@ namespace SAPbobsCOM
     }
 
     /// <summary>The authorization lines of a user; one current line.</summary>
-    public class User_Permission
+    public class UserPermission
     {
         internal readonly List<KeyValuePair<string, BoPermission>> Lines = new List<KeyValuePair<string, BoPermission>>();
         private int current;

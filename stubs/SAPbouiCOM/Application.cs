@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Stand-in for the ERP client's UI API (SAPbouiCOM.Application): one in-process client. It raises the
 // events the client raises for the user's actions and prints what the user would see change.
 // The form part of this class is in Application.Forms.cs.
@@ -43,18 +44,33 @@ namespace SAPbouiCOM
             MenuItem modules = menus.AddMenu("43520", "Modules", BoMenuType.mt_POPUP, 0, false);
             modules.SubMenus.AddMenu("43523", "Add-Ons", BoMenuType.mt_POPUP, 0, false);
             modules.SubMenus.AddMenu("1536", "Financials", BoMenuType.mt_POPUP, 1, false);
+            // The client's File menu: print, preview, send and export of the active document (016's output jobs).
+            MenuItem file = menus.AddMenu("512", "File", BoMenuType.mt_POPUP, 6, false);
+            file.SubMenus.AddMenu("519", "Print Preview", BoMenuType.mt_STRING, 0, false);
+            file.SubMenus.AddMenu("520", "Print", BoMenuType.mt_STRING, 1, false);
+            MenuItem send = file.SubMenus.AddMenu("6656", "Send", BoMenuType.mt_POPUP, 2, false);
+            send.SubMenus.AddMenu("6657", "E-Mail", BoMenuType.mt_STRING, 0, false);
+            send.SubMenus.AddMenu("6659", "Fax", BoMenuType.mt_STRING, 1, false);
+            MenuItem export = file.SubMenus.AddMenu("7168", "Export to", BoMenuType.mt_POPUP, 3, false);
+            export.SubMenus.AddMenu("7169", "MS Excel", BoMenuType.mt_STRING, 0, false);
+            export.SubMenus.AddMenu("7170", "MS Word", BoMenuType.mt_STRING, 1, false);
+            export.SubMenus.AddMenu("7176", "PDF", BoMenuType.mt_STRING, 2, false);
+            file.SubMenus.AddMenu("5895", "Layout Designer", BoMenuType.mt_STRING, 4, false);
             MenuItem data = menus.AddMenu("1280", "Data", BoMenuType.mt_POPUP, 1, false);
             data.SubMenus.AddMenu("1281", "Find", BoMenuType.mt_STRING, 0, false);
             data.SubMenus.AddMenu("1282", "Add", BoMenuType.mt_STRING, 1, false);
             data.SubMenus.AddMenu("1283", "Remove", BoMenuType.mt_STRING, 2, false);
             data.SubMenus.AddMenu("1292", "Add Row", BoMenuType.mt_STRING, 3, false);
             data.SubMenus.AddMenu("1293", "Delete Row", BoMenuType.mt_STRING, 4, false);
+            data.SubMenus.AddMenu("1287", "Duplicate", BoMenuType.mt_STRING, 5, false);
             MenuItem window = menus.AddMenu("1024", "Window", BoMenuType.mt_POPUP, 2, false);
             window.SubMenus.AddMenu("1025", "Cascade", BoMenuType.mt_STRING, 0, false);
             window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
             menus.AddMenu("43564", "Help", BoMenuType.mt_POPUP, 3, false);
             menus.AddMenu("768", "Edit", BoMenuType.mt_POPUP, 4, false);
             MenuItem tools = menus.AddMenu("4864", "Tools", BoMenuType.mt_POPUP, 5, false);
+            // The form settings of the active form (the toolbar's Form Settings).
+            tools.SubMenus.AddMenu("5890", "Form Settings", BoMenuType.mt_STRING, 0, false);
             // The client's predefined texts (the editor's "+" button, 017).
             tools.SubMenus.AddMenu("43571", "Predefined Texts", BoMenuType.mt_STRING, 0, false);
             Language = BoLanguages.ln_English;
@@ -148,10 +164,25 @@ namespace SAPbouiCOM
         /// Clicks a menu entry as the user does: the menu event before the action, the client's
         /// action, the menu event after it.
         /// </summary>
+        /// <summary>
+        /// The entries of the context menu (1280) as it opened on the last right click: the user picks from
+        /// what was shown, also when an add-on takes its entry out again after the right click.
+        /// </summary>
+        internal readonly Dictionary<string, MenuItem> contextMenu = new Dictionary<string, MenuItem>();
+
+        /// <summary>
+        /// Whether each entry of that context menu (with its sub-entries) was enabled when it opened: the user's
+        /// next pick is judged by what was shown, also when an add-on disables the entries after the right click.
+        /// </summary>
+        internal readonly Dictionary<string, bool> contextMenuEnabled = new Dictionary<string, bool>();
+
         public void ActivateMenuItem(string MenuUID)
         {
-            MenuItem item = menus.Item(MenuUID);
-            if (!item.Enabled)
+            MenuItem item = !menus.Exists(MenuUID) && contextMenu.ContainsKey(MenuUID) ? contextMenu[MenuUID] : menus.Item(MenuUID);
+            bool shownEnabled;
+            bool enabled = contextMenuEnabled.TryGetValue(MenuUID, out shownEnabled) ? shownEnabled : item.Enabled;
+            contextMenuEnabled.Clear();
+            if (!enabled)
             {
                 StandIn.Print("MENU: " + MenuUID + " is disabled");
                 return;
@@ -252,5 +283,6 @@ namespace SAPbouiCOM
         StatusBar StatusBar { get; }
         int MessageBox(string Text, int DefaultBtn = 1, string Btn1Caption = "Ok", string Btn2Caption = "", string Btn3Caption = "");
         void SetStatusBarMessage(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Medium, bool IsError = true);
+        void LoadBatchActions(ref string Actions);
     }
 }

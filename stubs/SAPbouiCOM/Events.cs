@@ -14,6 +14,8 @@ namespace SAPbouiCOM
         public int Row { get; set; }
         public BoEventTypes EventType { get; set; }
         public bool BeforeAction { get; set; }
+        /// <summary>The client's older name of BeforeAction.</summary>
+        public bool Before_Action { get { return BeforeAction; } }
         public bool ActionSuccess { get; set; }
         public bool InnerEvent { get; set; }
         public bool ItemChanged { get; set; }

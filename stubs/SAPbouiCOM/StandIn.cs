@@ -84,6 +84,16 @@ namespace SAPbouiCOM
                     {
                         continue;
                     }
+                    // The file dialog of the add-on waits on its own thread while the add-on waits for it:
+                    // its file name is typed and accepted from here.
+                    if (words[0].Equals("file", StringComparison.OrdinalIgnoreCase))
+                    {
+                        if (!AnswerFileDialog(string.Join(" ", words.Skip(1).ToArray()), 50))
+                        {
+                            Print("ERROR: file: no file dialog is open");
+                        }
+                        continue;
+                    }
                     if (words[0].Equals("answer", StringComparison.OrdinalIgnoreCase))
                     {
                         int n;
@@ -121,6 +131,57 @@ namespace SAPbouiCOM
                 Print("ERROR: input: " + ex.Message);
             }
             inputClosed.Cancel();
+            // With standard input closed, a file dialog that opens is cancelled.
+            while (true)
+            {
+                AnswerFileDialog(null, 1);
+                Thread.Sleep(300);
+            }
+        }
+
+        /// <summary>
+        /// Types the path into the open file dialog and presses its Open/Save button (null: Cancel); waits up to
+        /// tries * 200 ms for a file dialog to open. False when none opened.
+        /// </summary>
+        private static bool AnswerFileDialog(string path, int tries)
+        {
+            for (int i = 0; i < tries; i++)
+            {
+                if (i > 0) Thread.Sleep(200);
+                System.Windows.Forms.Form dialog = null;
+                System.Windows.Forms.FileDialog fileDialog = null;
+                try
+                {
+                    foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                    {
+                        FieldInfo owner = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                        if (owner != null && owner.GetValue(f) is System.Windows.Forms.FileDialog)
+                        {
+                            dialog = f;
+                            fileDialog = (System.Windows.Forms.FileDialog)owner.GetValue(f);
+                        }
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
+                if (dialog == null)
+                {
+                    continue;
+                }
+                Print(path != null ? "FILE DIALOG: [" + dialog.Text + "] " + path : "FILE DIALOG: [" + dialog.Text + "] cancelled (input closed)");
+                dialog.Invoke((System.Windows.Forms.MethodInvoker)delegate
+                {
+                    if (path != null)
+                    {
+                        ((System.Windows.Forms.ComboBox)typeof(System.Windows.Forms.FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fileDialog)).Text = path;
+                    }
+                    ((System.Windows.Forms.Button)typeof(System.Windows.Forms.FileDialog).GetField(path != null ? "openSaveButton" : "cancelButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fileDialog)).PerformClick();
+                });
+                return true;
+            }
+            return false;
         }
 
         /// <summary>Runs one command; unknown commands and handler errors are printed.</summary>

@@ -24,5 +24,18 @@ namespace SAPbouiCOM
         public int Left { get { return 0; } }
         public int Top { get { return 0; } }
         public string Title { get; set; }
+
+        private string wallpaper = "";
+
+        /// <summary>The picture the client's desktop shows (a change is printed).</summary>
+        public string Wallpaper
+        {
+            get { return wallpaper; }
+            set
+            {
+                wallpaper = value ?? "";
+                StandIn.Print("DESKTOP wallpaper \"" + wallpaper + "\"");
+            }
+        }
     }
 }

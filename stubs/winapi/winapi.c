@@ -23,6 +23,9 @@ int SetForegroundWindow(void *hwnd) { return 0; }
 int EnumChildWindows(void *parent, WNDENUMPROC proc, int lParam) { return 0; }
 void GetClassName(int hwnd, char *name, int max) { if (name && max > 0) name[0] = 0; }
 void *SendMessage(void *hwnd, unsigned int msg, uintptr_t wParam, intptr_t lParam) { return NULL; }
+/* the keyboard: no key is held down */
+short GetKeyState(int key) { return 0; }
+short GetAsyncKeyState(int key) { return 0; }
 
 /* kernel32: the Toolhelp process snapshot over /proc; no libraries */
 typedef struct {

@@ -26,10 +26,19 @@ namespace AccountingTests
             return B1Connector.GetB1Connector().ExecuteScalar(sql);
         }
 
-        /// <summary>The designer module's layout table, which that module creates when it installs before this one.</summary>
+        /// <summary>
+        /// What the designer module has done in this process when it installed before this one: the data-source
+        /// categories its Install loads (the accounting sources register under FIN, BUP, BAN, SAR, SRV and DOC).
+        /// </summary>
         private static void DesignerInstalled()
         {
-            B1Connector.GetB1Connector().ExecuteNonQuery("CREATE TABLE IF NOT EXISTS \"@TALLANIX_LAYOUT\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100), \"U_IsTemplate\" varchar(1), \"U_UseDataId\" varchar(100))");
+            foreach (string category in new[] { "FIN", "BUP", "BAN", "SAR", "SRV", "DOC" })
+            {
+                if (!rensaFen.Globals.Categories.CategoryExists(category))
+                {
+                    rensaFen.Globals.Categories[category] = new TALLANIX.SemanticLayer.FormTypes();
+                }
+            }
         }
 
         /// <summary>The module installed in process, as the Loader's PreInstall and Install do.</summary>
@@ -47,25 +56,35 @@ namespace AccountingTests
         public void StartInstallsTablesMapsTheAccountsAndAddsTheMenu()
         {
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
-            DesignerInstalled();
             string folder = CompanyDatabase.CopyAddonFolder(true);
             try
             {
-                string source = Path.Combine(CompanyDatabase.AddonFolder, "IxbeRel");
-                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                foreach (string dir in new[] { "IxbeRel", "TALLANIX" })
                 {
-                    string target = Path.Combine(folder, "IxbeRel", file.Substring(source.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
+                    string source = Path.Combine(CompanyDatabase.AddonFolder, dir);
+                    foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                    {
+                        string target = Path.Combine(folder, dir, file.Substring(source.Length + 1));
+                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        File.Copy(file, target, true);
+                    }
                 }
+                // The designer module first, as in the Loader: the accounting module registers its data sources in the
+                // designer's categories and exports the designer's old layouts.
                 int exitCode;
-                string output = CompanyDatabase.RunZenterel(folder, "--try " + Module + " \"" + CompanyDatabase.ConnectionString + "\"", "quit\n", out exitCode);
+                string output = CompanyDatabase.RunZenterel(folder, "--try rensaFen.RensaFen," + Module + " \"" + CompanyDatabase.ConnectionString + "\"", "menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 1\npress RENROLOR_FIN_MAP0 bOverview\nquit\n", out exitCode);
 
                 Assert.Equal(0, exitCode);
                 Assert.Contains("TRY: PreInstall zenterel accounting -> False", output);
                 Assert.Contains("MENU ADDED: CORFIN \"zenterel accounting\" under 1536 (popup)", output);
                 Assert.Contains("MENU ADDED: CORFINMAP \"Mapping\" under CORFIN", output);
                 Assert.Contains("TRY: Run done", output);
+                // The mapping form; its Overview hands report T0005401 to the designer (LayoutOpener -> the designer's
+                // subscriber), which has no such layout: no accounting layout package ships in the repo.
+                Assert.Contains("form opened RENROLOR_FIN_MAP0 type=COR_FIN_MAPPING", output);
+                // Group mask 1 (assets) is a balance-sheet group in the installed group masks.
+                Assert.Contains("item RENROLOR_FIN_MAP0 cTyp selected \"B\" \"Balance Sheet\"", output);
+                Assert.Contains("zenterel designer: Layout T0005401 not found.", output);
                 // 010 starts only on SQL Server: no JV import menu on this HANA company.
                 Assert.DoesNotContain("COR_JVImport", output);
                 Assert.Equal("4.60.20947", Scalar("SELECT \"U_Version\" FROM \"@COR_ACCT_CONF\""));

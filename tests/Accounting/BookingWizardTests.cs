@@ -59,6 +59,41 @@ namespace AccountingTests
         }
 
         [Fact]
+        public void WizardRunsASavedQueryAndPostsOneJournalEntryPerGroup()
+        {
+            // The wizard's form file is read from the add-on folder.
+            SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            // The wizard's query category, as its install adds it.
+            SAPbobsCOM.QueryCategories category = (SAPbobsCOM.QueryCategories)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oQueryCategories);
+            category.Name = "DraviRo";
+            if (Scalar("SELECT 1 FROM \"OQCN\" WHERE \"CatName\" = 'DraviRo'") == null)
+            {
+                Assert.Equal(0, category.Add());
+            }
+            // A saved query of the wizard's category (written in this company's SQL): two groups of two rows.
+            SAPbobsCOM.UserQueries saved = (SAPbobsCOM.UserQueries)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserQueries);
+            saved.QueryCategory = UserQueries.GetCategoryId();
+            saved.QueryDescription = "Rent split";
+            saved.Query = "SELECT 'A' AS \"Group\", '20260331' AS \"Refdate\", '6000' AS \"Account\", 800 AS \"Debit\", 0 AS \"Credit\", 'ADMIN' AS \"ProfitCode\" FROM DUMMY"
+                + " UNION ALL SELECT 'A', '20260331', '1020', 0, 800, '' FROM DUMMY"
+                + " UNION ALL SELECT 'B', '20260331', '4200', 50, 0, '' FROM DUMMY"
+                + " UNION ALL SELECT 'B', '20260331', '1000', 0, 50, '' FROM DUMMY";
+            Assert.Equal(0, saved.Add());
+            string key = Scalar("SELECT MAX(\"IntrnalKey\") FROM \"OUQR\"").ToString();
+            object before = Scalar("SELECT COALESCE(MAX(\"TransId\"), 0) FROM \"OJDT\"");
+
+            new DraviRo.View.WizardForm().Show();
+            SAPbouiCOM.StandIn.Dispatch("select", new[] { "RENROLOR_BKW_WIZ", "C_QUERY", key });
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { "RENROLOR_BKW_WIZ", "B_QUERY" });
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { "RENROLOR_BKW_WIZ", "B_CREATEJE" });
+
+            string newEntries = "FROM \"JDT1\" WHERE \"TransId\" > " + before;
+            Assert.Equal(2L, Scalar("SELECT COUNT(DISTINCT \"TransId\") " + newEntries));
+            Assert.Equal(850m, Scalar("SELECT SUM(\"Debit\") " + newEntries));
+            Assert.Equal("ADMIN", Scalar("SELECT \"ProfitCode\" " + newEntries + " AND \"Account\" = '6000'"));
+        }
+
+        [Fact]
         public void BookingWizardValidationRejectsMixedRows()
         {
             DateTime date = new DateTime(2026, 3, 31);

@@ -2,11 +2,17 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
+using GarteTo.Framework.Drawing;
+using GarteTo.Framework.Serialization;
+using GarteTo.Reporting.DOM;
+using LayoutHelper.ReportEvent.Definitions;
 using rensaFen;
 using SpineTests;
 using SwissAddonFramework;
 using Xunit;
+using TextBox = GarteTo.Reporting.DOM.TextBox;
 
 namespace DesignerTests
 {
@@ -28,7 +34,7 @@ namespace DesignerTests
         }
 
         /// <summary>The module's install in this process: folders, tables, UDOs, settings, data sources.</summary>
-        private static void Install()
+        internal static void Install()
         {
             if (installed)
                 return;
@@ -39,12 +45,96 @@ namespace DesignerTests
             installed = true;
         }
 
+        /// <summary>
+        /// The definitions a user makes for a document form (type 65300 here, read from the invoice
+        /// tables as its form type's table replacement says): parameter DocEntry from the form's item
+        /// DocEntry, layout TSTINV (queries Invoice and Lines, a data band over each) and print
+        /// definition TSTPD for preview, print, e-mail, fax, PDF, Word and Excel.
+        /// </summary>
+        internal static void Definitions()
+        {
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" IN (9101, 9102)");
+            b1.ExecuteNonQuery("INSERT INTO \"OUQR\" VALUES (9101, 1, 'Invoice', 'SELECT T0.[DocEntry], T0.[DocNum], T0.[CardCode], T0.[CardName] FROM [OINV] T0 WHERE T0.[DocEntry] = [%DocEntry]'), "
+                + "(9102, 1, 'Lines', 'SELECT T0.[ItemCode], T0.[Dscription], T0.[LineTotal] FROM [INV1] T0 WHERE T0.[DocEntry] = [%DocEntry] ORDER BY T0.[LineNum]')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" = '65300'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\", \"U_ObjectId\", \"U_Category\", \"U_Replace\", \"U_With\") VALUES ('TST65300', 'Test document', '65300', '13', 'DOC', '@@RDR', 'INV')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'TSTDocEntry'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PARAM\" (\"Code\", \"Name\", \"U_Key\", \"U_PType\", \"U_ItemId\") VALUES ('TSTDocEntry', 'DocEntry', 'DocEntry', 'N', 'DocEntry')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'TSTDocEntry'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PARAMFTYPE\" (\"Code\", \"LineId\", \"U_FormType\") VALUES ('TSTDocEntry', 1, 'TST65300')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'TSTINV'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_Version\", \"U_NoNull\", \"U_Category\") VALUES ('TSTINV', 'Invoice', 'T0000001', '1.0', 'Y', 'DOC')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = 'TSTINV'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUTSRC\" (\"Code\", \"LineId\", \"U_QueryId\") VALUES ('TSTINV', 1, 9101), ('TSTINV', 2, 9102)");
+            new Layout("TSTINV").SaveLayout(InvoiceReport(), false);
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"U_FormType\" = 'TST65300'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnE\", \"U_PrnF\", \"U_PrnPDF\", \"U_PrnWord\", \"U_PrnExcel\", \"U_PrnSave\", \"U_OpenExp\", \"U_AttType\", \"U_MailMode\", \"U_ToAdr\", \"U_Subject\") "
+                + "VALUES ('TSTPD', 'Invoice', 'TST65300', '0', '0', 'Y', 'Y', 'Y', 'Y', 'Y', 'Y', 'N', 'N', 'P', '2', 'customer@example.com', 'Invoice')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" LIKE 'TSTPD%'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountSQL\") VALUES ('TSTPD', 1, 'TSTINV', 1)");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFCARD\" WHERE \"Code\" LIKE 'TSTPD%'");
+            Globals.tplData = new TemplateData();
+        }
+
+        /// <summary>The layout's report: the invoice number and customer, then one line per document line.</summary>
+        private static string InvoiceReport()
+        {
+            Document document = new Document();
+            document.Name = "Invoice";
+            document.ScriptLanguage = ScriptLanguage.CSharp;
+            Page page = new Page();
+            document.Pages.Add(page);
+            page.Controls.Add(Band("B1_Data.Invoice", Text("=\"Invoice \" + GetData(\"B1_Data.Invoice.DocNum\")"), Text("=GetData(\"B1_Data.Invoice.CardName\")")));
+            page.Controls.Add(Band("B1_Data.Lines", Text("=GetData(\"B1_Data.Lines.ItemCode\")"), Text("=GetData(\"B1_Data.Lines.LineTotal\")")));
+            StringWriter writer = new StringWriter();
+            XSerializationManager.Write(document, writer);
+            return writer.ToString();
+        }
+
+        private static DataBand Band(string dataSource, params TextBox[] boxes)
+        {
+            Detail detail = new Detail();
+            detail.Size = new Vector(Unit.Convert(190, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(8, Unit.Millimeter, Unit.InternalUnit));
+            for (int i = 0; i < boxes.Length; i++)
+            {
+                boxes[i].Location = new Vector(Unit.Convert(10 + 90 * i, Unit.Millimeter, Unit.InternalUnit), 0);
+                detail.Controls.Add(boxes[i]);
+            }
+            DataBand band = new DataBand();
+            band.DataSource = dataSource;
+            band.Size = detail.Size;
+            band.Controls.Add(detail);
+            return band;
+        }
+
+        private static TextBox Text(string expression)
+        {
+            TextBox box = new TextBox();
+            box.Size = new Vector(Unit.Convert(80, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(6, Unit.Millimeter, Unit.InternalUnit));
+            box.DataBindings.Add(new ReportDataBinding("Value", expression.Substring(1)));
+            return box;
+        }
+
+        /// <summary>The client's document form of the type on document 1, as the user has it open.</summary>
+        internal static SAPbouiCOM.Form ClientForm(string formType)
+        {
+            SAPbouiCOM.FormCreationParams cp = new SAPbouiCOM.FormCreationParams();
+            cp.FormType = formType;
+            cp.UniqueID = "TST" + formType;
+            SAPbouiCOM.Form form = B1Connector.GetB1Connector().Application.Forms.AddEx(cp);
+            ((SAPbouiCOM.EditText)form.Items.Add("DocEntry", SAPbouiCOM.BoFormItemTypes.it_EDIT).Specific).Value = "1";
+            form.Visible = true;
+            return form;
+        }
+
         private static string Try(string input)
         {
             string folder = CompanyDatabase.CopyAddonFolder(true);
             try
             {
-                string source = Path.Combine(CompanyDatabase.AddonFolder, "TALLANIX");
+                // The designer's run-time files as its project ships them beside the add-on.
+                string source = Path.Combine(CompanyDatabase.RepoRoot, "016_rensaFen", "TALLANIX");
                 foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
                 {
                     string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
@@ -137,6 +227,72 @@ namespace DesignerTests
             {
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void PreviewOfADocumentRendersItsLayoutWithTheDocumentsDataInTheViewer()
+        {
+            Install();
+            Definitions();
+            SAPbouiCOM.Form form = ClientForm("65300");
+            DataSet data = null;
+            ReportEventHandler.ReportEvent_Handler afterLayout = e =>
+            {
+                if (!e.IsBefore && e.LayoutDef != null)
+                    data = ((DefinitionPos)e.LayoutDef).B1_Data;
+            };
+            ReportEventHandler.ReportEvent += afterLayout;
+            try
+            {
+                new ViewerStarter(new PrintdefResolver(form, "519")).Start();
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= afterLayout;
+                form.Close();
+            }
+
+            Assert.NotNull(data);
+            Assert.Equal("Muster AG", data.Tables["Invoice"].Rows[0]["CardName"]);
+            Assert.Equal(new[] { "A1000", "A2000" }, data.Tables["Lines"].Rows.Cast<DataRow>().Select(r => r["ItemCode"].ToString()));
+            SAPbouiCOM.Form viewer = B1Connector.GetB1Connector().Application.Forms.Cast<SAPbouiCOM.Form>().Last(f => f.TypeEx == "TALLANIX_VIEWER");
+            Assert.Equal("Invoice", viewer.Title);
+            // The preview window stays open until the user closes it.
+            System.Windows.Forms.Form window = null;
+            for (int i = 0; i < 100 && window == null; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                window = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager().CurrentForms.FirstOrDefault(f => f.IsHandleCreated);
+            }
+            Assert.NotNull(window);
+            window.Invoke(new Action(window.Close));
+        }
+
+        [Fact]
+        public void PrintDefinitionIsChosenByFormTypeCustomerAndOutputType()
+        {
+            Install();
+            Definitions();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // A second definition only for customer C99999, and one that is switched off (status 1).
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnPDF\") VALUES "
+                + "('TSTPD2', 'Invoice C99999', 'TST65300', '0', '0', 'Y', 'N'), ('TSTPD3', 'Old invoice', 'TST65300', '1', '0', 'Y', 'Y')");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFCARD\" (\"Code\", \"LineId\", \"U_CardCode\") VALUES ('TSTPD2', 1, 'C99999')");
+            Globals.prnMode = "";
+
+            Assert.Equal("TSTPD", Lookup("Preview", "C20000").code);
+            // For C99999 both active definitions would print; as PDF only TSTPD has the PDF flag.
+            Assert.Equal("TSTPD", Lookup("PDF", "C99999").code);
+        }
+
+        private static PrintDef Lookup(string mode, string cardCode)
+        {
+            PrintdefResolver pr = new PrintdefResolver(mode);
+            Hashtable ht = (Hashtable)pr.paramList[0];
+            ((FormParam)ht["FormType"]).paramVal = "65300";
+            if (cardCode != "")
+                ht["CardCode"] = new FormParam(0, "CardCode", "A", cardCode);
+            return PrintDef.GetPrintDefs(pr, ht);
         }
     }
 }

@@ -102,5 +102,39 @@ namespace Tests.EngineFramework
 			Assert.Equal(logic.ColCount + 2, rows[0].Length);
 			Assert.Equal(codewords[0], rows[0][1]);
 		}
+
+		[Fact]
+		public void PDF417SymbolPaintedFromTheCodewordsReadsBackAsTheText()
+		{
+			PDF417Logic logic = new PDF417ByteMode().Create("Invoice 2026-0042, total 1'234.50 CHF", 4, 0, 2);
+			SymbolBitsImage symbol = logic.GetSymbolBitsImage();
+			Assert.Equal(logic.RowCount, symbol.RowCount);
+			// Start pattern, row indicators and data columns of 17 modules each, stop pattern of 18.
+			Assert.Equal(logic.ColCount + 4, symbol.Strings(0).Count);
+			Assert.Equal(new[] { 8, 1, 1, 1, 1, 1, 1, 3 }, Widths(symbol.Strings(0)[0]));
+			Assert.Equal(new[] { 7, 1, 1, 3, 1, 1, 1, 2, 1 }, Widths(symbol.Strings(0)[logic.ColCount + 3]));
+
+			using(Bitmap bitmap = new Bitmap(2 * (17 * (logic.ColCount + 4) + 1) + 40, 6 * logic.RowCount + 40))
+			{
+				using(Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					new Painter { Symbol = symbol }.Draw(g, Color.Black, new Module(2, 6), 20, 20, 0, 0);
+				}
+				ZXing.BarcodeReader reader = new ZXing.BarcodeReader();
+				reader.Options.PossibleFormats = new List<ZXing.BarcodeFormat> { ZXing.BarcodeFormat.PDF_417 };
+				ZXing.Result result = reader.Decode(bitmap);
+				Assert.NotNull(result);
+				Assert.Equal("Invoice 2026-0042, total 1'234.50 CHF", result.Text);
+			}
+		}
+
+		private static int[] Widths(BitsImageCodeWord codeWord)
+		{
+			int[] widths = new int[codeWord.Length];
+			for(int i = 0; i < widths.Length; i++)
+				widths[i] = codeWord[i];
+			return widths;
+		}
 	}
 }

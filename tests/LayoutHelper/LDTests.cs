@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.IO;
 using System.Threading;
 using LayoutHelper;
+using SwissAddonFramework;
+using SwissAddonFramework.UI.Components;
 using Xunit;
 
 namespace LayoutHelperTests
@@ -57,6 +60,75 @@ namespace LayoutHelperTests
             Assert.Equal(1, LD.GetEANCheckDigit("400638133393"));
             Assert.Equal(4, LD.GetEANCheckDigit("9638507"));
             Assert.Equal(0, LD.GetEANCheckDigit("7612345"));
+        }
+
+        [Fact]
+        public void ScriptCallsOpenMenusAndObjectsOnTheClient()
+        {
+            B1Connector.GetB1Connector();
+            MenuItem folder = MenuItem.CreateNew("LDT_REP");
+            folder.Value = "Reports";
+            folder.Type = MenuItem.MenuType.mt_POPUP;
+            MenuItem financials = MenuItem.GetFromUID("1536");
+            financials.SubMenus.AddMenuItem(folder);
+            financials.Load();
+            MenuItem entry = MenuItem.CreateNew("LDT_BAL");
+            entry.Value = "Balance Sheet";
+            folder = MenuItem.GetFromUID("LDT_REP");
+            folder.SubMenus.AddMenuItem(entry);
+            folder.Load();
+
+            TextWriter console = Console.Out;
+            StringWriter client = new StringWriter();
+            Console.SetOut(client);
+            try
+            {
+                // Searched from the Modules menu down through its folders.
+                Assert.True(LD.OpenMenuByParentAndName("43520", "Balance"));
+                Assert.False(LD.OpenMenuByParentAndName("43520", "No such entry"));
+                LD.OpenObjectByLink(SAPbouiCOM.BoLinkedObject.lf_BusinessPartner, "C20000");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("MENU CLICKED: LDT_BAL \"Balance Sheet\"", client.ToString());
+            Assert.Contains("CLIENT: form of object 2 opened on key C20000", client.ToString());
+        }
+
+        [Fact]
+        public void GetDescGivesTheTextOfAUserFieldsValidValue()
+        {
+            SAPbobsCOM.UserFieldsMD field = (SAPbobsCOM.UserFieldsMD)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserFields);
+            field.TableName = "OCRD";
+            field.Name = "LDT_Rating";
+            field.Type = SAPbobsCOM.BoFieldTypes.db_Alpha;
+            field.EditSize = 1;
+            field.ValidValues.Value = "A";
+            field.ValidValues.Description = "Good";
+            field.ValidValues.Add();
+            field.ValidValues.Value = "B";
+            field.ValidValues.Description = "Poor";
+            Assert.Equal(0, field.Add());
+
+            Assert.Equal("Poor", LD.GetDesc("OCRD", "U_LDT_Rating", "B"));
+            Assert.Equal("", LD.GetDesc("OCRD", "U_LDT_Rating", "C"));
+        }
+
+        [Fact]
+        public void GetAllFormDataReadsTheFieldsOfTheFormTheReportStartedOn()
+        {
+            B1Connector.GetB1Connector();
+            // The user has an A/R invoice open (the client form: customer and remarks).
+            SAPbouiCOM.StandIn.Dispatch("open", new[] { "133", "4=C20000", "16=Deliver before noon" });
+            LD.FormUID = B1Connector.GetB1Connector().Application.Forms.ActiveForm.UniqueID;
+            System.Data.DataSet data = new System.Data.DataSet();
+
+            LD.GetAllFormData(data);
+
+            System.Data.DataTable head = data.Tables["FormData_Head"];
+            Assert.Equal("C20000", head.Rows[0]["4"]);
+            Assert.Equal("Deliver before noon", head.Rows[0]["16"]);
         }
 
         [Fact]

@@ -50,6 +50,27 @@ namespace LayoutHelperTests
             }
         }
 
+        [Fact]
+        public void EvnoDorInstallRegistersTheSourcesUnderTheirCategories()
+        {
+            // The categories the designer module loads from @TALLANIX_CATEGORIES in its Install, before it calls EvnoDor.Install.
+            foreach (string category in new[] { "SAR", "DOC", "BUP", "PRD", "STO", "SRV" })
+            {
+                if (!rensaFen.Globals.Categories.CategoryExists(category))
+                    rensaFen.Globals.Categories[category] = new TALLANIX.SemanticLayer.FormTypes();
+            }
+
+            EvnoDor.EvnoDor.Install();
+
+            TALLANIX.SemanticLayer.SemanticManager manager = TALLANIX.SemanticLayer.SemanticManager.GetManager();
+            Assert.IsType<Document_90>(manager.GetDataSourceFromDataSrcId("DOC", "Document_90"));
+            Assert.IsType<PickList>(manager.GetDataSourceFromDataSrcId("STO", "PickList"));
+            Assert.IsType<ProductionOrder>(manager.GetDataSourceFromDataSrcId("PRD", "ProductionOrder"));
+            Assert.IsType<ServiceCall>(manager.GetDataSourceFromDataSrcId("SRV", "ServiceCall"));
+            // Off HANA only: this company reports HANA.
+            Assert.DoesNotContain("SAR.SalesDashboard", manager.GetDataSources().Keys);
+        }
+
         private static void AssertSelects(string queryName, string query, string column)
         {
             Assert.False(string.IsNullOrEmpty(query), queryName + " has no query");

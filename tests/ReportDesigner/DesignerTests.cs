@@ -63,14 +63,19 @@ namespace Tests.ReportDesigner
 				Assert.Same(box, designer.Selection.Main);
 				box.Size = new Vector(600, 100);
 
-				// Drag its middle 50 pixels right: it moves on the grid (3 grid steps of 5 mm).
-				Rectangle r = Rectangle.Round((RectangleF)designer.ViewController.ObjectBounds2Screen(box));
+				// Drag its middle 50 pixels right (the first move still over the box): it moves on
+				// the grid, to the grid step nearest the distance dragged.
+				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
+				Rectangle r = Rectangle.Round(bounds);
 				Point p = new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 				Mouse(designer, "Down", p);
+				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
 				Mouse(designer, "Move", new Point(p.X + 50, p.Y));
 				Mouse(designer, "Up", new Point(p.X + 50, p.Y));
 				double step = doc.GridStep;
-				Assert.Equal(3 * step, box.Location.X, 3);
+				double moved = Math.Round(50 * box.Size.X / bounds.Width / step) * step;
+				Assert.True(moved > 0);
+				Assert.Equal(moved, box.Location.X, 3);
 				Assert.Equal(0, box.Location.Y, 3);
 
 				// Drag the bottom-right corner: it resizes, the location stays.
@@ -78,7 +83,7 @@ namespace Tests.ReportDesigner
 				Mouse(designer, "Down", new Point(r.Right, r.Bottom));
 				Mouse(designer, "Move", new Point(r.Right + 40, r.Bottom + 20));
 				Mouse(designer, "Up", new Point(r.Right + 40, r.Bottom + 20));
-				Assert.Equal(3 * step, box.Location.X, 3);
+				Assert.Equal(moved, box.Location.X, 3);
 				Assert.True(box.Size.X > 600);
 				Vector resized = box.Size;
 
@@ -87,7 +92,7 @@ namespace Tests.ReportDesigner
 				designer.Undo();
 				Assert.Equal(0, box.Location.X, 3);
 				designer.Redo();
-				Assert.Equal(3 * step, box.Location.X, 3);
+				Assert.Equal(moved, box.Location.X, 3);
 				designer.Redo();
 				Assert.Equal(resized, box.Size);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 
 using SAPbouiCOM;
-using SAPbobsCOM;
 
 using TALLANIX.SemanticLayer.Sql;
 using TALLANIX.SemanticLayer.Util;

@@ -1,6 +1,5 @@
 namespace TALLANIX.SemanticLayer.DataSources
 {
-    using SAPbobsCOM;
     using TALLANIX.SemanticLayer;
     using TALLANIX.SemanticLayer.Sql;
     using TALLANIX.SemanticLayer.Util;
@@ -21,7 +20,7 @@ namespace TALLANIX.SemanticLayer.DataSources
 
         public CRM_88()
         {
-            Company company = B1Connector.GetB1Connector().Company;
+            SAPbobsCOM.Company company = B1Connector.GetB1Connector().Company;
             int num = company.Version;
             // Every query comes from the "EvnoDor.DataSources.BUP" set with no ".hana" suffix, so
             // the same query texts are used on every database type.

@@ -1,6 +1,5 @@
 namespace TALLANIX.SemanticLayer.DataSources
 {
-    using SAPbobsCOM;
     using TALLANIX.SemanticLayer;
     using TALLANIX.SemanticLayer.Sql;
     using TALLANIX.SemanticLayer.Util;
@@ -28,7 +27,7 @@ namespace TALLANIX.SemanticLayer.DataSources
         {
             // From version 880000 up, the "88" resource variants are used; anything lower uses
             // "2007". For example, 880000 gives "88" and 870000 gives "2007".
-            Company company = B1Connector.GetB1Connector().Company;
+            SAPbobsCOM.Company company = B1Connector.GetB1Connector().Company;
             int num = company.Version;
             string str = "";
             if (num >= 880000)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TALLANIX.SemanticLayer.Sql;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer.Util;
 using SwissAddonFramework;
 namespace TALLANIX.SemanticLayer.DataSources

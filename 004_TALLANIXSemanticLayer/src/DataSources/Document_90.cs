@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using TALLANIX.SemanticLayer.Util;
 using TALLANIX.SemanticLayer.DataSources;
 using TALLANIX.SemanticLayer.Sql;
-using SAPbobsCOM;
 
 namespace TALLANIX.SemanticLayer.DataSources
 {
@@ -34,7 +33,7 @@ namespace TALLANIX.SemanticLayer.DataSources
         {
             // Construction reads the company from the B1 connector, so a connection must exist
             // first. A Company that is not an ICompany throws InvalidCastException.
-            decimal SystemVersion = ((ICompany)SwissAddonFramework.B1Connector.GetB1Connector().Company).Version;
+            decimal SystemVersion = ((SAPbobsCOM.ICompany)SwissAddonFramework.B1Connector.GetB1Connector().Company).Version;
             string resPath;
             // resPath holds queries specific to this source, and resPathD holds the shared DOC
             // queries. Moving a query between them changes which resource is loaded.

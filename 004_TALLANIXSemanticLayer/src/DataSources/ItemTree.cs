@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TALLANIX.SemanticLayer.Sql;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer.Util;
 using SwissAddonFramework;
 namespace TALLANIX.SemanticLayer.DataSources

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using TALLANIX.SemanticLayer.Util;
 using TALLANIX.SemanticLayer.DataSources;
 using TALLANIX.SemanticLayer.Sql;
-using SAPbobsCOM;
 
 namespace TALLANIX.SemanticLayer.DataSources
 {
@@ -12,7 +11,7 @@ namespace TALLANIX.SemanticLayer.DataSources
     /// Data source for production order reports. It has no access modifier, so it is internal to
     /// its assembly, unlike ServiceCall and Document_90.
     /// </summary>
-    sealed class ProductionOrder : ISqlDataSource
+    public sealed class ProductionOrder : ISqlDataSource
     {
         public bool paramsSet = false;
 

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using TALLANIX.SemanticLayer.Util;
 using TALLANIX.SemanticLayer.DataSources;
 using TALLANIX.SemanticLayer.Sql;
-using SAPbobsCOM;
 
 namespace TALLANIX.SemanticLayer.DataSources
 {

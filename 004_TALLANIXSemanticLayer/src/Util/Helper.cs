@@ -16,7 +16,7 @@ namespace TALLANIX.SemanticLayer.Util
     /// Static helpers shared by the data sources: parameter discovery, ad-hoc table fills and
     /// loading embedded query text.
     /// </summary>
-    sealed class Helper
+    public sealed class Helper
     {
         public static bool hasAccountingLic = false;
 
@@ -67,7 +67,7 @@ namespace TALLANIX.SemanticLayer.Util
                 + @" WHERE T2.U_FormType = '" + whereFormtype.Replace("'", "''") + "'"
                 + @" AND T0.U_Key IN (" + whereParam + ")";
 
-                using (System.Data.Common.DbDataReader sr = B1Connector.GetB1Connector().ExecuteReader(query))
+                using (System.Data.Common.DbDataReader sr = B1Connector.GetB1Connector().ExecuteReader(query, true))
                 {
                     while (sr.Read())
                     {
@@ -97,7 +97,7 @@ namespace TALLANIX.SemanticLayer.Util
                     query = @"SELECT T0.Code,T0.U_Key, T0.U_PType, T0.U_ItemId, T0.U_MatrixId,T0.U_VisOrder FROM [@TALLANIX_PARAM] T0 " +
                              @" WHERE ISNULL(T0.U_ItemId,'') = '' AND T0.U_Key IN (" + whereParam + ")";
 
-                    using (System.Data.Common.DbDataReader sr = B1Connector.GetB1Connector().ExecuteReader(query))
+                    using (System.Data.Common.DbDataReader sr = B1Connector.GetB1Connector().ExecuteReader(query, true))
                     {
                         while (sr.Read())
                         {

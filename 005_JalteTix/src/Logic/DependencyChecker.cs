@@ -29,7 +29,7 @@ namespace JalteTix.Logic
                         Debug.WriteMessage(message, Debug.DebugLevel.INFO);
                         StatusBar.WriteWarning(message);
                         rule.IsActive = false;
-                        ((LogicDTO<UtilityDTO>)rule).Save();
+                        ((LogicDTO<Data.UtilityDTO>)rule).Save();
                     }
                 }
             }
@@ -47,7 +47,7 @@ namespace JalteTix.Logic
                         Debug.WriteMessage(message, Debug.DebugLevel.INFO);
                         StatusBar.WriteWarning(message);
                         rule.IsActive = false;
-                        ((LogicDTO<FunctionButtonDTO>)rule).Save();
+                        ((LogicDTO<Data.FunctionButtonDTO>)rule).Save();
                     }
                 }
             }
@@ -65,7 +65,7 @@ namespace JalteTix.Logic
                         Debug.WriteMessage(message, Debug.DebugLevel.INFO);
                         StatusBar.WriteWarning(message);
                         rule.IsActive = false;
-                        ((LogicDTO<NewMenuDTO>)rule).Save();
+                        ((LogicDTO<Data.NewMenuDTO>)rule).Save();
                     }
                 }
             }

@@ -445,7 +445,7 @@ namespace JalteTix.Logic
                             break;
 
                         case Item.ItemType.LINKED_BUTTON:
-                        case Item.ItemType.ComboBox:
+                        case Item.ItemType.PANE_COMBO_BOX:
                         case Item.ItemType.PICTURE:
                             invisibleFieldMenu.Enabled = true;
                             moveFieldMenu.Enabled = true;

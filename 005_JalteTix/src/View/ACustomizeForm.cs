@@ -102,7 +102,7 @@ namespace JalteTix.View
                 if (this.grid == null)
                 {
                     grid = (Grid)form.Items["Grid"];
-                    grid.SelectionMode = Grid.SelectionModes.Single;
+                    grid.SelectionMode = Grid.SelectionModes.RowOnly;
                 }
 
                 grid.ExecuteQuery(query);

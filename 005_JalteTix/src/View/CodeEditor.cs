@@ -625,7 +625,7 @@ namespace JalteTix.View
 			this.ClearMessages();
 			string text = string.Empty;
 			int num = 0;
-			bool flag = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.DATABASE_SYBASE;
+			bool flag = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.MSSQL;
 			if (flag)
 			{
 				bool flag2 = JalteTix.Logic.SqlParser.IsValidSQL(this.textSource.Text, out text, out num);

@@ -308,10 +308,10 @@ namespace JalteTix.View
         private void RegisterHandlers()
         {
             form.AddHandler_Close(FormModes.All, FormClosed);
-            form.AddHandler_FormData(Form.FormDataType.FORM_DATA_LOAD, null, FormDataLoaded);
-            form.AddHandler_FormData(Form.FormDataType.FORM_DATA_ADD, FormDataValidate, FormDataUpdated);
-            form.AddHandler_FormData(Form.FormDataType.FORM_DATA_UPDATE, FormDataValidate, FormDataUpdated);
-            form.AddHandler_FormData(Form.FormDataType.FORM_DATA_DELETE, FormDataDelete, FormDataDeleted);
+            form.AddHandler_FormData(Form.FormDataType.Load, null, FormDataLoaded);
+            form.AddHandler_FormData(Form.FormDataType.Add, FormDataValidate, FormDataUpdated);
+            form.AddHandler_FormData(Form.FormDataType.Update, FormDataValidate, FormDataUpdated);
+            form.AddHandler_FormData(Form.FormDataType.Delete, FormDataDelete, FormDataDeleted);
 
             MenuItem mnuI7;
             mnuI7 = MenuItem.GetFromUID("1292");
@@ -562,7 +562,7 @@ namespace JalteTix.View
                 EasyFunctionRule = txtRuleName.Value,
                 EventType = (SAPbouiCOM.BoEventTypes)Int32.Parse(cmbValidationEvent.Value),
                 Expression = CustomizeCodeGenerator.CreateOptimizerCode(CustomizeCodeGenerator.RuleType.EasyFunction, txtRuleName.Value),
-                ExpressionType = FieldOptimizer.ExpressionType.EASYFUNCTION,
+                ExpressionType = Logic.FieldOptimizer.ExpressionType.EASYFUNCTION,
                 FormMode = FormModes.All,
                 FormType = triggerFormType,
                 IsActive = true,
@@ -988,10 +988,10 @@ namespace JalteTix.View
                     RuleModifiedType modifyType = RuleModifiedType.Other;
                     switch (e.FormDataEventType)
                     {
-                        case Form.FormDataType.FORM_DATA_ADD:
+                        case Form.FormDataType.Add:
                             modifyType = RuleModifiedType.Add;
                             break;
-                        case Form.FormDataType.FORM_DATA_UPDATE:
+                        case Form.FormDataType.Update:
                             modifyType = RuleModifiedType.Update;
                             break;
                     }
@@ -1004,12 +1004,12 @@ namespace JalteTix.View
 
                 // Only a dialog opened from another screen creates the matching optimizer rule,
                 // and only on the first add.
-                if (e.FormDataEventType == Form.FormDataType.FORM_DATA_ADD && showMode == EasyFunctionsForm.ShowModes.CreateNewValidation)
+                if (e.FormDataEventType == Form.FormDataType.Add && showMode == EasyFunctionsForm.ShowModes.CreateNewValidation)
                 {
                     CreateOptimizerRule();
                 }
 
-                if (e.FormDataEventType == Form.FormDataType.FORM_DATA_ADD)
+                if (e.FormDataEventType == Form.FormDataType.Add)
                 {
                     if (addOKThread == null)
                     {

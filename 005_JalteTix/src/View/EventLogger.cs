@@ -8,6 +8,7 @@ using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.EventHandling.ItemEvents;
 using SwissAddonFramework.UI.Dialogs;
+using Event = SwissAddonFramework.UI.EventHandling.Global.Event;
 
 namespace JalteTix.View
 {
@@ -113,7 +114,7 @@ namespace JalteTix.View
                 // A new window starts empty, so events recorded while no window was open are
                 // discarded.
                 eventEntries.Clear();
-                form = SwissAddonFramework.UI.Components.Form.CreateNewForm("RENROLOR_CUSTOM_EL", UniqueStringGenerator.Next());
+                form = SwissAddonFramework.UI.Components.Form.CreateNewForm("RENROLOR_CUSTOM_EL", "RENROLOR_CUS_EL" + UniqueStringGenerator.Next());
                 form.Width = 800;
                 form.Height = 600;
                 form.Value = "Event Logger";
@@ -286,14 +287,14 @@ namespace JalteTix.View
                 // existing layout.
                 if (grid.DataTable.Columns.Count() == 0)
                 {
-                    grid.DataTable.Columns.Add("Number", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("Event", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("FormType", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("ItemUID", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("ColUID", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("BeforeEvent", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("FormMode", DataColumn.DataColumnTypes.Column_String);
-                    grid.DataTable.Columns.Add("InnerEvent", DataColumn.DataColumnTypes.Column_String);
+                    grid.DataTable.Columns.Add("Number", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("Event", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("FormType", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("ItemUID", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("ColUID", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("BeforeEvent", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("FormMode", DataColumn.DataColumnTypes.db_Alpha);
+                    grid.DataTable.Columns.Add("InnerEvent", DataColumn.DataColumnTypes.db_Alpha);
 
                     grid.Columns["Number"].Editable = false;
                     grid.Columns["Event"].Editable = false;

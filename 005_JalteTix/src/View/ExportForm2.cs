@@ -97,6 +97,14 @@ namespace JalteTix.View
             return ok;
         }
 
+        private void RegisterHandler()
+        {
+            Framework.Components.Button.GetFromUID(exportForm, "1").AddHandler_ItemPressed(Framework.Components.ModeComponent.FormModes.All, ButtonExportPressed);
+            grid.Columns["Export"].AddHandler_ItemPressed(Framework.Components.ModeComponent.FormModes.All, ExportClicked);
+            exportForm.AddHandler_Close(Framework.Components.ModeComponent.FormModes.All, null, de);
+            exportForm.AddHandler_Resize(Framework.Components.ModeComponent.FormModes.All, null, FormResizeAfter);
+        }
+
         private void ButtonExportPressed(ItemPressed eventVal)
         {
             try

@@ -167,7 +167,7 @@ namespace JalteTix.View
             // there are unsaved edits.
             if (extendedCodeForm.Mode != Form.FormModes.OK && MessageBox.Show(LanguageManager.T("EVVILIX", "Data not saved. Do you really want to switch?"), "Ok", "Abbrechen", MessageBox.Buttons.Button1) == MessageBox.Buttons.Button2)
             {
-                cb_CodeType.Select(actualDTO.CodeType, ComboBox.SearchKey.BY_VALUE);
+                cb_CodeType.Select(actualDTO.CodeType, ComboBox.SearchKey.ByValue);
                 return;
             }
             try

@@ -160,12 +160,12 @@ namespace JalteTix.View
                 //Grid settings ComboBox Columns
                 grid.Columns["Code"].Visible = false;
                 
-                grid.Columns["Active"].Type = GridColumn.Types.CheckBoxGridColumn;
-                grid.Columns["No Button"].Type = GridColumn.Types.CheckBoxGridColumn;
-                grid.Columns["DisplayOnSide"].Type = GridColumn.Types.CheckBoxGridColumn;
+                grid.Columns["Active"].Type = GridColumn.Types.CheckBox;
+                grid.Columns["No Button"].Type = GridColumn.Types.CheckBox;
+                grid.Columns["DisplayOnSide"].Type = GridColumn.Types.CheckBox;
                 
                 
-                grid.Columns["Type"].Type = GridColumn.Types.ComboBoxGridColumn;
+                grid.Columns["Type"].Type = GridColumn.Types.ComboBox;
                 ComboBoxGridColumn cbgc = (ComboBoxGridColumn) grid.Columns["Type"].SpecificGridColumn;
                 cbgc.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
                 // Enum.GetNames and Enum.GetValues both return members in value order, so index i
@@ -177,7 +177,7 @@ namespace JalteTix.View
                 {
                     // Fixed is never offered as a choice. Each combo key is the numeric enum value
                     // as text, which Type_Selected parses back with int.Parse.
-                    if (typeValues[i] != ((int) Logic.FunctionButton.FunctionType.Fixed))
+                    if (typeValues[i] != ((int) Logic.FunctionButton.FunctionType.EVENT))
                         cbgc.ValidValues.Add(typeValues[i].ToString(), typeNames[i]);
                 }
                 
@@ -242,6 +242,38 @@ namespace JalteTix.View
         
         #endregion Form methodes
         
+        /// <summary>
+        /// Registers the handlers of the grid columns, the buttons and the row menu entries.
+        /// </summary>
+        protected override void RegisterHandler()
+        {
+            this.grid.Columns["Active"].AddHandler_Click(ModeComponent.FormModes.All, this.Active_Validate, this.Active_Clicked);
+            this.grid.Columns["Description"].AddHandler_Validate(ModeComponent.FormModes.All, this.Description_Validate, null);
+            this.grid.Columns["Name"].AddHandler_Validate(ModeComponent.FormModes.All, this.Name_Validate, null);
+            this.grid.Columns["Type"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.Type_SelectedBefore, this.Type_Selected);
+            this.grid.Columns["FormType"].AddHandler_Validate(ModeComponent.FormModes.All, this.FormType_Validate, null);
+            this.grid.Columns["Function"].AddHandler_Validate(ModeComponent.FormModes.All, this.Function_Validate, null);
+            this.grid.Columns["PicturePath"].AddHandler_Validate(ModeComponent.FormModes.All, this.PicturePath_Validate, null);
+            this.grid.Columns["No Button"].AddHandler_Click(ModeComponent.FormModes.All, this.NoButton_Clicked);
+            this.grid.Columns["DisplayOnSide"].AddHandler_Click(ModeComponent.FormModes.All, this.DisplayOnSide_Clicked);
+            this.grid.Columns["Position"].AddHandler_Validate(ModeComponent.FormModes.All, this.Position_Validate, null);
+            this.grid.Columns["Function"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridFunctionColumnClicked, null);
+            this.grid.Columns["Function"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.LinkPressedBefore, null);
+            this.grid.Columns["Permission"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridPermissionColumnClicked, null);
+            this.grid.Columns["Permission"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.PermissionLinkPressedBefore, null);
+
+            this.form.AddHandler_Resize(ModeComponent.FormModes.All, this.FormResizeAfter);
+            Button.GetFromUID(this.form, "1").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonUpdateClicked, null);
+            Button.GetFromUID(this.form, "B_ADD").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonAddClicked);
+            Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
+            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonSwitchClicked, null);
+
+            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
+            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
+            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
+            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
+        }
+
         #region In Formevents
 
         void Active_Validate(Click eventVal)
@@ -394,12 +426,12 @@ namespace JalteTix.View
                 var currentTypeValue = grid.GetValue("Type", eventVal.Row);
                 if (int.TryParse(currentTypeValue, out currentType))
                 {
-                    if (currentType == (int)Logic.FunctionButton.FunctionType.EasyFunction)
+                    if (currentType == (int)Logic.FunctionButton.FunctionType.EASYFUNCTION)
                     {
                         eventVal.ExecuteSAPAction = false;
                         MessageBox.Show("You cannot change from EasyFunction.", "OK");
                     }
-                    else if (currentType == (int)Logic.FunctionButton.FunctionType.RowFunction)
+                    else if (currentType == (int)Logic.FunctionButton.FunctionType.ROWFUNCTION)
                     {
                         eventVal.ExecuteSAPAction = false;
                         MessageBox.Show("You cannot change from RowFunction.", "OK");
@@ -567,10 +599,10 @@ namespace JalteTix.View
             var code = dtoList[grid.GetValue("Code", row)].Function;
             var dtoKey = grid.GetValue("Code", row);
 
-            if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.CSharp).ToString())
+            if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.CSCODE).ToString())
             {
-                // An empty function starts from the generated skeleton for C# and VB. SQL opens
-                // with the stored text as it is. A type not listed here, such as Fixed, opens
+                // An empty function starts from the generated skeleton for C# and VB. A shell command opens
+                // with the stored text as it is. A type not listed here, such as EVENT, opens
                 // nothing.
                 if (string.IsNullOrEmpty(code))
                 {
@@ -579,7 +611,7 @@ namespace JalteTix.View
 
                 // The run name is built from the Code, so each button's compiled code has its own
                 // name.
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.CS, CodeEditor.ParseType.FBSTD, $@"Run_FB_RENROLOR_CUS_{dtoKey}", code, (CodeEditor editor) =>
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.CS, CodeEditor.ParseType.METHOD, $@"Run_FB_RENROLOR_CUS_{dtoKey}", code, (CodeEditor editor) =>
                 {
                     editor.Save += delegate (string sourcecode)
                     {
@@ -592,14 +624,14 @@ namespace JalteTix.View
                     editor.AppendFormTitle(dtoList[grid.GetValue("Code", row)].FunctionName);
                 });
             }
-            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.VB).ToString())
+            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.VBCODE).ToString())
             {
                 if (string.IsNullOrEmpty(code))
                 {
                     code = Logic.RuleSkeleton.GetSkeleton(Logic.RuleSkeleton.RuleType.FunctionButton, Logic.RuleSkeleton.Language.VB);
                 }
 
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.VB, CodeEditor.ParseType.FBSTD, $@"Run_FB_RENROLOR_CUS_{dtoKey}", code, (CodeEditor editor) =>
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.VBNET, CodeEditor.ParseType.METHOD, $@"Run_FB_RENROLOR_CUS_{dtoKey}", code, (CodeEditor editor) =>
                 {
                     editor.Save += delegate (string sourcecode)
                     {
@@ -610,9 +642,9 @@ namespace JalteTix.View
                     editor.AppendFormTitle(dtoList[grid.GetValue("Code", row)].FunctionName);
                 });
             }
-            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.SQL).ToString())
+            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.SHELL).ToString())
             {
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.SQL, CodeEditor.ParseType.Std, "", code, (CodeEditor editor) =>
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.SQL, CodeEditor.ParseType.ALL, "", code, (CodeEditor editor) =>
                 {
                     editor.Save += delegate (string sourcecode)
                     {
@@ -623,7 +655,7 @@ namespace JalteTix.View
                     editor.AppendFormTitle(dtoList[grid.GetValue("Code", row)].FunctionName);
                 });
             }
-            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.EasyFunction).ToString())
+            else if (grid.GetValue("Type", row) == ((int) Logic.FunctionButton.FunctionType.EASYFUNCTION).ToString())
             {
                 var easyFunctionsForm = new EasyFunctionsForm();
                 easyFunctionsForm.Save += delegate (string ruleName)
@@ -649,7 +681,7 @@ namespace JalteTix.View
                     easyFunctionsForm.Show(Form.FormModes.Add);
                 }
             }
-            else if (grid.GetValue("Type", row) == ((int)Logic.FunctionButton.FunctionType.RowFunction).ToString())
+            else if (grid.GetValue("Type", row) == ((int)Logic.FunctionButton.FunctionType.ROWFUNCTION).ToString())
             {
                 var rowFunctionsForm = new RowFunctionsForm();
                 rowFunctionsForm.Save += delegate (string ruleName)

@@ -232,7 +232,7 @@ namespace JalteTix.View
             // defined in the XML.
             this.lnkAuth = LinkedButton.CreateNew("B_AUTH");
             this.lnkAuth.SetPosition(6, 285);
-            this.lnkAuth.LinkedObject = LinkedButton.ObjectType.UserTable;
+            this.lnkAuth.ObjectType = "13";
             this.lnkAuth.LinkTo = "1";
             this.form.AddItem(this.lnkAuth);
 
@@ -263,10 +263,10 @@ namespace JalteTix.View
         private void RegisterHandlers()
         {
             this.form.AddHandler_Close(ModeComponent.FormModes.All, new ItemEvents.FormCloseEventHandler(this.FormClosed));
-            this.form.AddHandler_FormData(Form.FormDataType.LOADED, null, new ItemEvents.FormDataEventHandler(this.FormDataLoaded));
-            this.form.AddHandler_FormData(Form.FormDataType.ADD, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
-            this.form.AddHandler_FormData(Form.FormDataType.UPDATE, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
-            this.form.AddHandler_FormData(Form.FormDataType.DELETE, new ItemEvents.FormDataEventHandler(this.FormDataDelete), new ItemEvents.FormDataEventHandler(this.FormDataDeleted));
+            this.form.AddHandler_FormData(Form.FormDataType.Load, null, new ItemEvents.FormDataEventHandler(this.FormDataLoaded));
+            this.form.AddHandler_FormData(Form.FormDataType.Add, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
+            this.form.AddHandler_FormData(Form.FormDataType.Update, new ItemEvents.FormDataEventHandler(this.FormDataValidate), new ItemEvents.FormDataEventHandler(this.FormDataUpdated));
+            this.form.AddHandler_FormData(Form.FormDataType.Delete, new ItemEvents.FormDataEventHandler(this.FormDataDelete), new ItemEvents.FormDataEventHandler(this.FormDataDeleted));
 
             // 1281 and 1282 are the standard Business One Find and Add menu entries. These
             // handlers stay on the global menu until FormClosed removes them.
@@ -311,9 +311,9 @@ namespace JalteTix.View
         /// <returns></returns>
         private string GetCodeEditorRuleId()
         {
-            // For object key "5" the ID is "Run_FB_RENROLOR_CUS_5". FormClosed uses the same ID to
+            // For rule code "5" the ID is "Run_FB_RENROLOR_CUS_5" (the handler's key). FormClosed uses the same ID to
             // find an editor that is still open for this rule.
-            return "Run_FB_RENROLOR_CUS_" + this.txtObjectKey.Value;
+            return "Run_FB_RENROLOR_CUS_" + this.txtRuleCode.Value;
         }
 
         /// <summary>
@@ -1137,7 +1137,7 @@ namespace JalteTix.View
                 form.Freeze(true);
 
                 // Only an add triggers the reload. After an update the form simply stays as it is.
-                if (e.FormDataEventType == Form.FormDataType.ADD)
+                if (e.FormDataEventType == Form.FormDataType.Add)
                 {
                     // OK stays disabled from here until the reopen thread finishes. That thread
                     // sets it back to enabled before calling Show.

@@ -173,8 +173,8 @@ namespace JalteTix.View
             if (!cols.MoveNext())
             {
                 //No columns defined, add columns
-                grid.DataTable.Columns.Add("PARAM", DataColumn.DataColumnTypes.ftString, 254);
-                grid.DataTable.Columns.Add("DESC", DataColumn.DataColumnTypes.ftString, 254);
+                grid.DataTable.Columns.Add("PARAM", DataColumn.DataColumnTypes.db_Alpha, 254);
+                grid.DataTable.Columns.Add("DESC", DataColumn.DataColumnTypes.db_Alpha, 254);
 
                 grid.Columns["RowsHeader"].Visible = false;
                 GridColumn paramHeader = grid.Columns["PARAM"];
@@ -1084,7 +1084,7 @@ namespace JalteTix.View
         /// Mode manager Find Menu option clicked
         /// </summary>
         /// <param name="e"></param>
-        private void FindClicked(MenuEvent e)
+        private void FindClicked(MenuClick e)
         {
             // Find and Add are global menu items shared by every open form, so the handler acts
             // only when this instance is the active form.
@@ -1117,7 +1117,7 @@ namespace JalteTix.View
         /// Mode Manager Add Menu option clicked
         /// </summary>
         /// <param name="e"></param>
-        private void AddClicked(MenuEvent e)
+        private void AddClicked(MenuClick e)
         {
             if (Form.GetActiveForm().UniqueID == this.form.UniqueID)
             {
@@ -1147,7 +1147,7 @@ namespace JalteTix.View
         /// Adding an extra row to the matrix
         /// </summary>
         /// <param name="e"></param>
-        private void AddRowClicked(SwissAddonFramework.UI.EventHandling.MenuEvents.MenuEvent e)
+        private void AddRowClicked(SwissAddonFramework.UI.EventHandling.MenuEvents.MenuClick e)
         {
             try
             {
@@ -1187,7 +1187,7 @@ namespace JalteTix.View
         /// Deleting a row from the matrix
         /// </summary>
         /// <param name="e"></param>
-        private void DeleteRowClicked(SwissAddonFramework.UI.EventHandling.MenuEvents.MenuEvent e)
+        private void DeleteRowClicked(SwissAddonFramework.UI.EventHandling.MenuEvents.MenuClick e)
         {
             try
             {

@@ -154,11 +154,11 @@ namespace JalteTix.View
                     Item item;
                     string dsUID = "DS_" + param.LineId;
                     UserDatasource ds = UserDatasource.CreateNew(dsUID);
-                    ds.DataSourceType = UserDatasource.DataType.Alpha;
+                    ds.DataSourceType = UserDatasource.DataType.dt_SHORT_TEXT;
                     // Zenterel syntax takes the type from the Parameter placeholder and falls
                     // back to DesignValue; "D" gives Date, "N" gives Float, anything else stays
                     // Alpha.
-                    if (Config.ParamSyntax == GridConfig.ParamSyntaxType.Zenterel)
+                    if (Config.ParamSyntax == GridConfig.ParamSyntaxType.Designer)
                     {
                         string dataType = ParamUtils.GetDataTypeFromPlaceholder(param.Parameter);
                         if(string.IsNullOrEmpty(dataType))
@@ -171,7 +171,7 @@ namespace JalteTix.View
                         }
                         else if (dataType == "N")
                         {
-                            ds.DataSourceType = UserDatasource.DataType.Float;
+                            ds.DataSourceType = UserDatasource.DataType.dt_RATE;
                         }
                     }
                     else if (Config.ParamSyntax == GridConfig.ParamSyntaxType.Designer)

@@ -105,7 +105,7 @@ namespace JalteTix.View
             this.udtLabel.Width = 90;
 
             // ComboBox for UDTs
-            this.udtList = new ComboBox(false);
+            this.udtList = ComboBox.CreateNew();
             this.udtList.UniqueID = "RENROLOR_CS_CB1";
             this.udtList.Width = 250;
             // 5 + 90 + 5 puts the combo at 100, just right of its label.
@@ -164,7 +164,7 @@ namespace JalteTix.View
             this.overwriteCheck.DataBind = bind2;
 
             // Grid to display fields
-            this.fieldUDTGrid = new Grid(false);
+            this.fieldUDTGrid = Grid.CreateNew();
             this.fieldUDTGrid.UniqueID = "RENROLOR_CS_G1";
             // With a 500 x 550 form the grid is 450 wide and 385 high.
             this.fieldUDTGrid.Width = this.ie2UDTForm.Width * 90 / 100;
@@ -258,7 +258,7 @@ namespace JalteTix.View
 
             this.fieldUDTGrid.ExecuteQuery(query);
             
-            this.fieldUDTGrid.SelectionMode = Grid.SelectionModes.NONE;
+            this.fieldUDTGrid.SelectionMode = Grid.SelectionModes.Disabled;
             // The field list is read-only. ImportHandler only uses it to mark matched rows.
             this.fieldUDTGrid.Enabled = false;
         }
@@ -333,7 +333,7 @@ namespace JalteTix.View
 
                     // MULTIPLE must be set before SelectedRows.Add can mark every matched field.
                     // It is set back to NONE if the user declines.
-                    fieldUDTGrid.SelectionMode = Grid.SelectionModes.MULTIPLE;
+                    fieldUDTGrid.SelectionMode = Grid.SelectionModes.Rows;
 
                     Dictionary<string, string> colmns = new Dictionary<string, string>();
 
@@ -372,7 +372,7 @@ namespace JalteTix.View
 
                     if (result == MessageBox.Buttons.Button2)
                     {
-                        fieldUDTGrid.SelectionMode = Grid.SelectionModes.NONE;
+                        fieldUDTGrid.SelectionMode = Grid.SelectionModes.Disabled;
                         return;
                     }
 
@@ -449,7 +449,7 @@ namespace JalteTix.View
                             // than counted up locally.
                             recordSet.DoQuery("SELECT RIGHT('00000000' + CAST(MAX(CAST(Code AS int))+1 AS nvarchar(8)), 8) FROM [@" + (this.udtList.Selected.Value ?? "").Replace("]", "]]") + "]");
 
-                            string maxCode = recordSet.Fields.Item(0).Value;
+                            string maxCode = Convert.ToString(recordSet.Fields.Item(0).Value);
 
                             // On an empty table MAX yields NULL, and an empty result is taken as
                             // that case, so the first row gets 00000001.

@@ -101,6 +101,22 @@ namespace JalteTix.View
             }
         }
 
+        private void RegisterHandler()
+        {
+            tePath = TextEdit.GetFromUID(importForm, "T_PATH");
+            Button.GetFromUID(importForm, "B_BROWSE").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonBrowsePressed);
+            Button.GetFromUID(importForm, "B_SHOW").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonShowPressed);
+            Button.GetFromUID(importForm, "B_SAMPLES").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonSamplesPressed);
+            Button.GetFromUID(importForm, "B_DELETE").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonDeletePressed);
+            // The checks before the import (missing tables, copies of existing handlers) may stop it.
+            Button.GetFromUID(importForm, "1").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonImportPressedBefore, ButtonImportPressed);
+            Button.GetFromUID(importForm, "2").AddHandler_ItemPressed(ModeComponent.FormModes.All, ButtonCancelPressed);
+            grid.Columns["Import"].AddHandler_ItemPressed(ModeComponent.FormModes.All, ImportClicked);
+            grid.Columns["Overwrite"].AddHandler_ItemPressed(ModeComponent.FormModes.All, OverwriteClicked);
+            importForm.AddHandler_Close(ModeComponent.FormModes.All, null, FormCloseAfter);
+            importForm.AddHandler_Resize(ModeComponent.FormModes.All, null, FormResizeAfter);
+        }
+
         private void SetGrid()
         {
             grid = ((Grid)importForm.Items["G_RULES"]);
@@ -108,11 +124,11 @@ namespace JalteTix.View
 
             // Grid columns exist only after their DataTable columns are added, so titles and types
             // are set afterwards.
-            grid.DataTable.Columns.Add("Type", DataColumn.DataColumnTypes.ALPHANUMERIC);
-            grid.DataTable.Columns.Add("Name", DataColumn.DataColumnTypes.ALPHANUMERIC);
-            grid.DataTable.Columns.Add("Code", DataColumn.DataColumnTypes.ALPHANUMERIC);
-            grid.DataTable.Columns.Add("Import", DataColumn.DataColumnTypes.ALPHANUMERIC);
-            grid.DataTable.Columns.Add("Overwrite", DataColumn.DataColumnTypes.ALPHANUMERIC);
+            grid.DataTable.Columns.Add("Type", DataColumn.DataColumnTypes.db_Alpha);
+            grid.DataTable.Columns.Add("Name", DataColumn.DataColumnTypes.db_Alpha);
+            grid.DataTable.Columns.Add("Code", DataColumn.DataColumnTypes.db_Alpha);
+            grid.DataTable.Columns.Add("Import", DataColumn.DataColumnTypes.db_Alpha);
+            grid.DataTable.Columns.Add("Overwrite", DataColumn.DataColumnTypes.db_Alpha);
 
             SetColumnTitle("Type");
             SetColumnTitle("Name");
@@ -129,8 +145,8 @@ namespace JalteTix.View
             // Level 1 groups the rows by the first column, Type.
             grid.CollapseLevel = 1;
 
-            grid.Columns["Import"].Type = GridColumn.Types.ct_CheckBox;
-            grid.Columns["Overwrite"].Type = GridColumn.Types.ct_CheckBox;
+            grid.Columns["Import"].Type = GridColumn.Types.CheckBox;
+            grid.Columns["Overwrite"].Type = GridColumn.Types.CheckBox;
 
             grid.Columns["Type"].Width = 100;
             grid.Columns["Name"].Width = 200;

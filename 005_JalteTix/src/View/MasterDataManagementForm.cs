@@ -350,10 +350,10 @@ namespace JalteTix.View
             Folder.GetFromUID(form, "F_IT6").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
             Folder.GetFromUID(form, "F_IT7").AddHandler_Click(ModeComponent.FormModes.All, FolderClicked, FolderClicked);
 
-            form.AddHandler_FormData(Form.FormDataType.DATA_LOAD, null, FormDataLoaded);
-            form.AddHandler_FormData(Form.FormDataType.DATA_ADD, FormValidate, FormUpdated);
-            form.AddHandler_FormData(Form.FormDataType.DATA_UPDATE, FormValidate, FormUpdated);
-            form.AddHandler_FormData(Form.FormDataType.DATA_DELETE, FormDataDelete, FormDataDeleted);
+            form.AddHandler_FormData(Form.FormDataType.Load, null, FormDataLoaded);
+            form.AddHandler_FormData(Form.FormDataType.Add, FormValidate, FormUpdated);
+            form.AddHandler_FormData(Form.FormDataType.Update, FormValidate, FormUpdated);
+            form.AddHandler_FormData(Form.FormDataType.Delete, FormDataDelete, FormDataDeleted);
 
             // Both option buttons share this after handler. By the time it runs, QuerySource
             // already holds the new choice.

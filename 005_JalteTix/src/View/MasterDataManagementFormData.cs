@@ -492,21 +492,21 @@ namespace JalteTix.View
                 {
                     switch (uds.DataSourceType)
                     {
-                        case UserDatasource.DataType.DT_SHORT_TEXT:
-                        case UserDatasource.DataType.DT_LONG_TEXT:
+                        case UserDatasource.DataType.dt_SHORT_TEXT:
+                        case UserDatasource.DataType.dt_LONG_TEXT:
                             uds.Value = string.Empty;
                             break;
                         // Date datasources are cleared to null rather than to an empty string.
-                        case UserDatasource.DataType.DT_DATE:
+                        case UserDatasource.DataType.Date:
                             uds.Value = null;
                             break;
                         // Numeric kinds are reset to "0.0", so they show zero instead of blank.
-                        case UserDatasource.DataType.DT_SHORT_NUMBER:
-                        case UserDatasource.DataType.DT_LONG_NUMBER:
-                        case UserDatasource.DataType.DT_QUANTITY:
-                        case UserDatasource.DataType.DT_RATE:
-                        case UserDatasource.DataType.DT_SUM:
-                        case UserDatasource.DataType.DT_PRICE:
+                        case UserDatasource.DataType.dt_SHORT_NUMBER:
+                        case UserDatasource.DataType.Number:
+                        case UserDatasource.DataType.dt_QUANTITY:
+                        case UserDatasource.DataType.dt_RATE:
+                        case UserDatasource.DataType.dt_SUM:
+                        case UserDatasource.DataType.dt_PRICE:
                             uds.Value = "0.0";
                             break;
                     }

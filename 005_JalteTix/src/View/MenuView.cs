@@ -8,6 +8,7 @@ using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
 using SwissAddonFramework.UI.Dialogs;
 using SwissAddonFramework.UI.EventHandling.MenuEvents;
+using UserPermission = JalteTix.Logic.UserPermission;
 
 namespace JalteTix.View
 {
@@ -481,10 +482,14 @@ namespace JalteTix.View
             {
                 MenuItem.GetFromUID("4864").SubMenus.Remove("COR_CUS_ADM");
             }
-            // COR_CUS_RWF is removed here too, although AddMenuItems does not add it.
+            // COR_CUS_RWF and COR_CUS_EWF (the right-click entries of the menu batch) are removed too.
             if (MenuItem.GetFromUID("1280").SubMenus.Exists("COR_CUS_RWF"))
             {
                 MenuItem.GetFromUID("1280").SubMenus.Remove("COR_CUS_RWF");
+            }
+            if (MenuItem.GetFromUID("768").SubMenus.Exists("COR_CUS_EWF"))
+            {
+                MenuItem.GetFromUID("768").SubMenus.Remove("COR_CUS_EWF");
             }
         }
     }

@@ -298,6 +298,49 @@ namespace JalteTix.View
         }
         #endregion
 
+        /// <summary>
+        /// Registers the handlers of the grid columns, the buttons and the row menu entries.
+        /// </summary>
+        protected override void RegisterHandler()
+        {
+            this.grid.Columns["Active"].AddHandler_Click(ModeComponent.FormModes.All, this.Active_Clicked);
+            this.grid.Columns["ItemType"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.Type_Selected);
+            this.grid.Columns["Name"].AddHandler_Validate(ModeComponent.FormModes.All, this.Name_Validate, null);
+            this.grid.Columns["FormType"].AddHandler_Validate(ModeComponent.FormModes.All, this.FormType_Validate, null);
+            this.grid.Columns["ItemUID"].AddHandler_Validate(ModeComponent.FormModes.All, this.ItemUID_Validate, null);
+            this.grid.Columns["Left"].AddHandler_Validate(ModeComponent.FormModes.All, this.Left_Validate, null);
+            this.grid.Columns["Top"].AddHandler_Validate(ModeComponent.FormModes.All, this.Top_Validate, null);
+            this.grid.Columns["Width"].AddHandler_Validate(ModeComponent.FormModes.All, this.Width_Validate, null);
+            this.grid.Columns["Height"].AddHandler_Validate(ModeComponent.FormModes.All, this.Height_Validate, null);
+            this.grid.Columns["From Pane"].AddHandler_Validate(ModeComponent.FormModes.All, this.FromPane_Validate, null);
+            this.grid.Columns["To Pane"].AddHandler_Validate(ModeComponent.FormModes.All, this.ToPane_Validate, null);
+            this.grid.Columns["Invisible"].AddHandler_Click(ModeComponent.FormModes.All, this.Invisible_Clicked);
+            this.grid.Columns["Disabled"].AddHandler_Click(ModeComponent.FormModes.All, this.Disabled_Clicked);
+            this.grid.Columns["Description"].AddHandler_Validate(ModeComponent.FormModes.All, this.Description_Validate, null);
+            this.grid.Columns["Description Length"].AddHandler_Validate(ModeComponent.FormModes.All, this.DescriptionLength_Validate, null);
+            this.grid.Columns["Source"].AddHandler_Validate(ModeComponent.FormModes.All, this.Source_Validate, null);
+            this.grid.Columns["Alias"].AddHandler_Validate(ModeComponent.FormModes.All, this.Alias_Validate, null);
+            this.grid.Columns["AffectsFormMode"].AddHandler_Click(ModeComponent.FormModes.All, this.AffFormMode_Clicked);
+            this.grid.Columns["Golden Arrow"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.LinkedObjType_Selected);
+            this.grid.Columns["Query"].AddHandler_Validate(ModeComponent.FormModes.All, this.Query_Validate, null);
+            this.grid.Columns["TabOrder"].AddHandler_Validate(ModeComponent.FormModes.All, this.TabOrder_Validate, null);
+            this.grid.Columns["RefItem"].AddHandler_Validate(ModeComponent.FormModes.All, this.RefItem_Validate, null);
+            this.grid.Columns["Permission"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridPermissionColumnClicked, null);
+            this.grid.Columns["Permission"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.PermissionLinkPressedBefore, null);
+
+            this.form.AddHandler_Resize(ModeComponent.FormModes.All, this.FormResizeAfter);
+            Button.GetFromUID(this.form, "1").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonUpdateClicked, null);
+            Button.GetFromUID(this.form, "B_ADD").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonAddClicked);
+            Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
+            this.buttonWizard = Button.GetFromUID(this.form, "B_WIZARD");
+            this.buttonWizard.AddHandler_Click(ModeComponent.FormModes.All, this.ButtonWizardClicked);
+
+            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
+            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
+            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
+            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
+        }
+
         #region Events
 
         ///<summary>

@@ -133,23 +133,23 @@ namespace JalteTix.View
                 grid.AutoResizeColumns();
                 grid.Columns["Code"].Visible = false;
 
-                grid.Columns["FunctionType"].Type = GridColumn.Types.cot_ComboBox;
+                grid.Columns["FunctionType"].Type = GridColumn.Types.ComboBox;
                 ComboBoxGridColumn functionTypeColumn = (ComboBoxGridColumn)grid.Columns["FunctionType"].SpecificGridColumn;
                 functionTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
-                string[] functionnames = Enum.GetNames(typeof(FunctionButton.FunctionType));
-                int[] functionvalues = (int[])Enum.GetValues(typeof(FunctionButton.FunctionType));
+                string[] functionnames = Enum.GetNames(typeof(Logic.FunctionButton.FunctionType));
+                int[] functionvalues = (int[])Enum.GetValues(typeof(Logic.FunctionButton.FunctionType));
                 for (int i = 0; i < functionnames.Length; i++)
                 {
-                    // Nothing, SAPGUI and WebService are left out as choices. ShowCodeEditor only
-                    // opens an editor for the C#, VB and web-service NewMenu types.
-                    if (functionvalues[i] != (int)FunctionButton.FunctionType.Nothing &&
-                       functionvalues[i] != (int)FunctionButton.FunctionType.SAPGUI &&
-                       functionvalues[i] != (int)FunctionButton.FunctionType.WebService)
+                    // EVENT, EASYFUNCTION and ROWFUNCTION are left out as choices: NewMenuHandler runs
+                    // only SHELL, C# and VB entries, and ShowCodeEditor opens an editor for those.
+                    if (functionvalues[i] != (int)Logic.FunctionButton.FunctionType.EVENT &&
+                       functionvalues[i] != (int)Logic.FunctionButton.FunctionType.EASYFUNCTION &&
+                       functionvalues[i] != (int)Logic.FunctionButton.FunctionType.ROWFUNCTION)
                     {
                         functionTypeColumn.ValidValues.Add(functionvalues[i].ToString(), functionnames[i]);
                     }
                 }
-                grid.Columns["MenuType"].Type = GridColumn.Types.cot_ComboBox;
+                grid.Columns["MenuType"].Type = GridColumn.Types.ComboBox;
                 ComboBoxGridColumn menuTypeColumn = (ComboBoxGridColumn)grid.Columns["MenuType"].SpecificGridColumn;
                 menuTypeColumn.DisplayType = ComboBoxGridColumn.DisplayTypes.Description;
                 string[] menuTypenames = Enum.GetNames(typeof(MenuItem.MenuType));
@@ -159,7 +159,7 @@ namespace JalteTix.View
                     menuTypeColumn.ValidValues.Add(menuTypevalues[i].ToString(), menuTypenames[i]);
                 }
 
-                grid.Columns["Active"].Type = GridColumn.Types.cot_CheckBox;
+                grid.Columns["Active"].Type = GridColumn.Types.CheckBox;
 
                 //set background color
                 grid.Columns["Active"].BackgroundColor = Constants.COLOR_BLUE;
@@ -210,6 +210,37 @@ namespace JalteTix.View
                 ModuleUtils.Log(ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Registers the handlers of the grid columns, the buttons and the row menu entries.
+        /// </summary>
+        protected override void RegisterHandler()
+        {
+            this.grid.Columns["Active"].AddHandler_Click(ModeComponent.FormModes.All, this.Active_Validate, this.Active_Clicked);
+            this.grid.Columns["Description"].AddHandler_Validate(ModeComponent.FormModes.All, this.Description_Validate, null);
+            this.grid.Columns["MenuName"].AddHandler_Validate(ModeComponent.FormModes.All, this.MenuName_Validate, null);
+            this.grid.Columns["MenuUID"].AddHandler_Validate(ModeComponent.FormModes.All, this.MenuUID_Validate, null);
+            this.grid.Columns["Parent"].AddHandler_Validate(ModeComponent.FormModes.All, this.Parent_Validate, null);
+            this.grid.Columns["Position"].AddHandler_Validate(ModeComponent.FormModes.All, this.Position_Validate, null);
+            this.grid.Columns["PicturePath"].AddHandler_Validate(ModeComponent.FormModes.All, this.PicturePath_Validate, null);
+            this.grid.Columns["Function"].AddHandler_Validate(ModeComponent.FormModes.All, this.Function_Validate, null);
+            this.grid.Columns["MenuType"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.MenuType_Selected);
+            this.grid.Columns["FunctionType"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.FunctionType_Selected);
+            this.grid.Columns["Function"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridFunctionColumnClicked, null);
+            this.grid.Columns["Function"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.LinkPressedBefore, null);
+            this.grid.Columns["Permission"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridPermissionColumnClicked, null);
+            this.grid.Columns["Permission"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.PermissionLinkPressedBefore, null);
+
+            this.form.AddHandler_Resize(ModeComponent.FormModes.All, this.FormResizeAfter);
+            Button.GetFromUID(this.form, "1").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonUpdateClicked, null);
+            Button.GetFromUID(this.form, "B_ADD").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonAddClicked);
+            Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
+
+            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
+            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
+            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
+            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
         }
 
         #region Item Events
@@ -487,7 +518,7 @@ namespace JalteTix.View
             try
             {
                 string str_value = grid.GetValue("FunctionType", eventVal.Row);
-                dtoList[grid.GetValue("Code", eventVal.Row)].FunctionType = (FunctionButton.FunctionType)int.Parse(str_value);
+                dtoList[grid.GetValue("Code", eventVal.Row)].FunctionType = (Logic.FunctionButton.FunctionType)int.Parse(str_value);
                 this.AddDTO(dtoList[grid.GetValue("Code", eventVal.Row)]);
             }
             catch (Exception ex)
@@ -530,17 +561,17 @@ namespace JalteTix.View
             code = dtoList[grid.GetValue("Code", row)].Function;
             string key = grid.GetValue("Code", row);
 
-            if (grid.GetValue("FunctionType", row) == ((int)FunctionButton.FunctionType.MenuCSharpNewMenu).ToString())
+            if (grid.GetValue("FunctionType", row) == ((int)Logic.FunctionButton.FunctionType.CSCODE).ToString())
             {                
-                // An empty entry starts from the language skeleton. The web service branch below
+                // An empty entry starts from the language skeleton. The shell branch below
                 // gets no skeleton and opens with whatever is stored, possibly nothing.
                 if (String.IsNullOrEmpty(code))
                 {
                     code = RuleSkeleton.GetSkeleton(RuleSkeleton.RuleType.NewMenu, RuleSkeleton.Language.CS);
                 }
                 CodeEditor.ShowCodeEditor(
-                    CodeEditor.Language.CSharp,
-                    CodeEditor.ParseType.MenuItem,
+                    CodeEditor.Language.CS,
+                    CodeEditor.ParseType.METHOD,
                     "Run_NM_RENROLOR_CUS_" + key,
                     code,
                     (editor) =>
@@ -555,15 +586,15 @@ namespace JalteTix.View
                     }
                 );
             }
-            else if (grid.GetValue("FunctionType", row) == ((int)FunctionButton.FunctionType.MenuVBNetNewMenu).ToString())
+            else if (grid.GetValue("FunctionType", row) == ((int)Logic.FunctionButton.FunctionType.VBCODE).ToString())
             {                
                 if (String.IsNullOrEmpty(code))
                 {
                     code = RuleSkeleton.GetSkeleton(RuleSkeleton.RuleType.NewMenu, RuleSkeleton.Language.VB);
                 }
                 CodeEditor.ShowCodeEditor(
-                    CodeEditor.Language.VisualBasic,
-                    CodeEditor.ParseType.MenuItem,
+                    CodeEditor.Language.VBNET,
+                    CodeEditor.ParseType.METHOD,
                     "Run_NM_RENROLOR_CUS_" + key,
                     code,
                     (editor) =>
@@ -579,11 +610,11 @@ namespace JalteTix.View
                 );
 
             }
-            else if (grid.GetValue("FunctionType", row) == ((int)FunctionButton.FunctionType.WebServiceNewMenu).ToString())
+            else if (grid.GetValue("FunctionType", row) == ((int)Logic.FunctionButton.FunctionType.SHELL).ToString())
             {                
                 CodeEditor.ShowCodeEditor(
-                    CodeEditor.Language.WebServiceCSharp,
-                    CodeEditor.ParseType.None,
+                    CodeEditor.Language.SHELL,
+                    CodeEditor.ParseType.ALL,
                     "Run_NM_RENROLOR_CUS_" + key,
                     code,
                     (editor) =>

@@ -18,6 +18,7 @@ namespace JalteTix.View
     using SwissAddonFramework.UI.EventHandling.MenuEvents;
     using SwissAddonFramework.Utils;
     using Action = JalteTix.Logic.FieldOptimizer.Action;
+    using Event = SwissAddonFramework.UI.EventHandling.Global.Event;
 
     /// <summary>
     /// This class represents the Optimizer form.
@@ -478,6 +479,52 @@ namespace JalteTix.View
                 // True is returned even after an exception, and the error is only logged.
                 return true;
             }
+        }
+
+        /// <summary>
+        /// Registers the handlers of the grid columns, the buttons and the row menu entries.
+        /// </summary>
+        protected override void RegisterHandler()
+        {
+            this.grid.Columns["RuleName"].AddHandler_Validate(ModeComponent.FormModes.All, this.Name_Validate, null);
+            this.grid.Columns["Type"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.Type_SelectedBefore, this.Type_Selected);
+            this.grid.Columns["Action"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.Action_Selected);
+            this.grid.Columns["Only Warning"].AddHandler_Click(ModeComponent.FormModes.All, this.Warning_Clicked);
+            this.grid.Columns["WarningText"].AddHandler_Validate(ModeComponent.FormModes.All, this.WarningText_Validate, null);
+            this.grid.Columns["WarningBox"].AddHandler_Click(ModeComponent.FormModes.All, this.WarningBox_Clicked);
+            this.grid.Columns["WarningStatus"].AddHandler_Click(ModeComponent.FormModes.All, this.WarningStatus_Clicked);
+            this.grid.Columns["ErrorBox"].AddHandler_Click(ModeComponent.FormModes.All, this.ErrorBox_Clicked);
+            this.grid.Columns["ErrorStatus"].AddHandler_Click(ModeComponent.FormModes.All, this.ErrorStatus_Clicked);
+            this.grid.Columns["Active"].AddHandler_Click(ModeComponent.FormModes.All, this.Active_Validate, this.Active_Clicked);
+            this.grid.Columns["FormTypeBasis"].AddHandler_Validate(ModeComponent.FormModes.All, this.FormTypeBasis_Validate, null);
+            this.grid.Columns["ItemUIDBasis"].AddHandler_Validate(ModeComponent.FormModes.All, this.ItemUIDBasis_Validate, null);
+            this.grid.Columns["ColumnBasis"].AddHandler_Validate(ModeComponent.FormModes.All, this.ColumnBasis_Validate, null);
+            this.grid.Columns["FormType"].AddHandler_Validate(ModeComponent.FormModes.All, this.FormType_Validate, null);
+            this.grid.Columns["ItemUID"].AddHandler_Validate(ModeComponent.FormModes.All, this.ItemUID_Validate, null);
+            this.grid.Columns["Column"].AddHandler_Validate(ModeComponent.FormModes.All, this.Column_Validate, null);
+            this.grid.Columns["EventType"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.EventType_Selected);
+            this.grid.Columns["Before"].AddHandler_Click(ModeComponent.FormModes.All, this.Before_Clicked);
+            this.grid.Columns["InnerEvent"].AddHandler_Click(ModeComponent.FormModes.All, this.InnerEvent_Clicked);
+            this.grid.Columns["Mode"].AddHandler_ComboSelect(ModeComponent.FormModes.All, this.FormMode_Selected);
+            this.grid.Columns["Refresh"].AddHandler_Click(ModeComponent.FormModes.All, this.Refresh_Clicked);
+            this.grid.Columns["Expression"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridExpressionColumnClicked, null);
+            this.grid.Columns["Expression"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.LinkPressedBefore, null);
+            this.grid.Columns["Permission"].AddHandler_DoubleClick(ModeComponent.FormModes.All, this.GridPermissionColumnClicked, null);
+            this.grid.Columns["Permission"].AddHandler_LinkPressed(ModeComponent.FormModes.All, this.PermissionLinkPressedBefore, null);
+
+            this.form.AddHandler_Resize(ModeComponent.FormModes.All, this.FormResizeAfter);
+            Button.GetFromUID(this.form, "1").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonUpdateClicked, null);
+            Button.GetFromUID(this.form, "B_ADD").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonAddClicked);
+            Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
+            this.buttonWizard = Button.GetFromUID(this.form, "B_WIZARD");
+            this.buttonWizard.AddHandler_Click(ModeComponent.FormModes.All, this.ButtonWizardClicked);
+            Button.GetFromUID(this.form, "B_EVLOG").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonEventLogClicked);
+            Button.GetFromUID(this.form, "B_SWITCH").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonSwitchClicked, null);
+
+            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
+            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
+            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
+            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
         }
 
         #endregion
@@ -1143,7 +1190,7 @@ namespace JalteTix.View
                 }
 
                 // The method name ends with the rule's Code, so each rule gets its own name.
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.CS, CodeEditor.ParseType.Optimizer, "Run_FO_COR_CUS_" + code, expression, delegate(CodeEditor editor)
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.CS, CodeEditor.ParseType.METHOD, "Run_FO_RENROLOR_CUS_" + code, expression, delegate(CodeEditor editor)
                 {
                     editor.Save += delegate(string sourcecode)
                     {
@@ -1164,7 +1211,7 @@ namespace JalteTix.View
                     expression = RuleSkeleton.GetSkeleton(RuleSkeleton.RuleType.Optimizer, RuleSkeleton.Language.VB);
                 }
 
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.VB, CodeEditor.ParseType.Optimizer, "Run_FO_COR_CUS_" + code, expression, delegate(CodeEditor editor)
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.VBNET, CodeEditor.ParseType.METHOD, "Run_FO_RENROLOR_CUS_" + code, expression, delegate(CodeEditor editor)
                 {
                     editor.Save += delegate(string sourcecode)
                     {
@@ -1178,7 +1225,7 @@ namespace JalteTix.View
             }
             else if (this.grid.GetValue("Type", row) == ((int)ExpressionType.SQL).ToString())
             {
-                CodeEditor.ShowCodeEditor(CodeEditor.Language.SQL, CodeEditor.ParseType.None, string.Empty, expression, delegate(CodeEditor editor)
+                CodeEditor.ShowCodeEditor(CodeEditor.Language.SQL, CodeEditor.ParseType.ALL, string.Empty, expression, delegate(CodeEditor editor)
                 {
                     editor.Save += delegate(string sourcecode)
                     {

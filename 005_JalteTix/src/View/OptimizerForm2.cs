@@ -284,7 +284,7 @@ namespace JalteTix.View
 
             this.lnkAuth = LinkedButton.CreateNew("B_AUTH");
             this.lnkAuth.SetPosition(6, 450);
-            this.lnkAuth.LinkedObject = LinkedButton.ObjectType.Form;
+            this.lnkAuth.ObjectType = "13";
             this.lnkAuth.LinkTo = "1";
             this.form.AddItem(this.lnkAuth);
 
@@ -316,10 +316,10 @@ namespace JalteTix.View
         private void RegisterHandlers()
         {
             this.form.AddHandler_Close(FormModes.All, this.FormClosed);
-            this.form.AddHandler_FormData(Form.FormDataType.FORM_LOAD, this.FormDataLoad, this.FormDataLoaded);
-            this.form.AddHandler_FormData(Form.FormDataType.FORM_ADD, this.FormDataValidate, this.FormDataUpdated);
-            this.form.AddHandler_FormData(Form.FormDataType.FORM_UPDATE, this.FormDataValidate, this.FormDataUpdated);
-            this.form.AddHandler_FormData(Form.FormDataType.FORM_DELETE, this.FormDataDelete, this.FormDataDeleted);
+            this.form.AddHandler_FormData(Form.FormDataType.Load, this.FormDataLoad, this.FormDataLoaded);
+            this.form.AddHandler_FormData(Form.FormDataType.Add, this.FormDataValidate, this.FormDataUpdated);
+            this.form.AddHandler_FormData(Form.FormDataType.Update, this.FormDataValidate, this.FormDataUpdated);
+            this.form.AddHandler_FormData(Form.FormDataType.Delete, this.FormDataDelete, this.FormDataDeleted);
             // These handlers sit on menu items, not on the form. FormClosed removes them
             // explicitly alongside RemoveAllHandlers.
             MenuItem.GetFromUID("1281").AddHandler_Click(null, this.FormModeChanged);
@@ -507,7 +507,7 @@ namespace JalteTix.View
                 case ExpressionType.CSCODE:
                     language = CodeEditor.Language.CS;
                     parseType = CodeEditor.ParseType.METHOD;
-                    methodName = $"Run_FO_RENROLOR_CUS_{this.txtObjectKey.Value}";
+                    methodName = $"Run_FO_RENROLOR_CUS_{this.txtRuleCode.Value}";
                     // The skeleton is inserted only when the expression is empty, so existing code
                     // is never replaced.
                     if (string.IsNullOrEmpty(this.txtExpression.Value))
@@ -519,7 +519,7 @@ namespace JalteTix.View
                 case ExpressionType.VBCODE:
                     language = CodeEditor.Language.VBNET;
                     parseType = CodeEditor.ParseType.METHOD;
-                    methodName = $"Run_FO_RENROLOR_CUS_{this.txtObjectKey.Value}";
+                    methodName = $"Run_FO_RENROLOR_CUS_{this.txtRuleCode.Value}";
                     if (string.IsNullOrEmpty(this.txtExpression.Value))
                     {
                         this.txtExpression.Value = JalteTix.Logic.RuleSkeleton.GetSkeleton(RuleSkeleton.RuleType.Optimizer, RuleSkeleton.Language.VB);
@@ -832,9 +832,9 @@ namespace JalteTix.View
         {
             string value = this.cmbRuleType.Value;
             // For an int-based enum, GetHashCode returns the underlying value, so this compares
-            // with the combo key written by SetValidValues. The action combo serves both
-            // CHOOSEFROMLIST types, and the target fields serve CHOOSEFROMLIST only.
-            if (value == ExpressionType.CHOOSEFROMLIST.GetHashCode().ToString() || value == ExpressionType.CHOOSEFROMLISTVB.GetHashCode().ToString())
+            // with the combo key written by SetValidValues. The action combo and the target (basis)
+            // fields serve the SQL and REGEX types, the only ones that read them.
+            if (value == ExpressionType.SQL.GetHashCode().ToString() || value == ExpressionType.REGEX.GetHashCode().ToString())
             {
                 this.cmbAction.Enabled = true;
             }
@@ -845,7 +845,7 @@ namespace JalteTix.View
             }
 
             var enableTarget = false;
-            if (value == ExpressionType.CHOOSEFROMLIST.GetHashCode().ToString())
+            if (value == ExpressionType.SQL.GetHashCode().ToString() || value == ExpressionType.REGEX.GetHashCode().ToString())
             {
                 enableTarget = true;
             }
@@ -1585,7 +1585,7 @@ namespace JalteTix.View
                 this.form.Freeze(true);
 
                 // Only an add gets this follow-up. After an update the form stays as it is.
-                if (e.FormDataEventType == Form.FormDataType.FORM_ADD)
+                if (e.FormDataEventType == Form.FormDataType.Add)
                 {
                     this.btnUpdate.Enabled = false;
 

@@ -112,7 +112,7 @@ namespace JalteTix.View
                 addonForm.Value = formTitle;
                 addonForm.Left = formLeft;
                 addonForm.Top = formTop;
-                addonForm.BorderStyle = Form.FormBorderStyle.FixedNoTitle;
+                addonForm.BorderStyle = Form.FormBorderStyle.None;
 
                 // There is one row per parameter plus three rows for the buttons and margin, each
                 // 18 high. For 3 parameters the height is 20 + 6 * 18 = 128. For 1 parameter it is
@@ -139,7 +139,7 @@ namespace JalteTix.View
                     label.Left = distanceFromLeft;
                     label.Value = parameterNames[idx];
 
-                    if (parameterTypes.ContainsKey(parameterNames[idx]) && parameterTypes[parameterNames[idx]] != ParameterInputTypes.PlainText)
+                    if (parameterTypes.ContainsKey(parameterNames[idx]) && parameterTypes[parameterNames[idx]] != ParameterInputTypes.Textfield)
                     {
                         if (parameterTypes[parameterNames[idx]] == ParameterInputTypes.ComboBox)
                         {
@@ -247,7 +247,7 @@ namespace JalteTix.View
         {
             for (int idx = 0; idx < parameterNames.Count; idx++)
             {
-                if (!parameterTypes.ContainsKey(parameterNames[idx]) || parameterTypes[parameterNames[idx]] == ParameterInputTypes.PlainText)
+                if (!parameterTypes.ContainsKey(parameterNames[idx]) || parameterTypes[parameterNames[idx]] == ParameterInputTypes.Textfield)
                 {
                     parameterValues[parameterNames[idx]][0] = TextEdit.GetFromUID(eventVal.Form, "IT_" + (idx)).Value;
                 }

@@ -112,7 +112,7 @@ namespace JalteTix.View
                 permissionForm.RemoveAllHandlers();
                 perForm = null;
             });
-            Button.GetFromUID(permissionForm, "1").AddHandler_ItemPressed(Form.UpdateModes, ButtonOKPressed);
+            Button.GetFromUID(permissionForm, "1").AddHandler_ItemPressed(Form.FormModes.Update, ButtonOKPressed);
             Button.GetFromUID(permissionForm, "B_Perm").AddHandler_ItemPressed(Form.FormModes.All, ButtonPermissionPressed);
             grid = Grid.GetFromUID(permissionForm, "Grid");
         }

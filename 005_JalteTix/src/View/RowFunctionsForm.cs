@@ -244,7 +244,7 @@ namespace JalteTix.View
             this.form.Freeze(true);
             
             // New rules default to top-down scanning, with both check boxes on.
-            this.cmbScanningDirection.Value = ((int)JalteTix.Logic.RowFunction.ScanDirection.TopDown).ToString();
+            this.cmbScanningDirection.Value = ((int)JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown).ToString();
             
             this.chkExcludeLastRow.Checked = true;
             this.chkIgnoreSubTotals.Checked = true;
@@ -264,10 +264,10 @@ namespace JalteTix.View
         private void RegisterHandlers()
         {
             this.form.AddHandler_Close(FormModes.All, FormClosed);
-            this.form.AddHandler_FormData(Form.FormDataType.DataLoaded, null, FormDataLoaded);
-            this.form.AddHandler_FormData(Form.FormDataType.DataAdd, FormDataValidate, FormDataUpdated);
-            this.form.AddHandler_FormData(Form.FormDataType.DataUpdate, FormDataValidate, FormDataUpdated);
-            this.form.AddHandler_FormData(Form.FormDataType.DataDelete, FormDataDelete, FormDataDeleted);
+            this.form.AddHandler_FormData(Form.FormDataType.Load, null, FormDataLoaded);
+            this.form.AddHandler_FormData(Form.FormDataType.Add, FormDataValidate, FormDataUpdated);
+            this.form.AddHandler_FormData(Form.FormDataType.Update, FormDataValidate, FormDataUpdated);
+            this.form.AddHandler_FormData(Form.FormDataType.Delete, FormDataDelete, FormDataDeleted);
 
             MenuItem menuItem1292 = MenuItem.GetFromUID("1292");
             menuItem1292.AddHandler_Click(RowAddClicked);
@@ -379,10 +379,10 @@ namespace JalteTix.View
             // name as the value.
             this.rowMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.EasyFunction.EasyFunctionCondition.ConditionType.Command).ToString(), "<command>");
             this.rowMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.EasyFunction.EasyFunctionCondition.ConditionType.CSharp).ToString(), "<C#>");
-            this.rowMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.EasyFunction.EasyFunctionCondition.ConditionType.None).ToString(), string.Format("<{0}>", LanguageManager.TranslateKey("EVVILIX", "do nothing")));
+            this.rowMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.RowFunction.RowFunctionRow.ConditionType.DoNothing).ToString(), string.Format("<{0}>", LanguageManager.TranslateKey("EVVILIX", "do nothing")));
             
-            this.actionMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.EasyFunction.EasyFunctionAction.ActionType.Command).ToString(), "<command>");
-            this.actionMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.EasyFunction.EasyFunctionAction.ActionType.CSharp).ToString(), "<C#>");
+            this.actionMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.RowFunction.RowFunctionRow.ConditionType.Command).ToString(), "<command>");
+            this.actionMatrix.Columns["Rule"].ValidValues.Add(((int)JalteTix.Logic.RowFunction.RowFunctionRow.ConditionType.CSharp).ToString(), "<C#>");
 
             List<EasyFunctionRule> rules = EasyFunctionRule.GetAll();
             foreach (EasyFunctionRule rule in rules)
@@ -397,8 +397,8 @@ namespace JalteTix.View
         }
         private void SetScanDirectionValidValues()
         {
-            this.cmbScanningDirection.ValidValues.Add(((int)JalteTix.Logic.RowFunction.ScanDirection.TopDown).ToString(), LanguageManager.TranslateKey("EVVILIX", "Top Down"));
-            this.cmbScanningDirection.ValidValues.Add(((int)JalteTix.Logic.RowFunction.ScanDirection.BottomUp).ToString(), LanguageManager.TranslateKey("EVVILIX", "Bottom Up"));
+            this.cmbScanningDirection.ValidValues.Add(((int)JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown).ToString(), LanguageManager.TranslateKey("EVVILIX", "Top Down"));
+            this.cmbScanningDirection.ValidValues.Add(((int)JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.BottomUp).ToString(), LanguageManager.TranslateKey("EVVILIX", "Bottom Up"));
         }
         private void SetQueryTemplateValidValues()
         {
@@ -884,7 +884,7 @@ namespace JalteTix.View
                     {
                         string sRule = this.rowMatrix.GetValue("Rule", i);
                         JalteTix.Logic.RowFunction.RowFunctionRow.ConditionType condType = RowFunctionRow.GetConditionType(sRule);
-                        if (condType == RowFunctionRow.ConditionType.None)
+                        if (condType == RowFunctionRow.ConditionType.DoNothing)
                         {
                             this.rowMatrix.SetValue("Commands", i, null);
                         }
@@ -894,7 +894,7 @@ namespace JalteTix.View
                     {
                         string sRule = this.actionMatrix.GetValue("Rule", i);
                         RowFunctionRow.ConditionType condType = RowFunctionRow.GetConditionType(sRule);
-                        if (condType == RowFunctionRow.ConditionType.None)
+                        if (condType == RowFunctionRow.ConditionType.DoNothing)
                         {
                             this.actionMatrix.SetValue("Commands", i, null);
                         }
@@ -1105,10 +1105,10 @@ namespace JalteTix.View
                     // Other.
                     switch (e.FormDataEventType)
                     {
-                        case Form.FormDataType.DataAdd:
+                        case Form.FormDataType.Add:
                             realRuleModifiedType = RuleModifiedType.Add;
                             break;
-                        case Form.FormDataType.DataUpdate:
+                        case Form.FormDataType.Update:
                             realRuleModifiedType = RuleModifiedType.Update;
                             break;
                         default:
@@ -1125,7 +1125,7 @@ namespace JalteTix.View
                     // Raise Event
                     this.Save(ruleName);
                 }
-                if (e.FormDataEventType == Form.FormDataType.DataAdd)
+                if (e.FormDataEventType == Form.FormDataType.Add)
                 {
                     const string message = "RowFunction rule successfully created.";
 
@@ -1375,7 +1375,7 @@ namespace JalteTix.View
                 {
                     // def values
                     this.SetRuleValidValues();
-                    this.cmbScanningDirection.Value = ((int)JalteTix.Logic.RowFunction.ScanDirection.TopDown).ToString();
+                    this.cmbScanningDirection.Value = ((int)JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown).ToString();
                     this.chkExcludeLastRow.Checked = true;
                     this.chkIgnoreSubTotals.Checked = true;
 

@@ -26,10 +26,10 @@ namespace JalteTix.View
         /// </summary>
         private const string QueryTemplate = @"
             SELECT 'Optimizer' AS [RuleType], 'OPT' AS [RuleTypeCode], [Code], ISNULL([U_RuleName],'') AS [Rule] FROM [@LANVAVEL_FIELD] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%OPTIMIZER_FILTER%) UNION
-            SELECT 'Function Button', 'FB', Code, ISNULL([U_FunctionName],'') FROM [@COR_CUSTOM_FUNCB] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%FUNCTIONBUTTON_FILTER%) UNION 
-            SELECT 'New Menu', 'NM', Code, ISNULL([U_Description],'') FROM [@COR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%NEWMENU_FILTER%) UNION
-            SELECT 'New Items', 'NI', Code, ISNULL([U_RuleName],'') FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%NEWITEMS_FILTER%) UNION
-            SELECT 'Item Placement', 'IP', Code, ISNULL([U_RuleName],'') FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%ITEMPLACEMENT_FILTER%) UNION
+            SELECT 'Function Button', 'FB', [Code], ISNULL([U_FunctionName],'') FROM [@COR_CUSTOM_FUNCB] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%FUNCTIONBUTTON_FILTER%) UNION 
+            SELECT 'New Menu', 'NM', [Code], ISNULL([U_Description],'') FROM [@COR_CUSTOM_NEWMENU] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%NEWMENU_FILTER%) UNION
+            SELECT 'New Items', 'NI', [Code], ISNULL([U_RuleName],'') FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%NEWITEMS_FILTER%) UNION
+            SELECT 'Item Placement', 'IP', [Code], ISNULL([U_RuleName],'') FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_DeletedF],'') != 'Y' AND (%ITEMPLACEMENT_FILTER%) UNION
             SELECT DISTINCT 'Easy Function', 'EF', R.[Code], ISNULL(R.[U_RuleName],'') FROM [@COR_CUSTOM_EFRULE] R LEFT JOIN [@COR_CUSTOM_EFCOND] C ON (C.[Code] = R.[Code]) WHERE (%EASYFUNCTION_FILTER%) UNION
             SELECT DISTINCT 'Row Function', 'RF', R.[Code], ISNULL(R.[U_RuleName],'') FROM [@COR_CUSTOM_RFRULE] R LEFT JOIN [@COR_CUSTOM_RFROW] ROW ON (ROW.[Code] = R.[Code]) LEFT JOIN [@COR_CUSTOM_RFACT] ACT ON (ACT.[Code] = R.[Code]) WHERE (%ROWFUNCTION_FILTER%)";
         /// <summary>

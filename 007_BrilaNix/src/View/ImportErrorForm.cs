@@ -42,7 +42,7 @@ namespace BrilaNix.View {
             form.Top = 120;
             // Stays hidden until Load fills in the text.
             form.Visible = false;
-            form.BorderStyle = Form.FormBorderStyle.SIZABLE;
+            form.BorderStyle = Form.FormBorderStyle.Sizable;
             form.Value = "UDT Handler Import Error";
 
             txtMsg = ExtendedTextEdit.CreateNew("MSG");

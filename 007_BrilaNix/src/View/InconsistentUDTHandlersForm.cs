@@ -29,7 +29,7 @@ namespace BrilaNix.View
             // Kept hidden until Load has filled in the message, so the user never sees an empty
             // window.
             form.Visible = false;
-            form.BorderStyle = Form.FormBorderStyle.bsSizableToolWin;
+            form.BorderStyle = Form.FormBorderStyle.Sizable;
             form.Value = "UDT Handler";
 
             txtMsg = ExtendedTextEdit.CreateNew("MSG");

@@ -304,7 +304,7 @@ namespace BrilaNix.View {
             _grdFields.FromPane = paneFields;
             _grdFields.ToPane = paneFields;
 
-            _grdFields.SelectionMode = Grid.SelectionModes.Row;
+            _grdFields.SelectionMode = Grid.SelectionModes.RowOnly;
             _grdFields.Visible = true;
             _form.AddItem(_grdFields);
             _form.Update();
@@ -1072,7 +1072,7 @@ ORDER BY [LineId]", "COR_CUSTOM_UDTFLD");
                     while (r.Read()) {
                         string field = r["U_Field"].ToString();
                         if (!string.IsNullOrEmpty(field) && !fields.Contains(field) && field != "Code") {
-                            string delete = QueryUtils.FormatQuery(string.Format("DELETE [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field)));
+                            string delete = QueryUtils.FormatQuery(string.Format("DELETE FROM [@{0}] WHERE [Code] = '{1}' AND [U_Field] = '{2}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code), sqlEscape(field)));
                             SwissAddonFramework.Utils.SQL.ExecuteNonQuery(delete);
                         }
                     }

@@ -387,20 +387,20 @@ namespace BrilaNix.View
                         switch (p.ParamType)
                         {
                             case "A":
-                                ud1.DataSourceType = UserDatasource.DataType.TEXT_ALPHA;
+                                ud1.DataSourceType = UserDatasource.DataType.dt_SHORT_TEXT;
                                 break;
                             case "N":
-                                ud1.DataSourceType = UserDatasource.DataType.TEXT_NUMBER;
+                                ud1.DataSourceType = UserDatasource.DataType.Number;
                                 break;
                             case "D":
-                                ud1.DataSourceType = UserDatasource.DataType.TEXT_DATE;
+                                ud1.DataSourceType = UserDatasource.DataType.Date;
                                 break;
                         }
 
                         // a CFL will always be an alpha value
                         if (!string.IsNullOrEmpty(p.CFLQuery))
                         {
-                            ud1.DataSourceType = UserDatasource.DataType.TEXT_ALPHA;
+                            ud1.DataSourceType = UserDatasource.DataType.dt_SHORT_TEXT;
                         }
 
                         // configure the data bind for the edit for later use

@@ -3,13 +3,14 @@ using System.IO;
 using System.Windows;
 using System.Xaml;
 
-namespace GarsaTia.View
+namespace XamlGeneratedNamespace
 {
     /// <summary>
     /// Loads a view's markup, shipped as a resource of this assembly, onto the control itself (as
     /// Application.LoadComponent does with compiled markup): the elements become the control's
     /// content, its named elements are found by FindName, and the event attributes are bound to
-    /// the control's handlers.
+    /// the control's handlers. One copy serves every assembly with views, in the namespace the XAML
+    /// build step gives its own helper.
     /// </summary>
     internal static class ComponentLoader
     {

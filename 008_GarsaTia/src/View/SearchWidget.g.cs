@@ -74,7 +74,7 @@ namespace GarsaTia.View
                 return;
             }
             _contentLoaded = true;
-            ComponentLoader.Load(this, "/GarsaTia;component/view/searchwidget.xaml");
+            XamlGeneratedNamespace.ComponentLoader.Load(this, "/GarsaTia;component/view/searchwidget.xaml");
             tabControl = (System.Windows.Controls.TabControl)FindName("tabControl");
             tabSearch = (System.Windows.Controls.TabItem)FindName("tabSearch");
             btnSearch = (System.Windows.Controls.Button)FindName("btnSearch");

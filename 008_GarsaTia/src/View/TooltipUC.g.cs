@@ -40,7 +40,7 @@ namespace GarsaTia.View
                 return;
             }
             _contentLoaded = true;
-            ComponentLoader.Load(this, "/GarsaTia;component/view/tooltipuc.xaml");
+            XamlGeneratedNamespace.ComponentLoader.Load(this, "/GarsaTia;component/view/tooltipuc.xaml");
             Title = (System.Windows.Controls.StackPanel)FindName("Title");
             HeaderTitle = (System.Windows.Documents.Run)FindName("HeaderTitle");
             Header = (System.Windows.Controls.StackPanel)FindName("Header");

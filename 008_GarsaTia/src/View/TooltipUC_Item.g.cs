@@ -37,7 +37,7 @@ namespace GarsaTia.View
                 return;
             }
             _contentLoaded = true;
-            ComponentLoader.Load(this, "/GarsaTia;component/view/tooltipuc_item.xaml");
+            XamlGeneratedNamespace.ComponentLoader.Load(this, "/GarsaTia;component/view/tooltipuc_item.xaml");
             Title = (System.Windows.Controls.StackPanel)FindName("Title");
             HeaderTitle = (System.Windows.Documents.Run)FindName("HeaderTitle");
             Header = (System.Windows.Controls.StackPanel)FindName("Header");

@@ -1,11 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Data.Common;
 using System.IO;
 using System.Reflection;
 using SwissAddonFramework;
-using SwissAddonFramework.Utils;
 using TALLANIX.SemanticLayer.Sql;
 
 namespace IxbeRel
@@ -43,86 +40,11 @@ namespace IxbeRel
         }
 
         /// <summary>
-        /// The designer parameters (@TALLANIX_PARAM) named in the queries as [%Key]: first those bound to
-        /// the first form type other than "all", then those bound to no item.
+        /// The designer parameters (@TALLANIX_PARAM) named in the queries as [%Key]: the semantic layer's own rule.
         /// </summary>
         public static Dictionary<string, LDParam> GetValidParams(Dictionary<string, LDFormType> validFormtypes, List<SqlSourceParam> SourcesList)
         {
-            Dictionary<string, LDParam> validParameters = new Dictionary<string, LDParam>();
-            Hashtable tmpParams = new Hashtable();
-            foreach (SqlSourceParam src in SourcesList)
-            {
-                GetParams(src.QueryString, tmpParams);
-                GetParams(src.QueryString2, tmpParams);
-            }
-            if (tmpParams.Count == 0)
-            {
-                return validParameters;
-            }
-            string whereParam = "";
-            foreach (string s in tmpParams.Keys)
-                whereParam += (whereParam == "" ? "'" : ",'") + s.Replace("'", "''") + "'";
-
-            string whereFormtype = "";
-            foreach (string f in validFormtypes.Keys)
-            {
-                if (f != "all")
-                {
-                    whereFormtype = f;
-                    break;
-                }
-            }
-
-            string select = "SELECT T0.[Code], T0.[U_Key], T0.[U_PType], T0.[U_ItemId], T0.[U_MatrixId], T0.[U_VisOrder] FROM [@TALLANIX_PARAM] T0";
-            if (whereFormtype != "")
-            {
-                ReadParams(select + " INNER JOIN [@TALLANIX_PARAMFTYPE] T1 ON T0.[Code] = T1.[Code] INNER JOIN [@TALLANIX_FORMTYPE] T2 ON T1.[U_FormType] = T2.[Code]"
-                    + " WHERE T2.[U_FormType] = '" + whereFormtype.Replace("'", "''") + "' AND T0.[U_Key] IN (" + whereParam + ")", validParameters);
-            }
-            ReadParams(select + " WHERE ISNULL(T0.[U_ItemId],'') = '' AND T0.[U_Key] IN (" + whereParam + ")", validParameters);
-            return validParameters;
-        }
-
-        private static void ReadParams(string query, Dictionary<string, LDParam> validParameters)
-        {
-            if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
-                query = Hana.ConvertSqlQuery2HanaQuery(query);
-            using (DbDataReader sr = B1Connector.GetB1Connector().ExecuteReader(query))
-            {
-                while (sr.Read())
-                {
-                    string key = sr["U_Key"].ToString();
-                    if (!validParameters.ContainsKey(key))
-                    {
-                        LDParam par = new LDParam();
-                        par.Id = sr["Code"].ToString();
-                        par.Key = key;
-                        par.Type = sr["U_PType"].ToString();
-                        par.ItemId = sr["U_ItemId"].ToString();
-                        par.MatrixId = sr["U_MatrixId"].ToString();
-                        par.VisOrder = sr["U_VisOrder"].ToString();
-                        validParameters.Add(key, par);
-                    }
-                }
-            }
-        }
-
-        /// <summary>Adds the text between each "[%" and the next "]" to param, once per key.</summary>
-        private static void GetParams(string s, Hashtable param)
-        {
-            if (string.IsNullOrEmpty(s))
-                return;
-            int start = s.IndexOf("[%");
-            while (start != -1)
-            {
-                int stop = s.IndexOf("]", start);
-                if (stop == -1)
-                    throw new Exception("Error in SQL-String " + s + "\n ] expected");
-                string key = s.Substring(start + 2, stop - start - 2);
-                if (!param.Contains(key))
-                    param.Add(key, key);
-                start = s.IndexOf("[%", stop);
-            }
+            return TALLANIX.SemanticLayer.Util.Helper.GetValidParams(validFormtypes, SourcesList);
         }
     }
 }

@@ -503,7 +503,7 @@ namespace rensaFen
                     i++;
                 }
 
-                ((SAPbouiCOM.Column)mtx.Columns.Item("tLineId")).Cells.Item(1).Click(SAPbouiCOM.BoCellClickType.Regular);
+                ((SAPbouiCOM.Column)mtx.Columns.Item("tLineId")).Cells.Item(1).Click(SAPbouiCOM.BoCellClickType.ct_Regular);
                 tracer += " after set tLineId";
             }
             catch (Exception ex1)

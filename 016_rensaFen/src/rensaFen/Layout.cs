@@ -35,6 +35,9 @@ namespace rensaFen
         public bool SoftScale = false;
         public bool NoNull = true;
         public string LayoutData = "";
+        /// <summary>Layout flag U_OptimizeQ: outside the designer only the queries named in U_UsedTables run; the designer's save renews that list.</summary>
+        public bool optimizeQueries = false;
+        public string UsedTables = "";
 
         public DataSet DataSet = new DataSet("B1_Data");
         public DataSet FormData = new DataSet("B1_Form");
@@ -81,7 +84,7 @@ namespace rensaFen
 
             string sql = "SELECT [Name], [U_LayTypId], [U_Version], [U_IsTemplate], [U_Category], [U_UseDataId], [U_FileId], [U_DataTimer], "
                 + "[U_UseDes], [U_OnlyData], [U_DataExpId], [U_UseDefData], [U_UseParData], [U_UseTxtData], [U_PrwCmd], [U_DesCmd], "
-                + "[U_PrwPath], [U_DesPath], [U_FromDB], [U_NoNull], [U_ConnType], [U_ConnCache], [U_SoftScale] "
+                + "[U_PrwPath], [U_DesPath], [U_FromDB], [U_NoNull], [U_ConnType], [U_ConnCache], [U_SoftScale], [U_OptimizeQ], [U_UsedTables] "
                 + "FROM [@TALLANIX_LAYOUT] WHERE [Code] = '" + Escape(code) + "'";
             using (DbDataReader r = QueryUtils.ExecuteQueries(sql, true))
             {
@@ -110,6 +113,8 @@ namespace rensaFen
                 ExtRepConnType = r["U_ConnType"].ToString();
                 ExtRepConnCache = r["U_ConnCache"].ToString() == "Y";
                 SoftScale = r["U_SoftScale"].ToString() == "Y" || Config.SoftScale;
+                optimizeQueries = r["U_OptimizeQ"].ToString() == "Y";
+                UsedTables = r["U_UsedTables"].ToString();
             }
             if (!IsDashBoard)
                 LayoutData = GetLayoutData(code);
@@ -237,11 +242,13 @@ namespace rensaFen
             return queries;
         }
 
-        static void AddQuery(Hashtable queries, string name, string sql)
+        void AddQuery(Hashtable queries, string name, string sql)
         {
             if (string.IsNullOrEmpty(name) || string.IsNullOrEmpty(sql))
                 return;
             name = name.Replace(" ", "");
+            if (optimizeQueries && !IsDesign && UsedTables != "" && ("," + UsedTables).IndexOf("," + name + ",", StringComparison.OrdinalIgnoreCase) < 0)
+                return;
             if (!queries.Contains(name))
                 queries.Add(name, sql);
         }

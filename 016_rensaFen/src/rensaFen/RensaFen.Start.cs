@@ -45,7 +45,9 @@ namespace rensaFen
         public bool PreInstall()
         {
             application = B1Connector.GetB1Connector().Application;
-            Globals.StartFolder = Global.BaseDirectory + @"\TALLANIX";
+            // The packages' working folder: a reinstall empties it (all but ExtensionFolder), so it holds
+            // neither the install folder nor the fixed folders beside it (TALLANIX\XML, HELP, Param).
+            Globals.StartFolder = Global.BaseDirectory + @"\TALLANIX\Data";
             Globals.InstallFolder = Global.BaseDirectory + @"\TALLANIX\" + Globals.dataFileVersion.Replace(".", "");
             Globals.TempFolder = Path.Combine(Path.GetTempPath(), "TALLANIX");
             Directory.CreateDirectory(Globals.TempFolder + "queries");
@@ -260,6 +262,12 @@ namespace rensaFen
             try
             {
                 string outputMenu = GetOutputMenu(uid);
+                // No print definition found: the client's own menu action runs once (PrintDef.GetPrintDef).
+                if (outputMenu != null && Globals.skipLD)
+                {
+                    Globals.skipLD = false;
+                    return;
+                }
                 if (outputMenu != null)
                 {
                     // The output menus act on the client's active form.
@@ -290,6 +298,9 @@ namespace rensaFen
                         break;
                     case "TALLANIX_DEF":
                         Globals.OpenPrnDefForm("");
+                        break;
+                    case "TALLANIX_WIZ":
+                        new TALLANIX.View.ReportWizard("", "");
                         break;
                     case "TALLANIX_SUB":
                         Globals.OpenSubscriptionForm("", "");

@@ -42,6 +42,12 @@ namespace SwissAddonFramework.UI.Components
             set { image = value ?? ""; if (item != null) Specific.Image = image; }
         }
 
+        /// <summary>A new button whose UniqueID is set afterwards.</summary>
+        public static Button CreateNew()
+        {
+            return CreateNew(null);
+        }
+
         public static Button CreateNew(string uniqueID)
         {
             return new Button(uniqueID);

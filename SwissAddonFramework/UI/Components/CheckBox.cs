@@ -13,6 +13,12 @@ namespace SwissAddonFramework.UI.Components
         {
         }
 
+        /// <summary>A new check box whose UniqueID is set afterwards.</summary>
+        public static CheckBox CreateNew()
+        {
+            return CreateNew(null);
+        }
+
         public static CheckBox CreateNew(string uniqueID)
         {
             return new CheckBox(uniqueID);

@@ -20,6 +20,12 @@ namespace SwissAddonFramework.UI.Components
         {
         }
 
+        /// <summary>A new combobox whose UniqueID is set afterwards.</summary>
+        public static ComboBox CreateNew()
+        {
+            return CreateNew(null);
+        }
+
         public static ComboBox CreateNew(string uniqueID)
         {
             return new ComboBox(uniqueID);

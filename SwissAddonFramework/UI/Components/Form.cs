@@ -97,6 +97,15 @@ namespace SwissAddonFramework.UI.Components
         }
 
         /// <summary>The form the user works in, or null.</summary>
+        /// <summary>The open form of the type with the count (1 = the first one opened), null when there is none.</summary>
+        public static Form GetFormFromType(string formType, int typeCount)
+        {
+            foreach (SAPbouiCOM.Form f in AllSapForms())
+                if (f.TypeEx == formType && f.TypeCount == typeCount)
+                    return new Form(f);
+            return null;
+        }
+
         public static Form GetActiveForm()
         {
             SAPbouiCOM.Form f = App.Forms.ActiveForm;
@@ -302,6 +311,9 @@ namespace SwissAddonFramework.UI.Components
         /// </summary>
         public void Load()
         {
+            // A form made from XML (GetFormFromXML) is in the client already.
+            if (sapForm != null)
+                return;
             SAPbouiCOM.FormCreationParams cp = new SAPbouiCOM.FormCreationParams();
             cp.UniqueID = uniqueID;
             cp.FormType = type;
@@ -352,6 +364,12 @@ namespace SwissAddonFramework.UI.Components
 
         /// <summary>The number of this form among the open forms of its type (from 1).</summary>
         public int TypeCount { get { return sapForm != null ? sapForm.TypeCount : 1; } }
+
+        /// <summary>The form as batch XML (Application/forms/action/form/items/action/item).</summary>
+        public string GetAsXML()
+        {
+            return sapForm.GetAsXML();
+        }
 
         /// <summary>Whether the client switches the form's modes (find, add, ok) and its items by itself.</summary>
         public bool AutoManaged

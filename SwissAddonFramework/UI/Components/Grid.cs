@@ -33,6 +33,12 @@ namespace SwissAddonFramework.UI.Components
         {
         }
 
+        /// <summary>A new grid whose UniqueID is set afterwards.</summary>
+        public static Grid CreateNew()
+        {
+            return CreateNew(null);
+        }
+
         public static Grid CreateNew(string uniqueID)
         {
             return new Grid(uniqueID);
@@ -85,6 +91,7 @@ namespace SwissAddonFramework.UI.Components
                     SAPbouiCOM.GridColumn c = SapGrid.Columns.Item(i);
                     columns[c.UniqueID] = new GridColumn(this, c);
                 }
+                columns["RowsHeader"] = new GridColumn(this, SapGrid.Columns.Item("RowsHeader"));
                 return columns;
             }
         }
@@ -117,6 +124,16 @@ namespace SwissAddonFramework.UI.Components
 
         /// <summary>Whether combo box columns show descriptions instead of values.</summary>
         public bool DisplayDesc { get; set; }
+
+        /// <summary>The width of the row headers (0 hides them).</summary>
+        public int RowHeadersWidth { get; set; }
+
+        /// <summary>Shows the grid's data table as it is now (the form is updated).</summary>
+        public void Refresh()
+        {
+            if (form != null)
+                form.Update();
+        }
 
         /// <summary>The client's settings of the grid's rows and cells (back colors).</summary>
         public SAPbouiCOM.CommonSetting CommonSetting { get { return SapGrid.CommonSetting; } }

@@ -30,6 +30,7 @@ namespace SwissAddonFramework.UI.Components
             MATRIX = SAPbouiCOM.BoFormItemTypes.it_MATRIX,
             Grid = SAPbouiCOM.BoFormItemTypes.it_GRID,
             ACTIVE_X = SAPbouiCOM.BoFormItemTypes.it_ACTIVE_X,
+            PANE_COMBO_BOX = SAPbouiCOM.BoFormItemTypes.it_PANE_COMBO_BOX,
             // Items of the client's own forms that an add-on never makes (no item type of the UI API).
             EXCHANGERATE = -2,
             MATRIX_COLUMNS = -3
@@ -39,7 +40,8 @@ namespace SwissAddonFramework.UI.Components
         public enum ClickType
         {
             Regular = SAPbouiCOM.BoCellClickType.ct_Regular,
-            Single = SAPbouiCOM.BoCellClickType.ct_Regular
+            Single = SAPbouiCOM.BoCellClickType.ct_Regular,
+            Double = SAPbouiCOM.BoCellClickType.ct_Double
         }
 
         internal Form form;
@@ -285,16 +287,29 @@ namespace SwissAddonFramework.UI.Components
             set { foregroundColor = value; if (item != null) item.ForeColor = ColorTranslator.ToOle(value); }
         }
 
-        public void SetPosition(int left, int top)
+        public void SetPosition(int Left, int Top)
         {
-            Left = left;
-            Top = top;
+            this.Left = Left;
+            this.Top = Top;
         }
 
-        public void SetSize(int width, int height)
+        public void SetSize(int Width, int Height)
         {
-            Width = width;
-            Height = height;
+            this.Width = Width;
+            this.Height = Height;
+        }
+
+        /// <summary>Applies the changes made to the item (its form is updated).</summary>
+        public void Update()
+        {
+            if (form != null)
+                form.Update();
+        }
+
+        public void SetSize(Item other)
+        {
+            Width = other.Width;
+            Height = other.Height;
         }
 
         public void SetSizeAndPosition(int left, int top, int width, int height)

@@ -9,6 +9,12 @@ namespace SwissAddonFramework.UI.Components
         {
         }
 
+        /// <summary>A new label whose UniqueID is set afterwards.</summary>
+        public static Label CreateNew()
+        {
+            return CreateNew(null);
+        }
+
         public static Label CreateNew(string uniqueID)
         {
             return new Label(uniqueID);

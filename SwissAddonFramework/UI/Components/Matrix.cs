@@ -41,6 +41,12 @@ namespace SwissAddonFramework.UI.Components
                 return next < 0 ? -1 : next - 1;
             }
 
+            /// <summary>Whether the row (from 0) is selected.</summary>
+            public bool IsRowSelected(int row)
+            {
+                return matrix.SapMatrix.IsRowSelected(row + 1);
+            }
+
             public int Count
             {
                 get

@@ -22,7 +22,8 @@ namespace SwissAddonFramework.UI.Components
         {
             Regular = SAPbouiCOM.BoCellClickType.ct_Regular,
             Linked = SAPbouiCOM.BoCellClickType.ct_Linked,
-            Expand = SAPbouiCOM.BoCellClickType.ct_Collapsed
+            Expand = SAPbouiCOM.BoCellClickType.ct_Collapsed,
+            Double = SAPbouiCOM.BoCellClickType.ct_Double
         }
 
         public enum Modifier

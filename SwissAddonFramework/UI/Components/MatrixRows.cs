@@ -14,6 +14,9 @@ namespace SwissAddonFramework.UI.Components
 
         public int Count { get { return matrix.SapMatrix.RowCount; } }
 
+        /// <summary>The rows shown (no row is filtered out here: all of them).</summary>
+        public int VisualCount { get { return matrix.SapMatrix.RowCount; } }
+
         public void Add()
         {
             matrix.SapMatrix.AddRow(1, -1);

@@ -28,6 +28,7 @@ namespace SwissAddonFramework.UI.Components
         private string newValue;
         private bool newEnabled = true;
         private string newImage;
+        private int newPosition = -1;
         internal readonly List<MenuItem> pendingItems = new List<MenuItem>();
 
         protected MenuItem(SAPbouiCOM.MenuItem sapMenuItem)
@@ -47,7 +48,14 @@ namespace SwissAddonFramework.UI.Components
             return new MenuItem(uid);
         }
 
-        public MenuType Type { get; set; }
+        private MenuType type;
+
+        /// <summary>An entry of the client has the client's kind.</summary>
+        public MenuType Type
+        {
+            get { return sapMenuItem == null ? type : (MenuType)(int)sapMenuItem.Type; }
+            set { type = value; }
+        }
 
         /// <summary>Adds the entries given to SubMenus.AddMenuItem to the client (those not there yet).</summary>
         public void Load()
@@ -65,7 +73,7 @@ namespace SwissAddonFramework.UI.Components
                 creation.Type = (SAPbouiCOM.BoMenuType)(int)item.Type;
                 creation.Enabled = item.newEnabled;
                 creation.Image = item.newImage;
-                creation.Position = -1;
+                creation.Position = item.newPosition;
                 menus.AddEx(creation);
             }
             pendingItems.Clear();
@@ -101,6 +109,13 @@ namespace SwissAddonFramework.UI.Components
         {
             get { return sapMenuItem == null ? newImage : sapMenuItem.Image; }
             set { if (sapMenuItem == null) newImage = value; else sapMenuItem.Image = value; }
+        }
+
+        /// <summary>Where a new entry goes among its parent's entries (-1: at the end).</summary>
+        public int Position
+        {
+            get { return newPosition; }
+            set { newPosition = value; }
         }
 
         public SubMenus SubMenus { get { return new SubMenus(sapMenuItem.SubMenus, this); } }

@@ -44,6 +44,13 @@ namespace SwissAddonFramework.UI.Components
             set { selected = value; if (item != null) Specific.Selected = value; }
         }
 
+        /// <summary>The value the bound data source gets when this button is selected.</summary>
+        public string ValOn
+        {
+            get { return Specific.ValOn; }
+            set { Specific.ValOn = value; }
+        }
+
         public void GroupWith(string uniqueID)
         {
             Specific.GroupWith(uniqueID);

@@ -15,6 +15,16 @@ namespace SwissAddonFramework.UI.Components
 
         public string TableName { get { return source.TableName; } }
 
+        /// <summary>The form's DB data source of the table, null when the form has none.</summary>
+        public static SystemDatasource GetFromUID(Form form, string tableName)
+        {
+            SystemDatasource result;
+            return form.SystemDataSources.TryGetValue(tableName, out result) ? result : null;
+        }
+
+        /// <summary>A DB data source is known by its table's name.</summary>
+        public string UniqueID { get { return source.TableName; } }
+
         /// <summary>The number of records.</summary>
         public int Size { get { return source.Size; } }
 

@@ -21,6 +21,18 @@ namespace SwissAddonFramework.UI.Components
 
         internal override SAPbouiCOM.BoFormItemTypes SapType { get { return SAPbouiCOM.BoFormItemTypes.it_EDIT; } }
 
+        /// <summary>The value of a date field (the client writes dates as yyyyMMdd).</summary>
+        public System.DateTime ValueAsDate
+        {
+            get { return System.DateTime.ParseExact(Value.Trim(), "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>The value of a number field (the client writes numbers with a point).</summary>
+        public decimal ValueAsDecimal
+        {
+            get { return decimal.Parse(Value.Trim(), System.Globalization.CultureInfo.InvariantCulture); }
+        }
+
         protected override string SpecificValue
         {
             get { return ((SAPbouiCOM.EditText)item.Specific).Value; }

@@ -38,6 +38,11 @@ namespace SwissAddonFramework.UI.Components
             values.Add(value, description);
         }
 
+        public void Add(ValidValue validValue)
+        {
+            values.Add(validValue.Value, validValue.Description);
+        }
+
         /// <summary>Removes the value at the index (an int) or with the value (a string).</summary>
         public void Remove(object index)
         {

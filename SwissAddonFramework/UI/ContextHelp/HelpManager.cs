@@ -13,8 +13,10 @@ namespace SwissAddonFramework.UI.ContextHelp
     {
         private static readonly Dictionary<string, string> pages = new Dictionary<string, string>();
 
+        /// <summary>A missing mapping file adds no pages (its callers have logged it).</summary>
         public static void AddMappingsFromFile(string mappingFile, string helpDirectory)
         {
+            if (!File.Exists(mappingFile)) return;
             XmlDocument doc = new XmlDocument();
             doc.Load(mappingFile);
             lock (pages)

@@ -11,7 +11,7 @@ namespace SwissAddonFramework.UI.EventHandling
     /// <summary>
     /// Hands the client's item, right-click and form data events (through Global's events) to the
     /// handlers that framework forms, items and columns registered with their AddHandler_* methods.
-    /// A handler runs only when the form is in one of the modes it was registered for; the event
+    /// A handler runs only when the form is in one of the modes it was registered for (Undefined: in any); the event
     /// object is the kind its delegate takes (Click, Validate, ...), and ExecuteSAPAction = false in a
     /// before handler stops the client's action. The handlers of a form are dropped when the form
     /// unloads; handlers added for a form type (Form.AddHandler_Load) stay.
@@ -139,7 +139,7 @@ namespace SwissAddonFramework.UI.EventHandling
                 matching = entries.Where(x => (x.FormUID == formUID || (x.FormUID == null && x.FormType == e.FormTypeEx)) && x.EventType == e.EventType
                                               && (x.ItemUID == null || x.ItemUID == e.ItemUID)
                                               && (x.ColUID == null || x.ColUID == e.ColUID)
-                                              && (x.Modes & ModeComponent.ToFormModes(e.FormMode)) != 0).ToList();
+                                              && (x.Modes == ModeComponent.FormModes.Undefined || (x.Modes & ModeComponent.ToFormModes(e.FormMode)) != 0)).ToList();
                 if (e.EventType == SAPbouiCOM.BoEventTypes.et_FORM_UNLOAD && !e.BeforeAction)
                     entries.RemoveAll(x => x.FormUID == formUID);
             }

@@ -48,13 +48,13 @@ namespace SwissAddonFramework.UI.FunctionButton
         private static readonly List<FunctionButton> buttons = new List<FunctionButton>();
         private static bool listening;
 
-        private readonly string uniqueID;
-        private readonly string caption;
-        private readonly string formType;
+        private string uniqueID;
+        private string caption;
+        private string formType;
         /// <summary>Raised when the button is pressed on one of the forms.</summary>
         public event FunctionButtonDelegate FunctionEvent;
-        private readonly string image;
-        private readonly bool activateForChooseFromList;
+        private string image;
+        private bool activateForChooseFromList;
 
         public FunctionButton(string uniqueID, string caption, string formType, FunctionButtonDelegate handler, string image, bool activateForChooseFromList)
         {
@@ -70,7 +70,23 @@ namespace SwissAddonFramework.UI.FunctionButton
         public string UniqueID { get { return uniqueID; } }
 
         /// <summary>The button's unique id.</summary>
-        public string Key { get { return uniqueID; } }
+        public string Key { get { return uniqueID; } set { uniqueID = value; } }
+
+        /// <summary>The caption.</summary>
+        public string Value { get { return caption; } set { caption = value; } }
+
+        public string FormType { get { return formType; } set { formType = value; } }
+
+        public string PicturePath { get { return image; } set { image = value; } }
+
+        /// <summary>The last constructor argument: the button is not drawn on the form.</summary>
+        public bool NoButton { get { return activateForChooseFromList; } set { activateForChooseFromList = value; } }
+
+        /// <summary>Shown in the form's side bar instead of beside the form's buttons.</summary>
+        public bool SideBar { get; set; }
+
+        /// <summary>The place among the function buttons of the form.</summary>
+        public int Position { get; set; }
 
         /// <summary>Puts the button on no more forms.</summary>
         public void Remove()

@@ -32,7 +32,7 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// The forms part of a batch (LoadBatchActions): forms added or updated, with the items each
-        /// action adds (uid, type, position, size, caption of the specific object).
+        /// action adds (uid, type, position, size, caption of the specific object) or moves (position, size, panes).
         /// </summary>
         partial void LoadBatchForms(System.Xml.XmlDocument doc)
         {
@@ -57,6 +57,8 @@ namespace SAPbouiCOM
                         form.PaneLevel = Number(f, "pane", form.PaneLevel);
                         if (f.HasAttribute("default_button"))
                             form.DefButton = f.GetAttribute("default_button");
+                        if (f.HasAttribute("mode"))
+                            form.Mode = (BoFormMode)Number(f, "mode", (int)form.Mode);
                     }
                     else
                         form = forms.Item(f.GetAttribute("uid"));
@@ -81,6 +83,18 @@ namespace SAPbouiCOM
                         System.Xml.XmlElement specific = i.SelectSingleNode("specific") as System.Xml.XmlElement;
                         if (specific != null)
                             LoadSpecific(item, specific);
+                    }
+                    foreach (System.Xml.XmlElement i in f.SelectNodes("items/action[@type='update']/item"))
+                    {
+                        // an item the batch moves or resizes: one change line with its new place
+                        Item item = form.Items.Item(i.GetAttribute("uid"));
+                        item.Left = Number(i, "left", item.Left);
+                        item.Top = Number(i, "top", item.Top);
+                        item.Width = Number(i, "width", item.Width);
+                        item.Height = Number(i, "height", item.Height);
+                        item.FromPane = Number(i, "from_pane", item.FromPane);
+                        item.ToPane = Number(i, "to_pane", item.ToPane);
+                        item.Changed("position", item.Left + "," + item.Top + " size " + item.Width + "x" + item.Height);
                     }
                     if (action.GetAttribute("type") == "add" && f.GetAttribute("visible") != "0")
                         form.Visible = true;

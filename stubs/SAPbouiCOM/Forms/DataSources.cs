@@ -118,6 +118,7 @@ namespace SAPbouiCOM
     public class DataColumns
     {
         internal readonly List<DataColumn> list = new List<DataColumn>();
+        internal DataTable table;
 
         public int Count { get { return list.Count; } }
 
@@ -134,6 +135,17 @@ namespace SAPbouiCOM
         public void Add(string name, BoFieldsType type = BoFieldsType.ft_AlphaNumeric, int size = 254)
         {
             list.Add(new DataColumn(name, type, size));
+            // As in the client, the rows get the new (empty) cell and a grid showing the table gets the column.
+            if (table == null)
+                return;
+            for (int i = 0; i < table.rows.Count; i++)
+            {
+                object[] row = table.rows[i];
+                System.Array.Resize(ref row, list.Count);
+                table.rows[i] = row;
+            }
+            foreach (Grid g in table.grids.ToList())
+                g.Refill();
         }
     }
 
@@ -193,6 +205,7 @@ namespace SAPbouiCOM
             this.form = form;
             UniqueID = uid;
             Columns = new DataColumns();
+            Columns.table = this;
             Rows = new DataRows(this);
         }
 

@@ -86,6 +86,23 @@ namespace SAPbouiCOM
 
         private string activeItem = "";
         public Items Items { get { return items; } }
+
+        /// <summary>The form as the client writes it: batch XML with its items (uid, type, position, size, panes, visible, linkto).</summary>
+        public string GetAsXML()
+        {
+            var sb = new System.Text.StringBuilder();
+            sb.Append("<Application><forms><action type=\"update\"><form FormType=\"").Append(System.Security.SecurityElement.Escape(TypeEx))
+              .Append("\" uid=\"").Append(System.Security.SecurityElement.Escape(UniqueID)).Append("\" title=\"").Append(System.Security.SecurityElement.Escape(title))
+              .Append("\" left=\"").Append(Left).Append("\" top=\"").Append(Top).Append("\" width=\"").Append(Width).Append("\" height=\"").Append(Height)
+              .Append("\"><items><action type=\"update\">");
+            foreach (Item i in items.All)
+                sb.Append("<item uid=\"").Append(System.Security.SecurityElement.Escape(i.UniqueID)).Append("\" type=\"").Append((int)i.Type)
+                  .Append("\" left=\"").Append(i.Left).Append("\" top=\"").Append(i.Top).Append("\" width=\"").Append(i.Width).Append("\" height=\"").Append(i.Height)
+                  .Append("\" from_pane=\"").Append(i.FromPane).Append("\" to_pane=\"").Append(i.ToPane).Append("\" visible=\"").Append(i.Visible ? 1 : 0)
+                  .Append("\" enabled=\"").Append(i.Enabled ? 1 : 0).Append("\" linkto=\"").Append(System.Security.SecurityElement.Escape(i.LinkTo ?? "")).Append("\"/>");
+            sb.Append("</action></items></form></action></forms></Application>");
+            return sb.ToString();
+        }
         public DataSources DataSources { get { return dataSources; } }
 
         public string Title

@@ -10,6 +10,7 @@ namespace SAPbouiCOM
         it_FOLDER = 99,
         it_RECTANGLE = 100,
         it_ACTIVE_X = 102,
+        it_PANE_COMBO_BOX = 104,
         it_COMBO_BOX = 113,
         it_LINKED_BUTTON = 116,
         it_PICTURE = 117,

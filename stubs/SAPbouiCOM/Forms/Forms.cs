@@ -29,6 +29,7 @@ namespace SAPbouiCOM
             StandIn.Register("dblclick", a => Other(a, "dblclick", BoEventTypes.et_DOUBLE_CLICK));
             StandIn.Register("key", a => Other(a, "key", BoEventTypes.et_KEY_DOWN));
             StandIn.Register("rightclick", a => RightClick(a));
+            StandIn.Register("open", a => OpenClientForm(a));
         }
 
         public int Count { get { lock (forms) return forms.Count; } }
@@ -183,6 +184,35 @@ namespace SAPbouiCOM
             }
         }
 
+        /// <summary>
+        /// The user opens one of the client's own forms (form type TYPE) on a record. The stand-in has none of the
+        /// client's forms: the form holds one edit text per ITEM=VALUE the user names (the fields the add-on reads).
+        /// </summary>
+        private void OpenClientForm(string[] a)
+        {
+            if (!Need(a, 1, "open TYPE [ITEM=VALUE ...]"))
+                return;
+            FormCreationParams cp = new FormCreationParams();
+            cp.FormType = a[0];
+            int n = 1;
+            lock (forms)
+            {
+                while (forms.Any(x => x.UniqueID == "C_" + a[0] + "_" + n))
+                    n++;
+            }
+            cp.UniqueID = "C_" + a[0] + "_" + n;
+            Form f = AddEx(cp);
+            f.Title = "client form " + a[0];
+            for (int i = 1; i < a.Length; i++)
+            {
+                int eq = a[i].IndexOf('=');
+                if (eq > 0)
+                    ((EditText)f.Items.Add(a[i].Substring(0, eq), BoFormItemTypes.it_EDIT).Specific).Value = a[i].Substring(eq + 1);
+            }
+            f.Mode = BoFormMode.fm_OK_MODE;
+            f.Visible = true;
+        }
+
         private void Press(string[] a)
         {
             if (!Need(a, 2, "press FORM ITEM"))
@@ -266,9 +296,27 @@ namespace SAPbouiCOM
             e.BeforeAction = true;
             if (!item.form.app.RaiseRightClickEvent(e))
                 return;
+            item.form.app.contextMenu.Clear();
+            if (item.form.app.Menus.Exists("1280"))
+            {
+                foreach (MenuItem m in item.form.app.Menus.Item("1280").SubMenus)
+                    item.form.app.contextMenu[m.UID] = m;
+            }
+            item.form.app.contextMenuEnabled.Clear();
+            if (item.form.app.Menus.Exists("1280"))
+                ShownEnabled(item.form.app, item.form.app.Menus.Item("1280").SubMenus);
             e.BeforeAction = false;
             e.ActionSuccess = true;
             item.form.app.RaiseRightClickEvent(e);
+        }
+
+        private static void ShownEnabled(Application app, Menus menus)
+        {
+            foreach (MenuItem m in menus)
+            {
+                app.contextMenuEnabled[m.UID] = m.Enabled;
+                ShownEnabled(app, m.SubMenus);
+            }
         }
 
         private void SelectValue(string[] a)

@@ -18,7 +18,16 @@ namespace SAPbouiCOM
             SelectionMode = BoMatrixSelect.ms_Auto;
         }
 
-        public GridColumns Columns { get { return columns; } }
+        /// <summary>One column per data column, also for columns added to the data table after it was bound.</summary>
+        public GridColumns Columns
+        {
+            get
+            {
+                if (dataTable != null && columns.Count != dataTable.Columns.Count)
+                    columns.Reset(dataTable);
+                return columns;
+            }
+        }
         public GridRows Rows { get; private set; }
         public BoMatrixSelect SelectionMode { get; set; }
         public int CollapseLevel { get; set; }
@@ -83,6 +92,7 @@ namespace SAPbouiCOM
     {
         private readonly Grid grid;
         internal readonly List<GridColumn> list = new List<GridColumn>();
+        private GridColumn rowsHeader;
 
         internal GridColumns(Grid grid)
         {
@@ -101,6 +111,9 @@ namespace SAPbouiCOM
             if (index is int)
                 return list[(int)index];
             GridColumn c = Find(Convert.ToString(index));
+            // The client's grids also answer to "RowsHeader", their row header column (not one of the data columns).
+            if (c == null && Convert.ToString(index) == "RowsHeader")
+                return rowsHeader ?? (rowsHeader = new GridColumn(grid, "RowsHeader"));
             if (c == null)
                 throw new System.Runtime.InteropServices.COMException("Column - Invalid column", -7020);
             return c;

@@ -200,6 +200,8 @@ namespace SAPbouiCOM
 
         public int Count { get { return list.Count; } }
 
+        public System.Collections.IEnumerator GetEnumerator() { return list.GetEnumerator(); }
+
         internal Column Find(string uid)
         {
             return list.FirstOrDefault(c => c.UniqueID == uid);

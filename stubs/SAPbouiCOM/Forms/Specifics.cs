@@ -359,7 +359,8 @@ namespace SAPbouiCOM
 
         public DataBind DataBind { get; private set; }
         public ValidValues ValidValues { get; internal set; }
-        public ValidValue Selected { get { return selected; } }
+        /// <summary>The chosen valid value; before any choice the blank one ("") when the list has it, as the client shows it.</summary>
+        public ValidValue Selected { get { return selected ?? ValidValues.list.FirstOrDefault(x => x.Value == ""); } }
 
         public string Value { get { return selected != null ? selected.Value : ""; } }
 

@@ -100,7 +100,7 @@ namespace JalteTix.Logic.Code {
         /// </summary>
         public void RemoveAllRowFunctionMethods() {
             foreach (string key in new List<string>(codepiceses.Keys)) {
-                if (key.StartsWith("Run_RF_")) {
+                if (key.StartsWith("Run_ER_")) {
                     codepiceses.Remove(key);
                     dirty = true;
                 }
@@ -249,7 +249,7 @@ namespace JalteTix.Logic.Code {
         /// HelperObject may trigger a recompile first. paramList must match the single
         /// CustomizeEvent parameter.
         /// </summary>
-        public object Execute(string key, object[] paramList) {
+        public object Execute(string key, params object[] paramList) {
             return HelperObject.GetType().InvokeMember("Run_" + key,
                 (BindingFlags.InvokeMethod), null, HelperObject, paramList);
         }

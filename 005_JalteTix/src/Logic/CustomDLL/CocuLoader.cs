@@ -56,14 +56,14 @@ namespace JalteTix.Logic.CustomDLL
                     {
                         foreach (var obj in import)
                         {
-                            if (obj is UtilityDTO)
+                            if (obj is Data.UtilityDTO)
                             {
 
                                 // Every stored rule with the same RuleId is marked deleted before
                                 // the new copy is saved, so re-importing replaces rather than
                                 // duplicates. An empty RuleId skips this and always adds a new
                                 // rule.
-                                UtilityDTO rule = (UtilityDTO)obj;
+                                Data.UtilityDTO rule = (Data.UtilityDTO)obj;
 
                                 //we need to delete old rules 
                                 if (!string.IsNullOrEmpty(rule.RuleId))
@@ -76,7 +76,7 @@ namespace JalteTix.Logic.CustomDLL
                                         if (ruletodelete.Value.RuleId == rule.RuleId)
                                         {
                                             ruletodelete.Value.Deleted = true;
-                                            ((LogicDTO<UtilityDTO>)ruletodelete.Value).Save();
+                                            ((LogicDTO<Data.UtilityDTO>)ruletodelete.Value).Save();
                                         }
                                     }
                                 }
@@ -106,11 +106,11 @@ namespace JalteTix.Logic.CustomDLL
                                 backfileName = string.Format("{0}_{1}_{2}.cocu", rule.RuleName, rule.Dependency, rule.RuleId);
 
                             }
-                            else if (obj is FunctionButtonDTO)
+                            else if (obj is Data.FunctionButtonDTO)
                             {
                                 // Same pattern as utilities. The prompt shows FunctionName, while
                                 // the backup name uses Description.
-                                var btnrule = (FunctionButtonDTO)obj;
+                                var btnrule = (Data.FunctionButtonDTO)obj;
 
                                 if (!string.IsNullOrEmpty(btnrule.RuleId))
                                 {
@@ -122,7 +122,7 @@ namespace JalteTix.Logic.CustomDLL
                                         if (ruletodelete.Value.RuleId == btnrule.RuleId)
                                         {
                                             ruletodelete.Value.Deleted = true;
-                                            ((LogicDTO<FunctionButtonDTO>)ruletodelete.Value).Save();
+                                            ((LogicDTO<Data.FunctionButtonDTO>)ruletodelete.Value).Save();
                                         }
                                     }
                                 }
@@ -143,11 +143,11 @@ namespace JalteTix.Logic.CustomDLL
                                 isImport = true;
                                 backfileName = string.Format("{0}_{1}_{2}.cocu", btnrule.Description, btnrule.Dependency, btnrule.RuleId);
                             }
-                            else if(obj is NewMenuDTO)
+                            else if(obj is Data.NewMenuDTO)
                             {
                                 // Same pattern again, with Description used for both the prompt
                                 // and the backup name.
-                                var newMenuRule = (NewMenuDTO)obj;
+                                var newMenuRule = (Data.NewMenuDTO)obj;
 
                                 if (!string.IsNullOrEmpty(newMenuRule.RuleId))
                                 {
@@ -159,7 +159,7 @@ namespace JalteTix.Logic.CustomDLL
                                         if (ruletodelete.Value.RuleId == newMenuRule.RuleId)
                                         {
                                             ruletodelete.Value.Deleted = true;
-                                            ((LogicDTO<NewMenuDTO>)ruletodelete.Value).Save();
+                                            ((LogicDTO<Data.NewMenuDTO>)ruletodelete.Value).Save();
                                         }
                                     }
                                 }

@@ -308,9 +308,9 @@ namespace JalteTix.Logic.EasyFunction
         public void Delete()
         {
             string query = QueryUtils.FormatQuery(
-                string.Format(@"DELETE [@COR_CUSTOM_EFRULE] WHERE [Code] = '{0}'", EscapeSqlValue(ObjectKey)));
+                string.Format(@"DELETE FROM [@COR_CUSTOM_EFRULE] WHERE [Code] = '{0}'", EscapeSqlValue(ObjectKey)));
             string queryChilds = QueryUtils.FormatQuery(
-                string.Format(@"DELETE [@COR_CUSTOM_EFCOND] WHERE [Code] = '{0}'", EscapeSqlValue(ObjectKey)));
+                string.Format(@"DELETE FROM [@COR_CUSTOM_EFCOND] WHERE [Code] = '{0}'", EscapeSqlValue(ObjectKey)));
             QueryUtils.ExecuteNonQuery(queryChilds);
             QueryUtils.ExecuteNonQuery(query);
             RefreshRules();

@@ -189,7 +189,7 @@ namespace JalteTix.Logic.EasyFunction
 					{
 						if (grid.SelectedRows.Count > 0)
 						{
-							row = grid.SelectedRows.RowIndex(0, Grid.SelectedGridRows.OrderTypes.Ascending);
+							row = grid.SelectedRows.RowIndex(0, Grid.SelectedGridRows.OrderTypes.RowOrder);
 						}
 						else
 						{
@@ -206,7 +206,7 @@ namespace JalteTix.Logic.EasyFunction
 					var matrix = (Matrix)item;
 					if (row < 0)
 					{
-						row = matrix.SelectedRows.GetNextSelected(0, Matrix.SelectedMatrixRows.OrderTypes.Ascending);
+						row = matrix.SelectedRows.GetNextSelected(0, Matrix.SelectedMatrixRows.OrderTypes.RowOrder);
 						if (row < 0)
 						{
 							if (matrix.Rows.Count > 0)
@@ -241,6 +241,57 @@ namespace JalteTix.Logic.EasyFunction
 							item.Type.ToString()));
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// Writes the value into the item as GetFormData reads it: a grid cell at the row, a matrix
+		/// cell at the row minus one, a check box is checked when the value is its ValOn.
+		/// </summary>
+		private static void SetFormData(Form form, int row, string fieldIndex, string fieldColumn, object value)
+		{
+			form = GetItemForm(form, fieldIndex);
+			if (form == null)
+			{
+				throw new EasyFunctionException(
+					string.Format("{0}: {1}",
+						SwissAddonFramework.Language.LanguageManager.TranslateKey("EVVILIX", "Invalid item"),
+						fieldIndex));
+			}
+
+			var text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+			var item = form.Items[fieldIndex];
+			switch (item.Type)
+			{
+				case Item.ItemType.EditText:
+				case Item.ItemType.ExtendedEditText:
+					item.Value = text;
+					break;
+				case Item.ItemType.ComboBox:
+					((ComboBox)item).Select(text);
+					break;
+				case Item.ItemType.Grid:
+					var grid = (Grid)item;
+					if (row < 0)
+					{
+						row = grid.SelectedRows.Count > 0 ? grid.SelectedRows.RowIndex(0, Grid.SelectedGridRows.OrderTypes.RowOrder) : 0;
+					}
+
+					grid.SetValue(fieldColumn, row, text);
+					break;
+				case Item.ItemType.MATRIX:
+					var matrix = (Matrix)item;
+					row = row < 0 ? matrix.SelectedRows.GetNextSelected(0, Matrix.SelectedMatrixRows.OrderTypes.RowOrder) : row - 1;
+					matrix.SetValue(fieldColumn, row < 0 ? 0 : row, text);
+					break;
+				case Item.ItemType.CheckBox:
+					((CheckBox)item).Checked = text == ((CheckBox)item).ValOn;
+					break;
+				default:
+					throw new EasyFunctionException(
+						string.Format("{0}: {1}",
+							SwissAddonFramework.Language.LanguageManager.TranslateKey("EVVILIX", "Item type not supported"),
+							item.Type.ToString()));
+			}
 		}
 
 		/// <summary>

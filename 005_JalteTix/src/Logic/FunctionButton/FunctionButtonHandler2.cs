@@ -54,7 +54,7 @@ namespace JalteTix.Logic.FunctionButton
                     }
                     System.Diagnostics.Process.Start(file, parameters);
                 }
-                else if (btn.Type == FunctionType.NEW_EVENT)
+                else if (btn.Type == FunctionType.EVENT)
                 {
                     btn.FunctionEvent(pVal);
                     return;
@@ -64,7 +64,7 @@ namespace JalteTix.Logic.FunctionButton
                     string type = string.Empty;
                     try
                     {
-                        CodeManager.GetCSManager().Execute("FB_" + btn.Key.Substring(0, 16), pVal);
+                        CodeManager.GetCSManager().Execute("FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1), pVal);
                     }
                     catch (CodeCompilerException cex)
                     {
@@ -95,7 +95,7 @@ namespace JalteTix.Logic.FunctionButton
                         {
                             CodeEditor.Language lang = CodeEditor.Language.CS;
                             CodeEditor.ParseType parseType = CodeEditor.ParseType.METHOD;
-                            string method = "FB_" + btn.Key.Substring(0, 16);
+                            string method = "FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1);
                             string funcString = CodeManager.GetCSManager().Sourcecode;
                             CodeEditor.ShowCodeEditorParameterEvent codeEditorEvent = delegate(CodeEditor editor)
                             {
@@ -112,7 +112,7 @@ namespace JalteTix.Logic.FunctionButton
                 {
                     try
                     {
-                        CodeManager.GetVBManager().Execute("FB_" + btn.Key.Substring(0, 16), pVal);
+                        CodeManager.GetVBManager().Execute("FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1), pVal);
                     }
                     catch (CodeCompilerException cex)
                     {
@@ -129,7 +129,7 @@ namespace JalteTix.Logic.FunctionButton
                         {
                             CodeEditor.Language lang = CodeEditor.Language.VBNET;
                             CodeEditor.ParseType parseType = CodeEditor.ParseType.METHOD;
-                            string method = "FB_" + btn.Key.Substring(0, 16);
+                            string method = "FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1);
                             string funcString = CodeManager.GetVBManager().Sourcecode;
                             CodeEditor.ShowCodeEditorParameterEvent codeEditorEvent = delegate(CodeEditor editor)
                             {
@@ -176,9 +176,9 @@ namespace JalteTix.Logic.FunctionButton
                 btn.FrameworkFunctionButton.FunctionEvent -= ExecuteFunctionButton;
                 btn.FrameworkFunctionButton.Remove();
                 if(btn.Type == FunctionType.CSCODE)
-                    JalteTix.Logic.Code.CodeManager.GetCSManager().RemoveMethod("FB_" + btn.Key.Substring(0, 16));
+                    JalteTix.Logic.Code.CodeManager.GetCSManager().RemoveMethod("FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1));
                 if (btn.Type == FunctionType.VBCODE)
-                    JalteTix.Logic.Code.CodeManager.GetVBManager().RemoveMethod("FB_" + btn.Key.Substring(0, 16));
+                    JalteTix.Logic.Code.CodeManager.GetVBManager().RemoveMethod("FB_" + btn.Key.Substring(0, btn.Key.Length - btn.FormType.Length - 1));
             }
             functionButtons.Clear();
 

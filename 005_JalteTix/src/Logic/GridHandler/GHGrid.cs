@@ -234,11 +234,11 @@ namespace JalteTix.Logic.GridHandler
             // and no write-back allow one row at a time.
             if (Config.EnableWriteBack && !Config.WriteBackToNewLine)
             {
-                Grid.SelectionMode = Grid.SelectionModes.MultiSelectionByRow;
+                Grid.SelectionMode = Grid.SelectionModes.Rows;
             }
             else
             {
-                Grid.SelectionMode = Grid.SelectionModes.SingleSelectionByRow;
+                Grid.SelectionMode = Grid.SelectionModes.RowOnly;
             }
         }
         #endregion

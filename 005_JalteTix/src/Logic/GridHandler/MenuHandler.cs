@@ -47,7 +47,7 @@ namespace JalteTix.Logic.GridHandler
             List<MenuItemDef> menuList = new List<MenuItemDef>();
             foreach (GridConfig config in configs)
             {
-                if (config.OpenBy == GridConfig.OpenByType.AddOnMenu && config.Active)
+                if (config.OpenBy == GridConfig.OpenByType.Menu && config.Active)
                 {
                     String uniqueId = GetMenuUID(config.ObjectKey);
                     String value = LayoutHelper.LD.ReplaceTextParam(config.MenuName);

@@ -139,7 +139,7 @@ namespace JalteTix.Logic.GridHandler
                 formUIDList.Add(loadEvent.FormUID);
                 gridList.Add(loadEvent.FormUID, new List<GHGrid>());
                 // Each record load refreshes the grid on the currently shown pane.
-                loadEvent.Form.AddHandler_FormData(SwissAddonFramework.UI.Components.Form.FormDataType.FD_LOAD, null, OnFormDataEvent);
+                loadEvent.Form.AddHandler_FormData(SwissAddonFramework.UI.Components.Form.FormDataType.Load, null, OnFormDataEvent);
                 CreateTabs(loadEvent.Form);
                
             }

@@ -130,7 +130,7 @@ namespace JalteTix.Logic.GridHandler
                                 }
                                 validValue.Value = val1;
                                 validValue.Description = val2;
-                                result.Values.Add(validValue);
+                                result.Add(validValue);
                             }
                         }
                     }

@@ -100,13 +100,13 @@ namespace JalteTix.Logic.ImportExport
             {
                 UtilityDTO util = (UtilityDTO)dto;
                 elements.Add("U_Expression");
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_FIELD", util.Code, elements);
+                WriteElement(_textWriter, "LANVAVEL_FIELD", util.Code, elements);
             }
             else if (dto is PlacementDTO)
             {
                 PlacementDTO place = (PlacementDTO)dto;
                 // An empty list means every placement column becomes an attribute.
-                WriteElement(_textWriter, "RENROLOR_CUSTOM_PLACE", place.Code, elements);
+                WriteElement(_textWriter, "COR_CUSTOM_PLACE", place.Code, elements);
             }
             else if (dto is FunctionButtonDTO)
             {

@@ -212,7 +212,7 @@ namespace JalteTix.Logic.ImportExport
         {
             var list = new List<DTOUserTable>();
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_FIELD"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/LANVAVEL_FIELD"))
             {
                 var dto = new JalteTix.Data.UtilityDTO();
 
@@ -273,7 +273,7 @@ namespace JalteTix.Logic.ImportExport
                 list.Add(dto);
             }
 
-            foreach (XmlNode node in xdoc.SelectNodes("/customize/RENROLOR_CUSTOM_PLACE"))
+            foreach (XmlNode node in xdoc.SelectNodes("/customize/COR_CUSTOM_PLACE"))
             {
                 var dto = new JalteTix.Data.PlacementDTO();
 
@@ -428,19 +428,19 @@ namespace JalteTix.Logic.ImportExport
 
             if (needRefresh)
             {
-                var dict = JalteTix.Data.UtilityDTO.GetUtilities();
+                var dict = JalteTix.Logic.UtilityDTO.GetUtilities();
                 View.OptimizerForm.RefreshUserRules(dict);
 
-                var dict2 = JalteTix.Data.PlacementDTO.GetPlacements();
+                var dict2 = JalteTix.Logic.PlacementDTO.GetPlacements();
                 View.PlacementForm2.RefreshUserRules(dict2);
 
-                var dict3 = JalteTix.Data.FunctionButtonDTO.GetFunctionButtons();
+                var dict3 = JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons();
                 View.FunctionButtonForm.RefreshUserRules(dict3);
 
                 var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
                 View.NewItemForm2.RefreshUserRules(dict4);
 
-                var dict5 = JalteTix.Data.NewMenuDTO.GetDTOs();
+                var dict5 = JalteTix.Logic.NewMenuDTO.GetDTOs();
                 View.NewMenuForm.RefreshUserRules(dict5);
 
                 // Called once per language, with the C# instance first and the VB instance second.
@@ -694,11 +694,11 @@ namespace JalteTix.Logic.ImportExport
 
             // Existing entries are looked up by name, not by code. Buttons match on Description,
             // menus on MenuName, and the other types on RuleName.
-            var dictUtilities = JalteTix.Data.UtilityDTO.GetUtilitiesNames();
-            var dictPlacement = JalteTix.Data.PlacementDTO.GetPlacementNames();
-            var dictFunctionButton = JalteTix.Data.FunctionButtonDTO.GetFunctionButtonsNames();
+            var dictUtilities = JalteTix.Logic.UtilityDTO.GetUtilitiesNames();
+            var dictPlacement = JalteTix.Logic.PlacementDTO.GetPlacementNames();
+            var dictFunctionButton = JalteTix.Logic.FunctionButtonDTO.GetFunctionButtonsNames();
             var dictNewItems = JalteTix.Logic.NewItemDTO.GetAllDTONames();
-            var dictNewMenu = JalteTix.Data.NewMenuDTO.GetNewMenuNames();
+            var dictNewMenu = JalteTix.Logic.NewMenuDTO.GetNewMenuNames();
 
             var cnt = 0;
             foreach (var dto in dtoList)
@@ -830,19 +830,19 @@ namespace JalteTix.Logic.ImportExport
 
             // The screens are refreshed even when no row was selected, so they always show the
             // stored state after an import.
-            var dict = JalteTix.Data.UtilityDTO.GetUtilities();
+            var dict = JalteTix.Logic.UtilityDTO.GetUtilities();
             View.OptimizerForm.RefreshUserRules(dict);
 
-            var dict2 = JalteTix.Data.PlacementDTO.GetPlacements();
+            var dict2 = JalteTix.Logic.PlacementDTO.GetPlacements();
             View.PlacementForm2.RefreshUserRules(dict2);
 
-            var dict3 = JalteTix.Data.FunctionButtonDTO.GetFunctionButtons();
+            var dict3 = JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons();
             View.FunctionButtonForm.RefreshUserRules(dict3);
 
             var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
             View.NewItemForm2.RefreshUserRules(dict4);
 
-            var dict5 = JalteTix.Data.NewMenuDTO.GetDTOs();
+            var dict5 = JalteTix.Logic.NewMenuDTO.GetDTOs();
             View.NewMenuForm.RefreshUserRules(dict5);
 
             View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());

@@ -64,18 +64,19 @@ namespace JalteTix.Logic.MasterDataManagement
             {
                 conn.Open();
 
-                // On HANA the ODBC connection is first switched to the company schema so
+                // On HANA the connection is first switched to the company schema so
                 // unqualified table names in the query resolve there. The same command then runs
                 // the query on that connection.
                 if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
                 {
-                    using (OdbcCommand cmd = (OdbcCommand)conn.CreateCommand())
+                    using (DbCommand cmd = conn.CreateCommand())
                     {
                         cmd.CommandText = string.Format(@"SET SCHEMA ""{0}""", ((SAPbobsCOM.Company)B1Connector.GetB1Connector().Company).CompanyDB);
                         cmd.ExecuteNonQuery();
                         cmd.CommandText = query;
-                        using (DataAdapter a = new OdbcDataAdapter(cmd))
+                        using (DbDataAdapter a = SwissAddonFramework.Utils.SQL.ProviderFactory.CreateDataAdapter())
                         {
+                            a.SelectCommand = cmd;
                             a.Fill(ds);
                         }
                     }

@@ -82,7 +82,7 @@ namespace JalteTix.Logic.NewItem
                     // leave the form frozen.
                     try
                     {
-                        if (newItem.ItemType == ItemType.TEXTBOX)
+                        if (newItem.ItemType == ItemType.TEXTEDIT)
                         {
                             if (!string.IsNullOrEmpty(newItem.Query))
                             {
@@ -310,7 +310,7 @@ namespace JalteTix.Logic.NewItem
                 attSub0.Value = newItem.ItemUID.ToString();
                 _ = xmlSub0.Attributes.Append(attSub0);
 
-                if (newItem.ItemType == ItemType.TEXTBOX)
+                if (newItem.ItemType == ItemType.TEXTEDIT)
                 {
                     AddAttribute(xDoc, xmlSub0, "type", "16");
                 }

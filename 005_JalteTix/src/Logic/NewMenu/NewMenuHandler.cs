@@ -90,7 +90,7 @@ namespace JalteTix.Logic.NewMenu
                     if (CodeManager.GetCSManager().DebugMode)
                     {
                         CodeEditor.ShowCodeEditor(CodeEditor.Language.CS,
-                            CodeEditor.ParseType.FUNCTION,
+                            CodeEditor.ParseType.METHOD,
                             "NM_" + nm.Key,
                             CodeManager.GetCSManager().Sourcecode,
                             delegate(CodeEditor editor)
@@ -124,7 +124,7 @@ namespace JalteTix.Logic.NewMenu
                     if (CodeManager.GetVBManager().DebugMode)
                     {
                         CodeEditor.ShowCodeEditor(CodeEditor.Language.VBNET,
-                            CodeEditor.ParseType.FUNCTION,
+                            CodeEditor.ParseType.METHOD,
                             "NM_" + nm.Key,
                             CodeManager.GetVBManager().Sourcecode,
                             delegate(CodeEditor editor)

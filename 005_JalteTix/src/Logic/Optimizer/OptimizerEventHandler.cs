@@ -62,7 +62,7 @@ namespace JalteTix.Logic.Optimizer
             {
                 foreach (var e in d.Values)
                 {
-                    if (e.Settings.ExpressionType == ExpressionType.CODE ||
+                    if (e.Settings.ExpressionType == ExpressionType.CSCODE ||
                         e.Settings.ExpressionType == ExpressionType.EASYFUNCTION || e.Settings.ExpressionType == ExpressionType.ROWFUNCTION)
                     {
                         CodeManager.GetCSManager().RemoveMethod("FO_RENROLOR_CUS_" + e.Settings.Key);
@@ -136,7 +136,7 @@ namespace JalteTix.Logic.Optimizer
                     // Only CODE and VBCODE snippets get the trailing return of SwissAddonFramework.Global.SAPAction.
                     // EASYFUNCTION and ROWFUNCTION are compiled as configured. This has to happen
                     // before AddMethod below.
-                    if (entry.Settings.ExpressionType == ExpressionType.CODE)
+                    if (entry.Settings.ExpressionType == ExpressionType.CSCODE)
                     {
                         entry.Settings.Expression += "\nreturn SwissAddonFramework.Global.SAPAction;";
 
@@ -145,7 +145,7 @@ namespace JalteTix.Logic.Optimizer
                         entry.Settings.Expression += "\nReturn SwissAddonFramework.Global.SAPAction";
                     }
                     
-                    if (entry.Settings.ExpressionType == ExpressionType.CODE ||
+                    if (entry.Settings.ExpressionType == ExpressionType.CSCODE ||
                         entry.Settings.ExpressionType == ExpressionType.EASYFUNCTION || entry.Settings.ExpressionType == ExpressionType.ROWFUNCTION)
                     {
                         
@@ -326,9 +326,33 @@ namespace JalteTix.Logic.Optimizer
             // "139**__**38**__**1**__**10**__**True**__**-1". The CalcKey* lookups must build
             // exactly the same string. A form mode of -1 is looked up for every mode, and -2 only
             // in add or update mode.
-            string key = entry.Settings.FormType + DELIMITER + itemUID + DELIMITER + column + DELIMITER + (int)entry.Settings.EventType + DELIMITER + entry.Settings.Before + DELIMITER + (int)entry.Settings.FormMode;
+            string key = entry.Settings.FormType + DELIMITER + itemUID + DELIMITER + column + DELIMITER + (int)entry.Settings.EventType + DELIMITER + entry.Settings.Before + DELIMITER + ModeKey(entry.Settings.FormMode);
             return key;
         }
+        /// <summary>
+        /// The mode number the keys use: the client's form mode (BoFormMode) for one mode, -1 for
+        /// any mode (All, Undefined or several), -2 for add or update (also as stored by the forms).
+        /// </summary>
+        private static int ModeKey(ModeComponent.FormModes mode)
+        {
+            if ((int)mode < 0)
+            {
+                return (int)mode;
+            }
+            if (mode == (ModeComponent.FormModes.Add | ModeComponent.FormModes.Update))
+            {
+                return -2;
+            }
+            for (int i = 0; i <= (int)BoFormMode.fm_EDIT_MODE; i++)
+            {
+                if ((int)mode == 1 << i)
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
         /// <summary>
         /// Used to clear the cache, which is needed for onlychanged events 
         /// Normaly it wouldnt be needed because everything is filled up from start but
@@ -455,17 +479,17 @@ namespace JalteTix.Logic.Optimizer
             Form f = Form.GetFormFromUID(pVal.FormUID);
             // Same key scheme as item events, but the form type and mode are read from the live
             // form.
-            eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + (int)f.Mode);
+            eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + ModeKey(f.Mode));
             if (pVal.ColUID != "")
             {
-                eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + pVal.ColUID + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + (int)f.Mode);
+                eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + pVal.ColUID + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + ModeKey(f.Mode));
             }
             eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + "-1");
             if (pVal.ColUID != "")
             {
                 eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + pVal.ColUID + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + "-1");
             }
-            if ((int)f.Mode == (int)BoFormMode.fm_ADD_MODE || (int)f.Mode == (int)BoFormMode.fm_UPDATE_MODE)
+            if (ModeKey(f.Mode) == (int)BoFormMode.fm_ADD_MODE || ModeKey(f.Mode) == (int)BoFormMode.fm_UPDATE_MODE)
             {
                 eventList.Add(f.Type + DELIMITER + pVal.ItemUID + DELIMITER + DELIMITER + (int)pVal.EventType + DELIMITER + pVal.BeforeAction + DELIMITER + "-2");
                 if (pVal.ColUID != "")
@@ -482,10 +506,10 @@ namespace JalteTix.Logic.Optimizer
             Form f = Form.GetFormFromUID(formUID);
             // Form-loaded rules always use event type -8 with Before false, and take the form type
             // from the live form.
-            eventList.Add(f.Type + DELIMITER + string.Empty + DELIMITER + DELIMITER + "-8" + DELIMITER + false + DELIMITER + (int)f.Mode);
+            eventList.Add(f.Type + DELIMITER + string.Empty + DELIMITER + DELIMITER + "-8" + DELIMITER + false + DELIMITER + ModeKey(f.Mode));
             eventList.Add(f.Type + DELIMITER + string.Empty + DELIMITER + DELIMITER + "-8" + DELIMITER + false + DELIMITER + "-1");
 
-            if ((int)f.Mode == (int)BoFormMode.fm_ADD_MODE || (int)f.Mode == (int)BoFormMode.fm_UPDATE_MODE)
+            if (ModeKey(f.Mode) == (int)BoFormMode.fm_ADD_MODE || ModeKey(f.Mode) == (int)BoFormMode.fm_UPDATE_MODE)
             {
                 eventList.Add(f.Type + DELIMITER + string.Empty + DELIMITER + DELIMITER + "-8" + DELIMITER + false + DELIMITER + "-2");
             }
@@ -523,11 +547,11 @@ namespace JalteTix.Logic.Optimizer
             List<string> eventList = new List<string>();
             // Only the exact-mode and -1 keys are built here; there is no -2 key for data events.
             // Load and add events also look up the -7 keys.
-            eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + (int)businessObjectInfo.EventType + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + (int)Form.GetFormFromUID(businessObjectInfo.FormUID).Mode);
+            eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + (int)businessObjectInfo.EventType + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + ModeKey(Form.GetFormFromUID(businessObjectInfo.FormUID).Mode));
             eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + (int)businessObjectInfo.EventType + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + "-1");
             if (businessObjectInfo.EventType == BoEventTypes.et_FORM_DATA_LOAD || businessObjectInfo.EventType == BoEventTypes.et_FORM_DATA_ADD)
             {
-                eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + "-7" + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + (int)Form.GetFormFromUID(businessObjectInfo.FormUID).Mode);
+                eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + "-7" + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + ModeKey(Form.GetFormFromUID(businessObjectInfo.FormUID).Mode));
                 eventList.Add(businessObjectInfo.FormTypeEx + DELIMITER + DELIMITER + DELIMITER + "-7" + DELIMITER + businessObjectInfo.BeforeAction + DELIMITER + "-1");
             }
             return eventList;

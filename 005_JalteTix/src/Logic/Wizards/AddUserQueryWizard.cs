@@ -126,7 +126,7 @@ namespace JalteTix.Logic.Wizards
             grdQuery.Columns["QName"].Value = "Query";
             grdQuery.Columns["QName"].Editable = false;
             grdQuery.Columns["IntrnalKey"].Visible = false;
-            grdQuery.Columns["Selected"].Type = GridColumn.Types.ittCheckBox;
+            grdQuery.Columns["Selected"].Type = GridColumn.Types.CheckBox;
             grdQuery.Columns["Selected"].Value = string.Empty;
             grdQuery.CollapseLevel = 1;
             grdQuery.AutoResizeColumns();

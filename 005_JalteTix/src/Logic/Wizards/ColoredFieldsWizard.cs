@@ -118,7 +118,7 @@ namespace JalteTix.Logic.Wizards
                 }
                 else
                 {
-                    var hwin = new WindowWrapper((IntPtr)GetForegroundWindow());
+                    var hwin = new View.WindowWrapper((IntPtr)GetForegroundWindow());
                     var dlg = new ColorDialog();
                     dlg.FullOpen = true;
 

@@ -10,6 +10,8 @@ using SwissAddonFramework;
 using SwissAddonFramework.Language;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Components;
+using Rectangle = System.Drawing.Rectangle;
+using StatusBar = SwissAddonFramework.Messaging.StatusBar;
 
 namespace JalteTix.Logic.Wizards
 {

@@ -254,8 +254,8 @@ namespace JalteTix.Logic.Wizards
         {
             dto.ColumnBasis = column;
 
-            if (m.Columns[column].Type == MatrixColumn.MatrixItemType.TEXT_EDIT ||
-                m.Columns[column].Type == MatrixColumn.MatrixItemType.EXTENDED_TEXT ||
+            if (m.Columns[column].Type == MatrixColumn.MatrixItemType.EditText ||
+                m.Columns[column].Type == MatrixColumn.MatrixItemType.EditTextCustomizable ||
                 m.Columns[column].Type == MatrixColumn.MatrixItemType.LINKED_BUTTON)
             {
                 dto.Expression = "^.+$";
@@ -291,7 +291,7 @@ namespace JalteTix.Logic.Wizards
                 JalteTix.View.OptimizerForm.GetOptimizerForm().RefereshGrid();
             }
 
-            JalteTix.View.OptimizerForm.RefreshUserRules(JalteTix.Data.UtilityDTO.GetUtilities()); //refresh memory
+            JalteTix.View.OptimizerForm.RefreshUserRules(JalteTix.Logic.UtilityDTO.GetUtilities()); //refresh memory
         }
 
         /// <summary>

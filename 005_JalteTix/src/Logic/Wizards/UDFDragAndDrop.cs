@@ -102,7 +102,7 @@ namespace JalteTix.Logic.Wizards
                             // The offset is stored before ShowDialog so that every later move
                             // keeps the same grip on the item.
                             SetDifferenceToSAPPosition(e.Location);
-                            WindowWrapper iwn = new WindowWrapper(new IntPtr(UDFDragAndDrop.GetForegroundWindow()));
+                            View.WindowWrapper iwn = new View.WindowWrapper(new IntPtr(UDFDragAndDrop.GetForegroundWindow()));
                             if (CrossLine.tw != null)
                             {
                                 // ShowDialog blocks until the window closes. It is owned by the

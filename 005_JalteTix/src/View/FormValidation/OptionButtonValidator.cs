@@ -13,7 +13,7 @@ namespace JalteTix.View.FormValidation
     class OptionButtonValidator : IItemValidator
     {
         public string[] ItemUIDList { get; set; }
-        public OptionButtonValidator(string[] itemUIDList)
+        public OptionButtonValidator(params string[] itemUIDList)
         {
             ItemUIDList = itemUIDList;
         }

@@ -7,7 +7,6 @@ namespace IxbeRel.Data
     using TALLANIX.SemanticLayer.Sql;
     using SwissAddonFramework;
 
-    using SAPbobsCOM;
 
     sealed class AccountCalc : ISqlDataSource
     {
@@ -36,7 +35,7 @@ namespace IxbeRel.Data
 
             // The release is read from the connected company's DI API object, not from
             // Global.SAPVersion.
-            int version = ((ICompany)B1Connector.GetB1Connector().Company).Version;
+            int version = ((SAPbobsCOM.ICompany)B1Connector.GetB1Connector().Company).Version;
 
             // Example: 900000 loads "AccountCalc_881" and 920000 on a non-HANA database loads
             // "AccountCalc9_1". Both 920000 on HANA and 881313 or below fall through to

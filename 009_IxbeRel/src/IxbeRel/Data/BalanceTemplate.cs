@@ -5,7 +5,6 @@ namespace IxbeRel.Data
 
     using TALLANIX.SemanticLayer;
     using TALLANIX.SemanticLayer.Sql;
-    using SAPbobsCOM;
     using SwissAddonFramework;
 
     /// <summary>
@@ -27,7 +26,7 @@ namespace IxbeRel.Data
 
             // The version comes from the connected company through the DI API, not from
             // Global.SAPVersion, so construction depends on B1Connector at that point.
-            var Company = (ICompany)B1Connector.GetB1Connector().Company; 
+            var Company = (SAPbobsCOM.ICompany)B1Connector.GetB1Connector().Company; 
 
             // Example: 881312 or any higher version loads "BalanceTemplate_881", and 881311 loads
             // plain "BalanceTemplate". The query does not vary by database type.

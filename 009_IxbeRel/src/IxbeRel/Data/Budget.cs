@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using TALLANIX;
 using SAPbouiCOM;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer;
 using TALLANIX.SemanticLayer.Sql;
 

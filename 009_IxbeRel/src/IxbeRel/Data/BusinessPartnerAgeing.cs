@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TALLANIX;
 using System.Data;
 using SAPbouiCOM;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer;
 using TALLANIX.SemanticLayer.Sql;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer.Sql;
 using TALLANIX.SemanticLayer;
 namespace IxbeRel.Data

@@ -5,7 +5,6 @@ using TALLANIX;
 using TALLANIX.SemanticLayer;
 using TALLANIX.SemanticLayer.Sql;
 
-using SAPbobsCOM;
 
 namespace IxbeRel.Data
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using TALLANIX;
 using SAPbouiCOM;
-using SAPbobsCOM;
 using TALLANIX.SemanticLayer;
 using TALLANIX.SemanticLayer.Sql;
 

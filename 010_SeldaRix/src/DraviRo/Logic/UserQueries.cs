@@ -74,7 +74,7 @@ namespace DraviRo.Logic {
                 WHERE IntrnalKey = {0}", key);
             }
             else {
-                sql = string.Format("SELECT \"Qstring\" FROM OUQR WITH(NOLOCK) WHERE \"IntrnalKey\" = {0} ", key);
+                sql = string.Format("SELECT \"QString\" FROM OUQR WHERE \"IntrnalKey\" = {0} ", key);
             }
             object o = B1Connector.GetB1Connector().ExecuteScalar(sql);
             // Returns an empty string when no query has this key.

@@ -112,6 +112,15 @@ namespace GarteTo.Reporting.DOM
 		}
 
 		/// <summary>
+		/// Portrait size of a paper kind in the internal unit (the designer's paper list shows it).
+		/// </summary>
+		public static Vector GetPageSize(PaperKind kind)
+		{
+			Vector mm = GetPaperSize(kind);
+			return new Vector(Unit.Convert(mm.X, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(mm.Y, Unit.Millimeter, Unit.InternalUnit));
+		}
+
+		/// <summary>
 		/// The sheet size after orientation: a landscape page swaps width and height.
 		/// </summary>
 		[Browsable(false)]
@@ -123,10 +132,7 @@ namespace GarteTo.Reporting.DOM
 				if (paperKind == PaperKind.Custom)
 					size = customSize;
 				else
-				{
-					Vector mm = GetPaperSize(paperKind);
-					size = new Vector(Unit.Convert(mm.X, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(mm.Y, Unit.Millimeter, Unit.InternalUnit));
-				}
+					size = GetPageSize(paperKind);
 				if (orientation == PageOrientation.Landscape)
 					size = new Vector(size.Y, size.X);
 				return size;

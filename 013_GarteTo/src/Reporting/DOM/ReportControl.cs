@@ -864,6 +864,16 @@ namespace GarteTo.Reporting.DOM
         public ReportControl()
         {}
 
+        /// <summary>
+        /// The built-in control types are registered before any control is made (as Element does
+        /// for the gauge elements), so the designer's toolbox, insert menus and ribbon contexts
+        /// list them.
+        /// </summary>
+        static ReportControl()
+        {
+            Register();
+        }
+
         #region  "Register Control"
 
         /// <summary>

@@ -138,6 +138,8 @@ namespace GarteTo.Reporting.Designer
 		private ContextMenuStrip metricUnitMenu = new ContextMenuStrip();
 		private string clipboard;
 		private bool attaching;
+		private DesignerPageTabBase designerPageTab;
+		private Brush backgroundBrush;
 		internal HotKeyManager hotKeyManager;
 
 		public ReportDesigner()
@@ -215,7 +217,7 @@ namespace GarteTo.Reporting.Designer
 				viewController = document != null ? new DesignerViewController(document) : null;
 				if (viewController != null)
 				{
-					viewController.ClientSize = ClientSize;
+					viewController.ClientSize = ViewClientSize;
 					viewController.NeedInvalidate += viewController_NeedInvalidate;
 					viewController.ShowObjectBounds = true;
 				}
@@ -323,6 +325,120 @@ namespace GarteTo.Reporting.Designer
 		{
 			get { return showRulers; }
 			set { showRulers = value; }
+		}
+
+		/// <summary>
+		/// The tab strip of the document's pages, docked under the surface: a tab click shows that
+		/// page, a tab dragged to another place moves the page there (one undo step).
+		/// </summary>
+		[Browsable(false)]
+		internal DesignerPageTabBase DesignerPageTab
+		{
+			get { return designerPageTab; }
+			set
+			{
+				if (designerPageTab != null)
+				{
+					designerPageTab.IndexChanged -= designerPageTab_IndexChanged;
+					designerPageTab.OrderChanged -= designerPageTab_OrderChanged;
+					Controls.Remove(designerPageTab);
+				}
+				designerPageTab = value;
+				if (designerPageTab != null)
+				{
+					designerPageTab.Dock = DockStyle.Bottom;
+					Controls.Add(designerPageTab);
+					designerPageTab.IndexChanged += designerPageTab_IndexChanged;
+					designerPageTab.OrderChanged += designerPageTab_OrderChanged;
+					UpdatePageTab();
+				}
+				OnResize(EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// Paints the surface around the page; null paints it with BackColor.
+		/// </summary>
+		[Browsable(false), DefaultValue(null)]
+		public Brush BackgroundBrush
+		{
+			get { return backgroundBrush; }
+			set
+			{
+				backgroundBrush = value;
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// The colours the rulers are drawn with (see Windows.Forms.RulerBase).
+		/// </summary>
+		[Browsable(false)]
+		public Color RulerBackgroundColor { get; set; } = Color.FromArgb(212, 208, 200);
+
+		[Browsable(false)]
+		public Color RulerMarginBorderColor { get; set; } = Color.FromArgb(237, 232, 225);
+
+		[Browsable(false)]
+		public Color RulerMarginColor { get; set; } = Color.FromArgb(234, 230, 222);
+
+		[Browsable(false)]
+		public Color RulerPageContentBorderColor { get; set; } = Color.FromArgb(234, 230, 222);
+
+		[Browsable(false)]
+		public Color RulerTextColor { get; set; } = Color.Black;
+
+		private void designerPageTab_IndexChanged(object sender, EventArgs e)
+		{
+			if (document != null && designerPageTab.Index >= 0 && designerPageTab.Index < document.Pages.Count && designerPageTab.Index != pageNumber)
+			{
+				PageNumber = designerPageTab.Index;
+				UpdateView(new DesignerToolArgs() { SelectionChange = true, UpdateView = true });
+			}
+		}
+
+		private void designerPageTab_OrderChanged(object sender, PageOrderEventArgs e)
+		{
+			if (document == null || e.OldIndex == e.NewIndex || e.OldIndex < 0 || e.NewIndex < 0 || e.OldIndex >= document.Pages.Count || e.NewIndex >= document.Pages.Count)
+				return;
+			Page page = document.Pages[e.OldIndex];
+			CompositeCommand command = new CompositeCommand();
+			command.Commands.Add(new DeleteCommand(page, document.Pages, e.OldIndex));
+			document.Pages.RemoveAt(e.OldIndex);
+			document.Pages.Insert(e.NewIndex, page);
+			command.Commands.Add(new AddCommand(page, document.Pages, e.NewIndex));
+			AddCommand(command);
+			PageNumber = e.NewIndex;
+			UpdateView(new DesignerToolArgs() { DocumentChanged = true, SelectionChange = true, UpdateView = true });
+		}
+
+		/// <summary>
+		/// Shows one tab per page (its name) and selects the current page; the tabs are set again
+		/// only when the names changed.
+		/// </summary>
+		private void UpdatePageTab()
+		{
+			if (designerPageTab == null)
+				return;
+			string[] names = new string[document != null ? document.Pages.Count : 0];
+			for (int i = 0; i < names.Length; i++)
+				names[i] = document.Pages[i].Name;
+			string[] tabs = designerPageTab.Tabs;
+			bool same = tabs != null && tabs.Length == names.Length;
+			for (int i = 0; same && i < names.Length; i++)
+				same = tabs[i] == names[i];
+			if (!same)
+				designerPageTab.Tabs = names;
+			if (designerPageTab.Index != pageNumber && pageNumber < names.Length)
+				designerPageTab.Index = pageNumber;
+		}
+
+		/// <summary>
+		/// The client area less the page tab strip: the part the page is drawn in.
+		/// </summary>
+		private Size ViewClientSize
+		{
+			get { return new Size(ClientSize.Width, Math.Max(0, ClientSize.Height - (designerPageTab != null ? designerPageTab.Height : 0))); }
 		}
 
 		public double GridStep
@@ -620,7 +736,27 @@ namespace GarteTo.Reporting.Designer
 				return;
 			commandStack.Undo();
 			LayoutBands();
+			KeepSelectionInDocument();
 			UpdateView(new DesignerToolArgs() { DocumentChanged = true, SelectionChange = true, UpdateView = true });
+		}
+
+		/// <summary>
+		/// A selected control that an undo or redo took out of the document leaves the selection:
+		/// the current page is selected instead.
+		/// </summary>
+		private void KeepSelectionInDocument()
+		{
+			foreach (ReportControl control in new ArrayList(selection.Selection))
+			{
+				ReportComponent c = control;
+				while (c != null && !(c is Page))
+					c = c is ReportControl ? ((ReportControl)c).Parent : null;
+				if (c == null || !document.Pages.Contains((Page)c))
+				{
+					selection.Select(CurrentPage);
+					return;
+				}
+			}
 		}
 
 		public void Redo()
@@ -629,6 +765,7 @@ namespace GarteTo.Reporting.Designer
 				return;
 			commandStack.Redo();
 			LayoutBands();
+			KeepSelectionInDocument();
 			UpdateView(new DesignerToolArgs() { DocumentChanged = true, SelectionChange = true, UpdateView = true });
 		}
 
@@ -742,8 +879,8 @@ namespace GarteTo.Reporting.Designer
 				count++;
 			}
 			if (!found)
-				return new MergablePropertyValue(defaultValue ?? string.Empty, true, false);
-			return new MergablePropertyValue(same ? (value ?? defaultValue ?? string.Empty) : (defaultValue ?? string.Empty), false, count == 1);
+				return new MergablePropertyValue(defaultValue, true, false);
+			return new MergablePropertyValue(same ? value : defaultValue, false, count == 1);
 		}
 
 		public bool CanResetSelectionProperty(string propertyName, Type propertyType)
@@ -1044,6 +1181,7 @@ namespace GarteTo.Reporting.Designer
 		{
 			UpdateTools(args);
 			UpdateActions();
+			UpdatePageTab();
 			if (args.UpdateView)
 				InvalidateView();
 		}
@@ -1088,6 +1226,14 @@ namespace GarteTo.Reporting.Designer
 			contextMenu.Show(this, location);
 		}
 
+		protected override void OnPaintBackground(PaintEventArgs e)
+		{
+			if (backgroundBrush != null)
+				e.Graphics.FillRectangle(backgroundBrush, ClientRectangle);
+			else
+				base.OnPaintBackground(e);
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -1114,7 +1260,7 @@ namespace GarteTo.Reporting.Designer
 		{
 			base.OnResize(e);
 			if (viewController != null)
-				viewController.ClientSize = ClientSize;
+				viewController.ClientSize = ViewClientSize;
 			Invalidate();
 		}
 

@@ -118,6 +118,15 @@ namespace GarteTo.Reporting.View
 			CancelButton = cancel;
 		}
 
+		/// <summary>
+		/// The zoom shown and chosen, as the designer's Zoom (its Scale is ZoomScale).
+		/// </summary>
+		public Zoom Zoom
+		{
+			get { return new Zoom(ZoomScale); }
+			set { ZoomScale = value.Scale; }
+		}
+
 		public double ZoomScale
 		{
 			get { return (double)percent.Value / 100.0; }

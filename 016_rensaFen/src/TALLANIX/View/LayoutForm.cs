@@ -46,7 +46,7 @@ namespace TALLANIX.View
             // Register Eventhandlers
             f.AddHandler_Activate(Form.FormModes.All, null, formActivate);
             f.AddHandler_Deactivate(Form.FormModes.All, null, formDeactivate);
-            f.AddHandler_FormData(Form.FormDataType._All, null, formDataEvent);
+            f.AddHandler_FormData(Form.FormDataType.All, null, formDataEvent);
             f.AddHandler_Close(Form.FormModes.All, CloseForm);
             // Item "1" pressed in UPDATE mode triggers formUpdated, which resets the connection
             // cache flag of the layout.
@@ -103,7 +103,7 @@ namespace TALLANIX.View
             MenuItem menuItem = MenuItem.GetFromUID("1280");
             MenuItem parrent = MenuItem.CreateNew("SWALDPART");
             parrent.Value = "Parameter Samples";
-            parrent.Type = MenuItem.MenuType.SUB;
+            parrent.Type = MenuItem.MenuType.mt_POPUP;
             menuItem.SubMenus.AddMenuItem(parrent);
 
             MenuItem childItem;
@@ -111,7 +111,7 @@ namespace TALLANIX.View
             {
                 childItem = MenuItem.CreateNew(key); ;
                 childItem.Value = (String)paramTemplates[key];
-                childItem.Type = MenuItem.MenuType.CALLED;
+                childItem.Type = MenuItem.MenuType.mt_STRING;
                 parrent.SubMenus.AddMenuItem(childItem);
                 i++;
 
@@ -560,12 +560,12 @@ namespace TALLANIX.View
                 MenuItem menuItem = MenuItem.GetFromUID("1280");
                 MenuItem parrent = MenuItem.CreateNew("SWALDLDDEF");
                 parrent.Value = "Layoutdefinition";
-                parrent.Type = MenuItem.MenuType.SUB;
+                parrent.Type = MenuItem.MenuType.mt_POPUP;
                 menuItem.SubMenus.AddMenuItem(parrent);
 
                 MenuItem childItem = MenuItem.CreateNew("SWALDOPENQ"); ;
                 childItem.Value = "Open Query";
-                childItem.Type = MenuItem.MenuType.CALLED;
+                childItem.Type = MenuItem.MenuType.mt_STRING;
                 parrent.SubMenus.AddMenuItem(childItem);
 
                 childItem.RemoveAllHandlers();

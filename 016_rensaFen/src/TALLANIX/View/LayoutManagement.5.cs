@@ -420,9 +420,8 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    // Outside MSSQL the key comparison is forced case-sensitive with COLLATE
-                    // Latin1_General_CS_AS, and the text is passed without FormatQuery.
-                    deleteQuery = "DELETE FROM [@TALLANIX_" + table + "] WHERE " + pkfield + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id) + "' AND " + notNullField + " IS NULL";
+                    // Outside MSSQL (HANA) the key comparison is case-sensitive as it is.
+                    deleteQuery = LayoutHelper.QueryUtils.FormatQuery("DELETE FROM [@TALLANIX_" + table + "] WHERE " + Col(pkfield) + " = '" + EscapeSqlValue(id) + "' AND " + Col(notNullField) + " IS NULL");
                 }
 
                 SQL.ExecuteNonQuery(deleteQuery);
@@ -434,7 +433,7 @@ namespace TALLANIX.View
             }
             else
             {
-                query = "SELECT ISNULL(MAX(LineId),0) FROM [@TALLANIX_" + table + "] WHERE " + pkfield + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id) + "'";
+                query = LayoutHelper.QueryUtils.FormatQuery("SELECT ISNULL(MAX([LineId]),0) FROM [@TALLANIX_" + table + "] WHERE " + Col(pkfield) + " = '" + EscapeSqlValue(id) + "'");
             }
 
             using (System.Data.Common.DbDataReader rsetCode = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(query))
@@ -464,7 +463,7 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    f2 = " AND " + pkfield2 + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id2) + "'";
+                    f2 = " AND " + Col(pkfield2) + " = '" + EscapeSqlValue(id2) + "'";
                 }
             }
             if (!string.IsNullOrEmpty(id3))
@@ -475,7 +474,7 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    f3 = " AND " + pkfield3 + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id3) + "'";
+                    f3 = " AND " + Col(pkfield3) + " = '" + EscapeSqlValue(id3) + "'";
                 }
             }
 
@@ -486,7 +485,7 @@ namespace TALLANIX.View
             }
             else
             {
-                query = "SELECT Code FROM [@TALLANIX_" + table + "] WHERE " + pkfield + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id) + "'" + f2 + f3;
+                query = LayoutHelper.QueryUtils.FormatQuery("SELECT [Code] FROM [@TALLANIX_" + table + "] WHERE " + Col(pkfield) + " = '" + EscapeSqlValue(id) + "'" + f2 + f3);
             }
 
             using (System.Data.Common.DbDataReader rsetCode = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(query))
@@ -575,7 +574,7 @@ namespace TALLANIX.View
                     }
                     else
                     {
-                        query2 = " AND " + pkfield2 + " COLLATE Latin1_General_CS_AS = '" + id2.Replace("'", "''") + "'";
+                        query2 = " AND " + Col(pkfield2) + " = '" + id2.Replace("'", "''") + "'";
                     }
                     attrkeys.Add(pkfield2, "");
                 }
@@ -588,7 +587,7 @@ namespace TALLANIX.View
                     }
                     else
                     {
-                        query3 = " AND " + pkfield3 + " COLLATE Latin1_General_CS_AS = '" + id3.Replace("'", "''") + "'";
+                        query3 = " AND " + Col(pkfield3) + " = '" + id3.Replace("'", "''") + "'";
                     }
                     attrkeys.Add(pkfield3, "");
                 }
@@ -601,7 +600,7 @@ namespace TALLANIX.View
                     }
                     else
                     {
-                        query4 = " AND " + pkfield4 + " COLLATE Latin1_General_CS_AS = '" + id4.Replace("'", "''") + "'";
+                        query4 = " AND " + Col(pkfield4) + " = '" + id4.Replace("'", "''") + "'";
                     }
                     attrkeys.Add(pkfield4, "");
                 }
@@ -637,7 +636,7 @@ namespace TALLANIX.View
                     }
                     else
                     {
-                        query1 = "UPDATE [@TALLANIX_" + table + "] " + attr + " WHERE " + pkfield + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id) + "'" + query2 + query3 + query4;
+                        query1 = "UPDATE " + Environment.StartBracket + "@TALLANIX_" + table + Environment.EndBracket + " " + attr + " WHERE " + Col(pkfield) + " = '" + EscapeSqlValue(id) + "'" + query2 + query3 + query4;
                     }
                     SQL.ExecuteNonQuery(query1);
                 }
@@ -716,7 +715,7 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    query2 = " AND " + pkfield2 + " COLLATE Latin1_General_CS_AS = '" + id2.Replace("'", "''") + "'";
+                    query2 = " AND " + Col(pkfield2) + " = '" + id2.Replace("'", "''") + "'";
                 }
             }            
 
@@ -728,7 +727,7 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    query3 = " AND " + pkfield3 + " COLLATE Latin1_General_CS_AS = '" + id3.Replace("'", "''") + "'";
+                    query3 = " AND " + Col(pkfield3) + " = '" + id3.Replace("'", "''") + "'";
                 }
             }            
 
@@ -740,7 +739,7 @@ namespace TALLANIX.View
                 }
                 else
                 {
-                    query4 = " AND " + pkfield4 + " COLLATE Latin1_General_CS_AS = '" + id4.Replace("'", "''") + "'";
+                    query4 = " AND " + Col(pkfield4) + " = '" + id4.Replace("'", "''") + "'";
                 }
             }
 
@@ -753,7 +752,7 @@ namespace TALLANIX.View
             }
             else
             {
-                query1 = "SELECT " + pkfield + " FROM [@TALLANIX_" + table + "] WHERE  " + pkfield + " COLLATE Latin1_General_CS_AS = '" + EscapeSqlValue(id) + "'" + query2 + query3 + query4;
+                query1 = "SELECT " + Col(pkfield) + " FROM [@TALLANIX_" + table + "] WHERE  " + Col(pkfield) + " = '" + EscapeSqlValue(id) + "'" + query2 + query3 + query4;
             }
             using (System.Data.Common.DbDataReader rset = LayoutHelper.QueryUtils.ExecuteQueries(query1, true))
             {

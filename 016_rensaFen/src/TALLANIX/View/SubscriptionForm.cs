@@ -109,7 +109,7 @@ namespace TALLANIX.View
 
             frm = f;
 
-            f.AddHandler_FormData(Form.FormDataType.FORM_DATA_ANY, null, HandleFormData);
+            f.AddHandler_FormData(Form.FormDataType.All, null, HandleFormData);
             f.AddHandler_Close(ModeComponent.FormModes.All, HandleFormClose);
 
             f.AddHandler_FormData(Form.FormDataType.Update,null,HandleFormUpdate);

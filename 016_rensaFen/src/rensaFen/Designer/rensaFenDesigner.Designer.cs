@@ -124,7 +124,7 @@ namespace rensaFen.Designer
 		{
 			try
 			{
-				if (e.Language == ScriptLanguage.VBNet)
+				if (e.Language == ScriptLanguage.VisualBasicNET)
 				{
 					e.Stream = new System.IO.FileStream(Globals.TemplatesPath+"\\snippets\\usedsnippet\\vbsnippets.xml", System.IO.FileMode.Open);
 				}

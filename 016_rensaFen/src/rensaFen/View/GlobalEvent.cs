@@ -38,6 +38,7 @@ namespace rensaFen.View
                 // these handlers, and the menu item may stay unset.
                 Global.FormDataEvent += FormDataEvent;
                 Global.MenuEvent += new Global.MenuEventHandler(Global_MenuEvent);
+                Global.RightClickEvent += new Global.RightClickHandler(Global_RightClickEvent);
 
                 createReportMenu = ComponentsMenuItem.CreateNew("SWALDCRRP");
                 createReportMenu.Value = "Create Report";
@@ -83,6 +84,7 @@ namespace rensaFen.View
                 {
                     try
                     {
+                        LayoutHelper.LD.FormUID = eventInfo.FormUID;
                         // Add Create Report Menu
                         ComponentsMenuItem mnu = Menu.MainMenu.MenuItems["1280"];
                         mnu.Enabled = true;

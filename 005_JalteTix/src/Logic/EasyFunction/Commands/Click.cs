@@ -33,7 +33,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
                         if (selectedRow >= 0)
                         {
                             matrix.Columns[columnId].Cells[selectedRow]
-                                                    .Click(MatrixColumn.ClickTypes.Cell, MatrixColumn.Modifier.None);
+                                                    .Click(MatrixColumn.ClickTypes.Regular, MatrixColumn.Modifier.None);
                         }  
 
                         break;
@@ -49,7 +49,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
                         }
                         break;
                     default:
-                        item.Click(Item.ClickType.down);
+                        item.Click(Item.ClickType.Regular);
                         break;
                 }
 

@@ -31,7 +31,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
                     int selectedRow = GetSelectedRow(matrix);
                     if (selectedRow >= 0)
                     {
-                        matrix.Columns[columnId].Cells[selectedRow].Click(MatrixColumn.ClickTypes.CellAndButton, MatrixColumn.Modifier.None);
+                        matrix.Columns[columnId].Cells[selectedRow].Click(MatrixColumn.ClickTypes.Double, MatrixColumn.Modifier.None);
                     }
 
                     break;
@@ -46,7 +46,7 @@ namespace JalteTix.Logic.EasyFunction.Commands
                     }
                     break;
                 default:
-                    item.Click(Item.ClickType.dbl_click);
+                    item.Click(Item.ClickType.Double);
                     break;
             }
         }

@@ -83,34 +83,34 @@ namespace JalteTix.Logic.EasyFunction.Commands
             switch (openLayoutModeString.ToLower())
             {
                 case "print":
-                    return LayoutOpener.OpenLayoutModes.PRINTER;
+                    return LayoutOpener.OpenLayoutModes.Print;
 
                 case "preview":
-                    return LayoutOpener.OpenLayoutModes.PREVIEW;
+                    return LayoutOpener.OpenLayoutModes.Preview;
 
                 case "email":
-                    return LayoutOpener.OpenLayoutModes.EMAIL;
+                    return LayoutOpener.OpenLayoutModes.Email;
 
                 case "fax":
-                    return LayoutOpener.OpenLayoutModes.FAX;
+                    return LayoutOpener.OpenLayoutModes.Fax;
 
                 case "word":
-                    return LayoutOpener.OpenLayoutModes.WORD;
+                    return LayoutOpener.OpenLayoutModes.Word;
 
                 case "excel":
-                    return LayoutOpener.OpenLayoutModes.EXCEL;
+                    return LayoutOpener.OpenLayoutModes.Excel;
 
                 case "pdf":
-                    return LayoutOpener.OpenLayoutModes.FILE_PDF;
+                    return LayoutOpener.OpenLayoutModes.PDF;
 
                 case "design":
-                    return LayoutOpener.OpenLayoutModes.DESIGN;
+                    return LayoutOpener.OpenLayoutModes.Design;
 
                 case "prnaftersave":
-                    return LayoutOpener.OpenLayoutModes.PRNafterSAVE;
+                    return LayoutOpener.OpenLayoutModes.PrnAfterSave;
 
                 case "userquery":
-                    return LayoutOpener.OpenLayoutModes.USERQUERY;
+                    return LayoutOpener.OpenLayoutModes.UserQuery;
 
                 default:
                     throw new EasyFunctionException(string.Format("{0}: {1}", LanguageManager.TranslateKey("EVVILIX", "Invalid Open Mode"), openLayoutModeString));

@@ -38,7 +38,7 @@ namespace JalteTix.Logic.EasyFunction.Commands {
                 }
                 // Clicks only when the row is not selected yet, so a selected row is left as it
                 // is.
-                if (!theMatrix.SelectedRows.IsRowSelected(theRow)) {
+                if (!theMatrix.SelectedRows.IsRowSelected(theRow - 1)) {
                     string columnUID = GetRowHeaderColUID(theMatrix);
                     if (!String.IsNullOrEmpty(columnUID)) {
                         theMatrix.Columns[columnUID].Cells[theRow - 1].Click();

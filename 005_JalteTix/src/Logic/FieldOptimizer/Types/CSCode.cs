@@ -11,7 +11,7 @@ namespace JalteTix.Logic.FieldOptimizer.Types
         public bool Execute(CustomizeEvent pval) {
             try {
                 pval.RuleInfo = this.settings;
-                return (bool)CodeManager.GetCSManager().Execute("EVBEVEX_" + settings.Key, pval);
+                return (bool)CodeManager.GetCSManager().Execute("FO_RENROLOR_CUS_" + settings.Key, pval);
             } catch (CodeCompilerException e) {
                 View.CodeEditor.ShowCodeEditor(View.CodeEditor.Language.CS, e);
                 return true;
@@ -37,7 +37,7 @@ namespace JalteTix.Logic.FieldOptimizer.Types
                 }
 
                 if (CodeManager.GetCSManager().DebugMode) {
-                    View.CodeEditor.ShowCodeEditor(View.CodeEditor.Language.CS, View.CodeEditor.ParseType.RULE, "EVBEVEX_" + settings.Key, CodeManager.GetCSManager().Sourcecode,delegate(View.CodeEditor editor) {
+                    View.CodeEditor.ShowCodeEditor(View.CodeEditor.Language.CS, View.CodeEditor.ParseType.METHOD, "FO_RENROLOR_CUS_" + settings.Key, CodeManager.GetCSManager().Sourcecode,delegate(View.CodeEditor editor) {
                         System.Diagnostics.StackTrace trace = new System.Diagnostics.StackTrace(innerException, true);
                         editor.MarkLine(trace.GetFrame(trace.FrameCount - 1).GetFileLineNumber() - 1, 0, true);
                         editor.AddMessage(View.CodeEditor.MessageType.ERROR, trace.GetFrame(trace.FrameCount - 1).GetFileLineNumber(), innerException.Message);

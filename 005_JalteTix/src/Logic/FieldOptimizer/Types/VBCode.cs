@@ -1,4 +1,5 @@
 using JalteTix.Logic.Code;
+using JalteTix.View;
 using static JalteTix.View.CodeEditor;
 using SwissAddonFramework.Messaging;
 using SwissAddonFramework.UI.Dialogs;
@@ -66,7 +67,7 @@ namespace JalteTix.Logic.FieldOptimizer.Types
                 if (CodeManager.GetVBManager().DebugMode)
                 {
                     ShowCodeEditorParameterEvent _event = null;
-                    CodeEditor.ShowCodeEditor(CodeEditor.Language.VBNET, CodeEditor.ParseType.Method, string.Format("FO_RENROLOR_CUS_{0}", settings.Key), CodeManager.GetVBManager().Sourcecode, _event = (editor) =>
+                    CodeEditor.ShowCodeEditor(CodeEditor.Language.VBNET, CodeEditor.ParseType.METHOD, string.Format("FO_RENROLOR_CUS_{0}", settings.Key), CodeManager.GetVBManager().Sourcecode, _event = (editor) =>
                     {
                         // Taking the last frame uses the outermost frame the exception passed
                         // through. Without debug symbols the line number is 0, so the marked index

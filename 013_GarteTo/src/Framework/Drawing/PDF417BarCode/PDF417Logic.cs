@@ -254,5 +254,49 @@ namespace GarteTo.Framework.Drawing.PDF417BarCode
 			}
 			return rows;
 		}
+
+		/// <summary>
+		/// The symbol as the Painter draws it: per row the start pattern, the left row indicator, the
+		/// data columns, the right row indicator and the stop pattern, each as its bar and space
+		/// widths. The bar patterns of the codewords are the PDF417 encoder's of iTextSharp, which
+		/// takes these codewords as they are (raw codewords, fixed rows and columns, this error level).
+		/// </summary>
+		public SymbolBitsImage GetSymbolBitsImage()
+		{
+			List<int> codeWords = GetCodeWords();
+			iTextSharp.text.pdf.BarcodePdf417 encoder = new iTextSharp.text.pdf.BarcodePdf417();
+			encoder.Options = iTextSharp.text.pdf.BarcodePdf417.PDF417_USE_RAW_CODEWORDS | iTextSharp.text.pdf.BarcodePdf417.PDF417_FIXED_RECTANGLE | iTextSharp.text.pdf.BarcodePdf417.PDF417_USE_ERROR_LEVEL;
+			encoder.ErrorLevel = errorLevel;
+			encoder.CodeRows = rowCount;
+			encoder.CodeColumns = colCount;
+			encoder.LenCodewords = codeWords[0];
+			codeWords.CopyTo(0, encoder.Codewords, 0, codeWords[0]);
+			encoder.PaintCode();
+			byte[] bits = encoder.OutBits;
+			// Rows start on a byte; each element is 17 modules, the stop pattern 18.
+			int rowBytes = (encoder.BitColumns - 1) / 8 + 1;
+			SymbolBitsImage image = new SymbolBitsImage();
+			for(int r = 0; r < encoder.CodeRows; r++)
+			{
+				List<BitsImageCodeWord> row = new List<BitsImageCodeWord>();
+				for(int start = 0, end; start < encoder.BitColumns; start = end)
+				{
+					end = start + (start + 18 == encoder.BitColumns ? 18 : 17);
+					// Elements alternate bar and space, a bar first: a module like the last element widens it.
+					List<int> widths = new List<int>();
+					for(int i = start; i < end; i++)
+					{
+						bool bar = (bits[r * rowBytes + i / 8] & (0x80 >> (i % 8))) != 0;
+						if(widths.Count % 2 == (bar ? 1 : 0))
+							widths[widths.Count - 1]++;
+						else
+							widths.Add(1);
+					}
+					row.Add(new BitsImageCodeWord(widths.ToArray()));
+				}
+				image.AddStringbitsImage(row);
+			}
+			return image;
+		}
 	}
 }

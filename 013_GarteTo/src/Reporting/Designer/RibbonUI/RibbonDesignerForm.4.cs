@@ -135,16 +135,22 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			// refilled.
 			this._controlToButton.Clear();
 
-			_controlToButton.Add(typeof(TextBox),			_rgBtnTextBox);
+			_controlToButton.Add(typeof(GarteTo.Reporting.DOM.TextBox),			_rgBtnTextBox);
 			_controlToButton.Add(typeof(AdvancedText),		_rgBtnAdvancedText);
 			_controlToButton.Add(typeof(Picture),			_rgBtnPicture);
 			_controlToButton.Add(typeof(Shape),				_rgBtnShape);
+#if BARCODES
 			_controlToButton.Add(typeof(ZipCode),			_rgBtnZipCode);
 			_controlToButton.Add(typeof(BarCode),			_rgBtnBarCode);
+#endif
 			_controlToButton.Add(typeof(RichText),			_rgBtnRichText);
 			_controlToButton.Add(typeof(WinFormsControl),	_rgBtnWinFormControl);
+#if GARTETO_CHARTS
 			_controlToButton.Add(typeof(ChartControl),		_rgBtnChart);
+#endif
+#if GAUGE_WIDGET
 			_controlToButton.Add(typeof(Widget),			_rgBtnWidget);
+#endif
 
 			_controlToButton.Add(typeof(PageHeader),		_rgBtnPageHeader);
 			_controlToButton.Add(typeof(DataBand),			_rgBtnDataBand);
@@ -161,7 +167,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			_controlToButton.Add(typeof(PageOverlay),		_rgBtnPageOverlay);
 
 			_controlToButton.Add(typeof(CrossBand),			_rgBtnCrossBand);
+#if PIVOT_TABLE
 			_controlToButton.Add(typeof(PivotTable),		_rgBtnPivotTable);
+#endif
 
 			_controlToButton.Add(typeof(GroupHeader),		_rgBtnGroupHeader);
 			_controlToButton.Add(typeof(GroupFooter),		_rgBtnGroupFooter);
@@ -301,7 +309,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			// Clearing DockingAllowWorkspace keeps the pane from being dropped into the central
 			// workspace.
 			_pagePropertyGrid.ClearFlags(KryptonPageFlags.DockingAllowWorkspace);
-			lp.SetLocalization(_pagePropertyGrid, new LocalizationBindCollection(lp, new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "Text", "Properties"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "TextTitle", "Properties"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "TextDescription", "Properties")));
+			lp.SetLocalization(_pagePropertyGrid, new LocalizationBindCollection(lp, new LocalizationBind[] { new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "Text", "Properties"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "TextTitle", "Properties"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextProperties", "TextDescription", "Properties") }));
 
 
 			_pageDocumentTree = new KryptonPage();
@@ -315,7 +323,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			documentTree.Designer = _reportDesigner;
 			_pageDocumentTree.Controls.Add(documentTree);
 			_pageDocumentTree.ClearFlags(KryptonPageFlags.DockingAllowWorkspace);
-			lp.SetLocalization(_pageDocumentTree, new LocalizationBindCollection(lp, new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "Text", "DocumentTree"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "TextTitle", "DocumentTree"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "TextDescription", "DocumentTree")));
+			lp.SetLocalization(_pageDocumentTree, new LocalizationBindCollection(lp, new LocalizationBind[] { new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "Text", "DocumentTree"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "TextTitle", "DocumentTree"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDocumentTree", "TextDescription", "DocumentTree") }));
 
 
 			_pageDataSources = new KryptonPage();
@@ -329,7 +337,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			datasourcesTree.Designer = _reportDesigner;
 			_pageDataSources.Controls.Add(datasourcesTree);
 			_pageDataSources.ClearFlags(KryptonPageFlags.DockingAllowWorkspace);
-			lp.SetLocalization(_pageDataSources, new LocalizationBindCollection(lp, new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "Text", "DataSources"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "TextTitle", "DataSources"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "TextDescription", "DataSources")));
+			lp.SetLocalization(_pageDataSources, new LocalizationBindCollection(lp, new LocalizationBind[] { new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "Text", "DataSources"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "TextTitle", "DataSources"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextDataSources", "TextDescription", "DataSources") }));
 
 
 			_pageErrorList = new KryptonPage();
@@ -343,7 +351,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			errorList.Designer = _reportDesigner;
 			_pageErrorList.Controls.Add(errorList);
 			_pageErrorList.ClearFlags(KryptonPageFlags.DockingAllowWorkspace);
-			lp.SetLocalization(_pageErrorList, new LocalizationBindCollection(lp, new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "Text", "ErrorList"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "TextTitle", "ErrorList"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "TextDescription", "ErrorList")));
+			lp.SetLocalization(_pageErrorList, new LocalizationBindCollection(lp, new LocalizationBind[] { new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "Text", "ErrorList"), new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "TextTitle", "ErrorList"),  new LocalizationBind("Reporting.Designer.RibbonUI.RibbonDesignerForm", "TextErrorList", "TextDescription", "ErrorList") }));
 
 
 			ResetDockWindows();

@@ -84,10 +84,16 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             _contextColors.Add(typeof(RichText), Color.Bisque);
             _contextColors.Add(typeof(Picture), Color.Black);
             _contextColors.Add(typeof(Shape), Color.BlanchedAlmond);
+#if BARCODES
             _contextColors.Add(typeof(ZipCode), Color.Blue);
             _contextColors.Add(typeof(BarCode), Color.BlueViolet);
+#endif
+#if GARTETO_CHARTS
             _contextColors.Add(typeof(ChartControl), Color.Brown);
+#endif
+#if GAUGE_WIDGET
             _contextColors.Add(typeof(Widget), Color.BurlyWood);
+#endif
             _contextColors.Add(typeof(WinFormsControl), Color.CadetBlue);
             _contextColors.Add(typeof(DataBand), Color.Chartreuse);
             _contextColors.Add(typeof(GroupBand), Color.Chocolate);
@@ -99,7 +105,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             _contextColors.Add(typeof(Footer), Color.DarkBlue);
             _contextColors.Add(typeof(SubReport), Color.DarkCyan);
             _contextColors.Add(typeof(Content), Color.DarkGoldenrod);
+#if PIVOT_TABLE
             _contextColors.Add(typeof(DOM.Olap.PivotTable), Color.DarkGray);
+#endif
             _contextColors.Add(typeof(GroupHeader), Color.DarkGreen);
             _contextColors.Add(typeof(GroupFooter), Color.DarkKhaki); 
             #endregion
@@ -218,6 +226,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
                         AddGroup(contextType, gps);
                         tab.Groups.Add(group);
                     }
+#if BARCODES
                     GroupBarCodeSettings gbcs = new GroupBarCodeSettings(_designer, contextType);
                     gbcs.Localizer = localizer;
                     group = gbcs.Group;
@@ -226,6 +235,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
                         AddGroup(contextType, gbcs);
                         tab.Groups.Add(group);
                     }
+#endif
                     GroupAppearance ga2 = new  GroupAppearance(_designer, contextType);
                     ga2.Localizer = localizer;
                     group = ga2.Group;

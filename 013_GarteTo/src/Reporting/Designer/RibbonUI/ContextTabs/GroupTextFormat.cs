@@ -151,7 +151,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs {
 		}
 
 		void EditFormat(ref TextFormat format) {
-			FormatEditorForm editorForm = new FormatEditorForm(format);
+			FormatEditorForm editorForm = new FormatEditorForm();
+			editorForm.TextFormat = format;
 			DialogResult result = editorForm.ShowDialog();
 			if (result == DialogResult.OK) {
 				format = editorForm.TextFormat;

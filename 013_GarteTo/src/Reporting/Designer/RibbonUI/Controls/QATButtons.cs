@@ -118,8 +118,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.Controls
         {
             KryptonRibbonQATButton button = new KryptonRibbonQATButton();
             var action = _designer.Actions[actionName];
-            Actions.ReportAction reportAction;
-            _designer.ActionByItem.TryGetValue(actionName, out reportAction);
+            Actions.ReportAction reportAction = _designer.ActionByItem[actionName] as Actions.ReportAction;
             if (action == null && reportAction != null)
                 action = reportAction;
 

@@ -37,7 +37,6 @@ namespace GarteTo.Reporting.Designer.RibbonUI.Localization
 				? new PropertyLocalizationBind(defaultSectionName, sectionName + "." + keyName, propertyName, defaultValue, true)
 				: new PropertyLocalizationBind(sectionName, keyName, propertyName, defaultValue, false);
 			binds.Add(new KeyValuePair<object, PropertyLocalizationBind>(target, bind));
-			Apply(target, bind);
 		}
 
 		public void Localize()

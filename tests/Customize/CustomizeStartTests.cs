@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Reflection;
+using privoRa.Loader.Module;
+using COR_Customize_Start = JalteTix.COR_Customize_Start;
+using Global = SwissAddonFramework.Global;
+using JalteTix.Logic;
+using SpineTests;
+using SwissAddonFramework;
+using Xunit;
+
+namespace CustomizeTests
+{
+    /// <summary>
+    /// The customize module's start (COR_Customize_Start through PreInstall, Install, CreateMenu and Run, as the
+    /// Loader runs a module behind its licence check) and its main menu entries opening their forms on the stand-in.
+    /// </summary>
+    [Collection("company")]
+    public class CustomizeStartTests
+    {
+        private const string Designer = "Swiss Layout Designer";
+        private static bool started;
+
+        private static SAPbouiCOM.Application App
+        {
+            get { return B1Connector.GetB1Connector().Application; }
+        }
+
+        private static long Count(string sql)
+        {
+            return Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar(sql));
+        }
+
+        /// <summary>The module started once, with the designer module loaded before it as the Loader loads every module first.</summary>
+        private static void Started()
+        {
+            Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            if (started)
+            {
+                return;
+            }
+            B1Connector.GetB1Connector();
+            // the designer module (016) from the add-on folder, as the Loader finds it, and its PreInstall (its tables)
+            IModule designer = (IModule)Assembly.LoadFrom(Path.Combine(CompanyDatabase.AddonFolder, "TALLANIX_Layouter.dll")).CreateInstance("rensaFen.RensaFen");
+            Global.LoadedModules[designer.ModuleGuid] = new Global.ModuleInfo { ModuleGuid = designer.ModuleGuid };
+            designer.PreInstall();
+            COR_Customize_Start module = new COR_Customize_Start();
+            Assert.False(module.PreInstall());
+            module.Install();
+            module.CreateMenu(null);
+            module.Run();
+            started = true;
+        }
+
+        /// <summary>The newest open form of the type.</summary>
+        private static SAPbouiCOM.Form NewestForm(string type)
+        {
+            SAPbouiCOM.Form result = null;
+            for (int i = 0; i < App.Forms.Count; i++)
+            {
+                if (App.Forms.Item(i).TypeEx == type)
+                {
+                    result = App.Forms.Item(i);
+                }
+            }
+            return result;
+        }
+
+        [Fact]
+        public void StartInstallsTheModuleAddsItsMenusAndRuns()
+        {
+            Started();
+
+            // PreInstall: the rule tables and the UDT handler's (007) configuration tables
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'LANVAVEL_FIELD'"));
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'COR_CUSTOM_UDTCONF'"));
+            // Install: the predefined rules
+            Assert.True(Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\"") > 0);
+            // CreateMenu: the main menu, the right-click entries and the UDT handler's entry
+            Assert.True(App.Menus.Item("43523").SubMenus.Exists("COR_CUS_M1"));
+            Assert.True(App.Menus.Item("COR_CUS_M1").SubMenus.Exists("COR_CUS_FO"));
+            Assert.True(App.Menus.Item("1280").SubMenus.Exists("COR_CUS_RWF"));
+            Assert.True(App.Menus.Item("COR_CUS_RWF").SubMenus.Exists("COR_CUS_RMAN"));
+            Assert.True(App.Menus.Item("COR_CUS_M1").SubMenus.Exists("COR_UDT_CF"));
+            // Run: every optimizer rule is linked to its UDO record
+            Assert.Equal(Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE COALESCE(\"U_DeletedF\", 'N') <> 'Y'"),
+                Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_FIELD2\""));
+        }
+
+        [Fact]
+        public void WithoutTheDesignerModuleTheModuleSwitchesItselfOff()
+        {
+            Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            Global.ModuleInfo designer;
+            bool loaded = Global.LoadedModules.TryGetValue(Designer, out designer);
+            Global.LoadedModules.Remove(Designer);
+            try
+            {
+                COR_Customize_Start module = new COR_Customize_Start();
+                Assert.False(module.PreInstall());
+                long menus = App.Menus.Count;
+                module.CreateMenu(null);
+                Assert.Equal(menus, App.Menus.Count);
+            }
+            finally
+            {
+                if (loaded)
+                {
+                    Global.LoadedModules[Designer] = designer;
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("COR_CUS_FO", "COR_CUSTOM_FO")]         // rule list (grid over the rule table)
+        [InlineData("COR_CUS_FO2", "COR_CUSTOM_FO2")]       // rule record form
+        [InlineData("COR_CUS_EF", "COR_CUSTOM_EFRULE")]     // rule with condition lines (matrix)
+        [InlineData("COR_CUS_EC", "COR_CUSTOM_EC")]         // global code (bound to user data sources)
+        [InlineData("COR_CUS_GRD", "COR_CUSTOM_GRID")]      // grid configuration (folders, matrices)
+        public void MenuEntryOpensItsForm(string menu, string formType)
+        {
+            Started();
+
+            App.ActivateMenuItem(menu);
+
+            SAPbouiCOM.Form form = NewestForm(formType);
+            Assert.NotNull(form);
+            Assert.True(form.Visible);
+            if (menu == "COR_CUS_FO")
+            {
+                // the grid lists the rules of the table, one row each
+                SAPbouiCOM.Grid grid = (SAPbouiCOM.Grid)form.Items.Item("Grid").Specific;
+                Assert.Equal(Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE COALESCE(\"U_DeletedF\", 'N') <> 'Y'"), (long)grid.Rows.Count);
+            }
+            if (menu == "COR_CUS_EC")
+            {
+                // the C# global code is shown first
+                Assert.Equal("0", ((SAPbouiCOM.ComboBox)form.Items.Item("CB_CTYPE").Specific).Value);
+            }
+            // closed as the user does: Cancel where the form has it (a rule form in Add mode refuses a bare close)
+            for (int i = 0; i < form.Items.Count; i++)
+            {
+                if (form.Items.Item(i).UniqueID == "2")
+                {
+                    SAPbouiCOM.StandIn.Dispatch("press", new[] { form.UniqueID, "2" });
+                    break;
+                }
+            }
+            if (NewestForm(formType) == form)
+            {
+                form.Close();
+            }
+            Assert.Null(NewestForm(formType));
+        }
+
+        [Fact]
+        public void EnableWizardTogglesTheUsersWizardFlag()
+        {
+            Started();
+            string flag = "SELECT \"U_EnableWizardF\" FROM \"@LANVAVEL_USRSET\" WHERE \"U_UserCode\" = '" + B1Connector.GetB1Connector().UserId + "'";
+
+            App.ActivateMenuItem("COR_CUS_EW");
+            string first = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar(flag));
+            App.ActivateMenuItem("COR_CUS_EW");
+            string second = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar(flag));
+
+            Assert.Contains(first, new[] { "Y", "N" });
+            Assert.NotEqual(first, second);
+            Assert.Equal(second == "Y" ? "Disable Wizard" : "Enable Wizard", App.Menus.Item("COR_CUS_EW").String);
+        }
+
+        [Fact]
+        public void PermissionGroupsOfTheUserGrantARule()
+        {
+            Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            int user = B1Connector.GetB1Connector().UserId;
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"OUSR\" SET \"SUPERUSER\" = 'N' WHERE \"USERID\" = " + user);
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"USR3\" (\"UserLink\", \"PermId\", \"Permission\") VALUES (" + user + ", 'EVVILIX_GRP2', 'F')");
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"USR3\" (\"UserLink\", \"PermId\", \"Permission\") VALUES (" + user + ", 'EVVILIX_GRP3', 'R')");
+            try
+            {
+                // one '1'/'0' per group: the rule is granted to the groups at the positions holding '1'
+                Assert.True(Constants.CheckPermission("010000000000000"));
+                Assert.False(Constants.CheckPermission("100000000000000"));
+                // a read right is no grant
+                Assert.False(Constants.CheckPermission("001000000000000"));
+                // a rule without permission is everyone's
+                Assert.True(Constants.CheckPermission(""));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"USR3\" WHERE \"UserLink\" = " + user + " AND \"PermId\" IN ('EVVILIX_GRP2', 'EVVILIX_GRP3')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"OUSR\" SET \"SUPERUSER\" = 'Y' WHERE \"USERID\" = " + user);
+            }
+            // a super user passes every rule
+            Assert.True(Constants.CheckPermission("100000000000000"));
+        }
+    }
+}

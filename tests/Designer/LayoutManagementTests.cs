@@ -1,0 +1,313 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Text;
+using System.Xml;
+using rensaFen;
+using SpineTests;
+using SwissAddonFramework;
+using TALLANIX.View;
+using Xunit;
+
+namespace DesignerTests
+{
+    /// <summary>
+    /// The designer's layout management (016 TALLANIX.View.LayoutManagement): its export file, the
+    /// import of that file, and the form's actions on the host stand-in.
+    /// </summary>
+    [Collection("company")]
+    public class LayoutManagementTests
+    {
+        private static bool installed;
+
+        public LayoutManagementTests(CompanyDatabase db)
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            B1Connector.GetB1Connector();
+            Install();
+        }
+
+        /// <summary>The module's start in this process, as the Loader runs it: PreInstall, Install, CreateMenu, Run.</summary>
+        private static void Install()
+        {
+            if (installed)
+                return;
+            RensaFen module = new RensaFen();
+            module.PreInstall();
+            AddExternalReport();
+            module.Install();
+            module.CreateMenu(null);
+            module.Run();
+            installed = true;
+        }
+
+        private static readonly string DashboardFile = Path.Combine(Path.GetTempPath(), "dash_f2b_test.txt");
+
+        /// <summary>
+        /// Form type 60091 with its parameter DocEntry and a print definition ordering an external report (layout type
+        /// T0000030) kept as a file, its data exported as data.xml (id 2): made before the module starts, as the
+        /// designer's forms would have saved them.
+        /// </summary>
+        private static void AddExternalReport()
+        {
+            Sql("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9312");
+            Sql("INSERT INTO \"OUQR\" VALUES (9312, 1, 'Invoice', 'SELECT T0.[DocNum], T0.[CardName] FROM [OINV] T0 WHERE T0.[DocEntry] = [%DocEntry]')");
+            Sql("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'FX6009'");
+            Sql("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\", \"U_ObjectId\", \"U_Replace\", \"U_With\") VALUES ('FX6009', 'A/R Reserve Invoice', '60091', '13', '@@RDR', 'INV')");
+            Sql("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'PXDOC'");
+            Sql("INSERT INTO \"@TALLANIX_PARAM\" (\"Code\", \"Name\", \"U_Key\", \"U_PType\", \"U_ItemId\") VALUES ('PXDOC', 'DocEntry', 'DocEntry', 'N', 'DocEntry')");
+            Sql("DELETE FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'PXDOC'");
+            Sql("INSERT INTO \"@TALLANIX_PARAMFTYPE\" (\"Code\", \"LineId\", \"U_FormType\") VALUES ('PXDOC', 1, 'FX6009')");
+            // An external report (layout type T0000030) kept as a file that only gets its data (data.xml, id 2) written.
+            Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'DASH1'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_FormType\", \"U_Status\", \"U_FileId\", \"U_PrwPath\", \"U_DataExpId\", \"U_DataTimer\", \"U_FromDB\", \"U_OnlyData\") VALUES ('DASH1', 'Invoice dashboard', 'T0000030', 'FX6009', '0', 'DASH1', '" + DashboardFile + "', '2', 0, 'N', 'Y')");
+            Sql("DELETE FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = 'DASH1'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUTSRC\" (\"Code\", \"LineId\", \"U_QueryId\") VALUES ('DASH1', 1, 9312)");
+            Sql("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"U_FormType\" = 'FX6009'");
+            Sql("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnN\") VALUES ('PDD1', 'Invoice dashboard', 'FX6009', '0', 'Y')");
+            Sql("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'PDD1'");
+            Sql("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountSQL\") VALUES ('PDD1', 1, 'DASH1', 1)");
+        }
+
+        private static void Sql(string sql)
+        {
+            B1Connector.GetB1Connector().ExecuteNonQuery(sql);
+        }
+
+        private static string Scalar(string sql)
+        {
+            return Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar(sql));
+        }
+
+        /// <summary>
+        /// A layout of form type 139 with a query, a parameter, a text and a print definition using it.
+        /// </summary>
+        private static void AddLayoutWithPrintdef(string layout, string printdef, string report)
+        {
+            Sql("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'UFT139'");
+            Sql("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\") VALUES ('UFT139', 'Delivery', '139')");
+            Sql("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'UPA01'");
+            Sql("INSERT INTO \"@TALLANIX_PARAM\" (\"Code\", \"Name\", \"U_Key\", \"U_PType\") VALUES ('UPA01', 'Document', 'DocKey', 'N')");
+            Sql("DELETE FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'UPA01'");
+            Sql("INSERT INTO \"@TALLANIX_PARAMFTYPE\" (\"Code\", \"LineId\", \"U_FormType\") VALUES ('UPA01', 1, 'UFT139')");
+            Sql("DELETE FROM \"@TALLANIX_TEXT\" WHERE \"Code\" = 'TXLM1'");
+            Sql("INSERT INTO \"@TALLANIX_TEXT\" (\"Code\", \"Name\", \"U_Text\") VALUES ('TXLM1', 'TXLM1', 'Total amount')");
+            Sql("DELETE FROM \"OQCN\" WHERE \"CategoryId\" = 93");
+            Sql("INSERT INTO \"OQCN\" (\"CategoryId\", \"CatName\") VALUES (93, 'Invoices')");
+            Sql("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9311");
+            Sql("INSERT INTO \"OUQR\" VALUES (9311, 93, 'Invoice head', 'SELECT T0.[DocNum] FROM [OINV] T0 WHERE T0.[DocEntry] = [%DocKey]')");
+            Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_Version\") VALUES ('" + layout + "', 'Invoice LM', 'UFT139', '0', '1.0')");
+            Sql("DELETE FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = '" + layout + "'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUTSRC\" (\"Code\", \"LineId\", \"U_QueryId\") VALUES ('" + layout + "', 1, 9311)");
+            Sql("DELETE FROM \"@TALLANIX_LAYOUTPARAM\" WHERE \"Code\" = '" + layout + "'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUTPARAM\" (\"Code\", \"LineId\", \"U_ParamId\", \"U_ParDesc\") VALUES ('" + layout + "', 1, 'UPA01', 'Document')");
+            new Layout(layout).SaveLayout(report, false);
+            Sql("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = '" + printdef + "'");
+            Sql("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_NameId\", \"U_Status\") VALUES ('" + printdef + "', 'Invoice print', 'UFT139', '" + printdef + "Invoice', '0')");
+            Sql("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = '" + printdef + "'");
+            Sql("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\") VALUES ('" + printdef + "', 1, '" + layout + "')");
+        }
+
+        private static SortedList Actions(params string[] typeCodeNewCode)
+        {
+            SortedList actions = new SortedList();
+            for (int i = 0; i < typeCodeNewCode.Length; i += 3)
+            {
+                ActionContainer action = new ActionContainer(typeCodeNewCode[i], typeCodeNewCode[i + 1], "");
+                action.ObjectNewCode = typeCodeNewCode[i + 2];
+                actions.Add(typeCodeNewCode[i] + typeCodeNewCode[i + 2], action);
+            }
+            return actions;
+        }
+
+        [Fact]
+        public void ExportWritesTheLayoutWithItsDependenciesUnderTheNewCode()
+        {
+            string report = "<root><script text=\"LD.OpenLayout(&quot;LMX01&quot;, 1)\"/><text value=\"[@TXLM1]\"/></root>";
+            AddLayoutWithPrintdef("LMX01", "PDX01", report);
+            string file = Path.Combine(Path.GetTempPath(), "lm_export_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                new LayoutManagement(Actions("Layout", "LMX01", "LMX02", "Printdef", "PDX01", "PDX01"), null, null, file, true);
+
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                XmlElement layout = (XmlElement)doc.SelectSingleNode("/Export/Layouts/Layout");
+                Assert.Equal("LMX02", layout.GetAttribute("Code"));
+                Assert.Equal("Invoice LM", layout.GetAttribute("Name"));
+                Assert.Equal("139", layout.GetAttribute("FormType"));
+                XmlElement query = (XmlElement)layout.SelectSingleNode("Query");
+                Assert.Equal("Invoice head", query.GetAttribute("QueryName"));
+                Assert.Equal("Invoices", query.GetAttribute("QueryCatName"));
+                Assert.Equal("DocKey", ((XmlElement)layout.SelectSingleNode("LayParam")).GetAttribute("ParamKey"));
+                // The layout's own call follows its new code; the text it uses is exported with it.
+                string template = Encoding.UTF8.GetString(Convert.FromBase64String(layout.SelectSingleNode("Template").InnerText));
+                Assert.Equal(report.Replace("OpenLayout(&quot;LMX01&quot;", "OpenLayout(&quot;LMX02&quot;"), template);
+                Assert.Equal("Total amount", ((XmlElement)doc.SelectSingleNode("/Export/Text/textentry[@code='TXLM1']/lang")).GetAttribute("text"));
+                Assert.NotNull(doc.SelectSingleNode("/Export/Parameters/Param[@U_Key='DocKey']/FormType[@Key='139']"));
+                Assert.NotNull(doc.SelectSingleNode("/Export/Formtypes/FormType[@U_FormType='139']"));
+                XmlElement document = (XmlElement)doc.SelectSingleNode("/Export/Printdefs/Printdef[@Code='PDX01']/Document");
+                Assert.Equal("LMX02", document.GetAttribute("U_LayoutId"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ImportOfAnExportAddsTheLayoutAndAPrintdefUnderAFreeCode()
+        {
+            string report = "<root><text value=\"[@TXLM1]\"/></root>";
+            AddLayoutWithPrintdef("LMR01", "PDR01", report);
+            string file = Path.Combine(Path.GetTempPath(), "lm_roundtrip_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                new LayoutManagement(Actions("Layout", "LMR01", "LMR02", "Printdef", "PDR01", "PDR01"), null, null, file, true);
+                Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMR02'");
+
+                PackageInfo package = new PackageInfo();
+                package.PackageId = "lmtest";
+                package.XmlContent = File.ReadAllText(file);
+                package.Layouts["LMR02"] = "Add new";
+                package.Printdefs["PDR01"] = "Add new";
+                new LayoutManagement(package);
+
+                Assert.Equal("Invoice LM", Scalar("SELECT \"Name\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMR02'"));
+                Assert.Equal("UFT139", Scalar("SELECT \"U_FormType\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMR02'"));
+                Assert.Equal("9311", Scalar("SELECT \"U_QueryId\" FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = 'LMR02'"));
+                Assert.Equal("UPA01", Scalar("SELECT \"U_ParamId\" FROM \"@TALLANIX_LAYOUTPARAM\" WHERE \"Code\" = 'LMR02'"));
+                Assert.Equal(report, new Layout("LMR02").LayoutData);
+                // PDR01 is taken, so the print definition came in under a new code, pointing at the new layout.
+                string newPrintdef = Scalar("SELECT \"Code\" FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_LayoutId\" = 'LMR02'");
+                Assert.NotEqual("", newPrintdef);
+                Assert.NotEqual("PDR01", newPrintdef);
+                Assert.Equal("Invoice print", Scalar("SELECT \"Name\" FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = '" + newPrintdef + "'"));
+                Assert.Equal("PDR01", Scalar("SELECT \"Code\" FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_LayoutId\" = 'LMR01'"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    
+        [Fact]
+        public void LayoutManagementDeactivatesTheLayoutChosenInItsList()
+        {
+            AddLayoutWithPrintdef("LMA01", "PDA01", "<root/>");
+            new LayoutManagement();
+            SAPbouiCOM.Form form = null;
+            foreach (SAPbouiCOM.Form f in B1Connector.GetB1Connector().Application.Forms)
+            {
+                if (f.TypeEx == "TALLANIX_LAYOUTMANAGEMENT")
+                    form = f;
+            }
+            Assert.NotNull(form);
+            try
+            {
+                SAPbouiCOM.DataTable list = ((SAPbouiCOM.Grid)form.Items.Item("grdDef").Specific).DataTable;
+                int row = -1;
+                for (int i = 0; i < list.Rows.Count && row < 0; i++)
+                {
+                    if (Convert.ToString(list.GetValue("LayoutCode", i)) == "LMA01")
+                        row = i;
+                }
+                Assert.True(row >= 0);
+
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { form.UniqueID, "grdDef", "Layout", row.ToString() });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { form.UniqueID, "bActivate" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { form.UniqueID, "bOk" });
+
+                Assert.Equal("1", Scalar("SELECT \"U_Status\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMA01'"));
+                Assert.Equal(3, form.PaneLevel);
+                Assert.Contains("Deactivate Layout : LMA01", ((SAPbouiCOM.EditText)form.Items.Item("tMsg").Specific).Value);
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void CreateReportFromAFormsContextMenuAddsALayoutAndPrintdefForItsFormType()
+        {
+            // The copies query the install brings (category TALLANIX_Copy); the print definition's order line names it.
+            Sql("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9301");
+            Sql("INSERT INTO \"OUQR\" VALUES (9301, 1, 'TALLANIX_1', 'SELECT 1 FROM DUMMY')");
+            SAPbouiCOM.StandIn.Dispatch("open", new[] { "149", "4=C1000" });
+            string uid = "C_149_1";
+            try
+            {
+                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { uid, "4" });
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
+
+                string formType = Scalar("SELECT \"Code\" FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" = '149'");
+                Assert.NotEqual("", formType);
+                // The print definition of the form type orders the new layout, made from the form.
+                string printdef = Scalar("SELECT \"Code\" FROM \"@TALLANIX_PRNDEF\" WHERE \"U_FormType\" = '" + formType + "'");
+                string layout = Scalar("SELECT \"U_LayoutId\" FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = '" + printdef + "'");
+                Assert.Equal("client form 149", Scalar("SELECT \"Name\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
+                Assert.Equal("Y", Scalar("SELECT \"U_FromForm\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().Application.Forms.Item(uid).Close();
+            }
+        }
+
+        [Fact]
+        public void TextsExportedToAFileComeBackWithTheirTranslations()
+        {
+            Sql("DELETE FROM \"@TALLANIX_TEXT\" WHERE \"Code\" = 'TXRT1'");
+            Sql("INSERT INTO \"@TALLANIX_TEXT\" (\"Code\", \"Name\", \"U_Text\") VALUES ('TXRT1', 'TXRT1', 'Delivery date')");
+            Sql("DELETE FROM \"MLT1\" WHERE \"TranEntry\" = 9201");
+            Sql("DELETE FROM \"OMLT\" WHERE \"TranEntry\" = 9201");
+            Sql("INSERT INTO \"OMLT\" VALUES (9201, '@TALLANIX_TEXT', 'U_Text', 'TXRT1')");
+            Sql("INSERT INTO \"MLT1\" VALUES (9201, 9, 'Lieferdatum')");
+            string file = Path.Combine(Path.GetTempPath(), "texts_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                Globals.ExportText(file, "E");
+                Sql("DELETE FROM \"MLT1\" WHERE \"TranEntry\" = 9201");
+                Sql("DELETE FROM \"OMLT\" WHERE \"TranEntry\" = 9201");
+                Sql("DELETE FROM \"@TALLANIX_TEXT\" WHERE \"Code\" = 'TXRT1'");
+
+                Globals.ImportText(file, "E", true, "");
+
+                Assert.Equal("Delivery date", Scalar("SELECT \"U_Text\" FROM \"@TALLANIX_TEXT\" WHERE \"Code\" = 'TXRT1'"));
+                Assert.Equal("Lieferdatum", Scalar("SELECT T1.\"Trans\" FROM \"OMLT\" T0 INNER JOIN \"MLT1\" T1 ON T0.\"TranEntry\" = T1.\"TranEntry\" WHERE T0.\"PK\" = 'TXRT1' AND T1.\"LangCode\" = 9"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    
+        [Fact]
+        public void PreviewOfAnExternalReportWritesTheDocumentsDataBesideTheReport()
+        {
+            File.WriteAllText(DashboardFile, "invoice dashboard");
+            string data = Path.Combine(Globals.ExternalReportPath.Replace('\\', '/'), "DASH1", "data.xml");
+            File.Delete(data);
+
+            SAPbouiCOM.StandIn.Dispatch("open", new[] { "60091", "DocEntry=1" });
+            try
+            {
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("TALLANIX_PRW");
+                for (int i = 0; i < 60 && !File.Exists(data); i++)
+                    System.Threading.Thread.Sleep(500);
+                System.Threading.Thread.Sleep(500);
+
+                XmlDocument doc = new XmlDocument();
+                doc.Load(data);
+                Assert.Equal("Muster AG", doc.SelectSingleNode("/B1_Data/Invoice/CardName").InnerText);
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().Application.Forms.Item("C_60091_1").Close();
+                File.Delete(DashboardFile);
+            }
+        }
+}
+}
