@@ -15,7 +15,7 @@ CREATE TABLE "OUSR" (
     "E_Mail" varchar(100)
 );
 CREATE VIEW ousr AS SELECT "USERID" AS userid, "USER_CODE" AS user_code, "U_NAME" AS u_name, "SUPERUSER" AS superuser,
-    "Locked" AS locked, "GROUPS" AS groups, "Department" AS department, "E_Mail" AS e_mail FROM "OUSR";
+    "Locked" AS locked, "GROUPS" AS groups, "Department" AS department, "E_Mail" AS e_mail, "USERID", "USER_CODE", "U_NAME" FROM "OUSR";
 INSERT INTO "OUSR" VALUES (1, 'manager', 'Manager', 'Y', 'N', 0, -2, 'manager@example.com');
 INSERT INTO "OUSR" VALUES (2, 'b1user', 'Anna Muster', 'N', 'N', 0, -2, 'anna@example.com');
 INSERT INTO "OUSR" VALUES (3, 'olduser', 'Former Employee', 'N', 'Y', 0, -2, NULL);
@@ -107,9 +107,15 @@ CREATE FUNCTION ifnull(varchar, varchar) RETURNS varchar LANGUAGE sql IMMUTABLE 
 CREATE FUNCTION ifnull(varchar, integer) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, CAST($2 AS varchar))';
 CREATE FUNCTION ifnull(integer, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
 CREATE FUNCTION ifnull(smallint, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+-- a date column with the current time (IFNULL("U_T_StartDate", CURRENT_TIMESTAMP)); ADD_SECONDS; LEFT of a time (LEFT(CURRENT_TIME, 5) = 'HH:MM')
+CREATE FUNCTION ifnull(timestamp, timestamptz) RETURNS timestamp LANGUAGE sql STABLE AS 'SELECT COALESCE($1, CAST($2 AS timestamp))';
+CREATE FUNCTION add_seconds(timestamptz, numeric) RETURNS timestamptz LANGUAGE sql IMMUTABLE AS 'SELECT $1 + $2 * interval ''1 second''';
+CREATE FUNCTION "left"(timetz, integer) RETURNS text LANGUAGE sql IMMUTABLE AS 'SELECT left(CAST($1 AS text), $2)';
 -- HANA compares a string column with a number (e.g. "U_GroupMask" = 9)
 CREATE FUNCTION text_eq_integer(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = CAST($2 AS text)';
 CREATE OPERATOR = (LEFTARG = text, RIGHTARG = integer, FUNCTION = text_eq_integer);
+CREATE FUNCTION text_ne_integer(text, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> CAST($2 AS text)';
+CREATE OPERATOR <> (LEFTARG = text, RIGHTARG = integer, FUNCTION = text_ne_integer);
 CREATE FUNCTION to_nvarchar(anyelement) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS varchar)';
 CREATE FUNCTION to_int(text) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT CAST($1 AS integer)';
 
@@ -138,7 +144,8 @@ CREATE TABLE "OUDO" (
     "TableName" varchar(30),
     "ObjectType" integer,
     "CanDelete" char(1),
-    "CanFind" char(1)
+    "CanFind" char(1),
+    "CanDefForm" char(1) DEFAULT 'N'
 );
 CREATE TABLE "UDO1" ("Code" varchar(30), "SonNum" integer, "TableName" varchar(30), PRIMARY KEY ("Code", "SonNum"));
 CREATE TABLE "UDO2" ("Code" varchar(30), "ColumnNumber" integer, "ColAlias" varchar(20), PRIMARY KEY ("Code", "ColumnNumber"));
@@ -434,7 +441,7 @@ CREATE TABLE "OUKD" (
 );
 
 -- Document drafts the client saves (ODRF with lines DRF1): removed by the designer's add-mode draft preview (016)
-CREATE TABLE "ODRF" ("DocEntry" integer PRIMARY KEY, "DocNum" integer, "ObjType" varchar(20), "CardCode" varchar(15), "DocDate" date, "DocTotal" numeric(19,6));
+CREATE TABLE "ODRF" ("DocEntry" integer PRIMARY KEY, "DocNum" integer, "ObjType" varchar(20), "CardCode" varchar(15), "DocDate" date, "DocTotal" numeric(19,6), "Series" integer, "Segment" integer);
 CREATE TABLE "DRF1" ("DocEntry" integer, "LineNum" integer, "ItemCode" varchar(50), "Quantity" numeric(19,6), "Price" numeric(19,6), PRIMARY KEY ("DocEntry", "LineNum"));
 
 -- The client's translations of field values (OMLT: one entry per table/field/key, MLT1: the text per language):
@@ -472,7 +479,7 @@ CREATE TABLE "OCPR" ("CardCode" varchar(254), "CntctCode" varchar(254), "E_MailL
 CREATE TABLE "OCTR" ("ContractID" integer, "CstmrCode" varchar(254), "Descriptio" varchar(254), "EndDate" date, "StartDate" date);
 CREATE TABLE "ODLN" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "OHEM" ("email" varchar(254), "empID" integer, "firstName" varchar(254), "lastName" varchar(254), "officeTel" varchar(254));
-CREATE TABLE "OINV" ("Address" varchar(254), "Address2" varchar(254), "AgrNo" integer, "CardCode" varchar(254), "CardName" varchar(254), "CntctCode" varchar(254), "Comments" varchar(254), "DiscPrcnt" numeric(19,6), "DocCur" varchar(254), "DocDate" date, "DocDueDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "DpmAmnt" numeric(19,6), "GroupNum" integer, "LicTradNum" varchar(254), "NumAtCard" varchar(254), "ObjType" integer, "OwnerCode" varchar(254), "PaidToDate" date, "PayToCode" varchar(254), "PeyMethod" varchar(254), "Project" varchar(254), "Segment" varchar(254), "Series" integer, "ShipToCode" varchar(254), "SlpCode" varchar(254), "TotalExpns" varchar(254), "TrnspCode" varchar(254), "VatSum" numeric(19,6));
+CREATE TABLE "OINV" ("Address" varchar(254), "Address2" varchar(254), "AgrNo" integer, "CardCode" varchar(254), "CardName" varchar(254), "CntctCode" varchar(254), "Comments" varchar(254), "DiscPrcnt" numeric(19,6), "DocCur" varchar(254), "DocDate" date, "DocDueDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "DpmAmnt" numeric(19,6), "GroupNum" integer, "LicTradNum" varchar(254), "NumAtCard" varchar(254), "ObjType" integer, "OwnerCode" varchar(254), "PaidToDate" date, "PayToCode" varchar(254), "PeyMethod" varchar(254), "Printed" char(1) DEFAULT 'N', "Project" varchar(254), "Segment" varchar(254), "Series" integer, "ShipToCode" varchar(254), "SlpCode" varchar(254), "TotalExpns" varchar(254), "TrnspCode" varchar(254), "VatSum" numeric(19,6));
 CREATE TABLE "OITM" ("CodeBars" varchar(254), "FrgnName" varchar(254), "InvntryUom" varchar(254), "ItemCode" varchar(254), "ItemName" varchar(254), "ItmsGrpCod" integer, "SalUnitMsr" varchar(254), "UgpEntry" integer);
 CREATE TABLE "OITT" ("Code" varchar(254), "Qauntity" numeric(19,6), "TreeType" varchar(254));
 CREATE TABLE "OOAT" ("AbsID" numeric(19,6), "BpCode" varchar(254), "BpName" varchar(254), "CntctCode" varchar(254), "Descript" varchar(254), "EndDate" date, "GroupNum" integer, "Method" varchar(254), "Number" numeric(19,6), "Owner" numeric(19,6), "PayMethod" varchar(254), "Remarks" varchar(254), "StartDate" date, "Status" varchar(254));
@@ -537,3 +544,9 @@ INSERT INTO "OSHP" ("TrnspCode", "TrnspName") VALUES (1, 'Post'), (2, 'Courier')
 -- The employees' roles (roleID -2 = technician; 005's master data management lists the technicians)
 CREATE TABLE "HEM6" ("empID" integer, "line" integer, "roleID" integer, PRIMARY KEY ("empID", "line"));
 INSERT INTO "HEM6" VALUES (1, 0, -2);
+-- The client's alerts (the designer's configuration lists them for batch printing)
+CREATE TABLE "OALT" ("Code" integer PRIMARY KEY, "Name" varchar(100), "Active" char(1) DEFAULT 'Y');
+INSERT INTO "OALT" VALUES (1, 'Print open orders', 'Y');
+-- The client's print settings per document type (print on add); the designer warns when one is on for a print definition's document
+CREATE TABLE "ADP1" ("ObjType" varchar(20), "PrintOnAdd" char(1) DEFAULT 'N');
+INSERT INTO "ADP1" VALUES ('13', 'N'), ('17', 'N');

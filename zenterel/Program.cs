@@ -12,7 +12,7 @@ namespace zenterel
     /// <summary>
     /// The program the client starts: zenterel.exe "&lt;connection string&gt;". It hands the connection to
     /// the framework, starts the downloader (-> Installer -> Loader) and keeps the add-on alive on a
-    /// message loop. "zenterel.exe --try ClassName [connection]" starts one module as the Loader does
+    /// message loop. "zenterel.exe --try ClassName[,ClassName...] [connection]" starts the modules as the Loader does
     /// once a module has passed its checks.
     /// </summary>
     internal static class Program
@@ -52,21 +52,31 @@ namespace zenterel
         {
             StandIn.Print("TRY: " + className + ": started as the Loader starts a module after its activation and licence checks (this try makes no licence check and grants no licence)");
             B1Connector.GetB1Connector();
-            Type type = FindModuleType(className);
-            if (type == null)
+            // Several classes (comma-separated) start in that order, each phase for all of them, as the Loader does.
+            System.Collections.Generic.List<IModule> modules = new System.Collections.Generic.List<IModule>();
+            foreach (string name in className.Split(','))
             {
-                StandIn.Print("TRY: no module class " + className + " in " + Global.BaseDirectory);
-                Environment.Exit(1);
+                Type type = FindModuleType(name);
+                if (type == null)
+                {
+                    StandIn.Print("TRY: no module class " + name + " in " + Global.BaseDirectory);
+                    Environment.Exit(1);
+                }
+                IModule module = (IModule)Activator.CreateInstance(type);
+                Global.LoadedModules.Add(module.ModuleGuid, new Global.ModuleInfo { ModuleGuid = module.ModuleGuid, ModuleName = module.ModuleName, ModuleVersion = module.ModuleVersion });
+                modules.Add(module);
             }
-            IModule module = (IModule)Activator.CreateInstance(type);
-            Global.LoadedModules.Add(module.ModuleGuid, new Global.ModuleInfo { ModuleGuid = module.ModuleGuid, ModuleName = module.ModuleName, ModuleVersion = module.ModuleVersion });
             // As in the Loader, a phase that fails is reported and the next phase still runs.
             Phase("the Loader's tables", CreateLoaderTables);
-            Phase("PreInstall", delegate { StandIn.Print("TRY: PreInstall " + module.ModuleName + " -> " + module.PreInstall()); });
-            Phase("Install", module.Install);
+            foreach (IModule module in modules)
+                Phase("PreInstall", delegate { StandIn.Print("TRY: PreInstall " + module.ModuleName + " -> " + module.PreInstall()); });
+            foreach (IModule module in modules)
+                Phase("Install", module.Install);
             Phase("configuration menu", new TryLoader().AddConfigurationMenu);
-            Phase("CreateMenu", delegate { module.CreateMenu(null); });
-            Phase("Run", module.Run);
+            foreach (IModule module in modules)
+                Phase("CreateMenu", delegate { module.CreateMenu(null); });
+            foreach (IModule module in modules)
+                Phase("Run", module.Run);
             StandIn.Print("TRY: waiting for input (help lists the commands)");
         }
 

@@ -7,8 +7,9 @@ namespace SwissAddonFramework.Utils
     public static class Hana
     {
         /// <summary>
-        /// Bracket-quoted identifiers become double-quoted ones, ISNULL becomes IFNULL and a string
-        /// concatenation the add-ons mark as "/**/+" becomes "||"; nothing else in the query changes.
+        /// Bracket-quoted identifiers become double-quoted ones, ISNULL becomes IFNULL, GETDATE() becomes
+        /// CURRENT_TIMESTAMP and a string concatenation the add-ons mark as "/**/+" becomes "||"; nothing else in the
+        /// query changes.
         /// </summary>
         public static string ConvertSqlQuery2HanaQuery(string mssqlQuery)
         {
@@ -16,7 +17,8 @@ namespace SwissAddonFramework.Utils
             query.Replace("/**/+", "||");
             query.Replace('[', '"');
             query.Replace(']', '"');
-            return Regex.Replace(query.ToString(), "ISNULL", "IFNULL", RegexOptions.IgnoreCase);
+            string hana = Regex.Replace(query.ToString(), @"\bGETDATE\s*\(\s*\)", "CURRENT_TIMESTAMP", RegexOptions.IgnoreCase);
+            return Regex.Replace(hana, "ISNULL", "IFNULL", RegexOptions.IgnoreCase);
         }
     }
 }

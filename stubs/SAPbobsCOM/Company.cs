@@ -169,8 +169,11 @@ namespace SAPbobsCOM
             return cmd;
         }
 
+        // The client's DI API takes one call at a time; .NET forms on their own threads call it too, so the
+        // statements on the one connection are serialized.
         internal object ExecuteScalar(string sql, params object[] values)
         {
+            lock (this)
             using (NpgsqlCommand cmd = CreateCommand(sql, values))
             {
                 object o = cmd.ExecuteScalar();
@@ -180,6 +183,7 @@ namespace SAPbobsCOM
 
         internal int ExecuteNonQuery(string sql, params object[] values)
         {
+            lock (this)
             using (NpgsqlCommand cmd = CreateCommand(sql, values))
             {
                 return cmd.ExecuteNonQuery();

@@ -38,6 +38,8 @@ namespace SAPbobsCOM
             {
                 sql = System.Text.RegularExpressions.Regex.Replace(sql, @"(?<![""\w.])" + alias.Groups[1].Value + @"\.(?="")", "\"" + alias.Groups[1].Value + "\".");
             }
+            // HANA's local temporary tables are named #name; PostgreSQL takes that name quoted
+            sql = System.Text.RegularExpressions.Regex.Replace(sql, @"(?<=\b(TABLE|FROM|JOIN|INTO)\s+)#(\w+)\b", "\"#$2\"", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
             {
@@ -53,6 +55,7 @@ namespace SAPbobsCOM
             position = 0;
             try
             {
+                lock (company)
                 using (NpgsqlCommand cmd = company.CreateCommand(QueryStr, values))
                 using (NpgsqlDataReader reader = cmd.ExecuteReader())
                 {

@@ -65,14 +65,23 @@ namespace SAPbobsCOM
 
         public bool GetByKey(string Code)
         {
-            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"Name\", \"TableName\" FROM \"OUDO\" WHERE \"Code\" = @p0", Code))
+            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"Name\", \"TableName\", \"CanDefForm\" FROM \"OUDO\" WHERE \"Code\" = @p0", Code))
             using (NpgsqlDataReader r = cmd.ExecuteReader())
             {
                 if (!r.Read()) return false;
                 this.Code = Code;
                 Name = r.IsDBNull(0) ? "" : r.GetString(0);
                 TableName = r.IsDBNull(1) ? "" : r.GetString(1);
+                CanCreateDefaultForm = !r.IsDBNull(2) && r.GetString(2) == "Y" ? BoYesNoEnum.tYES : BoYesNoEnum.tNO;
             }
+            // the default form's columns (UDO3), then an empty current line for the next one added
+            formColumns.Lines.Clear();
+            using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"ColAlias\", \"ColumnDesc\", \"SonNum\" FROM \"UDO3\" WHERE \"Code\" = @p0 ORDER BY \"ColumnNumber\"", Code))
+            using (NpgsqlDataReader r = cmd.ExecuteReader())
+            {
+                while (r.Read()) formColumns.Lines.Add(new UserObjectMD_FormColumns.Line { Alias = r.GetString(0), Description = r.IsDBNull(1) ? "" : r.GetString(1), SonNumber = r.IsDBNull(2) ? 0 : r.GetInt32(2) });
+            }
+            formColumns.Lines.Add(new UserObjectMD_FormColumns.Line());
             findColumns.Names.Clear();
             using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"ColAlias\" FROM \"UDO2\" WHERE \"Code\" = @p0 ORDER BY \"ColumnNumber\"", Code))
             using (NpgsqlDataReader r = cmd.ExecuteReader())
@@ -141,8 +150,8 @@ namespace SAPbobsCOM
                     company.SetError(-1, "User table " + missing + " does not exist");
                     return -1;
                 }
-                company.ExecuteNonQuery("INSERT INTO \"OUDO\" (\"Code\", \"Name\", \"TableName\", \"ObjectType\", \"CanDelete\", \"CanFind\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
-                    Code, Name, TableName.TrimStart('@'), (int)ObjectType, CanDelete == BoYesNoEnum.tYES ? "Y" : "N", CanFind == BoYesNoEnum.tYES ? "Y" : "N");
+                company.ExecuteNonQuery("INSERT INTO \"OUDO\" (\"Code\", \"Name\", \"TableName\", \"ObjectType\", \"CanDelete\", \"CanFind\", \"CanDefForm\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
+                    Code, Name, TableName.TrimStart('@'), (int)ObjectType, CanDelete == BoYesNoEnum.tYES ? "Y" : "N", CanFind == BoYesNoEnum.tYES ? "Y" : "N", CanCreateDefaultForm == BoYesNoEnum.tYES ? "Y" : "N");
                 for (int i = 0; i < childTables.Names.Count; i++)
                     company.ExecuteNonQuery("INSERT INTO \"UDO1\" (\"Code\", \"SonNum\", \"TableName\") VALUES (@p0, @p1, @p2)", Code, i + 1, childTables.Names[i].TrimStart('@'));
                 findColumns.Names.RemoveAll(string.IsNullOrEmpty);
@@ -198,11 +207,18 @@ namespace SAPbobsCOM
         internal class Line { public string Alias; public string Description; public int SonNumber; }
         internal readonly List<Line> Lines = new List<Line> { new Line() };
 
-        public string FormColumnAlias { get { return Lines[Lines.Count - 1].Alias; } set { Lines[Lines.Count - 1].Alias = value; } }
-        public string FormColumnDescription { get { return Lines[Lines.Count - 1].Description; } set { Lines[Lines.Count - 1].Description = value; } }
-        public int SonNumber { get { return Lines[Lines.Count - 1].SonNumber; } set { Lines[Lines.Count - 1].SonNumber = value; } }
+        private int current = -1;
+        private Line Current { get { return current >= 0 ? Lines[current] : Lines[Lines.Count - 1]; } }
 
-        public void Add() { Lines.Add(new Line()); }
+        public string FormColumnAlias { get { return Current.Alias; } set { Current.Alias = value; } }
+        public string FormColumnDescription { get { return Current.Description; } set { Current.Description = value; } }
+        public int SonNumber { get { return Current.SonNumber; } set { Current.SonNumber = value; } }
+        public int Count { get { return Lines.Count; } }
+
+        /// <summary>Chooses the line the properties read (the client's lines of a UDO read with GetByKey).</summary>
+        public void SetCurrentLine(int LineNum) { current = LineNum; }
+
+        public void Add() { Lines.Add(new Line()); current = -1; }
     }
 
     /// <summary>The child tables of a UDO; Add appends a line whose TableName is then set.</summary>
@@ -210,18 +226,24 @@ namespace SAPbobsCOM
     {
         internal readonly List<string> Names = new List<string>();
 
+        private int current = -1;
+
+        /// <summary>The current line's table (the last one added, or the one chosen with SetCurrentLine).</summary>
         public string TableName
         {
-            get { return Names.Count == 0 ? "" : Names[Names.Count - 1]; }
+            get { return Names.Count == 0 ? "" : Names[current >= 0 && current < Names.Count ? current : Names.Count - 1]; }
             set { if (Names.Count == 0) Names.Add(value); else Names[Names.Count - 1] = value; }
         }
 
         public int Count { get { return Names.Count; } }
 
+        /// <summary>Chooses the line (from 0) that TableName reads.</summary>
+        public void SetCurrentLine(int LineNum) { current = LineNum; }
+
         /// <summary>Number of the current line (1 = the first child table).</summary>
         public int SonNumber { get { return Math.Max(Names.Count, 1); } }
 
-        public void Add() { Names.Add(""); }
+        public void Add() { Names.Add(""); current = -1; }
     }
 
     public enum BoUDOObjType

@@ -45,6 +45,7 @@ namespace SAPbobsCOM
 
         public bool GetByKey(string Code)
         {
+            lock (company)
             using (NpgsqlCommand cmd = company.CreateCommand("SELECT * FROM \"@" + TableName + "\" WHERE \"Code\" = @p0", Code))
             using (NpgsqlDataReader r = cmd.ExecuteReader())
             {
@@ -152,6 +153,7 @@ namespace SAPbobsCOM
 
         internal UserFieldsFields(Company company, string table)
         {
+            lock (company)
             using (NpgsqlCommand cmd = company.CreateCommand("SELECT \"AliasID\", \"TypeID\" FROM \"CUFD\" WHERE \"TableID\" = @p0 ORDER BY \"FieldID\"", table))
             using (NpgsqlDataReader r = cmd.ExecuteReader())
             {

@@ -63,6 +63,7 @@ namespace SAPbouiCOM
             data.SubMenus.AddMenu("1292", "Add Row", BoMenuType.mt_STRING, 3, false);
             data.SubMenus.AddMenu("1293", "Delete Row", BoMenuType.mt_STRING, 4, false);
             data.SubMenus.AddMenu("1287", "Duplicate", BoMenuType.mt_STRING, 5, false);
+            data.SubMenus.AddMenu("1291", "Last Record", BoMenuType.mt_STRING, 6, false);
             MenuItem window = menus.AddMenu("1024", "Window", BoMenuType.mt_POPUP, 2, false);
             window.SubMenus.AddMenu("1025", "Cascade", BoMenuType.mt_STRING, 0, false);
             window.SubMenus.AddMenu("1026", "Close All", BoMenuType.mt_STRING, 1, false);
@@ -73,6 +74,12 @@ namespace SAPbouiCOM
             tools.SubMenus.AddMenu("5890", "Form Settings", BoMenuType.mt_STRING, 0, false);
             // The client's predefined texts (the editor's "+" button, 017).
             tools.SubMenus.AddMenu("43571", "Predefined Texts", BoMenuType.mt_STRING, 0, false);
+            // the default forms of the user-defined objects (entries from the registrations, SystemForms.cs)
+            tools.SubMenus.AddMenu("47616", "Default Forms", BoMenuType.mt_POPUP, 0, false);
+            // the client's query manager, query generator and general authorizations (016's layout form opens them)
+            tools.SubMenus.AddMenu("4865", "Query Manager", BoMenuType.mt_STRING, 0, false);
+            tools.SubMenus.AddMenu("4102", "Query Generator", BoMenuType.mt_STRING, 0, false);
+            tools.SubMenus.AddMenu("3332", "General Authorizations", BoMenuType.mt_STRING, 0, false);
             Language = BoLanguages.ln_English;
             MetadataAutoRefresh = true;
         }
@@ -178,6 +185,8 @@ namespace SAPbouiCOM
 
         public void ActivateMenuItem(string MenuUID)
         {
+            if (MenuUID.StartsWith("47616_"))
+                DefaultFormMenus();
             MenuItem item = !menus.Exists(MenuUID) && contextMenu.ContainsKey(MenuUID) ? contextMenu[MenuUID] : menus.Item(MenuUID);
             bool shownEnabled;
             bool enabled = contextMenuEnabled.TryGetValue(MenuUID, out shownEnabled) ? shownEnabled : item.Enabled;
@@ -191,6 +200,23 @@ namespace SAPbouiCOM
             if (!RaiseMenuEvent(new MenuEvent { MenuUID = MenuUID, BeforeAction = true }))
             {
                 return;
+            }
+            // Find (1281) and Add (1282) switch the active form bound to an object to that mode
+            Form active = Forms.ActiveForm;
+            if ((MenuUID == "1281" || MenuUID == "1282") && active != null && !string.IsNullOrEmpty(active.ObjectType))
+            {
+                active.Mode = MenuUID == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
+            }
+            // Tools > Default Forms: the object's default form
+            if (item.Father != null && item.Father.UID == "47616")
+                OpenDefaultForm(MenuUID.Substring(6));
+            // Last Record (1291) brings the active form bound to a user-defined object up on its last record (by DocEntry)
+            if (MenuUID == "1291" && active != null && active.MainSource != null)
+            {
+                DBDataSource all = new DBDataSource(active, active.MainSource.TableName);
+                all.QueryWhere(new System.Collections.Generic.Dictionary<string, string>(), "DocEntry");
+                if (all.Size > 0)
+                    active.LoadByKey(all.GetValue("Code", all.Size - 1));
             }
             RaiseMenuEvent(new MenuEvent { MenuUID = MenuUID, BeforeAction = false });
         }

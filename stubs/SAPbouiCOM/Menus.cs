@@ -17,7 +17,16 @@ namespace SAPbouiCOM
             this.owner = owner;
         }
 
-        public int Count { get { return items.Count; } }
+        public int Count
+        {
+            get
+            {
+                // the client lists the default forms of the objects registered so far
+                if (owner != null && owner.UID == "47616")
+                    application.DefaultFormMenus();
+                return items.Count;
+            }
+        }
 
         /// <summary>From the top menus: any entry of the tree by UID; from a submenu: a child by UID or index.</summary>
         public MenuItem Item(object Index)

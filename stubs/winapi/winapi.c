@@ -20,6 +20,7 @@ void *SetParent(void *child, void *parent) { return NULL; }
 int GetWindowLong(void *hwnd, int index) { return 0; }
 int SetWindowLong(void *hwnd, int index, int value) { return 0; }
 int SetForegroundWindow(void *hwnd) { return 0; }
+void *GetForegroundWindow(void) { return NULL; }
 int EnumChildWindows(void *parent, WNDENUMPROC proc, int lParam) { return 0; }
 void GetClassName(int hwnd, char *name, int max) { if (name && max > 0) name[0] = 0; }
 void *SendMessage(void *hwnd, unsigned int msg, uintptr_t wParam, intptr_t lParam) { return NULL; }

@@ -49,6 +49,10 @@ namespace CustomizeTests
             module.Install();
             module.CreateMenu(null);
             module.Run();
+            // Run started the master data scheduler (a timer of one to two minutes): stopped, so that no batch runs
+            // in the middle of the other tests of the process
+            ((System.Timers.Timer)typeof(JalteTix.Logic.MasterDataManagement.Scheduler).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(JalteTix.Logic.MasterDataManagement.Scheduler.Instance)).Stop();
             started = true;
         }
 
@@ -151,6 +155,26 @@ namespace CustomizeTests
                 form.Close();
             }
             Assert.Null(NewestForm(formType));
+        }
+
+        [Fact]
+        public void RuleListSavesTheUsersChangesOnUpdate()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_FO");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_FO");
+            SAPbouiCOM.Grid grid = (SAPbouiCOM.Grid)form.Items.Item("Grid").Specific;
+            string code = Convert.ToString(grid.DataTable.GetValue("Code", 0));
+            string active = Convert.ToString(grid.DataTable.GetValue("Active", 0)) == "Y" ? "N" : "Y";
+
+            // the user renames the rule, ticks its Active box and presses Update
+            SAPbouiCOM.StandIn.Dispatch("cell", new[] { form.UniqueID, "Grid", "RuleName", "0", "renamed by the user" });
+            SAPbouiCOM.StandIn.Dispatch("cell", new[] { form.UniqueID, "Grid", "Active", "0", active });
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { form.UniqueID, "1" });
+
+            Assert.Equal("renamed by the user", Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_RuleName\" FROM \"@LANVAVEL_FIELD\" WHERE \"Code\" = '" + code + "'")));
+            Assert.Equal(active, Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_Active\" FROM \"@LANVAVEL_FIELD\" WHERE \"Code\" = '" + code + "'")));
+            form.Close();
         }
 
         [Fact]

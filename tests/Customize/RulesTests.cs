@@ -410,12 +410,27 @@ namespace CustomizeTests
                 JalteTix.View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
                 string shown = Client(() => User("press", form.UniqueID, "RENROLOR_CUS_" + button.Code + "_134"));
                 Assert.Contains("MESSAGEBOX: Compiler error.", shown);
-                Assert.Contains("COR_CUST_EDITOR", shown);
-                Assert.Contains("; expected", shown);
+                Assert.Contains(" type=COR_CUST_EDITOR ", shown);
+                // the editor window opens on its own thread (the user closes it, below)
+                SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
+                for (int i = 0; i < 50 && windows.CurrentForms.Count == 0; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Contains(windows.CurrentForms, w => w is JalteTix.View.CodeEditor);
                 form.Close();
             }
             finally
             {
+                SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
+                foreach (System.Windows.Forms.Form window in windows.CurrentForms.Where(w => w is JalteTix.View.CodeEditor))
+                {
+                    window.BeginInvoke(new Action(window.Close));
+                }
+                for (int i = 0; i < 50 && windows.CurrentForms.Any(w => w is JalteTix.View.CodeEditor); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
                 global.Usings = usings;
                 global.Script = script;
                 global.Save();
@@ -502,6 +517,78 @@ namespace CustomizeTests
             {
                 JalteTix.Logic.GridHandler.GridConfig.Get(config.ObjectKey).Delete();
                 JalteTix.Logic.GridHandler.GridHandler.Instance.Initialize();
+            }
+        }
+
+        [Fact]
+        public void CommandsPlaceholdersAndTokensParseAsTheRulesWriteThem()
+        {
+            Started();
+            // easy-function commands: Name("args"), comment lines, unknown names and a missing quote
+            Assert.True(JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand("SetValue(\"$[$7.0]|a \"quoted\" text\")"));
+            Assert.True(JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand("-- a comment"));
+            Assert.False(JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand("SetValue($[$7.0]|x)"));
+            Assert.False(JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand("NoSuchCommand(\"x\")"));
+            Assert.False(JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand("ShowMessage(\"x\") trailing"));
+
+            // form and table placeholders, with a matrix column, format and row
+            List<string> found = JalteTix.Logic.EasyFunction.PlaceHolderParser.GetPlaceHolders("SELECT $[$38.qty.Number.2], $[OCRD.CardName], $[nothing] FROM DUMMY");
+            Assert.Equal(new[] { "$[$38.qty.Number.2]", "$[OCRD.CardName]" }, found.OrderBy(x => x.Length).Reverse().ToArray());
+            JalteTix.Logic.EasyFunction.PlaceHolderParser.FormInfo cell = JalteTix.Logic.EasyFunction.PlaceHolderParser.GetFormInfo("$[$38.qty.Number.2]");
+            Assert.Equal(new object[] { "38", "qty", "Number", 2 }, new object[] { cell.FieldIndex, cell.Column, cell.Format, cell.Row });
+            Assert.Equal("CardName", JalteTix.Logic.EasyFunction.PlaceHolderParser.GetTableInfo("$[OCRD.CardName]").FieldName);
+
+            // query parameters '@@name', row-function tokens and the user placeholder
+            Assert.Equal(new[] { "country", "group" }, JalteTix.Logic.EasyFunction.ParameterParser.GetParametersFromQuery("WHERE a = '@@country' AND b = '@@group'").ToArray());
+            System.Text.StringBuilder query = new System.Text.StringBuilder("WHERE a = '@@country'");
+            JalteTix.Logic.EasyFunction.ParameterParser.ReplaceParametersInQuery(query);
+            Assert.Equal("WHERE a = 'country'", query.ToString());
+            Assert.True(JalteTix.Logic.RowFunction.RowFunctionTokenParser.IsRowFunctionToken("$[SUM.qty]"));
+            Assert.True(JalteTix.Logic.RowFunction.RowFunctionTokenParser.IsRowFunctionToken("$[LINENUM]"));
+            Assert.False(JalteTix.Logic.RowFunction.RowFunctionTokenParser.IsRowFunctionToken("$[AVG.qty]"));
+            System.Text.StringBuilder user = new System.Text.StringBuilder("by $[USERNAME] ($[USER])");
+            JalteTix.Logic.EasyFunction.SpecialPlaceHolderParser.ResolveAll(user);
+            Assert.Equal("by " + JalteTix.Logic.EasyFunction.SpecialPlaceHolderParser.GetUserName() + " (" + B1Connector.GetB1Connector().UserId + ")", user.ToString());
+        }
+
+        [Fact]
+        public void RegExRuleIsEditedAndTriedInItsEditorFromTheOptimizerList()
+        {
+            Started();
+            UtilityDTO rule = OptimizerRule("C2 postcode", JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX, "^[0-9]{4}$");
+            rule.Save();
+            try
+            {
+                JalteTix.View.OptimizerForm list = JalteTix.View.OptimizerForm.GetOptimizerForm();
+                Form listForm = Form.GetAllForms().Last(f => f.Type == "COR_CUSTOM_FO");
+                Grid grid = Grid.GetFromUID(listForm, "Grid");
+                int row = Enumerable.Range(0, grid.DataTable.Rows.Count).First(r => grid.GetValue("Code", r) == rule.Code);
+
+                // a double click on the expression opens the editor with it; the user tries a value and saves a new one
+                User("dblclick", listForm.UniqueID, "Grid", "Expression", row.ToString());
+                Form editor = Form.GetAllForms().Last(f => f.Type == "RENROLOR_CUSTOM_REGEX");
+                Assert.Equal("^[0-9]{4}$", TextEdit.GetFromUID(editor, "T_EXPR").Value);
+                User("set", editor.UniqueID, "T_TEST", "80001");
+                User("press", editor.UniqueID, "B_TEST");
+                Assert.Equal("The test value does not match.", Item.GetFromUID(editor, "L_RESULT").Value);
+                User("set", editor.UniqueID, "T_EXPR", "^[0-9]{4,5}$");
+                User("press", editor.UniqueID, "B_TEST");
+                Assert.Equal("The test value matches.", Item.GetFromUID(editor, "L_RESULT").Value);
+                User("set", editor.UniqueID, "T_EXPR", "^[0-9");
+                string shown = Client(() => User("press", editor.UniqueID, "B_OK"));
+                Assert.Contains("STATUS ERROR: Invalid expression", shown);
+                User("set", editor.UniqueID, "T_EXPR", "^[0-9]{4,5}$");
+                User("press", editor.UniqueID, "B_OK");
+                Assert.DoesNotContain(Form.GetAllForms(), f => f.UniqueID == editor.UniqueID);
+                Assert.Equal(ModeComponent.FormModes.Update, listForm.Mode);
+                User("press", listForm.UniqueID, "1");
+                Assert.Equal("^[0-9]{4,5}$", UtilityDTO.GetUtilities()[rule.Code].Expression);
+                User("close", listForm.UniqueID);
+            }
+            finally
+            {
+                rule.Deleted = true;
+                rule.Save();
             }
         }
 

@@ -18,6 +18,7 @@ namespace CustomizeTests
         [Fact]
         public void ConfigurationTablesAndObjectAreCreatedOnceWithTheirFields()
         {
+            B1Connector.GetB1Connector();
             ConfigTableSchema.Instance.CreateSchema();
             FieldsTableSchema.Instance.CreateSchema();
             ParamTableSchema.Instance.CreateSchema();

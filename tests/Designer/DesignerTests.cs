@@ -92,9 +92,13 @@ namespace DesignerTests
             return writer.ToString();
         }
 
+        /// <summary>The report script finds controls by name: each gets its own.</summary>
+        private static int names;
+
         private static DataBand Band(string dataSource, params TextBox[] boxes)
         {
             Detail detail = new Detail();
+            detail.Name = "detail" + ++names;
             detail.Size = new Vector(Unit.Convert(190, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(8, Unit.Millimeter, Unit.InternalUnit));
             for (int i = 0; i < boxes.Length; i++)
             {
@@ -102,6 +106,7 @@ namespace DesignerTests
                 detail.Controls.Add(boxes[i]);
             }
             DataBand band = new DataBand();
+            band.Name = "band" + names;
             band.DataSource = dataSource;
             band.Size = detail.Size;
             band.Controls.Add(detail);
@@ -111,6 +116,7 @@ namespace DesignerTests
         private static TextBox Text(string expression)
         {
             TextBox box = new TextBox();
+            box.Name = "text" + ++names;
             box.Size = new Vector(Unit.Convert(80, Unit.Millimeter, Unit.InternalUnit), Unit.Convert(6, Unit.Millimeter, Unit.InternalUnit));
             box.DataBindings.Add(new ReportDataBinding("Value", expression.Substring(1)));
             return box;

@@ -12,8 +12,9 @@ using Xunit;
 namespace DesignerTests
 {
     /// <summary>
-    /// The designer's layout management (016 TALLANIX.View.LayoutManagement): its export file, the
-    /// import of that file, and the form's actions on the host stand-in.
+    /// The designer's own jobs (016) from the module's start on the host stand-in: the layout management
+    /// (TALLANIX.View.LayoutManagement: export file, import, the form's actions), "Create Report" from a
+    /// form's context menu, the designer's save, texts export/import and external reports.
     /// </summary>
     [Collection("company")]
     public class LayoutManagementTests
@@ -28,7 +29,7 @@ namespace DesignerTests
         }
 
         /// <summary>The module's start in this process, as the Loader runs it: PreInstall, Install, CreateMenu, Run.</summary>
-        private static void Install()
+        internal static void Install()
         {
             if (installed)
                 return;
@@ -249,10 +250,31 @@ namespace DesignerTests
                 string layout = Scalar("SELECT \"U_LayoutId\" FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = '" + printdef + "'");
                 Assert.Equal("client form 149", Scalar("SELECT \"Name\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
                 Assert.Equal("Y", Scalar("SELECT \"U_FromForm\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
+                // The designer opens on the new layout (on a thread of its own); closed again here.
+                rensaFen.Designer.rensaFenDesigner designer = null;
+                for (int i = 0; i < 60 && designer == null; i++)
+                {
+                    System.Threading.Thread.Sleep(500);
+                    try
+                    {
+                        foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                        {
+                            if (f is rensaFen.Designer.rensaFenDesigner)
+                                designer = (rensaFen.Designer.rensaFenDesigner)f;
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+                Assert.NotNull(designer);
+                designer.Invoke((System.Windows.Forms.MethodInvoker)designer.Close);
             }
             finally
             {
                 B1Connector.GetB1Connector().Application.Forms.Item(uid).Close();
+                // The right-click handler took the form as the layouts' form; it is closed now.
+                LayoutHelper.LD.FormUID = "";
             }
         }
 
@@ -306,8 +328,66 @@ namespace DesignerTests
             finally
             {
                 B1Connector.GetB1Connector().Application.Forms.Item("C_60091_1").Close();
+                // The menu handler took the form as the layouts' form; it is closed now.
+                LayoutHelper.LD.FormUID = "";
                 File.Delete(DashboardFile);
             }
         }
-}
+
+        [Fact]
+        public void DesignerSavesTheLayoutWithABackupAndPreviewsIt()
+        {
+            string template = File.ReadAllText(Path.Combine(Globals.InstallFolder.Replace('\\', '/'), "designer/templates/layouttemplates/templates/standardemptytemplate.rst"));
+            Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMD01'");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_Status\", \"U_Version\") VALUES ('LMD01', 'Designed LM', 'T0000001', '0', '1.0')");
+            new Layout("LMD01").SaveLayout(template, false);
+            string backups = Path.Combine(Globals.TempFolder.Replace('\\', '/'), "backups");
+            foreach (string old in Directory.GetFiles(backups, "Save_Designed LM_*"))
+                File.Delete(old);
+
+            // As the designer start prepares it: the layout for design with its data and parameters (opened from
+            // no client form here).
+            LayoutHelper.LD.FormUID = "";
+            Layout layout = new Layout("LMD01", true, "");
+            PrintdefResolver design = new PrintdefResolver("Design");
+            layout.PrepareData((Hashtable)design.paramList[0], design);
+            SAPbouiCOM.Form viewer = null;
+            using (rensaFen.Designer.rensaFenDesigner designer = new rensaFen.Designer.rensaFenDesigner(layout))
+            {
+                designer.Designer.Actions["Save"].ExecuteAction();
+                // The designer's preview renders the layout into the preview window.
+                designer.Designer.Actions["Preview"].ExecuteAction();
+                for (int i = 0; i < 60 && viewer == null; i++)
+                {
+                    System.Threading.Thread.Sleep(250);
+                    foreach (SAPbouiCOM.Form f in B1Connector.GetB1Connector().Application.Forms)
+                    {
+                        if (f.TypeEx == "TALLANIX_VIEWER")
+                            viewer = f;
+                    }
+                }
+            }
+            Assert.NotNull(viewer);
+            Assert.Equal("Designed LM", viewer.Title);
+            // The preview window (a .NET form on a thread of its own) is closed as the user would.
+            System.Windows.Forms.Form window = null;
+            for (int i = 0; i < 100 && window == null; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                foreach (System.Windows.Forms.Form f in SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager().CurrentForms)
+                {
+                    if (f.IsHandleCreated)
+                        window = f;
+                }
+            }
+            Assert.NotNull(window);
+            window.Invoke(new Action(window.Close));
+
+            string[] saved = Directory.GetFiles(backups, "Save_Designed LM_*");
+            Assert.Single(saved);
+            string stored = new Layout("LMD01").LayoutData;
+            Assert.Equal(File.ReadAllText(saved[0], Encoding.Unicode), stored);
+            Assert.Contains("GarteTo.Reporting.DOM.Document", stored);
+        }
+    }
 }

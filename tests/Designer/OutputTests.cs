@@ -54,6 +54,20 @@ namespace DesignerTests
         /// <summary>The client's output menu on the form, as the module hands it on: a job of the queue, awaited.</summary>
         private static void Job(SAPbouiCOM.Form form, string menuID)
         {
+            // As the module's menu handler: the layouts' form data come from this form (until the test closes it).
+            LayoutHelper.LD.FormUID = form.UniqueID;
+            try
+            {
+                Job(new PrintdefResolver(form, menuID));
+            }
+            finally
+            {
+                LayoutHelper.LD.FormUID = "";
+            }
+        }
+
+        private static void Job(PrintdefResolver pr)
+        {
             ManualResetEvent done = new ManualResetEvent(false);
             // The queue's end event: no print or layout definition (those of the job's own steps have one).
             ReportEventHandler.ReportEvent_Handler end = e =>
@@ -64,7 +78,7 @@ namespace DesignerTests
             ReportEventHandler.ReportEvent += end;
             try
             {
-                PrintHandling.PrintHandler(new PrintdefResolver(form, menuID));
+                PrintHandling.PrintHandler(pr);
                 Assert.True(done.WaitOne(120000));
             }
             finally
@@ -90,14 +104,16 @@ namespace DesignerTests
             }
 
             Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(folder, "Invoice*.pdf").Single()));
-            // BIFF (the old Excel format) keeps the cell texts as 8-bit strings.
-            string xls = Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(Directory.GetFiles(folder, "Invoice*.xls").Single()));
-            Assert.Contains("Muster AG", xls);
-            Assert.Contains("A1000", xls);
+            // The workbook (BIFF) keeps the cell texts as UTF-16 strings.
+            Encoding bytes = Encoding.GetEncoding("ISO-8859-1");
+            string xls = bytes.GetString(File.ReadAllBytes(Directory.GetFiles(folder, "Invoice*.xls").Single()));
+            Assert.True(xls.IndexOf(bytes.GetString(Encoding.Unicode.GetBytes("Muster AG")), StringComparison.Ordinal) >= 0);
+            Assert.True(xls.IndexOf(bytes.GetString(Encoding.Unicode.GetBytes("A1000")), StringComparison.Ordinal) >= 0);
             string rtf = File.ReadAllText(Directory.GetFiles(folder, "Invoice*.rtf").Single());
             Assert.StartsWith("{\\rtf1", rtf);
             Assert.Contains("Invoice 1", rtf);
             Assert.Contains("A2000", rtf);
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -125,6 +141,155 @@ namespace DesignerTests
             Assert.Contains("FAX: to +41 44 000 00 00 subject \"Invoice\"", fax);
             Assert.DoesNotContain("MAIL:", fax);
             Assert.Contains(Path.GetFileName(files.OrderBy(f => File.GetLastWriteTime(f)).First()), mail);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void PrintDefinitionWithAGridQueryOpensTheRowSelectionWithTheDocumentsRows()
+        {
+            string folder = ExportFolder();
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_GridQry\" = 'SELECT T0.[ItemCode], T0.[LineTotal] FROM [INV1] T0 WHERE T0.[DocEntry] = [%DocEntry] ORDER BY T0.[LineNum]' WHERE \"Code\" = 'TSTPD'");
+            SAPbouiCOM.Form form = DesignerTests.ClientForm("65300");
+            try
+            {
+                Job(form, "7176");
+            }
+            finally
+            {
+                form.Close();
+            }
+
+            SAPbouiCOM.Form selection = B1Connector.GetB1Connector().Application.Forms.Cast<SAPbouiCOM.Form>().Last(f => f.TypeEx == "GridSelect65300");
+            SAPbouiCOM.DataTable rows = ((SAPbouiCOM.Grid)selection.Items.Item("grdSelect").Specific).DataTable;
+            Assert.Equal(2, rows.Rows.Count);
+            Assert.Equal("A1000", rows.GetValue("ItemCode", 0));
+            Assert.Equal("A2000", rows.GetValue("ItemCode", 1));
+            selection.Close();
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void DataViewShowsTheLayoutsDataForItsParameters()
+        {
+            // As the layout form's button "Open Data Viewer" hands it on: the layout and its form type.
+            PrintdefResolver pr = new PrintdefResolver("DataView");
+            pr.LayoutId = "TSTINV";
+            System.Collections.Hashtable ht = (System.Collections.Hashtable)pr.paramList[0];
+            ((FormParam)ht["FormType"]).paramVal = "65300";
+            ht["DocEntry"] = new FormParam(0, "DocEntry", "N", "1");
+            // No document form's data with it.
+            LayoutHelper.LD.FormUID = "";
+            System.Data.DataSet data = null;
+            ReportEventHandler.ReportEvent_Handler layout = e =>
+            {
+                if (e.IsBefore && e.LayoutDef != null)
+                    data = ((DefinitionPos)e.LayoutDef).B1_Data;
+            };
+            ReportEventHandler.ReportEvent += layout;
+            try
+            {
+                Job(pr);
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= layout;
+            }
+
+            Assert.Equal("Muster AG", data.Tables["Invoice"].Rows[0]["CardName"]);
+            SAPbouiCOM.Form viewer = B1Connector.GetB1Connector().Application.Forms.Cast<SAPbouiCOM.Form>().Last(f => f.TypeEx == "TALLANIX_DATAVIEW");
+            for (int i = 0; i < 100 && !System.Windows.Forms.Application.OpenForms.OfType<DataViewer>().Any(); i++)
+                Thread.Sleep(100);
+            viewer.Close();
+        }
+
+        [Fact]
+        public void DunningWizardsFinishHandsThePrintToTheDesignersPreview()
+        {
+            // The whole module start (its Run hooks the client's dunning wizard, form 60014).
+            LayoutManagementTests.Install();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'TST60014'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\") VALUES ('TST60014', 'Dunning wizard', '60014')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTDUN'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnN\") VALUES ('TSTDUN', 'Dunning letters', 'TST60014', '0', 'Y')");
+            // The wizard on its last step: "print" chosen, its own print option not available.
+            SAPbouiCOM.FormCreationParams cp = new SAPbouiCOM.FormCreationParams();
+            cp.FormType = "60014";
+            SAPbouiCOM.Form wizard = b1.Application.Forms.AddEx(cp);
+            wizard.Items.Add("12", SAPbouiCOM.BoFormItemTypes.it_BUTTON);
+            ((SAPbouiCOM.EditText)wizard.Items.Add("21", SAPbouiCOM.BoFormItemTypes.it_EDIT).Specific).Value = "DUN1";
+            ((SAPbouiCOM.OptionBtn)wizard.Items.Add("77", SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON).Specific).Selected = true;
+            wizard.Items.Add("230000096", SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON).Enabled = false;
+            wizard.Visible = true;
+            List<string> jobs = new List<string>();
+            ReportEventHandler.ReportEvent_Handler start = e =>
+            {
+                if (e.IsBefore && e.PrintDef == null && e.LayoutDef == null)
+                {
+                    lock (jobs)
+                        jobs.Add(e.GeneralData.OriginatingFormType + " " + e.Mode);
+                    // The preview itself is the preview job's test.
+                    e.CancelAction();
+                }
+            };
+            ReportEventHandler.ReportEvent += start;
+            try
+            {
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { wizard.UniqueID, "12" });
+                for (int i = 0; i < 100 && jobs.Count == 0; i++)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= start;
+                // The menu handler took the wizard as the layouts' form; it is closed now.
+                LayoutHelper.LD.FormUID = "";
+            }
+
+            Assert.Equal(new[] { "60014 Preview" }, jobs);
+            Assert.Throws<System.Runtime.InteropServices.COMException>(() => b1.Application.Forms.Item(wizard.UniqueID));
+        }
+
+        [Fact]
+        public void PerLayoutUserMenuOpensItsLayoutWithItsData()
+        {
+            LayoutManagementTests.Install();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9103");
+            b1.ExecuteNonQuery("INSERT INTO \"OUQR\" VALUES (9103, 1, 'Customers', 'SELECT T0.[CardCode], T0.[CardName] FROM [OCRD] T0 ORDER BY T0.[CardCode]')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'TSTMENU'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_Version\", \"U_NoNull\") VALUES ('TSTMENU', 'Customer list', 'T0000001', '1.0', 'Y')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = 'TSTMENU'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUTSRC\" (\"Code\", \"LineId\", \"U_QueryId\") VALUES ('TSTMENU', 1, 9103)");
+            new Layout("TSTMENU").SaveLayout("<?xml version=\"1.0\"?><root type=\"GarteTo.Reporting.DOM.Document\"/>", false);
+            // The entry Menus.AddUserQueriesMenus makes for the layout's first user menu line.
+            if (!b1.Application.Menus.Exists("SWALDU01TSTMENU"))
+                b1.Application.Menus.Item("TALLANIX_COR").SubMenus.Add("SWALDU01TSTMENU", "Customer list", SAPbouiCOM.BoMenuType.mt_STRING, 0);
+            DefinitionPos layout = null;
+            ReportEventHandler.ReportEvent_Handler before = e =>
+            {
+                if (e.IsBefore && e.LayoutDef != null)
+                {
+                    layout = (DefinitionPos)e.LayoutDef;
+                    // The preview window itself is the preview job's test.
+                    e.CancelAction();
+                }
+            };
+            ReportEventHandler.ReportEvent += before;
+            try
+            {
+                // The user clicks it (what the stand-in's "menu" command does).
+                b1.Application.ActivateMenuItem("SWALDU01TSTMENU");
+                for (int i = 0; i < 100 && layout == null; i++)
+                    Thread.Sleep(100);
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= before;
+            }
+
+            Assert.Equal("TSTMENU", layout.Code);
+            Assert.Equal("Muster AG", layout.B1_Data.Tables["Customers"].Rows[0]["CardName"]);
         }
 
         [Fact]
@@ -146,6 +311,11 @@ namespace DesignerTests
             Assert.True(sent);
             Assert.Contains("MAIL: to a@example.com subject \"Invoice 1\"", output);
             Assert.Contains("MAIL: to b@example.com subject \"Invoice 1\"", output);
+            // 0: Outlook, the mail shown to the user.
+            output = Client(() => sent = Globals.MailHandler(info(), "0"));
+            Assert.True(sent);
+            Assert.Contains("outlook mail: to=a@example.com;b@example.com", output);
+            Assert.DoesNotContain("MAIL:", output);
             // 9: the client's fax.
             output = Client(() => sent = Globals.MailHandler(info(), "9"));
             Assert.True(sent);
@@ -157,9 +327,13 @@ namespace DesignerTests
             Assert.True(sent);
             Assert.DoesNotContain("MAIL:", output);
             SAPbouiCOM.Form mailForm = app.Forms.Cast<SAPbouiCOM.Form>().Last(f => f.TypeEx == "TALLANIX_EMAIL");
+            // Its window opens on a thread of its own; the user closes the form once it is there.
+            for (int i = 0; i < 100 && !System.Windows.Forms.Application.OpenForms.OfType<rensaFen.UI.Controls.EMailForm>().Any(); i++)
+                Thread.Sleep(100);
             mailForm.Close();
             // 5: the desktop's simple MAPI, which is not here: reported as not sent.
             Assert.False(Globals.MailHandler(info(), "5"));
+            File.Delete(attachment);
         }
 
         [Fact]

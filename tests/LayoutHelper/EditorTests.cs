@@ -31,7 +31,9 @@ namespace LayoutHelperTests
         public void RightClickOnAnEditTextOffersTheTextfieldAndSavingWritesTheFieldBack()
         {
             SAPbouiCOM.Application app = B1Connector.GetB1Connector().Application;
-            new EditorFormControl();
+            // The editor as the program starts it: the designer module's Run makes its one EditorFormControl
+            // (a second one would open a second editor on each menu click).
+            DesignerTests.LayoutManagementTests.Install();
 
             FormCreationParams cp = new FormCreationParams();
             cp.UniqueID = "F1_EDITOR";
@@ -60,6 +62,9 @@ namespace LayoutHelperTests
                 Find<System.Windows.Forms.Button>(editor, "Ok").PerformClick();
             }));
             Assert.Equal("new text", ((EditText)item.Specific).Value);
+            // The designer's right-click handler took the form as the layouts' form; the user closes it.
+            form.Close();
+            LayoutHelper.LD.FormUID = "";
         }
     }
 }

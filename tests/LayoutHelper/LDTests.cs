@@ -121,10 +121,20 @@ namespace LayoutHelperTests
             B1Connector.GetB1Connector();
             // The user has an A/R invoice open (the client form: customer and remarks).
             SAPbouiCOM.StandIn.Dispatch("open", new[] { "133", "4=C20000", "16=Deliver before noon" });
-            LD.FormUID = B1Connector.GetB1Connector().Application.Forms.ActiveForm.UniqueID;
+            SAPbouiCOM.Form form = B1Connector.GetB1Connector().Application.Forms.ActiveForm;
+            LD.FormUID = form.UniqueID;
             System.Data.DataSet data = new System.Data.DataSet();
 
-            LD.GetAllFormData(data);
+            try
+            {
+                LD.GetAllFormData(data);
+            }
+            finally
+            {
+                // The user closes the invoice; later jobs come from no form.
+                form.Close();
+                LD.FormUID = "";
+            }
 
             System.Data.DataTable head = data.Tables["FormData_Head"];
             Assert.Equal("C20000", head.Rows[0]["4"]);

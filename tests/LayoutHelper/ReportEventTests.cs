@@ -88,15 +88,26 @@ namespace LayoutHelperTests
         public void OpenLayoutHandsTheJobToTheDesigner()
         {
             string job = null;
+            // With the designer module started in this process, its worker queue runs the job too: awaited (its end event).
+            bool designerStarted = typeof(LayoutOpener).GetField("DoLayout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) != null;
+            System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false);
+            ReportEventHandler.ReportEvent_Handler end = e =>
+            {
+                if (!e.IsBefore && e.PrintDef == null && e.LayoutDef == null)
+                    done.Set();
+            };
+            ReportEventHandler.ReportEvent += end;
             LayoutOpener.DoLayoutEvent_Handler designer = delegate(string xml, bool batchPrint, bool onlyData) { job = xml; };
             LayoutOpener.DoLayout += designer;
             try
             {
                 LayoutOpener.OpenLayout(LayoutOpener.OpenLayoutModes.Preview, "133", "DocEntry", "5<@@>6");
+                Assert.True(!designerStarted || done.WaitOne(60000));
             }
             finally
             {
                 LayoutOpener.DoLayout -= designer;
+                ReportEventHandler.ReportEvent -= end;
             }
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(job);

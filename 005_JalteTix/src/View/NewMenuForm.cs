@@ -241,6 +241,16 @@ namespace JalteTix.View
             MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
             MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
             MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
+
+            // The row entries are the client's, shared by every form: this form's handlers go with it, and the
+            // next menu click builds a new form.
+            this.form.AddHandler_Close(ModeComponent.FormModes.All, null, e =>
+            {
+                MenuItem.GetFromUID("1292").RemoveHandler(this.RowAddClicked);
+                MenuItem.GetFromUID("1293").RemoveHandler(this.RowDelClicked);
+                MenuItem.GetFromUID("1287").RemoveHandler(this.RowDuplicateClicked);
+                nmForm = null;
+            });
         }
 
         #region Item Events

@@ -255,7 +255,7 @@ namespace BrilaNix.View {
             _form.Mode = _openInAddMode
                                    ? Form.FormModes.Add
                                    : Form.FormModes.Find;
-            _btnOK.AddHandler_ItemPressed(Form.FormModes.All, okPressed);
+            _btnOK.AddHandler_ItemPressed(Form.FormModes.All, okPressed, null);
             _btnRefresh.AddHandler_ItemPressed(Form.FormModes.All, btnRefreshPressed);
             _form.AddHandler_FormData(Form.FormDataType.Load, null, formDataLoad);
             _chkUpdate.AddHandler_ItemPressed(Form.FormModes.All, null, chkUpdatePressed);

@@ -630,6 +630,7 @@ namespace rensaFen
                     "INNER JOIN [OQCN] ON [OUQR].[QCategory] = [OQCN].[CategoryId] " +
                     "WHERE [QCategory]>0 ORDER BY LEFT([CatName] /**/+ ':' /**/+ [QName],50)  ";
                     FillCombo(oForm.UniqueID, "", "cGrdQryId", sql);
+                    FillComboLayout(oForm.UniqueID, "");
                 }
                 catch (Exception)
                 {

@@ -280,6 +280,9 @@ namespace rensaFen
         /// </summary>
         public string GetLayoutData(string code)
         {
+            // a Layout made without a code (LayoutForm's "out of DB") reads the layout's data as that layout keeps it
+            if (string.IsNullOrEmpty(Code))
+                return new Layout(code).GetLayoutData(code);
             StringBuilder columns = new StringBuilder("ISNULL([U_LdData],'')");
             for (int i = 1; i < blobParts; i++)
                 columns.Append(", ISNULL([U_LdData" + i.ToString("00") + "],'')");

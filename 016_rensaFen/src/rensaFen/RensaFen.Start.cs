@@ -88,6 +88,8 @@ namespace rensaFen
                 Debug.WriteMessage("zenterel designer : Reinstall required RensaFen.Install(). Exit Point 1.");
                 return;
             }
+            // The texts' main language: the configuration's (U_Lang).
+            Globals.SetLang();
             // Layout packages (*ldpack.xml beside the add-on) are copied to StartFolder and their
             // form types, parameters and queries installed; that run ends with LDInit.
             PackageHandler packages = new PackageHandler(tablesCreated, false);
@@ -166,12 +168,26 @@ namespace rensaFen
         }
 
         /// <summary>
-        /// Opens the layout definition form (UDO TALLANIX_LAYOUT) on the given code, or empty for
-        /// an empty code.
+        /// Opens the layout definition form (form TALLANIX_LAYOUT of UDO TALLANIX_LAYOUT, as
+        /// Globals.OpenPrnDefForm opens the print definition) on the given code, or empty for an
+        /// empty code.
         /// </summary>
         public static void OpenLayoutForm(string code)
         {
-            B1Connector.GetB1Connector().Application.OpenForm(SAPbouiCOM.BoFormObjectEnum.fo_UserDefinedObject, "TALLANIX_LAYOUT", code ?? "");
+            SAPbouiCOM.Form oForm = Globals.GetForm("TALLANIX_LAYOUT");
+            if (oForm == null)
+                return;
+            new TALLANIX.View.LayoutForm(SwissAddonFramework.UI.Components.Form.GetFormFromUID(oForm.UniqueID));
+            // its activation fills the query, form type and parameter lists
+            Globals.LayoutFormNeedsRefresh = true;
+            Globals.FillCombo(oForm.UniqueID, "", "cLTypId", "SELECT [Code],[Name] FROM [@TALLANIX_LAYOUTTYPE]");
+            Globals.CenterForm(oForm);
+            if (!string.IsNullOrEmpty(code))
+            {
+                oForm.Mode = SAPbouiCOM.BoFormMode.fm_FIND_MODE;
+                ((SAPbouiCOM.EditText)oForm.Items.Item("txtCode").Specific).Value = code;
+                oForm.Items.Item("1").Click();
+            }
         }
 
         /// <summary>
@@ -202,6 +218,27 @@ namespace rensaFen
                 catch (Exception ex)
                 {
                     Debug.WriteMessage("zenterel designer : print after save " + ex.Message, Debug.DebugLevel.ERROR);
+                }
+            }
+            // A tab of the designer's forms shows the pane its ValOn names.
+            if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && !pVal.BeforeAction && pVal.FormTypeEx.StartsWith("TALLANIX_") && pVal.ItemUID != "")
+            {
+                SAPbouiCOM.Form form = application.Forms.Item(formUID);
+                SAPbouiCOM.Item item = form.Items.Item(pVal.ItemUID);
+                int pane;
+                if (item.Type == SAPbouiCOM.BoFormItemTypes.it_FOLDER && int.TryParse(((SAPbouiCOM.Folder)item.Specific).ValOn, out pane))
+                    form.PaneLevel = pane;
+            }
+            // The configuration form: saved settings take effect at once; texts are exported to / imported from a file.
+            if (pVal.FormTypeEx == "TALLANIX_MAIN" && pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && !pVal.BeforeAction)
+            {
+                if (pVal.ItemUID == "1" && pVal.ActionSuccess)
+                    Globals.GetConfigValues();
+                else if (pVal.ItemUID == "bTxtExp" || pVal.ItemUID == "bTxtImp")
+                {
+                    System.Threading.Thread thread = new System.Threading.Thread(new FileDialogStarter(pVal.ItemUID == "bTxtExp" ? "TextExport" : "TextImport", LayoutHelper.Settings.DefaultLangCode).FileDialogStart);
+                    thread.SetApartmentState(System.Threading.ApartmentState.STA);
+                    thread.Start();
                 }
             }
             if (pVal.FormTypeEx == "TALLANIX_PRNDEFPOP" && !pVal.BeforeAction)
@@ -283,6 +320,20 @@ namespace rensaFen
                 }
                 switch (uid)
                 {
+                    // Add Row / Delete Row on the right-clicked matrix of a designer's form.
+                    case "1292":
+                    case "1293":
+                        if (contextMtx == null || application.Forms.ActiveForm == null || !application.Forms.ActiveForm.TypeEx.StartsWith("TALLANIX_"))
+                            break;
+                        bubbleEvent = false;
+                        if (uid == "1293")
+                            DelLine();
+                        else
+                        {
+                            contextMtx.AddRow(1, contextRow);
+                            ClickFirstColumn();
+                        }
+                        break;
                     case "TALLANIX_CPR":
                         WorkerQueue.GetQueue().Clear();
                         WorkerQueue.GetQueue().Abort();

@@ -312,7 +312,7 @@ namespace SwissAddonFramework.UI.Components
         public void Load()
         {
             // A form made from XML (GetFormFromXML) is in the client already.
-            if (sapForm != null)
+            if (sapForm != null && !sapForm.Closed)
                 return;
             SAPbouiCOM.FormCreationParams cp = new SAPbouiCOM.FormCreationParams();
             cp.UniqueID = uniqueID;

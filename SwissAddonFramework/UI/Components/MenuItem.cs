@@ -60,11 +60,17 @@ namespace SwissAddonFramework.UI.Components
         /// <summary>Adds the entries given to SubMenus.AddMenuItem to the client (those not there yet).</summary>
         public void Load()
         {
-            SAPbouiCOM.Menus menus = sapMenuItem.SubMenus;
+            Load(sapMenuItem.SubMenus, pendingItems);
+        }
+
+        /// <summary>Adds the entries to the client's menu, each with the entries given to its own SubMenus (a new popup's).</summary>
+        private static void Load(SAPbouiCOM.Menus menus, List<MenuItem> pendingItems)
+        {
             foreach (MenuItem item in pendingItems)
             {
                 if (menus.Exists(item.UniqueID))
                 {
+                    Load(menus.Item(item.UniqueID).SubMenus, item.pendingItems);
                     continue;
                 }
                 SAPbouiCOM.MenuCreationParams creation = B1Connector.GetB1Connector().Application.Menus.CreateMenuCreationParams();
@@ -74,7 +80,7 @@ namespace SwissAddonFramework.UI.Components
                 creation.Enabled = item.newEnabled;
                 creation.Image = item.newImage;
                 creation.Position = item.newPosition;
-                menus.AddEx(creation);
+                Load(menus.AddEx(creation).SubMenus, item.pendingItems);
             }
             pendingItems.Clear();
         }
@@ -118,7 +124,7 @@ namespace SwissAddonFramework.UI.Components
             set { newPosition = value; }
         }
 
-        public SubMenus SubMenus { get { return new SubMenus(sapMenuItem.SubMenus, this); } }
+        public SubMenus SubMenus { get { return new SubMenus(sapMenuItem == null ? null : sapMenuItem.SubMenus, this); } }
 
         /// <summary>Clicks the entry as the user does.</summary>
         public void Activate()

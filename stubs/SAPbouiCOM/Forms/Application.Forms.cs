@@ -46,6 +46,7 @@ namespace SAPbouiCOM
                         FormCreationParams cp = new FormCreationParams();
                         cp.UniqueID = f.GetAttribute("uid");
                         cp.FormType = f.GetAttribute("FormType");
+                        cp.ObjectType = f.GetAttribute("ObjectType");
                         int border;
                         cp.BorderStyle = int.TryParse(f.GetAttribute("BorderStyle"), out border) ? (BoFormBorderStyle)border : BoFormBorderStyle.fbs_Fixed;
                         form = forms.AddEx(cp);
@@ -66,6 +67,13 @@ namespace SAPbouiCOM
                         form.DataSources.UserDataSources.Add(d.GetAttribute("uid"), (BoDataType)Number(d, "type", 0), Number(d, "size", 254));
                     foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/dbdatasources/action[@type='add']/datasource"))
                         form.DataSources.DBDataSources.Add(d.GetAttribute("tablename"));
+                    // data tables with their columns (type as BoFieldsType, size)
+                    foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/DataTables/DataTable"))
+                    {
+                        DataTable table = form.DataSources.DataTables.Add(d.GetAttribute("Uid"));
+                        foreach (System.Xml.XmlElement c in d.SelectNodes("Columns/Column"))
+                            table.Columns.Add(c.GetAttribute("Uid"), (BoFieldsType)Number(c, "Type", 1), Number(c, "MaxLength", 254));
+                    }
                     foreach (System.Xml.XmlElement i in f.SelectNodes("items/action[@type='add']/item"))
                     {
                         Item item = form.Items.Add(i.GetAttribute("uid"), (BoFormItemTypes)int.Parse(i.GetAttribute("type")));
@@ -96,10 +104,36 @@ namespace SAPbouiCOM
                         item.ToPane = Number(i, "to_pane", item.ToPane);
                         item.Changed("position", item.Left + "," + item.Top + " size " + item.Width + "x" + item.Height);
                     }
+                    // a form bound to a user-defined object opens in Add mode (or its batch mode) with one empty record
+                    if (action.GetAttribute("type") == "add" && form.MainSource != null)
+                        form.Mode = f.HasAttribute("mode") ? form.Mode : BoFormMode.fm_ADD_MODE;
                     if (action.GetAttribute("type") == "add" && f.GetAttribute("visible") != "0")
                         form.Visible = true;
                 }
             }
+        }
+
+        /// <summary>
+        /// Forms.AddEx with XmlData: the form of that batch XML under the creation package's unique id, form type
+        /// and object, not yet visible (the add-on shows it).
+        /// </summary>
+        internal Form AddFromXml(FormCreationParams cp, string xml)
+        {
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml(xml);
+            if (doc.DocumentElement.Name != "Application")
+                doc.LoadXml("<Application><forms><action type=\"add\">" + doc.DocumentElement.OuterXml + "</action></forms></Application>");
+            System.Xml.XmlElement f = (System.Xml.XmlElement)doc.SelectSingleNode("/Application/forms/action/form|/Application/Forms/action/form");
+            ((System.Xml.XmlElement)f.ParentNode).SetAttribute("type", "add");
+            string uid = !string.IsNullOrEmpty(cp.UniqueID) ? cp.UniqueID : f.GetAttribute("uid") != "" ? f.GetAttribute("uid") : "F_" + (forms.Count + 1);
+            f.SetAttribute("uid", uid);
+            if (!string.IsNullOrEmpty(cp.FormType))
+                f.SetAttribute("FormType", cp.FormType);
+            if (!string.IsNullOrEmpty(cp.ObjectType))
+                f.SetAttribute("ObjectType", cp.ObjectType);
+            f.SetAttribute("visible", "0");
+            LoadBatchForms(doc);
+            return forms.Item(uid);
         }
 
         /// <summary>The item's specific part of a batch: caption, bound data source, valid values, matrix columns.</summary>
@@ -115,6 +149,19 @@ namespace SAPbouiCOM
                 else if (s is OptionBtn) ((OptionBtn)s).Caption = caption;
                 else if (s is Folder) ((Folder)s).Caption = caption;
             }
+            // The values a check box, option button or folder gives its bound data source when on and off.
+            if (specific.HasAttribute("val_on"))
+            {
+                if (s is CheckBox) ((CheckBox)s).ValOn = specific.GetAttribute("val_on");
+                else if (s is OptionBtn) ((OptionBtn)s).ValOn = specific.GetAttribute("val_on");
+                else if (s is Folder) ((Folder)s).ValOn = specific.GetAttribute("val_on");
+            }
+            if (specific.HasAttribute("val_off"))
+            {
+                if (s is CheckBox) ((CheckBox)s).ValOff = specific.GetAttribute("val_off");
+                else if (s is OptionBtn) ((OptionBtn)s).ValOff = specific.GetAttribute("val_off");
+                else if (s is Folder) ((Folder)s).ValOff = specific.GetAttribute("val_off");
+            }
             System.Xml.XmlElement bind = specific.SelectSingleNode("databind") as System.Xml.XmlElement;
             if (bind != null)
             {
@@ -122,6 +169,9 @@ namespace SAPbouiCOM
                 if (db != null)
                     db.SetBound(bind.GetAttribute("databound") == "1", bind.GetAttribute("table"), bind.GetAttribute("alias"));
             }
+            // a grid shows the form's data table named in its specific
+            if (s is Grid && specific.HasAttribute("DataTable"))
+                ((Grid)s).DataTable = item.form.DataSources.DataTables.Item(specific.GetAttribute("DataTable"));
             if (s is ComboBox)
                 foreach (System.Xml.XmlElement v in specific.SelectNodes("ValidValues/action[@type='add']/ValidValue"))
                     ((ComboBox)s).ValidValues.Add(v.GetAttribute("value"), v.GetAttribute("description"));

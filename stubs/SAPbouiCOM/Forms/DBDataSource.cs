@@ -119,6 +119,49 @@ namespace SAPbouiCOM
         {
             records.Clear();
         }
+
+        /// <summary>The client's empty object record: the table's columns, and the given number of empty records.</summary>
+        internal void Empty(int count)
+        {
+            fields.Clear();
+            foreach (Field f in Fields.list)
+                fields.Add(f.Name);
+            records.Clear();
+            for (int i = 0; i < count; i++)
+                InsertRecord(i);
+            Offset = 0;
+        }
+
+        /// <summary>Reads the records whose fields hold the values (an object's record or its lines), ordered by a number field.</summary>
+        internal void QueryWhere(IDictionary<string, string> values, string orderBy = null)
+        {
+            Query();
+            records.RemoveAll(r => values.Any(v => !r.ContainsKey(v.Key) || r[v.Key].Trim() != v.Value.Trim()));
+            if (orderBy != null)
+                records.Sort((a, b) => Convert.ToDecimal("0" + a[orderBy]).CompareTo(Convert.ToDecimal("0" + b[orderBy])));
+        }
+
+        internal IEnumerable<string> FieldNames { get { return fields; } }
+
+        /// <summary>The records as the client hands them to its DI layer, typed after the table's columns.</summary>
+        internal List<Dictionary<string, object>> Typed()
+        {
+            Fields types = Fields;
+            return records.Select(r => r.ToDictionary(x => x.Key, x => Typed(types.list.FirstOrDefault(f => f.Name == x.Key), x.Value))).ToList();
+        }
+
+        private static object Typed(Field f, string value)
+        {
+            if (f == null || f.Type == BoFieldsType.ft_AlphaNumeric || f.Type == BoFieldsType.ft_Text)
+                return value;
+            if (string.IsNullOrEmpty(value))
+                return null;
+            if (f.Type == BoFieldsType.ft_Integer)
+                return Convert.ToInt32(Convert.ToDecimal(value, System.Globalization.CultureInfo.InvariantCulture));
+            if (f.Type == BoFieldsType.ft_Date)
+                return Convert.ToDateTime(value);
+            return Convert.ToDecimal(value, System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }
 

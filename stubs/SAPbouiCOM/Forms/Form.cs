@@ -18,7 +18,7 @@ namespace SAPbouiCOM
         public string MatrixUID { get; set; }
     }
 
-    public class Form : IForm
+    public partial class Form : IForm
     {
         internal readonly Application app;
         private readonly Items items;
@@ -36,6 +36,7 @@ namespace SAPbouiCOM
             UniqueID = cp.UniqueID;
             TypeEx = cp.FormType ?? "";
             BorderStyle = cp.BorderStyle;
+            ObjectType = cp.ObjectType ?? "";
             items = new Items(this);
             dataSources = new DataSources(this);
         }
@@ -84,7 +85,7 @@ namespace SAPbouiCOM
             set { activeItem = value ?? ""; Changed("focus", activeItem); }
         }
 
-        private string activeItem = "";
+        internal string activeItem = "";
         public Items Items { get { return items; } }
 
         /// <summary>The form as the client writes it: batch XML with its items (uid, type, position, size, panes, visible, linkto).</summary>
@@ -114,7 +115,14 @@ namespace SAPbouiCOM
         public BoFormMode Mode
         {
             get { return mode; }
-            set { mode = value; Changed("mode", value.ToString()); }
+            set
+            {
+                mode = value;
+                Changed("mode", value.ToString());
+                // a form bound to a user-defined object: Add and Find mode start from one empty record
+                if (value == BoFormMode.fm_ADD_MODE || value == BoFormMode.fm_FIND_MODE)
+                    EmptyRecord();
+            }
         }
 
         public bool Visible

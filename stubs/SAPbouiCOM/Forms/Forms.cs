@@ -70,6 +70,9 @@ namespace SAPbouiCOM
 
         public Form AddEx(FormCreationParams creationPackage)
         {
+            // a package with the form's batch XML: the form as that batch adds it
+            if (!string.IsNullOrEmpty(creationPackage.XmlData))
+                return Application.Current.AddFromXml(creationPackage, creationPackage.XmlData);
             string uid = string.IsNullOrEmpty(creationPackage.UniqueID) ? "F_" + (forms.Count + 1) : creationPackage.UniqueID;
             lock (forms)
             {
@@ -125,15 +128,26 @@ namespace SAPbouiCOM
             e.CharPressed = charPressed;
             e.PopUpIndicator = popUpIndicator;
             e.InnerEvent = false;
+            // the item that gets the focus is the form's active item
+            if (type == BoEventTypes.et_GOT_FOCUS)
+                f.activeItem = itemUID ?? "";
             return f.app.RaiseItemEvent(f.UniqueID, e);
         }
 
-        /// <summary>A click on an item or cell: et_CLICK, then et_ITEM_PRESSED, each before and after.</summary>
-        internal void Click(Item item, string colUID, int row, Action change)
+        /// <summary>
+        /// A click on an item or cell: et_CLICK, then et_ITEM_PRESSED, each before and after. The change is made
+        /// before et_ITEM_PRESSED after, or with changeOnClick (a grid's check box cell) before et_CLICK after.
+        /// </summary>
+        internal void Click(Item item, string colUID, int row, Action change, bool changeOnClick = false)
         {
             Form f = item.form;
             if (!Raise(f, BoEventTypes.et_CLICK, true, item.UniqueID, colUID, row))
                 return;
+            if (changeOnClick && change != null)
+            {
+                change();
+                change = null;
+            }
             Raise(f, BoEventTypes.et_CLICK, false, item.UniqueID, colUID, row);
             if (!Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
                 return;
@@ -201,6 +215,9 @@ namespace SAPbouiCOM
                     n++;
             }
             cp.UniqueID = "C_" + a[0] + "_" + n;
+            // the client's document forms are bound to their object (A/R invoice 13, sales order 17 ...)
+            string objectType;
+            cp.ObjectType = DocumentObjects.TryGetValue(a[0], out objectType) ? objectType : a[0];
             Form f = AddEx(cp);
             f.Title = "client form " + a[0];
             for (int i = 1; i < a.Length; i++)
@@ -209,9 +226,19 @@ namespace SAPbouiCOM
                 if (eq > 0)
                     ((EditText)f.Items.Add(a[i].Substring(0, eq), BoFormItemTypes.it_EDIT).Specific).Value = a[i].Substring(eq + 1);
             }
+            // its Add/Update/OK button
+            if (f.Items.Find("1") == null)
+                ((Button)f.Items.Add("1", BoFormItemTypes.it_BUTTON).Specific).Caption = "OK";
             f.Mode = BoFormMode.fm_OK_MODE;
             f.Visible = true;
         }
+
+        /// <summary>The object types of the client's document forms (form type -> object type).</summary>
+        private static readonly Dictionary<string, string> DocumentObjects = new Dictionary<string, string>
+        {
+            { "133", "13" }, { "60091", "13" }, { "179", "14" }, { "140", "15" }, { "180", "16" }, { "139", "17" },
+            { "141", "18" }, { "181", "19" }, { "143", "20" }, { "182", "21" }, { "142", "22" }, { "149", "23" }
+        };
 
         private void Press(string[] a)
         {
@@ -227,6 +254,8 @@ namespace SAPbouiCOM
             }
             Activate(item.form);
             Click(item, null, -1, item.PressChange());
+            if (item.AffectsFormMode && (item.Specific is CheckBox || item.Specific is OptionBtn))
+                item.form.UserChanged();
         }
 
         private void SetValue(string[] a)
@@ -254,6 +283,8 @@ namespace SAPbouiCOM
                 return;
             Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, null, -1, changed);
             Raise(item.form, BoEventTypes.et_LOST_FOCUS, false, item.UniqueID, null, -1);
+            if (changed && item.AffectsFormMode)
+                item.form.UserChanged();
         }
 
         /// <summary>link|dblclick|key FORM ITEM [COL ROW] [CHAR]: the event before and after (a key: its character code).</summary>
@@ -299,8 +330,7 @@ namespace SAPbouiCOM
             item.form.app.contextMenu.Clear();
             if (item.form.app.Menus.Exists("1280"))
             {
-                foreach (MenuItem m in item.form.app.Menus.Item("1280").SubMenus)
-                    item.form.app.contextMenu[m.UID] = m;
+                KeepShown(item.form.app, item.form.app.Menus.Item("1280").SubMenus);
             }
             item.form.app.contextMenuEnabled.Clear();
             if (item.form.app.Menus.Exists("1280"))
@@ -308,6 +338,16 @@ namespace SAPbouiCOM
             e.BeforeAction = false;
             e.ActionSuccess = true;
             item.form.app.RaiseRightClickEvent(e);
+        }
+
+        /// <summary>The entries of the context menu as it opened, with the entries of its sub-menus.</summary>
+        private static void KeepShown(Application app, Menus menus)
+        {
+            foreach (MenuItem m in menus)
+            {
+                app.contextMenu[m.UID] = m;
+                KeepShown(app, m.SubMenus);
+            }
         }
 
         private static void ShownEnabled(Application app, Menus menus)
@@ -338,6 +378,8 @@ namespace SAPbouiCOM
                 return;
             combo.Select(value, BoSearchKey.psk_ByValue);
             Raise(item.form, BoEventTypes.et_COMBO_SELECT, false, item.UniqueID, null, -1, true, 0, combo.ValidValues.list.IndexOf(combo.Selected));
+            if (item.AffectsFormMode)
+                item.form.UserChanged();
         }
 
         /// <summary>cell FORM ITEM COL ROW [VALUE]: a click on a grid cell, after typing VALUE into it when given.</summary>
@@ -377,11 +419,14 @@ namespace SAPbouiCOM
                 }
                 if (col.Type == BoGridColumnType.gct_CheckBox)
                 {
-                    col.Click(row, () => grid.SetCell(col.UniqueID, row, value));
+                    // a changed value of a form bound to an object puts it in Update mode, as with the other items
+                    col.Click(row, () => { grid.SetCell(col.UniqueID, row, value); if (item.AffectsFormMode) item.form.UserChanged(); });
                     return;
                 }
                 bool changed = Convert.ToString(grid.DataTable.GetValue(col.UniqueID, row)) != value;
                 grid.SetCell(col.UniqueID, row, value);
+                if (changed && item.AffectsFormMode)
+                    item.form.UserChanged();
                 if (!Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, col.UniqueID, row, changed))
                     return;
                 Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, col.UniqueID, row, changed);
@@ -400,6 +445,8 @@ namespace SAPbouiCOM
                 StandIn.Print("no cell " + colUID + " " + row + " in " + item.UniqueID);
                 return;
             }
+            // the cell gets the focus
+            Raise(item.form, BoEventTypes.et_GOT_FOCUS, false, item.UniqueID, colUID, row);
             if (value == null || col.Type == BoFormItemTypes.it_CHECK_BOX)
             {
                 col.Cells.Item(row).Click();
@@ -417,6 +464,8 @@ namespace SAPbouiCOM
                 Column.SetCellValue(cell, value);
                 if (Raise(item.form, BoEventTypes.et_VALIDATE, true, item.UniqueID, colUID, row, changed))
                     Raise(item.form, BoEventTypes.et_VALIDATE, false, item.UniqueID, colUID, row, changed);
+                if (changed && col.AffectsFormMode)
+                    item.form.UserChanged();
                 return;
             }
             BoEventTypes type = BoEventTypes.et_COMBO_SELECT;

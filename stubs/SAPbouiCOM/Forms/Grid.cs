@@ -221,13 +221,15 @@ namespace SAPbouiCOM
             // A click on an editable check box cell ticks or unticks it.
             if (change == null && Type == BoGridColumnType.gct_CheckBox && Editable && row >= 0)
                 change = () => grid.SetCell(UniqueID, row, Convert.ToString(grid.DataTable.GetValue(UniqueID, row)) == "Y" ? "N" : "Y");
+            // As in the client, a check box cell shows its new value to the click's after event already.
+            bool box = Type == BoGridColumnType.gct_CheckBox && Editable && row >= 0;
             grid.item.form.app.Forms.Click(grid.item, UniqueID, row, () =>
             {
                 if (grid.SelectionMode != BoMatrixSelect.ms_None && row >= 0)
                     grid.Rows.SelectedRows.Add(row);
                 if (change != null)
                     change();
-            });
+            }, box);
         }
     }
 

@@ -172,6 +172,10 @@ namespace SAPbouiCOM
         internal Action PressChange()
         {
             ItemSpecific s = specific as ItemSpecific;
+            // "1" (Add/Update/Find) on a form bound to an object: the client finds or writes the record
+            Action ok = UniqueID == "1" ? form.OkAction() : null;
+            if (ok != null)
+                return ok;
             return s != null ? s.Press : (Action)null;
         }
 

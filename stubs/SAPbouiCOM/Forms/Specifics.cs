@@ -195,13 +195,21 @@ namespace SAPbouiCOM
 
         public bool Checked
         {
-            get { UserDataSource s = DataBind.Source; return s != null ? s.ValueEx == ValOn : check; }
+            get
+            {
+                UserDataSource s = DataBind.Source;
+                DBDataSource d = DataBind.DBSource;
+                return s != null ? s.ValueEx == ValOn : d != null && d.Offset < d.Size ? d.GetValue(DataBind.Alias, d.Offset) == ValOn : check;
+            }
             set
             {
                 check = value;
                 UserDataSource s = DataBind.Source;
+                DBDataSource d = DataBind.DBSource;
                 if (s != null)
                     s.ValueEx = value ? ValOn : ValOff;
+                else if (d != null && d.Offset < d.Size)
+                    d.SetValue(DataBind.Alias, d.Offset, value ? ValOn : ValOff);
                 Changed("checked", value ? "yes" : "no");
             }
         }
@@ -245,7 +253,12 @@ namespace SAPbouiCOM
 
         public bool Selected
         {
-            get { return selected; }
+            get
+            {
+                // bound to a DB data source: selected when its record holds the button's value
+                DBDataSource d = DataBind.DBSource;
+                return d != null && d.Offset < d.Size ? d.GetValue(DataBind.Alias, d.Offset) == ValOn : selected;
+            }
             set
             {
                 if (value)
@@ -257,8 +270,11 @@ namespace SAPbouiCOM
                             other.Changed("selected", "no");
                         }
                     UserDataSource s = DataBind.Source;
+                    DBDataSource d = DataBind.DBSource;
                     if (s != null)
                         s.ValueEx = ValOn;
+                    else if (d != null && d.Offset < d.Size)
+                        d.SetValue(DataBind.Alias, d.Offset, ValOn);
                 }
                 selected = value;
                 Changed("selected", value ? "yes" : "no");
@@ -276,7 +292,7 @@ namespace SAPbouiCOM
             group = other.group;
         }
 
-        internal override string Shown { get { return Q(caption) + " selected=" + (selected ? "yes" : "no"); } }
+        internal override string Shown { get { return Q(caption) + " selected=" + (Selected ? "yes" : "no"); } }
 
         internal override void Press()
         {
@@ -360,9 +376,26 @@ namespace SAPbouiCOM
         public DataBind DataBind { get; private set; }
         public ValidValues ValidValues { get; internal set; }
         /// <summary>The chosen valid value; before any choice the blank one ("") when the list has it, as the client shows it.</summary>
-        public ValidValue Selected { get { return selected ?? ValidValues.list.FirstOrDefault(x => x.Value == ""); } }
+        public ValidValue Selected
+        {
+            get
+            {
+                DBDataSource d = DataBind.DBSource;
+                if (d != null && d.Offset < d.Size)
+                    return ValidValues.list.FirstOrDefault(x => x.Value == d.GetValue(DataBind.Alias, d.Offset));
+                return selected ?? ValidValues.list.FirstOrDefault(x => x.Value == "");
+            }
+        }
 
-        public string Value { get { return selected != null ? selected.Value : ""; } }
+        /// <summary>The chosen value; of a combo box bound to a DB data source, the value of its record.</summary>
+        public string Value
+        {
+            get
+            {
+                DBDataSource d = DataBind.DBSource;
+                return d != null && d.Offset < d.Size ? d.GetValue(DataBind.Alias, d.Offset) : selected != null ? selected.Value : "";
+            }
+        }
 
         /// <summary>Selects as Select does (the client raises no selection event for it).</summary>
         public void SelectExclusive(object index, BoSearchKey searchKey = BoSearchKey.psk_Index)
@@ -379,12 +412,15 @@ namespace SAPbouiCOM
             else
                 selected = ValidValues.Item(Convert.ToString(index));
             UserDataSource s = DataBind.Source;
+            DBDataSource d = DataBind.DBSource;
             if (s != null)
                 s.ValueEx = selected.Value;
+            else if (d != null && d.Offset < d.Size)
+                d.SetValue(DataBind.Alias, d.Offset, selected.Value);
             Changed("selected", Q(selected.Value) + " " + Q(selected.Description));
         }
 
-        internal override string Shown { get { return selected != null ? Q(selected.Value) : Q(""); } }
+        internal override string Shown { get { return Q(Value); } }
 
         internal override void PrintDetail(string prefix)
         {

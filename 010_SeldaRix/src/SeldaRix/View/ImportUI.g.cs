@@ -25,7 +25,7 @@ namespace SeldaRix.View
                 return;
             }
             _contentLoaded = true;
-            ComponentLoader.Load(this, "/IxbeRel;component/seldarix/view/importui.xaml");
+            XamlGeneratedNamespace.ComponentLoader.Load(this, "/IxbeRel;component/seldarix/view/importui.xaml");
             labelHeaderText = (System.Windows.Controls.Label)FindName("labelHeaderText");
             stackPanelMain = (System.Windows.Controls.StackPanel)FindName("stackPanelMain");
             ImageDrop = (System.Windows.Controls.Image)FindName("ImageDrop");

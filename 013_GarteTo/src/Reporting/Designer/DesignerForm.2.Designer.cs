@@ -1918,6 +1918,7 @@ namespace GarteTo.Reporting.Designer
             // paleteToolStrip
             //
             this.paleteToolStrip.Dock = System.Windows.Forms.DockStyle.None;
+            this.paleteToolStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.VerticalStackWithOverflow;
             this.lp.SetLocalization(this.paleteToolStrip, new GarteTo.Framework.Localization.LocalizationBindCollection(this.lp, new GarteTo.Framework.Localization.LocalizationBind[] {
     }));
             this.paleteToolStrip.Location = new System.Drawing.Point(0, 3);
@@ -1928,6 +1929,7 @@ namespace GarteTo.Reporting.Designer
             // obsoleteToolStrip
             //
             this.obsoleteToolStrip.Dock = System.Windows.Forms.DockStyle.None;
+            this.obsoleteToolStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.VerticalStackWithOverflow;
             this.lp.SetLocalization(this.obsoleteToolStrip, new GarteTo.Framework.Localization.LocalizationBindCollection(this.lp, new GarteTo.Framework.Localization.LocalizationBind[] {
     }));
             this.obsoleteToolStrip.Location = new System.Drawing.Point(0, 112);

@@ -20,6 +20,9 @@ using GarteTo.Reporting.View;
 using GarteTo.Reporting.Designer.Services;
 using GarteTo.Reporting.Designer.Actions;
 using ActionCollection = GarteTo.Reporting.Windows.Forms.ActionCollection;
+using HRuler = GarteTo.Reporting.Windows.Forms.HRuler;
+using VRuler = GarteTo.Reporting.Windows.Forms.VRuler;
+using RulerBase = GarteTo.Reporting.Windows.Forms.RulerBase;
 using Action = GarteTo.Reporting.Windows.Forms.Action;
 using IContainerControl = GarteTo.Reporting.DOM.IContainerControl;
 
@@ -139,6 +142,9 @@ namespace GarteTo.Reporting.Designer
 		private string clipboard;
 		private bool attaching;
 		private DesignerPageTabBase designerPageTab;
+		private const int RulerSize = 20;
+		private readonly HRuler hRuler = new HRuler();
+		private readonly VRuler vRuler = new VRuler();
 		private Brush backgroundBrush;
 		internal HotKeyManager hotKeyManager;
 
@@ -157,6 +163,9 @@ namespace GarteTo.Reporting.Designer
 		{
 			hotKeyManager = new HotKeyManager(this);
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer | ControlStyles.UserPaint | ControlStyles.Selectable | ControlStyles.ResizeRedraw, true);
+			hRuler.Visible = vRuler.Visible = false;
+			Controls.Add(hRuler);
+			Controls.Add(vRuler);
 			BackColor = SystemColors.AppWorkspace;
 			selection.Changed += delegate { if (document != null && !attaching) UpdateView(new DesignerToolArgs() { SelectionChange = true, UpdateView = true }); };
 			MouseMode = new SelectMouseMode();
@@ -320,11 +329,20 @@ namespace GarteTo.Reporting.Designer
 			set { prevMouseMode = value; }
 		}
 
+		/// <summary>
+		/// Shows the horizontal ruler above and the vertical ruler beside the page; the page is
+		/// drawn (and the mouse read) past them.
+		/// </summary>
 		[DefaultValue(false)]
 		public bool ShowRulers
 		{
 			get { return showRulers; }
-			set { showRulers = value; }
+			set
+			{
+				showRulers = value;
+				hRuler.Visible = vRuler.Visible = value;
+				OnResize(EventArgs.Empty);
+			}
 		}
 
 		/// <summary>
@@ -438,7 +456,59 @@ namespace GarteTo.Reporting.Designer
 		/// </summary>
 		private Size ViewClientSize
 		{
-			get { return new Size(ClientSize.Width, Math.Max(0, ClientSize.Height - (designerPageTab != null ? designerPageTab.Height : 0))); }
+			get { return new Size(Math.Max(0, ClientSize.Width - ViewOffset.X), Math.Max(0, ClientSize.Height - ViewOffset.Y - (designerPageTab != null ? designerPageTab.Height : 0))); }
+		}
+
+		/// <summary>
+		/// Where the page view starts in the control: past the rulers when they are shown.
+		/// </summary>
+		private Point ViewOffset
+		{
+			get { return showRulers ? new Point(RulerSize, RulerSize) : Point.Empty; }
+		}
+
+		private MouseEventArgs ToView(MouseEventArgs e)
+		{
+			return new MouseEventArgs(e.Button, e.Clicks, e.X - ViewOffset.X, e.Y - ViewOffset.Y, e.Delta);
+		}
+
+		/// <summary>
+		/// Puts the rulers along the view and sets their scale from the current page: the page and
+		/// its margins in pixels, one step per unit of the document's measuring unit (ten for
+		/// millimetres), in the ruler colours.
+		/// </summary>
+		private void UpdateRulers()
+		{
+			Page page = CurrentPage;
+			if (!showRulers || viewController == null || page == null)
+				return;
+			Size view = ViewClientSize;
+			hRuler.SetBounds(0, 0, RulerSize + view.Width, RulerSize);
+			vRuler.SetBounds(0, RulerSize, RulerSize, view.Height);
+			VectorRectangle bounds = viewController.ObjectBounds2Screen(page);
+			double scale = page.PageSize.X != 0 ? bounds.Width / page.PageSize.X : 1;
+			Unit unit = document.MetricUnit;
+			double step = unit == Unit.Millimeter ? 10 : unit == Unit.Pixel ? 100 : unit == Unit.Point ? 72 : 1;
+			foreach (RulerBase ruler in new RulerBase[] { hRuler, vRuler })
+			{
+				bool horizontal = ruler == hRuler;
+				ruler.BeginUpdate();
+				ruler.FreeSpace = horizontal ? RulerSize : 0;
+				ruler.StartPage = horizontal ? bounds.Left : bounds.Top;
+				ruler.PageLenght = horizontal ? bounds.Width : bounds.Height;
+				ruler.NearMargin = (horizontal ? page.Margins.Left : page.Margins.Top) * scale;
+				ruler.FarMargin = (horizontal ? page.Margins.Right : page.Margins.Bottom) * scale;
+				ruler.UnitSize = Unit.Convert(1, unit, Unit.InternalUnit) * scale;
+				ruler.Step = step;
+				ruler.Divisions = 4;
+				ruler.BackgroundColor = RulerBackgroundColor;
+				ruler.MarginBorderColor = RulerMarginBorderColor;
+				ruler.MarginColor = RulerMarginColor;
+				ruler.PageContentBorderColor = RulerPageContentBorderColor;
+				ruler.TextColor = RulerTextColor;
+				ruler.EndUpdate();
+				ruler.Invalidate();
+			}
 		}
 
 		public double GridStep
@@ -1223,7 +1293,7 @@ namespace GarteTo.Reporting.Designer
 				action.BindControl(item);
 				contextMenu.Items.Add(item);
 			}
-			contextMenu.Show(this, location);
+			contextMenu.Show(this, new Point(location.X + ViewOffset.X, location.Y + ViewOffset.Y));
 		}
 
 		protected override void OnPaintBackground(PaintEventArgs e)
@@ -1239,6 +1309,8 @@ namespace GarteTo.Reporting.Designer
 			base.OnPaint(e);
 			if (viewController == null)
 				return;
+			UpdateRulers();
+			e.Graphics.TranslateTransform(ViewOffset.X, ViewOffset.Y);
 			viewController.Paint(e.Graphics);
 			foreach (ReportControl control in selection.Selection)
 			{
@@ -1274,14 +1346,14 @@ namespace GarteTo.Reporting.Designer
 			base.OnMouseDown(e);
 			Focus();
 			if (viewController != null)
-				mouseMode.MouseDown(new MouseModeArgs(e, ModifierKeys));
+				mouseMode.MouseDown(new MouseModeArgs(ToView(e), ModifierKeys));
 		}
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			base.OnMouseMove(e);
 			if (viewController != null)
-				mouseMode.MouseMove(new MouseModeArgs(e, ModifierKeys));
+				mouseMode.MouseMove(new MouseModeArgs(ToView(e), ModifierKeys));
 			Cursor = mouseMode.Cursor;
 		}
 
@@ -1289,7 +1361,7 @@ namespace GarteTo.Reporting.Designer
 		{
 			base.OnMouseUp(e);
 			if (viewController != null)
-				mouseMode.MouseUp(new MouseModeArgs(e, ModifierKeys));
+				mouseMode.MouseUp(new MouseModeArgs(ToView(e), ModifierKeys));
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs e)

@@ -93,7 +93,10 @@ namespace TALLANIX.View
                 foreach (ActionContainer action in exportActions.Values)
                     AddExportRow(action.ObjectType, action.ObjectCode, action.ObjectDescription);
                 foreach (string textCode in sortedTexts.Keys)
-                    AddExportRow("Text", textCode, LayoutHelper.LD.QueryData("SELECT [U_Text] FROM [@TALLANIX_TEXT] WHERE [Code] = '" + EscapeSqlValue(textCode) + "'", true));
+                {
+                    using (DbDataReader r = Read("SELECT [U_Text] FROM [@TALLANIX_TEXT] WHERE [Code] = @p0", textCode))
+                        AddExportRow("Text", textCode, r.Read() ? r[0].ToString() : "");
+                }
                 frm.PaneLevel = 2;
             }
             finally
@@ -278,6 +281,7 @@ namespace TALLANIX.View
             deactivateActions.Clear();
             reinstallActions.Clear();
             exportActions.Clear();
+            completedExportActions.Clear();
             for (int i = grdActions.DataTable.Rows.Count - 1; i >= 0; i--)
                 grdActions.DataTable.Rows.Remove(i);
             Globals.LayoutFormNeedsRefresh = true;
@@ -608,7 +612,7 @@ namespace TALLANIX.View
             int id;
             if (!int.TryParse(queryId, out id) || id == 0)
                 return;
-            using (DbDataReader q = Read("SELECT T0.[QName], T0.[QString], T1.[CatName] FROM [OUQR] T0 INNER JOIN [OQCN] T1 ON T0.[QCategory] = T1.[CategoryId] WHERE T0.[IntrnalKey] = @p0", id))
+            using (DbDataReader q = Read("SELECT T0.[QName], T0.[QString], T1.[CatName] FROM [OUQR] T0 LEFT OUTER JOIN [OQCN] T1 ON T0.[QCategory] = T1.[CategoryId] WHERE T0.[IntrnalKey] = @p0", id))
             {
                 if (!q.Read())
                     return;

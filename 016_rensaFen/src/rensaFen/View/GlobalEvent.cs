@@ -222,7 +222,9 @@ namespace rensaFen.View
                             Globals.LayoutFormNeedsRefresh = true;
                             Globals.PrintdefFormNeedsRefresh = true;
                         }
-                        else if (bi.FormTypeEx == "TALLANIX_PARAM")
+                        // the parameter, form type and text objects are edited in the client's default forms
+                        // of their UDOs (form type UDO_FT_<code>): they are known by the object
+                        else if (bi.Type == "TALLANIX_PARAM")
                         {
                             Globals.LayoutFormNeedsRefresh = true;
                             // Parameter types are reloaded only after the save, while the layout
@@ -235,13 +237,13 @@ namespace rensaFen.View
                                 }
                             }
                         }
-                        else if (bi.FormTypeEx == "TALLANIX_FORMTYPE")
+                        else if (bi.Type == "TALLANIX_FORMTYPE")
                         {
                             Globals.LayoutFormNeedsRefresh = true;
                             Globals.PrintdefFormNeedsRefresh = true;
                             Globals.RefreshCategories();
                         }
-                        else if (bi.FormTypeEx == "TALLANIX_TEXT" || bi.FormTypeEx == "60422")
+                        else if (bi.Type == "TALLANIX_TEXT" || bi.FormTypeEx == "60422")
                         {
                             LayoutHelper.Settings.RefreshTextTable();
                         }

@@ -5,7 +5,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
 {
     /// <summary>
     /// The plain "Appearance" switches of the selected type (bools, enums, ints such as ClipText,
-    /// RightToLeft, StringTrimming, Angle). Texts, fonts, fills and borders have their own groups.
+    /// RightToLeft, StringTrimming). Texts, fonts, fills, borders, the alignment (Alignment group)
+    /// and the angle (Home tab) have their own controls.
     /// </summary>
     internal class GroupAppearance : CategoryGroupBase
     {
@@ -16,7 +17,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
 
         protected override bool IsEdited(PropertyDescriptor desc)
         {
-            return desc.PropertyType != typeof(string) && base.IsEdited(desc);
+            return desc.PropertyType != typeof(string) && desc.PropertyType != typeof(System.Drawing.ContentAlignment)
+                && desc.Name != "Angle" && base.IsEdited(desc);
         }
     }
 }
