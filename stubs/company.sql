@@ -106,7 +106,7 @@ CREATE FUNCTION ifnull(numeric, integer) RETURNS numeric LANGUAGE sql IMMUTABLE 
 CREATE FUNCTION ifnull(varchar, varchar) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
 CREATE FUNCTION ifnull(varchar, integer) RETURNS varchar LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, CAST($2 AS varchar))';
 CREATE FUNCTION ifnull(integer, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
-CREATE FUNCTION ifnull(smallint, integer) RETURNS integer LANGUAGE sql IMMUTABLE AS 'SELECT COALESCE($1, $2)';
+CREATE FUNCTION ifnull(smallint, integer) RETURNS smallint LANGUAGE sql IMMUTABLE AS 'SELECT CAST(COALESCE($1, $2) AS smallint)';
 -- a date column with the current time (IFNULL("U_T_StartDate", CURRENT_TIMESTAMP)); ADD_SECONDS; LEFT of a time (LEFT(CURRENT_TIME, 5) = 'HH:MM')
 CREATE FUNCTION ifnull(timestamp, timestamptz) RETURNS timestamp LANGUAGE sql STABLE AS 'SELECT COALESCE($1, CAST($2 AS timestamp))';
 CREATE FUNCTION add_seconds(timestamptz, numeric) RETURNS timestamptz LANGUAGE sql IMMUTABLE AS 'SELECT $1 + $2 * interval ''1 second''';

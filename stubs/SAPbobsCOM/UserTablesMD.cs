@@ -132,7 +132,7 @@ namespace SAPbobsCOM
             {
                 case BoFieldTypes.db_Memo: return "text";
                 case BoFieldTypes.db_Numeric: return "integer";
-                case BoFieldTypes.db_Date: return SubType == BoFldSubTypes.st_Time ? "integer" : "timestamp";
+                case BoFieldTypes.db_Date: return SubType == BoFldSubTypes.st_Time ? "smallint" : "timestamp";
                 case BoFieldTypes.db_Float: return "numeric(19,6)";
                 default: return "varchar(" + (EditSize > 0 ? EditSize : Size > 0 ? Size : 10) + ")";
             }

@@ -248,6 +248,7 @@ namespace JalteTix.Logic.MasterDataManagement {
                         [U_Processing] = 'N'
                         ,[U_LastExecDate] = '{1}'
                         ,[U_LastExecTime] = '{2}'
+                        ,[U_ExecCount] = ISNULL([U_ExecCount],0) + 1
                     WHERE [Code] = '{0}'", 
                     (this.ObjectKey ?? string.Empty).Replace("'", "''"),
                     DateTime.Now.ToString("yyyyMMdd"),
