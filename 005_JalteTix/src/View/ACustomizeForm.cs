@@ -92,6 +92,24 @@ namespace JalteTix.View
             }
         }
 
+        /// <summary>
+        /// Hooks the client's add, delete and duplicate row entries (1292, 1293, 1287). They are shared by every
+        /// form, so this form's handlers go with it; closed runs then, and the next menu click builds a new form.
+        /// </summary>
+        protected void RegisterRowMenus(MenuEventHandler add, MenuEventHandler delete, MenuEventHandler duplicate, Action closed)
+        {
+            MenuItem.GetFromUID("1292").AddHandler_Click(add);
+            MenuItem.GetFromUID("1293").AddHandler_Click(delete);
+            MenuItem.GetFromUID("1287").AddHandler_Click(duplicate);
+            this.form.AddHandler_Close(ModeComponent.FormModes.All, null, e =>
+            {
+                MenuItem.GetFromUID("1292").RemoveHandler(add);
+                MenuItem.GetFromUID("1293").RemoveHandler(delete);
+                MenuItem.GetFromUID("1287").RemoveHandler(duplicate);
+                closed();
+            });
+        }
+
 		protected void SetGrid(string query)
         {
             try

@@ -237,20 +237,7 @@ namespace JalteTix.View
             Button.GetFromUID(this.form, "B_ADD").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonAddClicked);
             Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
 
-            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
-            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
-            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
-            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
-
-            // The row entries are the client's, shared by every form: this form's handlers go with it, and the
-            // next menu click builds a new form.
-            this.form.AddHandler_Close(ModeComponent.FormModes.All, null, e =>
-            {
-                MenuItem.GetFromUID("1292").RemoveHandler(this.RowAddClicked);
-                MenuItem.GetFromUID("1293").RemoveHandler(this.RowDelClicked);
-                MenuItem.GetFromUID("1287").RemoveHandler(this.RowDuplicateClicked);
-                nmForm = null;
-            });
+            this.RegisterRowMenus(this.RowAddClicked, this.RowDelClicked, this.RowDuplicateClicked, () => nmForm = null);
         }
 
         #region Item Events

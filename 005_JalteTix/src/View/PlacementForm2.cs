@@ -260,20 +260,7 @@ namespace JalteTix.View
             this.buttonWizard.AddHandler_Click(ModeComponent.FormModes.All, this.ButtonWizardClicked);
             CheckBox.GetFromUID(this.form, "CHB_Event").AddHandler_ItemPressed(ModeComponent.FormModes.All, this.CheckBoxClicked);
 
-            // 1292, 1293 and 1287 are the client's add, delete and duplicate row entries.
-            MenuItem.GetFromUID("1292").AddHandler_Click(this.RowAddClicked);
-            MenuItem.GetFromUID("1293").AddHandler_Click(this.RowDelClicked);
-            MenuItem.GetFromUID("1287").AddHandler_Click(this.RowDuplicateClicked);
-
-            // The row entries are the client's, shared by every form: this form's handlers go with it, and the
-            // next menu click builds a new form.
-            this.form.AddHandler_Close(ModeComponent.FormModes.All, null, e =>
-            {
-                MenuItem.GetFromUID("1292").RemoveHandler(this.RowAddClicked);
-                MenuItem.GetFromUID("1293").RemoveHandler(this.RowDelClicked);
-                MenuItem.GetFromUID("1287").RemoveHandler(this.RowDuplicateClicked);
-                pForm = null;
-            });
+            this.RegisterRowMenus(this.RowAddClicked, this.RowDelClicked, this.RowDuplicateClicked, () => pForm = null);
         }
 
         #region Itemevents
