@@ -3,10 +3,10 @@ using System.Threading;
 namespace SwissAddonFramework.Utils.Windows
 {
     /// <summary>
-    /// The save file dialog in front of the client: ShowDialog opens it on its own (STA) thread and returns at
-    /// once; the chosen path comes with FileSetEvent, a cancel with FileNotSetEvent.
+    /// A file dialog (T: open or save) in front of the client: ShowDialog opens it on its own (STA) thread and
+    /// returns at once; the chosen path comes with FileSetEvent, a cancel with FileNotSetEvent.
     /// </summary>
-    public class SaveFileDialog
+    public class FileDialog<T> where T : System.Windows.Forms.FileDialog, new()
     {
         public delegate void FileSetHandler(string path);
         public delegate void FileNotSetHandler();
@@ -22,7 +22,7 @@ namespace SwissAddonFramework.Utils.Windows
         {
             Thread thread = new Thread(delegate()
             {
-                using (System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog())
+                using (T dialog = new T())
                 {
                     dialog.Filter = Filter;
                     dialog.InitialDirectory = InitialDirectory;
@@ -41,5 +41,13 @@ namespace SwissAddonFramework.Utils.Windows
             thread.IsBackground = true;
             thread.Start();
         }
+    }
+
+    public class OpenFileDialog : FileDialog<System.Windows.Forms.OpenFileDialog>
+    {
+    }
+
+    public class SaveFileDialog : FileDialog<System.Windows.Forms.SaveFileDialog>
+    {
     }
 }
