@@ -7,6 +7,8 @@ cd "$(dirname "$0")"
 export PATH="$PWD/stubs/vbnc:$PATH"
 stubs/db.sh >/dev/null || exit 1
 cd bin
+# The add-on's own ODBC connections to the company database go through the stand-in HANA ODBC driver (stubs/hanaodbc).
+export ZENTEREL_ODBC_DRIVER="${ZENTEREL_ODBC_DRIVER:-$PWD/libhanaodbc.so}"
 db="${ZENTEREL_DB:-Host=127.0.0.1;Port=5432;Database=zenterel;Username=zenterel;Password=zenterel}"
 if [ "${1:-}" = "--try" ]; then
     MONO_IOMAP=all exec xvfb-run -a mono zenterel.exe --try "$2" "$db"

@@ -1,3 +1,4 @@
+using System;
 using System.Data.Common;
 
 namespace SwissAddonFramework
@@ -17,6 +18,19 @@ namespace SwissAddonFramework
         public string ConnectionString { get { return connectionString; } }
         public string UserID { get { return Get("UID", "User ID", "Username", "User Name"); } }
         public string Password { get { return Get("PWD", "Password"); } }
+
+        /// <summary>
+        /// The same database as an ODBC connection string; the driver is the setting ZENTEREL_ODBC_DRIVER (default the
+        /// HANA client's HDBODBC).
+        /// </summary>
+        public string OdbcConnectionString
+        {
+            get
+            {
+                return "DRIVER={" + (Environment.GetEnvironmentVariable("ZENTEREL_ODBC_DRIVER") ?? "HDBODBC") + "};Server=" + Get("Host", "Server") +
+                    ";Port=" + Get("Port") + ";Database=" + Get("Database") + ";UID=" + UserID + ";PWD=" + Password;
+            }
+        }
 
         private string Get(params string[] keys)
         {

@@ -359,6 +359,8 @@ CREATE TABLE "OUQR" (
 -- unquoted OUQR / OQCN (upper case on HANA) with quoted columns, as 010's HANA queries name them
 CREATE VIEW ouqr AS SELECT * FROM "OUQR";
 CREATE VIEW oqcn AS SELECT * FROM "OQCN";
+-- a demo query category (the client's query manager lists the queries by category)
+INSERT INTO "OQCN" ("CategoryId", "CatName") VALUES (1, 'General');
 
 -- Business partners (OCRD) with their groups (OCRG) and payment terms (OCTG), item groups (OITB), service
 -- calls (OSCL): read by the accounting reports (009), the semantic layer (004) and the KPI install (009)
@@ -440,9 +442,9 @@ CREATE TABLE "OUKD" (
     PRIMARY KEY ("TableName", "KeyId")
 );
 
--- Document drafts the client saves (ODRF with lines DRF1): removed by the designer's add-mode draft preview (016)
-CREATE TABLE "ODRF" ("DocEntry" integer PRIMARY KEY, "DocNum" integer, "ObjType" varchar(20), "CardCode" varchar(15), "DocDate" date, "DocTotal" numeric(19,6), "Series" integer, "Segment" integer);
-CREATE TABLE "DRF1" ("DocEntry" integer, "LineNum" integer, "ItemCode" varchar(50), "Quantity" numeric(19,6), "Price" numeric(19,6), PRIMARY KEY ("DocEntry", "LineNum"));
+-- Document drafts the client saves (ODRF with lines DRF1; Save as Draft 5907): the designer's add-mode draft preview (016) makes and removes them
+CREATE TABLE "ODRF" ("DocEntry" integer PRIMARY KEY, "DocNum" integer, "ObjType" varchar(20), "CardCode" varchar(15), "CardName" varchar(100), "DocDate" date, "DocTotal" numeric(19,6), "Series" integer, "Segment" integer);
+CREATE TABLE "DRF1" ("DocEntry" integer, "LineNum" integer, "ItemCode" varchar(50), "Dscription" varchar(100), "Quantity" numeric(19,6), "Price" numeric(19,6), "LineTotal" numeric(19,6), PRIMARY KEY ("DocEntry", "LineNum"));
 
 -- The client's translations of field values (OMLT: one entry per table/field/key, MLT1: the text per language):
 -- read by the designer's text table (014 Settings.RefreshTextTable, 016)
@@ -550,3 +552,6 @@ INSERT INTO "OALT" VALUES (1, 'Print open orders', 'Y');
 -- The client's print settings per document type (print on add); the designer warns when one is on for a print definition's document
 CREATE TABLE "ADP1" ("ObjType" varchar(20), "PrintOnAdd" char(1) DEFAULT 'N');
 INSERT INTO "ADP1" VALUES ('13', 'N'), ('17', 'N');
+-- A user field of the business partners (OCRD.U_Region, as a user adds it); the client shows it in form 134's side form (menu 6913)
+ALTER TABLE "OCRD" ADD COLUMN "U_Region" varchar(30);
+INSERT INTO "CUFD" ("TableID", "FieldID", "AliasID", "Descr", "TypeID", "EditType", "EditSize") VALUES ('OCRD', 0, 'Region', 'Region', 'A', '', 30);

@@ -23,10 +23,10 @@ namespace SwissAddonFramework.Utils
             }
         }
 
-        /// <summary>The connection string of the company's database.</summary>
+        /// <summary>The connection string of the company's database; on HANA in ODBC form (the add-on's own ODBC connections).</summary>
         public static string ConnectionString
         {
-            get { return B1Connector.ConnectionString; }
+            get { return Global.DbType == Global.DATABASE.HANA ? B1Connector.GetB1Connector().HANAConnectionString.OdbcConnectionString : B1Connector.ConnectionString; }
         }
 
         /// <summary>A new (closed) connection to the company's database.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the ERP client's DI API (SAPbobsCOM.Documents) for the drafts the client saves (oDrafts: ODRF with
-// its lines DRF1): read by key and removed; and for sales orders (oOrders: ORDR): read by key, user fields updated.
+// its lines DRF1): added (the client's Save as Draft), read by key and removed; and for sales orders (oOrders: ORDR): read by key, user fields updated.
 using System;
 
 namespace SAPbobsCOM
@@ -43,7 +43,22 @@ namespace SAPbobsCOM
 
         public int DocEntry { get; private set; }
         public int DocNum { get; private set; }
-        public string CardCode { get; private set; }
+        public string CardCode { get; set; }
+        public string CardName { get; set; }
+        public DateTime DocDate { get; set; }
+        /// <summary>The object type of the document a draft is for (e.g. 13 A/R invoice).</summary>
+        public BoObjectTypes DocObjectCode { get; set; }
+
+        /// <summary>Adds the document as a draft (ODRF) with the next DocEntry/DocNum (its key for GetNewObjectKey).</summary>
+        public int Add()
+        {
+            int entry = Convert.ToInt32(company.ExecuteScalar("SELECT COALESCE(MAX(\"DocEntry\"), 0) + 1 FROM \"ODRF\""));
+            company.ExecuteNonQuery("INSERT INTO \"ODRF\" (\"DocEntry\", \"DocNum\", \"ObjType\", \"CardCode\", \"CardName\", \"DocDate\") VALUES (@p0, @p0, @p1, @p2, @p3, @p4)",
+                entry, ((int)DocObjectCode).ToString(), CardCode ?? "", CardName ?? "", DocDate == DateTime.MinValue ? DateTime.Today : DocDate);
+            company.NewObjectKey = entry.ToString();
+            DocEntry = entry;
+            return 0;
+        }
 
         public bool GetByKey(int DocEntry)
         {

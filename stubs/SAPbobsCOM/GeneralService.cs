@@ -50,6 +50,8 @@ namespace SAPbobsCOM
             if (company.ExecuteScalar("SELECT 1 FROM \"@" + table + "\" WHERE \"Code\" = @p0", code) != null)
                 throw new Exception("This entry already exists in the following tables: @" + table + " " + code);
             Insert(table, Data.Properties, null, 0);
+            // the client stamps a new record with its creation date and time (HHMM)
+            company.ExecuteNonQuery("UPDATE \"@" + table + "\" SET \"CreateDate\" = @p1, \"CreateTime\" = @p2 WHERE \"Code\" = @p0", code, DateTime.Today, (short)(DateTime.Now.Hour * 100 + DateTime.Now.Minute));
             WriteChildren(code, Data);
             GeneralDataParams key = new GeneralDataParams();
             key.SetProperty("Code", code);
@@ -67,6 +69,8 @@ namespace SAPbobsCOM
                 string set = string.Join(", ", fields.Select((p, i) => "\"" + p.Key + "\" = @p" + (i + 1)));
                 company.ExecuteNonQuery("UPDATE \"@" + table + "\" SET " + set + " WHERE \"Code\" = @p0", new object[] { code }.Concat(fields.Select(p => p.Value)).ToArray());
             }
+            // and a changed one with the date and time of the change
+            company.ExecuteNonQuery("UPDATE \"@" + table + "\" SET \"UpdateDate\" = @p1, \"UpdateTime\" = @p2 WHERE \"Code\" = @p0", code, DateTime.Today, (short)(DateTime.Now.Hour * 100 + DateTime.Now.Minute));
             foreach (string child in children)
                 company.ExecuteNonQuery("DELETE FROM \"@" + child + "\" WHERE \"Code\" = @p0", code);
             WriteChildren(code, Data);

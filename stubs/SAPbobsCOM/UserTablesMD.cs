@@ -55,7 +55,7 @@ namespace SAPbobsCOM
                 else if (TableType == BoUTBTableType.bott_MasterData || TableType == BoUTBTableType.bott_Document)
                 {
                     // Header of a user-defined object: the client's object columns beside Code and Name.
-                    company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100), \"DocEntry\" integer, \"Canceled\" char(1), \"Object\" varchar(20), \"LogInst\" integer, \"UserSign\" integer, \"Transfered\" char(1), \"CreateDate\" date, \"CreateTime\" integer, \"UpdateDate\" date, \"UpdateTime\" integer, \"DataSource\" char(1))");
+                    company.ExecuteNonQuery("CREATE TABLE \"@" + TableName + "\" (\"Code\" varchar(50) PRIMARY KEY, \"Name\" varchar(100), \"DocEntry\" integer, \"Canceled\" char(1), \"Object\" varchar(20), \"LogInst\" integer, \"UserSign\" integer, \"Transfered\" char(1), \"CreateDate\" date, \"CreateTime\" smallint, \"UpdateDate\" date, \"UpdateTime\" smallint, \"DataSource\" char(1))");
                 }
                 else
                 {
@@ -131,7 +131,8 @@ namespace SAPbobsCOM
             switch (Type)
             {
                 case BoFieldTypes.db_Memo: return "text";
-                case BoFieldTypes.db_Numeric: return "integer";
+                // up to 4 digits a 16-bit column (the callers read such fields as Int16), else 32-bit
+                case BoFieldTypes.db_Numeric: return EditSize > 0 && EditSize <= 4 ? "smallint" : "integer";
                 case BoFieldTypes.db_Date: return SubType == BoFldSubTypes.st_Time ? "smallint" : "timestamp";
                 case BoFieldTypes.db_Float: return "numeric(19,6)";
                 default: return "varchar(" + (EditSize > 0 ? EditSize : Size > 0 ? Size : 10) + ")";

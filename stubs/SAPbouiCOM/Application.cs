@@ -56,6 +56,8 @@ namespace SAPbouiCOM
             export.SubMenus.AddMenu("7170", "MS Word", BoMenuType.mt_STRING, 1, false);
             export.SubMenus.AddMenu("7176", "PDF", BoMenuType.mt_STRING, 2, false);
             file.SubMenus.AddMenu("5895", "Layout Designer", BoMenuType.mt_STRING, 4, false);
+            // Save as Draft: the document of the active form in Add mode is saved as a draft (Form.Object.cs)
+            file.SubMenus.AddMenu("5907", "Save as Draft", BoMenuType.mt_STRING, 5, false);
             MenuItem data = menus.AddMenu("1280", "Data", BoMenuType.mt_POPUP, 1, false);
             data.SubMenus.AddMenu("1281", "Find", BoMenuType.mt_STRING, 0, false);
             data.SubMenus.AddMenu("1282", "Add", BoMenuType.mt_STRING, 1, false);
@@ -80,9 +82,23 @@ namespace SAPbouiCOM
             tools.SubMenus.AddMenu("4865", "Query Manager", BoMenuType.mt_STRING, 0, false);
             tools.SubMenus.AddMenu("4102", "Query Generator", BoMenuType.mt_STRING, 0, false);
             tools.SubMenus.AddMenu("3332", "General Authorizations", BoMenuType.mt_STRING, 0, false);
+            // View > User-Defined Fields: opens/closes the side form of the active form's user fields (Forms/Form.UDF.cs)
+            menus.AddMenu("6913", "User-Defined Fields", BoMenuType.mt_STRING, -1, false);
+            // the client's own forms under Modules: a new form of the type, with the fields of the last one the user opened ('open')
+            MenuItem sales = modules.SubMenus.AddMenu("2048", "Sales - A/R", BoMenuType.mt_POPUP, -1, false);
+            sales.SubMenus.AddMenu("2050", "Sales Order", BoMenuType.mt_STRING, -1, false);
+            sales.SubMenus.AddMenu("2053", "A/R Invoice", BoMenuType.mt_STRING, -1, false);
+            modules.SubMenus.AddMenu("2560", "Business Partners", BoMenuType.mt_POPUP, -1, false).SubMenus.AddMenu("2561", "Business Partner Master Data", BoMenuType.mt_STRING, -1, false);
+            modules.SubMenus.AddMenu("3072", "Inventory", BoMenuType.mt_POPUP, -1, false).SubMenus.AddMenu("3073", "Item Master Data", BoMenuType.mt_STRING, -1, false);
             Language = BoLanguages.ln_English;
             MetadataAutoRefresh = true;
         }
+
+        /// <summary>The client's menu entries that open its own forms (menu -> form type).</summary>
+        private static readonly Dictionary<string, string> ClientFormMenus = new Dictionary<string, string>
+        {
+            { "2050", "139" }, { "2053", "133" }, { "2561", "134" }, { "3073", "150" }
+        };
 
         public Menus Menus { get { return menus; } }
         public Company Company { get { return company; } }
@@ -183,7 +199,41 @@ namespace SAPbouiCOM
         /// </summary>
         internal readonly Dictionary<string, bool> contextMenuEnabled = new Dictionary<string, bool>();
 
+        /// <summary>The after-event of the last right click, raised when its context menu closes (Forms.cs RightClick).</summary>
+        internal Action pendingContextClose;
+        private int menuDepth;
+
+        /// <summary>The open context menu closes (the user picked from it or did something else): the right click's after-event.</summary>
+        internal void CloseContextMenu()
+        {
+            Action close = pendingContextClose;
+            pendingContextClose = null;
+            if (close != null)
+                close();
+        }
+
+        /// <summary>
+        /// A pick from the open context menu runs its menu event, then the context menu closes (the right click's after-event);
+        /// any other pick by the user closes the context menu first. Picks made by the add-on inside a pick change neither.
+        /// </summary>
         public void ActivateMenuItem(string MenuUID)
+        {
+            if (menuDepth == 0 && !contextMenu.ContainsKey(MenuUID))
+                CloseContextMenu();
+            menuDepth++;
+            try
+            {
+                PickMenuItem(MenuUID);
+            }
+            finally
+            {
+                menuDepth--;
+                if (menuDepth == 0)
+                    CloseContextMenu();
+            }
+        }
+
+        private void PickMenuItem(string MenuUID)
         {
             if (MenuUID.StartsWith("47616_"))
                 DefaultFormMenus();
@@ -207,9 +257,19 @@ namespace SAPbouiCOM
             {
                 active.Mode = MenuUID == "1281" ? BoFormMode.fm_FIND_MODE : BoFormMode.fm_ADD_MODE;
             }
+            if (MenuUID == "5907" && active != null)
+                active.SaveAsDraft();
+            if (MenuUID == "6913" && active != null)
+                active.ToggleUDFForm();
+            string clientFormType;
+            if (ClientFormMenus.TryGetValue(MenuUID, out clientFormType))
+                Forms.OpenClientForm(clientFormType);
             // Tools > Default Forms: the object's default form
             if (item.Father != null && item.Father.UID == "47616")
                 OpenDefaultForm(MenuUID.Substring(6));
+            // Tools > Query Manager: the client's query manager form (QueryManager.cs)
+            if (MenuUID == "4865")
+                OpenQueryManager();
             // Last Record (1291) brings the active form bound to a user-defined object up on its last record (by DocEntry)
             if (MenuUID == "1291" && active != null && active.MainSource != null)
             {

@@ -102,9 +102,10 @@ namespace SAPbouiCOM
             RemoveEx(oMenuItem.UID);
         }
 
+        /// <summary>Removes the entry from the tree below (a child or any entry under the children).</summary>
         public void RemoveEx(string UniqueID)
         {
-            MenuItem item = Item(UniqueID);
+            MenuItem item = FindIn(items, UniqueID) ?? Item(UniqueID);
             Menus parent = item.Father == null ? application.Menus : item.Father.SubMenus;
             parent.items.Remove(item);
             StandIn.Print("MENU REMOVED: " + UniqueID);

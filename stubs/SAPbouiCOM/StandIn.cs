@@ -199,6 +199,9 @@ namespace SAPbouiCOM
             }
             try
             {
+                // the user's next action closes an open context menu first (a pick from it closes it itself)
+                if (!command.Equals("menu", StringComparison.OrdinalIgnoreCase))
+                    Application.Current.CloseContextMenu();
                 handler(args);
             }
             catch (Exception ex)

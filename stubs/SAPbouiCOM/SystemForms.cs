@@ -1,6 +1,7 @@
 // Stand-in for the ERP client's UI API (SAPbouiCOM.Application.OpenForm): opens one of the client's own forms
 // (business partner, item, journal entry ...) on a record. The stand-in has none of the client's own forms:
-// it prints which form the user would now see. A user-defined object registered with a default form gets the
+// it prints which form the user would now see; a draft opens in a form of its document like 'open' (one edit text per
+// ODRF field). A user-defined object registered with a default form gets the
 // plain form the client generates for it from the registration (OpenDefaultForm).
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +50,22 @@ namespace SAPbouiCOM
                 if (!string.IsNullOrEmpty(ObjectKey))
                     udoForm.LoadByKey(ObjectKey);
                 return;
+            }
+            // a draft: the client opens it in the form of its document, showing the draft's fields
+            int draftEntry;
+            if (FormType == BoFormObjectEnum.fo_Drafts && int.TryParse(ObjectKey, out draftEntry))
+            {
+                System.Data.DataTable t = RunQuery("SELECT * FROM \"ODRF\" WHERE \"DocEntry\" = " + draftEntry);
+                string formType = t.Rows.Count == 0 ? null : Forms.DocumentObjects.FirstOrDefault(d => d.Value == t.Rows[0]["ObjType"].ToString()).Key;
+                if (formType != null)
+                {
+                    List<string> a = new List<string> { formType };
+                    foreach (System.Data.DataColumn col in t.Columns)
+                        if (!(t.Rows[0][col] is System.DBNull))
+                            a.Add(col.ColumnName + "=" + (t.Rows[0][col] is System.DateTime ? ((System.DateTime)t.Rows[0][col]).ToString("yyyyMMdd") : System.Convert.ToString(t.Rows[0][col], System.Globalization.CultureInfo.InvariantCulture)));
+                    Forms.OpenClientForm(a.ToArray()).ObjectType = "112";
+                    return;
+                }
             }
             StandIn.Print("CLIENT: form of object " + objectType + " opened on key " + ObjectKey);
         }

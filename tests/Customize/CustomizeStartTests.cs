@@ -219,5 +219,190 @@ namespace CustomizeTests
             // a super user passes every rule
             Assert.True(Constants.CheckPermission("100000000000000"));
         }
+
+        /// <summary>The user picks an entry of the form wizard's context menu (the right click on FORM ITEM, or on the form).</summary>
+        private static void Wizard(string menu, params string[] rightClick)
+        {
+            JalteTix.Data.UserSettingsDTO.GetUserSettings(B1Connector.GetB1Connector().UserId.ToString()).EnableWizard = true;
+            SAPbouiCOM.StandIn.Dispatch("rightclick", rightClick);
+            App.ActivateMenuItem(menu);
+        }
+
+        private static void Act(string command, params string[] args)
+        {
+            SAPbouiCOM.StandIn.Dispatch(command, args);
+        }
+
+        private static bool HasItem(SAPbouiCOM.Form form, string uid)
+        {
+            for (int i = 0; i < form.Items.Count; i++)
+            {
+                if (form.Items.Item(i).UniqueID == uid)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        [Fact]
+        public void UserFieldOfTheSideFormIsAddedToTheFormByTheAdvancedWizardAndRemovedAgain()
+        {
+            Started();
+            string rules = "SELECT COUNT(*) FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_FormType\" = '134' AND \"U_Source\" = 'OCRD' AND \"U_Alias\" = 'U_Region' AND \"U_DeletedF\" <> 'Y'";
+            long before = Count(rules);
+            Act("open", "134", "5=C1000", "7=Name");
+            // View > User-Defined Fields: the side form of the business partner's user fields
+            App.ActivateMenuItem("6913");
+            SAPbouiCOM.Form side = NewestForm("-134");
+            Assert.Equal(NewestForm("134").UniqueID, side.UDFFormUID);
+
+            // "Add new UDF (Advanced)": the reference item and the position typed into the parameter form
+            Wizard("COR_CUS_NITA", side.UniqueID, "U_Region");
+            Act("set", "RENROLOR_PARAM", "IT_1", "7");
+            Act("select", "RENROLOR_PARAM", "IT_2", "1");
+            Act("press", "RENROLOR_PARAM", "BU1");
+            Assert.Equal(before + 1, Count(rules));
+            string item = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT MAX(\"U_ItemUID\") FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_RefItem\" = '7' AND \"U_DeletedF\" <> 'Y'"));
+            // the form opened again from its menu shows the field below item 7
+            Assert.True(HasItem(NewestForm("134"), item));
+
+            // "Remove UDF" on the new field
+            Wizard("COR_CUS_NIT", NewestForm("134").UniqueID, item);
+            Assert.Equal(before, Count(rules));
+            Assert.False(HasItem(NewestForm("134"), item));
+            NewestForm("134").Close();
+        }
+
+        [Fact]
+        public void UserFieldOfTheSideFormIsAddedBelowTheLabelClickedOnTheForm()
+        {
+            Started();
+            Act("open", "134", "5=C1000", "7=Name");
+            // the form's label of field 7
+            NewestForm("134").Items.Add("L7", SAPbouiCOM.BoFormItemTypes.it_STATIC);
+            App.ActivateMenuItem("6913");
+
+            // "Add new UDF": the field is placed below the label the user clicks next
+            Wizard("COR_CUS_NIT", NewestForm("-134").UniqueID, "U_Region");
+            Act("press", NewestForm("134").UniqueID, "L7");
+            string code = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Code\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_FormType\" = '134' AND \"U_Alias\" = 'U_Region' AND \"U_RefItem\" = 'L7' AND \"U_Top\" = '+H' AND \"U_DeletedF\" <> 'Y'"));
+            Assert.NotEqual("", code);
+            new JalteTix.Logic.Wizards.NewItemWizard2().DeleteRule(NewestForm("134").UniqueID, code);
+            NewestForm("134").Close();
+        }
+
+        [Fact]
+        public void HiddenFieldIsShownAgainByShowAllOfTheContextMenu()
+        {
+            Started();
+            Act("open", "134", "5=C1000", "7=Name");
+            SAPbouiCOM.Form form = NewestForm("134");
+            Wizard("COR_CUS_RINV", form.UniqueID, "7");
+            Assert.False(form.Items.Item("7").Visible);
+
+            // the context menu lists the hidden fields under "Show Invisible Fields", "Show all" first
+            Wizard("COR_CUS_SALL", form.UniqueID, "5");
+            Assert.True(form.Items.Item("7").Visible);
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_PLACE\" WHERE \"U_FormType\" = '134' AND \"U_ItemUID\" = '7' AND \"U_Active\" = 'Y' AND \"U_DeletedF\" <> 'Y'"));
+            Assert.False(App.Menus.Exists("COR_CUS_SALL"));
+            form.Close();
+        }
+
+        [Fact]
+        public void FieldIsMovedBelowTheClickedItemAndSetBack()
+        {
+            Started();
+            string rule = "SELECT COUNT(*) FROM \"@COR_CUSTOM_PLACE\" WHERE \"U_FormType\" = '134' AND \"U_ItemUID\" = '5' AND \"U_RefItem\" = '9' AND \"U_DeletedF\" <> 'Y'";
+            Act("open", "134", "5=C1000", "9=X");
+            Wizard("COR_CUS_MF", NewestForm("134").UniqueID, "5");
+            Act("press", NewestForm("134").UniqueID, "9");
+            Assert.Equal(1L, Count(rule));
+
+            // "Set field back" on the moved field
+            Wizard("COR_CUS_MF", NewestForm("134").UniqueID, "5");
+            Assert.Equal(0L, Count(rule));
+            NewestForm("134").Close();
+        }
+
+        [Fact]
+        public void ValidationOfTheContextMenuSavesAnEasyFunctionRuleAndItsOptimizerRule()
+        {
+            Started();
+            Act("open", "134", "5=C1000");
+            Wizard("COR_CUS_VAL", NewestForm("134").UniqueID, "5");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_EFRULE");
+            Assert.Equal("134|5", ((SAPbouiCOM.EditText)editor.Items.Item("T_VFIELD").Specific).Value);
+            Act("set", editor.UniqueID, "T_RULENAME", "C33_validation");
+            Act("set", editor.UniqueID, "T_QUERY", "SELECT 1 FROM DUMMY");
+            Act("press", editor.UniqueID, "1");
+
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_EFRULE\" WHERE \"U_RuleName\" = 'C33_validation' AND \"U_Query\" = 'SELECT 1 FROM DUMMY'"));
+            // the field's validation (event 10) runs the rule
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_EasyFunctionRule\" = 'C33_validation' AND \"U_FormType\" = '134' AND \"U_ItemUID\" = '5' AND \"U_EventType\" = '10' AND \"U_Active\" = 'Y'"));
+            Act("press", editor.UniqueID, "2");
+            NewestForm("134").Close();
+        }
+
+        /// <summary>The row of a popup in the client's Main Menu window (F_1, tree 6), as it lists the menu now.</summary>
+        private static int MainMenuRow(string text)
+        {
+            Act("rightclick", "F_1", "6", "53", "1");
+            SAPbouiCOM.Matrix tree = (SAPbouiCOM.Matrix)App.Forms.Item("F_1").Items.Item("6").Specific;
+            for (int row = 1; row <= tree.RowCount; row++)
+            {
+                if (((SAPbouiCOM.EditText)tree.Columns.Item("53").Cells.Item(row).Specific).Value == text)
+                {
+                    return row;
+                }
+            }
+            return -1;
+        }
+
+        [Fact]
+        public void MenuEntryAndUserQueryAreAddedUnderTheMainMenuPopupRightClicked()
+        {
+            Started();
+            string row = MainMenuRow("Add-Ons").ToString();
+            Wizard("COR_CUS_NMN", "F_1", "6", "53", row);
+            Act("set", "RENROLOR_WIZ_NMU", "T_DESC", "C33 notes");
+            Act("set", "RENROLOR_WIZ_NMU", "T_PATH", "/bin/true");
+            Act("press", "RENROLOR_WIZ_NMU", "1");
+            string menu = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_MenuUID\" FROM \"@COR_CUSTOM_NEWMENU\" WHERE \"U_MenuName\" = 'C33 notes' AND \"U_Parent\" = '43523' AND \"U_DeletedF\" <> 'Y'"));
+            Assert.Equal("C33 notes", App.Menus.Item("43523").SubMenus.Item(menu).String);
+
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QCategory\", \"QName\", \"QString\") VALUES (9333, 1, 'C33 partners', 'SELECT 1 FROM DUMMY')");
+            try
+            {
+                Wizard("COR_CUS_UQR", "F_1", "6", "53", row);
+                SAPbouiCOM.Form wizard = NewestForm("COR_WIZ_AUQ");
+                SAPbouiCOM.DataTable queries = ((SAPbouiCOM.Grid)wizard.Items.Item("G_QRY").Specific).DataTable;
+                int query = 0;
+                while (Convert.ToString(queries.GetValue("QName", query)) != "C33 partners")
+                {
+                    query++;
+                }
+                Act("cell", wizard.UniqueID, "G_QRY", "Selected", query.ToString(), "Y");
+                Act("press", wizard.UniqueID, "1");
+                menu = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_MenuUID\" FROM \"@COR_CUSTOM_NEWMENU\" WHERE \"U_MenuName\" = 'C33 partners' AND \"U_Parent\" = '43523' AND \"U_DeletedF\" <> 'Y'"));
+                Assert.Equal("C33 partners", App.Menus.Item("43523").SubMenus.Item(menu).String);
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9333");
+            }
+        }
+
+        [Fact]
+        public void NewOptimizerRuleOfTheContextMenuIsForTheRightClickedForm()
+        {
+            Started();
+            Act("open", "134", "5=C1000");
+            Wizard("COR_CUS_NOPT", NewestForm("134").UniqueID, "5");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
+            Assert.Equal("134", ((SAPbouiCOM.EditText)editor.Items.Item("T_FTYPE").Specific).Value);
+            editor.Close();
+            NewestForm("134").Close();
+        }
     }
 }

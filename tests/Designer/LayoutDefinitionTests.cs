@@ -49,6 +49,19 @@ namespace DesignerTests
                 menusClicked.Add(pVal.MenuUID);
         }
 
+        /// <summary>The query (item 8) and category (item 20) the client's query manager (952) shows as it closes.</summary>
+        private readonly List<string> queryManagerClosed = new List<string>();
+
+        private void QueryManagerClosing(string formUID, ref SAPbouiCOM.ItemEvent pVal, out bool bubbleEvent)
+        {
+            bubbleEvent = true;
+            if (pVal.FormTypeEx == "952" && pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_CLOSE && pVal.BeforeAction)
+            {
+                SAPbouiCOM.Form form = app.Forms.Item(formUID);
+                queryManagerClosed.Add(((SAPbouiCOM.EditText)form.Items.Item("20").Specific).Value + ":" + ((SAPbouiCOM.EditText)form.Items.Item("8").Specific).Value);
+            }
+        }
+
         /// <summary>The newest open form of the type.</summary>
         private SAPbouiCOM.Form Newest(string formType)
         {
@@ -92,6 +105,7 @@ namespace DesignerTests
             Sql("DELETE FROM \"@TALLANIX_LAYOUTPARAM\" WHERE \"Code\" = 'UFEXT1'");
             Sql("INSERT INTO \"@TALLANIX_LAYOUTPARAM\" (\"Code\", \"LineId\", \"U_ParDesc\") VALUES ('UFEXT1', 1, 'Choice')");
             app.MenuEvent += MenuClicked;
+            app.ItemEvent += QueryManagerClosing;
             RensaFen.OpenLayoutForm("UFEXT1");
             SAPbouiCOM.Form form = app.Forms.Item("TALLANIX_LAYOUT");
             try
@@ -126,10 +140,14 @@ namespace DesignerTests
                 app.ActivateMenuItem("SWALDOPENQ");
                 Assert.Contains("3332", menusClicked);
                 Assert.Contains("4865", menusClicked);
+                // the line's query chosen in the client's query manager, which the layout form then closes
+                Assert.Equal(new[] { "Layouts:Sales" }, queryManagerClosed);
+                Assert.Null(Newest("952"));
             }
             finally
             {
                 app.MenuEvent -= MenuClicked;
+                app.ItemEvent -= QueryManagerClosing;
                 form.Close();
             }
         }
@@ -159,6 +177,7 @@ namespace DesignerTests
                 Do("press", "TALLANIX_LAYOUT", "TALLANIX_LAYOUT_TEXT");
                 Assert.NotNull(Newest("UDO_FT_TALLANIX_TEXT"));
                 Do("press", "TALLANIX_LAYOUT", "TALLANIX_LAYOUT_QUERY");
+                Assert.NotNull(Newest("952"));
                 Do("press", "TALLANIX_LAYOUT", "TALLANIX_LAYOUT_QUERYG");
                 Assert.Contains("4865", menusClicked);
                 Assert.Contains("4102", menusClicked);
@@ -174,7 +193,7 @@ namespace DesignerTests
             finally
             {
                 app.MenuEvent -= MenuClicked;
-                CloseAll("TALLANIX_LAYOUT", "UDO_FT_TALLANIX_PARAM", "UDO_FT_TALLANIX_FORMTYPE", "UDO_FT_TALLANIX_TEXT", "TALLANIX_SUBSCR2", "TALLANIX_PRNDEF");
+                CloseAll("TALLANIX_LAYOUT", "952", "UDO_FT_TALLANIX_PARAM", "UDO_FT_TALLANIX_FORMTYPE", "UDO_FT_TALLANIX_TEXT", "TALLANIX_SUBSCR2", "TALLANIX_PRNDEF");
             }
         }
     }

@@ -203,54 +203,6 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void DunningWizardsFinishHandsThePrintToTheDesignersPreview()
-        {
-            // The whole module start (its Run hooks the client's dunning wizard, form 60014).
-            LayoutManagementTests.Install();
-            B1Connector b1 = B1Connector.GetB1Connector();
-            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'TST60014'");
-            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\") VALUES ('TST60014', 'Dunning wizard', '60014')");
-            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTDUN'");
-            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnN\") VALUES ('TSTDUN', 'Dunning letters', 'TST60014', '0', 'Y')");
-            // The wizard on its last step: "print" chosen, its own print option not available.
-            SAPbouiCOM.FormCreationParams cp = new SAPbouiCOM.FormCreationParams();
-            cp.FormType = "60014";
-            SAPbouiCOM.Form wizard = b1.Application.Forms.AddEx(cp);
-            wizard.Items.Add("12", SAPbouiCOM.BoFormItemTypes.it_BUTTON);
-            ((SAPbouiCOM.EditText)wizard.Items.Add("21", SAPbouiCOM.BoFormItemTypes.it_EDIT).Specific).Value = "DUN1";
-            ((SAPbouiCOM.OptionBtn)wizard.Items.Add("77", SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON).Specific).Selected = true;
-            wizard.Items.Add("230000096", SAPbouiCOM.BoFormItemTypes.it_OPTION_BUTTON).Enabled = false;
-            wizard.Visible = true;
-            List<string> jobs = new List<string>();
-            ReportEventHandler.ReportEvent_Handler start = e =>
-            {
-                if (e.IsBefore && e.PrintDef == null && e.LayoutDef == null)
-                {
-                    lock (jobs)
-                        jobs.Add(e.GeneralData.OriginatingFormType + " " + e.Mode);
-                    // The preview itself is the preview job's test.
-                    e.CancelAction();
-                }
-            };
-            ReportEventHandler.ReportEvent += start;
-            try
-            {
-                SAPbouiCOM.StandIn.Dispatch("press", new[] { wizard.UniqueID, "12" });
-                for (int i = 0; i < 100 && jobs.Count == 0; i++)
-                    Thread.Sleep(100);
-            }
-            finally
-            {
-                ReportEventHandler.ReportEvent -= start;
-                // The menu handler took the wizard as the layouts' form; it is closed now.
-                LayoutHelper.LD.FormUID = "";
-            }
-
-            Assert.Equal(new[] { "60014 Preview" }, jobs);
-            Assert.Throws<System.Runtime.InteropServices.COMException>(() => b1.Application.Forms.Item(wizard.UniqueID));
-        }
-
-        [Fact]
         public void PerLayoutUserMenuOpensItsLayoutWithItsData()
         {
             LayoutManagementTests.Install();

@@ -167,10 +167,12 @@ namespace rensaFen
             sysPar["NoNull"] = NoNull.ToString();
             if (formData == null)
             {
-                // The form the job came from (LD.FormUID; none for jobs without a form), read once
-                // per job.
+                // The form the job came from (LD.FormUID; none for jobs without a form, or once the
+                // form is closed, e.g. the dunning wizard or a document replaced by its draft), read
+                // once per job.
                 formData = new DataSet("B1_Form");
-                LD.GetAllFormData(formData);
+                if (SwissAddonFramework.UI.Components.Form.GetFormFromUID(LD.FormUID) != null)
+                    LD.GetAllFormData(formData);
                 if (pr != null)
                     pr.FormDataSet = formData;
             }

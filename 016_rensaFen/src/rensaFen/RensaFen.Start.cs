@@ -205,6 +205,18 @@ namespace rensaFen
                     formHistory.Add(formUID);
                 }
             }
+            // A draft form opened for an add-mode preview (Globals.OpenPreviewDraft) closes: the drafts made only for
+            // the preview are removed (a draft the user saved again is no longer listed in PreviewDraftsToDelete).
+            if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_FORM_CLOSE && !pVal.BeforeAction && Globals.DraftsToDelete.Contains(formUID))
+            {
+                foreach (string entry in ((Hashtable)Globals.DraftsToDelete[formUID]).Keys)
+                    if (Globals.PreviewDraftsToDelete.Contains(entry))
+                    {
+                        Globals.DeleteDraft(entry);
+                        Globals.PreviewDraftsToDelete.Remove(entry);
+                    }
+                Globals.DraftsToDelete.Remove(formUID);
+            }
             // Adding a document whose form type has a print-after-save definition: its values are
             // taken now; GlobalEvent.FormDataEvent queues the job with the new key once it is saved.
             if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && pVal.BeforeAction && pVal.ItemUID == "1"

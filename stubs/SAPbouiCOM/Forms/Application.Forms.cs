@@ -24,6 +24,7 @@ namespace SAPbouiCOM
                     date.Left = 600;
                     date.Top = 5;
                     date.Width = 80;
+                    AddMainMenu(bar);
                     forms.active = null;
                 }
                 return forms;

@@ -4,7 +4,8 @@
 // Find mode loads the record the bound fields name, in Add or Update mode it writes the record and its lines
 // (through the DI stand-in's GeneralService); each with the client's form-data events (BusinessObjectInfo with
 // the object's key), after which the form is in OK mode. A client document (stand-in command 'open') is not written
-// here: "1" in Add mode raises the form-data events with the key the form shows (its DocEntry).
+// here: "1" in Add mode raises the form-data events with the key the form shows (its DocEntry). Save as Draft (5907)
+// in Add mode writes it as a draft (the DI stand-in's oDrafts) and raises et_FORM_DATA_ADD of object 112 with its key.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -226,12 +227,31 @@ namespace SAPbouiCOM
             return "<?xml version=\"1.0\" encoding=\"UTF-16\" ?><" + ObjectType + "Params><Code>" + System.Security.SecurityElement.Escape(code) + "</Code></" + ObjectType + "Params>";
         }
 
+        /// <summary>Save as Draft (5907): a client document form in Add mode is written as a draft of its object (card from its fields).</summary>
+        internal void SaveAsDraft()
+        {
+            int objectType;
+            if (mode != BoFormMode.fm_ADD_MODE || MainSource != null || !int.TryParse(ObjectType, out objectType))
+                return;
+            SAPbobsCOM.Company c = (SAPbobsCOM.Company)app.Company.GetDICompany();
+            SAPbobsCOM.Documents draft = (SAPbobsCOM.Documents)c.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oDrafts);
+            draft.DocObjectCode = (SAPbobsCOM.BoObjectTypes)objectType;
+            Item card = items.Find("CardCode"), name = items.Find("CardName");
+            draft.CardCode = card != null && card.Specific is EditText ? ((EditText)card.Specific).Value : "";
+            draft.CardName = name != null && name.Specific is EditText ? ((EditText)name.Specific).Value : "";
+            if (!RaiseData(BoEventTypes.et_FORM_DATA_ADD, true, "", true, "112"))
+                return;
+            draft.Add();
+            app.StatusBar.SetText("Operation completed successfully", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
+            RaiseData(BoEventTypes.et_FORM_DATA_ADD, false, DocumentKey(c.GetNewObjectKey()), true, "112");
+        }
+
         private static string DocumentKey(string docEntry)
         {
             return "<?xml version=\"1.0\" encoding=\"UTF-16\" ?><DocumentParams><DocEntry>" + System.Security.SecurityElement.Escape(docEntry) + "</DocEntry></DocumentParams>";
         }
 
-        private bool RaiseData(BoEventTypes type, bool before, string key, bool success = true)
+        private bool RaiseData(BoEventTypes type, bool before, string key, bool success = true, string objectType = null)
         {
             BusinessObjectInfo e = new BusinessObjectInfo();
             e.FormUID = UniqueID;
@@ -240,7 +260,7 @@ namespace SAPbouiCOM
             e.BeforeAction = before;
             e.ActionSuccess = !before && success;
             e.ObjectKey = key;
-            e.Type = ObjectType;
+            e.Type = objectType ?? ObjectType;
             return app.RaiseFormDataEvent(e);
         }
     }

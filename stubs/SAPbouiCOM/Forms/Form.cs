@@ -72,8 +72,8 @@ namespace SAPbouiCOM
         private BoFormStateEnum state;
         public int SupportedModes { get; set; }
 
-        /// <summary>The form of the user-defined fields beside this one ("" when it has none; the stand-in's forms have none).</summary>
-        public string UDFFormUID { get { return ""; } }
+        /// <summary>The form of the user-defined fields beside this one, or the main form of a side form ("" when none is open; Form.UDF.cs).</summary>
+        public string UDFFormUID { get { return udfPartner != null && !udfPartner.Closed ? udfPartner.UniqueID : ""; } }
 
         /// <summary>The number of this form among the open forms of its type.</summary>
         public int TypeCount { get { return app.Forms.All.Where(f => f.TypeEx == TypeEx).ToList().IndexOf(this) + 1; } }
@@ -195,6 +195,9 @@ namespace SAPbouiCOM
             closed = true;
             app.Forms.Remove(this);
             Print("form closed");
+            // the side form of the user-defined fields closes with its main form
+            if (udfPartner != null && !TypeEx.StartsWith("-"))
+                udfPartner.Close();
             app.Forms.Raise(this, BoEventTypes.et_FORM_CLOSE, false, null, null, -1);
             app.Forms.Raise(this, BoEventTypes.et_FORM_UNLOAD, false, null, null, -1);
         }

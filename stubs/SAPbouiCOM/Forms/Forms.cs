@@ -200,12 +200,14 @@ namespace SAPbouiCOM
 
         /// <summary>
         /// The user opens one of the client's own forms (form type TYPE) on a record. The stand-in has none of the
-        /// client's forms: the form holds one edit text per ITEM=VALUE the user names (the fields the add-on reads).
+        /// client's forms: the form holds one edit text per ITEM=VALUE the user names (the fields the add-on reads);
+        /// the dunning wizard (60014) also its last step's options and Finish button.
         /// </summary>
-        private void OpenClientForm(string[] a)
+        internal Form OpenClientForm(string[] a)
         {
             if (!Need(a, 1, "open TYPE [ITEM=VALUE ...]"))
-                return;
+                return null;
+            lastOpened[a[0]] = a;
             FormCreationParams cp = new FormCreationParams();
             cp.FormType = a[0];
             int n = 1;
@@ -226,15 +228,37 @@ namespace SAPbouiCOM
                 if (eq > 0)
                     ((EditText)f.Items.Add(a[i].Substring(0, eq), BoFormItemTypes.it_EDIT).Specific).Value = a[i].Substring(eq + 1);
             }
+            // the dunning wizard (60014) on its last step: wizard name 21, output option 77, the wizard's own printing
+            // 230000096 (not available here: the stand-in prints nothing itself) and Finish 12
+            if (a[0] == "60014")
+            {
+                if (f.Items.Find("21") == null)
+                    f.Items.Add("21", BoFormItemTypes.it_EDIT);
+                ((OptionBtn)f.Items.Add("77", BoFormItemTypes.it_OPTION_BUTTON).Specific).Caption = "Print";
+                f.Items.Add("230000096", BoFormItemTypes.it_OPTION_BUTTON).Enabled = false;
+                ((OptionBtn)f.Items.Item("230000096").Specific).GroupWith("77");
+                ((Button)f.Items.Add("12", BoFormItemTypes.it_BUTTON).Specific).Caption = "Finish";
+            }
             // its Add/Update/OK button
             if (f.Items.Find("1") == null)
                 ((Button)f.Items.Add("1", BoFormItemTypes.it_BUTTON).Specific).Caption = "OK";
             f.Mode = BoFormMode.fm_OK_MODE;
             f.Visible = true;
+            return f;
+        }
+
+        /// <summary>The fields of the last client form the user opened, per form type.</summary>
+        private readonly Dictionary<string, string[]> lastOpened = new Dictionary<string, string[]>();
+
+        /// <summary>The client's menu opens a new form of the type: the stand-in knows its fields only from the last one the user opened.</summary>
+        internal void OpenClientForm(string formType)
+        {
+            string[] a;
+            OpenClientForm(lastOpened.TryGetValue(formType, out a) ? a : new[] { formType });
         }
 
         /// <summary>The object types of the client's document forms (form type -> object type).</summary>
-        private static readonly Dictionary<string, string> DocumentObjects = new Dictionary<string, string>
+        internal static readonly Dictionary<string, string> DocumentObjects = new Dictionary<string, string>
         {
             { "133", "13" }, { "60091", "13" }, { "179", "14" }, { "140", "15" }, { "180", "16" }, { "139", "17" },
             { "141", "18" }, { "181", "19" }, { "143", "20" }, { "182", "21" }, { "142", "22" }, { "149", "23" }
@@ -311,33 +335,46 @@ namespace SAPbouiCOM
         /// <summary>rightclick FORM ITEM [COL ROW]: the client's right-click event before and after.</summary>
         private void RightClick(string[] a)
         {
-            if (!Need(a, 2, "rightclick FORM ITEM [COL ROW]"))
+            if (!Need(a, 1, "rightclick FORM [ITEM [COL ROW]]"))
                 return;
-            Item item = FindItem(a[0], a[1]);
-            if (item == null)
+            // without ITEM: a right click on the form itself, on no item
+            Item item = a.Length > 1 ? FindItem(a[0], a[1]) : null;
+            Form form = item != null ? item.form : a.Length > 1 ? null : FindForm(a[0]);
+            if (form == null)
                 return;
-            Activate(item.form);
+            Activate(form);
+            // the client's Main Menu window shows the menu tree as it is now (MainMenu.cs)
+            if (form.TypeEx == "169")
+                form.app.FillMainMenu(form);
             ContextMenuInfo e = new ContextMenuInfo();
-            e.FormUID = item.form.UniqueID;
-            e.ItemUID = item.UniqueID;
+            e.FormUID = form.UniqueID;
+            e.ItemUID = item != null ? item.UniqueID : "";
             e.ColUID = a.Length > 3 ? a[2] : "";
             int row;
             e.Row = a.Length > 3 && int.TryParse(a[3], out row) ? row : -1;
             e.EventType = BoEventTypes.et_RIGHT_CLICK;
             e.BeforeAction = true;
-            if (!item.form.app.RaiseRightClickEvent(e))
+            if (!form.app.RaiseRightClickEvent(e))
                 return;
-            item.form.app.contextMenu.Clear();
-            if (item.form.app.Menus.Exists("1280"))
+            form.app.contextMenu.Clear();
+            form.app.contextMenuEnabled.Clear();
+            // the context menu shows the Data menu's entries (1280) and the Edit menu's (768)
+            foreach (string shown in new[] { "1280", "768" })
             {
-                KeepShown(item.form.app, item.form.app.Menus.Item("1280").SubMenus);
+                if (form.app.Menus.Exists(shown))
+                {
+                    KeepShown(form.app, form.app.Menus.Item(shown).SubMenus);
+                    ShownEnabled(form.app, form.app.Menus.Item(shown).SubMenus);
+                }
             }
-            item.form.app.contextMenuEnabled.Clear();
-            if (item.form.app.Menus.Exists("1280"))
-                ShownEnabled(item.form.app, item.form.app.Menus.Item("1280").SubMenus);
-            e.BeforeAction = false;
-            e.ActionSuccess = true;
-            item.form.app.RaiseRightClickEvent(e);
+            // the after-event comes when the context menu closes: after the user's pick from it, or before the user's
+            // next action (Application.CloseContextMenu)
+            form.app.pendingContextClose = delegate
+            {
+                e.BeforeAction = false;
+                e.ActionSuccess = true;
+                form.app.RaiseRightClickEvent(e);
+            };
         }
 
         /// <summary>The entries of the context menu as it opened, with the entries of its sub-menus.</summary>

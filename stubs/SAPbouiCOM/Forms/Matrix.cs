@@ -31,6 +31,9 @@ namespace SAPbouiCOM
         public int RowCount { get { return rowCount; } }
         public BoMatrixSelect SelectionMode { get; set; }
 
+        /// <summary>The client's own action on a click on a row (from 1) of this matrix, e.g. the query manager's tree.</summary>
+        internal Action<int> RowClicked;
+
         /// <summary>Adds empty rows at the end (or after the row position).</summary>
         public void AddRow(int RowCount = 1, int Position = -1)
         {
@@ -354,6 +357,8 @@ namespace SAPbouiCOM
                     m.SelectRow(row, true, false);
                 if (column.Type == BoFormItemTypes.it_CHECK_BOX && column.Editable)
                     ((CheckBox)column.cells[row - 1]).Press();
+                if (m.RowClicked != null)
+                    m.RowClicked(row);
             });
         }
     }

@@ -182,7 +182,7 @@ namespace JalteTix.Logic.Wizards
         private string GetVerticalPosition(string formType, string refItemUID) 
         {
             var selectQ = QueryUtils.FormatQuery(string.Format(@"
-                SELECT ISNULL(U_FormType,'') AS [FormType]
+                SELECT ISNULL([U_FormType],'') AS [FormType]
                 FROM [@COR_CUSTOM_PLACE]
                 WHERE [U_RefItem] = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", (refItemUID ?? string.Empty).Replace("'", "''")));
             int count = 0;

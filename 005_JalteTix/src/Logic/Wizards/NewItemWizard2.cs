@@ -232,7 +232,7 @@ namespace JalteTix.Logic.Wizards
                 if (parent != null)
                 {
                     refItemUID = (string)parent;
-                    string sqlCountRules = QueryUtils.FormatQuery(string.Format(@"SELECT COUNT(*) FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL(U_RefItem,'') = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID)));
+                    string sqlCountRules = QueryUtils.FormatQuery(string.Format(@"SELECT COUNT(*) FROM [@COR_CUSTOM_NEWITEMS] WHERE ISNULL([U_RefItem],'') = '{0}' AND ISNULL([U_Active],'') = 'Y' AND ISNULL([U_DeletedF],'') != 'Y'", EscapeSql(refItemUID)));
                     object objCountRules = SwissAddonFramework.Utils.SQL.ExecuteScalar(sqlCountRules);
                     countRules = Convert.ToInt32(objCountRules);
                 }

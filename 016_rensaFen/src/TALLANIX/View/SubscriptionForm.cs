@@ -674,7 +674,7 @@ namespace TALLANIX.View
 
             ut.addDataDML("U_CountMSQL", countqueryId);
             ut.addDataDML("U_FreeText1", "'[%SWA_LD_SubscrFreeText@=]'");
-            ut.addDataDML("U_EFileName", "'[%SWA_LD_SubscrFileName@=]'");
+            ut.addDataDML("U_EFileName", "'[%TALLANIX_SubscrFileName@=]'");
             id++;
             ut.addChildRowDML("TALLANIX_PRNDEF");
             ut = null;

@@ -1,0 +1,160 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using SpineTests;
+using SwissAddonFramework;
+using Xunit;
+
+namespace DesignerTests
+{
+    /// <summary>
+    /// The subscriptions' 30-second checker from the module's start (zenterel.exe --try rensaFen.RensaFen): closing the
+    /// subscription form registers the active subscriptions; each check locks over the add-on's own ODBC connection,
+    /// runs the subscriptions that are due and records their run.
+    /// </summary>
+    [Collection("company")]
+    public class SubscriptionCheckerTests
+    {
+        public SubscriptionCheckerTests(CompanyDatabase db)
+        {
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            B1Connector.GetB1Connector();
+        }
+
+        private static B1Connector B1 { get { return B1Connector.GetB1Connector(); } }
+
+        private static string Scalar(string sql)
+        {
+            return Convert.ToString(B1.ExecuteScalar(sql));
+        }
+
+        /// <summary>Opens and closes the subscription form, then leaves the client running for the first check.</summary>
+        private static string RunChecker()
+        {
+            string folder = CompanyDatabase.CopyAddonFolder(true);
+            try
+            {
+                string source = Path.Combine(CompanyDatabase.RepoRoot, "016_rensaFen", "TALLANIX");
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+                ProcessStartInfo psi = new ProcessStartInfo("mono", "zenterel.exe --try rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
+                psi.WorkingDirectory = folder;
+                psi.UseShellExecute = false;
+                psi.RedirectStandardInput = true;
+                psi.RedirectStandardOutput = true;
+                psi.RedirectStandardError = true;
+                psi.EnvironmentVariables["ZENTEREL_ODBC_DRIVER"] = Path.Combine(folder, "libhanaodbc.so");
+                using (Process p = Process.Start(psi))
+                {
+                    StringBuilder output = new StringBuilder();
+                    p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                    p.ErrorDataReceived += delegate { };
+                    p.BeginOutputReadLine();
+                    p.BeginErrorReadLine();
+                    p.StandardInput.WriteLine("menu TALLANIX_SUB");
+                    Thread.Sleep(3000);
+                    p.StandardInput.WriteLine("close TALLANIX_SUBSCR2");
+                    Thread.Sleep(70000);
+                    p.StandardInput.WriteLine("quit");
+                    p.StandardInput.Close();
+                    if (!p.WaitForExit(120000))
+                    {
+                        p.Kill();
+                        throw new TimeoutException("zenterel.exe did not end: " + output);
+                    }
+                    p.WaitForExit();
+                    lock (output) return output.ToString();
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>An active subscription as the subscription form saves it: its last run, then the given columns' values.</summary>
+        private static void Subscription(string code, string interval, string columns, string values)
+        {
+            B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = '" + code + "'");
+            B1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_SUBSCR2\" (\"Code\", \"Name\", \"U_NameId\", \"U_Active\", \"U_T_Interval\", \"U_Query\", \"U_M_ColDocType\", \"CreateDate\", \"CreateTime\", \"U_T_ExeEndD\""
+                + columns + ") VALUES ('" + code + "', '" + code + "', 'TSTSUBPDF', 'Y', '" + interval + "', 'SELECT T0.[DocEntry] FROM [OINV] T0', 'TSTSUBSCR (Test)', CURRENT_DATE, 0, " + values + ")");
+        }
+
+        [Fact]
+        public void CheckerRunsTheDueSubscriptionsJobAndRecordsTheRun()
+        {
+            DesignerTests.Install();
+            DesignerTests.Definitions();
+            string folder = Path.Combine(Path.GetTempPath(), "sub_" + Guid.NewGuid().ToString("N"));
+            // The subscription's own print definition (a copy of the template: type SB, the subscription's name id) with
+            // the invoice layout, one copy per row of the subscription's query.
+            B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'TSTSUBS'");
+            B1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\", \"U_Category\") VALUES ('TSTSUBS', 'Subscriptions', 'TSTSUBSCR', 'DOC')");
+            B1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9393");
+            B1.ExecuteNonQuery("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QCategory\", \"QName\", \"QString\") VALUES (9393, 1, 'TALLANIX_1', 'SELECT 1 FROM DUMMY')");
+            B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTSBPD'");
+            B1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_NameId\", \"U_DefType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnPDF\", \"U_OpenExp\", \"U_ExpPath\") "
+                + "VALUES ('TSTSBPD', 'Invoices', 'TSTSUBS', 'TSTSUBPDF', 'SB', '0', '0', 'Y', 'Y', 'N', '" + folder.Replace('/', '\\') + "')");
+            B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBPD'");
+            B1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBPD', 1, 'TSTINV', 9393)");
+            Subscription("TSTCHK", "S", ", \"U_A_Export\", \"U_T_Seconds\"", "NULL, 'Y', 3600");
+            try
+            {
+                RunChecker();
+
+                // The first check found it due (never run; then every hour), exported the invoice of the query's one row as PDF into the print
+                // definition's folder and recorded the run.
+                string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "Invoice*.pdf") : new string[0];
+                Assert.Single(files);
+                Assert.StartsWith("%PDF", File.ReadAllText(files[0]));
+                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK'"));
+                Assert.Equal("1", Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK' AND \"U_T_ExeEndD\" > CURRENT_TIMESTAMP - INTERVAL '2 minutes'"));
+            }
+            finally
+            {
+                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK'");
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The due-time rule of the schedules: weekly on the chosen weekdays every n weeks, at most once a day; monthly on
+        /// day d every n months. Subscriptions with no action only count their runs.
+        /// </summary>
+        [Fact]
+        public void CheckerRunsOnlyTheSubscriptionsWhoseTimeHasCome()
+        {
+            DesignerTests.Install();
+            string today = ", \"U_T_" + DateTime.Today.DayOfWeek + "\", \"U_T_Weeks\"";
+            string month = ", \"U_T_Day\", \"U_T_Month\"";
+            Subscription("TSTW1", "W", today, "CURRENT_TIMESTAMP - INTERVAL '7 days', 'Y', 1");
+            Subscription("TSTW2", "W", today, "CURRENT_TIMESTAMP - INTERVAL '2 hours', 'Y', 1");
+            Subscription("TSTW3", "W", today, "CURRENT_TIMESTAMP - INTERVAL '7 days', 'Y', 2");
+            Subscription("TSTM1", "M", month, "CURRENT_TIMESTAMP - INTERVAL '1 month', " + DateTime.Today.Day + ", 1");
+            Subscription("TSTM2", "M", month, "CURRENT_TIMESTAMP - INTERVAL '1 month', " + (DateTime.Today.Day % 28 + 1) + ", 1");
+            try
+            {
+                RunChecker();
+
+                // due: this weekday, a week after the last run; this day of the month, a month after the last run
+                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTW1'"));
+                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTM1'"));
+                // not due: already run today; every second week only; another day of the month
+                Assert.Equal("0", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTW2'"));
+                Assert.Equal("0", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTW3'"));
+                Assert.Equal("0", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTM2'"));
+            }
+            finally
+            {
+                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTW1', 'TSTW2', 'TSTW3', 'TSTM1', 'TSTM2')");
+            }
+        }
+    }
+}
