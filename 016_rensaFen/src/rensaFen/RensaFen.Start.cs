@@ -133,6 +133,8 @@ namespace rensaFen
             new Dunning();
             new SWA_ZenterelEditor.EditorFormControl();
             EvnoDor.EvnoDor.Run();
+            // The user's active subscriptions are watched from the start (the subscription form stops them while open).
+            PrintHandlers.SubscriptionHandler.RegisterSubscriptions();
 
             Global.ItemEvent += new Global.ItemEventHandler(Global_ItemEvent);
             Global.MenuEvent += new Global.MenuEventHandler(Global_MenuEvent);
