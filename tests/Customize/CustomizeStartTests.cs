@@ -340,7 +340,13 @@ namespace CustomizeTests
             Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_EFRULE\" WHERE \"U_RuleName\" = 'C33_validation' AND \"U_Query\" = 'SELECT 1 FROM DUMMY'"));
             // the field's validation (event 10) runs the rule
             Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_EasyFunctionRule\" = 'C33_validation' AND \"U_FormType\" = '134' AND \"U_ItemUID\" = '5' AND \"U_EventType\" = '10' AND \"U_Active\" = 'Y'"));
-            Act("press", editor.UniqueID, "2");
+            // after the add the client shows the form empty again, which the editor waits for (on a thread of its
+            // own) before it closes itself
+            for (int i = 0; i < 50 && !editor.Closed; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.True(editor.Closed);
             NewestForm("134").Close();
         }
 
@@ -401,6 +407,22 @@ namespace CustomizeTests
             Wizard("COR_CUS_NOPT", NewestForm("134").UniqueID, "5");
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
             Assert.Equal("134", ((SAPbouiCOM.EditText)editor.Items.Item("T_FTYPE").Specific).Value);
+            // a check of field 5 (regular expression on validate), saved with its link record
+            Act("set", editor.UniqueID, "T_RULENAME", "C33 digits");
+            Act("select", editor.UniqueID, "C_RULETYPE", "20");
+            Act("select", editor.UniqueID, "C_EVTTYPE", "10");
+            Act("set", editor.UniqueID, "T_ITEMUID", "5");
+            Act("select", editor.UniqueID, "C_FORMMODE", "127");
+            Act("select", editor.UniqueID, "C_ACTION", "0");
+            Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
+            Act("press", editor.UniqueID, "1");
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" T0 JOIN \"@COR_CUSTOM_FIELD2\" T1 ON T1.\"U_RuleCode\" = T0.\"Code\" WHERE T0.\"U_RuleName\" = 'C33 digits' AND T0.\"U_FormType\" = '134' AND T0.\"U_ItemUID\" = '5' AND T0.\"U_Expression\" = '^[0-9]+$'"));
+            // the client shows the form empty after the add; the editor (on a thread of its own) brings the new rule back
+            for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal("C33 digits", ((SAPbouiCOM.EditText)editor.Items.Item("T_RULENAME").Specific).Value);
             editor.Close();
             NewestForm("134").Close();
         }

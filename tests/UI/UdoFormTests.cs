@@ -57,7 +57,8 @@ namespace UITests
                 string menuId = Convert.ToString(Scalar("SELECT \"U_MenuId\" FROM \"@COR_CUSTOM_UDTCONF\" WHERE \"U_NameId\" = 'UdoFormTest' AND \"U_FormDesc\" = 'Test table'"));
                 Assert.NotEqual("", menuId);
                 Assert.Equal("UDO test", app.Menus.Item(menuId).String);
-                Assert.Equal(SAPbouiCOM.BoFormMode.fm_OK_MODE, app.Forms.ActiveForm.Mode);
+                // after the add the client shows the form empty again, in Add mode, for the next record
+                Assert.Equal(SAPbouiCOM.BoFormMode.fm_ADD_MODE, app.Forms.ActiveForm.Mode);
 
                 app.ActivateMenuItem("1281");
                 Assert.Equal("", ((SAPbouiCOM.EditText)app.Forms.ActiveForm.Items.Item("tFormTitle").Specific).Value);

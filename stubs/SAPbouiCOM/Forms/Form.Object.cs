@@ -216,9 +216,10 @@ namespace SAPbouiCOM
             }
             app.StatusBar.SetText("Operation completed successfully", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
             Read(code);
-            // the after event still sees the form in its Add/Update mode
+            // the after event still sees the form in its Add/Update mode; after an add the client shows the form
+            // empty again in Add mode for the next record
             RaiseData(type, false, Key(code));
-            Mode = BoFormMode.fm_OK_MODE;
+            Mode = add ? BoFormMode.fm_ADD_MODE : BoFormMode.fm_OK_MODE;
         }
 
         /// <summary>The key of a UDO record as the client hands it to the add-on.</summary>
