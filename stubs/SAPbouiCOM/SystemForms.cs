@@ -63,7 +63,7 @@ namespace SAPbouiCOM
                     foreach (System.Data.DataColumn col in t.Columns)
                         if (!(t.Rows[0][col] is System.DBNull))
                             a.Add(col.ColumnName + "=" + (t.Rows[0][col] is System.DateTime ? ((System.DateTime)t.Rows[0][col]).ToString("yyyyMMdd") : System.Convert.ToString(t.Rows[0][col], System.Globalization.CultureInfo.InvariantCulture)));
-                    Forms.OpenClientForm(a.ToArray()).ObjectType = "112";
+                    Forms.OpenClientForm(a.ToArray(), "ODRF").ObjectType = "112";
                     return;
                 }
             }

@@ -466,6 +466,11 @@ namespace CustomizeTests
             Assert.Contains("item added item PB_FLAG picture", shown);
             Assert.EndsWith("Flags" + Path.DirectorySeparatorChar + "24" + Path.DirectorySeparatorChar + country + ".png", PictureBox.GetFromUID(form, "PB_FLAG").Value.Replace('\\', Path.DirectorySeparatorChar));
             Assert.Equal(190, Item.GetFromUID(form, "PB_FLAG").Left);
+            // the client's own form opened on a partner holds its record (OCRD): its flag shows as the form loads
+            User("open", "134", "5=S2000", "40=");
+            Form opened = Form.GetAllForms().Last(f => f.Type == "134");
+            Assert.EndsWith("de.png", PictureBox.GetFromUID(opened, "PB_FLAG").Value);
+            opened.Close();
 
             // the event logger lists the user's events on the form
             JalteTix.View.EventLogger logger = JalteTix.View.EventLogger.GetEventLogger(form);

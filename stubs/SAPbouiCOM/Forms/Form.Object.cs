@@ -6,6 +6,7 @@
 // the object's key), after which the form is in OK mode. A client document (stand-in command 'open') is not written
 // here: "1" in Add mode raises the form-data events with the key the form shows (its DocEntry). Save as Draft (5907)
 // in Add mode writes it as a draft (the DI stand-in's oDrafts) and raises et_FORM_DATA_ADD of object 112 with its key.
+// A client form opened on a record holds that record in the DB data source of its main table (OCRD, OITM, OINV ...).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -245,6 +246,31 @@ namespace SAPbouiCOM
             draft.Add();
             app.StatusBar.SetText("Operation completed successfully", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Success);
             RaiseData(BoEventTypes.et_FORM_DATA_ADD, false, DocumentKey(c.GetNewObjectKey()), true, "112");
+        }
+
+        /// <summary>
+        /// A client form opened on a record ('open', the client's menus): the DB data source of its main table (134 OCRD,
+        /// 150 OITM, a document's table, or the table given, e.g. a draft's ODRF) holds the record its key field names (the
+        /// CardCode or ItemCode in item 5, a document's DocEntry), or one empty record when there is none.
+        /// </summary>
+        internal void LoadClientRecord(string table)
+        {
+            if (table == null && !MainTables.TryGetValue(TypeEx, out table) || dataSources.DBDataSources.Find(table) != null)
+                return;
+            string column = table == "OCRD" ? "CardCode" : table == "OITM" ? "ItemCode" : "DocEntry";
+            Item key = items.Find(column == "DocEntry" ? column : "5");
+            DBDataSource source = dataSources.DBDataSources.Add(table);
+            try
+            {
+                if (key != null && key.Specific is EditText && ((EditText)key.Specific).Value.Trim() != "")
+                    source.QueryWhere(new Dictionary<string, string> { { column, ((EditText)key.Specific).Value } });
+            }
+            catch (Exception)
+            {
+                // the company database has no such table here
+            }
+            if (source.Size == 0)
+                source.Empty(1);
         }
 
         private static string DocumentKey(string docEntry)

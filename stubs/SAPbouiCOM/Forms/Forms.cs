@@ -203,7 +203,7 @@ namespace SAPbouiCOM
         /// client's forms: the form holds one edit text per ITEM=VALUE the user names (the fields the add-on reads);
         /// the dunning wizard (60014) also its last step's options and Finish button.
         /// </summary>
-        internal Form OpenClientForm(string[] a)
+        internal Form OpenClientForm(string[] a, string mainTable = null)
         {
             if (!Need(a, 1, "open TYPE [ITEM=VALUE ...]"))
                 return null;
@@ -242,6 +242,8 @@ namespace SAPbouiCOM
             // its Add/Update/OK button
             if (f.Items.Find("1") == null)
                 ((Button)f.Items.Add("1", BoFormItemTypes.it_BUTTON).Specific).Caption = "OK";
+            // the record the form shows, in the DB data source of its main table
+            f.LoadClientRecord(mainTable);
             f.Mode = BoFormMode.fm_OK_MODE;
             f.Visible = true;
             return f;
