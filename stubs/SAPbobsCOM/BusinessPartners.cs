@@ -15,17 +15,6 @@ namespace SAPbobsCOM
             AccountRecivablePayables = new BPAccountReceivablePayables(this);
         }
 
-        private static T Of<T>(string code, string codes)
-        {
-            int i = codes.IndexOf(string.IsNullOrEmpty(code) ? "?" : code.Substring(0, 1));
-            return (T)(object)(i < 0 ? 0 : i);
-        }
-
-        private static string Code<T>(T value, string codes)
-        {
-            return codes.Substring((int)(object)value, 1);
-        }
-
         public string CardCode { get { return GetText("CardCode"); } }
         public string CardName { get { return GetText("CardName"); } set { Set("CardName", value); } }
         public BoCardTypes CardType { get { return Of<BoCardTypes>(GetText("CardType"), "CSL"); } set { Set("CardType", Code(value, "CSL")); } }

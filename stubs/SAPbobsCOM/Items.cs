@@ -13,15 +13,9 @@ namespace SAPbobsCOM
             PreferredVendors = new ItemPreferredVendors(this);
         }
 
-        private static int Of(string code, string codes)
-        {
-            int i = codes.IndexOf(string.IsNullOrEmpty(code) ? "?" : code.Substring(0, 1));
-            return i < 0 ? 0 : i;
-        }
-
         public string ItemCode { get { return GetText("ItemCode"); } }
         public string ItemName { get { return GetText("ItemName"); } set { Set("ItemName", value); } }
-        public ItemTypeEnum ItemType { get { return (ItemTypeEnum)Of(GetText("ItemType"), "ILTF"); } set { Set("ItemType", "ILTF".Substring((int)value, 1)); } }
+        public ItemTypeEnum ItemType { get { return Of<ItemTypeEnum>(GetText("ItemType"), "ILTF"); } set { Set("ItemType", Code(value, "ILTF")); } }
         public int ItemsGroupCode { get { return GetInt("ItmsGrpCod"); } set { Set("ItmsGrpCod", value); } }
         public int Manufacturer { get { return GetInt("FirmCode"); } set { Set("FirmCode", value); } }
         public int ShipType { get { return GetInt("ShipType"); } set { Set("ShipType", value); } }
@@ -41,8 +35,8 @@ namespace SAPbobsCOM
         public double SalesUnitHeight { get { return GetDouble("SHeight1"); } set { Set("SHeight1", value); } }
         public double SalesUnitVolume { get { return GetDouble("SVolume"); } set { Set("SVolume", value); } }
         public double SalesUnitWeight { get { return GetDouble("SWeight1"); } set { Set("SWeight1", value); } }
-        public BoPlanningSystem PlanningSystem { get { return (BoPlanningSystem)Of(GetText("PlaningSys"), "MN"); } set { Set("PlaningSys", "MN".Substring((int)value, 1)); } }
-        public BoProcurementMethod ProcurementMethod { get { return (BoProcurementMethod)Of(GetText("PrcrmntMtd"), "BM"); } set { Set("PrcrmntMtd", "BM".Substring((int)value, 1)); } }
+        public BoPlanningSystem PlanningSystem { get { return Of<BoPlanningSystem>(GetText("PlaningSys"), "MN"); } set { Set("PlaningSys", Code(value, "MN")); } }
+        public BoProcurementMethod ProcurementMethod { get { return Of<BoProcurementMethod>(GetText("PrcrmntMtd"), "BM"); } set { Set("PrcrmntMtd", Code(value, "BM")); } }
         public double MinOrderQuantity { get { return GetDouble("MinOrdrQty"); } set { Set("MinOrdrQty", value); } }
         public ItemPreferredVendors PreferredVendors { get; private set; }
     }

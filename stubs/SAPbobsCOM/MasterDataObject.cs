@@ -27,6 +27,19 @@ namespace SAPbobsCOM
 
         public UserFields UserFields { get { return userFields; } }
 
+        /// <summary>The enum value of a one-letter code: its position in codes (the first for none or an unknown one).</summary>
+        protected static T Of<T>(string code, string codes)
+        {
+            int i = codes.IndexOf(string.IsNullOrEmpty(code) ? "?" : code.Substring(0, 1));
+            return (T)(object)(i < 0 ? 0 : i);
+        }
+
+        /// <summary>The one-letter code of an enum value: the letter at its position in codes.</summary>
+        protected static string Code<T>(T value, string codes)
+        {
+            return codes.Substring((int)(object)value, 1);
+        }
+
         public bool GetByKey(string Key)
         {
             values.Clear();
