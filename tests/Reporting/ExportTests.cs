@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Export;
 using GarteTo.Reporting.Export.Excel;
 using GarteTo.Reporting.Export.Graph;
 using GarteTo.Reporting.Export.Pdf;
 using GarteTo.Reporting.Export.Rtf;
+using iTextSharp.text.pdf;
 using Xunit;
 
 namespace Tests.Reporting
@@ -34,6 +37,61 @@ namespace Tests.Reporting
 			return file;
 		}
 
+		/// <summary>
+		/// The texts a PDF page shows, one line per text operator. A font embedded for Unicode
+		/// (Identity-H, as the export embeds the machine's font files) writes two-byte glyph ids,
+		/// read back through the font's ToUnicode map; a standard font writes CP1252.
+		/// </summary>
+		private static string PageText(PdfReader reader, int page)
+		{
+			PdfDictionary fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
+			PdfContentParser parser = new PdfContentParser(new PrTokeniser(reader.GetPageContent(page)));
+			List<PdfObject> operands = new List<PdfObject>();
+			Dictionary<int, char> glyphs = null;
+			StringBuilder text = new StringBuilder();
+			while (parser.Parse(operands).Count > 0)
+			{
+				string op = operands[operands.Count - 1].ToString();
+				if (op == "Tf")
+					glyphs = ToUnicode(fonts.GetAsDict((PdfName)operands[0]));
+				if (op != "Tj" && op != "TJ")
+					continue;
+				foreach (PdfObject operand in operands[0].IsArray() ? ((PdfArray)operands[0]).ArrayList : operands)
+				{
+					if (!operand.IsString())
+						continue;
+					byte[] bytes = ((PdfString)operand).GetBytes();
+					if (glyphs == null)
+						text.Append(Encoding.GetEncoding(1252).GetString(bytes));
+					else
+						for (int i = 0; i + 1 < bytes.Length; i += 2)
+							text.Append(glyphs[bytes[i] << 8 | bytes[i + 1]]);
+				}
+				text.Append('\n');
+			}
+			return text.ToString();
+		}
+
+		/// <summary>
+		/// The characters of the glyph ids of a Type0 font, from its ToUnicode map's ranges
+		/// ("&lt;first&gt; &lt;last&gt; &lt;character of first&gt;"); null for a simple font.
+		/// </summary>
+		private static Dictionary<int, char> ToUnicode(PdfDictionary font)
+		{
+			if (!PdfName.Type0.Equals(font.GetAsName(PdfName.Subtype)))
+				return null;
+			string cmap = Encoding.ASCII.GetString(PdfReader.GetStreamBytes((PrStream)PdfReader.GetPdfObject(font.Get(PdfName.Tounicode))));
+			Dictionary<int, char> glyphs = new Dictionary<int, char>();
+			foreach (Match range in Regex.Matches(cmap.Substring(cmap.IndexOf("beginbfrange")), "<(\\w+)>\\s*<(\\w+)>\\s*<(\\w{4})>"))
+			{
+				int first = Convert.ToInt32(range.Groups[1].Value, 16);
+				int character = Convert.ToInt32(range.Groups[3].Value, 16);
+				for (int id = first; id <= Convert.ToInt32(range.Groups[2].Value, 16); id++)
+					glyphs[id] = (char)(character + id - first);
+			}
+			return glyphs;
+		}
+
 		[Fact]
 		public void PdfExportWritesOnePdfPageOfSearchableTextPerReportPage()
 		{
@@ -46,8 +104,8 @@ namespace Tests.Reporting
 			// A4 in points.
 			Assert.Equal(595, reader.GetPageSize(1).Width, 0);
 			Assert.Equal(842, reader.GetPageSize(1).Height, 0);
-			string first = Encoding.GetEncoding(1252).GetString(reader.GetPageContent(1));
-			string last = Encoding.GetEncoding(1252).GetString(reader.GetPageContent(4));
+			string first = PageText(reader, 1);
+			string last = PageText(reader, 4);
 			Assert.Contains("Sales report", first);
 			Assert.Contains("Item1", first);
 			Assert.Contains("Grand total: 72600", last);
@@ -65,7 +123,7 @@ namespace Tests.Reporting
 
 			iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(File.ReadAllBytes(file));
 			Assert.Equal(2, reader.NumberOfPages);
-			Assert.Contains("Page 2 of 2", Encoding.GetEncoding(1252).GetString(reader.GetPageContent(1)));
+			Assert.Contains("Page 2 of 2", PageText(reader, 1));
 			reader.Close();
 		}
 

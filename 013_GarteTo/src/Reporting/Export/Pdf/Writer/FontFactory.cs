@@ -17,7 +17,7 @@ namespace GarteTo.Reporting.Export.Pdf.Writer
 		private readonly Dictionary<string, BaseFont> fonts = new Dictionary<string, BaseFont>();
 
 		/// <summary>
-		/// The font files of the machine, named "Family Style" after their file names
+		/// The font files of the machine (.ttf and .otf), named "Family Style" after their file names
 		/// ("DejaVuSans-Bold.ttf" gives "DejaVuSans Bold").
 		/// </summary>
 		private static FontPairList InstalledFonts
@@ -37,8 +37,12 @@ namespace GarteTo.Reporting.Export.Pdf.Writer
 						{
 							if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
 								continue;
-							foreach (string file in Directory.GetFiles(dir, "*.ttf", SearchOption.AllDirectories))
-								installedFonts.Add(Path.GetFileNameWithoutExtension(file).Replace('-', ' '), file);
+							// In name order: the directory's own order differs from machine to machine.
+							string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
+							Array.Sort(files, StringComparer.Ordinal);
+							foreach (string file in files)
+								if (file.EndsWith(".ttf", StringComparison.OrdinalIgnoreCase) || file.EndsWith(".otf", StringComparison.OrdinalIgnoreCase))
+									installedFonts.Add(Path.GetFileNameWithoutExtension(file).Replace('-', ' '), file);
 						}
 					}
 					return installedFonts;
