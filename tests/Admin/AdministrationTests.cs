@@ -1,5 +1,8 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using privoRa.Loader.Data;
 using SpineTests;
@@ -35,6 +38,16 @@ namespace AdminTests
                 File.Copy(file, target);
             }
             return folder;
+        }
+
+        /// <summary>The address of a port that is free now, for the service stand-in.</summary>
+        private static string FreeAddress()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return "http://localhost:" + port + "/";
         }
 
         private static string Try(string folder, string input)
@@ -142,9 +155,14 @@ namespace AdminTests
         public void TrialLicenceRequestIsRefusedByTheLicenceService()
         {
             string folder = Prepare();
-            System.Net.HttpListener services = PririNixServices.Services.Start("http://localhost:8731/");
+            string address = FreeAddress();
+            System.Net.HttpListener services = PririNixServices.Services.Start(address);
             try
             {
+                // The licence service's address is the setting PririNix.Zalrotra2.Service of zenterel.exe.config.
+                string config = Path.Combine(folder, "zenterel.exe.config");
+                File.WriteAllText(config, File.ReadAllText(config).Replace("<configuration>",
+                    "<configuration><appSettings><add key=\"PririNix.Zalrotra2.Service\" value=\"" + address + "Zalrotra2/Service.asmx\" /></appSettings>"));
                 string output = Try(folder, "menu COR_Wiz\npress COR_WIZ BTN_1\npress COR_WIZ BTN_1\npress COR_WIZ BTN_IMP\nanswer 1\n");
 
                 Assert.Contains("item LBL_2 static \"Request trial licences for this system.\"", output);
@@ -160,7 +178,14 @@ namespace AdminTests
         [Fact]
         public void SystemInfoReachesTheSystemInfoService()
         {
-            System.Net.HttpListener services = PririNixServices.Services.Start("http://localhost:8731/");
+            string address = FreeAddress();
+            System.Net.HttpListener services = PririNixServices.Services.Start(address);
+            // The service's address is the setting PririNix.SystemInfoService, here added to the
+            // configuration this process runs with (Mono's client configuration system, loaded by the first read).
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.Null(ConfigurationManager.AppSettings["PririNix.SystemInfoService"]);
+            KeyValueConfigurationCollection settings = ((Configuration)system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system)).AppSettings.Settings;
+            settings.Add("PririNix.SystemInfoService", address + "SystemInfoService");
             TextWriter console = Console.Out;
             StringWriter received = new StringWriter();
             try
@@ -173,6 +198,7 @@ namespace AdminTests
             finally
             {
                 Console.SetOut(console);
+                settings.Remove("PririNix.SystemInfoService");
                 services.Close();
             }
             Assert.Contains("SYSTEM INFO SERVICE: received", received.ToString());

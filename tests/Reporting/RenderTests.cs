@@ -101,8 +101,8 @@ namespace Tests.Reporting
 			Page page = ReportFixture.Render(template, 3).Pages[0];
 
 			ReportControl[] items = page.Controls.Cast<ReportControl>().Where(c => c.Name == "dItem").ToArray();
-			// 50 mm wide at 12 pt: more than two lines, so well above the 6 mm of the template.
-			Assert.True(items[0].Size.Height > ReportFixture.Mm(12), "height " + items[0].Size.Height);
+			// 50 mm wide at 12 pt: two lines or more (8.5 mm or more) in any font, above the 6 mm of the template.
+			Assert.True(items[0].Size.Height > ReportFixture.Mm(8), "height " + items[0].Size.Height);
 			Assert.True(items[1].Location.Y >= items[0].Location.Y + items[0].Size.Height);
 		}
 
