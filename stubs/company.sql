@@ -490,7 +490,7 @@ CREATE TABLE "OPKL" ("AbsEntry" integer, "Name" varchar(254), "PickDate" date, "
 CREATE TABLE "OPYM" ("Descript" varchar(254), "PayMethCod" varchar(254));
 CREATE TABLE "OQUT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "ORCT" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
-CREATE TABLE "ORDR" ("CardCode" varchar(254), "CardName" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6), "ObjType" integer, "SlpCode" varchar(254));
+CREATE TABLE "ORDR" (LIKE "OINV" INCLUDING DEFAULTS);
 CREATE TABLE "OSHP" ("TrnspCode" smallint, "TrnspName" varchar(254));
 CREATE TABLE "OSLP" ("Email" varchar(254), "SlpCode" integer, "SlpName" varchar(254), "Telephone" varchar(254));
 CREATE TABLE "OSRN" ("AbsEntry" integer, "DistNumber" varchar(254), "ItemCode" varchar(254));
@@ -501,7 +501,7 @@ CREATE TABLE "OUGP" ("UgpCode" varchar(254), "UgpEntry" integer, "UgpName" varch
 CREATE TABLE "OWHS" ("WhsCode" varchar(254), "WhsName" varchar(254));
 CREATE TABLE "OWOR" ("CardCode" varchar(254), "CmpltQty" numeric(19,6), "DocEntry" integer, "DocNum" integer, "DueDate" date, "ItemCode" varchar(254), "OriginAbs" numeric(19,6), "PlannedQty" numeric(19,6), "StartDate" date, "Status" varchar(254), "Warehouse" varchar(254));
 CREATE TABLE "PKL1" ("AbsEntry" integer, "OrderEntry" integer, "OrderLine" integer, "PickEntry" integer, "PickQtty" varchar(254), "RelQtty" varchar(254));
-CREATE TABLE "RDR1" ("DocEntry" integer, "Dscription" varchar(254), "ItemCode" varchar(254), "LineNum" integer);
+CREATE TABLE "RDR1" (LIKE "INV1");
 CREATE TABLE "SCL1" ("Line" integer, "SltCode" varchar(254), "SrcvCallID" numeric(19,6));
 CREATE TABLE "SCL4" ("ItemCode" varchar(254), "ItemName" varchar(254), "Quantity" numeric(19,6), "SrcvCallID" numeric(19,6));
 CREATE TABLE "SRI1" ("BaseEntry" integer, "BaseLinNum" numeric(19,6), "BaseType" integer, "IntrSerial" varchar(254), "ItemCode" varchar(254));
@@ -515,6 +515,8 @@ INSERT INTO "OSLP" ("SlpCode", "SlpName", "Email") VALUES (1, 'Anna Muster', 'an
 INSERT INTO "OHEM" ("empID", "firstName", "lastName", "email") VALUES (1, 'Anna', 'Muster', 'anna@example.com');
 INSERT INTO "OINV" ("DocEntry", "DocNum", "ObjType", "DocDate", "DocDueDate", "CardCode", "CardName", "DocCur", "DocTotal", "VatSum", "GroupNum", "OwnerCode", "SlpCode", "CntctCode") VALUES (1, 1, '13', '2026-12-01', '2026-12-31', 'C20000', 'Muster AG', 'CHF', 538.50, 38.50, 1, 1, 1, 1);
 INSERT INTO "INV1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "Dscription", "Quantity", "Price", "Currency", "LineTotal", "VatGroup", "VatPrcnt", "LineVat", "WhsCode", "unitMsr") VALUES (1, 0, 0, 'A1000', 'Desk', 1, 400, 'CHF', 400, 'V8', 7.7, 30.80, '01', 'pc'), (1, 1, 1, 'A2000', 'Chair', 1, 100, 'CHF', 100, 'V8', 7.7, 7.70, '01', 'pc');
+INSERT INTO "ORDR" ("DocEntry", "DocNum", "ObjType", "DocDate", "DocDueDate", "CardCode", "CardName", "DocCur", "DocTotal") VALUES (2, 1, 17, '2026-12-05', '2026-12-20', 'C1000', 'Muster AG', 'CHF', 300);
+INSERT INTO "RDR1" ("DocEntry", "LineNum", "VisOrder", "ItemCode", "Dscription", "Quantity", "Price", "Currency", "LineTotal") VALUES (2, 0, 0, 'A2000', 'Chair', 3, 100, 'CHF', 300);
 ALTER TABLE "OUSR" ADD COLUMN "INTERNAL_K" integer;
 ALTER TABLE "OUSR" ADD COLUMN "U_OLAcct" varchar(100) DEFAULT '';
 UPDATE "OUSR" SET "INTERNAL_K" = "USERID";

@@ -37,7 +37,7 @@ namespace LayoutHelperTests
                 + "INSERT INTO \"INV1\" (\"DocEntry\", \"LineNum\", \"VisOrder\", \"ItemCode\", \"Quantity\") VALUES (901, 0, 0, 'A', 1)", false);
 
             Document_88 source = new Document_88();
-            using (DbDataReader doc = QueryUtils.ExecuteQueries(Query(source, "Document").Replace("[%DocEntry]", "901"), false))
+            using (DbDataReader doc = QueryUtils.ExecuteQueries(Query(source, "Document").Replace("[%DocEntry]", "901").Replace("@@RDR", "INV"), false))
             {
                 Assert.True(doc.Read());
                 Assert.Equal("C20000", doc["CardCode"]);
@@ -45,7 +45,7 @@ namespace LayoutHelperTests
                 Assert.False(doc.Read());
             }
             List<string> items = new List<string>();
-            using (DbDataReader rows = QueryUtils.ExecuteQueries(Query(source, "Row").Replace("[%DocEntry]", "901"), false))
+            using (DbDataReader rows = QueryUtils.ExecuteQueries(Query(source, "Row").Replace("[%DocEntry]", "901").Replace("@@RDR", "INV"), false))
                 while (rows.Read())
                     items.Add(rows["ItemCode"] + "/" + rows["LineNum"]);
             Assert.Equal(new[] { "A/0", "B/1" }, items.ToArray());
