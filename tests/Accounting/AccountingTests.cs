@@ -52,8 +52,8 @@ namespace AccountingTests
             module.Install();
         }
 
-        [Fact]
-        public void StartInstallsTablesMapsTheAccountsAndAddsTheMenu()
+        /// <summary>The module's start tried after the designer's (zenterel.exe --try) with the user's input: what the client printed.</summary>
+        private static string Try(string input)
         {
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
             string folder = CompanyDatabase.CopyAddonFolder(true);
@@ -72,32 +72,52 @@ namespace AccountingTests
                 // The designer module first, as in the Loader: the accounting module registers its data sources in the
                 // designer's categories and exports the designer's old layouts.
                 int exitCode;
-                string output = CompanyDatabase.RunZenterel(folder, "--try rensaFen.RensaFen," + Module + " \"" + CompanyDatabase.ConnectionString + "\"", "menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 1\npress RENROLOR_FIN_MAP0 bOverview\nquit\n", out exitCode);
-
+                string output = CompanyDatabase.RunZenterel(folder, "--try rensaFen.RensaFen," + Module + " \"" + CompanyDatabase.ConnectionString + "\"", input + "quit\n", out exitCode);
                 Assert.Equal(0, exitCode);
-                Assert.Contains("TRY: PreInstall zenterel accounting -> False", output);
-                Assert.Contains("MENU ADDED: CORFIN \"zenterel accounting\" under 1536 (popup)", output);
-                Assert.Contains("MENU ADDED: CORFINMAP \"Mapping\" under CORFIN", output);
-                Assert.Contains("TRY: Run done", output);
-                // The mapping form; its Overview hands report T0005401 to the designer (LayoutOpener -> the designer's
-                // subscriber), which has no such layout: no accounting layout package ships in the repo.
-                Assert.Contains("form opened RENROLOR_FIN_MAP0 type=COR_FIN_MAPPING", output);
-                // Group mask 1 (assets) is a balance-sheet group in the installed group masks.
-                Assert.Contains("item RENROLOR_FIN_MAP0 cTyp selected \"B\" \"Balance Sheet\"", output);
-                Assert.Contains("zenterel designer: Layout T0005401 not found.", output);
-                // 010 starts only on SQL Server: no JV import menu on this HANA company.
-                Assert.DoesNotContain("COR_JVImport", output);
-                Assert.Equal("4.60.20947", Scalar("SELECT \"U_Version\" FROM \"@COR_ACCT_CONF\""));
-                Assert.Equal("100", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '1000'"));
-                Assert.Equal("650", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '6500'"));
-                Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'COR_DOC6'"));
-                Assert.Equal("COR_FIN", Scalar("SELECT \"ParentID\" FROM \"OUPT\" WHERE \"PermId\" = 'COR_FIN_MAPPING'"));
-                Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"@COR_FIN_ACCTCLSGRP\" WHERE \"U_ClsGroup\" = '1080'"));
+                return output;
             }
             finally
             {
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void StartInstallsTablesMapsTheAccountsAndAddsTheMenu()
+        {
+            string output = Try("menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 1\npress RENROLOR_FIN_MAP0 bOverview\n");
+
+            Assert.Contains("TRY: PreInstall zenterel accounting -> False", output);
+            Assert.Contains("MENU ADDED: CORFIN \"zenterel accounting\" under 1536 (popup)", output);
+            Assert.Contains("MENU ADDED: CORFINMAP \"Mapping\" under CORFIN", output);
+            Assert.Contains("TRY: Run done", output);
+            // The mapping form; its Overview hands report T0005401 to the designer (LayoutOpener -> the designer's
+            // subscriber), which has no such layout: no accounting layout package ships in the repo.
+            Assert.Contains("form opened RENROLOR_FIN_MAP0 type=COR_FIN_MAPPING", output);
+            // Group mask 1 (assets) is a balance-sheet group in the installed group masks.
+            Assert.Contains("item RENROLOR_FIN_MAP0 cTyp selected \"B\" \"Balance Sheet\"", output);
+            Assert.Contains("zenterel designer: Layout T0005401 not found.", output);
+            // 010 starts only on SQL Server: no JV import menu on this HANA company.
+            Assert.DoesNotContain("COR_JVImport", output);
+            Assert.Equal("4.60.20947", Scalar("SELECT \"U_Version\" FROM \"@COR_ACCT_CONF\""));
+            Assert.Equal("100", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '1000'"));
+            Assert.Equal("650", Scalar("SELECT \"U_COR_FIN_Cls\" FROM \"OACT\" WHERE \"AcctCode\" = '6500'"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = 'COR_DOC6'"));
+            Assert.Equal("COR_FIN", Scalar("SELECT \"ParentID\" FROM \"OUPT\" WHERE \"PermId\" = 'COR_FIN_MAPPING'"));
+            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM \"@COR_FIN_ACCTCLSGRP\" WHERE \"U_ClsGroup\" = '1080'"));
+        }
+
+        [Fact]
+        public void MappingFormSavesTheGroupTypeOnOkAndAsksBeforeAnotherGroupIsShown()
+        {
+            // Group 4: type P -> B, OK. Group 5: type P -> B, then group 1 is picked: the save question.
+            string output = Try("menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 4\nselect RENROLOR_FIN_MAP0 cTyp B\npress RENROLOR_FIN_MAP0 1\n"
+                + "select RENROLOR_FIN_MAP0 cGroupMask 5\nselect RENROLOR_FIN_MAP0 cTyp B\nselect RENROLOR_FIN_MAP0 cGroupMask 1\n");
+
+            // The user's change puts the form from Find into Update mode.
+            Assert.Contains("item RENROLOR_FIN_MAP0 cTyp selected \"B\" \"Balance Sheet\"\nform RENROLOR_FIN_MAP0 mode fm_UPDATE_MODE\nSTATUS SUCCESS: Operation completed successfully", output);
+            Assert.Single(Regex.Matches(output, "MESSAGEBOX: Would you like to save changes\\?"));
+            Assert.Equal("B", Scalar("SELECT \"U_Typ\" FROM \"@COR_FIN_ACCTGRPMSK\" WHERE \"U_GroupMask\" = '4'"));
         }
 
         [Fact]
@@ -136,10 +156,47 @@ namespace AccountingTests
             Assert.Equal(1, rows["VatByCode.VatByCode"]);
         }
 
+        [Fact]
+        public void VatSourceReturnsOnlyThePostingsOfThePeriodTheDesignerFillsIn()
+        {
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // A VAT posting in March beside the February invoice's (8000 + 600 on UN81).
+            b1.ExecuteNonQuery("INSERT INTO \"JDT1\" (\"TransId\", \"Line_ID\", \"Account\", \"ShortName\", \"Debit\", \"Credit\", \"RefDate\", \"VatGroup\") VALUES (902, 0, '3200', '3200', 0, 100, '2026-03-15', 'UN81')");
+            ISqlDataSource source = (ISqlDataSource)Activator.CreateInstance(typeof(IxbeRel.AccountingStart).Assembly.GetType("IxbeRel.Data.VatByCode"), true);
+            string query = source.GetSources()[0].QueryString;
+            try
+            {
+                Assert.Equal(8600m, VatAmount(query, "20260201", "20260228"));
+                Assert.Equal(100m, VatAmount(query, "20260301", "20260331"));
+                Assert.Equal(0m, VatAmount(query, "20260101", "20260131"));
+            }
+            finally
+            {
+                b1.ExecuteNonQuery("DELETE FROM \"JDT1\" WHERE \"TransId\" = 902");
+            }
+        }
+
+        /// <summary>The VAT amount the query returns with the period filled in as the designer fills a layout's parameters.</summary>
+        private static decimal VatAmount(string query, string from, string to)
+        {
+            System.Collections.Hashtable t = new System.Collections.Hashtable();
+            t["FromDate"] = new rensaFen.FormParam(1, "FromDate", "D", from);
+            t["ToDate"] = new rensaFen.FormParam(2, "ToDate", "D", to);
+            decimal amount = 0;
+            using (DbDataReader reader = B1Connector.GetB1Connector().ExecuteReader(Hana.ConvertSqlQuery2HanaQuery(rensaFen.Globals.ReplaceParam(query, t, true))))
+            {
+                while (reader.Read())
+                {
+                    amount += Convert.ToDecimal(reader["Amount"]);
+                }
+            }
+            return amount;
+        }
+
         private static void CheckQuery(string name, string query, string linkFields, Dictionary<string, int> rows)
         {
-            // The designer fills the parameters ([%FromDate] ...) before it runs a query.
-            string sql = Regex.Replace(query, @"\[%(\w+)\]", "2026-12-31");
+            // The designer fills the parameters ([%FromDate] ...) before it runs a query: the year 2026.
+            string sql = Regex.Replace(query, @"\[%(\w+)\]", m => m.Value.EndsWith("FromDate]") ? "2026-01-01" : "2026-12-31");
             List<string> columns = new List<string>();
             int count = 0;
             try

@@ -33,7 +33,7 @@ namespace LayoutHelperTests
             // The user's definitions: form types A/R invoice (133) and sales order (139) with their tables, parameter
             // DocEntry, a layout on the data source (the test layout's report, its bands on the source's Document and
             // Row) and a PDF print definition per form type.
-            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" IN ('TSTD133', 'TSTD139')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" IN ('133', '139')");
             b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\", \"U_ObjectId\", \"U_Category\", \"U_Replace\", \"U_With\") VALUES "
                 + "('TSTD133', 'A/R invoice', '133', '13', 'DOC', '@@RDR', 'INV'), ('TSTD139', 'Sales order', '139', '17', 'DOC', '@@RDR', 'RDR')");
             b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'TSTDocEntry' AND \"LineId\" > 1");
@@ -51,8 +51,18 @@ namespace LayoutHelperTests
             Globals.tplData = new TemplateData();
 
             // The invoice (DocEntry 1, C20000: Desk and Chair) and the sales order (DocEntry 2, C1000: Chair).
-            string invoicePdf = Pdf(folder + "/133", "133", "1");
-            string orderPdf = Pdf(folder + "/139", "139", "2");
+            string invoicePdf, orderPdf;
+            try
+            {
+                invoicePdf = Pdf(folder + "/133", "133", "1");
+                orderPdf = Pdf(folder + "/139", "139", "2");
+            }
+            finally
+            {
+                // Other tests define these form types in their own way.
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" IN ('TSTD133', 'TSTD139')");
+                Globals.tplData = new TemplateData();
+            }
 
             Assert.Contains("C20000", invoicePdf);
             Assert.Contains("A1000", invoicePdf);

@@ -111,10 +111,10 @@ namespace SAPbouiCOM
             };
         }
 
-        /// <summary>The user changed a value: an object form in OK mode goes to Update mode.</summary>
+        /// <summary>The user changed a value: a form in OK mode goes to Update mode, and so does one bound to no object in Find mode (it has nothing to find).</summary>
         internal void UserChanged()
         {
-            if (!string.IsNullOrEmpty(ObjectType) && mode == BoFormMode.fm_OK_MODE)
+            if (mode == BoFormMode.fm_OK_MODE || (mode == BoFormMode.fm_FIND_MODE && string.IsNullOrEmpty(ObjectType)))
                 Mode = BoFormMode.fm_UPDATE_MODE;
         }
 

@@ -124,7 +124,7 @@ namespace SAPbouiCOM
         public int BackColor { get; set; }
         public string Description { get; set; }
         public string LinkTo { get; set; }
-        public bool AffectsFormMode { get; set; }
+        public bool AffectsFormMode { get; set; } = true;
         public int TabOrder { get; set; }
         public bool RightJustified { get; set; }
         public int ForeColor { get; set; }
