@@ -138,7 +138,7 @@ namespace rensaFen.Email
                             emsg += Environment.NewLine + e.InnerException.Message;
                         emsg += Environment.NewLine + "-> resend...";
                         SwissAddonFramework.Messaging.StatusBar.WriteError("Error in Smtp Mail " + emsg);
-                        Debug.WriteMessage("zenterel designer : Error in Smtp Mail " + emsg, Debug.DebugLevel.ERROR);
+                        Debug.WriteMessage("zenterel designer : Error in Smtp Mail " + emsg, Debug.DebugLevel.Exception);
                         SendEmail();
                     }
                     catch (Exception ex)
@@ -147,7 +147,7 @@ namespace rensaFen.Email
                         if (ex.InnerException != null)
                             emsg += Environment.NewLine + ex.InnerException.Message;
                         SwissAddonFramework.Messaging.StatusBar.WriteError("Error in Smtp Mail " + emsg);
-                        Debug.WriteMessage("zenterel designer : Error in Smtp Mail " + emsg, Debug.DebugLevel.ERROR);
+                        Debug.WriteMessage("zenterel designer : Error in Smtp Mail " + emsg, Debug.DebugLevel.Exception);
                     }
 
                 }

@@ -2186,7 +2186,7 @@ namespace LayoutHelper
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage("zenterel designer : Error in OpenObjectByLink : " + ex.Message, Debug.DebugLevel.DEBUG);
+                Debug.WriteMessage("zenterel designer : Error in OpenObjectByLink : " + ex.Message, Debug.DebugLevel.VERBOSE);
             }
         }
 
@@ -2500,7 +2500,7 @@ namespace LayoutHelper
             }
             catch (Exception ex)
             {
-                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(ex.ToString(), Debug.DebugLevel.Exception);
             }
             return adr;
         }
@@ -2626,7 +2626,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterPrintOrPreview Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2675,7 +2675,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterPrintOrPreview Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2753,7 +2753,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterMailOrFax Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2781,7 +2781,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in AfterExport Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2844,7 +2844,7 @@ namespace LayoutHelper
                         // still run.
                         m = ex.Message;
                     }
-                    Debug.WriteMessage("zenterel designer : ProcessArchiveEvent : " + m, Debug.DebugLevel.ERROR);
+                    Debug.WriteMessage("zenterel designer : ProcessArchiveEvent : " + m, Debug.DebugLevel.Exception);
                     archiveev.Invoke(ad);
                 }
             }
@@ -2852,7 +2852,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in ArchiveEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2893,7 +2893,7 @@ namespace LayoutHelper
                         m = ex.Message;
                     }
 
-                    Debug.WriteMessage("zenterel designer : BeforeProcessArchiveEvent : " + m, Debug.DebugLevel.ERROR);
+                    Debug.WriteMessage("zenterel designer : BeforeProcessArchiveEvent : " + m, Debug.DebugLevel.Exception);
                     beforearchiveev.Invoke(ad);
                 }
             }
@@ -2901,7 +2901,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in BeforeArchiveEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
 
@@ -2941,7 +2941,7 @@ namespace LayoutHelper
                         m = ex.Message;
                     }
 
-                    Debug.WriteMessage("zenterel designer : StartEndOfPrintOrderEvent : " + m, Debug.DebugLevel.ERROR);
+                    Debug.WriteMessage("zenterel designer : StartEndOfPrintOrderEvent : " + m, Debug.DebugLevel.Exception);
                     eopoev.Invoke();
                 }
             }
@@ -2949,7 +2949,7 @@ namespace LayoutHelper
             {
                 String msg = "zenterel designer : Error in EndOfPrintOrderEvent Msg : " + ex.Message;
                 StatusBar.WriteError(msg);
-                Debug.WriteMessage(msg, Debug.DebugLevel.ERROR);
+                Debug.WriteMessage(msg, Debug.DebugLevel.Exception);
             }
         }
         #endregion

@@ -1,7 +1,7 @@
 namespace SwissAddonFramework.PluginLoader
 {
-    /// <summary>A plugin that runs without the activation and licence checks.</summary>
-    public interface IAlwaysRun
-    {
-    }
+	/// <summary>A plugin that runs without the activation and licence checks.</summary>
+	public interface IAlwaysRun
+	{
+	}
 }

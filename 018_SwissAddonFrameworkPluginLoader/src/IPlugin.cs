@@ -1,7 +1,7 @@
 namespace SwissAddonFramework.PluginLoader
 {
-    /// <summary>A plugin the loaders start (PreInstall, Install, Run).</summary>
-    public interface IPlugin : IStarterPlugin
-    {
-    }
+	/// <summary>A plugin the loaders start (PreInstall, Install, Run).</summary>
+	public interface IPlugin : IStarterPlugin
+	{
+	}
 }

@@ -58,14 +58,14 @@ namespace JalteTix.Logic
                     }
 
                     // The data handler is attached only when the load arrives as an item event. It
-                    // redraws the flag on record load, with the
+                    // redraws the flag on record load or when the form becomes visible, with the
                     // form frozen so the change paints once.
                     if (pVal is SAPbouiCOM.ItemEvent)
                     {
 
                         form.AddHandler_FormData(Form.FormDataType.All, null, handler = (e) => {
 
-                            if (e.FormDataEventType == Form.FormDataType.Load)
+                            if (e.FormDataEventType == Form.FormDataType.Load || e.FormDataEventType == Form.FormDataType.Visible)
                             {
 
                                 try

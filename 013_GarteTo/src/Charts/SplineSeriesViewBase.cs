@@ -29,7 +29,7 @@ namespace GarteTo.Charts {
         /// the value of the specified series.
         /// </summary>
         /// <remarks>
-        /// When the axis type is equal to the <see cref="F:GarteTo.Charts.AxisType.Argument" /> value, or the series
+        /// When the axis type is equal to the <see cref="F:GarteTo.Charts.AxisType.ArgumentAxis" /> value, or the series
         /// contains less than three series values, the bounds of the base class are returned. Otherwise the bounds
         /// of the cubic spline interpolation through the series points are returned when enough points qualify.
         /// </remarks>

@@ -38,6 +38,7 @@ namespace SwissAddonFramework.UI.Components
             Update = SAPbouiCOM.BoEventTypes.et_FORM_DATA_UPDATE,
             Delete = SAPbouiCOM.BoEventTypes.et_FORM_DATA_DELETE,
             Load = SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD,
+            Visible = SAPbouiCOM.BoEventTypes.et_FORM_VISIBLE,
             /// <summary>Every data event (add, update, delete, load).</summary>
             All = -1
         }

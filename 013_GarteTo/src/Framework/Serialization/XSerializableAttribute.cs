@@ -3,8 +3,7 @@ using System;
 namespace GarteTo.Framework.Serialization
 {
     /// <summary>
-    /// Marks what the serializer writes. A referenced object is embedded unless the attribute
-    /// says it is written as a reference.
+    /// Marker only: it carries no data, so just its presence on a type or member counts.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum | AttributeTargets.Property | AttributeTargets.Field)]
     public class XSerializableAttribute : Attribute

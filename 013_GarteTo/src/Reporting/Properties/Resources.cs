@@ -1,5 +1,4 @@
-// Stand-in for the report engine's lost resource images: the assembly shipped no .resx, so
-// every image is a blank 16x16 placeholder.
+// The report engine's images by name: blank 16x16 placeholders.
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;

@@ -822,7 +822,7 @@ namespace GarteTo.Reporting.Rendering
 		/// <summary>
 		/// The first pass records the used height at each page break. The second pass compares it
 		/// with the height recorded for the same 1-based PageNumber and throws on any difference
-		/// unless the template's InvalidRenderLength policy is something other than ThrowException. A page
+		/// unless the template's InvalidRenderLength policy is something other than None. A page
 		/// with no recorded height compares against -1 and therefore always throws.
 		/// </summary>
 		void CheckPageLength()

@@ -1,5 +1,4 @@
-// Stand-in for the viewer's lost cursor resources: the standard WinForms cursors closest to
-// each tool.
+// The viewer's cursors: the standard WinForms cursor closest to each tool.
 using System.Windows.Forms;
 
 namespace GarteTo.Reporting.View

@@ -40,7 +40,7 @@ public class ChartViewer : UserControl, Instrumentation.Model.IDataContext
 	/// <param name="type"></param>
 	internal ChartViewer(Type type)
 	{
-		// The instance is dropped at once, so only the side effects of constructing it take
+		// Both instances are dropped at once, so only the side effects of constructing them take
 		// effect.
 		new Writers.Flash.FlashWriter(null);
 	

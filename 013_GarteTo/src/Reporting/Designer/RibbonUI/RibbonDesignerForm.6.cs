@@ -25,8 +25,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
    public partial class RibbonDesignerForm : KryptonForm, IDesignerTool
    {
       /// <summary>
-      /// Static, so this value (like ignoreObsoleteWarning, declared with IgnoreObsoleteWarning) is
-      /// shared by every designer window in the process rather than kept per window.
+      /// Static, so this value and the next are shared by every designer window in the process
+      /// rather than kept per window.
       /// </summary>
       static bool againShow = true;
 

@@ -1,5 +1,5 @@
-// Stand-in for the ribbon designer's lost resource images: the assembly shipped no .resx, so
-// every image is a blank placeholder (16x16, 24x24 or 32x32 as its name says).
+// The ribbon designer's images by name: blank placeholders (16x16, 24x24 or 32x32 as each
+// name says).
 using System.Collections.Generic;
 using System.Drawing;
 
