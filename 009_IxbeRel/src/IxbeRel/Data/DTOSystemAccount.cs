@@ -1,9 +1,7 @@
-using System.Data.Common;
-using SwissAddonFramework;
+using System;
 using SwissAddonFramework.DI;
 using SwissAddonFramework.DI.SystemTables;
 using SwissAddonFramework.DI.UserTables;
-using SwissAddonFramework.Utils;
 
 namespace IxbeRel.Data
 {
@@ -35,28 +33,12 @@ namespace IxbeRel.Data
 
         public override void Load()
         {
-            string query = Hana.ConvertSqlQuery2HanaQuery("SELECT [U_COR_FIN_Cls] FROM [OACT] WHERE [AcctCode] = '" + (acctCode ?? "").Replace("'", "''") + "'");
-            object value = B1Connector.GetB1Connector().ExecuteScalar(query);
-            cls = value == null ? null : value.ToString();
+            throw new Exception("The method or operation is not implemented.");
         }
 
         public override void Save()
         {
-            using (DbConnection connection = B1Connector.GetB1Connector().CreateConnection())
-            {
-                connection.Open();
-                DbCommand command = connection.CreateCommand();
-                command.CommandText = Hana.ConvertSqlQuery2HanaQuery("UPDATE [OACT] SET [U_COR_FIN_Cls] = @cls WHERE [AcctCode] = @acct");
-                DbParameter p = command.CreateParameter();
-                p.ParameterName = "cls";
-                p.Value = (object)cls ?? System.DBNull.Value;
-                command.Parameters.Add(p);
-                p = command.CreateParameter();
-                p.ParameterName = "acct";
-                p.Value = acctCode ?? "";
-                command.Parameters.Add(p);
-                command.ExecuteNonQuery();
-            }
+            throw new Exception("The method or operation is not implemented.");
         }
     }
 }
