@@ -15,6 +15,8 @@ namespace SAPbouiCOM
         private static readonly Dictionary<string, Action<string[]>> handlers = new Dictionary<string, Action<string[]>>(StringComparer.OrdinalIgnoreCase);
         private static readonly BlockingCollection<int> answers = new BlockingCollection<int>();
         private static readonly CancellationTokenSource inputClosed = new CancellationTokenSource();
+        // The lines typed, in order: each post to the UI thread runs the oldest, as the UI thread may take posts out of order.
+        private static readonly ConcurrentQueue<string[]> lines = new ConcurrentQueue<string[]>();
         private static SynchronizationContext uiContext;
         private static System.Windows.Forms.Timer dialogTimer;
         private static System.Windows.Forms.Form shownDialog;
@@ -107,13 +109,15 @@ namespace SAPbouiCOM
                         }
                         continue;
                     }
-                    string[] args = words.Skip(1).ToArray();
                     Interlocked.Increment(ref pending);
+                    lines.Enqueue(words);
                     uiContext.Post(delegate
                     {
                         try
                         {
-                            Dispatch(words[0], args);
+                            string[] next;
+                            if (lines.TryDequeue(out next))
+                                Dispatch(next[0], next.Skip(1).ToArray());
                         }
                         finally
                         {

@@ -10,7 +10,7 @@ using Xunit;
 namespace DesignerTests
 {
     /// <summary>
-    /// The designer's forms from the module's start (zenterel.exe --try rensaFen.RensaFen), acting as the user on
+    /// The designer's forms from the module's start (ModuleTry.exe rensaFen.RensaFen), acting as the user on
     /// the forms of InstallFolder\xml: the configuration (TALLANIX_MAIN), a subscription (TALLANIX_SUBSCR2) and the
     /// print definition of design mode (TALLANIX_PRNDEF).
     /// </summary>
@@ -39,7 +39,7 @@ namespace DesignerTests
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     File.Copy(file, target);
                 }
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "zenterel.exe --try rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
+                ProcessStartInfo psi = new ProcessStartInfo("mono", "ModuleTry.exe rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
                 psi.WorkingDirectory = folder;
                 psi.UseShellExecute = false;
                 psi.RedirectStandardInput = true;
@@ -62,7 +62,7 @@ namespace DesignerTests
                     if (!p.WaitForExit(120000))
                     {
                         p.Kill();
-                        throw new TimeoutException("zenterel.exe did not end: " + output);
+                        throw new TimeoutException("ModuleTry.exe did not end: " + output);
                     }
                     p.WaitForExit();
                     lock (output) return output.ToString();

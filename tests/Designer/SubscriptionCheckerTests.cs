@@ -10,7 +10,7 @@ using Xunit;
 namespace DesignerTests
 {
     /// <summary>
-    /// The subscriptions' 30-second checker from the module's start (zenterel.exe --try rensaFen.RensaFen): closing the
+    /// The subscriptions' 30-second checker from the module's start (ModuleTry.exe rensaFen.RensaFen): closing the
     /// subscription form registers the active subscriptions; each check locks over the add-on's own ODBC connection,
     /// runs the subscriptions that are due and records their run.
     /// </summary>
@@ -43,7 +43,7 @@ namespace DesignerTests
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     File.Copy(file, target);
                 }
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "zenterel.exe --try rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
+                ProcessStartInfo psi = new ProcessStartInfo("mono", "ModuleTry.exe rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
                 psi.WorkingDirectory = folder;
                 psi.UseShellExecute = false;
                 psi.RedirectStandardInput = true;
@@ -66,7 +66,7 @@ namespace DesignerTests
                     if (!p.WaitForExit(120000))
                     {
                         p.Kill();
-                        throw new TimeoutException("zenterel.exe did not end: " + output);
+                        throw new TimeoutException("ModuleTry.exe did not end: " + output);
                     }
                     p.WaitForExit();
                     lock (output) return output.ToString();

@@ -46,10 +46,13 @@ namespace SpineTests
             get { return Path.GetFullPath(Path.Combine(AddonFolder, "..")); }
         }
 
-        /// <summary>Runs zenterel.exe of the folder under Mono with the lines as the user's input.</summary>
+        /// <summary>
+        /// Runs zenterel.exe of the folder under Mono with the lines as the user's input; as start.sh, "--try CLASSES
+        /// CONNECTION" runs the module try (ModuleTry.exe CLASSES CONNECTION) instead.
+        /// </summary>
         public static string RunZenterel(string folder, string arguments, string input, out int exitCode)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "zenterel.exe " + arguments);
+            ProcessStartInfo psi = new ProcessStartInfo("mono", arguments.StartsWith("--try ") ? "ModuleTry.exe " + arguments.Substring(6) : "zenterel.exe " + arguments);
             psi.WorkingDirectory = folder;
             psi.UseShellExecute = false;
             psi.RedirectStandardInput = true;
@@ -65,7 +68,7 @@ namespace SpineTests
                 if (!p.WaitForExit(120000))
                 {
                     p.Kill();
-                    throw new TimeoutException("zenterel.exe did not end: " + output);
+                    throw new TimeoutException(psi.Arguments + " did not end: " + output);
                 }
                 exitCode = p.ExitCode;
                 return output;

@@ -176,7 +176,7 @@ namespace SAPbouiCOM
                 return null;
             Item item = f.Items.Find(itemUID);
             if (item == null)
-                StandIn.Print("no item " + itemUID + " on form " + f.UniqueID);
+                StandIn.Print("ERROR: no item " + itemUID + " on form " + f.UniqueID);
             return item;
         }
 
