@@ -13,7 +13,9 @@ namespace SwissAddonFramework
         public enum DATABASE
         {
             MSSQL,
-            HANA
+            HANA,
+            SAPDB,
+            Oracle
         }
 
         public class ModuleInfo

@@ -43,7 +43,7 @@ namespace ModuleTry
             StandIn.Print("TRY: " + classNames + ": started behind the Loader's activation and licence checks (this try makes no licence check and grants no licence)");
             B1Connector.GetB1Connector();
             // As in the Loader, a phase that fails is reported and the next phase still runs.
-            Phase("the Loader's tables", CreateLoaderTables);
+            Phase("the Loader's tables", new TryLoader().CreateInternalTables);
             // Several classes (comma-separated) start in that order, each phase for all of them, as the Loader does.
             List<IModule> modules = new List<IModule>();
             foreach (string name in classNames.Split(','))
@@ -73,18 +73,6 @@ namespace ModuleTry
             StandIn.Print("TRY: waiting for input (help lists the commands)");
         }
 
-        /// <summary>The Loader's own tables and setting defaults, which it creates before it starts the modules.</summary>
-        private static void CreateLoaderTables()
-        {
-            new privoRa.Loader.Data.ModuleDTO().DAO.CreateTable();
-            new privoRa.Loader.Data.ModuleUserDTO().DAO.CreateTable();
-            new privoRa.Loader.Data.LicenceDTO().DAO.CreateTable();
-            new privoRa.Loader.Data.SettingsDTO().DAO.CreateTable();
-            privoRa.Loader.Data.SettingsDTO.SetDefaultValues();
-            object fs = Assembly.GetAssembly(typeof(B1Connector)).CreateInstance("SwissAddonFramework.UI.Components.Windows.Data.FormSettings");
-            ((SwissAddonFramework.DI.UserTables.DTOUserTable)fs).DAO.CreateTable();
-        }
-
         private static void Phase(string name, Action phase)
         {
             try
@@ -99,9 +87,15 @@ namespace ModuleTry
             }
         }
 
-        /// <summary>The Loader's configuration menu, which it adds before the modules' menus.</summary>
+        /// <summary>The Loader's own tables and setting defaults, which it creates before it starts the modules, and its
+        /// configuration menu, which it adds before the modules' menus.</summary>
         private class TryLoader : privoRa.Loader.Loader
         {
+            public new void CreateInternalTables()
+            {
+                base.CreateInternalTables();
+            }
+
             public void AddConfigurationMenu()
             {
                 CreateConfigurationMenu();

@@ -93,6 +93,8 @@ namespace AdminTests
             string folder = Prepare();
             try
             {
+                // the module try registers the modules it starts (an accounting try may have stored IXBEREL inactive)
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_COR_MODULES\" WHERE \"U_ModuleGuid\" = 'IXBEREL'");
                 new ModuleDTO { ModuleGuid = "IXBEREL", ProductName = "zenterel accounting", IsActive = "Active" }.Save();
 
                 string output = Try(folder, "menu PririNix\ncell COR_COR_Admin GRID_MOD \"is active\" 0\nset COR_COR_Admin TXT_1 45\npress COR_COR_Admin BTN_SAVE\n");

@@ -74,16 +74,10 @@ namespace SpineTests
         [Fact]
         public void CoreTablesAreCreatedAndSettingDefaultsWritten()
         {
-            new ModuleDTO().DAO.CreateTable();
-            new ModuleUserDTO().DAO.CreateTable();
-            new LicenceDTO().DAO.CreateTable();
-            new SettingsDTO().DAO.CreateTable();
-            SettingsDTO.SetDefaultValues();
-            SettingsDTO.SetDefaultValues();
-            object fs = Assembly.GetAssembly(typeof(B1Connector)).CreateInstance("SwissAddonFramework.UI.Components.Windows.Data.FormSettings");
-            ((SwissAddonFramework.DI.UserTables.DTOUserTable)fs).DAO.CreateTable();
+            CallLoader("CreateInternalTables");
+            CallLoader("CreateInternalTables");
 
-            foreach (string table in new string[] { "COR_COR_MODULES", "COR_COR_MODULESUSER", "COR_COR_LICENCE", "COR_COR_SETTINGS", "COR_COR_FS" })
+            foreach (string table in new string[] { "COR_COR_MODULES", "COR_COR_MODULESUSER", "COR_COR_LICENCE", "COR_COR_SETTINGS", "COR_COR_FS", "SWA_LICENCES", "SWA_MODULES" })
             {
                 Assert.Equal(1L, B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"OUTB\" WHERE \"TableName\" = '" + table + "'"));
             }
@@ -91,6 +85,25 @@ namespace SpineTests
             Assert.Equal("30", SettingsDTO.GetValue(SettingsDTO.KEYS.InternetUpdateTimeout));
             Assert.Equal("N", SettingsDTO.GetValue(SettingsDTO.KEYS.ModulesInactiveByDefault));
             Assert.Equal("", SettingsDTO.GetValue(SettingsDTO.KEYS.ProxyAddress));
+        }
+
+        [Fact]
+        public void LicenceReadFindsTheLoadersLicenceTableAndNoLicence()
+        {
+            CallLoader("CreateInternalTables");
+            TextWriter log = Console.Error;
+            StringWriter written = new StringWriter();
+            Console.SetError(written);
+            try
+            {
+                LicenceManager.RefreshLicenseList();
+            }
+            finally
+            {
+                Console.SetError(log);
+            }
+            Assert.Empty(LicenceManager.GetLicences());
+            Assert.DoesNotContain("Getting licensefile from database", written.ToString());
         }
 
         private static ModuleUserDTO UserRow(string guid)

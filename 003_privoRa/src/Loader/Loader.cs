@@ -171,20 +171,7 @@ namespace privoRa.Loader
             //======================================================================
             // Create internal core module settings tables
 
-            ModuleDTO md = new ModuleDTO();
-            md.DAO.CreateTable();
-            ModuleUserDTO mud = new ModuleUserDTO();
-            mud.DAO.CreateTable();
-            LicenceDTO ld = new LicenceDTO();
-            ld.DAO.CreateTable();
-            SettingsDTO sd = new SettingsDTO();
-            sd.DAO.CreateTable();
-
-            SettingsDTO.SetDefaultValues();
-
-            //Create tables for the form settings
-            object fs = Assembly.GetAssembly(typeof(B1Connector)).CreateInstance("SwissAddonFramework.UI.Components.Windows.Data.FormSettings");
-            ((SwissAddonFramework.DI.UserTables.DTOUserTable)fs).DAO.CreateTable();
+            CreateInternalTables();
             
             //======================================================================
 
@@ -541,6 +528,30 @@ namespace privoRa.Loader
             Thread.Sleep(100);
             Splash.GetSplash().Close();
             Debug.SetCommand("ENABLE@STARTUP");
+        }
+
+        /// <summary>
+        /// The internal core module settings tables of a load, with the licence store (SWA_LICENCES) and the module
+        /// packages (SWA_MODULES). It is kept apart from Load so it also runs where the splash can't be shown.
+        /// </summary>
+        protected void CreateInternalTables()
+        {
+            ModuleDTO md = new ModuleDTO();
+            md.DAO.CreateTable();
+            ModuleUserDTO mud = new ModuleUserDTO();
+            mud.DAO.CreateTable();
+            LicenceDTO ld = new LicenceDTO();
+            ld.DAO.CreateTable();
+            SettingsDTO sd = new SettingsDTO();
+            sd.DAO.CreateTable();
+            new SWA_LICENCES().DAO.CreateTable();
+            new SWA_MODULES().DAO.CreateTable();
+
+            SettingsDTO.SetDefaultValues();
+
+            //Create tables for the form settings
+            object fs = Assembly.GetAssembly(typeof(B1Connector)).CreateInstance("SwissAddonFramework.UI.Components.Windows.Data.FormSettings");
+            ((SwissAddonFramework.DI.UserTables.DTOUserTable)fs).DAO.CreateTable();
         }
 
         /// <summary>

@@ -187,12 +187,12 @@ namespace privoRa.Administration
             try
             {
                 //Control the Service Version
-                if (Global.IsB1OnDemand || Global.DbType == Global.DATABASE.HANA)
+                if (Global.IsB1OnDemand || Global.DbType == Global.DATABASE.Oracle)
                     return;
 
                 // Returns at most two rows, each tagged by source. TOP 1 with ORDER BY id desc
                 // takes the newest suite row marked for install. The bracketed SQL Server syntax
-                // is why HANA and on-demand systems return early above.
+                // is why Oracle and on-demand systems return early above.
                 string _sql = @"SELECT sipversion, source FROM
                                         (
                                         SELECT TOP 1 sipversion, 'zenterelDlls' AS source 

@@ -203,7 +203,7 @@ namespace privoRa.Administration
                     // these setups return false without running it.
                     if (Global.IsB1OnDemand)
                         return false;
-                    if (Global.DbType == Global.DATABASE.HANA)
+                    if (Global.DbType == Global.DATABASE.SAPDB)
                         return false;
 
                     // Each subquery yields one value, so a successful read gives exactly one row.
