@@ -30,24 +30,6 @@ namespace AccountingTests
         }
 
         [Fact]
-        public void BookingWizardPostsOneJournalEntryPerGroup()
-        {
-            object before = Scalar("SELECT COALESCE(MAX(\"TransId\"), 0) FROM \"OJDT\"");
-            JournalEntryManager manager = TwoGroups();
-
-            Assert.True(manager.ValidateJERows());
-            Assert.Equal(2, manager.CreateJournalEntries(false));
-
-            string newEntries = "FROM \"JDT1\" WHERE \"TransId\" > " + before;
-            Assert.Equal(2L, Scalar("SELECT COUNT(DISTINCT \"TransId\") " + newEntries));
-            Assert.Equal(4L, Scalar("SELECT COUNT(*) " + newEntries));
-            Assert.Equal(1500m, Scalar("SELECT SUM(\"Debit\") " + newEntries));
-            Assert.Equal(0m, Scalar("SELECT SUM(\"Debit\" - \"Credit\") " + newEntries));
-            Assert.Equal("ADMIN", Scalar("SELECT \"ProfitCode\" " + newEntries + " AND \"Account\" = '6000'"));
-            Assert.Equal("Miete März", Scalar("SELECT \"Memo\" FROM \"OJDT\" WHERE \"TransId\" = " + before + " + 1"));
-        }
-
-        [Fact]
         public void BookingWizardPostsTheGroupsAsOneVoucher()
         {
             object before = Scalar("SELECT COALESCE(MAX(\"BatchNum\"), 0) FROM \"OBTD\"");

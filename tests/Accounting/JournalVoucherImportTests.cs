@@ -13,7 +13,7 @@ namespace AccountingTests
     public class JournalVoucherImportTests
     {
         [Fact]
-        public void AnEmptyRowGetsANoteForEachMissingValue()
+        public void ARowGetsANoteForEachMissingValueAndEachTooLongText()
         {
             JournalVoucherRow row = new JournalVoucherRow();
 
@@ -24,12 +24,9 @@ namespace AccountingTests
             Assert.Contains("Both debit amount and credit amount are zero", row.notes);
             Assert.Contains("Currency not specified", row.notes);
             Assert.False(row.isValid);
-        }
 
-        [Fact]
-        public void TextsLongerThanTheirFieldsAreNoted()
-        {
-            JournalVoucherRow row = new JournalVoucherRow();
+            // Texts longer than their fields.
+            row = new JournalVoucherRow();
             row.date = new DateTime(2026, 3, 31);
             row.text = new string('x', 51);
             row.ref1 = new string('x', 100);

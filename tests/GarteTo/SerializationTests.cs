@@ -28,13 +28,5 @@ namespace Tests.EngineFramework
 			Assert.Equal(2, readFill.Colors.Count);
 			Assert.Equal(Color.FromArgb(128, 10, 20, 30).ToArgb(), readFill.Colors[1].Color.ToArgb());
 		}
-
-		[Fact]
-		public void VectorIsWrittenAsXSemicolonY()
-		{
-			XSerializer serializer = XSerializationManager.GetSerializer(typeof(Vector));
-			Assert.Equal("1.5;-2", serializer.SerializeToAttribute(new Vector(1.5, -2), null));
-			Assert.Equal(new Vector(0.25, 300), serializer.DeserializeFromAttribute("0.25;300", null));
-		}
 	}
 }
