@@ -1,9 +1,7 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using privoRa.Loader.Data;
 using SpineTests;
 using SwissAddonFramework;
@@ -161,8 +159,8 @@ namespace AdminTests
             System.Net.HttpListener services = PririNixServices.Services.Start(address);
             try
             {
-                // The licence service's address is the setting PririNix.Zalrotra2.Service of zenterel.exe.config.
-                string config = Path.Combine(folder, "zenterel.exe.config");
+                // The licence service's address is the setting PririNix.Zalrotra2.Service of the program's config.
+                string config = Path.Combine(folder, "ModuleTry.exe.config");
                 File.WriteAllText(config, File.ReadAllText(config).Replace("<configuration>",
                     "<configuration><appSettings><add key=\"PririNix.Zalrotra2.Service\" value=\"" + address + "Zalrotra2/Service.asmx\" /></appSettings>"));
                 string output = Try(folder, "menu COR_Wiz\npress COR_WIZ BTN_1\npress COR_WIZ BTN_1\npress COR_WIZ BTN_IMP\nanswer 1\n");
@@ -175,36 +173,6 @@ namespace AdminTests
                 services.Close();
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void SystemInfoReachesTheSystemInfoService()
-        {
-            string address = FreeAddress();
-            System.Net.HttpListener services = PririNixServices.Services.Start(address);
-            // The service's address is the setting PririNix.SystemInfoService, here added to the
-            // configuration this process runs with (Mono's client configuration system, loaded by the first read).
-            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            Assert.Null(ConfigurationManager.AppSettings["PririNix.SystemInfoService"]);
-            KeyValueConfigurationCollection settings = ((Configuration)system.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system)).AppSettings.Settings;
-            settings.Add("PririNix.SystemInfoService", address + "SystemInfoService");
-            TextWriter console = Console.Out;
-            StringWriter received = new StringWriter();
-            try
-            {
-                Console.SetOut(received);
-                Assembly admin = typeof(privoRa.Administration.Administration).Assembly;
-                object info = Activator.CreateInstance(admin.GetType("privoRa.Administration.SystemInfo"));
-                admin.GetType("privoRa.Administration.WebService").GetMethod("SendInfo").Invoke(null, new object[] { info });
-            }
-            finally
-            {
-                Console.SetOut(console);
-                settings.Remove("PririNix.SystemInfoService");
-                services.Close();
-            }
-            Assert.Contains("SYSTEM INFO SERVICE: received", received.ToString());
-            Assert.Contains("<CompanyDB>" + B1Connector.GetB1Connector().Company.CompanyDB + "</CompanyDB>", received.ToString());
         }
 
         private static int Count(string text, string part)

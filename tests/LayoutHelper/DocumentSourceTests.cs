@@ -98,7 +98,7 @@ namespace LayoutHelperTests
                 form.Close();
             }
             iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(File.ReadAllBytes(Directory.GetFiles(folder, "DocSource*.pdf").Single()));
-            string text = Encoding.GetEncoding(1252).GetString(reader.GetPageContent(1));
+            string text = Tests.Reporting.ExportTests.PageText(reader, 1);
             reader.Close();
             return text;
         }

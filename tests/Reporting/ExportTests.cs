@@ -42,7 +42,7 @@ namespace Tests.Reporting
 		/// (Identity-H, as the export embeds the machine's font files) writes two-byte glyph ids,
 		/// read back through the font's ToUnicode map; a standard font writes CP1252.
 		/// </summary>
-		private static string PageText(PdfReader reader, int page)
+		internal static string PageText(PdfReader reader, int page)
 		{
 			PdfDictionary fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
 			PdfContentParser parser = new PdfContentParser(new PrTokeniser(reader.GetPageContent(page)));
