@@ -277,8 +277,14 @@ namespace QWhale.Editor
         protected override void OnTextChanged(EventArgs e)
         {
             if (!showing && source != null)
-                source.Changed(Text);
+                source.Changed(SourceText);
             base.OnTextChanged(e);
+        }
+
+        /// <summary>The text with the client platform's line ends ("\r\n"), as the editor hands it on.</summary>
+        internal string SourceText
+        {
+            get { return Text.Replace("\r\n", "\n").Replace("\n", "\r\n"); }
         }
 
         internal void PaintLineStyles()

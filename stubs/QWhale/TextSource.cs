@@ -144,7 +144,7 @@ namespace QWhale.Editor.TextSource
             undo.Push(text);
             redo.Clear();
             Modified = true;
-            SetText(newText, Editor == null || Editor.Text != newText);
+            SetText(newText, Editor == null || Editor.SourceText != newText);
         }
 
         private void SetText(string value, bool toEditor)

@@ -112,7 +112,7 @@ namespace JalteTix.View
         {
             // Clearing the static instance makes the next GetExtendedCodeForm build a fresh form
             // instead of showing a closed one.
-            extendedCodeForm.AddHandler_Close((Form.FormModes.Add | Form.FormModes.Update), new FormCloseEventHandler((ev) => { ecForm = null; extendedCodeForm.RemoveAllHandlers(); }));
+            extendedCodeForm.AddHandler_Close((Form.FormModes.OK | Form.FormModes.Update), new FormCloseEventHandler((ev) => { ecForm = null; extendedCodeForm.RemoveAllHandlers(); }));
 
             Button b_Update = (Button)extendedCodeForm.Items["1"];
 
@@ -146,13 +146,13 @@ namespace JalteTix.View
 
             //Handler
             b_Update.AddHandler_Click(Form.FormModes.Update, new ClickEventHandler(ButtonUpdateClicked));
-            cb_CodeType.AddHandler_Select((Form.FormModes.Add | Form.FormModes.Update),null, new ComboSelectEventHandler(CB_CodeType_Selected)); 
-            et_Script.AddHandler_DoubleClick((Form.FormModes.Add | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Script_DoubleClick));
-            et_Using.AddHandler_DoubleClick((Form.FormModes.Add | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Usings_DoubleClick));
-            chb_Debug.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), null, new ItemPressedEventHandler(chb_Debug_Clicked));
-            b_Code.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditCodeClicked));
-            b_Using.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditUsingClicked));
-            b_ReloadRules.AddHandler_ItemPressed((Form.FormModes.Add | Form.FormModes.Update), new ItemPressedEventHandler(ButtonReloadRulesClicked));
+            cb_CodeType.AddHandler_Select((Form.FormModes.OK | Form.FormModes.Update),null, new ComboSelectEventHandler(CB_CodeType_Selected)); 
+            et_Script.AddHandler_DoubleClick((Form.FormModes.OK | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Script_DoubleClick));
+            et_Using.AddHandler_DoubleClick((Form.FormModes.OK | Form.FormModes.Update), null, new DoubleClickEventHandler(ET_Usings_DoubleClick));
+            chb_Debug.AddHandler_ItemPressed((Form.FormModes.OK | Form.FormModes.Update), null, new ItemPressedEventHandler(chb_Debug_Clicked));
+            b_Code.AddHandler_ItemPressed((Form.FormModes.OK | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditCodeClicked));
+            b_Using.AddHandler_ItemPressed((Form.FormModes.OK | Form.FormModes.Update), new ItemPressedEventHandler(ButtonEditUsingClicked));
+            b_ReloadRules.AddHandler_ItemPressed((Form.FormModes.OK | Form.FormModes.Update), new ItemPressedEventHandler(ButtonReloadRulesClicked));
         }
 
         private void CB_CodeType_Selected(ComboSelected eventVal)

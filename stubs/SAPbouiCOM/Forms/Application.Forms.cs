@@ -65,7 +65,7 @@ namespace SAPbouiCOM
                     else
                         form = forms.Item(f.GetAttribute("uid"));
                     foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/userdatasources/action[@type='add']/datasource"))
-                        form.DataSources.UserDataSources.Add(d.GetAttribute("uid"), (BoDataType)Number(d, "type", 0), Number(d, "size", 254));
+                        form.DataSources.UserDataSources.Add(d.GetAttribute("uid"), (BoDataType)Number(d, "type", (int)BoDataType.dt_SHORT_TEXT), Number(d, "size", 254));
                     foreach (System.Xml.XmlElement d in f.SelectNodes("datasources/dbdatasources/action[@type='add']/datasource"))
                         form.DataSources.DBDataSources.Add(d.GetAttribute("tablename"));
                     // data tables with their columns (type as BoFieldsType, size)

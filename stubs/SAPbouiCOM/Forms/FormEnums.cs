@@ -45,17 +45,17 @@ namespace SAPbouiCOM
 
     public enum BoDataType
     {
-        dt_SHORT_TEXT = 0,
-        dt_LONG_TEXT = 1,
-        dt_DATE = 2,
-        dt_LONG_NUMBER = 3,
-        dt_SHORT_NUMBER = 4,
-        dt_QUANTITY = 5,
-        dt_PRICE = 6,
-        dt_RATE = 7,
-        dt_MEASURE = 8,
-        dt_SUM = 9,
-        dt_PERCENT = 10
+        dt_LONG_NUMBER = 0,
+        dt_SHORT_NUMBER = 1,
+        dt_QUANTITY = 2,
+        dt_PRICE = 3,
+        dt_RATE = 4,
+        dt_MEASURE = 5,
+        dt_SUM = 6,
+        dt_PERCENT = 7,
+        dt_LONG_TEXT = 8,
+        dt_SHORT_TEXT = 9,
+        dt_DATE = 10
     }
 
     public enum BoGridColumnType

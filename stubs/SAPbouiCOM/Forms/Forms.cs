@@ -20,16 +20,32 @@ namespace SAPbouiCOM
         internal Forms()
         {
             StandIn.Register("forms", a => List());
-            StandIn.Register("press", a => Press(a));
-            StandIn.Register("set", a => SetValue(a));
-            StandIn.Register("cell", a => Cell(a));
-            StandIn.Register("select", a => SelectValue(a));
-            StandIn.Register("close", a => CloseForm(a));
-            StandIn.Register("link", a => Other(a, "link", BoEventTypes.et_MATRIX_LINK_PRESSED));
-            StandIn.Register("dblclick", a => Other(a, "dblclick", BoEventTypes.et_DOUBLE_CLICK));
-            StandIn.Register("key", a => Other(a, "key", BoEventTypes.et_KEY_DOWN));
-            StandIn.Register("rightclick", a => RightClick(a));
-            StandIn.Register("open", a => OpenClientForm(a));
+            StandIn.Register("press", User(Press));
+            StandIn.Register("set", User(SetValue));
+            StandIn.Register("cell", User(Cell));
+            StandIn.Register("select", User(SelectValue));
+            StandIn.Register("close", User(CloseForm));
+            StandIn.Register("link", User(a => Other(a, "link", BoEventTypes.et_MATRIX_LINK_PRESSED)));
+            StandIn.Register("dblclick", User(a => Other(a, "dblclick", BoEventTypes.et_DOUBLE_CLICK)));
+            StandIn.Register("key", User(a => Other(a, "key", BoEventTypes.et_KEY_DOWN)));
+            StandIn.Register("rightclick", User(RightClick));
+            StandIn.Register("open", User(a => OpenClientForm(a)));
+        }
+
+        // InnerEvent: the client's own events (the user's action) are not inner; events raised by the add-on's calls
+        // (Select, Click ...), outside a user's action or while a handler of the add-on runs, are
+        [ThreadStatic] private static bool userAction;
+        [ThreadStatic] private static int handling;
+
+        private static Action<string[]> User(Action<string[]> command)
+        {
+            return a =>
+            {
+                bool was = userAction;
+                userAction = true;
+                try { command(a); }
+                finally { userAction = was; }
+            };
         }
 
         public int Count { get { lock (forms) return forms.Count; } }
@@ -127,11 +143,13 @@ namespace SAPbouiCOM
             e.ItemChanged = itemChanged;
             e.CharPressed = charPressed;
             e.PopUpIndicator = popUpIndicator;
-            e.InnerEvent = false;
+            e.InnerEvent = !userAction || handling > 0;
             // the item that gets the focus is the form's active item
             if (type == BoEventTypes.et_GOT_FOCUS)
                 f.activeItem = itemUID ?? "";
-            return f.app.RaiseItemEvent(f.UniqueID, e);
+            handling++;
+            try { return f.app.RaiseItemEvent(f.UniqueID, e); }
+            finally { handling--; }
         }
 
         /// <summary>
@@ -406,6 +424,12 @@ namespace SAPbouiCOM
             if (item == null)
                 return;
             ComboBox combo = item.Specific as ComboBox;
+            if ((item.Specific is Grid || item.Specific is Matrix) && a.Length > 4)
+            {
+                // select FORM ITEM COL ROW VALUE: a value picked in a combo box cell
+                Cell(a);
+                return;
+            }
             if (combo == null)
             {
                 StandIn.Print("item " + item.UniqueID + " is no combo box");
@@ -463,6 +487,23 @@ namespace SAPbouiCOM
                     return;
                 }
                 bool changed = Convert.ToString(grid.DataTable.GetValue(col.UniqueID, row)) != value;
+                if (col.Type == BoGridColumnType.gct_ComboBox)
+                {
+                    // a combo box cell: the user picks one of its values (et_COMBO_SELECT)
+                    ValidValue picked = col.ValidValues.list.FirstOrDefault(v => v.Value == value);
+                    if (picked == null)
+                    {
+                        StandIn.Print("no value " + value + " in column " + col.UniqueID);
+                        return;
+                    }
+                    if (!Raise(item.form, BoEventTypes.et_COMBO_SELECT, true, item.UniqueID, col.UniqueID, row))
+                        return;
+                    grid.SetCell(col.UniqueID, row, value);
+                    if (changed && item.AffectsFormMode)
+                        item.form.UserChanged();
+                    Raise(item.form, BoEventTypes.et_COMBO_SELECT, false, item.UniqueID, col.UniqueID, row, changed, 0, col.ValidValues.list.IndexOf(picked));
+                    return;
+                }
                 grid.SetCell(col.UniqueID, row, value);
                 if (changed && item.AffectsFormMode)
                     item.form.UserChanged();

@@ -117,10 +117,19 @@ namespace SwissAddonFramework.UI.Components.Windows {
 			sapForm.Load();
 			sapForm.AddHandler_Close(Mode, FormClosed);
 			InsideSAP = insideSAP;
-			SAPDotNetFormsManager.GetManager().ShowForm(delegate() {
-				InitComponents();
-				return this;
-			}, staThread);
+			// returns once the window's controls are built (on the window's thread), so the caller can use them
+			using (System.Threading.ManualResetEvent built = new System.Threading.ManualResetEvent(false)) {
+				SAPDotNetFormsManager.GetManager().ShowForm(delegate() {
+					try {
+						InitComponents();
+					}
+					finally {
+						built.Set();
+					}
+					return this;
+				}, staThread);
+				built.WaitOne();
+			}
 		}
 
 		/// <summary>
