@@ -258,7 +258,7 @@ namespace JalteTix.View
             Button.GetFromUID(this.form, "B_DEL").AddHandler_Click(ModeComponent.FormModes.All, this.ButtonDelClicked);
             this.buttonWizard = Button.GetFromUID(this.form, "B_WIZARD");
             this.buttonWizard.AddHandler_Click(ModeComponent.FormModes.All, this.ButtonWizardClicked);
-            CheckBox.GetFromUID(this.form, "CHB_Event").AddHandler_ItemPressed(ModeComponent.FormModes.All, this.CheckBoxClicked);
+            CheckBox.GetFromUID(this.form, "CHB_Event").AddHandler_ItemPressed(ModeComponent.FormModes.All, null, this.CheckBoxClicked);
 
             this.RegisterRowMenus(this.RowAddClicked, this.RowDelClicked, this.RowDuplicateClicked, () => pForm = null);
         }

@@ -58,10 +58,10 @@ namespace SwissAddonFramework.UI.Components
             AddHandler(SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED, modes, before, after);
         }
 
-        /// <summary>The handler runs after the press.</summary>
-        public void AddHandler_ItemPressed(FormModes modes, ItemPressedEventHandler after)
+        /// <summary>The handler runs before the press and may refuse it (ExecuteSAPAction = false), as the callers use it.</summary>
+        public void AddHandler_ItemPressed(FormModes modes, ItemPressedEventHandler before)
         {
-            AddHandler_ItemPressed(modes, null, after);
+            AddHandler_ItemPressed(modes, before, null);
         }
 
         public void AddHandler_ItemPressed(ItemPressedEventHandler before, ItemPressedEventHandler after)

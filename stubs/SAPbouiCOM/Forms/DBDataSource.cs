@@ -158,8 +158,10 @@ namespace SAPbouiCOM
                 return null;
             if (f.Type == BoFieldsType.ft_Integer)
                 return Convert.ToInt32(Convert.ToDecimal(value, System.Globalization.CultureInfo.InvariantCulture));
+            DateTime day;
             if (f.Type == BoFieldsType.ft_Date)
-                return Convert.ToDateTime(value);
+                // the user types a date as the client keeps it (yyyyMMdd)
+                return DateTime.TryParseExact(value, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out day) ? day : Convert.ToDateTime(value);
             return Convert.ToDecimal(value, System.Globalization.CultureInfo.InvariantCulture);
         }
     }

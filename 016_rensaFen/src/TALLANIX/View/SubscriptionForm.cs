@@ -174,13 +174,13 @@ namespace TALLANIX.View
 
 
             //Plain radio buttons
-            occurs1.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
-            occurs2.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
-            occurs3.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleOccursPressed);
+            occurs1.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleOccursPressed);
+            occurs2.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleOccursPressed);
+            occurs3.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleOccursPressed);
 
-            email.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleEmailPressed);
-            export.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandleExportPressed);
-            print.AddHandler_ItemPressed(ModeComponent.FormModes.All, HandlePrintPressed);
+            email.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleEmailPressed);
+            export.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandleExportPressed);
+            print.AddHandler_ItemPressed(ModeComponent.FormModes.All, null, HandlePrintPressed);
 
             trigger.AddHandler_Select(ModeComponent.FormModes.All,null, HandleTriggerSelect);
 
