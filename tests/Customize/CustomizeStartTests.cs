@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using privoRa.Loader.Module;
 using COR_Customize_Start = JalteTix.COR_Customize_Start;
@@ -425,6 +426,295 @@ namespace CustomizeTests
             Assert.Equal("C33 digits", ((SAPbouiCOM.EditText)editor.Items.Item("T_RULENAME").Specific).Value);
             editor.Close();
             NewestForm("134").Close();
+        }
+            /// <summary>What the client shows (the stand-in's lines) while the user acts.</summary>
+        private static string Shown(Action act)
+        {
+            TextWriter saved = Console.Out;
+            StringWriter lines = new StringWriter();
+            Console.SetOut(lines);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(saved);
+            }
+            return lines.ToString();
+        }
+
+        private static string Scalar(string sql)
+        {
+            return Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar(sql));
+        }
+
+        /// <summary>The code editor window the add-on opened last (on its own thread): the user types the text and saves it.</summary>
+        private static void TypeInCodeEditor(string text)
+        {
+            SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
+            JalteTix.View.CodeEditor editor = null;
+            for (int i = 0; i < 100 && (editor == null || !editor.IsHandleCreated); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                editor = (JalteTix.View.CodeEditor)windows.CurrentForms.LastOrDefault(w => w is JalteTix.View.CodeEditor);
+            }
+            Assert.NotNull(editor);
+            editor.Invoke(new Action(() =>
+            {
+                Control(editor, "SyntaxEdit").Text = text;
+                ((System.Windows.Forms.ToolStrip)Control(editor, "ToolStrip")).Items["tsSave"].PerformClick();
+            }));
+        }
+
+        /// <summary>The first control of the window of the type (by its name).</summary>
+        private static System.Windows.Forms.Control Control(System.Windows.Forms.Control parent, string typeName)
+        {
+            foreach (System.Windows.Forms.Control c in parent.Controls)
+            {
+                System.Windows.Forms.Control found = c.GetType().Name == typeName ? c : Control(c, typeName);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static void CloseCodeEditors()
+        {
+            SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
+            foreach (System.Windows.Forms.Form window in windows.CurrentForms.Where(w => w is JalteTix.View.CodeEditor))
+            {
+                window.BeginInvoke(new Action(window.Close));
+            }
+            for (int i = 0; i < 50 && windows.CurrentForms.Any(w => w is JalteTix.View.CodeEditor); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        [Fact]
+        public void EasyFunctionCommandsTypedInTheEditorAreSavedAsOneCommandPerLine()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_EF");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_EFRULE");
+            try
+            {
+                Act("set", form.UniqueID, "T_RULENAME", "C24EF");
+                Act("set", form.UniqueID, "T_QUERY", "SELECT 'c1' FROM DUMMY");
+                App.ActivateMenuItem("1292");
+                Act("cell", form.UniqueID, "M_COND", "Name", "1", "c1");
+                Act("cell", form.UniqueID, "M_COND", "Rule", "1", "-1");
+                // the condition's commands, two lines typed in the code editor and saved
+                Act("link", form.UniqueID, "M_COND", "Expr", "1");
+                TypeInCodeEditor("StatusBarSuccess(\"one\")\nStatusBarSuccess(\"two\")");
+                Act("press", form.UniqueID, "1");
+
+                JalteTix.Logic.EasyFunction.EasyFunctionRule rule = JalteTix.Logic.EasyFunction.EasyFunctionRule.GetByName("C24EF");
+                Assert.Equal(2, rule.Conditions["c1"].CreateCommands(null).Count);
+            }
+            finally
+            {
+                CloseCodeEditors();
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_EFCOND\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_EFRULE\" WHERE \"U_RuleName\" = 'C24EF')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_EFRULE\" WHERE \"U_RuleName\" = 'C24EF'");
+                if (NewestForm("COR_CUSTOM_EFRULE") != null)
+                {
+                    Act("press", NewestForm("COR_CUSTOM_EFRULE").UniqueID, "2");
+                }
+            }
+        }
+
+        [Fact]
+        public void RowFunctionIsSavedWithItsConditionAndEndResultRows()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_RF");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_RFRULE");
+            try
+            {
+                Act("set", form.UniqueID, "T_RULENAME", "C24RF");
+                Act("set", form.UniqueID, "T_QUERY", "SELECT 'A' FROM DUMMY");
+                Act("set", form.UniqueID, "T_MXID", "38");
+                Act("press", form.UniqueID, "F2");
+                App.ActivateMenuItem("1292");
+                Act("cell", form.UniqueID, "M_ROW", "Name", "1", "A");
+                Act("cell", form.UniqueID, "M_ROW", "ParamName", "1", "P1");
+                Act("press", form.UniqueID, "F3");
+                App.ActivateMenuItem("1292");
+                Act("press", form.UniqueID, "1");
+
+                string code = Scalar("SELECT \"Code\" FROM \"@COR_CUSTOM_RFRULE\" WHERE \"U_RuleName\" = 'C24RF' AND \"U_MatrixId\" = '38'");
+                Assert.NotEqual("", code);
+                Assert.Equal("A|P1", Scalar("SELECT \"U_ConditionName\" || '|' || \"U_ParamName\" FROM \"@COR_CUSTOM_RFROW\" WHERE \"Code\" = '" + code + "'"));
+                Assert.Equal("SELECT 'TRUE' FROM DUMMY", Scalar("SELECT \"U_Query\" FROM \"@COR_CUSTOM_RFACT\" WHERE \"Code\" = '" + code + "'"));
+            }
+            finally
+            {
+                foreach (string table in new[] { "RFROW", "RFACT" })
+                {
+                    B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_" + table + "\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_RFRULE\" WHERE \"U_RuleName\" = 'C24RF')");
+                }
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_RFRULE\" WHERE \"U_RuleName\" = 'C24RF'");
+                Act("press", form.UniqueID, "2");
+            }
+        }
+
+        [Fact]
+        public void GridConfigurationIsSavedWithItsColumnsAndGetsItsMenu()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_GRD");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_GRID");
+            try
+            {
+                Act("set", form.UniqueID, "T_NAMEID", "C24GRID");
+                Act("set", form.UniqueID, "T_FTITLE", "Partners");
+                Act("select", form.UniqueID, "C_PFORM1", "43523");
+                Act("set", form.UniqueID, "T_MNAME1", "C24 partner grid");
+                Act("press", form.UniqueID, "F_QUERY");
+                // the query text is chosen over the saved query (one option of the group on)
+                Act("press", form.UniqueID, "O_QUERYTXT");
+                Assert.False(((SAPbouiCOM.OptionBtn)form.Items.Item("O_OUQR").Specific).Selected);
+                Act("set", form.UniqueID, "X_QUERYTXT", "SELECT \"CardCode\", \"CardName\" FROM \"OCRD\"");
+                Act("press", form.UniqueID, "F_CCONF");
+                Act("press", form.UniqueID, "B_READCOLS");
+                string shown = Shown(() => Act("press", form.UniqueID, "1"));
+
+                Assert.Equal("0|43523|C24 partner grid|1", Scalar("SELECT \"U_OpenBy\" || '|' || \"U_ParentForm\" || '|' || \"U_MenuName\" || '|' || \"U_DSType\" FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'C24GRID'"));
+                Assert.Equal("CardCode,CardName", Scalar("SELECT STRING_AGG(\"U_ColName\", ',' ORDER BY \"LineId\") FROM \"@COR_CUSTOM_GRIDCOL\" WHERE \"Code\" = (SELECT \"Code\" FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'C24GRID')"));
+                Assert.Contains("\"C24 partner grid\" under 43523", shown);
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_GRIDCOL\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'C24GRID')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'C24GRID'");
+                Act("press", form.UniqueID, "2");
+                if (NewestForm("COR_CUSTOM_GRID") == form)
+                {
+                    form.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void ExtendedCodeEditedInTheCodeEditorIsSavedByUpdate()
+        {
+            Started();
+            JalteTix.Data.GlobalScriptDTO global = JalteTix.Data.GlobalScriptDTO.GetCSInstance();
+            string script = global.Script;
+            App.ActivateMenuItem("COR_CUS_EC");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_EC");
+            try
+            {
+                // the form is in OK mode after loading: Edit opens the code editor
+                Assert.Equal(SAPbouiCOM.BoFormMode.fm_OK_MODE, form.Mode);
+                Act("press", form.UniqueID, "B_Edit1");
+                TypeInCodeEditor("public int C24() { return 24; }");
+                Assert.Equal(SAPbouiCOM.BoFormMode.fm_UPDATE_MODE, form.Mode);
+                Act("press", form.UniqueID, "1");
+
+                Assert.Equal("public int C24() { return 24; }", JalteTix.Data.GlobalScriptDTO.GetCSInstance().Script);
+            }
+            finally
+            {
+                CloseCodeEditors();
+                global.Script = script;
+                global.Save();
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void MasterDataConfigurationMadeInTheFormIsRunByTheScheduler()
+        {
+            Started();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("INSERT INTO \"OCRD\" (\"CardCode\", \"CardName\", \"CardType\", \"CreditLine\") VALUES ('C24BP', 'C24', 'C', 0)");
+            App.ActivateMenuItem("COR_CUS_MDM");
+            SAPbouiCOM.Form form = NewestForm("COR_CUSTOM_MDM");
+            System.Timers.Timer timer = (System.Timers.Timer)typeof(JalteTix.Logic.MasterDataManagement.Scheduler).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(JalteTix.Logic.MasterDataManagement.Scheduler.Instance);
+            double interval = timer.Interval;
+            try
+            {
+                Act("set", form.UniqueID, "T_NAME", "C24 credit limit");
+                Act("set", form.UniqueID, "T_NAMEID", "C24MDM");
+                Act("select", form.UniqueID, "C_OBJTYPE", "2");
+                Act("press", form.UniqueID, "O_QEDITOR");
+                Act("set", form.UniqueID, "X_QUERYTXT", "SELECT \"CardCode\" FROM \"OCRD\" WHERE \"CardCode\" = 'C24BP'");
+                // the Action folder opens its partner tabs (its own folder selects are inner events)
+                Act("press", form.UniqueID, "F_ACTION");
+                Act("set", form.UniqueID, "T_BPCLIM", "5000");
+                Act("select", form.UniqueID, "C_PKCOL", "CardCode");
+                // an unsaved configuration is not run: the before guard of Execute refuses the press
+                Assert.Contains("STATUS ERROR: Please save the configuration first", Shown(() => Act("press", form.UniqueID, "B_EXEC")));
+                Act("press", form.UniqueID, "F_SCHED");
+                Act("press", form.UniqueID, "C_ACTIVE");
+                Act("set", form.UniqueID, "T_AFROM", DateTime.Today.AddDays(-1).ToString("yyyyMMdd"));
+                Act("set", form.UniqueID, "T_ATO", DateTime.Today.AddDays(1).ToString("yyyyMMdd"));
+                Act("set", form.UniqueID, "T_EXTIME", "0000");
+                Act("select", form.UniqueID, "C_REC", "D");
+                Act("press", form.UniqueID, "1");
+                Assert.Equal("0", Scalar("SELECT \"CreditLine\" FROM \"OCRD\" WHERE \"CardCode\" = 'C24BP'").TrimEnd('0').TrimEnd('.'));
+
+                // the scheduler's next round runs the due configuration
+                timer.Interval = 100;
+                timer.Start();
+                for (int i = 0; i < 100 && Scalar("SELECT COALESCE(\"U_ExecCount\", 0) FROM \"@RENROLOR_CUSTOM_MDM\" WHERE \"U_NameId\" = 'C24MDM'") == "0"; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                timer.Stop();
+                Assert.Equal(5000m, Convert.ToDecimal(b1.ExecuteScalar("SELECT \"CreditLine\" FROM \"OCRD\" WHERE \"CardCode\" = 'C24BP'")));
+                Assert.Equal("1|N|" + DateTime.Today.ToString("yyyy-MM-dd"), Scalar("SELECT \"U_ExecCount\" || '|' || \"U_Processing\" || '|' || TO_CHAR(\"U_LastExecDate\", 'YYYY-MM-DD') FROM \"@RENROLOR_CUSTOM_MDM\" WHERE \"U_NameId\" = 'C24MDM'"));
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Interval = interval;
+                b1.ExecuteNonQuery("DELETE FROM \"@RENROLOR_CUSTOM_MDM\" WHERE \"U_NameId\" = 'C24MDM'");
+                b1.ExecuteNonQuery("DELETE FROM \"OCRD\" WHERE \"CardCode\" = 'C24BP'");
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void RefusedSaveOfARuleLeavesItsButtonForTheCorrectedSave()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_FO2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
+            try
+            {
+                // the two-argument press handler is the before guard: it turns the button off before the add, and the
+                // refused add turns it on again, so the user corrects the rule and saves
+                Assert.Contains("Please enter a value for Rule Name", Shown(() => Act("press", editor.UniqueID, "1")));
+                Assert.True(editor.Items.Item("1").Enabled);
+                Act("set", editor.UniqueID, "T_RULENAME", "C24 digits");
+                Act("select", editor.UniqueID, "C_RULETYPE", "20");
+                Act("select", editor.UniqueID, "C_EVTTYPE", "10");
+                Act("set", editor.UniqueID, "T_FTYPE", "134");
+                Act("set", editor.UniqueID, "T_ITEMUID", "5");
+                Act("select", editor.UniqueID, "C_FORMMODE", "127");
+                Act("select", editor.UniqueID, "C_ACTION", "0");
+                Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
+                Act("press", editor.UniqueID, "1");
+                Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C24 digits'"));
+                // the editor (on a thread of its own) brings the new rule back
+                for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" IN (SELECT \"Code\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C24 digits')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C24 digits'");
+                editor.Close();
+            }
         }
     }
 }

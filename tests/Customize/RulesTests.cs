@@ -418,6 +418,11 @@ namespace CustomizeTests
                     System.Threading.Thread.Sleep(100);
                 }
                 Assert.Contains(windows.CurrentForms, w => w is JalteTix.View.CodeEditor);
+                // the error is marked and listed with its line once the window is built; the editor is then read-only
+                JalteTix.View.CodeEditor editor = (JalteTix.View.CodeEditor)windows.CurrentForms.Last(w => w is JalteTix.View.CodeEditor);
+                Assert.False(editor.SaveButton);
+                System.Windows.Forms.ListView errors = (System.Windows.Forms.ListView)editor.Controls.Find("lstError", true).Single();
+                Assert.NotEmpty(errors.Items);
                 form.Close();
             }
             finally
