@@ -110,14 +110,15 @@ namespace AccountingTests
         [Fact]
         public void MappingFormSavesTheGroupTypeOnOkAndAsksBeforeAnotherGroupIsShown()
         {
-            // Group 4: type P -> B, OK. Group 5: type P -> B, then group 1 is picked: the save question.
+            // Group 4: type P -> B, OK. Group 5: type P -> B, then group 1 is picked: the save question, Ok saves group 5.
             string output = Try("menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 4\nselect RENROLOR_FIN_MAP0 cTyp B\npress RENROLOR_FIN_MAP0 1\n"
-                + "select RENROLOR_FIN_MAP0 cGroupMask 5\nselect RENROLOR_FIN_MAP0 cTyp B\nselect RENROLOR_FIN_MAP0 cGroupMask 1\n");
+                + "select RENROLOR_FIN_MAP0 cGroupMask 5\nselect RENROLOR_FIN_MAP0 cTyp B\nselect RENROLOR_FIN_MAP0 cGroupMask 1\nanswer 1\n");
 
             // The user's change puts the form from Find into Update mode.
             Assert.Contains("item RENROLOR_FIN_MAP0 cTyp selected \"B\" \"Balance Sheet\"\nform RENROLOR_FIN_MAP0 mode fm_UPDATE_MODE\nSTATUS SUCCESS: Operation completed successfully", output);
             Assert.Single(Regex.Matches(output, "MESSAGEBOX: Would you like to save changes\\?"));
             Assert.Equal("B", Scalar("SELECT \"U_Typ\" FROM \"@COR_FIN_ACCTGRPMSK\" WHERE \"U_GroupMask\" = '4'"));
+            Assert.Equal("B", Scalar("SELECT \"U_Typ\" FROM \"@COR_FIN_ACCTGRPMSK\" WHERE \"U_GroupMask\" = '5'"));
         }
 
         [Fact]

@@ -104,9 +104,10 @@ namespace SwissAddonFramework.UI.Components
             AddHandler(SAPbouiCOM.BoEventTypes.et_COMBO_SELECT, modes, before, after);
         }
 
-        public void AddHandler_Select(FormModes modes, ComboSelectEventHandler after)
+        /// <summary>The handler runs before the choice and may refuse it (ExecuteSAPAction = false), as the callers use it.</summary>
+        public void AddHandler_Select(FormModes modes, ComboSelectEventHandler before)
         {
-            AddHandler_Select(modes, null, after);
+            AddHandler_Select(modes, before, null);
         }
 
         public void AddHandler_Select(ComboSelectEventHandler before, ComboSelectEventHandler after)
