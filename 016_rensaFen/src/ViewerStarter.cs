@@ -44,6 +44,8 @@ public class ViewerStarter
                 OrderCopyPrinter ocp = new OrderCopyPrinter(pr, printDef, formParams);
                 foreach (PrintOrder po in ocp.printOrders)
                 {
+                    // The order line's copy count, as printing sets it (an external report's viewer reads it).
+                    ((FormParam)formParams["NrOfCp"]).paramVal = po.copy.ToString();
                     PrinterGlobals.SetLanguage(po.langID != "0" && po.langID != "" ? po.langID : printDef.langCode, formParams, printDef.FormType);
 
                     Layout l = new Layout(po.layoutId, false, printDef.FormType);

@@ -88,7 +88,10 @@ namespace rensaFen
 
                 // Reload when nothing is selected, when the form type changed, or when the caller
                 // forces a definition or card code. Otherwise the previous selection is reused.
-                if (newPrintDef || paramList.Contains("PrintDef") || paramList.Contains("CardCode")) // PrintDef from Form has different FormType:  Reload
+                // A definition is named by its code (PrintDef) or by its name id (PrintDefId, as a
+                // subscription hands its own definition).
+                String printDefKey = paramList.Contains("PrintDef") ? "PrintDef" : paramList.Contains("PrintDefId") && ((FormParam)paramList["PrintDefId"]).paramVal != "" ? "PrintDefId" : null;
+                if (newPrintDef || printDefKey != null || paramList.Contains("CardCode")) // PrintDef from Form has different FormType:  Reload
                 {
                     // FillPrintDef evaluates expressions against this static table, so it must be
                     // assigned before that call. The table is shared by all callers.
@@ -123,16 +126,17 @@ namespace rensaFen
 
                     ArrayList newPrintDefs;
 
-                    if (paramList.Contains("PrintDef"))
+                    if (printDefKey != null)
                     {
-                        String printDefValue = ((FormParam)paramList["PrintDef"]).paramVal;
+                        String printDefColumn = printDefKey == "PrintDef" ? "[Code]" : "[U_NameId]";
+                        String printDefValue = ((FormParam)paramList[printDefKey]).paramVal;
                         // An empty code is rejected before any query runs.
                         if (String.IsNullOrEmpty(printDefValue)) {
                           throw new Exception("zenterel designer: PrintDef with Code : " + printDefValue + " not found...");              
                         }
                         else
                         {
-                          String sqlQuery = "SELECT [Code] FROM [@TALLANIX_PRNDEF] WHERE [Code]  = '" + printDefValue.Replace("'", "''") + "'";
+                          String sqlQuery = "SELECT [Code] FROM [@TALLANIX_PRNDEF] WHERE " + printDefColumn + "  = '" + printDefValue.Replace("'", "''") + "'";
                           using (DbDataReader rs = QueryUtils.ExecuteQueries(sqlQuery, true))
                           {
                             if (!rs.HasRows)
@@ -144,7 +148,7 @@ namespace rensaFen
                         }                        
                         // A definition chosen by code skips the status, form type, key, card and
                         // matrix filters.
-                        sql = sql + " T0.[Code] = '" + printDefValue.Replace("'", "''") + "'";
+                        sql = sql + " T0." + printDefColumn + " = '" + printDefValue.Replace("'", "''") + "'";
                     }
                     else
                     {
@@ -154,7 +158,8 @@ namespace rensaFen
                        // pr.prnAfterSaveWhere are put in without quote doubling. prnAfterSaveWhere
                        // is inserted as raw SQL inside the parenthesis, so it must be empty or a
                        // fragment that continues the condition.
-                       sql = sql + @" (T0.[U_Status] ='0' OR T0.[U_Status] ='' OR T0.[U_Status] IS NULL) AND T1.[U_FormType]='[%FormType]' AND T0.[U_PrnKey] LIKE '[%PrnKey]' AND (
+                       // A subscription's own definitions (type SB) are run by their name id only.
+                       sql = sql + @" (T0.[U_Status] ='0' OR T0.[U_Status] ='' OR T0.[U_Status] IS NULL) AND ISNULL(T0.[U_DefType],'') <> 'SB' AND T1.[U_FormType]='[%FormType]' AND T0.[U_PrnKey] LIKE '[%PrnKey]' AND (
 	              CASE WHEN [U_PrnN] = 'Y' THEN 'N' ELSE '' END
 	              /**/+ CASE WHEN [U_PrnE] = 'Y' THEN 'E' ELSE '' END
 	              /**/+ CASE WHEN [U_PrnF] = 'Y' THEN 'F' ELSE '' END
@@ -527,6 +532,18 @@ namespace rensaFen
                 {
                     String sql = Globals.selectedPrintDef.gridQry;
                     String name = "";
+                    int queryKey;
+                    // The form's grid query combo (cGrdQryId) stores the key of a saved query, as the
+                    // copy and language combos do: the grid runs that query's text.
+                    if (int.TryParse(sql, out queryKey))
+                    {
+                        DbCommand cmd = SwissAddonFramework.Utils.SQL.CreateCommand(QueryUtils.FormatQuery("SELECT [QString] FROM [OUQR] WHERE [IntrnalKey] = @p0"));
+                        DbParameter p = cmd.CreateParameter();
+                        p.ParameterName = "@p0";
+                        p.Value = queryKey;
+                        cmd.Parameters.Add(p);
+                        sql = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar(cmd));
+                    }
                     if (sql != "")
                         {
                             Hashtable container = TemplateData.replaceWithContainers;

@@ -52,6 +52,7 @@ namespace rensaFen
             Globals.TempFolder = Path.Combine(Path.GetTempPath(), "TALLANIX");
             Directory.CreateDirectory(Globals.TempFolder + "queries");
             Directory.CreateDirectory(Globals.TempFolder + "backups");
+            Directory.CreateDirectory(Globals.TempFolder + "exports");
             Globals.CheckStartFolders();
 
             application.MetadataAutoRefresh = false;
