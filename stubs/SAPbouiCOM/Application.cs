@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 // Stand-in for the ERP client's UI API (SAPbouiCOM.Application): one in-process client. It raises the
 // events the client raises for the user's actions and prints what the user would see change.
 // The form part of this class is in Application.Forms.cs.
@@ -259,6 +260,13 @@ namespace SAPbouiCOM
             }
             if (MenuUID == "5907" && active != null)
                 active.SaveAsDraft();
+            // Add Row (1292) on an object's default form: a row in its matrix with the focus, else its first
+            if (MenuUID == "1292" && active != null && active.TypeEx.StartsWith("UDO_FT_"))
+            {
+                Item matrix = active.Items.All.FirstOrDefault(i => i.Specific is Matrix && i.UniqueID == active.ActiveItem) ?? active.Items.All.FirstOrDefault(i => i.Specific is Matrix);
+                if (matrix != null)
+                    ((Matrix)matrix.Specific).AddRow();
+            }
             if (MenuUID == "6913" && active != null)
                 active.ToggleUDFForm();
             string clientFormType;

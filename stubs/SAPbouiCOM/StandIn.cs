@@ -171,7 +171,8 @@ namespace SAPbouiCOM
                     continue;
                 }
                 Print(path != null ? "FILE DIALOG: [" + dialog.Text + "] " + path : "FILE DIALOG: [" + dialog.Text + "] cancelled (input closed)");
-                dialog.Invoke((System.Windows.Forms.MethodInvoker)delegate
+                // BeginInvoke: a Save onto an existing file asks first, in a dialog of its own (answered below)
+                IAsyncResult click = dialog.BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
                 {
                     if (path != null)
                     {
@@ -179,9 +180,41 @@ namespace SAPbouiCOM
                     }
                     ((System.Windows.Forms.Button)typeof(System.Windows.Forms.FileDialog).GetField(path != null ? "openSaveButton" : "cancelButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fileDialog)).PerformClick();
                 });
+                if (path != null && fileDialog is System.Windows.Forms.SaveFileDialog && ((System.Windows.Forms.SaveFileDialog)fileDialog).OverwritePrompt && System.IO.File.Exists(path))
+                    AnswerOverwrite(dialog);
+                dialog.EndInvoke(click);
                 return true;
             }
             return false;
+        }
+
+        /// <summary>The Save dialog's question whether to replace the existing file: answered as its default button.</summary>
+        private static void AnswerOverwrite(System.Windows.Forms.Form fileDialog)
+        {
+            for (int i = 0; i < 25; i++)
+            {
+                Thread.Sleep(200);
+                System.Windows.Forms.Form question = null;
+                try
+                {
+                    question = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Modal && f != fileDialog && f.GetType().Name == "MessageBoxForm");
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
+                if (question == null)
+                    continue;
+                question.Invoke((System.Windows.Forms.MethodInvoker)delegate
+                {
+                    List<System.Windows.Forms.Button> buttons = new List<System.Windows.Forms.Button>();
+                    CollectButtons(question, buttons);
+                    System.Windows.Forms.Button answer = question.AcceptButton as System.Windows.Forms.Button ?? buttons.OrderBy(b => b.Left).First();
+                    Print("ANSWER: " + answer.Text.Replace("&", "") + " (the dialog's default)");
+                    answer.PerformClick();
+                });
+                return;
+            }
         }
 
         /// <summary>Runs one command; unknown commands and handler errors are printed.</summary>

@@ -186,8 +186,12 @@ namespace SAPbouiCOM
                 SAPbobsCOM.Company c = (SAPbobsCOM.Company)app.Company.GetDICompany();
                 SAPbobsCOM.GeneralService service = c.GetCompanyService().GetGeneralService(ObjectType);
                 SAPbobsCOM.GeneralData data = (SAPbobsCOM.GeneralData)service.GetDataInterface(SAPbobsCOM.GeneralServiceDataInterfaces.gsGeneralData);
+                // an update writes the values that differ from the stored record: fields not on the form keep theirs
+                DBDataSource stored = new DBDataSource(this, main.TableName);
+                if (!add)
+                    stored.QueryWhere(new Dictionary<string, string> { { "Code", code } });
                 foreach (KeyValuePair<string, object> v in main.Typed()[0])
-                    if (!add || (v.Value != null && !"".Equals(v.Value)))
+                    if (add ? v.Value != null && !"".Equals(v.Value) : v.Key == "Code" || stored.Size == 0 || stored.GetValue(v.Key, 0) != main.GetValue(v.Key, 0))
                         data.SetProperty(v.Key, v.Key == "Code" ? code : v.Value);
                 foreach (DBDataSource child in ChildSources)
                 {

@@ -131,7 +131,15 @@ namespace SAPbouiCOM
             // the item that gets the focus is the form's active item
             if (type == BoEventTypes.et_GOT_FOCUS)
                 f.activeItem = itemUID ?? "";
-            return f.app.RaiseItemEvent(f.UniqueID, e);
+            try
+            {
+                return f.app.RaiseItemEvent(f.UniqueID, e);
+            }
+            catch (System.Runtime.InteropServices.COMException) when (f.Closed)
+            {
+                // a handler closed the form: a later handler's call on it fails, and the client takes no notice
+                return false;
+            }
         }
 
         /// <summary>
@@ -148,12 +156,16 @@ namespace SAPbouiCOM
                 change();
                 change = null;
             }
+            // a handler that closed the form ends the click: the client raises nothing more for it
+            if (f.Closed)
+                return;
             Raise(f, BoEventTypes.et_CLICK, false, item.UniqueID, colUID, row);
-            if (!Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
+            if (f.Closed || !Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
                 return;
             if (change != null)
                 change();
-            Raise(f, BoEventTypes.et_ITEM_PRESSED, false, item.UniqueID, colUID, row);
+            if (!f.Closed)
+                Raise(f, BoEventTypes.et_ITEM_PRESSED, false, item.UniqueID, colUID, row);
         }
 
         // ---- commands of the user ----

@@ -23,7 +23,9 @@ namespace rensaFen.Install
         };
 
         /// <summary>
-        /// Installs the queries the packages brought (query categories are created when missing).
+        /// Installs the queries the packages brought (query categories are created when missing),
+        /// then their templates: the layouts and print definitions of each def.xml under
+        /// templates\layouttemplates (layout management's export format), imported as a package.
         /// </summary>
         public static void InstallTemplates1()
         {
@@ -34,6 +36,31 @@ namespace rensaFen.Install
                     continue;
                 EnsureQueryCategory(queryFolders[i, 1]);
                 InstallQueries(queryFolders[i, 1], path, queryFolders[i, 2]);
+            }
+            string root = Globals.StartFolder + @"templates\layouttemplates\";
+            if (!Directory.Exists(root))
+                return;
+            foreach (string dir in Directory.GetDirectories(root))
+            {
+                string def = Path.Combine(dir, "def.xml");
+                if (!File.Exists(def))
+                    continue;
+                try
+                {
+                    PackageInfo package = new PackageInfo();
+                    package.XmlContent = File.ReadAllText(def);
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(package.XmlContent);
+                    foreach (XmlNode n in doc.SelectNodes("/Export/Layouts/Layout"))
+                        package.Layouts[n.Attributes["Code"].Value] = "Overwrite";
+                    foreach (XmlNode n in doc.SelectNodes("/Export/Printdefs/Printdef"))
+                        package.Printdefs[n.Attributes["Code"].Value] = "Overwrite";
+                    new TALLANIX.View.LayoutManagement(package);
+                }
+                catch (Exception ex)
+                {
+                    log("Error installing the templates of " + def + " : " + ex.Message);
+                }
             }
         }
 

@@ -1,0 +1,1 @@
+SELECT T0.[LangCode] FROM [OCRD] T0 WHERE T0.[CardCode] = '[%CardCode]'
