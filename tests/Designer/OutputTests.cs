@@ -148,7 +148,8 @@ namespace DesignerTests
         public void PrintDefinitionWithAGridQueryOpensTheRowSelectionWithTheDocumentsRows()
         {
             string folder = ExportFolder();
-            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_GridQry\" = 'SELECT T0.[ItemCode], T0.[LineTotal] FROM [INV1] T0 WHERE T0.[DocEntry] = [%DocEntry] ORDER BY T0.[LineNum]' WHERE \"Code\" = 'TSTPD'");
+            // The saved query the user chose in the definition's grid query list (its key): the document's lines.
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_GridQry\" = '9102' WHERE \"Code\" = 'TSTPD'");
             SAPbouiCOM.Form form = DesignerTests.ClientForm("65300");
             try
             {
@@ -166,6 +167,101 @@ namespace DesignerTests
             Assert.Equal("A2000", rows.GetValue("ItemCode", 1));
             selection.Close();
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void ExportWithoutAPathWritesIntoTheExportsFolderTheStartMade()
+        {
+            string exports = Path.Combine(Path.GetTempPath(), "TALLANIX", "exports");
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_ExpPath\" = NULL WHERE \"Code\" = 'TSTPD'");
+            // The module's start makes the designer's folders.
+            if (Directory.Exists(exports))
+                Directory.Delete(exports, true);
+            new RensaFen().PreInstall();
+            SAPbouiCOM.Form form = DesignerTests.ClientForm("65300");
+            try
+            {
+                Job(form, "7176");
+            }
+            finally
+            {
+                form.Close();
+            }
+
+            Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(exports, "Invoice*.pdf").Single()));
+        }
+
+        [Fact]
+        public void SubscriptionRunsItsOwnPrintDefinitionWithoutTheChooser()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tstsub" + Guid.NewGuid().ToString("N"));
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // The subscription's own print definition (type SB, its name id) shares the form type with TSTPD.
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_NameId\", \"U_DefType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnPDF\", \"U_OpenExp\", \"U_ExpPath\") "
+                + "VALUES ('TSTSBO', 'Invoices', 'TST65300', 'TSTSUBO', 'SB', '0', '0', 'Y', 'Y', 'N', '" + folder.Replace('/', '\\') + "')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBO'");
+            // One copy per row of the subscription's query: the copies query TALLANIX_1.
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBO', 1, 'TSTINV', (SELECT MIN(\"IntrnalKey\") FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'))");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTSUBO'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_SUBSCR2\" (\"Code\", \"Name\", \"U_NameId\", \"U_Active\", \"U_A_Export\", \"U_Query\", \"U_M_ColDocType\") "
+                + "VALUES ('TSTSUBO', 'Invoices', 'TSTSUBO', 'N', 'Y', 'SELECT T0.[DocEntry] FROM [OINV] T0', '65300 (Test)')");
+            ManualResetEvent done = new ManualResetEvent(false);
+            ReportEventHandler.ReportEvent_Handler end = e =>
+            {
+                if (!e.IsBefore && e.PrintDef == null && e.LayoutDef == null)
+                    done.Set();
+            };
+            ReportEventHandler.ReportEvent += end;
+            try
+            {
+                // As the subscriptions' checker runs a due subscription.
+                typeof(RensaFen).Assembly.GetType("rensaFen.PrintHandlers.SubscriptionHandler").GetMethod("ExecuteSubscription").Invoke(null, new object[] { "TSTSUBO", false });
+                Assert.True(done.WaitOne(120000));
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= end;
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTSUBO'");
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBO'");
+            }
+
+            Assert.DoesNotContain(b1.Application.Forms.Cast<SAPbouiCOM.Form>(), f => f.TypeEx == "TALLANIX_PRNDEFPOP");
+            Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(folder, "Invoice*.pdf").Single()));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void PreviewOfACrystalReportOpensItsViewer()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "tstcrystal.rpt");
+            File.WriteAllText(file, "report");
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // The print definition's layout is an external Crystal report, kept as a file, its data handed over as a data set.
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'TSTRPT'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_Version\", \"U_Status\", \"U_FileId\", \"U_PrwPath\", \"U_DataExpId\", \"U_FromDB\") "
+                + "VALUES ('TSTRPT', 'Crystal invoice', 'T0000030', '1.0', '0', 'TSTRPT', '" + file + "', '5', 'N')");
+            b1.ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEFORD\" SET \"U_LayoutId\" = 'TSTRPT' WHERE \"Code\" = 'TSTPD'");
+            SAPbouiCOM.Form form = DesignerTests.ClientForm("65300");
+            string output;
+            try
+            {
+                output = Client(() => Job(form, "519"));
+            }
+            finally
+            {
+                form.Close();
+            }
+
+            Assert.DoesNotContain("Error in Crystal Viewer", output);
+            Assert.Contains(b1.Application.Forms.Cast<SAPbouiCOM.Form>(), f => f.TypeEx == "COR_CrystalViewer");
+            // Its window opens on a thread of its own; the user closes it once it is there.
+            TALLANIX.ExternalReport.View.CrystalViewer window = null;
+            for (int i = 0; i < 100 && window == null; i++)
+            {
+                Thread.Sleep(100);
+                window = System.Windows.Forms.Application.OpenForms.OfType<TALLANIX.ExternalReport.View.CrystalViewer>().FirstOrDefault();
+            }
+            window.Invoke(new System.Windows.Forms.MethodInvoker(window.Close));
         }
 
         [Fact]
