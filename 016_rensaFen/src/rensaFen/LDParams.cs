@@ -15,7 +15,7 @@ namespace rensaFen
         static readonly string[,] defaultParams = new string[,]
         {
             { "FormType", "" }, { "PrintMode", "" }, { "Preview", "N" }, { "BatchPrint", "N" }, { "IsDesign", "N" },
-            { "AddMode", "N" }, { "LangCode", "" }, { "Copy", "0" }, { "PrinterCopy", "" }, { "NrOfCp", "" },
+            { "AddMode", "N" }, { "LangCode", "" }, { "Copy", "0" }, { "PrinterCopy", "" }, { "NrOfCp", "1" },
             { "ExportPath", "" }, { "AttGroup", "" }, { "FreeText", "" }, { "IsUDFForm", "N" }, { "MenuLayoutName", "" }
         };
 
