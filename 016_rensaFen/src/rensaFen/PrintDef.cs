@@ -146,7 +146,7 @@ namespace rensaFen
                           }
 
                         }                        
-                        // A definition chosen by code skips the status, form type, key, card and
+                        // A definition chosen by code or name id skips the status, form type, key, card and
                         // matrix filters.
                         sql = sql + " T0." + printDefColumn + " = '" + printDefValue.Replace("'", "''") + "'";
                     }
