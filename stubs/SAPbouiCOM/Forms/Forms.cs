@@ -148,7 +148,15 @@ namespace SAPbouiCOM
             if (type == BoEventTypes.et_GOT_FOCUS)
                 f.activeItem = itemUID ?? "";
             handling++;
-            try { return f.app.RaiseItemEvent(f.UniqueID, e); }
+            try
+            {
+                return f.app.RaiseItemEvent(f.UniqueID, e);
+            }
+            catch (System.Runtime.InteropServices.COMException) when (f.Closed)
+            {
+                // a handler closed the form: a later handler's call on it fails, and the client takes no notice
+                return false;
+            }
             finally { handling--; }
         }
 
@@ -166,12 +174,16 @@ namespace SAPbouiCOM
                 change();
                 change = null;
             }
+            // a handler that closed the form ends the click: the client raises nothing more for it
+            if (f.Closed)
+                return;
             Raise(f, BoEventTypes.et_CLICK, false, item.UniqueID, colUID, row);
-            if (!Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
+            if (f.Closed || !Raise(f, BoEventTypes.et_ITEM_PRESSED, true, item.UniqueID, colUID, row))
                 return;
             if (change != null)
                 change();
-            Raise(f, BoEventTypes.et_ITEM_PRESSED, false, item.UniqueID, colUID, row);
+            if (!f.Closed)
+                Raise(f, BoEventTypes.et_ITEM_PRESSED, false, item.UniqueID, colUID, row);
         }
 
         // ---- commands of the user ----
