@@ -1,6 +1,7 @@
 using System;
 using SwissAddonFramework.DI.SystemTables;
 using SwissAddonFramework.DI;
+using FieldTypes = SwissAddonFramework.DI.UserTables.DTOUserTable.FieldTypes;
 
 namespace IxbeRel.Data
 {
