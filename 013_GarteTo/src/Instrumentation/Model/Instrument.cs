@@ -785,8 +785,8 @@ namespace GarteTo.Instrumentation.Model
 		#region SaveAsImage methods
 
 		/// <summary>
-		/// Flash exports return before SetSize, so size, resolution and scale arguments
-		/// have no effect for it. Unknown formats (and SVG, which has no writer) throw.
+		/// Flash and SVG exports return before SetSize, so size, resolution and scale arguments
+		/// have no effect for those formats. Unknown formats throw.
 		/// </summary>
 		private Export CreateExport( PictureFormat format, Vector size, int resolution , double scale)
 		{
@@ -808,6 +808,8 @@ namespace GarteTo.Instrumentation.Model
 					break;
 				case PictureFormat.Flash:
 					return new FlashExport();
+				case PictureFormat.Svg:
+					return new SVGExport();
 				default:
 					throw ExceptionBuilder.NotImplementedFor( format.ToString() );
 			}

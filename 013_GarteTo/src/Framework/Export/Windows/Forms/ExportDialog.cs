@@ -33,7 +33,7 @@ namespace GarteTo.Framework.Export.Windows.Forms
 			this.formatComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.formatComboBox.Location = new Point(95, 12);
 			this.formatComboBox.Size = new Size(220, 21);
-			this.formatComboBox.Items.AddRange(new object[] { new PngExport(), new BmpExport(), new GifExport(), new JpegExport(), new TiffExport(), new FlashExport() });
+			this.formatComboBox.Items.AddRange(new object[] { new PngExport(), new BmpExport(), new GifExport(), new JpegExport(), new TiffExport(), new FlashExport(), new SVGExport() });
 			this.formatComboBox.SelectedIndex = 0;
 			this.okButton.DialogResult = DialogResult.OK;
 			this.okButton.Location = new Point(159, 48);
