@@ -27,6 +27,7 @@ namespace QWhale.Syntax.CodeCompletion
         Parameters = 27,
         TypeName = 35,
         Modifier = 37,
+        Type = 36,
         Partial = 38,
         Block = 106
     }

@@ -32,7 +32,7 @@ namespace QWhale.Syntax.Parsers
         public const int Semicolon = (int)CsLexerToken.Semicolon;
     }
 
-    public class NetSyntaxParser : SyntaxParser
+    public partial class NetSyntaxParser : SyntaxParser
     {
         private readonly CodeCompletionRepository completionRepository = new CodeCompletionRepository();
 
@@ -309,7 +309,7 @@ namespace QWhale.Syntax.Parsers
     }
 
     /// <summary>VB: blocks run from their keyword to the matching End line (For to Next, Do to Loop).</summary>
-    public class VbParser : NetSyntaxParser
+    public partial class VbParser : NetSyntaxParser
     {
         public const int SubToken = 56;
 

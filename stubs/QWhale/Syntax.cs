@@ -16,7 +16,11 @@ namespace QWhale.Syntax
         Declaration = 2,
         Selectable = 4,
         ParsedVisibleRange = 8,
-        OutlineIgnore = 16
+        OutlineIgnore = 16,
+        BackIndentation = 32,
+        CodeCompletion = 64,
+        Outlining = 128,
+        Indentation = 256
     }
 
     [Flags]
@@ -28,7 +32,9 @@ namespace QWhale.Syntax
         CodeCompletion = 4,
         QuickInfoTips = 8,
         FormatCase = 16,
-        FormatSpaces = 32
+        FormatSpaces = 32,
+        SyntaxErrors = 64,
+        AutoComplete = 128
     }
 
     public static class SyntaxConsts
@@ -40,6 +46,8 @@ namespace QWhale.Syntax
         public const string DefinitionScopeEnd = "DefinitionScopeEnd";
 
         public const string DefinitionScopeEndExpected = "DefinitionScopeEndExpected";
+
+        public const string DeclarationScope = "DeclarationScope";
     }
 
     public interface ISyntaxAttribute
@@ -98,6 +106,12 @@ namespace QWhale.Syntax
 
         IList<ISyntaxNode> Nodes { get; }
 
+        IList<ISyntaxNode> ChildList { get; }
+
+        int ChildCount { get; }
+
+        bool HasChildren { get; }
+
         ISyntaxAttributes Attributes { get; }
 
         void AddAttribute(ISyntaxAttribute attribute);
@@ -126,6 +140,7 @@ namespace QWhale.Syntax
         {
             this.position = position;
             Text = text;
+            Name = text;
             NodeType = nodeType;
             Options = options;
             range = new Range(position, position);
@@ -159,6 +174,21 @@ namespace QWhale.Syntax
         public IList<ISyntaxNode> Nodes
         {
             get { return nodes; }
+        }
+
+        public IList<ISyntaxNode> ChildList
+        {
+            get { return nodes; }
+        }
+
+        public int ChildCount
+        {
+            get { return nodes.Count; }
+        }
+
+        public bool HasChildren
+        {
+            get { return nodes.Count > 0; }
         }
 
         public ISyntaxAttributes Attributes

@@ -9,7 +9,7 @@ using QWhale.Syntax.CodeCompletion;
 
 namespace QWhale.Syntax
 {
-    public class SyntaxParser
+    public class SyntaxParser : Parser
     {
         /// <summary>Token value at the end of the text.</summary>
         public const int EofToken = -1;

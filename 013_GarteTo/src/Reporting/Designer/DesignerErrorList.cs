@@ -397,7 +397,6 @@ namespace GarteTo.Reporting.Designer
                     string prev = acc.GetValue() as string;
 
                     scriptForm.ScriptText = prev;
-#if SCRIPT_PARSER
                     ScriptParserType type;
                     // The parser kind comes from the property name: CommonScript is a class body,
                     // names without "Script" are binding expressions, and all others are method
@@ -410,7 +409,6 @@ namespace GarteTo.Reporting.Designer
                         type = ScriptParserType.MethodBody;
                     ScriptParser sp = new ScriptParser(this.Designer.Document, type);
                     scriptForm.Parser = sp.CreateParser();
-#endif
                     // Compiler positions are 1-based and the editor position is zero-based, with x
                     // as column and y as line.
                     scriptForm.Position = new Point(err.Column-1, err.Line-1);

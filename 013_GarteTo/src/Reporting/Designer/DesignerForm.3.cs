@@ -96,10 +96,8 @@ namespace GarteTo.Reporting.Designer
                 }
 
                 // The parser is built for expressions, matching what a binding holds.
-#if SCRIPT_PARSER
                 ScriptParser scriptParser = new ScriptParser(reportDesignerService.Document, ScriptParserType.Expression);
                 seForm.Parser = scriptParser.CreateParser();
-#endif
                 if (seForm.ShowDialog() == DialogResult.OK)
                 {
                     script = seForm.ScriptText;

@@ -226,11 +226,9 @@ namespace GarteTo.Reporting.Designer
             InitStyleNameView();
             if (Designer.Document != null)
             {
-#if SCRIPT_PARSER
                 ScriptParser expressionParser = new ScriptParser(Designer.Document, 
                     ScriptParserType.Expression);
                 bindingScriptToolStripTextBox.Lexer = expressionParser.CreateParser();
-#endif
             }
         }
 
@@ -547,10 +545,8 @@ namespace GarteTo.Reporting.Designer
             lp.Localize();
             if (Designer.Document != null)
             {
-#if SCRIPT_PARSER
                 ScriptParser expressionParser = new ScriptParser(Designer.Document, ScriptParserType.Expression);
                 bindingScriptToolStripTextBox.Lexer = expressionParser.CreateParser(); 
-#endif
             }
         }
 

@@ -140,6 +140,39 @@ namespace GarteTo.Reporting.DOM.Design
 		}
 
 		/// <summary>
+		/// The script's parser (ScriptParser.CreateParser): Ctrl+Space lists the members it finds at
+		/// the caret that start with the word before it; the chosen one replaces that word.
+		/// </summary>
+		public global::QWhale.Syntax.Parser Parser { get; set; }
+
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			global::QWhale.Syntax.Parsers.NetSyntaxParser parser = Parser as global::QWhale.Syntax.Parsers.NetSyntaxParser;
+			if (keyData != (Keys.Control | Keys.Space) || parser == null)
+				return base.ProcessCmdKey(ref msg, keyData);
+			int caret = textBox.SelectionStart, start = caret;
+			while (start > 0 && (char.IsLetterOrDigit(textBox.Text[start - 1]) || textBox.Text[start - 1] == '_'))
+				start--;
+			parser.Strings.Text = textBox.Text;
+			parser.ReparseText();
+			Point position = Position;
+			global::QWhale.Syntax.Parsers.IListMembers members = parser.ListMembers(new Point(position.X - (caret - start), position.Y), textBox.Text.Substring(start, caret - start));
+			ContextMenuStrip menu = new ContextMenuStrip();
+			for (int i = 0; i < members.Count; i++)
+			{
+				string text = members.GetText(i);
+				menu.Items.Add(members.GetName(i)).Click += delegate
+				{
+					textBox.Select(start, caret - start);
+					textBox.SelectedText = text;
+				};
+			}
+			if (menu.Items.Count > 0)
+				menu.Show(textBox, textBox.GetPositionFromCharIndex(caret));
+			return true;
+		}
+
+		/// <summary>
 		/// The caret: X is the column and Y the line, both from 0.
 		/// </summary>
 		public Point Position

@@ -175,7 +175,7 @@ namespace GarteTo.Reporting.DOM.Design
 					csParser = new CsMethodBodyParser(document, true);
             }            
             // create VB parser
-            else if (document.ScriptLanguage == ScriptLanguage.Basic)
+            else if (document.ScriptLanguage == ScriptLanguage.VisualBasicNET)
             {
                 // For Basic, every type except ClassBody gets the method-body parser.
                 if (scriptParserType == ScriptParserType.ClassBody)
@@ -217,7 +217,7 @@ namespace GarteTo.Reporting.DOM.Design
 				nsCollection.Add("GarteTo.Framework.Drawing");
 			
 				
-			if ( document.ScriptLanguage == ScriptLanguage.Basic && !nsCollection.Contains("Microsoft.VisualBasic") )
+			if ( document.ScriptLanguage == ScriptLanguage.VisualBasicNET && !nsCollection.Contains("Microsoft.VisualBasic") )
 				nsCollection.Add("Microsoft.VisualBasic");
 				
 			#endregion

@@ -3,6 +3,8 @@ using System.IO;
 using System.Drawing;
 using GarteTo.Reporting.QWhale.Syntax;
 using global::QWhale.Syntax;
+using global::QWhale.Syntax.CodeCompletion;
+using TextSource = global::QWhale.Editor.TextSource.TextSource;
 using SR = System.Reflection;
 using System.ComponentModel.Design;
 using GarteTo.Reporting.Components;

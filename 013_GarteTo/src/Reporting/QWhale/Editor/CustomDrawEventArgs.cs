@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using global::QWhale.Editor;
 
 namespace GarteTo.Reporting.QWhale.Editor
 {

@@ -87,14 +87,14 @@ namespace GarteTo.Reporting.QWhale.Editor
 		/// <summary>
 		/// The parser of the edited text (the report's script language).
 		/// </summary>
-		public global::QWhale.Syntax.SyntaxParser Lexer
+		public global::QWhale.Syntax.Parser Lexer
 		{
 			get { return Source != null ? Source.Lexer : lexer; }
 			set
 			{
-				lexer = value;
+				lexer = value as global::QWhale.Syntax.SyntaxParser;
 				if (Source != null)
-					Source.Lexer = value;
+					Source.Lexer = lexer;
 			}
 		}
 	}

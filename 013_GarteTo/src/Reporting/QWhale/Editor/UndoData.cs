@@ -2,6 +2,7 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using GarteTo.Reporting.QWhale.Syntax;
+using global::QWhale.Editor;
 using GarteTo.Reporting;
 
 namespace GarteTo.Reporting.QWhale.Editor

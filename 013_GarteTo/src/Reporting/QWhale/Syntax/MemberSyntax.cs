@@ -1,4 +1,5 @@
 using GarteTo.Framework.Text;
+using global::QWhale.Common;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -192,10 +192,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.Controls {
 					scriptForm.Title = service.ReportControl.Name + "." + bindingName;
 				else
 					scriptForm.Title = service.Document.Name + "." + bindingName;
-#if SCRIPT_PARSER
 				ScriptParser scriptParser = new ScriptParser(service.Document, ScriptParserType.Expression);
 				scriptForm.Parser = scriptParser.CreateParser();
-#endif
 				if (scriptForm.ShowDialog() == DialogResult.OK)
 					script = scriptForm.ScriptText;
 			}

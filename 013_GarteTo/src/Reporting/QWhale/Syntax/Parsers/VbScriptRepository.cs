@@ -1,4 +1,6 @@
 using System;
+using global::QWhale.Syntax;
+using global::QWhale.Syntax.Parsers;
 
 namespace GarteTo.Reporting.QWhale.Syntax.Parsers
 {

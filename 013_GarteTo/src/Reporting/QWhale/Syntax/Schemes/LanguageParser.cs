@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Resources;
+using global::QWhale.Syntax;
 
 
 namespace GarteTo.Reporting.QWhale.Syntax.Schemes
