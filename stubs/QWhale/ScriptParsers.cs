@@ -263,6 +263,18 @@ namespace QWhale.Syntax.Parsers
             }
         }
 
+        /// <summary>The public members of the type whose names start with the filter.</summary>
+        public void ListMembers(IListMembers members, Type type, string filter)
+        {
+            foreach (MemberInfo member in type.GetMembers(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy))
+            {
+                MethodBase method = member as MethodBase;
+                if (method != null && (method.IsSpecialName || method.IsConstructor) || !Matches(member.Name, filter) || members.Contains(member.Name))
+                    continue;
+                members.Add(member.Name, member.Name, member.MemberType + " " + type.Name + "." + member.Name);
+            }
+        }
+
         protected virtual bool IsNodePartial(ISyntaxNode node)
         {
             foreach (ISyntaxAttribute attribute in node.Attributes)
@@ -419,6 +431,36 @@ namespace QWhale.Syntax.Parsers
             ListMembers members = new ListMembers();
             Repository.ListMembers(members, GetNodeAt(position), filter);
             return members;
+        }
+
+        /// <summary>
+        /// The members (static and instance) of the type of what the qualifier names at the position
+        /// ("title" in "title.Te"): a registered object or type, or a declaration in scope with a type.
+        /// </summary>
+        public IListMembers ListMembers(Point position, string qualifier, string filter)
+        {
+            ListMembers members = new ListMembers();
+            Type type = FindType(GetNodeAt(position), qualifier);
+            if (type != null)
+                Repository.ListMembers(members, type, filter);
+            return members;
+        }
+
+        private Type FindType(ISyntaxNode node, string name)
+        {
+            foreach (KeyValuePair<string, Type> global in Globals)
+                if (global.Key == name)
+                    return global.Value;
+            for (ISyntaxNode scope = node; scope != null; scope = scope.Parent)
+                foreach (ISyntaxNode child in scope.ChildList)
+                {
+                    ISyntaxAttribute type = child.Name == name ? child.FindAttribute(NetNodeType.Type.ToString()) : null;
+                    if (type != null && type.Value != null)
+                        foreach (Assembly assembly in CompletionRepository.Assemblies)
+                            if (assembly.GetType(type.Value) != null)
+                                return assembly.GetType(type.Value);
+                }
+            return null;
         }
     }
 

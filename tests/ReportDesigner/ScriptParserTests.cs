@@ -36,12 +36,13 @@ namespace Tests.ReportDesigner
 			return doc;
 		}
 
-		private static string[] Members(Document doc, ScriptParserType type, string script, string filter)
+		private static string[] Members(Document doc, ScriptParserType type, string script, string filter, string qualifier = null)
 		{
 			NetSyntaxParser parser = (NetSyntaxParser)new ScriptParser(doc, type).CreateParser();
 			parser.Strings.Text = script;
 			parser.ReparseText();
-			IListMembers members = parser.ListMembers(new Point(script.Length - filter.Length, 0), filter);
+			Point at = new Point(script.Length - filter.Length, 0);
+			IListMembers members = qualifier == null ? parser.ListMembers(at, filter) : parser.ListMembers(at, qualifier, filter);
 			return Enumerable.Range(0, members.Count).Select(i => members.GetName(i) + ":" + members.GetDescription(i)).ToArray();
 		}
 
@@ -54,6 +55,8 @@ namespace Tests.ReportDesigner
 			Assert.Contains("GetData:object", members);
 			Assert.Contains("PageNumber:int", members);
 			Assert.Contains("title:GarteTo.Reporting.DOM.TextBox", members);
+			// After "title." the members of the text box.
+			Assert.Equal(new[] { "TextAlign:Property TextBox.TextAlign" }, Members(doc, ScriptParserType.MethodBody, "Dim d = title.TextA", "TextA", "title"));
 		}
 
 		/// <summary>

@@ -141,7 +141,8 @@ namespace GarteTo.Reporting.DOM.Design
 
 		/// <summary>
 		/// The script's parser (ScriptParser.CreateParser): Ctrl+Space lists the members it finds at
-		/// the caret that start with the word before it; the chosen one replaces that word.
+		/// the caret (after "name.", those of what the name stands for) that start with the word
+		/// before it; the chosen one replaces that word.
 		/// </summary>
 		public global::QWhale.Syntax.Parser Parser { get; set; }
 
@@ -156,7 +157,14 @@ namespace GarteTo.Reporting.DOM.Design
 			parser.Strings.Text = textBox.Text;
 			parser.ReparseText();
 			Point position = Position;
-			global::QWhale.Syntax.Parsers.IListMembers members = parser.ListMembers(new Point(position.X - (caret - start), position.Y), textBox.Text.Substring(start, caret - start));
+			Point at = new Point(position.X - (caret - start), position.Y);
+			int dot = start - 1, qualifier = dot;
+			while (qualifier > 0 && (char.IsLetterOrDigit(textBox.Text[qualifier - 1]) || textBox.Text[qualifier - 1] == '_'))
+				qualifier--;
+			string filter = textBox.Text.Substring(start, caret - start);
+			// After "name." the members of what the name stands for, else the members in scope.
+			global::QWhale.Syntax.Parsers.IListMembers members = dot >= 0 && textBox.Text[dot] == '.' && qualifier < dot
+				? parser.ListMembers(at, textBox.Text.Substring(qualifier, dot - qualifier), filter) : parser.ListMembers(at, filter);
 			ContextMenuStrip menu = new ContextMenuStrip();
 			for (int i = 0; i < members.Count; i++)
 			{
