@@ -408,18 +408,19 @@ namespace CustomizeTests
                 global.Script = "public string Greeting(string name) { return name }";
                 global.Save();
                 JalteTix.View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
+                SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
+                List<System.Windows.Forms.Form> earlier = windows.CurrentForms.ToList();
                 string shown = Client(() => User("press", form.UniqueID, "RENROLOR_CUS_" + button.Code + "_134"));
                 Assert.Contains("MESSAGEBOX: Compiler error.", shown);
                 Assert.Contains(" type=COR_CUST_EDITOR ", shown);
                 // the editor window opens on its own thread (the user closes it, below)
-                SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager windows = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager();
-                for (int i = 0; i < 50 && windows.CurrentForms.Count == 0; i++)
+                for (int i = 0; i < 50 && !windows.CurrentForms.Any(w => w is JalteTix.View.CodeEditor && !earlier.Contains(w)); i++)
                 {
                     System.Threading.Thread.Sleep(100);
                 }
-                Assert.Contains(windows.CurrentForms, w => w is JalteTix.View.CodeEditor);
+                Assert.Contains(windows.CurrentForms, w => w is JalteTix.View.CodeEditor && !earlier.Contains(w));
                 // the error is marked and listed with its line once the window is built; the editor is then read-only
-                JalteTix.View.CodeEditor editor = (JalteTix.View.CodeEditor)windows.CurrentForms.Last(w => w is JalteTix.View.CodeEditor);
+                JalteTix.View.CodeEditor editor = (JalteTix.View.CodeEditor)windows.CurrentForms.Last(w => w is JalteTix.View.CodeEditor && !earlier.Contains(w));
                 Assert.False(editor.SaveButton);
                 System.Windows.Forms.ListView errors = (System.Windows.Forms.ListView)editor.Controls.Find("lstError", true).Single();
                 Assert.NotEmpty(errors.Items);
