@@ -22,13 +22,10 @@ namespace GarteTo.Writers.Svg
 	[ComVisible(true)]
 	public class SVGStream : GraphicStream
 	{
-		private const string SvgNamespace = "http://www.w3.org/2000/svg";
-		private const string XLinkNamespace = "http://www.w3.org/1999/xlink";
-
 		// One entry per open g element: Group, TransformGroup or ClipGroup.
 		private const int Group = 0, TransformGroup = 1, ClipGroup = 2;
 
-		private XmlWriter writer;
+		private SVGWriter writer;
 		private Stack open = new Stack();
 		private int clipCount;
 		private bool flushed;
@@ -37,14 +34,8 @@ namespace GarteTo.Writers.Svg
 		{
 			if(writer == null)
 				throw GarteTo.Framework.ExceptionBuilder.ArgumentNull("writer");
-			this.writer = writer;
-			writer.WriteStartDocument();
-			writer.WriteStartElement("svg", SvgNamespace);
-			writer.WriteAttributeString("xmlns", "xlink", null, XLinkNamespace);
-			writer.WriteAttributeString("version", "1.1");
-			writer.WriteAttributeString("width", Number(Unit.Convert(size.X, Unit.InternalUnit, Unit.Pixel)));
-			writer.WriteAttributeString("height", Number(Unit.Convert(size.Y, Unit.InternalUnit, Unit.Pixel)));
-			writer.WriteAttributeString("viewBox", "0 0 " + Number(size.X) + " " + Number(size.Y));
+			this.writer = new SVGWriter(writer);
+			this.writer.StartDocument(size);
 		}
 
 		public override void DrawLine(Stroke stroke, Vector point1, Vector point2)
@@ -64,17 +55,17 @@ namespace GarteTo.Writers.Svg
 			{
 				if(pen == null)
 					return;
-				writer.WriteStartElement("path", SvgNamespace);
-				writer.WriteAttributeString("d", PathData(path));
+				writer.WriteStartElement("path");
+				writer.WriteAttributeString("d", SVGWriter.PathData(path));
 				writer.WriteAttributeString("fill", "none");
-				WriteColor("stroke", pen.Color);
+				writer.WriteColor("stroke", pen.Color);
 				double width = Unit.Convert(stroke.Width, Unit.Pixel, Unit.InternalUnit);
-				writer.WriteAttributeString("stroke-width", Number(width));
+				writer.WriteAttributeString("stroke-width", SVGWriter.Number(width));
 				if(pen.DashStyle != DashStyle.Solid)
 				{
 					StringBuilder dashes = new StringBuilder();
 					foreach(float dash in pen.DashPattern)
-						dashes.Append(dashes.Length == 0 ? "" : " ").Append(Number(dash * width));
+						dashes.Append(dashes.Length == 0 ? "" : " ").Append(SVGWriter.Number(dash * width));
 					writer.WriteAttributeString("stroke-dasharray", dashes.ToString());
 				}
 				writer.WriteEndElement();
@@ -85,9 +76,9 @@ namespace GarteTo.Writers.Svg
 		{
 			if(path == null || path.PointCount == 0 || Fill.IsNullOrEmpty(fill))
 				return;
-			writer.WriteStartElement("path", SvgNamespace);
-			writer.WriteAttributeString("d", PathData(path));
-			WriteColor("fill", fill.GetReplaceColor());
+			writer.WriteStartElement("path");
+			writer.WriteAttributeString("d", SVGWriter.PathData(path));
+			writer.WriteColor("fill", fill.GetReplaceColor());
 			writer.WriteAttributeString("fill-rule", path.FillMode == FillMode.Alternate ? "evenodd" : "nonzero");
 			writer.WriteEndElement();
 		}
@@ -103,10 +94,10 @@ namespace GarteTo.Writers.Svg
 				image.Save(stream, ImageFormat.Png);
 				png = stream.ToArray();
 			}
-			writer.WriteStartElement("image", SvgNamespace);
-			WriteRectangle(rect);
+			writer.WriteStartElement("image");
+			writer.WriteRectangle(rect);
 			writer.WriteAttributeString("preserveAspectRatio", "none");
-			writer.WriteAttributeString("href", XLinkNamespace, "data:image/png;base64," + Convert.ToBase64String(png));
+			writer.WriteHref("data:image/png;base64," + Convert.ToBase64String(png));
 			writer.WriteEndElement();
 		}
 
@@ -142,7 +133,7 @@ namespace GarteTo.Writers.Svg
 			if(string.IsNullOrEmpty(text) || Fill.IsNullOrEmpty(fill))
 				return;
 			StartText(font, fill, StringAlignment.Center, 0, Ascent(font) - LineHeight(font) / 2);
-			writer.WriteAttributeString("transform", "translate(" + Number(center.X) + " " + Number(center.Y) + ") rotate(" + Number(angle) + ")");
+			writer.WriteAttributeString("transform", "translate(" + SVGWriter.Number(center.X) + " " + SVGWriter.Number(center.Y) + ") rotate(" + SVGWriter.Number(angle) + ")");
 			writer.WriteString(text);
 			writer.WriteEndElement();
 		}
@@ -181,10 +172,10 @@ namespace GarteTo.Writers.Svg
 				return;
 			}
 			string id = "clip" + (++clipCount);
-			writer.WriteStartElement("clipPath", SvgNamespace);
+			writer.WriteStartElement("clipPath");
 			writer.WriteAttributeString("id", id);
-			writer.WriteStartElement("rect", SvgNamespace);
-			WriteRectangle(rect.GetPositiveRectangle());
+			writer.WriteStartElement("rect");
+			writer.WriteRectangle(rect.GetPositiveRectangle());
 			writer.WriteEndElement();
 			writer.WriteEndElement();
 			OpenGroup(ClipGroup);
@@ -197,8 +188,8 @@ namespace GarteTo.Writers.Svg
 				throw GarteTo.Framework.ExceptionBuilder.ArgumentNull("matrix");
 			float[] m = matrix.Elements;
 			OpenGroup(TransformGroup);
-			writer.WriteAttributeString("transform", "matrix(" + Number(m[0]) + " " + Number(m[1]) + " " + Number(m[2]) + " "
-				+ Number(m[3]) + " " + Number(m[4]) + " " + Number(m[5]) + ")");
+			writer.WriteAttributeString("transform", "matrix(" + SVGWriter.Number(m[0]) + " " + SVGWriter.Number(m[1]) + " " + SVGWriter.Number(m[2]) + " "
+				+ SVGWriter.Number(m[3]) + " " + SVGWriter.Number(m[4]) + " " + SVGWriter.Number(m[5]) + ")");
 		}
 
 		/// <summary>
@@ -214,13 +205,12 @@ namespace GarteTo.Writers.Svg
 				open.Pop();
 				writer.WriteEndElement();
 			}
-			writer.WriteEndElement();
-			writer.WriteEndDocument();
+			writer.EndDocument();
 		}
 
 		private void OpenGroup(int kind)
 		{
-			writer.WriteStartElement("g", SvgNamespace);
+			writer.WriteStartElement("g");
 			open.Push(kind);
 		}
 
@@ -238,11 +228,11 @@ namespace GarteTo.Writers.Svg
 
 		private void StartText(Font font, Fill fill, StringAlignment alignment, double x, double y)
 		{
-			writer.WriteStartElement("text", SvgNamespace);
-			writer.WriteAttributeString("x", Number(x));
-			writer.WriteAttributeString("y", Number(y));
+			writer.WriteStartElement("text");
+			writer.WriteAttributeString("x", SVGWriter.Number(x));
+			writer.WriteAttributeString("y", SVGWriter.Number(y));
 			writer.WriteAttributeString("font-family", font.FontFamily.Name);
-			writer.WriteAttributeString("font-size", Number(EmSize(font)));
+			writer.WriteAttributeString("font-size", SVGWriter.Number(EmSize(font)));
 			if(font.Bold)
 				writer.WriteAttributeString("font-weight", "bold");
 			if(font.Italic)
@@ -250,8 +240,8 @@ namespace GarteTo.Writers.Svg
 			if(font.Underline || font.Strikeout)
 				writer.WriteAttributeString("text-decoration", font.Underline ? "underline" : "line-through");
 			writer.WriteAttributeString("text-anchor", alignment == StringAlignment.Near ? "start" : alignment == StringAlignment.Center ? "middle" : "end");
-			WriteColor("fill", fill.GetReplaceColor());
-			writer.WriteAttributeString("xml", "space", null, "preserve");
+			writer.WriteColor("fill", fill.GetReplaceColor());
+			writer.WritePreserveSpace();
 		}
 
 		private static double EmSize(Font font)
@@ -269,56 +259,6 @@ namespace GarteTo.Writers.Svg
 		{
 			FontFamily family = font.FontFamily;
 			return EmSize(font) * family.GetLineSpacing(font.Style) / family.GetEmHeight(font.Style);
-		}
-
-		private void WriteRectangle(VectorRectangle rect)
-		{
-			writer.WriteAttributeString("x", Number(rect.Left));
-			writer.WriteAttributeString("y", Number(rect.Top));
-			writer.WriteAttributeString("width", Number(rect.Width));
-			writer.WriteAttributeString("height", Number(rect.Height));
-		}
-
-		/// <summary>
-		/// The color as #rrggbb, with its alpha as the opacity attribute when not opaque.
-		/// </summary>
-		private void WriteColor(string attribute, Color color)
-		{
-			writer.WriteAttributeString(attribute, string.Format("#{0:x2}{1:x2}{2:x2}", color.R, color.G, color.B));
-			if(color.A != 255)
-				writer.WriteAttributeString(attribute + "-opacity", Number(color.A / 255.0));
-		}
-
-		/// <summary>
-		/// The path's figures as path data: M at a figure's start, L for lines, C for each three
-		/// bezier points, Z where a figure is closed.
-		/// </summary>
-		private static string PathData(GraphicsPath path)
-		{
-			PointF[] points = path.PathPoints;
-			byte[] types = path.PathTypes;
-			StringBuilder data = new StringBuilder();
-			int bezier = 0;
-			for(int i = 0; i < points.Length; i++)
-			{
-				int type = types[i] & (int)PathPointType.PathTypeMask;
-				if(type != (int)PathPointType.Bezier)
-				{
-					data.Append(type == (int)PathPointType.Start ? " M" : " L");
-					bezier = 0;
-				}
-				else if(bezier++ % 3 == 0)
-					data.Append(" C");
-				data.Append(' ').Append(Number(points[i].X)).Append(',').Append(Number(points[i].Y));
-				if((types[i] & (int)PathPointType.CloseSubpath) != 0)
-					data.Append(" Z");
-			}
-			return data.ToString().Trim();
-		}
-
-		private static string Number(double value)
-		{
-			return Math.Round(value, 3).ToString("0.###", CultureInfo.InvariantCulture);
 		}
 	}
 }

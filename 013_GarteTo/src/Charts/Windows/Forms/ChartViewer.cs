@@ -43,6 +43,7 @@ public class ChartViewer : UserControl, Instrumentation.Model.IDataContext
 		// Both instances are dropped at once, so only the side effects of constructing them take
 		// effect.
 		new Writers.Flash.FlashWriter(null);
+		new Writers.Svg.SVGWriter(null);
 	
 		try
 		{

@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 
 using GarteTo.Framework;
 using GarteTo.Framework.Export;
+using GarteTo.Writers.Svg;
 using GarteTo.Writers.Flash;
 using GarteTo.Instrumentation.Model;
 using GarteTo.Framework.Licensing;
@@ -49,10 +50,11 @@ namespace GarteTo.Instrumentation.Windows.Forms
 		/// </summary>
 		public Widget() 
 		{	
-			// For registration of the Flash writer class
+			// For registration SVG and Flash writer classes
 			new BmpExport();
 			// These instances are discarded. Only their construction is needed.
 			new FlashWriter(null);
+			new SVGWriter(null);
 			SetStyle(ControlStyles.Selectable, true);
 			try 
 			{
