@@ -167,6 +167,33 @@ namespace GarteTo.Charts
 			return list;
 		}
 
+		/// <summary>
+		/// Makes the area static for a rendered chart: every series that takes its values from the
+		/// data context holds them as its own values and lets its data source go, so the area shows
+		/// the same without the data context (on the production page, or saved and read again). A
+		/// series split by its data keeps the first part; the other parts follow it as series of
+		/// their own.
+		/// </summary>
+		public void MakeStatic()
+		{
+			foreach (Element element in new ArrayList(Elements))
+			{
+				Series series = element as Series;
+				if (series == null || series.GetDataSource() == null)
+					continue;
+				Series[] parts = series.GetSeries();
+				series.DataSource = null;
+				if (parts[0] == series)
+					continue;
+				series.Caption = parts[0].Caption;
+				series.Values.Clear();
+				foreach (SeriesValueBase value in parts[0].Values)
+					series.Values.Add(value);
+				for (int i = 1; i < parts.Length; i++)
+					Elements.Insert(Elements.IndexOf(series) + i, parts[i]);
+			}
+		}
+
 		protected override void OnBoundsChanged()
 		{
 			paintingArea = Bounds;
@@ -242,11 +269,14 @@ namespace GarteTo.Charts
 		}
 
 		/// <summary>
-		/// Each view makes the elements of all not yet made series of its kind.
+		/// The elements of the last calculation are dropped; then each view makes the elements of
+		/// all not yet made series of its kind.
 		/// </summary>
 		private void CreateSeriesElements()
 		{
 			paintContext.Clear();
+			foreach (Series series in GetSeries())
+				series.ClearElements();
 			foreach (Series series in GetSeries())
 			{
 				if (series.View == null || paintContext.IsSeriesPainted(series))

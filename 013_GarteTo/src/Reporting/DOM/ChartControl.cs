@@ -261,7 +261,7 @@ namespace GarteTo.Reporting.DOM
 		/// <param name="service">Report designer service</param>
 		public override void RunPropertyDesigner(IReportDesignerService service)
 		{
-			using(DesignerForm dlg = Chart.CreateChartDesignerForm())
+			using(GarteTo.Instrumentation.Windows.Forms.Design.DesignerForm dlg = Chart.CreateChartDesignerForm())
 			{
 				// The dialog edits a copy, so Cancel leaves the control's chart untouched.
 				Chart chart = null;
@@ -328,7 +328,7 @@ namespace GarteTo.Reporting.DOM
 		/// <summary>
 		/// IDataContext adapter.
 		/// </summary>
-		private class DataContextAdapter: IDataContext
+		internal class DataContextAdapter: IDataContext
 		{
 			#region private fields
 			/// <summary>

@@ -916,12 +916,8 @@ namespace GarteTo.Reporting.DOM
 #endif
                     RegisterControlType(typeof(RichText));
                     RegisterControlType(typeof(WinFormsControl));
-#if GARTETO_CHARTS
                     RegisterControlType(typeof(ChartControl));
-#endif
-#if GAUGE_WIDGET
                     RegisterControlType(typeof(Widget));
-#endif
                     RegisterControlType(typeof(PageHeader));
                     RegisterControlType(typeof(DataBand));
                     RegisterControlType(typeof(BandContainer));

@@ -293,7 +293,6 @@ namespace GarteTo.Reporting.DOM.Design
 	}
 }
 
-#if GARTETO_CHARTS
 namespace GarteTo.Reporting.DOM.Design
 {
 	/// <summary>
@@ -329,4 +328,3 @@ namespace GarteTo.Reporting.DOM.Design
 		}
 	}
 }
-#endif

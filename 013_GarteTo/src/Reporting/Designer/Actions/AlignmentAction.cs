@@ -80,12 +80,8 @@ namespace GarteTo.Reporting.Designer.Actions
 #endif
             typeof(RichText),
             typeof(WinFormsControl),
-#if GARTETO_CHARTS
             typeof(ChartControl),
-#endif
-#if GAUGE_WIDGET
             typeof(Widget),
-#endif
             typeof(PageHeader),
             typeof(DataBand),
             typeof(BandContainer),

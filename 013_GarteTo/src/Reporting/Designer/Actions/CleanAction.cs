@@ -33,12 +33,8 @@ namespace GarteTo.Reporting.Designer.Actions
 #endif
 			typeof(GarteTo.Reporting.DOM.RichText),
 			typeof(GarteTo.Reporting.DOM.WinFormsControl),
-#if GARTETO_CHARTS
 			typeof(GarteTo.Reporting.DOM.ChartControl),
-#endif
-#if GAUGE_WIDGET
 			typeof(GarteTo.Reporting.DOM.Widget)
-#endif
 			};
 
 		public CleanAction(PropertyAssignerService service, ReportDesigner designer)
@@ -73,12 +69,8 @@ namespace GarteTo.Reporting.Designer.Actions
 #endif
 			this.cleanerInfoByType.Add(typeof(RichText), new CleanerInfo(new List<string> { "RTFText" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(WinFormsControl), new CleanerInfo(new List<string> { "ControlTypeName" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
-#if GARTETO_CHARTS
 			this.cleanerInfoByType.Add(typeof(ChartControl), new CleanerInfo(new List<string> { "Chart" }, new List<Type> { typeof(GarteTo.Charts.Chart) }, new List<object> { new GarteTo.Charts.Chart() }));
-#endif
-#if GAUGE_WIDGET
 			this.cleanerInfoByType.Add(typeof(Widget), new CleanerInfo(new List<string> { "Instrument" }, new List<Type> { typeof(GarteTo.Instrumentation.Model.Instrument) }, new List<object> { new GarteTo.Instrumentation.Model.Instrument() }));
-#endif
 		}
 
 		public override bool IsLegalControl(ReportControl rc)

@@ -41,12 +41,8 @@ namespace GarteTo.Reporting.Designer.Actions
 #endif
 				typeof(GarteTo.Reporting.DOM.RichText),
 				typeof(GarteTo.Reporting.DOM.WinFormsControl),	
-#if GARTETO_CHARTS
 				typeof(GarteTo.Reporting.DOM.ChartControl),
-#endif
-#if GAUGE_WIDGET
 				typeof(GarteTo.Reporting.DOM.Widget),
-#endif
 
 				typeof(GarteTo.Reporting.DOM.PageHeader),
 				typeof(GarteTo.Reporting.DOM.DataBand),

@@ -145,12 +145,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 #endif
 			_controlToButton.Add(typeof(RichText),			_rgBtnRichText);
 			_controlToButton.Add(typeof(WinFormsControl),	_rgBtnWinFormControl);
-#if GARTETO_CHARTS
 			_controlToButton.Add(typeof(ChartControl),		_rgBtnChart);
-#endif
-#if GAUGE_WIDGET
 			_controlToButton.Add(typeof(Widget),			_rgBtnWidget);
-#endif
 
 			_controlToButton.Add(typeof(PageHeader),		_rgBtnPageHeader);
 			_controlToButton.Add(typeof(DataBand),			_rgBtnDataBand);

@@ -88,12 +88,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             _contextColors.Add(typeof(ZipCode), Color.Blue);
             _contextColors.Add(typeof(BarCode), Color.BlueViolet);
 #endif
-#if GARTETO_CHARTS
             _contextColors.Add(typeof(ChartControl), Color.Brown);
-#endif
-#if GAUGE_WIDGET
             _contextColors.Add(typeof(Widget), Color.BurlyWood);
-#endif
             _contextColors.Add(typeof(WinFormsControl), Color.CadetBlue);
             _contextColors.Add(typeof(DataBand), Color.Chartreuse);
             _contextColors.Add(typeof(GroupBand), Color.Chocolate);
