@@ -150,8 +150,52 @@ namespace Tests.Reporting
 			}
 			finally
 			{
-				new GarteTo.Reporting.Export.Graph.PngExportFilter().Export(result, "/tmp/charts/page.png", false);
 				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void ChartControlWithoutADataSourceRendersItsChartWithoutData()
+		{
+			Document template = ReportFixture.SalesReport();
+			AddChart(template, "");
+
+			Document result = ReportFixture.Render(template, 3);
+
+			ChartControl chart = Rendered<ChartControl>(result, "chart1");
+			Assert.Empty(chart.Chart.Elements.OfType<ChartArea>().Single().Series.Single().Values);
+			Assert.Equal(0, CountPixels(chart, IsRed));
+		}
+
+		/// <summary>
+		/// A rendered chart's areas are static: the series hold the values read from the data as
+		/// their own, so the chart shows them without its data context, also once saved and read
+		/// again; a series split by its data becomes one series per part.
+		/// </summary>
+		[Fact]
+		public void MakeStaticGivesTheSeriesTheirDataAsTheirOwnValues()
+		{
+			ChartArea area; Axis x; Axis y;
+			Chart chart = Tests.Charts.ChartTests.CreateChart(out area, out x, out y);
+			Series series = area.Series[0];
+			series.DataSource = "Orders";
+			series.SeriesSplitter = "Customer";
+			series.Bindings.Clear();
+			series.Bindings.Add(new SeriesBinding("Argument", "Item"));
+			series.Bindings.Add(new SeriesBinding("Value", "Amount"));
+			chart.DataContext = new ChartControl.DataContextAdapter(ReportFixture.Orders(6).DefaultView, "Orders");
+
+			area.MakeStatic();
+			chart.DataContext = null;
+			Chart saved = (Chart)XSerializationManager.Clone(chart);
+
+			foreach (Chart c in new[] { chart, saved })
+			{
+				Series[] parts = c.Elements.OfType<ChartArea>().Single().Elements.OfType<Series>().OrderBy(p => p.Caption).ToArray();
+				Assert.Equal(new[] { "Acme", "Bolt", "Cargo" }, parts.Select(p => p.Caption).ToArray());
+				Assert.All(parts, p => Assert.Null(p.DataSource));
+				Assert.Equal(new object[] { "Item2", "Item5" }, parts[1].Values.Cast<SeriesValueBase>().Select(v => v.Argument).ToArray());
+				Assert.Equal(new[] { 20.0, 50.0 }, parts[1].Values.Cast<SeriesValue>().Select(v => v.Value).ToArray());
 			}
 		}
 	}
