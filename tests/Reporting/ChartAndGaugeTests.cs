@@ -198,5 +198,26 @@ namespace Tests.Reporting
 				Assert.Equal(new[] { 20.0, 50.0 }, parts[1].Values.Cast<SeriesValue>().Select(v => v.Value).ToArray());
 			}
 		}
+
+		[Fact]
+		public void TheRibbonDesignersChartAndWidgetButtonsInsertTheControlsIntoTheSelectedBand()
+		{
+			Detail detail;
+			Document doc = Tests.ReportDesigner.DesignerTests.Report(out detail);
+			using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm form = GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm.CreateUnlicenseDesignerForm())
+			{
+				// As the viewer's "Edit report" opens it: the document first, so the insert buttons are on.
+				form.Designer.AttachDocument(string.Empty, doc);
+				form.Show();
+				foreach (string button in new[] { "_rgBtnChart", "_rgBtnWidget" })
+				{
+					form.Designer.Selection.Select(detail);
+					((ComponentFactory.Krypton.Ribbon.KryptonRibbonGroupButton)typeof(GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm)
+						.GetField(button, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).PerformClick();
+				}
+			}
+
+			Assert.Equal(new[] { typeof(ChartControl), typeof(Widget) }, detail.Controls.Cast<ReportControl>().Select(c => c.GetType()).ToArray());
+		}
 	}
 }

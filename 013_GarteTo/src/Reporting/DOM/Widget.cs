@@ -102,12 +102,15 @@ namespace GarteTo.Reporting.DOM
 		protected override void PaintContent(PaintArguments args, RectangleF contentRectangle)
 		{
 			base.PaintContent(args, contentRectangle);
+			// An empty box (or instrument) has nothing to show.
+			float scale = (float)Math.Min(contentRectangle.Width / instrument.Size.X, contentRectangle.Height / instrument.Size.Y);
+			if (!(scale > 0) || float.IsInfinity(scale))
+				return;
 			GraphicsState saveState = args.Graphics.Save();
 			try
 			{
 				args.Graphics.SetClip(contentRectangle);
 				args.Graphics.TranslateTransform(contentRectangle.Left, contentRectangle.Top);
-				float scale = (float)Math.Min(contentRectangle.Width / instrument.Size.X, contentRectangle.Height / instrument.Size.Y);
 				args.Graphics.ScaleTransform(scale, scale);
 				this.Instrument.Paint(new GarteTo.Framework.Model.PaintArguments(
 					new GDIPlusStream(args.Graphics), VectorRectangle.Empty));

@@ -70,6 +70,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 				{
 					btn.Tag = type;
 					btn.TextLine1 = ind; 
+					// A repeat call (the constructor's localization, then Load) hooks the click once.
+					btn.Click -= insertObsoleteReportControl;
+					btn.Click -= insertReportControl;
 					btn.ToolTipBody = ind;
 
 					Object[] attributes = type.GetCustomAttributes(typeof(ObsoleteAttribute), true);
