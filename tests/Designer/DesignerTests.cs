@@ -275,6 +275,39 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void LayoutWhoseScriptCallsTheLayoutScriptApiRendersItsValues()
+        {
+            Install();
+            Definitions();
+            // As the designer makes a layout: LayoutHelper imported, the text boxes call LD.
+            Document document = Globals.AddDefaultDocumentProperties(new Document());
+            document.ScriptLanguage = ScriptLanguage.CSharp;
+            Page page = new Page();
+            document.Pages.Add(page);
+            page.Controls.Add(Band("B1_Data.Lines", Text("=\"Amount \" + LD.FStr(GetData(\"B1_Data.Lines.LineTotal\"), \"0.00\")"),
+                Text("=\"Week \" + LD.WeekOfYearISO8601(LD.QueryDataDate(\"SELECT T0.[DocDate] FROM [OINV] T0 WHERE T0.[DocEntry] = 1\"))")));
+            StringWriter writer = new StringWriter();
+            XSerializationManager.Write(document, writer);
+            new Layout("TSTINV").SaveLayout(writer.ToString(), false);
+            string folder = OutputTests.ExportFolder();
+            SAPbouiCOM.Form form = ClientForm("65300");
+            try
+            {
+                OutputTests.Job(form, "7170");
+            }
+            finally
+            {
+                form.Close();
+            }
+
+            string rtf = File.ReadAllText(Directory.GetFiles(folder, "Invoice*.rtf").Single());
+            Directory.Delete(folder, true);
+            Assert.Contains("Amount 400.00", rtf);
+            // The invoice's date 2026-12-01 is in ISO week 49.
+            Assert.Contains("Week 49", rtf);
+        }
+
+        [Fact]
         public void PrintDefinitionIsChosenByFormTypeCustomerAndOutputType()
         {
             Install();

@@ -27,7 +27,7 @@ namespace DesignerTests
         }
 
         /// <summary>The print definition's export folder, typed as in the client (a Windows path).</summary>
-        private static string ExportFolder()
+        internal static string ExportFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "tstexport" + Guid.NewGuid().ToString("N"));
             B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_ExpPath\" = '" + folder.Replace('/', '\\') + "' WHERE \"Code\" = 'TSTPD'");
@@ -52,7 +52,7 @@ namespace DesignerTests
         }
 
         /// <summary>The client's output menu on the form, as the module hands it on: a job of the queue, awaited.</summary>
-        private static void Job(SAPbouiCOM.Form form, string menuID)
+        internal static void Job(SAPbouiCOM.Form form, string menuID)
         {
             // As the module's menu handler: the layouts' form data come from this form (until the test closes it).
             LayoutHelper.LD.FormUID = form.UniqueID;
