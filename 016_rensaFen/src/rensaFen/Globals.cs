@@ -3142,6 +3142,7 @@ namespace rensaFen
                 }
             }
             LayoutStarter ls = new LayoutStarter(null, layoutCode, true, useWizard, formType, optimizeQueries);
+            ls.ui = System.Threading.SynchronizationContext.Current as System.Windows.Forms.WindowsFormsSynchronizationContext;
 
             System.Threading.Thread thrd = new System.Threading.Thread(ls.DesignerThreadStart);
             thrd.SetApartmentState(System.Threading.ApartmentState.STA);

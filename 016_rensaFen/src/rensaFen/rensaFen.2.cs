@@ -63,6 +63,8 @@ class LayoutStarter
 	private bool isDesign, useWizard, optimizeQueries;
 
 	string formType = "";
+	// The thread the client's events run on (Globals.PrepareLayoutThread): the designer window lives there.
+	internal System.Threading.SynchronizationContext ui;
 
 	public LayoutStarter(SAPbouiCOM.Form activeForm, string layoutCode, bool isDesign, bool useWizard, string formType, bool optimizeQueries)
 	{
@@ -187,23 +189,34 @@ class LayoutStarter
 			{
 				System.Windows.Forms.Application.EnableVisualStyles();
 
-				rensaFen.Designer.rensaFenDesigner designer = new rensaFen.Designer.rensaFenDesigner(l);
+				// Mono's X11 driver hangs a window on a second UI thread (its ScrollWindow waits for an
+				// event the client's thread reads): with the client's UI thread at hand the designer is
+				// made, shown and disposed there, and this thread waits until it closes.
+				rensaFen.Designer.rensaFenDesigner designer = null;
+				System.Threading.ManualResetEvent closed = new System.Threading.ManualResetEvent(false);
+				OnUIThread(delegate { designer = new rensaFen.Designer.rensaFenDesigner(l); designer.FormClosed += delegate { closed.Set(); }; });
 
 				try
 				{
 					SwissAddonFramework.Messaging.Debug.WLine("zenterel Designer : Before Designer.Show() ");
 					// Set after the template check above, so holding the key at start leaves Save
 					// visible.
-					designer.Designer.Actions["Save"].Visible = !l.IsTemplate;
+					OnUIThread(delegate { designer.Designer.Actions["Save"].Visible = !l.IsTemplate; });
 					
 					// Runs a message loop on the current thread and blocks until the designer form
 					// closes.
-					System.Windows.Forms.Application.Run(designer);
+					if (ui == null)
+						System.Windows.Forms.Application.Run(designer);
+					else
+					{
+						OnUIThread(designer.Show);
+						closed.WaitOne();
+					}
 				}
 				finally
 				{
 					if (designer != null)
-						designer.Dispose();
+						OnUIThread(designer.Dispose);
 				}
 
 				// Forces a collection and runs pending finalizers, so objects held by the closed
@@ -223,6 +236,15 @@ class LayoutStarter
 			SwissAddonFramework.Messaging.Debug.WriteMessage("zenterel Designer : Printhandler StartLayouter " + ex.Message, SwissAddonFramework.Messaging.Debug.DebugLevel.ERROR);
 			((SAPbouiCOM.IApplication)SwissAddonFramework.B1Connector.GetB1Connector().Application).MessageBox("zenterel Designer : Printhandler StartLayouter " + ex.Message, 1, "OK", "", "");
 		}
+	}
+
+	/// <summary>Runs the call on the client's UI thread (ui), or here when there is none.</summary>
+	void OnUIThread(MethodInvoker call)
+	{
+		if (ui == null)
+			call();
+		else
+			ui.Send(delegate { call(); }, null);
 	}
 
 	/// <summary>
