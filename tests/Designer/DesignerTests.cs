@@ -308,6 +308,52 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void CreateReportOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
+        {
+            LayoutManagementTests.Install();
+            // The client's UI thread: one message loop that runs the user's actions, as in zenterel.exe.
+            System.Windows.Forms.Control client = null;
+            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            System.Threading.Thread thread = new System.Threading.Thread(delegate ()
+            {
+                client = new System.Windows.Forms.Control();
+                client.CreateControl();
+                ready.Set();
+                System.Windows.Forms.Application.Run();
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+            // An action of the user; the client must answer within a minute.
+            Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
+            user(delegate
+            {
+                SAPbouiCOM.StandIn.Dispatch("open", new[] { "139", "4=C1000" });
+                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_139_1", "4" });
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
+            });
+            rensaFen.Designer.rensaFenDesigner designer = null;
+            for (int i = 0; i < 120 && designer == null; i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
+            }
+            Assert.NotNull(designer);
+            // The window lives on the client's thread, which still answers while it is open.
+            bool onClientThread = false;
+            user(delegate
+            {
+                onClientThread = !designer.InvokeRequired;
+                designer.Close();
+                B1Connector.GetB1Connector().Application.Forms.Item("C_139_1").Close();
+                LayoutHelper.LD.FormUID = "";
+                System.Windows.Forms.Application.ExitThread();
+            });
+            Assert.True(onClientThread);
+        }
+
+        [Fact]
         public void PrintDefinitionIsChosenByFormTypeCustomerAndOutputType()
         {
             Install();

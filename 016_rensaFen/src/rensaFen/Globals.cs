@@ -3142,7 +3142,11 @@ namespace rensaFen
                 }
             }
             LayoutStarter ls = new LayoutStarter(null, layoutCode, true, useWizard, formType, optimizeQueries);
-            ls.ui = System.Threading.SynchronizationContext.Current as System.Windows.Forms.WindowsFormsSynchronizationContext;
+            if (System.Windows.Forms.Application.MessageLoop)
+            {
+                ls.ui = new System.Windows.Forms.Control();
+                ls.ui.CreateControl();
+            }
 
             System.Threading.Thread thrd = new System.Threading.Thread(ls.DesignerThreadStart);
             thrd.SetApartmentState(System.Threading.ApartmentState.STA);

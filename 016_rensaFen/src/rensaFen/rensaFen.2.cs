@@ -64,7 +64,7 @@ class LayoutStarter
 
 	string formType = "";
 	// The thread the client's events run on (Globals.PrepareLayoutThread): the designer window lives there.
-	internal System.Threading.SynchronizationContext ui;
+	internal Control ui;
 
 	public LayoutStarter(SAPbouiCOM.Form activeForm, string layoutCode, bool isDesign, bool useWizard, string formType, bool optimizeQueries)
 	{
@@ -217,6 +217,8 @@ class LayoutStarter
 				{
 					if (designer != null)
 						OnUIThread(designer.Dispose);
+					if (ui != null)
+						ui.Invoke((MethodInvoker)ui.Dispose);
 				}
 
 				// Forces a collection and runs pending finalizers, so objects held by the closed
@@ -244,7 +246,7 @@ class LayoutStarter
 		if (ui == null)
 			call();
 		else
-			ui.Send(delegate { call(); }, null);
+			ui.Invoke(call);
 	}
 
 	/// <summary>
