@@ -275,6 +275,85 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void LayoutWhoseScriptCallsTheLayoutScriptApiRendersItsValues()
+        {
+            Install();
+            Definitions();
+            // As the designer makes a layout: LayoutHelper imported, the text boxes call LD.
+            Document document = Globals.AddDefaultDocumentProperties(new Document());
+            document.ScriptLanguage = ScriptLanguage.CSharp;
+            Page page = new Page();
+            document.Pages.Add(page);
+            page.Controls.Add(Band("B1_Data.Lines", Text("=\"Amount \" + LD.FStr(GetData(\"B1_Data.Lines.LineTotal\"), \"0.00\")"),
+                Text("=\"Week \" + LD.WeekOfYearISO8601(LD.QueryDataDate(\"SELECT T0.[DocDate] FROM [OINV] T0 WHERE T0.[DocEntry] = 1\"))")));
+            StringWriter writer = new StringWriter();
+            XSerializationManager.Write(document, writer);
+            new Layout("TSTINV").SaveLayout(writer.ToString(), false);
+            string folder = OutputTests.ExportFolder();
+            SAPbouiCOM.Form form = ClientForm("65300");
+            try
+            {
+                OutputTests.Job(form, "7170");
+            }
+            finally
+            {
+                form.Close();
+            }
+
+            string rtf = File.ReadAllText(Directory.GetFiles(folder, "Invoice*.rtf").Single());
+            Directory.Delete(folder, true);
+            Assert.Contains("Amount 400.00", rtf);
+            // The invoice's date 2026-12-01 is in ISO week 49.
+            Assert.Contains("Week 49", rtf);
+        }
+
+        [Fact]
+        public void CreateReportOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
+        {
+            LayoutManagementTests.Install();
+            // The client's UI thread: one message loop that runs the user's actions, as in zenterel.exe.
+            System.Windows.Forms.Control client = null;
+            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            System.Threading.Thread thread = new System.Threading.Thread(delegate ()
+            {
+                client = new System.Windows.Forms.Control();
+                client.CreateControl();
+                ready.Set();
+                System.Windows.Forms.Application.Run();
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            ready.WaitOne();
+            // An action of the user; the client must answer within a minute.
+            Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
+            user(delegate
+            {
+                SAPbouiCOM.StandIn.Dispatch("open", new[] { "139", "4=C1000" });
+                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_139_1", "4" });
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
+            });
+            rensaFen.Designer.rensaFenDesigner designer = null;
+            for (int i = 0; i < 120 && designer == null; i++)
+            {
+                System.Threading.Thread.Sleep(500);
+                user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
+            }
+            Assert.NotNull(designer);
+            // The window lives on the client's thread, which still answers while it is open.
+            bool onClientThread = false;
+            user(delegate
+            {
+                onClientThread = !designer.InvokeRequired;
+                designer.Close();
+                B1Connector.GetB1Connector().Application.Forms.Item("C_139_1").Close();
+                LayoutHelper.LD.FormUID = "";
+                System.Windows.Forms.Application.ExitThread();
+            });
+            Assert.True(onClientThread);
+        }
+
+        [Fact]
         public void PrintDefinitionIsChosenByFormTypeCustomerAndOutputType()
         {
             Install();
