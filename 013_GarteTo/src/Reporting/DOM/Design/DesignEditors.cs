@@ -334,7 +334,6 @@ namespace GarteTo.Reporting.DOM.Design
 	}
 }
 
-#if GARTETO_CHARTS
 namespace GarteTo.Reporting.DOM.Design
 {
 	/// <summary>
@@ -370,4 +369,3 @@ namespace GarteTo.Reporting.DOM.Design
 		}
 	}
 }
-#endif

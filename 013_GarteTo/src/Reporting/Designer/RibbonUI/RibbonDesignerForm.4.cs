@@ -70,6 +70,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 				{
 					btn.Tag = type;
 					btn.TextLine1 = ind; 
+					// A repeat call (the constructor's localization, then Load) hooks the click once.
+					btn.Click -= insertObsoleteReportControl;
+					btn.Click -= insertReportControl;
 					btn.ToolTipBody = ind;
 
 					Object[] attributes = type.GetCustomAttributes(typeof(ObsoleteAttribute), true);
@@ -145,12 +148,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 #endif
 			_controlToButton.Add(typeof(RichText),			_rgBtnRichText);
 			_controlToButton.Add(typeof(WinFormsControl),	_rgBtnWinFormControl);
-#if GARTETO_CHARTS
 			_controlToButton.Add(typeof(ChartControl),		_rgBtnChart);
-#endif
-#if GAUGE_WIDGET
 			_controlToButton.Add(typeof(Widget),			_rgBtnWidget);
-#endif
 
 			_controlToButton.Add(typeof(PageHeader),		_rgBtnPageHeader);
 			_controlToButton.Add(typeof(DataBand),			_rgBtnDataBand);
