@@ -30,8 +30,8 @@ namespace DesignerTests
             return Convert.ToString(B1.ExecuteScalar(sql));
         }
 
-        /// <summary>Opens and closes the subscription form, then leaves the client running for the first check.</summary>
-        private static string RunChecker()
+        /// <summary>Opens and closes the subscription form, then leaves the client running until the checker's run is recorded.</summary>
+        private static string RunChecker(Func<bool> recorded)
         {
             string folder = CompanyDatabase.CopyAddonFolder(true);
             try
@@ -58,9 +58,17 @@ namespace DesignerTests
                     p.BeginOutputReadLine();
                     p.BeginErrorReadLine();
                     p.StandardInput.WriteLine("menu TALLANIX_SUB");
-                    Thread.Sleep(3000);
+                    for (int i = 0; i < 600; i++)
+                    {
+                        lock (output)
+                            if (output.ToString().Contains("type=TALLANIX_SUBSCR2"))
+                                break;
+                        Thread.Sleep(100);
+                    }
                     p.StandardInput.WriteLine("close TALLANIX_SUBSCR2");
-                    Thread.Sleep(70000);
+                    // the first check comes within the checker's 30 seconds
+                    for (int i = 0; i < 120 && !recorded(); i++)
+                        Thread.Sleep(1000);
                     p.StandardInput.WriteLine("quit");
                     p.StandardInput.Close();
                     if (!p.WaitForExit(120000))
@@ -87,7 +95,7 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void CheckerRunsTheDueSubscriptionsJobAndRecordsTheRun()
+        public void CheckerRunsTheDueSubscriptionsJobsAndRecordsTheirRuns()
         {
             DesignerTests.Install();
             DesignerTests.Definitions();
@@ -104,34 +112,8 @@ namespace DesignerTests
             B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBPD'");
             B1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBPD', 1, 'TSTINV', 9393)");
             Subscription("TSTCHK", "S", ", \"U_A_Export\", \"U_T_Seconds\"", "NULL, 'Y', 3600");
-            try
-            {
-                RunChecker();
-
-                // The first check found it due (never run; then every hour), exported the invoice of the query's one row as PDF into the print
-                // definition's folder and recorded the run.
-                string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "Invoice*.pdf") : new string[0];
-                Assert.Single(files);
-                Assert.StartsWith("%PDF", File.ReadAllText(files[0]));
-                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK'"));
-                Assert.Equal("1", Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK' AND \"U_T_ExeEndD\" > CURRENT_TIMESTAMP - INTERVAL '2 minutes'"));
-            }
-            finally
-            {
-                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK'");
-                if (Directory.Exists(folder))
-                    Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// The due-time rule of the schedules: weekly on the chosen weekdays every n weeks, at most once a day; monthly on
-        /// day d every n months. Subscriptions with no action only count their runs.
-        /// </summary>
-        [Fact]
-        public void CheckerRunsOnlyTheSubscriptionsWhoseTimeHasCome()
-        {
-            DesignerTests.Install();
+            // The due-time rule of the schedules: weekly on the chosen weekdays every n weeks, at most once a day; monthly on
+            // day d every n months. Subscriptions with no action only count their runs.
             string today = ", \"U_T_" + DateTime.Today.DayOfWeek + "\", \"U_T_Weeks\"";
             string month = ", \"U_T_Day\", \"U_T_Month\"";
             Subscription("TSTW1", "W", today, "CURRENT_TIMESTAMP - INTERVAL '7 days', 'Y', 1");
@@ -141,8 +123,15 @@ namespace DesignerTests
             Subscription("TSTM2", "M", month, "CURRENT_TIMESTAMP - INTERVAL '1 month', " + (DateTime.Today.Day % 28 + 1) + ", 1");
             try
             {
-                RunChecker();
+                RunChecker(() => Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTCHK', 'TSTW1', 'TSTM1') AND \"U_NrOfRuns\" = 1") == "3");
 
+                // The first check found it due (never run; then every hour), exported the invoice of the query's one row as PDF into the print
+                // definition's folder and recorded the run.
+                string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "Invoice*.pdf") : new string[0];
+                Assert.Single(files);
+                Assert.StartsWith("%PDF", File.ReadAllText(files[0]));
+                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK'"));
+                Assert.Equal("1", Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTCHK' AND \"U_T_ExeEndD\" > CURRENT_TIMESTAMP - INTERVAL '2 minutes'"));
                 // due: this weekday, a week after the last run; this day of the month, a month after the last run
                 Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTW1'"));
                 Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTM1'"));
@@ -153,7 +142,9 @@ namespace DesignerTests
             }
             finally
             {
-                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTW1', 'TSTW2', 'TSTW3', 'TSTM1', 'TSTM2')");
+                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTCHK', 'TSTW1', 'TSTW2', 'TSTW3', 'TSTM1', 'TSTM2')");
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
             }
         }
     }
