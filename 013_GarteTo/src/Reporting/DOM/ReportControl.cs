@@ -16,9 +16,7 @@ using GarteTo.Reporting.DOM.Design;
 using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Localization;
 using GarteTo.Reporting.Designer;
-#if PIVOT_TABLE
 using GarteTo.Reporting.DOM.Olap;
-#endif
 using GarteTo.Framework.Serialization;
 
 namespace GarteTo.Reporting.DOM
@@ -935,9 +933,7 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(PageFooter));
                     RegisterControlType(typeof(PageOverlay));
                     RegisterControlType(typeof(CrossBand));
-#if PIVOT_TABLE
                     RegisterControlType(typeof(PivotTable));
-#endif
                     RegisterControlType(typeof(GroupHeader));
                     RegisterControlType(typeof(GroupFooter));
                 }

@@ -1498,8 +1498,9 @@ namespace GarteTo.Reporting.Designer
 			actionByItem.Add(new AdvancedTextEditAction(this, dialogService, assigner));
 			actionByItem.Add(new RichTextEditAction(this, dialogService, assigner));
 			actionByItem.Add(new ResetStyleToDefaultsAction(this, new ResetService()));
-			// Editors of the controls not built here (picture, bar code, chart, gauge, pivot table).
-			foreach (string name in new string[] { "EditPicture", "EditBarcode", "EditChart", "EditInstrument", "EditPivotTable" })
+			actionByItem.Add(new PivotTableEditAction(this, dialogService, assigner));
+			// Editors of the controls not built here (picture, bar code, chart, gauge).
+			foreach (string name in new string[] { "EditPicture", "EditBarcode", "EditChart", "EditInstrument" })
 				new Action(actionByItem, name, "&Edit", "Edit", false, delegate { }).Enabled = false;
 			actionByItem.Add(new ReportControlEditAction(this));
 			new Action(actionByItem, "Properties", "&Properties", "Properties", false, delegate { }, Shortcut.F4);

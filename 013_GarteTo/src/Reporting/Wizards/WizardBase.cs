@@ -77,9 +77,7 @@ namespace GarteTo.Reporting.Wizards
 				isRegistered = true;
 				RegisterWizardType(typeof(BlankReportWizard));
 				RegisterWizardType(typeof(StandardWizard));
-#if PIVOT_TABLE
                 RegisterWizardType(typeof(PivotTableWizard.PivotTableWizard));
-#endif
 			}
 		}
 

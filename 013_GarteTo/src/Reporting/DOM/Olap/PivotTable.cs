@@ -7,6 +7,7 @@ using System.Text;
 using System.IO;
 using System.Drawing.Drawing2D;
 
+using GarteTo.Framework;
 using GarteTo.Framework.Serialization;
 using GarteTo.Framework.Localization;
 using GarteTo.Framework.Drawing;

@@ -258,8 +258,8 @@ namespace GarteTo.Reporting.Data.Olap
                     else
                     {
                         fieldItem = new FieldItem(value, displayValue, curItem);
-                        // Each new inner node gets a total entry for the next dimension as its
-                        // first child. The last level gets none.
+                        // Each new inner node gets a total entry for the next dimension, which
+                        // its collection keeps as the last child. The last level gets none.
                         fieldItem.ChildItems.Add(new FieldItem(new FieldItem.TotalValue(dimensions[i + 1]), 0, fieldItem));
                     }
                     curItem.ChildItems.Add(fieldItem);
@@ -325,8 +325,8 @@ namespace GarteTo.Reporting.Data.Olap
 		private void SetIndexes(FieldItem item)
 		{
 			// Leaves are numbered in depth-first order, and an inner node reuses the index of its
-			// last child. A root with children Total, A and B gives Total 0, A 1, B 2 and root 2,
-			// and counter ends at 3.
+			// last child, its total. A root with children A, B and Total gives A 0, B 1, Total 2
+			// and root 2, and counter ends at 3.
 			if(item.ChildItems == null)
 			{
                 item.Index = counter++;

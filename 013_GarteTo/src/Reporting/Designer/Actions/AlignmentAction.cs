@@ -99,9 +99,7 @@ namespace GarteTo.Reporting.Designer.Actions
             typeof(PageFooter),
             typeof(PageOverlay),
             typeof(CrossBand),
-#if PIVOT_TABLE
             typeof(DOM.Olap.PivotTable),
-#endif
             typeof(GroupHeader),
             typeof(GroupFooter),
         };

@@ -61,9 +61,7 @@ namespace GarteTo.Reporting.Designer.Actions
 				typeof(GarteTo.Reporting.DOM.PageFooter),
 				typeof(GarteTo.Reporting.DOM.PageOverlay),
 				typeof(GarteTo.Reporting.DOM.CrossBand),
-#if PIVOT_TABLE
 				typeof(GarteTo.Reporting.DOM.Olap.PivotTable),
-#endif
 				
 				typeof(GarteTo.Reporting.DOM.GroupHeader),
 				typeof(GarteTo.Reporting.DOM.GroupFooter)};

@@ -14,9 +14,7 @@ using GarteTo.Framework.Windows.Forms;
 using ComponentFactory.Krypton.Docking;
 using ComponentFactory.Krypton.Workspace;
 using GarteTo.Reporting.Designer.RibbonUI;
-#if PIVOT_TABLE
 using GarteTo.Reporting.DOM.Olap;
-#endif
 using System.Reflection;
 using GarteTo.Framework.Drawing;
 using System.Text;
@@ -167,9 +165,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			_controlToButton.Add(typeof(PageOverlay),		_rgBtnPageOverlay);
 
 			_controlToButton.Add(typeof(CrossBand),			_rgBtnCrossBand);
-#if PIVOT_TABLE
 			_controlToButton.Add(typeof(PivotTable),		_rgBtnPivotTable);
-#endif
 
 			_controlToButton.Add(typeof(GroupHeader),		_rgBtnGroupHeader);
 			_controlToButton.Add(typeof(GroupFooter),		_rgBtnGroupFooter);

@@ -4,7 +4,6 @@ using GarteTo.Framework.Drawing;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Data.Olap;
 using System.Collections.Specialized;
-using StringCollection = GarteTo.Framework.Collections.StringCollection;
 
 namespace GarteTo.Reporting.DOM.Olap.Design
 {

@@ -105,9 +105,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             _contextColors.Add(typeof(Footer), Color.DarkBlue);
             _contextColors.Add(typeof(SubReport), Color.DarkCyan);
             _contextColors.Add(typeof(Content), Color.DarkGoldenrod);
-#if PIVOT_TABLE
             _contextColors.Add(typeof(DOM.Olap.PivotTable), Color.DarkGray);
-#endif
             _contextColors.Add(typeof(GroupHeader), Color.DarkGreen);
             _contextColors.Add(typeof(GroupFooter), Color.DarkKhaki); 
             #endregion

@@ -1,0 +1,4 @@
+namespace GarteTo.Reporting.DOM.Olap
+{
+	public delegate void PivotFilterEventHandler(object sender, PivotFilterEventArgs e);
+}
