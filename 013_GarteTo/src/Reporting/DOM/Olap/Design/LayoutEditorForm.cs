@@ -177,24 +177,38 @@ namespace GarteTo.Reporting.DOM.Olap.Design
 				IList list = dataNavigator.GetList();
 				if (list == null)
 					return;
-				PropertyDescriptorCollection properties = ListBindingHelper.GetListItemProperties(list);
+				// A data source path (e.g. "B1_Data.Sales") names a list below the navigator's own.
+				string[] path = DataNavigationManager.StringToPath(dataSource);
+				ArrayList accessors = new ArrayList();
+				PropertyDescriptorCollection properties = Descend(list, accessors, path, 1);
+				if (properties == null)
+					return;
 				AddSourceFields(properties, dataSource, expressions);
 				foreach (NestedField nested in nestedFields)
 				{
-					ArrayList accessors = new ArrayList();
-					PropertyDescriptorCollection nestedProperties = properties;
-					foreach (string name in DataNavigationManager.StringToPath(nested.Path))
-					{
-						PropertyDescriptor accessor = nestedProperties.Find(name, true);
-						if (accessor == null)
-							break;
-						accessors.Add(accessor);
-						nestedProperties = ListBindingHelper.GetListItemProperties(list, (PropertyDescriptor[])accessors.ToArray(typeof(PropertyDescriptor)));
-					}
-					if (accessors.Count > 0)
+					PropertyDescriptorCollection nestedProperties = Descend(list, new ArrayList(accessors), DataNavigationManager.StringToPath(nested.Path), 0);
+					if (nestedProperties != null)
 						AddSourceFields(nestedProperties, DataNavigationManager.CombinePathItem(dataSource, nested.Path), expressions);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The properties of the records reached from the list through the given accessors and the
+		/// path's names from start on; null when a name is not found.
+		/// </summary>
+		private static PropertyDescriptorCollection Descend(IList list, ArrayList accessors, string[] path, int start)
+		{
+			PropertyDescriptorCollection properties = ListBindingHelper.GetListItemProperties(list, (PropertyDescriptor[])accessors.ToArray(typeof(PropertyDescriptor)));
+			for (int i = start; i < path.Length; i++)
+			{
+				PropertyDescriptor accessor = properties.Find(path[i], true);
+				if (accessor == null)
+					return null;
+				accessors.Add(accessor);
+				properties = ListBindingHelper.GetListItemProperties(list, (PropertyDescriptor[])accessors.ToArray(typeof(PropertyDescriptor)));
+			}
+			return properties;
 		}
 
 		private static void AddFields(FieldsCollection fields, ListBox list)
