@@ -418,6 +418,21 @@ namespace ComponentFactory.Krypton.Toolkit
         }
     }
 
+    public class ColorEventArgs : EventArgs
+    {
+        private readonly Color color;
+
+        public ColorEventArgs(Color color)
+        {
+            this.color = color;
+        }
+
+        public Color Color
+        {
+            get { return color; }
+        }
+    }
+
     public abstract class KryptonContextMenuItemBase : Component
     {
         public bool Visible { get; set; } = true;

@@ -910,10 +910,8 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(AdvancedText));
                     RegisterControlType(typeof(Picture));
                     RegisterControlType(typeof(Shape));
-#if BARCODES
                     RegisterControlType(typeof(ZipCode));
                     RegisterControlType(typeof(BarCode));
-#endif
                     RegisterControlType(typeof(RichText));
                     RegisterControlType(typeof(WinFormsControl));
 #if GARTETO_CHARTS

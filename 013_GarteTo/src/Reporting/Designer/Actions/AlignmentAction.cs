@@ -72,12 +72,8 @@ namespace GarteTo.Reporting.Designer.Actions
             typeof(AdvancedText),
             typeof(Picture),
             typeof(Shape),
-#if BARCODES
             typeof(ZipCode),
-#endif
-#if BARCODES
             typeof(BarCode),
-#endif
             typeof(RichText),
             typeof(WinFormsControl),
 #if GARTETO_CHARTS

@@ -25,12 +25,8 @@ namespace GarteTo.Reporting.Designer.Actions
 			typeof(GarteTo.Reporting.DOM.TextBox),
 			typeof(GarteTo.Reporting.DOM.AdvancedText),
 			typeof(GarteTo.Reporting.DOM.Picture),
-#if BARCODES
 			typeof(GarteTo.Reporting.DOM.ZipCode),
-#endif
-#if BARCODES
 			typeof(GarteTo.Reporting.DOM.BarCode),
-#endif
 			typeof(GarteTo.Reporting.DOM.RichText),
 			typeof(GarteTo.Reporting.DOM.WinFormsControl),
 #if GARTETO_CHARTS
@@ -65,12 +61,8 @@ namespace GarteTo.Reporting.Designer.Actions
 			this.cleanerInfoByType.Add(typeof(GarteTo.Reporting.DOM.TextBox), new CleanerInfo(new List<string> { "Text" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(AdvancedText), new CleanerInfo(new List<string> { "Text" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(Picture), new CleanerInfo(new List<string> { "Image" }, new List<Type> { typeof(System.Drawing.Image) }, new List<object> { null }));
-#if BARCODES
 			this.cleanerInfoByType.Add(typeof(ZipCode), new CleanerInfo(new List<string> { "Code" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
-#endif
-#if BARCODES
 			this.cleanerInfoByType.Add(typeof(BarCode), new CleanerInfo(new List<string> { "Code" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
-#endif
 			this.cleanerInfoByType.Add(typeof(RichText), new CleanerInfo(new List<string> { "RTFText" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 			this.cleanerInfoByType.Add(typeof(WinFormsControl), new CleanerInfo(new List<string> { "ControlTypeName" }, new List<Type> { typeof(string) }, new List<object> { string.Empty }));
 #if GARTETO_CHARTS

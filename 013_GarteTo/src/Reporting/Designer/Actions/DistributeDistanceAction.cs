@@ -32,13 +32,9 @@ namespace GarteTo.Reporting.Designer.Actions
 				 
 				typeof(GarteTo.Reporting.DOM.Picture), 
 				typeof(GarteTo.Reporting.DOM.Shape), 
-#if BARCODES
 				typeof(GarteTo.Reporting.DOM.ZipCode), 
-#endif
 				
-#if BARCODES
 				typeof(GarteTo.Reporting.DOM.BarCode), 
-#endif
 				typeof(GarteTo.Reporting.DOM.RichText),
 				typeof(GarteTo.Reporting.DOM.WinFormsControl),	
 #if GARTETO_CHARTS

@@ -139,10 +139,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
 			_controlToButton.Add(typeof(AdvancedText),		_rgBtnAdvancedText);
 			_controlToButton.Add(typeof(Picture),			_rgBtnPicture);
 			_controlToButton.Add(typeof(Shape),				_rgBtnShape);
-#if BARCODES
 			_controlToButton.Add(typeof(ZipCode),			_rgBtnZipCode);
 			_controlToButton.Add(typeof(BarCode),			_rgBtnBarCode);
-#endif
 			_controlToButton.Add(typeof(RichText),			_rgBtnRichText);
 			_controlToButton.Add(typeof(WinFormsControl),	_rgBtnWinFormControl);
 #if GARTETO_CHARTS

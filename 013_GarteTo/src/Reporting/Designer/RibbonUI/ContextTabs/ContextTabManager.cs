@@ -84,10 +84,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             _contextColors.Add(typeof(RichText), Color.Bisque);
             _contextColors.Add(typeof(Picture), Color.Black);
             _contextColors.Add(typeof(Shape), Color.BlanchedAlmond);
-#if BARCODES
             _contextColors.Add(typeof(ZipCode), Color.Blue);
             _contextColors.Add(typeof(BarCode), Color.BlueViolet);
-#endif
 #if GARTETO_CHARTS
             _contextColors.Add(typeof(ChartControl), Color.Brown);
 #endif
@@ -226,7 +224,6 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
                         AddGroup(contextType, gps);
                         tab.Groups.Add(group);
                     }
-#if BARCODES
                     GroupBarCodeSettings gbcs = new GroupBarCodeSettings(_designer, contextType);
                     gbcs.Localizer = localizer;
                     group = gbcs.Group;
@@ -235,7 +232,6 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
                         AddGroup(contextType, gbcs);
                         tab.Groups.Add(group);
                     }
-#endif
                     GroupAppearance ga2 = new  GroupAppearance(_designer, contextType);
                     ga2.Localizer = localizer;
                     group = ga2.Group;
