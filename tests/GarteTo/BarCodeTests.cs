@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using GarteTo.Framework.Drawing;
 using GarteTo.Framework.Drawing.PDF417BarCode;
 using GarteTo.Framework.Drawing.QRBarCode;
 using Xunit;
@@ -127,6 +128,56 @@ namespace Tests.EngineFramework
 				Assert.NotNull(result);
 				Assert.Equal("Invoice 2026-0042, total 1'234.50 CHF", result.Text);
 			}
+		}
+
+		[Fact]
+		public void Code39CarriesAllItsCharactersAndTheModulo43CheckCharacter()
+		{
+			BarCodePainter painter = new BarCodePainter { Code = Code39Encoder.Characters, CheckSumm = true, ShowLabel = false, BarRatio = 3 };
+			using(Bitmap bitmap = new Bitmap(2400, 120))
+			{
+				using(Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					painter.DrawBarCode(g, new RectangleF(0, 0, 2400, 120));
+				}
+				ZXing.BarcodeReader reader = new ZXing.BarcodeReader();
+				reader.Options.PossibleFormats = new List<ZXing.BarcodeFormat> { ZXing.BarcodeFormat.CODE_39 };
+				// The reader checks the last character as the sum of the values modulo 43 and drops it.
+				reader.Options.AssumeCode39CheckDigit = true;
+				ZXing.Result result = reader.Decode(bitmap);
+				Assert.NotNull(result);
+				Assert.Equal(Code39Encoder.Characters, result.Text);
+			}
+			// C 12 + O 24 + D 13 + E 14 + 3 + 9 = 75 = 43 + 32 (W).
+			Assert.Equal('W', Code39Encoder.CheckCharacter("CODE39"));
+			// Nine elements a character, three of them wide, a narrow gap between characters.
+			Assert.Equal(3 * 10 - 1, Code39Encoder.Encode("A", false, 2).Count);
+			Assert.Equal(3, Code39Encoder.Encode("A", false, 2).GetRange(10, 9).FindAll(w => w == 2).Count);
+			Assert.Contains("'a'", Assert.ThrowsAny<System.ArgumentException>(() => Code39Encoder.Encode("a", false, 2)).Message);
+		}
+
+		[Fact]
+		public void JapanPostCustomerBarCodeHasTwentyCharactersAndAModulo19CheckCharacter()
+		{
+			string bars = JapanPostalEncoder.Encode("26300233-30-8-403");
+			// Start, 20 characters and the check character of three bars each, stop.
+			Assert.Equal(67, bars.Length);
+			Assert.StartsWith("13" + "132" + "321", bars);
+			Assert.EndsWith("432" + "141" + "31", bars);
+			// 2+6+3+0+0+2+3+3 + 10 + 3+0 + 10 + 8 + 10 + 4+0+3 + 3 * 14 (CC4) = 109; 109 + 5 = 6 * 19.
+			Assert.Equal(5, JapanPostalEncoder.Values("26300233-30-8-403")[20]);
+			// A letter takes two characters: CC1..CC3 and a digit.
+			Assert.Equal(new[] { 1, 11, 0, 10, 12, 0, 13, 5 }, JapanPostalEncoder.Values("1a-KZ").GetRange(0, 8).ToArray());
+			Assert.Equal(21, JapanPostalEncoder.Values(new string('9', 25)).Count);
+			Assert.ThrowsAny<System.ArgumentException>(() => JapanPostalEncoder.Values("263 0023"));
+			// At 10 points: 67 bars 0.6 mm wide 0.6 mm apart (79.8 mm), 3.6 mm high; 8 points scale it.
+			BarCodePainter painter = new BarCodePainter { CodeType = BarCodeType.Japan_Postal, Code = "2630023", BarPoint = 8 };
+			using(Bitmap bitmap = new Bitmap(100, 100))
+			using(Graphics g = Graphics.FromImage(bitmap))
+				painter.DrawBarCode(g, new RectangleF(0, 0, 100, 100));
+			Assert.Equal(Unit.Convert(79.8 * 0.8, Unit.Millimeter, Unit.InternalUnit), painter.BarCodeSize.Width, 2);
+			Assert.Equal(Unit.Convert(3.6 * 0.8, Unit.Millimeter, Unit.InternalUnit), painter.BarCodeSize.Height, 2);
 		}
 
 		private static int[] Widths(BitsImageCodeWord codeWord)
