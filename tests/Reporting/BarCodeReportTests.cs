@@ -202,3 +202,47 @@ namespace Tests.Reporting
 		}
 	}
 }
+
+namespace Tests.ReportDesigner
+{
+	[Collection("gdiplus")]
+	public class BarCodeDesignerTests
+	{
+		[Fact]
+		public void RibbonInsertsABarCodeAndItsLabelPositionComboSetsPositionAndShowLabel()
+		{
+			Detail detail;
+			Document doc = DesignerTests.Report(out detail);
+			using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm form = GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm.CreateUnlicenseDesignerForm())
+			{
+				form.Show();
+				GarteTo.Reporting.Designer.ReportDesigner designer = form.Designer;
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				BarCode code = (BarCode)designer.InsertControl(typeof(BarCode));
+				Assert.Same(detail, code.Parent);
+
+				// Format > BarCode Settings: "None", then the positions in their order.
+				ComponentFactory.Krypton.Ribbon.KryptonRibbonGroupComboBox combo = null;
+				foreach (object tool in designer.Tools)
+					if (tool is GarteTo.Reporting.Designer.RibbonUI.ContextTabs.ContextTabManager)
+						foreach (object group in ((System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<GarteTo.Reporting.Designer.RibbonUI.ContextTabs.GroupBase>>)tool.GetType().GetField("_groups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tool))[typeof(BarCode)])
+							if (group is GarteTo.Reporting.Designer.RibbonUI.ContextTabs.GroupBarCodeSettings)
+								combo = (ComponentFactory.Krypton.Ribbon.KryptonRibbonGroupComboBox)group.GetType().GetField("_cbLabelPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(group);
+				Assert.Equal(1 + (int)BarCodeLabelPosition.BottomCenter, combo.SelectedIndex);
+				combo.SelectedIndex = 1 + (int)BarCodeLabelPosition.TopRight;
+				Assert.Equal(BarCodeLabelPosition.TopRight, code.LabelPosition);
+				Assert.True(code.ShowLabel);
+				// "None" hides the label and keeps the position.
+				combo.SelectedIndex = 0;
+				Assert.False(code.ShowLabel);
+				Assert.Equal(BarCodeLabelPosition.TopRight, code.LabelPosition);
+				designer.Undo();
+				Assert.True(code.ShowLabel);
+				while (designer.CanUndo)
+					designer.Undo();
+				form.Close();
+			}
+		}
+	}
+}
