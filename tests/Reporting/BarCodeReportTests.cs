@@ -205,15 +205,25 @@ namespace Tests.Reporting
 
 namespace Tests.ReportDesigner
 {
+	using System.Reflection;
+	using ComponentFactory.Krypton.Ribbon;
+	using GarteTo.Reporting.Designer.RibbonUI;
+	using GarteTo.Reporting.Designer.RibbonUI.ContextTabs;
+
 	[Collection("gdiplus")]
 	public class BarCodeDesignerTests
 	{
+		private static T Field<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
 		[Fact]
 		public void RibbonInsertsABarCodeAndItsLabelPositionComboSetsPositionAndShowLabel()
 		{
 			Detail detail;
 			Document doc = DesignerTests.Report(out detail);
-			using (GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm form = GarteTo.Reporting.Designer.RibbonUI.RibbonDesignerForm.CreateUnlicenseDesignerForm())
+			using (RibbonDesignerForm form = RibbonDesignerForm.CreateUnlicenseDesignerForm())
 			{
 				form.Show();
 				GarteTo.Reporting.Designer.ReportDesigner designer = form.Designer;
@@ -223,12 +233,12 @@ namespace Tests.ReportDesigner
 				Assert.Same(detail, code.Parent);
 
 				// Format > BarCode Settings: "None", then the positions in their order.
-				ComponentFactory.Krypton.Ribbon.KryptonRibbonGroupComboBox combo = null;
+				KryptonRibbonGroupComboBox combo = null;
 				foreach (object tool in designer.Tools)
-					if (tool is GarteTo.Reporting.Designer.RibbonUI.ContextTabs.ContextTabManager)
-						foreach (object group in ((System.Collections.Generic.Dictionary<Type, System.Collections.Generic.List<GarteTo.Reporting.Designer.RibbonUI.ContextTabs.GroupBase>>)tool.GetType().GetField("_groups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tool))[typeof(BarCode)])
-							if (group is GarteTo.Reporting.Designer.RibbonUI.ContextTabs.GroupBarCodeSettings)
-								combo = (ComponentFactory.Krypton.Ribbon.KryptonRibbonGroupComboBox)group.GetType().GetField("_cbLabelPosition", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(group);
+					if (tool is ContextTabManager)
+						foreach (GroupBase group in Field<Dictionary<Type, List<GroupBase>>>(tool, "_groups")[typeof(BarCode)])
+							if (group is GroupBarCodeSettings)
+								combo = Field<KryptonRibbonGroupComboBox>(group, "_cbLabelPosition");
 				Assert.Equal(1 + (int)BarCodeLabelPosition.BottomCenter, combo.SelectedIndex);
 				combo.SelectedIndex = 1 + (int)BarCodeLabelPosition.TopRight;
 				Assert.Equal(BarCodeLabelPosition.TopRight, code.LabelPosition);
