@@ -230,7 +230,8 @@ namespace Tests.ReportDesigner
 				designer.AttachDocument(string.Empty, doc);
 				designer.Selection.Select(detail);
 				BarCode code = (BarCode)designer.InsertControl(typeof(BarCode));
-				Assert.Same(detail, code.Parent);
+				// A new bar code shows a sample code.
+				Assert.Equal("123456", code.Code);
 
 				// Format > BarCode Settings: "None", then the positions in their order.
 				KryptonRibbonGroupComboBox combo = null;

@@ -1088,6 +1088,7 @@ namespace GarteTo.Reporting.Designer
 			MakeNameList();
 			AddNames(control);
 			control.Location = location;
+			control.InitNew();
 			container.Controls.Add(control);
 			AddCommand(new AddCommand(control, container.Controls, container.Controls.Count - 1));
 			LayoutBands();
