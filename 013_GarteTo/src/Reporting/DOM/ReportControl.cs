@@ -908,10 +908,8 @@ namespace GarteTo.Reporting.DOM
                     RegisterControlType(typeof(AdvancedText));
                     RegisterControlType(typeof(Picture));
                     RegisterControlType(typeof(Shape));
-#if BARCODES
                     RegisterControlType(typeof(ZipCode));
                     RegisterControlType(typeof(BarCode));
-#endif
                     RegisterControlType(typeof(RichText));
                     RegisterControlType(typeof(WinFormsControl));
                     RegisterControlType(typeof(ChartControl));
