@@ -1500,7 +1500,7 @@ namespace GarteTo.Reporting.Designer
 			actionByItem.Add(new RichTextEditAction(this, dialogService, assigner));
 			actionByItem.Add(new ResetStyleToDefaultsAction(this, new ResetService()));
 			actionByItem.Add(new PivotTableEditAction(this, dialogService, assigner));
-			// Editors of the controls not built here (picture, bar code, chart, gauge).
+			// The edit actions of the picture, bar code, chart and gauge controls (none is in the code: their menu entries stay off).
 			foreach (string name in new string[] { "EditPicture", "EditBarcode", "EditChart", "EditInstrument" })
 				new Action(actionByItem, name, "&Edit", "Edit", false, delegate { }).Enabled = false;
 			actionByItem.Add(new ReportControlEditAction(this));
