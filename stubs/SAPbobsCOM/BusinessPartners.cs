@@ -16,32 +16,32 @@ namespace SAPbobsCOM
         }
 
         public string CardCode { get { return GetText("CardCode"); } }
-        public string CardName { get { return GetText("CardName"); } set { Set("CardName", value); } }
-        public BoCardTypes CardType { get { return Of<BoCardTypes>(GetText("CardType"), "CSL"); } set { Set("CardType", Code(value, "CSL")); } }
-        public string Currency { get { return GetText("Currency"); } set { Set("Currency", value); } }
-        public int ShippingType { get { return GetInt("ShipType"); } set { Set("ShipType", value); } }
-        public string ProjectCode { get { return GetText("ProjectCod"); } set { Set("ProjectCod", value); } }
-        public int Industry { get { return GetInt("IndustryC"); } set { Set("IndustryC", value); } }
-        public BoCardCompanyTypes CompanyPrivate { get { return Of<BoCardCompanyTypes>(GetText("CmpPrivate"), "CIGE"); } set { Set("CmpPrivate", Code(value, "CIGE")); } }
-        public string Notes { get { return GetText("Notes"); } set { Set("Notes", value); } }
-        public string FreeText { get { return GetText("Free_Text"); } set { Set("Free_Text", value); } }
-        public int SalesPersonCode { get { return GetInt("SlpCode"); } set { Set("SlpCode", value); } }
-        public string ChannelBP { get { return GetText("ChannlBP"); } set { Set("ChannlBP", value); } }
-        public int DefaultTechnician { get { return GetInt("DfTcnician"); } set { Set("DfTcnician", value); } }
-        public int LanguageCode { get { return GetInt("LangCode"); } set { Set("LangCode", value); } }
-        public int PayTermsGrpCode { get { return GetInt("GroupNum"); } set { Set("GroupNum", value); } }
-        public int PriceListNum { get { return GetInt("ListNum"); } set { Set("ListNum", value); } }
-        public double DiscountPercent { get { return GetDouble("Discount"); } set { Set("Discount", value); } }
-        public double CreditLimit { get { return GetDouble("CreditLine"); } set { Set("CreditLine", value); } }
-        public string DunningTerm { get { return GetText("DunTerm"); } set { Set("DunTerm", value); } }
-        public DiscountGroupRelationsEnum DiscountRelations { get { return Of<DiscountGroupRelationsEnum>(GetText("DiscRel"), "LHASM"); } set { Set("DiscRel", Code(value, "LHASM")); } }
-        public int AvarageLate { get { return GetInt("AvrageLate"); } set { Set("AvrageLate", value); } }
-        public string FatherCard { get { return GetText("FatherCard"); } set { Set("FatherCard", value); } }
-        public BoFatherCardTypes FatherType { get { return Of<BoFatherCardTypes>(GetText("FatherType"), "PD"); } set { Set("FatherType", Code(value, "PD")); } }
-        public string DownPaymentClearAct { get { return GetText("DpmClear"); } set { Set("DpmClear", value); } }
-        public string DownPaymentInterimAccount { get { return GetText("DpmIntAct"); } set { Set("DpmIntAct", value); } }
-        public BoVatStatus VatLiable { get { return Of<BoVatStatus>(GetText("VatStatus"), "YNE"); } set { Set("VatStatus", Code(value, "YNE")); } }
-        public string VatGroup { get { return GetText("VatGroup"); } set { Set("VatGroup", value); } }
+        public string CardName { set { Set("CardName", value); } }
+        public BoCardTypes CardType { set { Set("CardType", Code(value, "CSL")); } }
+        public string Currency { set { Set("Currency", value); } }
+        public int ShippingType { set { Set("ShipType", value); } }
+        public string ProjectCode { set { Set("ProjectCod", value); } }
+        public int Industry { set { Set("IndustryC", value); } }
+        public BoCardCompanyTypes CompanyPrivate { set { Set("CmpPrivate", Code(value, "CIGE")); } }
+        public string Notes { set { Set("Notes", value); } }
+        public string FreeText { set { Set("Free_Text", value); } }
+        public int SalesPersonCode { set { Set("SlpCode", value); } }
+        public string ChannelBP { set { Set("ChannlBP", value); } }
+        public int DefaultTechnician { set { Set("DfTcnician", value); } }
+        public int LanguageCode { set { Set("LangCode", value); } }
+        public int PayTermsGrpCode { set { Set("GroupNum", value); } }
+        public int PriceListNum { set { Set("ListNum", value); } }
+        public double DiscountPercent { set { Set("Discount", value); } }
+        public double CreditLimit { set { Set("CreditLine", value); } }
+        public string DunningTerm { set { Set("DunTerm", value); } }
+        public DiscountGroupRelationsEnum DiscountRelations { set { Set("DiscRel", Code(value, "LHASM")); } }
+        public int AvarageLate { set { Set("AvrageLate", value); } }
+        public string FatherCard { set { Set("FatherCard", value); } }
+        public BoFatherCardTypes FatherType { set { Set("FatherType", Code(value, "PD")); } }
+        public string DownPaymentClearAct { set { Set("DpmClear", value); } }
+        public string DownPaymentInterimAccount { set { Set("DpmIntAct", value); } }
+        public BoVatStatus VatLiable { set { Set("VatStatus", Code(value, "YNE")); } }
+        public string VatGroup { set { Set("VatGroup", value); } }
         public BPAccountReceivablePayables AccountRecivablePayables { get; private set; }
     }
 
@@ -55,6 +55,6 @@ namespace SAPbobsCOM
             this.bp = bp;
         }
 
-        public string AccountCode { get { return bp.GetText("DebPayAcct"); } set { bp.Set("DebPayAcct", value); } }
+        public string AccountCode { set { bp.Set("DebPayAcct", value); } }
     }
 }

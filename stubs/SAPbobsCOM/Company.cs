@@ -20,9 +20,7 @@ namespace SAPbobsCOM
         public string CompanyDB { get; set; }
         /// <summary>The client user (OUSR.USER_CODE); from ZENTEREL_USER, else "manager".</summary>
         public string UserName { get; set; }
-        public string Password { get; set; }
         public BoDataServerTypes DbServerType { get { return BoDataServerTypes.dst_HANADB; } set { } }
-        public bool Connected { get { return connection != null; } }
         public int UserSignature { get; private set; }
         public string CompanyName { get; private set; }
         /// <summary>The client's version number (CINF.Version).</summary>
@@ -61,15 +59,6 @@ namespace SAPbobsCOM
                 connection = null;
                 SetError(-1, ex.Message);
                 return -1;
-            }
-        }
-
-        public void Disconnect()
-        {
-            if (connection != null)
-            {
-                connection.Close();
-                connection = null;
             }
         }
 

@@ -85,41 +85,6 @@ namespace SAPbobsCOM
                 throw new Exception("No matching records found: @" + table + " " + code);
         }
 
-        public GeneralData GetByParams(GeneralDataParams GeneralDataParams)
-        {
-            string code = Convert.ToString(GeneralDataParams.GetProperty("Code"));
-            GeneralData data = new GeneralData(children);
-            if (!Read("SELECT * FROM \"@" + table + "\" WHERE \"Code\" = @p0", code, data.Properties))
-                throw new Exception("No matching records found: @" + table + " " + code);
-            foreach (string child in children)
-            {
-                GeneralDataCollection lines = data.Child(child);
-                using (NpgsqlCommand cmd = company.CreateCommand("SELECT * FROM \"@" + child + "\" WHERE \"Code\" = @p0 ORDER BY \"LineId\"", code))
-                using (NpgsqlDataReader r = cmd.ExecuteReader())
-                {
-                    while (r.Read())
-                    {
-                        GeneralData line = lines.Add();
-                        for (int i = 0; i < r.FieldCount; i++)
-                            line.SetProperty(r.GetName(i), r.IsDBNull(i) ? null : r.GetValue(i));
-                    }
-                }
-            }
-            return data;
-        }
-
-        private bool Read(string sql, string code, List<KeyValuePair<string, object>> into)
-        {
-            using (NpgsqlCommand cmd = company.CreateCommand(sql, code))
-            using (NpgsqlDataReader r = cmd.ExecuteReader())
-            {
-                if (!r.Read()) return false;
-                for (int i = 0; i < r.FieldCount; i++)
-                    into.Add(new KeyValuePair<string, object>(r.GetName(i), r.IsDBNull(i) ? null : r.GetValue(i)));
-                return true;
-            }
-        }
-
         private void WriteChildren(string code, GeneralData data)
         {
             foreach (string child in children)
@@ -211,7 +176,5 @@ namespace SAPbobsCOM
         }
 
         public GeneralData Item(object Index) { return lines[Convert.ToInt32(Index)]; }
-
-        public void Remove(object Index) { lines.RemoveAt(Convert.ToInt32(Index)); }
     }
 }

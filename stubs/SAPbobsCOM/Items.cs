@@ -14,30 +14,30 @@ namespace SAPbobsCOM
         }
 
         public string ItemCode { get { return GetText("ItemCode"); } }
-        public string ItemName { get { return GetText("ItemName"); } set { Set("ItemName", value); } }
-        public ItemTypeEnum ItemType { get { return Of<ItemTypeEnum>(GetText("ItemType"), "ILTF"); } set { Set("ItemType", Code(value, "ILTF")); } }
-        public int ItemsGroupCode { get { return GetInt("ItmsGrpCod"); } set { Set("ItmsGrpCod", value); } }
-        public int Manufacturer { get { return GetInt("FirmCode"); } set { Set("FirmCode", value); } }
-        public int ShipType { get { return GetInt("ShipType"); } set { Set("ShipType", value); } }
-        public string User_Text { get { return GetText("UserText"); } set { Set("UserText", value); } }
-        public double PurchaseItemsPerUnit { get { return GetDouble("NumInBuy"); } set { Set("NumInBuy", value); } }
-        public double PurchaseQtyPerPackUnit { get { return GetDouble("PurPackUn"); } set { Set("PurPackUn", value); } }
-        public int CustomsGroupCode { get { return GetInt("CstGrpCode"); } set { Set("CstGrpCode", value); } }
-        public string PurchaseVATGroup { get { return GetText("VatGroupPu"); } set { Set("VatGroupPu", value); } }
-        public double PurchaseUnitLength { get { return GetDouble("BLength1"); } set { Set("BLength1", value); } }
-        public double PurchaseUnitWidth { get { return GetDouble("BWidth1"); } set { Set("BWidth1", value); } }
-        public double PurchaseUnitHeight { get { return GetDouble("BHeight1"); } set { Set("BHeight1", value); } }
-        public double PurchaseUnitVolume { get { return GetDouble("BVolume"); } set { Set("BVolume", value); } }
-        public double PurchaseUnitWeight { get { return GetDouble("BWeight1"); } set { Set("BWeight1", value); } }
-        public string SalesVATGroup { get { return GetText("VatGourpSa"); } set { Set("VatGourpSa", value); } }
-        public double SalesUnitLength { get { return GetDouble("SLength1"); } set { Set("SLength1", value); } }
-        public double SalesUnitWidth { get { return GetDouble("SWidth1"); } set { Set("SWidth1", value); } }
-        public double SalesUnitHeight { get { return GetDouble("SHeight1"); } set { Set("SHeight1", value); } }
-        public double SalesUnitVolume { get { return GetDouble("SVolume"); } set { Set("SVolume", value); } }
-        public double SalesUnitWeight { get { return GetDouble("SWeight1"); } set { Set("SWeight1", value); } }
-        public BoPlanningSystem PlanningSystem { get { return Of<BoPlanningSystem>(GetText("PlaningSys"), "MN"); } set { Set("PlaningSys", Code(value, "MN")); } }
-        public BoProcurementMethod ProcurementMethod { get { return Of<BoProcurementMethod>(GetText("PrcrmntMtd"), "BM"); } set { Set("PrcrmntMtd", Code(value, "BM")); } }
-        public double MinOrderQuantity { get { return GetDouble("MinOrdrQty"); } set { Set("MinOrdrQty", value); } }
+        public string ItemName { set { Set("ItemName", value); } }
+        public ItemTypeEnum ItemType { set { Set("ItemType", Code(value, "ILTF")); } }
+        public int ItemsGroupCode { set { Set("ItmsGrpCod", value); } }
+        public int Manufacturer { set { Set("FirmCode", value); } }
+        public int ShipType { set { Set("ShipType", value); } }
+        public string User_Text { set { Set("UserText", value); } }
+        public double PurchaseItemsPerUnit { set { Set("NumInBuy", value); } }
+        public double PurchaseQtyPerPackUnit { set { Set("PurPackUn", value); } }
+        public int CustomsGroupCode { set { Set("CstGrpCode", value); } }
+        public string PurchaseVATGroup { set { Set("VatGroupPu", value); } }
+        public double PurchaseUnitLength { set { Set("BLength1", value); } }
+        public double PurchaseUnitWidth { set { Set("BWidth1", value); } }
+        public double PurchaseUnitHeight { set { Set("BHeight1", value); } }
+        public double PurchaseUnitVolume { set { Set("BVolume", value); } }
+        public double PurchaseUnitWeight { set { Set("BWeight1", value); } }
+        public string SalesVATGroup { set { Set("VatGourpSa", value); } }
+        public double SalesUnitLength { set { Set("SLength1", value); } }
+        public double SalesUnitWidth { set { Set("SWidth1", value); } }
+        public double SalesUnitHeight { set { Set("SHeight1", value); } }
+        public double SalesUnitVolume { set { Set("SVolume", value); } }
+        public double SalesUnitWeight { set { Set("SWeight1", value); } }
+        public BoPlanningSystem PlanningSystem { set { Set("PlaningSys", Code(value, "MN")); } }
+        public BoProcurementMethod ProcurementMethod { set { Set("PrcrmntMtd", Code(value, "BM")); } }
+        public double MinOrderQuantity { set { Set("MinOrdrQty", value); } }
         public ItemPreferredVendors PreferredVendors { get; private set; }
     }
 
@@ -51,6 +51,6 @@ namespace SAPbobsCOM
             this.item = item;
         }
 
-        public string BPCode { get { return item.GetText("CardCode"); } set { item.Set("CardCode", value); } }
+        public string BPCode { set { item.Set("CardCode", value); } }
     }
 }

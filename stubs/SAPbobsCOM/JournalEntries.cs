@@ -27,7 +27,6 @@ namespace SAPbobsCOM
         public string Memo { get; set; }
         public DateTime ReferenceDate { get; set; }
         public DateTime DueDate { get; set; }
-        public DateTime TaxDate { get; set; }
         public string Reference { get; set; }
         public string Reference2 { get; set; }
         public string Reference3 { get; set; }
@@ -63,8 +62,6 @@ namespace SAPbobsCOM
         {
             voucher.SetCurrent(LineNum);
         }
-
-        public int Count { get { return voucher == null ? 1 : voucher.Count; } }
 
         internal void Write(string head, string lineTable, object[] keyValues, int transId)
         {

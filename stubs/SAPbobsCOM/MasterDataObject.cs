@@ -27,13 +27,6 @@ namespace SAPbobsCOM
 
         public UserFields UserFields { get { return userFields; } }
 
-        /// <summary>The enum value of a one-letter code: its position in codes (the first for none or an unknown one).</summary>
-        protected static T Of<T>(string code, string codes)
-        {
-            int i = codes.IndexOf(string.IsNullOrEmpty(code) ? "?" : code.Substring(0, 1));
-            return (T)(object)(i < 0 ? 0 : i);
-        }
-
         /// <summary>The one-letter code of an enum value: the letter at its position in codes.</summary>
         protected static string Code<T>(T value, string codes)
         {
@@ -77,18 +70,11 @@ namespace SAPbobsCOM
         }
 
         internal string GetText(string column) { return Convert.ToString(Get(column)); }
-        internal int GetInt(string column) { object v = Get(column); return v == null ? 0 : Convert.ToInt32(v); }
-        internal double GetDouble(string column) { object v = Get(column); return v == null ? 0 : Convert.ToDouble(v); }
 
         /// <summary>Property n (1..64) of the object: column QryGroupN, 'Y' or 'N'.</summary>
         public void set_Properties(int Index, BoYesNoEnum value)
         {
             Set("QryGroup" + Index, value == BoYesNoEnum.tYES ? "Y" : "N");
-        }
-
-        public BoYesNoEnum get_Properties(int Index)
-        {
-            return GetText("QryGroup" + Index) == "Y" ? BoYesNoEnum.tYES : BoYesNoEnum.tNO;
         }
 
         public int Update()

@@ -71,10 +71,8 @@ namespace SAPbobsCOM
 
         public int RecordCount { get { return table.Rows.Count; } }
         public bool EoF { get { return position >= table.Rows.Count; } }
-        public bool BoF { get { return position <= 0; } }
         public void MoveFirst() { position = 0; }
         public void MoveNext() { position++; }
-        public void MoveLast() { position = table.Rows.Count - 1; }
         public Fields Fields { get { return new Fields(this); } }
 
         internal DataTable Table { get { return table; } }

@@ -70,20 +70,6 @@ namespace SAPbobsCOM
             return Write("UPDATE \"@" + TableName + "\" SET \"Name\" = @p1{0} WHERE \"Code\" = @p0", false);
         }
 
-        public int Remove()
-        {
-            try
-            {
-                company.ExecuteNonQuery("DELETE FROM \"@" + TableName + "\" WHERE \"Code\" = @p0", Code);
-                return 0;
-            }
-            catch (Exception ex)
-            {
-                company.SetError(-1, ex.Message);
-                return -1;
-            }
-        }
-
         /// <summary>As the DI API, a field takes its value also as text (e.g. "12" for a numeric field).</summary>
         private static object OfFieldType(Field f)
         {
