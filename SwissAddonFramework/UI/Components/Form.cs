@@ -452,15 +452,9 @@ namespace SwissAddonFramework.UI.Components
                     AddHandler_FormData(t, before, after);
         }
 
-        /// <summary>A key pressed on the form (et_FORM_KEY_DOWN).</summary>
-        public void AddHandler_KeyDown(FormModes modes, FormKeyDownEventHandler before, FormKeyDownEventHandler after)
-        {
-            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_KEY_DOWN, modes, before, after);
-        }
-
         public void AddHandler_KeyDown(FormModes modes, FormKeyDownEventHandler after)
         {
-            AddHandler_KeyDown(modes, null, after);
+            ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_KEY_DOWN, modes, null, after);
         }
 
         /// <summary>The handler runs before the client's action.</summary>
@@ -474,19 +468,9 @@ namespace SwissAddonFramework.UI.Components
             ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_ACTIVATE, modes, before, after);
         }
 
-        public void AddHandler_Activate(FormModes modes, FormActiveEventHandler after)
-        {
-            AddHandler_Activate(modes, null, after);
-        }
-
         public void AddHandler_Deactivate(FormModes modes, FormDeactivateEventHandler before, FormDeactivateEventHandler after)
         {
             ItemEventDispatcher.Add(uniqueID, null, null, SAPbouiCOM.BoEventTypes.et_FORM_DEACTIVATE, modes, before, after);
-        }
-
-        public void AddHandler_Deactivate(FormModes modes, FormDeactivateEventHandler after)
-        {
-            AddHandler_Deactivate(modes, null, after);
         }
 
         public void AddHandler_Resize(FormModes modes, FormResizeEventHandler before, FormResizeEventHandler after)

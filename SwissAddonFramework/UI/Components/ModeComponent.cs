@@ -110,11 +110,6 @@ namespace SwissAddonFramework.UI.Components
             AddHandler_Select(modes, before, null);
         }
 
-        public void AddHandler_Select(ComboSelectEventHandler before, ComboSelectEventHandler after)
-        {
-            AddHandler_Select(FormModes.All, before, after);
-        }
-
         public void AddHandler_ComboSelect(FormModes modes, ComboSelectEventHandler before, ComboSelectEventHandler after)
         {
             AddHandler(SAPbouiCOM.BoEventTypes.et_COMBO_SELECT, modes, before, after);
@@ -123,11 +118,6 @@ namespace SwissAddonFramework.UI.Components
         public void AddHandler_ComboSelect(FormModes modes, ComboSelectEventHandler after)
         {
             AddHandler_ComboSelect(modes, null, after);
-        }
-
-        public void AddHandler_ComboSelect(ComboSelectEventHandler before, ComboSelectEventHandler after)
-        {
-            AddHandler_ComboSelect(FormModes.All, before, after);
         }
 
         public void AddHandler_LinkPressed(FormModes modes, LinkPressedEventHandler before, LinkPressedEventHandler after)
@@ -140,11 +130,6 @@ namespace SwissAddonFramework.UI.Components
             AddHandler_LinkPressed(modes, null, after);
         }
 
-        public void AddHandler_LinkPressed(LinkPressedEventHandler before, LinkPressedEventHandler after)
-        {
-            AddHandler_LinkPressed(FormModes.All, before, after);
-        }
-
         public void AddHandler_DoubleClick(FormModes modes, DoubleClickEventHandler before, DoubleClickEventHandler after)
         {
             AddHandler(SAPbouiCOM.BoEventTypes.et_DOUBLE_CLICK, modes, before, after);
@@ -155,24 +140,9 @@ namespace SwissAddonFramework.UI.Components
             AddHandler_DoubleClick(modes, null, after);
         }
 
-        public void AddHandler_DoubleClick(DoubleClickEventHandler before, DoubleClickEventHandler after)
-        {
-            AddHandler_DoubleClick(FormModes.All, before, after);
-        }
-
         public void AddHandler_GotFocus(FormModes modes, GotFocusEventHandler before, GotFocusEventHandler after)
         {
             AddHandler(SAPbouiCOM.BoEventTypes.et_GOT_FOCUS, modes, before, after);
-        }
-
-        public void AddHandler_GotFocus(FormModes modes, GotFocusEventHandler after)
-        {
-            AddHandler_GotFocus(modes, null, after);
-        }
-
-        public void AddHandler_GotFocus(GotFocusEventHandler before, GotFocusEventHandler after)
-        {
-            AddHandler_GotFocus(FormModes.All, before, after);
         }
 
         public void AddHandler_LostFocus(FormModes modes, LostFocusEventHandler before, LostFocusEventHandler after)
@@ -180,44 +150,14 @@ namespace SwissAddonFramework.UI.Components
             AddHandler(SAPbouiCOM.BoEventTypes.et_LOST_FOCUS, modes, before, after);
         }
 
-        public void AddHandler_LostFocus(FormModes modes, LostFocusEventHandler after)
-        {
-            AddHandler_LostFocus(modes, null, after);
-        }
-
-        public void AddHandler_LostFocus(LostFocusEventHandler before, LostFocusEventHandler after)
-        {
-            AddHandler_LostFocus(FormModes.All, before, after);
-        }
-
-        public void AddHandler_KeyDown(FormModes modes, KeyDownEventHandler before, KeyDownEventHandler after)
-        {
-            AddHandler(SAPbouiCOM.BoEventTypes.et_KEY_DOWN, modes, before, after);
-        }
-
         public void AddHandler_KeyDown(FormModes modes, KeyDownEventHandler after)
         {
-            AddHandler_KeyDown(modes, null, after);
-        }
-
-        public void AddHandler_KeyDown(KeyDownEventHandler before, KeyDownEventHandler after)
-        {
-            AddHandler_KeyDown(FormModes.All, before, after);
-        }
-
-        public void AddHandler_RightClick(FormModes modes, RightClickEventHandler before, RightClickEventHandler after)
-        {
-            AddHandler(SAPbouiCOM.BoEventTypes.et_RIGHT_CLICK, modes, before, after);
-        }
-
-        public void AddHandler_RightClick(FormModes modes, RightClickEventHandler after)
-        {
-            AddHandler_RightClick(modes, null, after);
+            AddHandler(SAPbouiCOM.BoEventTypes.et_KEY_DOWN, modes, null, after);
         }
 
         public void AddHandler_RightClick(RightClickEventHandler before, RightClickEventHandler after)
         {
-            AddHandler_RightClick(FormModes.All, before, after);
+            AddHandler(SAPbouiCOM.BoEventTypes.et_RIGHT_CLICK, FormModes.All, before, after);
         }
 
         /// <summary>Removes the handler (before or after) from this component; modes are not looked at.</summary>
