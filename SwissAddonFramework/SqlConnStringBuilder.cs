@@ -7,11 +7,6 @@ namespace SwissAddonFramework
     {
         private readonly SqlConnectionStringBuilder builder;
 
-        public SqlConnStringBuilder(string connectionString)
-        {
-            builder = new SqlConnectionStringBuilder(connectionString);
-        }
-
         public string ConnectionString { get { return builder.ConnectionString; } }
         public string Server { get { return builder.DataSource; } }
         public string Database { get { return builder.InitialCatalog; } }

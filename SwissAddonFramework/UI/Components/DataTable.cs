@@ -12,8 +12,6 @@ namespace SwissAddonFramework.UI.Components
             this.table = table;
         }
 
-        public string UniqueID { get { return table.UniqueID; } }
-
         public DataColumns Columns { get { return new DataColumns(this); } }
 
         public DataRows Rows { get { return new DataRows(this); } }
@@ -23,17 +21,7 @@ namespace SwissAddonFramework.UI.Components
             return System.Convert.ToString(table.GetValue(column, row));
         }
 
-        public string GetValue(int column, int row)
-        {
-            return System.Convert.ToString(table.GetValue(column, row));
-        }
-
         public void SetValue(string column, int row, object value)
-        {
-            table.SetValue(column, row, value);
-        }
-
-        public void SetValue(int column, int row, object value)
         {
             table.SetValue(column, row, value);
         }
@@ -50,11 +38,6 @@ namespace SwissAddonFramework.UI.Components
         public void Clear()
         {
             table.Clear();
-        }
-
-        public string SerializeAsXML()
-        {
-            return table.SerializeAsXML(SAPbouiCOM.BoDataTableXmlSelect.dxs_All);
         }
 
         public void LoadFromXml(string xml)

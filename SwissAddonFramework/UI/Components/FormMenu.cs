@@ -14,10 +14,5 @@ namespace SwissAddonFramework.UI.Components
 
         /// <summary>Every entry by its UID.</summary>
         public Dictionary<string, MenuItem> MenuItems { get { return Menu.MainMenu.MenuItems; } }
-
-        public bool Exists(string uid)
-        {
-            return Menu.MainMenu.Exists(uid);
-        }
     }
 }

@@ -135,9 +135,6 @@ namespace SwissAddonFramework.UI.Components
                 form.Update();
         }
 
-        /// <summary>The client's settings of the grid's rows and cells (back colors).</summary>
-        public SAPbouiCOM.CommonSetting CommonSetting { get { return SapGrid.CommonSetting; } }
-
         public DateTime GetValueAsDate(string column, int row)
         {
             object v = SapGrid.DataTable.GetValue(column, row);

@@ -46,27 +46,10 @@ namespace SwissAddonFramework.UI.Components
             {
                 return matrix.SapMatrix.IsRowSelected(row + 1);
             }
-
-            public int Count
-            {
-                get
-                {
-                    int n = 0;
-                    for (int r = 1; r <= matrix.SapMatrix.RowCount; r++)
-                        if (matrix.SapMatrix.IsRowSelected(r))
-                            n++;
-                    return n;
-                }
-            }
         }
 
         private Matrix(string uniqueID) : base(uniqueID)
         {
-        }
-
-        public static Matrix CreateNew(string uniqueID)
-        {
-            return new Matrix(uniqueID);
         }
 
         public static Matrix GetFromUID(Form form, string uniqueID)
@@ -112,16 +95,6 @@ namespace SwissAddonFramework.UI.Components
         public void AddRow()
         {
             SapMatrix.AddRow(1, -1);
-        }
-
-        public void DeleteRow(int row)
-        {
-            SapMatrix.DeleteRow(row + 1);
-        }
-
-        public void Clear()
-        {
-            SapMatrix.Clear();
         }
 
         public void LoadFromDataSource()

@@ -15,12 +15,6 @@ namespace SwissAddonFramework.UI.Components
         /// <summary>The client's object in the cell (EditText, ComboBox, CheckBox).</summary>
         public object Specific { get { return cell.Specific; } }
 
-        public string Value
-        {
-            get { return ValueOf(cell.Specific); }
-            set { SetValueOf(cell.Specific, value); }
-        }
-
         /// <summary>What a cell of the client shows: an edit text's text, a combo box's value, a check box's ValOn/ValOff.</summary>
         internal static string ValueOf(object specific)
         {

@@ -65,25 +65,6 @@ namespace SwissAddonFramework.UI.Components
             set { column.Editable = value; }
         }
 
-        public int Width
-        {
-            get { return column.Width; }
-            set { column.Width = value; }
-        }
-
-        public Color BackgroundColor
-        {
-            get { return ColorTranslator.FromOle(column.BackColor); }
-            set { column.BackColor = ColorTranslator.ToOle(value); }
-        }
-
-        /// <summary>The column title.</summary>
-        public string Value
-        {
-            get { return column.TitleObject.Caption; }
-            set { column.TitleObject.Caption = value; }
-        }
-
         public ValidValues ValidValues { get { return new ValidValues(column.ValidValues); } }
 
         /// <summary>The binding of the column's cells; hand it on with DataBind.Apply.</summary>

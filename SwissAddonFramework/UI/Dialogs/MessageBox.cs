@@ -25,11 +25,6 @@ namespace SwissAddonFramework.UI.Dialogs
             return Show(text, button1, button2, "", defaultButton);
         }
 
-        public static Buttons Show(string text, string button1, string button2, string button3)
-        {
-            return Show(text, button1, button2, button3, Buttons.Button1);
-        }
-
         public static Buttons Show(string text, string button1, string button2, string button3, Buttons defaultButton)
         {
             return (Buttons)B1Connector.GetB1Connector().Application.MessageBox(text, (int)defaultButton, button1, button2, button3);

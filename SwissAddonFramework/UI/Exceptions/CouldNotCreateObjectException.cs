@@ -8,12 +8,5 @@ namespace SwissAddonFramework.UI.Exceptions
     /// </summary>
     public class CouldNotCreateObjectException : Exception
     {
-        public CouldNotCreateObjectException(string message) : base(message)
-        {
-        }
-
-        public CouldNotCreateObjectException(string message, Exception innerException) : base(message, innerException)
-        {
-        }
     }
 }

@@ -16,10 +16,7 @@ namespace SwissAddonFramework.UI.EventHandling.ItemEvents
         public SwissAddonFramework.UI.Components.Form Form { get; private set; }
         internal SAPbouiCOM.BusinessObjectInfo SapEvent { get; private set; }
         public string FormUID { get { return SapEvent.FormUID; } }
-        public string FormTypeEx { get { return SapEvent.FormTypeEx; } }
         public string ObjectKey { get { return SapEvent.ObjectKey; } }
-        public bool BeforeAction { get { return SapEvent.BeforeAction; } }
-        public bool ActionSuccess { get { return SapEvent.ActionSuccess; } }
         public SwissAddonFramework.UI.Components.Form.FormDataType FormDataEventType { get { return (SwissAddonFramework.UI.Components.Form.FormDataType)SapEvent.EventType; } }
         public bool ExecuteSAPAction { get; set; }
     }
