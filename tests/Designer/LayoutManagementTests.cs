@@ -85,7 +85,7 @@ namespace DesignerTests
         /// </summary>
         private static void AddLayoutWithPrintdef(string layout, string printdef, string report)
         {
-            Sql("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'UFT139'");
+            Sql("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'UFT139' OR \"U_FormType\" = '139'");
             Sql("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\") VALUES ('UFT139', 'Delivery', '139')");
             Sql("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'UPA01'");
             Sql("INSERT INTO \"@TALLANIX_PARAM\" (\"Code\", \"Name\", \"U_Key\", \"U_PType\") VALUES ('UPA01', 'Document', 'DocKey', 'N')");
