@@ -21,7 +21,6 @@ namespace SAPbouiCOM
         public event _IApplicationEvents_FormDataEventEventHandler FormDataEvent;
         public event _IApplicationEvents_RightClickEventEventHandler RightClickEvent;
         public event _IApplicationEvents_AppEventEventHandler AppEvent;
-        public event _IApplicationEvents_StatusBarEventEventHandler StatusBarEvent;
 
         /// <summary>The one client of this process.</summary>
         public static Application Current
@@ -289,68 +288,38 @@ namespace SAPbouiCOM
             RaiseMenuEvent(new MenuEvent { MenuUID = MenuUID, BeforeAction = false });
         }
 
-        public bool RaiseItemEvent(string formUID, ItemEvent pVal)
+        /// <summary>Calls each handler in turn; the client goes on with the action only when every handler lets it (BubbleEvent).</summary>
+        private static bool Raise(Delegate handlers, Func<Delegate, bool> call)
         {
             bool bubble = true;
-            _IApplicationEvents_ItemEventEventHandler handlers = ItemEvent;
             if (handlers != null)
             {
-                foreach (_IApplicationEvents_ItemEventEventHandler h in handlers.GetInvocationList())
+                foreach (Delegate h in handlers.GetInvocationList())
                 {
-                    bool b;
-                    h(formUID, ref pVal, out b);
-                    bubble &= b;
+                    bubble &= call(h);
                 }
             }
             return bubble;
+        }
+
+        public bool RaiseItemEvent(string formUID, ItemEvent pVal)
+        {
+            return Raise(ItemEvent, h => { bool b; ((_IApplicationEvents_ItemEventEventHandler)h)(formUID, ref pVal, out b); return b; });
         }
 
         public bool RaiseMenuEvent(MenuEvent pVal)
         {
-            bool bubble = true;
-            _IApplicationEvents_MenuEventEventHandler handlers = MenuEvent;
-            if (handlers != null)
-            {
-                foreach (_IApplicationEvents_MenuEventEventHandler h in handlers.GetInvocationList())
-                {
-                    bool b;
-                    h(ref pVal, out b);
-                    bubble &= b;
-                }
-            }
-            return bubble;
+            return Raise(MenuEvent, h => { bool b; ((_IApplicationEvents_MenuEventEventHandler)h)(ref pVal, out b); return b; });
         }
 
         public bool RaiseFormDataEvent(BusinessObjectInfo info)
         {
-            bool bubble = true;
-            _IApplicationEvents_FormDataEventEventHandler handlers = FormDataEvent;
-            if (handlers != null)
-            {
-                foreach (_IApplicationEvents_FormDataEventEventHandler h in handlers.GetInvocationList())
-                {
-                    bool b;
-                    h(ref info, out b);
-                    bubble &= b;
-                }
-            }
-            return bubble;
+            return Raise(FormDataEvent, h => { bool b; ((_IApplicationEvents_FormDataEventEventHandler)h)(ref info, out b); return b; });
         }
 
         public bool RaiseRightClickEvent(ContextMenuInfo info)
         {
-            bool bubble = true;
-            _IApplicationEvents_RightClickEventEventHandler handlers = RightClickEvent;
-            if (handlers != null)
-            {
-                foreach (_IApplicationEvents_RightClickEventEventHandler h in handlers.GetInvocationList())
-                {
-                    bool b;
-                    h(ref info, out b);
-                    bubble &= b;
-                }
-            }
-            return bubble;
+            return Raise(RightClickEvent, h => { bool b; ((_IApplicationEvents_RightClickEventEventHandler)h)(ref info, out b); return b; });
         }
 
         public void RaiseAppEvent(BoAppEventTypes eventType)
@@ -358,14 +327,6 @@ namespace SAPbouiCOM
             if (AppEvent != null)
             {
                 AppEvent(eventType);
-            }
-        }
-
-        internal void RaiseStatusBarEvent(string text, BoStatusBarMessageType type)
-        {
-            if (StatusBarEvent != null)
-            {
-                StatusBarEvent(text, type);
             }
         }
     }

@@ -59,5 +59,4 @@ namespace SAPbouiCOM
     public delegate void _IApplicationEvents_FormDataEventEventHandler(ref BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent);
     public delegate void _IApplicationEvents_RightClickEventEventHandler(ref ContextMenuInfo eventInfo, out bool BubbleEvent);
     public delegate void _IApplicationEvents_AppEventEventHandler(BoAppEventTypes EventType);
-    public delegate void _IApplicationEvents_StatusBarEventEventHandler(string Text, BoStatusBarMessageType MessageType);
 }

@@ -13,7 +13,6 @@ namespace SAPbouiCOM
         public void SetText(string Text, BoMessageTime Seconds = BoMessageTime.bmt_Short, BoStatusBarMessageType Type = BoStatusBarMessageType.smt_Error)
         {
             StandIn.Print("STATUS " + Type.ToString().Substring(4).ToUpperInvariant() + ": " + (Text ?? "").Replace("\r", "").Replace("\n", " | "));
-            application.RaiseStatusBarEvent(Text, Type);
         }
     }
 
