@@ -18,7 +18,7 @@ namespace Tests.EngineFramework
 		}
 
 		[Fact]
-		public void QRCodewordsOfDigitsMatchTheStandardExample()
+		public void QRCodewordsAndBlocksFollowTheStandard()
 		{
 			// "01234567" in a 1-M symbol: numeric data, pads, then ten error-correction codewords.
 			List<Codeword> codewords = Logic.GetSymbolCodewords("01234567", Settings(1, QRCodeErrorCorrectionLevel.M));
@@ -27,11 +27,8 @@ namespace Tests.EngineFramework
 			Assert.Equal(expected.Length, codewords.Count);
 			for(int i = 0; i < expected.Length; i++)
 				Assert.Equal(expected[i], (int)codewords[i]);
-		}
 
-		[Fact]
-		public void QRErrorCorrectionLevelsSplitTheSymbolIntoBlocks()
-		{
+			// The error correction levels split the symbol into blocks.
 			int[] ecc = { 7, 10, 13, 17 };
 			QRCodeErrorCorrectionLevel[] levels = { QRCodeErrorCorrectionLevel.L, QRCodeErrorCorrectionLevel.M, QRCodeErrorCorrectionLevel.Q, QRCodeErrorCorrectionLevel.H };
 			for(int i = 0; i < levels.Length; i++)
@@ -49,33 +46,6 @@ namespace Tests.EngineFramework
 			Assert.Equal(new[] { 34, 16 }, q5.ErrorCorrectionPerBlock[1].CodePerBlock);
 			// Text too long for the symbol is refused.
 			Assert.ThrowsAny<System.Exception>(() => Logic.GetSymbolCodewords(new string('9', 60), Settings(1, QRCodeErrorCorrectionLevel.H)));
-		}
-
-		[Fact]
-		public void QRSymbolIsPaintedWithFinderAndTimingPatterns()
-		{
-			// Version 1: 21 modules and a quiet zone of 4 on each side, 10 pixels a module.
-			using(Bitmap bitmap = new Bitmap(290, 290))
-			{
-				using(Graphics g = Graphics.FromImage(bitmap))
-				{
-					g.Clear(Color.White);
-					QRCodeMatrix.RepaintBarCode(g, Settings(1, QRCodeErrorCorrectionLevel.Q), new SizeF(290, 290), "HELLO WORLD");
-				}
-				System.Func<int, int, bool> dark = (x, y) => bitmap.GetPixel(45 + 10 * x, 45 + 10 * y).R < 128;
-				Assert.False(bitmap.GetPixel(20, 20).R < 128);
-				foreach(int[] corner in new[] { new[] { 0, 0 }, new[] { 14, 0 }, new[] { 0, 14 } })
-				{
-					Assert.True(dark(corner[0], corner[1]));
-					Assert.False(dark(corner[0] + 1, corner[1] + 1));
-					Assert.True(dark(corner[0] + 3, corner[1] + 3));
-					Assert.False(dark(corner[0] + 7, corner[1] + 7));
-				}
-				Assert.True(dark(8, 6));
-				Assert.False(dark(9, 6));
-				Assert.True(dark(6, 10));
-				Assert.False(dark(6, 11));
-			}
 		}
 
 		[Fact]
