@@ -69,50 +69,48 @@ static void widen(const char *text, SQLWCHAR *out)
     while ((*out++ = (unsigned char)*text++) != 0) ;
 }
 
-SQLRETURN SQLExecDirect(SQLHSTMT statement, SQLCHAR *text, SQLINTEGER length)
+/* hands the statement on to the driver's entry point name, HANA's SET SCHEMA as the search path */
+static SQLRETURN pass(const char *name, SQLHSTMT statement, SQLCHAR *text, SQLINTEGER length)
 {
-    SQLRETURN (*real)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = driver("SQLExecDirect");
+    SQLRETURN (*real)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = driver(name);
     char sql[512], path[600];
     copy(text, length, sql, sizeof sql);
     if (set_schema(sql, path, sizeof path))
         return real(statement, (SQLCHAR *)path, SQL_NTS);
     return real(statement, text, length);
+}
+
+/* the same for wide text */
+static SQLRETURN passW(const char *name, SQLHSTMT statement, SQLWCHAR *text, SQLINTEGER length)
+{
+    SQLRETURN (*real)(SQLHSTMT, SQLWCHAR *, SQLINTEGER) = driver(name);
+    char sql[512], path[600];
+    SQLWCHAR wide[600];
+    narrow(text, length, sql, sizeof sql);
+    if (set_schema(sql, path, sizeof path))
+    {
+        widen(path, wide);
+        return real(statement, wide, SQL_NTS);
+    }
+    return real(statement, text, length);
+}
+
+SQLRETURN SQLExecDirect(SQLHSTMT statement, SQLCHAR *text, SQLINTEGER length)
+{
+    return pass("SQLExecDirect", statement, text, length);
 }
 
 SQLRETURN SQLExecDirectW(SQLHSTMT statement, SQLWCHAR *text, SQLINTEGER length)
 {
-    SQLRETURN (*real)(SQLHSTMT, SQLWCHAR *, SQLINTEGER) = driver("SQLExecDirectW");
-    char sql[512], path[600];
-    SQLWCHAR wide[600];
-    narrow(text, length, sql, sizeof sql);
-    if (set_schema(sql, path, sizeof path))
-    {
-        widen(path, wide);
-        return real(statement, wide, SQL_NTS);
-    }
-    return real(statement, text, length);
+    return passW("SQLExecDirectW", statement, text, length);
 }
 
 SQLRETURN SQLPrepare(SQLHSTMT statement, SQLCHAR *text, SQLINTEGER length)
 {
-    SQLRETURN (*real)(SQLHSTMT, SQLCHAR *, SQLINTEGER) = driver("SQLPrepare");
-    char sql[512], path[600];
-    copy(text, length, sql, sizeof sql);
-    if (set_schema(sql, path, sizeof path))
-        return real(statement, (SQLCHAR *)path, SQL_NTS);
-    return real(statement, text, length);
+    return pass("SQLPrepare", statement, text, length);
 }
 
 SQLRETURN SQLPrepareW(SQLHSTMT statement, SQLWCHAR *text, SQLINTEGER length)
 {
-    SQLRETURN (*real)(SQLHSTMT, SQLWCHAR *, SQLINTEGER) = driver("SQLPrepareW");
-    char sql[512], path[600];
-    SQLWCHAR wide[600];
-    narrow(text, length, sql, sizeof sql);
-    if (set_schema(sql, path, sizeof path))
-    {
-        widen(path, wide);
-        return real(statement, wide, SQL_NTS);
-    }
-    return real(statement, text, length);
+    return passW("SQLPrepareW", statement, text, length);
 }
