@@ -29,44 +29,19 @@ namespace DesignerTests
         /// </summary>
         private static string Try(params string[] lines)
         {
-            string folder = CompanyDatabase.CopyAddonFolder(true);
+            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles();
             try
             {
-                string source = Path.Combine(CompanyDatabase.RepoRoot, "016_rensaFen", "TALLANIX");
-                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                int exitCode;
+                return CompanyDatabase.RunZenterel(folder, "--try rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> output)
                 {
-                    string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
-                }
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "ModuleTry.exe rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
-                psi.WorkingDirectory = folder;
-                psi.UseShellExecute = false;
-                psi.RedirectStandardInput = true;
-                psi.RedirectStandardOutput = true;
-                psi.RedirectStandardError = true;
-                using (Process p = Process.Start(psi))
-                {
-                    StringBuilder output = new StringBuilder();
-                    p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                    p.ErrorDataReceived += delegate { };
-                    p.BeginOutputReadLine();
-                    p.BeginErrorReadLine();
                     foreach (string line in lines)
                     {
-                        p.StandardInput.WriteLine(line);
+                        user.WriteLine(line);
                         Thread.Sleep(line.StartsWith("menu") || line.StartsWith("file") || line.Contains(" 1") ? 3000 : 300);
                     }
-                    p.StandardInput.WriteLine("quit");
-                    p.StandardInput.Close();
-                    if (!p.WaitForExit(120000))
-                    {
-                        p.Kill();
-                        throw new TimeoutException("ModuleTry.exe did not end: " + output);
-                    }
-                    p.WaitForExit();
-                    lock (output) return output.ToString();
-                }
+                    user.WriteLine("quit");
+                }, out exitCode);
             }
             finally
             {

@@ -136,17 +136,9 @@ namespace DesignerTests
 
         private static string Try(string input)
         {
-            string folder = CompanyDatabase.CopyAddonFolder(true);
+            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles();
             try
             {
-                // The designer's run-time files as its project ships them beside the add-on.
-                string source = Path.Combine(CompanyDatabase.RepoRoot, "016_rensaFen", "TALLANIX");
-                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
-                {
-                    string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
-                }
                 int exitCode;
                 string output = CompanyDatabase.RunZenterel(folder, "--try " + Module + " \"" + CompanyDatabase.ConnectionString + "\"", input + "quit\n", out exitCode);
                 Assert.Equal(0, exitCode);

@@ -85,6 +85,9 @@ namespace DesignerTests
         /// </summary>
         private static void AddLayoutWithPrintdef(string layout, string printdef, string report)
         {
+            // one form type per client form: another form type of 139 (an earlier Create Report's) goes with its print definitions
+            Sql("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" IN (SELECT P.\"Code\" FROM \"@TALLANIX_PRNDEF\" P JOIN \"@TALLANIX_FORMTYPE\" F ON P.\"U_FormType\" = F.\"Code\" WHERE F.\"U_FormType\" = '139')");
+            Sql("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"U_FormType\" IN (SELECT \"Code\" FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" = '139')");
             Sql("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"Code\" = 'UFT139' OR \"U_FormType\" = '139'");
             Sql("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\") VALUES ('UFT139', 'Delivery', '139')");
             Sql("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'UPA01'");

@@ -33,52 +33,21 @@ namespace DesignerTests
         /// <summary>Opens and closes the subscription form, then leaves the client running until the checker's run is recorded.</summary>
         private static string RunChecker(Func<bool> recorded)
         {
-            string folder = CompanyDatabase.CopyAddonFolder(true);
+            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles();
             try
             {
-                string source = Path.Combine(CompanyDatabase.RepoRoot, "016_rensaFen", "TALLANIX");
-                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                int exitCode;
+                return CompanyDatabase.RunZenterel(folder, "--try rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> output)
                 {
-                    string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    File.Copy(file, target);
-                }
-                ProcessStartInfo psi = new ProcessStartInfo("mono", "ModuleTry.exe rensaFen.RensaFen \"" + CompanyDatabase.ConnectionString + "\"");
-                psi.WorkingDirectory = folder;
-                psi.UseShellExecute = false;
-                psi.RedirectStandardInput = true;
-                psi.RedirectStandardOutput = true;
-                psi.RedirectStandardError = true;
-                psi.EnvironmentVariables["ZENTEREL_ODBC_DRIVER"] = Path.Combine(folder, "libhanaodbc.so");
-                using (Process p = Process.Start(psi))
-                {
-                    StringBuilder output = new StringBuilder();
-                    p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-                    p.ErrorDataReceived += delegate { };
-                    p.BeginOutputReadLine();
-                    p.BeginErrorReadLine();
-                    p.StandardInput.WriteLine("menu TALLANIX_SUB");
-                    for (int i = 0; i < 600; i++)
-                    {
-                        lock (output)
-                            if (output.ToString().Contains("type=TALLANIX_SUBSCR2"))
-                                break;
+                    user.WriteLine("menu TALLANIX_SUB");
+                    for (int i = 0; i < 600 && !output().Contains("type=TALLANIX_SUBSCR2"); i++)
                         Thread.Sleep(100);
-                    }
-                    p.StandardInput.WriteLine("close TALLANIX_SUBSCR2");
+                    user.WriteLine("close TALLANIX_SUBSCR2");
                     // the first check comes within the checker's 30 seconds
                     for (int i = 0; i < 120 && !recorded(); i++)
                         Thread.Sleep(1000);
-                    p.StandardInput.WriteLine("quit");
-                    p.StandardInput.Close();
-                    if (!p.WaitForExit(120000))
-                    {
-                        p.Kill();
-                        throw new TimeoutException("ModuleTry.exe did not end: " + output);
-                    }
-                    p.WaitForExit();
-                    lock (output) return output.ToString();
-                }
+                    user.WriteLine("quit");
+                }, out exitCode);
             }
             finally
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using Npgsql;
 using SwissAddonFramework;
 using Xunit;
@@ -52,26 +53,40 @@ namespace SpineTests
         /// </summary>
         public static string RunZenterel(string folder, string arguments, string input, out int exitCode)
         {
+            return RunZenterel(folder, arguments, delegate(TextWriter user, Func<string> output) { user.Write(input); }, out exitCode);
+        }
+
+        /// <summary>
+        /// As above, the user typing while the client runs: user gets the client's input and what it has printed so far;
+        /// standard input is closed when it returns.
+        /// </summary>
+        public static string RunZenterel(string folder, string arguments, Action<TextWriter, Func<string>> user, out int exitCode)
+        {
             ProcessStartInfo psi = new ProcessStartInfo("mono", arguments.StartsWith("--try ") ? "ModuleTry.exe " + arguments.Substring(6) : "zenterel.exe " + arguments);
             psi.WorkingDirectory = folder;
             psi.UseShellExecute = false;
             psi.RedirectStandardInput = true;
             psi.RedirectStandardOutput = true;
             psi.RedirectStandardError = true;
+            // the add-on's own ODBC connections go through the stand-in HANA ODBC driver, as start.sh sets it
+            psi.EnvironmentVariables["ZENTEREL_ODBC_DRIVER"] = Path.Combine(folder, "libhanaodbc.so");
             using (Process p = Process.Start(psi))
             {
+                StringBuilder output = new StringBuilder();
+                p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 p.ErrorDataReceived += delegate { };
+                p.BeginOutputReadLine();
                 p.BeginErrorReadLine();
-                p.StandardInput.Write(input);
+                user(p.StandardInput, delegate { lock (output) return output.ToString(); });
                 p.StandardInput.Close();
-                string output = p.StandardOutput.ReadToEnd();
                 if (!p.WaitForExit(120000))
                 {
                     p.Kill();
-                    throw new TimeoutException(psi.Arguments + " did not end: " + output);
+                    lock (output) throw new TimeoutException(psi.Arguments + " did not end: " + output);
                 }
+                p.WaitForExit();
                 exitCode = p.ExitCode;
-                return output;
+                lock (output) return output.ToString();
             }
         }
 
@@ -88,6 +103,20 @@ namespace SpineTests
                 }
             }
             return dir;
+        }
+
+        /// <summary>A copy of the add-on folder with the designer's run-time files as its project ships them beside it.</summary>
+        public static string CopyAddonFolderWithDesignerFiles()
+        {
+            string folder = CopyAddonFolder(true);
+            string source = Path.Combine(RepoRoot, "016_rensaFen", "TALLANIX");
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return folder;
         }
     }
 
