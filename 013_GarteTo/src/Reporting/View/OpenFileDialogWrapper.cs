@@ -1,87 +1,12 @@
-using System.Windows.Forms;
-
-
 namespace GarteTo.Reporting.View
 {
 	/// <exclude/>
-    class OpenFileDialogWrapper
-    {
+	class OpenFileDialogWrapper : SaveFileDialogWrapper
+	{
 		/// <exclude/>
-		public string Title { get; set; }
-		/// <exclude/>
-		public string Filter { get; set; }
-		/// <exclude/>
-		public string DefaultExt { get; set; }
-		/// <exclude/>
-		/// <exclude/>
-		public bool CheckFileExists { get; set; }
-		/// <exclude/>
-		public string InitialDirectory { get; set; }
-		/// <exclude/>
-		public string FileName { get; set; }
-		/// <exclude/>
-		public int FilterIndex { get; set; }
-
-		/// <exclude/>
-		public OpenFileDialogWrapper()
+		protected override System.Windows.Forms.FileDialog CreateDialog()
 		{
-			Title = string.Empty;
-			Filter = string.Empty;
-			DefaultExt = string.Empty;
-			CheckFileExists = false;
-			InitialDirectory = string.Empty;
-			FileName = string.Empty;
-			FilterIndex = 0;
-
-			// The dialog runs on its own STA thread because Windows Forms common dialogs need a
-			// single-threaded apartment. This lets ShowDialog be called from any apartment.
-			InvokeThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ShowWinDialog));
-			InvokeThread.SetApartmentState(System.Threading.ApartmentState.STA);
-		}
-
-		System.Threading.Thread InvokeThread;
-		System.Windows.Forms.DialogResult InvokeResult;
-		public System.Windows.Forms.FileDialog InvokeDialog;
-
-
-		public bool ShowDialog()
-		{
-			InvokeThread.Start(this);
-			// Blocks until the dialog closes. Results are read only after Join, so values written
-			// by the dialog thread are visible.
-			InvokeThread.Join();
-
-			if (InvokeResult == System.Windows.Forms.DialogResult.OK)
-			{
-				FileName = InvokeDialog.FileName;
-			}
-			else
-			{
-				FileName = string.Empty;
-			}
-			// True only when OK was pressed and a non-empty file name came back.
-			return !string.IsNullOrEmpty(FileName);
-		}
-
-		void ShowWinDialog(object o)
-		{
-			InvokeDialog = new System.Windows.Forms.OpenFileDialog();
-
-			InvokeDialog.Filter = Filter;
-			InvokeDialog.Title = Title;
-			InvokeDialog.DefaultExt = DefaultExt;
-			InvokeDialog.CheckFileExists = CheckFileExists;
-			InvokeDialog.FilterIndex = FilterIndex;
-			if (!string.IsNullOrEmpty(InitialDirectory))
-			{
-				InvokeDialog.InitialDirectory = InitialDirectory;
-			}
-			InvokeDialog.FileName = FileName;
-
-			InvokeResult = InvokeDialog.ShowDialog();
-
-			// The selected filter is copied back even when the dialog was cancelled.
-			FilterIndex = InvokeDialog.FilterIndex;
+			return new System.Windows.Forms.OpenFileDialog();
 		}
 	}
 }

@@ -65,9 +65,15 @@ namespace GarteTo.Reporting.View
 			return !string.IsNullOrEmpty(FileName);
 		}
 
+		/// <exclude/>
+		protected virtual System.Windows.Forms.FileDialog CreateDialog()
+		{
+			return new System.Windows.Forms.SaveFileDialog();
+		}
+
 		void ShowWinDialog(object o)
 		{
-			InvokeDialog = new System.Windows.Forms.SaveFileDialog();
+			InvokeDialog = CreateDialog();
 
 			InvokeDialog.Filter = Filter;
 			InvokeDialog.Title = Title;
@@ -79,7 +85,8 @@ namespace GarteTo.Reporting.View
 				InvokeDialog.InitialDirectory = InitialDirectory;
 			}
 			InvokeDialog.FileName = FileName;
-			(InvokeDialog as System.Windows.Forms.SaveFileDialog).OverwritePrompt = OverwritePrompt;
+			if (InvokeDialog is System.Windows.Forms.SaveFileDialog)
+				(InvokeDialog as System.Windows.Forms.SaveFileDialog).OverwritePrompt = OverwritePrompt;
 
 			InvokeResult = InvokeDialog.ShowDialog();
 
