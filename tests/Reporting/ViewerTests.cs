@@ -7,7 +7,7 @@ namespace Tests.Reporting
 {
 	public class ViewerTests
 	{
-		private static ReportViewer FindViewer(Control control)
+		internal static ReportViewer FindViewer(Control control)
 		{
 			if (control is ReportViewer)
 				return (ReportViewer)control;

@@ -282,6 +282,9 @@ namespace GarteTo.Reporting.Export
 					RegisterExportFilter(GarteTo.Reporting.Export.Graph.EmfExportFilterFactory.Factory);
 					RegisterExportFilter(GarteTo.Reporting.Export.Graph.TiffExportFilterFactory.Factory);
 					RegisterExportFilter(GarteTo.Reporting.Export.Graph.PngExportFilterFactory.Factory);				
+					// The other filters of this assembly register themselves when their class is first used.
+					foreach (Type filter in new Type[] { typeof(Pdf.PdfExportFilter), typeof(Rtf.RtfExportFilter), typeof(Excel.ExcelExportFilter), typeof(ExcelXml.ExcelXmlExportFilter), typeof(Html.HtmlExportFilter) })
+						System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(filter.TypeHandle);
 				}
 			}
 		}

@@ -2126,6 +2126,7 @@ namespace GarteTo.Reporting.View
         public void ExportReport()
 		{
 			CheckDocument();
+			ExportFilter.Register();
 			// With no filters installed the dialog would offer nothing, so the user is told and
 			// nothing is exported.
 			if (ExportFilter.ExportFilters.Count == 0) 
