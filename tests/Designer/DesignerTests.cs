@@ -308,9 +308,11 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void CreateReportOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
+        public void CreateReportOrdersTheLayoutAndOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
         {
             LayoutManagementTests.Install();
+            // No layout package: no copy-count query TALLANIX_1.
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'");
             // The client's UI thread: one message loop that runs the user's actions, as in zenterel.exe.
             System.Windows.Forms.Control client = null;
             System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
@@ -340,6 +342,9 @@ namespace DesignerTests
                 user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
             }
             Assert.NotNull(designer);
+            // A print definition orders the new layout (without a copy count).
+            Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
+                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 139')")));
             // The window lives on the client's thread, which still answers while it is open.
             bool onClientThread = false;
             user(delegate

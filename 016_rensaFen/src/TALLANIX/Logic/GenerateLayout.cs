@@ -324,7 +324,9 @@ namespace TALLANIX.Logic
                 UserTable printDefCondTable = new UserTable("TALLANIX_PRNDEFORD");
                 printDefCondTable.addDataDML("Code", "'" + PrintCode + "'");
                 printDefCondTable.addDataDML("U_LayoutId", "'" + LayoutCode + "'");
-                printDefCondTable.addDataDML("U_CountSQL", CountSQL);
+                // Without the query the line has no copy-count query (as CopyPrintDefinition leaves it).
+                if (CountSQL != "")
+                    printDefCondTable.addDataDML("U_CountSQL", CountSQL);
                 printDefCondTable.addDataDML("LineId", "1");
                 printDefCondTable.addChildRowDML("TALLANIX_PRNDEF");
             }
