@@ -477,7 +477,7 @@ CREATE TABLE "NNM1" ("BeginStr" varchar(254), "Series" integer, "SeriesName" var
 CREATE TABLE "OAT1" ("AgrLineNum" integer, "AgrNo" integer, "ItemCode" varchar(254), "ItemName" varchar(254), "PlanQty" numeric(19,6), "UnitPrice" numeric(19,6));
 CREATE TABLE "OBTN" ("AbsEntry" integer, "DistNumber" varchar(254), "ExpDate" date, "ItemCode" varchar(254));
 CREATE TABLE "OCLG" ("CardCode" varchar(254), "ClgCode" varchar(254), "Details" varchar(254), "Recontact" date, "parentId" integer, "parentType" integer);
-CREATE TABLE "OCPR" ("CardCode" varchar(254), "CntctCode" varchar(254), "E_MailL" varchar(254), "FirstName" varchar(254), "LastName" varchar(254), "Name" varchar(254), "Tel1" varchar(254));
+CREATE TABLE "OCPR" ("CardCode" varchar(254), "CntctCode" integer, "E_MailL" varchar(254), "FirstName" varchar(254), "LastName" varchar(254), "Name" varchar(254), "Tel1" varchar(254));
 CREATE TABLE "OCTR" ("ContractID" integer, "CstmrCode" varchar(254), "Descriptio" varchar(254), "EndDate" date, "StartDate" date);
 CREATE TABLE "ODLN" ("CardCode" varchar(254), "DocDate" date, "DocEntry" integer, "DocNum" integer, "DocTotal" numeric(19,6));
 CREATE TABLE "OHEM" ("email" varchar(254), "empID" integer, "firstName" varchar(254), "lastName" varchar(254), "officeTel" varchar(254));
