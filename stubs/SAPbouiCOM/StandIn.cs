@@ -65,6 +65,7 @@ namespace SAPbouiCOM
             dialogTimer.Interval = 200;
             dialogTimer.Tick += delegate { WatchDialogs(); };
             dialogTimer.Start();
+            MainWindow.Open();
 
             Thread reader = new Thread(ReadInput);
             reader.IsBackground = true;

@@ -1,7 +1,9 @@
 /* Stand-in for the Windows DLLs user32 and kernel32 (the calls of the .NET forms, DotNetForms.dll):
- * there is no client window here. It answers as a desktop without the client would: the process
- * snapshot lists this machine's processes (from /proc), no window is found, nothing is enumerated,
- * and calls that would change a window change nothing and report failure. Mapped by Mono's dllmap
+ * the process snapshot lists this machine's processes (from /proc). The client's document area is
+ * the window the client stand-in names in ZENTEREL_CLIENT_MDI (its main window, stubs/SAPbouiCOM):
+ * it is the one child window enumerated, of the client's MDI class. Under Mono a window handle is
+ * its X11 window, so SetParent and GetWindowRect work on the display through Xlib; other calls that
+ * would change a window change nothing and report failure. Mapped by Mono's dllmap
  * (DotNetForms.dll.config); built with gcc into libwinapi.so. */
 #include <stdint.h>
 #include <stddef.h>
@@ -10,19 +12,69 @@
 #include <string.h>
 #include <ctype.h>
 #include <dirent.h>
+#include <X11/Xlib.h>
 
 typedef int (*WNDENUMPROC)(void *hwnd, int lParam);
 
 /* user32 */
 int RedrawWindow(void *hwnd, void *rect, void *rgn, unsigned int flags) { return 0; }
-int GetWindowRect(intptr_t hwnd, void *rect) { return 0; }
-void *SetParent(void *child, void *parent) { return NULL; }
+static Display *display;
+
+static Display *Connect(void)
+{
+    if (!display) display = XOpenDisplay(NULL);
+    return display;
+}
+
+/* The client's document area, as its stand-in names it (0: no client window). */
+static Window ClientArea(void)
+{
+    const char *area = getenv("ZENTEREL_CLIENT_MDI");
+    return area ? (Window)strtoul(area, NULL, 10) : 0;
+}
+
+/* Fills left, top, right, bottom in screen coordinates, as Windows does. */
+int GetWindowRect(intptr_t hwnd, int *rect)
+{
+    Window root, child;
+    int x, y;
+    unsigned int w, h, border, depth;
+    if (!hwnd || !rect || !Connect() || !XGetGeometry(display, (Window)hwnd, &root, &x, &y, &w, &h, &border, &depth)) return 0;
+    XTranslateCoordinates(display, (Window)hwnd, root, 0, 0, &x, &y, &child);
+    rect[0] = x; rect[1] = y; rect[2] = x + (int)w; rect[3] = y + (int)h;
+    return 1;
+}
+
+/* A Mono form's handle is its client window inside its whole window: the whole window moves into
+ * the new parent (none: the root), and the old parent is returned. */
+void *SetParent(void *child, void *parent)
+{
+    Window root, up, *children;
+    unsigned int n;
+    if (!child || !Connect() || !XQueryTree(display, (Window)child, &root, &up, &children, &n)) return NULL;
+    if (children) XFree(children);
+    Window whole = up != root ? up : (Window)child;
+    Window old = root;
+    if (!XQueryTree(display, whole, &root, &old, &children, &n)) return NULL;
+    if (children) XFree(children);
+    XReparentWindow(display, whole, parent ? (Window)parent : root, 0, 0);
+    XFlush(display);
+    return (void *)old;
+}
 int GetWindowLong(void *hwnd, int index) { return 0; }
 int SetWindowLong(void *hwnd, int index, int value) { return 0; }
 int SetForegroundWindow(void *hwnd) { return 0; }
 void *GetForegroundWindow(void) { return NULL; }
-int EnumChildWindows(void *parent, WNDENUMPROC proc, int lParam) { return 0; }
-void GetClassName(int hwnd, char *name, int max) { if (name && max > 0) name[0] = 0; }
+int EnumChildWindows(void *parent, WNDENUMPROC proc, int lParam)
+{
+    Window area = ClientArea();
+    if (area && proc) proc((void *)area, lParam);
+    return area != 0;
+}
+void GetClassName(int hwnd, char *name, int max)
+{
+    if (name && max > 0) snprintf(name, (size_t)max, "%s", hwnd && (Window)(unsigned int)hwnd == ClientArea() ? "TMMDIClientClass" : "");
+}
 void *SendMessage(void *hwnd, unsigned int msg, uintptr_t wParam, intptr_t lParam) { return NULL; }
 /* the keyboard: no key is held down */
 short GetKeyState(int key) { return 0; }
