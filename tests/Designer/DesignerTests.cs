@@ -331,8 +331,8 @@ namespace DesignerTests
             Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
             user(delegate
             {
-                SAPbouiCOM.StandIn.Dispatch("open", new[] { "139", "4=C1000" });
-                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_139_1", "4" });
+                SAPbouiCOM.StandIn.Dispatch("open", new[] { "141", "4=C1000" });
+                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_141_1", "4" });
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
             });
             rensaFen.Designer.rensaFenDesigner designer = null;
@@ -344,18 +344,26 @@ namespace DesignerTests
             Assert.NotNull(designer);
             // A print definition orders the new layout (without a copy count).
             Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
-                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 139')")));
+                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
             // The window lives on the client's thread, which still answers while it is open.
             bool onClientThread = false;
             user(delegate
             {
                 onClientThread = !designer.InvokeRequired;
                 designer.Close();
-                B1Connector.GetB1Connector().Application.Forms.Item("C_139_1").Close();
+                B1Connector.GetB1Connector().Application.Forms.Item("C_141_1").Close();
                 LayoutHelper.LD.FormUID = "";
-                System.Windows.Forms.Application.ExitThread();
             });
             Assert.True(onClientThread);
+            // Its thread disposes it there; then the client's loop ends.
+            bool disposed = false;
+            for (int i = 0; i < 600 && !disposed; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                user(delegate { disposed = designer.IsDisposed; });
+            }
+            Assert.True(disposed);
+            user(System.Windows.Forms.Application.ExitThread);
         }
 
         [Fact]

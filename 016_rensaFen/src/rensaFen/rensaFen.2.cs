@@ -215,10 +215,13 @@ class LayoutStarter
 				}
 				finally
 				{
-					if (designer != null)
-						OnUIThread(designer.Dispose);
-					if (ui != null)
-						ui.Invoke((MethodInvoker)ui.Dispose);
+					OnUIThread(delegate
+					{
+						if (designer != null)
+							designer.Dispose();
+						if (ui != null)
+							ui.Dispose();
+					});
 				}
 
 				// Forces a collection and runs pending finalizers, so objects held by the closed
