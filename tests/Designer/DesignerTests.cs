@@ -300,9 +300,11 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void CreateReportOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
+        public void CreateReportOrdersTheLayoutAndOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
         {
             LayoutManagementTests.Install();
+            // No layout package: no copy-count query TALLANIX_1.
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'");
             // The client's UI thread: one message loop that runs the user's actions, as in zenterel.exe.
             System.Windows.Forms.Control client = null;
             System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
@@ -321,8 +323,8 @@ namespace DesignerTests
             Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
             user(delegate
             {
-                SAPbouiCOM.StandIn.Dispatch("open", new[] { "139", "4=C1000" });
-                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_139_1", "4" });
+                SAPbouiCOM.StandIn.Dispatch("open", new[] { "141", "4=C1000" });
+                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_141_1", "4" });
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
             });
             rensaFen.Designer.rensaFenDesigner designer = null;
@@ -332,17 +334,28 @@ namespace DesignerTests
                 user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
             }
             Assert.NotNull(designer);
+            // A print definition orders the new layout (without a copy count).
+            Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
+                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
             // The window lives on the client's thread, which still answers while it is open.
             bool onClientThread = false;
             user(delegate
             {
                 onClientThread = !designer.InvokeRequired;
                 designer.Close();
-                B1Connector.GetB1Connector().Application.Forms.Item("C_139_1").Close();
+                B1Connector.GetB1Connector().Application.Forms.Item("C_141_1").Close();
                 LayoutHelper.LD.FormUID = "";
-                System.Windows.Forms.Application.ExitThread();
             });
             Assert.True(onClientThread);
+            // Its thread disposes it there; then the client's loop ends.
+            bool disposed = false;
+            for (int i = 0; i < 600 && !disposed; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                user(delegate { disposed = designer.IsDisposed; });
+            }
+            Assert.True(disposed);
+            user(System.Windows.Forms.Application.ExitThread);
         }
 
         [Fact]
