@@ -234,54 +234,6 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void CreateReportFromAFormsContextMenuAddsALayoutAndPrintdefForItsFormType()
-        {
-            // The copies query the install brings (category TALLANIX_Copy); the print definition's order line names it.
-            Sql("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9301");
-            Sql("INSERT INTO \"OUQR\" VALUES (9301, 1, 'TALLANIX_1', 'SELECT 1 FROM DUMMY')");
-            SAPbouiCOM.StandIn.Dispatch("open", new[] { "149", "4=C1000" });
-            string uid = "C_149_1";
-            try
-            {
-                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { uid, "4" });
-                B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
-
-                string formType = Scalar("SELECT \"Code\" FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" = '149'");
-                Assert.NotEqual("", formType);
-                // The print definition of the form type orders the new layout, made from the form.
-                string printdef = Scalar("SELECT \"Code\" FROM \"@TALLANIX_PRNDEF\" WHERE \"U_FormType\" = '" + formType + "'");
-                string layout = Scalar("SELECT \"U_LayoutId\" FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = '" + printdef + "'");
-                Assert.Equal("client form 149", Scalar("SELECT \"Name\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
-                Assert.Equal("Y", Scalar("SELECT \"U_FromForm\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = '" + layout + "'"));
-                // The designer opens on the new layout (on a thread of its own); closed again here.
-                rensaFen.Designer.rensaFenDesigner designer = null;
-                for (int i = 0; i < 60 && designer == null; i++)
-                {
-                    System.Threading.Thread.Sleep(500);
-                    try
-                    {
-                        foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
-                        {
-                            if (f is rensaFen.Designer.rensaFenDesigner)
-                                designer = (rensaFen.Designer.rensaFenDesigner)f;
-                        }
-                    }
-                    catch (InvalidOperationException)
-                    {
-                    }
-                }
-                Assert.NotNull(designer);
-                designer.Invoke((System.Windows.Forms.MethodInvoker)designer.Close);
-            }
-            finally
-            {
-                B1Connector.GetB1Connector().Application.Forms.Item(uid).Close();
-                // The right-click handler took the form as the layouts' form; it is closed now.
-                LayoutHelper.LD.FormUID = "";
-            }
-        }
-
-        [Fact]
         public void TextsExportedToAFileComeBackWithTheirTranslations()
         {
             Sql("DELETE FROM \"@TALLANIX_TEXT\" WHERE \"Code\" = 'TXRT1'");

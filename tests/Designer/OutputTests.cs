@@ -200,8 +200,10 @@ namespace DesignerTests
             b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_NameId\", \"U_DefType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnPDF\", \"U_OpenExp\", \"U_ExpPath\") "
                 + "VALUES ('TSTSBO', 'Invoices', 'TST65300', 'TSTSUBO', 'SB', '0', '0', 'Y', 'Y', 'N', '" + folder.Replace('/', '\\') + "')");
             b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBO'");
-            // One copy per row of the subscription's query: the copies query TALLANIX_1.
-            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBO', 1, 'TSTINV', (SELECT MIN(\"IntrnalKey\") FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'))");
+            // One copy per row of the subscription's query: the copies query TALLANIX_1 (as the layout package brings it).
+            b1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9393");
+            b1.ExecuteNonQuery("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QCategory\", \"QName\", \"QString\") VALUES (9393, 1, 'TALLANIX_1', 'SELECT 1 FROM DUMMY')");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBO', 1, 'TSTINV', 9393)");
             b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTSUBO'");
             b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_SUBSCR2\" (\"Code\", \"Name\", \"U_NameId\", \"U_Active\", \"U_A_Export\", \"U_Query\", \"U_M_ColDocType\") "
                 + "VALUES ('TSTSUBO', 'Invoices', 'TSTSUBO', 'N', 'Y', 'SELECT T0.[DocEntry] FROM [OINV] T0', '65300 (Test)')");

@@ -70,6 +70,8 @@ namespace SpineTests
             psi.RedirectStandardError = true;
             // the add-on's own ODBC connections go through the stand-in HANA ODBC driver, as start.sh sets it
             psi.EnvironmentVariables["ZENTEREL_ODBC_DRIVER"] = Path.Combine(folder, "libhanaodbc.so");
+            // the client started here opens its own main window (the one of the tests' client is not its)
+            psi.EnvironmentVariables.Remove("ZENTEREL_CLIENT_MDI");
             using (Process p = Process.Start(psi))
             {
                 StringBuilder output = new StringBuilder();
