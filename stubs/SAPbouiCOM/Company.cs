@@ -25,10 +25,7 @@ namespace SAPbouiCOM
             return diCompany;
         }
 
-        public string Name { get { return ((SAPbobsCOM.Company)GetDICompany()).CompanyName; } }
-        public string DatabaseName { get { return ((SAPbobsCOM.Company)GetDICompany()).CompanyDB; } }
         public string UserName { get { return ((SAPbobsCOM.Company)GetDICompany()).UserName; } }
-        public string ServerName { get { return ((SAPbobsCOM.Company)GetDICompany()).Server; } }
 
         /// <summary>The company's localization (country code of its laws set, CINF.LawsSet).</summary>
         public string Localization

@@ -7,7 +7,6 @@ namespace SAPbouiCOM
         public string FormUID { get; set; }
         public string FormTypeEx { get; set; }
         public int FormType { get; set; }
-        public int FormTypeCount { get; set; }
         public int FormMode { get; set; }
         public string ItemUID { get; set; }
         public string ColUID { get; set; }

@@ -97,11 +97,6 @@ namespace SAPbouiCOM
             return item;
         }
 
-        public void Remove(MenuItem oMenuItem)
-        {
-            RemoveEx(oMenuItem.UID);
-        }
-
         /// <summary>Removes the entry from the tree below (a child or any entry under the children).</summary>
         public void RemoveEx(string UniqueID)
         {

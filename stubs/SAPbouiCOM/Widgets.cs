@@ -12,7 +12,6 @@ namespace SAPbouiCOM
     {
         public BoWidgetEventTypes EventType { get; set; }
         public string WidgetType { get; set; }
-        public string WidgetUID { get; set; }
         public Form Form { get; set; }
     }
 

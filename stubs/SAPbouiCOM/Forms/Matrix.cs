@@ -268,15 +268,9 @@ namespace SAPbouiCOM
         public bool Editable { get; set; }
         public int Width { get; set; }
         public bool AffectsFormMode { get; set; }
-        public int BackColor { get; set; }
         public DataBind DataBind { get; private set; }
         public ValidValues ValidValues { get; private set; }
         public Cells Cells { get; private set; }
-        public bool DisplayDesc { get; set; }
-
-        /// <summary>The linked object of a linked-button column (its object type).</summary>
-        public object ExtendedObject { get { return this; } }
-        public string LinkedObjectType { get; set; }
 
         internal ItemSpecific NewCell()
         {

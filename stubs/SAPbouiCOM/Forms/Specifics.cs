@@ -116,8 +116,6 @@ namespace SAPbouiCOM
             }
         }
 
-        public string String { get { return Value; } set { Value = value; } }
-
         internal override string Shown { get { return Q(Value); } }
 
         internal override void Type(string value)
