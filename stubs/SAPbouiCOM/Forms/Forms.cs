@@ -296,19 +296,28 @@ namespace SAPbouiCOM
             { "141", "18" }, { "181", "19" }, { "143", "20" }, { "182", "21" }, { "142", "22" }, { "149", "23" }
         };
 
+        /// <summary>The item, activated, when the user can reach it (enabled, visible, on the form's pane); else null, with why printed.</summary>
+        private Item ReachableItem(string formUID, string itemUID)
+        {
+            Item item = FindItem(formUID, itemUID);
+            if (item == null)
+                return null;
+            if (!item.Enabled || !item.Visible || !item.OnPane)
+            {
+                StandIn.Print("item " + item.UniqueID + " is " + (!item.Enabled ? "disabled" : !item.Visible ? "hidden" : "not on the form's pane"));
+                return null;
+            }
+            Activate(item.form);
+            return item;
+        }
+
         private void Press(string[] a)
         {
             if (!Need(a, 2, "press FORM ITEM"))
                 return;
-            Item item = FindItem(a[0], a[1]);
+            Item item = ReachableItem(a[0], a[1]);
             if (item == null)
                 return;
-            if (!item.Enabled || !item.Visible || !item.OnPane)
-            {
-                StandIn.Print("item " + item.UniqueID + " is " + (!item.Enabled ? "disabled" : !item.Visible ? "hidden" : "not on the form's pane"));
-                return;
-            }
-            Activate(item.form);
             Click(item, null, -1, item.PressChange());
             if (item.AffectsFormMode && (item.Specific is CheckBox || item.Specific is OptionBtn))
                 item.form.UserChanged();
@@ -318,15 +327,9 @@ namespace SAPbouiCOM
         {
             if (!Need(a, 3, "set FORM ITEM VALUE"))
                 return;
-            Item item = FindItem(a[0], a[1]);
+            Item item = ReachableItem(a[0], a[1]);
             if (item == null)
                 return;
-            if (!item.Enabled || !item.Visible || !item.OnPane)
-            {
-                StandIn.Print("item " + item.UniqueID + " is " + (!item.Enabled ? "disabled" : !item.Visible ? "hidden" : "not on the form's pane"));
-                return;
-            }
-            Activate(item.form);
             string value = string.Join(" ", a.Skip(2));
             Raise(item.form, BoEventTypes.et_GOT_FOCUS, false, item.UniqueID, null, -1);
             // As in the client, the typed value is in the field when the check (et_VALIDATE) runs; a before handler
