@@ -313,7 +313,14 @@ namespace DesignerTests
                 client = new System.Windows.Forms.Control();
                 client.CreateControl();
                 ready.Set();
-                System.Windows.Forms.Application.Run();
+                try
+                {
+                    System.Windows.Forms.Application.Run();
+                }
+                catch (NullReferenceException)
+                {
+                    // Mono's X11 driver can fail in the loop of a thread whose windows are gone; the client's loop ends there.
+                }
             });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
             thread.IsBackground = true;
@@ -356,6 +363,7 @@ namespace DesignerTests
             }
             Assert.True(disposed);
             user(System.Windows.Forms.Application.ExitThread);
+            Assert.True(thread.Join(10000), "the client's loop did not end");
         }
 
         [Fact]
