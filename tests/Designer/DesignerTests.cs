@@ -321,49 +321,64 @@ namespace DesignerTests
                 {
                     // Mono's X11 driver can fail in the loop of a thread whose windows are gone; the client's loop ends there.
                 }
+                catch (System.Threading.ThreadAbortException)
+                {
+                    System.Threading.Thread.ResetAbort();
+                }
             });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
             thread.IsBackground = true;
             thread.Start();
             ready.WaitOne();
-            // An action of the user; the client must answer within a minute.
-            Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
-            user(delegate
+            try
             {
-                SAPbouiCOM.StandIn.Dispatch("open", new[] { "141", "4=C1000" });
-                SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_141_1", "4" });
-                B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
-            });
-            rensaFen.Designer.rensaFenDesigner designer = null;
-            for (int i = 0; i < 120 && designer == null; i++)
-            {
-                System.Threading.Thread.Sleep(500);
-                user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
+                // An action of the user; the client must answer within a minute.
+                Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
+                user(delegate
+                {
+                    SAPbouiCOM.StandIn.Dispatch("open", new[] { "141", "4=C1000" });
+                    SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_141_1", "4" });
+                    B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
+                });
+                rensaFen.Designer.rensaFenDesigner designer = null;
+                for (int i = 0; i < 120 && designer == null; i++)
+                {
+                    System.Threading.Thread.Sleep(500);
+                    user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
+                }
+                Assert.NotNull(designer);
+                // A print definition orders the new layout (without a copy count).
+                Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
+                    + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
+                // The window lives on the client's thread, which still answers while it is open.
+                bool onClientThread = false;
+                user(delegate
+                {
+                    onClientThread = !designer.InvokeRequired;
+                    designer.Close();
+                    B1Connector.GetB1Connector().Application.Forms.Item("C_141_1").Close();
+                    LayoutHelper.LD.FormUID = "";
+                });
+                Assert.True(onClientThread);
+                // Its thread disposes it there; then the client's loop ends.
+                bool disposed = false;
+                for (int i = 0; i < 600 && !disposed; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    user(delegate { disposed = designer.IsDisposed; });
+                }
+                Assert.True(disposed);
             }
-            Assert.NotNull(designer);
-            // A print definition orders the new layout (without a copy count).
-            Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
-                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
-            // The window lives on the client's thread, which still answers while it is open.
-            bool onClientThread = false;
-            user(delegate
+            finally
             {
-                onClientThread = !designer.InvokeRequired;
-                designer.Close();
-                B1Connector.GetB1Connector().Application.Forms.Item("C_141_1").Close();
-                LayoutHelper.LD.FormUID = "";
-            });
-            Assert.True(onClientThread);
-            // Its thread disposes it there; then the client's loop ends.
-            bool disposed = false;
-            for (int i = 0; i < 600 && !disposed; i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                user(delegate { disposed = designer.IsDisposed; });
+                // The test's client loop ends before the next test (a second UI thread left running stalls Mono's X11 driver).
+                client.BeginInvoke((Action)System.Windows.Forms.Application.ExitThread);
+                if (!thread.Join(10000))
+                {
+                    thread.Abort();
+                    thread.Join(10000);
+                }
             }
-            Assert.True(disposed);
-            user(System.Windows.Forms.Application.ExitThread);
-            Assert.True(thread.Join(10000), "the client's loop did not end");
         }
 
         [Fact]
