@@ -300,85 +300,42 @@ namespace DesignerTests
         }
 
         [Fact]
-        public void CreateReportOrdersTheLayoutAndOpensTheDesignerOnTheThreadTheClientsEventsRunOn()
+        public void CreateReportOrdersTheLayoutAndOpensTheDesignerWhileTheClientGoesOnAnswering()
         {
             LayoutManagementTests.Install();
             // No layout package: no copy-count query TALLANIX_1.
             B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'");
-            // The client's UI thread: one message loop that runs the user's actions, as in zenterel.exe.
-            System.Windows.Forms.Control client = null;
-            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
-            System.Threading.Thread thread = new System.Threading.Thread(delegate ()
-            {
-                client = new System.Windows.Forms.Control();
-                client.CreateControl();
-                ready.Set();
-                try
-                {
-                    System.Windows.Forms.Application.Run();
-                }
-                catch (NullReferenceException)
-                {
-                    // Mono's X11 driver can fail in the loop of a thread whose windows are gone; the client's loop ends there.
-                }
-                catch (System.Threading.ThreadAbortException)
-                {
-                    System.Threading.Thread.ResetAbort();
-                }
-            });
-            thread.SetApartmentState(System.Threading.ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            ready.WaitOne();
+            // From the module's start, where the client's UI thread is the process's one (a second UI thread in the
+            // test process would stall Mono's X11 driver).
+            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles();
+            string output;
             try
             {
-                // An action of the user; the client must answer within a minute.
-                Action<Action> user = action => Assert.True(client.BeginInvoke(action).AsyncWaitHandle.WaitOne(60000), "the client stopped answering");
-                user(delegate
+                int exitCode;
+                output = CompanyDatabase.RunZenterel(folder, "--try " + Module + " \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> printed)
                 {
-                    SAPbouiCOM.StandIn.Dispatch("open", new[] { "141", "4=C1000" });
-                    SAPbouiCOM.StandIn.Dispatch("rightclick", new[] { "C_141_1", "4" });
-                    B1Connector.GetB1Connector().Application.ActivateMenuItem("SWALDCRRP");
-                });
-                rensaFen.Designer.rensaFenDesigner designer = null;
-                for (int i = 0; i < 120 && designer == null; i++)
-                {
-                    System.Threading.Thread.Sleep(500);
-                    user(delegate { designer = System.Windows.Forms.Application.OpenForms.OfType<rensaFen.Designer.rensaFenDesigner>().FirstOrDefault(f => f.Visible); });
-                }
-                Assert.NotNull(designer);
-                // A print definition orders the new layout (without a copy count).
-                Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
-                    + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
-                // The window lives on the client's thread, which still answers while it is open.
-                bool onClientThread = false;
-                user(delegate
-                {
-                    onClientThread = !designer.InvokeRequired;
-                    designer.Close();
-                    B1Connector.GetB1Connector().Application.Forms.Item("C_141_1").Close();
-                    LayoutHelper.LD.FormUID = "";
-                });
-                Assert.True(onClientThread);
-                // Its thread disposes it there; then the client's loop ends.
-                bool disposed = false;
-                for (int i = 0; i < 600 && !disposed; i++)
-                {
-                    System.Threading.Thread.Sleep(100);
-                    user(delegate { disposed = designer.IsDisposed; });
-                }
-                Assert.True(disposed);
+                    user.WriteLine("open 141 4=C1000");
+                    user.WriteLine("rightclick C_141_1 4");
+                    user.WriteLine("menu SWALDCRRP");
+                    // The designer's window (titled by the layout) opens; the client answers while it is open.
+                    for (int i = 0; i < 90 && !printed().Contains("window \"client form 141\""); i++)
+                    {
+                        System.Threading.Thread.Sleep(1000);
+                        user.WriteLine("forms");
+                    }
+                    user.WriteLine("quit");
+                }, out exitCode);
             }
             finally
             {
-                // The test's client loop ends before the next test (a second UI thread left running stalls Mono's X11 driver).
-                client.BeginInvoke((Action)System.Windows.Forms.Application.ExitThread);
-                if (!thread.Join(10000))
-                {
-                    thread.Abort();
-                    thread.Join(10000);
-                }
+                Directory.Delete(folder, true);
             }
+
+            Assert.Contains("window \"client form 141\"", output);
+            Assert.Contains("CLIENT: shutting down", output);
+            // A print definition orders the new layout (without a copy count).
+            Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
+                + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
         }
 
         [Fact]

@@ -226,6 +226,10 @@ namespace SAPbouiCOM
                 foreach (Item item in f.Items.All)
                     item.PrintState("  ");
             }
+            // and the add-on's own windows open on the desktop
+            foreach (System.Windows.Forms.Form w in System.Windows.Forms.Application.OpenForms)
+                if (w.Visible)
+                    StandIn.Print("window \"" + w.Text + "\"");
         }
 
         /// <summary>
