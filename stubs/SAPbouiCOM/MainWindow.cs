@@ -16,6 +16,8 @@ namespace SAPbouiCOM
             System.Windows.Forms.Form window = new System.Windows.Forms.Form();
             window.Text = "zenterel client";
             window.SetBounds(0, 0, 1024, 740);
+            // where its bounds say, so its document area lies at the screen's origin
+            window.StartPosition = FormStartPosition.Manual;
             DocumentArea = new Panel();
             DocumentArea.Dock = DockStyle.Fill;
             window.Controls.Add(DocumentArea);

@@ -1,9 +1,12 @@
 using System;
 using System.Drawing;
+using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using SpineTests;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components.Windows;
+using SwissAddonFramework.UI.Components.Windows.Data;
 using Xunit;
 
 namespace AdminTests
@@ -50,6 +53,55 @@ namespace AdminTests
                 SAPbouiCOM.Application.Current.ActivateMenuItem("1026");
                 WaitFor(() => second.IsDisposed);
             }
+        }
+
+        [Fact]
+        public void FormInsideTheClientOpensAtItsSavedPlaceAndCascadePlacesAndSavesIt()
+        {
+            // The user's code editor was last left at 140,90 in the client's document area.
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // (the forms' manager makes the table of saved places)
+            SAPDotNetFormsManager.GetManager();
+            b1.ExecuteNonQuery("DELETE FROM \"@COR_COR_FS\" WHERE \"U_FormType\" = 'COR_CUST_EDITOR'");
+            FormSettings saved = new FormSettings();
+            saved.FormType = "COR_CUST_EDITOR";
+            saved.UserId = b1.UserId;
+            saved.Dimension = new Rectangle(140, 90, 600, 400);
+            saved.Save();
+            Func<string> place = () => Convert.ToString(b1.ExecuteScalar("SELECT CAST(\"U_Left\" AS varchar) || ',' || CAST(\"U_Top\" AS varchar) FROM \"@COR_COR_FS\" WHERE \"U_FormType\" = 'COR_CUST_EDITOR'"));
+            int exitCode;
+            string output = CompanyDatabase.RunZenterel(CompanyDatabase.AddonFolder, "--try rensaFen.RensaFen,JalteTix.COR_Customize_Start \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> printed)
+            {
+                int answered = 0;
+                Func<string, int, Match> wait = (pattern, seconds) =>
+                {
+                    for (int i = 0; i < seconds * 2 && !Regex.IsMatch(printed(), pattern); i++)
+                    {
+                        Thread.Sleep(500);
+                        // the messages of the modules' install are confirmed as they come
+                        for (int n = Regex.Matches(printed(), "^MESSAGEBOX: ", RegexOptions.Multiline).Count; answered < n; answered++)
+                            user.WriteLine("answer 1");
+                        if (pattern.StartsWith("window"))
+                            user.WriteLine("forms");
+                    }
+                    return Regex.Match(printed(), pattern);
+                };
+                user.WriteLine("menu COR_CUS_EC");
+                // (on a new company the modules' install comes first)
+                user.WriteLine("press " + wait("form opened (\\S+) type=COR_CUSTOM_EC", 600).Groups[1].Value + " B_Edit1");
+                wait("window \"zenterel customize editor\" at 140,90", 60);
+                // Window > Cascade, then Window > Close All, which saves the place.
+                user.WriteLine("menu 1025");
+                wait("window \"zenterel customize editor\" at 25,25", 60);
+                user.WriteLine("menu 1026");
+                for (int i = 0; i < 100 && place() != "25,25"; i++)
+                    Thread.Sleep(100);
+                user.WriteLine("quit");
+            }, out exitCode);
+            Assert.Equal(0, exitCode);
+            // It opened at its saved place; Cascade moved it to the first cascade place, where Close All saved it.
+            Assert.Matches("window \"zenterel customize editor\" at 140,90[\\s\\S]*MENU CLICKED: 1025[\\s\\S]*window \"zenterel customize editor\" at 25,25", output);
+            Assert.Equal("25,25", place());
         }
     }
 }

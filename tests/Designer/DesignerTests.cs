@@ -318,7 +318,7 @@ namespace DesignerTests
                     user.WriteLine("rightclick C_141_1 4");
                     user.WriteLine("menu SWALDCRRP");
                     // The designer's window (titled by the layout) opens; the client answers while it is open.
-                    for (int i = 0; i < 90 && !printed().Contains("window \"client form 141\""); i++)
+                    for (int i = 0; i < 90 && !printed().Contains("window \"client form 141\" at "); i++)
                     {
                         System.Threading.Thread.Sleep(1000);
                         user.WriteLine("forms");
@@ -331,7 +331,7 @@ namespace DesignerTests
                 Directory.Delete(folder, true);
             }
 
-            Assert.Contains("window \"client form 141\"", output);
+            Assert.Contains("window \"client form 141\" at ", output);
             Assert.Contains("CLIENT: shutting down", output);
             // A print definition orders the new layout (without a copy count).
             Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "

@@ -229,7 +229,7 @@ namespace SAPbouiCOM
             // and the add-on's own windows open on the desktop
             foreach (System.Windows.Forms.Form w in System.Windows.Forms.Application.OpenForms)
                 if (w.Visible)
-                    StandIn.Print("window \"" + w.Text + "\"");
+                    StandIn.Print("window \"" + w.Text + "\" at " + w.Left + "," + w.Top);
         }
 
         /// <summary>

@@ -269,6 +269,12 @@ namespace SwissAddonFramework.UI.Components.Windows {
 		/// rect is relative to the SAP window's top-left corner, as written by SaveFormDimensions.
 		/// </summary>
 		public virtual void SetDimensionsInSAP(Rectangle rect) {
+			// Placed on the form's own thread (Window > Cascade comes from the client's), where the form's
+			// position reads back as set.
+			if(InvokeRequired) {
+				Invoke(new Action<Rectangle>(SetDimensionsInSAP), rect);
+				return;
+			}
 			Rectangle sapRc = SAPDotNetFormsManager.GetManager().GetSAPDimensions();
 			Rectangle r = new Rectangle(sapRc.X+rect.X, sapRc.Y+rect.Y, rect.Width, rect.Height);
 
