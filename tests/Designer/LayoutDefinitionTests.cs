@@ -11,8 +11,8 @@ namespace DesignerTests
 {
     /// <summary>
     /// The layout definition form (TALLANIX_LAYOUT, TALLANIX.View.LayoutForm) and the function buttons the
-    /// designer puts on it and on the print definition form (TALLANIX.View.FormControl), from the module's start
-    /// on the host stand-in.
+    /// designer puts on it and on the print definition form (TALLANIX.View.FormControl), and the report wizard the
+    /// client's query manager starts (TALLANIX.View.ReportWizard), from the module's start on the host stand-in.
     /// </summary>
     [Collection("company")]
     public class LayoutDefinitionTests
@@ -149,6 +149,37 @@ namespace DesignerTests
                 app.MenuEvent -= MenuClicked;
                 app.ItemEvent -= QueryManagerClosing;
                 form.Close();
+            }
+        }
+
+        [Fact]
+        public void QueryManagersButtonOpensTheReportWizardWithOnePanePerStep()
+        {
+            Sql("DELETE FROM \"OQCN\" WHERE \"CategoryId\" = 97");
+            Sql("INSERT INTO \"OQCN\" (\"CategoryId\", \"CatName\") VALUES (97, 'Wizard')");
+            Sql("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9701");
+            Sql("INSERT INTO \"OUQR\" VALUES (9701, 97, 'Open orders', 'SELECT 1 FROM DUMMY')");
+            app.ActivateMenuItem("4865");
+            SAPbouiCOM.Form manager = Newest("952");
+            try
+            {
+                // the category expanded, its query chosen, button 19 ("Create new Userreport?" answered Ok)
+                int row = 1;
+                while (Cell(manager, "6", "1", row) != "Wizard")
+                    row++;
+                Do("cell", manager.UniqueID, "6", "1", row.ToString());
+                Do("cell", manager.UniqueID, "6", "1", (row + 1).ToString());
+                Do("press", manager.UniqueID, "19");
+                SAPbouiCOM.Form wizard = Newest("TALLANIX_REPORTWIZ");
+                Assert.NotNull(wizard);
+                Assert.Equal(1, wizard.PaneLevel);
+                string[] steps = { "cCategory", "tDataSrc", "tLayDesc", "cMenuId", "cFType", "Parameter", "Parameter2" };
+                for (int pane = 1; pane <= steps.Length; pane++)
+                    Assert.Equal(pane, wizard.Items.Item(steps[pane - 1]).FromPane);
+            }
+            finally
+            {
+                CloseAll("TALLANIX_REPORTWIZ", "952");
             }
         }
 
