@@ -92,7 +92,8 @@ namespace DesignerTests
             Subscription("TSTM2", "M", month, "CURRENT_TIMESTAMP - INTERVAL '1 month', " + (DateTime.Today.Day % 28 + 1) + ", 1");
             try
             {
-                RunChecker(() => Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTCHK', 'TSTW1', 'TSTM1') AND \"U_NrOfRuns\" = 1") == "3");
+                RunChecker(() => Scalar("SELECT COUNT(*) FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTCHK', 'TSTW1', 'TSTM1') AND \"U_NrOfRuns\" = 1") == "3"
+                    && Directory.Exists(folder) && Directory.GetFiles(folder, "Invoice*.pdf").Length > 0);
 
                 // The first check found it due (never run; then every hour), exported the invoice of the query's one row as PDF into the print
                 // definition's folder and recorded the run.
