@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using SpineTests;
 using SwissAddonFramework;
 using SwissAddonFramework.UI.Components.Windows;
@@ -53,6 +54,26 @@ namespace AdminTests
                 SAPbouiCOM.Application.Current.ActivateMenuItem("1026");
                 WaitFor(() => second.IsDisposed);
             }
+        }
+
+        [Fact]
+        public void TwoFormsSavingNewPlacesAtOnceGetTwoCodes()
+        {
+            // (the forms' manager makes the table of saved places)
+            SAPDotNetFormsManager.GetManager();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            Barrier together = new Barrier(2);
+            Action<string> save = formType =>
+            {
+                FormSettings settings = new FormSettings();
+                settings.FormType = formType;
+                settings.UserId = b1.UserId;
+                together.SignalAndWait();
+                settings.Save();
+            };
+            // Close All closes two forms, each saving its new place on its own thread.
+            Task.WaitAll(Task.Run(() => save("TEST_AT_ONCE_1")), Task.Run(() => save("TEST_AT_ONCE_2")));
+            Assert.Equal(2L, Convert.ToInt64(b1.ExecuteScalar("SELECT COUNT(DISTINCT \"Code\") FROM \"@COR_COR_FS\" WHERE \"U_FormType\" LIKE 'TEST_AT_ONCE_%'")));
         }
 
         [Fact]

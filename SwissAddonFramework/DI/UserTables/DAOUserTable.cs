@@ -272,8 +272,19 @@ namespace SwissAddonFramework.DI.UserTables
             }
         }
 
+        private static readonly object SaveLock = new object();
+
         /// <summary>Adds the row (a new Code when it has none) or updates the row with its Code.</summary>
         public void Save()
+        {
+            // one save at a time: two threads (e.g. two forms closing) would otherwise pick the same next Code
+            lock (SaveLock)
+            {
+                SaveRow();
+            }
+        }
+
+        private void SaveRow()
         {
             UserTable table = Company.UserTables.Item(tableName);
             bool exists = !string.IsNullOrEmpty(dto.Code) && table.GetByKey(dto.Code);
