@@ -116,6 +116,38 @@ namespace Tests.Reporting
 			Assert.Equal(3, empty.Length);
 		}
 
+		[Fact]
+		public void TheLayoutDialogListsTheFieldsOfAQueryOfTheLayoutsDataSet()
+		{
+			// As in the designer module: the manager holds the layout's DataSet B1_Data, its query Sales a table of it.
+			DataSet data = new DataSet("B1_Data");
+			data.Tables.Add(Sales(true));
+			ObjectPointerCollection sources = new ObjectPointerCollection();
+			sources.Add("B1_Data", data);
+			PivotTable pivot = new PivotTable();
+			pivot.DataSource = "B1_Data.Sales";
+			string[] fields = null;
+			using (GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner())
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+			{
+				designer.DataSourceManager = sources;
+				// The dialog is modal: read its field list once it shows, then cancel it.
+				timer.Tick += delegate
+				{
+					System.Windows.Forms.Form dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().FirstOrDefault(f => f.Text == "Pivot table layout");
+					if (dialog == null)
+						return;
+					timer.Stop();
+					fields = ((System.Windows.Forms.ListBox)dialog.Controls.Find("Fields", true)[0]).Items.Cast<object>().Select(field => field.ToString()).ToArray();
+					dialog.Close();
+				};
+				timer.Start();
+				pivot.RunPropertyDesigner(designer);
+			}
+
+			Assert.Equal(new[] { "Customer", "Month", "Item", "Amount" }, fields);
+		}
+
 		/// <summary>
 		/// Builds the cube over the sales with field values read straight from the records, and
 		/// the records whose amount passes the filter.

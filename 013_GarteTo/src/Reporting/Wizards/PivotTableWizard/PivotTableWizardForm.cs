@@ -54,7 +54,7 @@ namespace GarteTo.Reporting.Wizards.PivotTableWizard
 				form.NestedFields = wizard.NestedFields;
 				DataNavigator navigator = DataNavigator.CreateNavigator(null);
 				if (rds != null && rds.DataSourceManager != null && dataSourceBox.Text.Length != 0)
-					navigator = DataNavigator.CreateNavigator(rds.DataSourceManager.GetDataSource(DataNavigationManager.StringToPath(dataSourceBox.Text)[0]));
+					navigator = DataNavigator.CreateNavigator(rds.DataSourceManager.GetDataSource(dataSourceBox.Text));
 				form.DataNavigator = navigator;
 				form.DataSource = dataSourceBox.Text;
 				StringBuilder sb = new StringBuilder();

@@ -177,16 +177,13 @@ namespace GarteTo.Reporting.DOM.Olap.Design
 				IList list = dataNavigator.GetList();
 				if (list == null)
 					return;
-				// A data source path (e.g. "B1_Data.Sales") names a list below the navigator's own.
-				string[] path = DataNavigationManager.StringToPath(dataSource);
-				ArrayList accessors = new ArrayList();
-				PropertyDescriptorCollection properties = Descend(list, accessors, path, 1);
-				if (properties == null)
-					return;
+				// The navigator is over the data source's own list: the designer's manager resolves
+				// the whole path (e.g. "B1_Data.Sales", a table of the DataSet B1_Data).
+				PropertyDescriptorCollection properties = ListBindingHelper.GetListItemProperties(list);
 				AddSourceFields(properties, dataSource, expressions);
 				foreach (NestedField nested in nestedFields)
 				{
-					PropertyDescriptorCollection nestedProperties = Descend(list, new ArrayList(accessors), DataNavigationManager.StringToPath(nested.Path), 0);
+					PropertyDescriptorCollection nestedProperties = Descend(list, new ArrayList(), DataNavigationManager.StringToPath(nested.Path), 0);
 					if (nestedProperties != null)
 						AddSourceFields(nestedProperties, DataNavigationManager.CombinePathItem(dataSource, nested.Path), expressions);
 				}
