@@ -619,7 +619,8 @@ namespace GarteTo.Reporting.Designer
 				GarteTo.Reporting.Wizards.WizardBase wizard = list.Wizard;
 				if (wizard == null || wizard.ShowDialog(FindForm(), this) != DialogResult.OK)
 					return;
-				AttachDocument(string.Empty, wizard.BuildTemplate());
+				// The new report stays in the slot being edited (a layout), so Save stores it there.
+				AttachDocument(reportSlot, wizard.BuildTemplate());
 			}
 		}
 
