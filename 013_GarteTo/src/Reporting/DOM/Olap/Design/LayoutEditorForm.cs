@@ -183,7 +183,7 @@ namespace GarteTo.Reporting.DOM.Olap.Design
 				AddSourceFields(properties, dataSource, expressions);
 				foreach (NestedField nested in nestedFields)
 				{
-					PropertyDescriptorCollection nestedProperties = Descend(list, new ArrayList(), DataNavigationManager.StringToPath(nested.Path), 0);
+					PropertyDescriptorCollection nestedProperties = Descend(list, DataNavigationManager.StringToPath(nested.Path));
 					if (nestedProperties != null)
 						AddSourceFields(nestedProperties, DataNavigationManager.CombinePathItem(dataSource, nested.Path), expressions);
 				}
@@ -191,13 +191,14 @@ namespace GarteTo.Reporting.DOM.Olap.Design
 		}
 
 		/// <summary>
-		/// The properties of the records reached from the list through the given accessors and the
-		/// path's names from start on; null when a name is not found.
+		/// The properties of the records reached from the list through the path's names; null when a
+		/// name is not found.
 		/// </summary>
-		private static PropertyDescriptorCollection Descend(IList list, ArrayList accessors, string[] path, int start)
+		private static PropertyDescriptorCollection Descend(IList list, string[] path)
 		{
-			PropertyDescriptorCollection properties = ListBindingHelper.GetListItemProperties(list, (PropertyDescriptor[])accessors.ToArray(typeof(PropertyDescriptor)));
-			for (int i = start; i < path.Length; i++)
+			ArrayList accessors = new ArrayList();
+			PropertyDescriptorCollection properties = ListBindingHelper.GetListItemProperties(list);
+			for (int i = 0; i < path.Length; i++)
 			{
 				PropertyDescriptor accessor = properties.Find(path[i], true);
 				if (accessor == null)
