@@ -307,21 +307,37 @@ namespace DesignerTests
             B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"QName\" = 'TALLANIX_1'");
             // From the module's start, where the client's UI thread is the process's one (a second UI thread in the
             // test process would stall Mono's X11 driver).
-            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles();
+            string folder = CompanyDatabase.CopyAddonFolderWithDesignerFiles("005_JalteTix/EvviLix");
             string output;
             try
             {
                 int exitCode;
-                output = CompanyDatabase.RunZenterel(folder, "--try " + Module + " \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> printed)
+                output = CompanyDatabase.RunZenterel(folder, "--try " + Module + ",JalteTix.COR_Customize_Start \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> printed)
                 {
                     user.WriteLine("open 141 4=C1000");
-                    user.WriteLine("rightclick C_141_1 4");
-                    user.WriteLine("menu SWALDCRRP");
-                    // The designer's window (titled by the layout) opens; the client answers while it is open.
-                    for (int i = 0; i < 90 && !printed().Contains("window \"client form 141\" at "); i++)
+                    // The designer's window (titled by the layout) opens; the client answers while it is open. A second
+                    // Create Report after a modal dialog has closed on the client's UI thread (the customize wizard's
+                    // colour dialog, cancelled) opens a second designer the same way.
+                    for (int report = 1; report <= 2; report++)
                     {
-                        System.Threading.Thread.Sleep(1000);
-                        user.WriteLine("forms");
+                        if (report == 2)
+                        {
+                            user.WriteLine("rightclick C_141_1 4");
+                            user.WriteLine("menu COR_CUS_RCOL");
+                            for (int i = 0; i < 90 && !printed().Contains("DIALOG: [Color]"); i++)
+                                System.Threading.Thread.Sleep(1000);
+                            user.WriteLine("answer 3");
+                            // (the stand-in presses the dialog's button within 200 ms; a command typed before would run
+                            // inside the dialog's loop)
+                            System.Threading.Thread.Sleep(2000);
+                        }
+                        user.WriteLine("rightclick C_141_1 4");
+                        user.WriteLine("menu SWALDCRRP");
+                        for (int i = 0; i < 90 && !DesignerOpened(printed(), report); i++)
+                        {
+                            System.Threading.Thread.Sleep(1000);
+                            user.WriteLine("forms");
+                        }
                     }
                     user.WriteLine("quit");
                 }, out exitCode);
@@ -331,11 +347,20 @@ namespace DesignerTests
                 Directory.Delete(folder, true);
             }
 
-            Assert.Contains("window \"client form 141\" at ", output);
+            Assert.Contains("DIALOG: [Color]", output);
+            Assert.True(DesignerOpened(output, 1));
+            Assert.True(DesignerOpened(output, 2));
             Assert.Contains("CLIENT: shutting down", output);
             // A print definition orders the new layout (without a copy count).
             Assert.Equal(1L, Convert.ToInt64(B1Connector.GetB1Connector().ExecuteScalar("SELECT COUNT(*) FROM \"@TALLANIX_PRNDEFORD\" WHERE \"U_CountSQL\" IS NULL AND \"U_LayoutId\" = "
                 + "(SELECT MAX(\"Code\") FROM \"@TALLANIX_LAYOUT\" WHERE \"Name\" = 'client form 141')")));
+        }
+
+        /// <summary>True when the client listed the designer's window after the report-th Create Report.</summary>
+        private static bool DesignerOpened(string output, int report)
+        {
+            string[] runs = output.Split(new[] { "MENU CLICKED: SWALDCRRP" }, StringSplitOptions.None);
+            return runs.Length > report && runs[report].Contains("window \"client form 141\" at ");
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Npgsql;
 using SwissAddonFramework;
@@ -107,16 +108,22 @@ namespace SpineTests
             return dir;
         }
 
-        /// <summary>A copy of the add-on folder with the designer's run-time files as its project ships them beside it.</summary>
-        public static string CopyAddonFolderWithDesignerFiles()
+        /// <summary>
+        /// A copy of the add-on folder with the designer's run-time files (and those of the parts' folders named, as
+        /// "005_JalteTix/EvviLix") as their projects ship them beside it.
+        /// </summary>
+        public static string CopyAddonFolderWithDesignerFiles(params string[] runTimeFolders)
         {
             string folder = CopyAddonFolder(true);
-            string source = Path.Combine(RepoRoot, "016_rensaFen", "TALLANIX");
-            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            foreach (string part in new[] { "016_rensaFen/TALLANIX" }.Concat(runTimeFolders))
             {
-                string target = Path.Combine(folder, "TALLANIX", file.Substring(source.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
+                string source = Path.Combine(RepoRoot, part);
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(folder, Path.GetFileName(part), file.Substring(source.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
             }
             return folder;
         }

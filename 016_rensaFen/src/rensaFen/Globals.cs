@@ -3142,7 +3142,7 @@ namespace rensaFen
                 }
             }
             LayoutStarter ls = new LayoutStarter(null, layoutCode, true, useWizard, formType, optimizeQueries);
-            if (System.Windows.Forms.Application.MessageLoop)
+            if (System.Threading.SynchronizationContext.Current is System.Windows.Forms.WindowsFormsSynchronizationContext)
             {
                 ls.ui = new System.Windows.Forms.Control();
                 ls.ui.CreateControl();
