@@ -315,22 +315,9 @@ namespace DesignerTests
                 output = CompanyDatabase.RunZenterel(folder, "--try " + Module + ",JalteTix.COR_Customize_Start \"" + CompanyDatabase.ConnectionString + "\"", delegate(TextWriter user, Func<string> printed)
                 {
                     user.WriteLine("open 141 4=C1000");
-                    // The designer's window (titled by the layout) opens; the client answers while it is open. A second
-                    // Create Report after a modal dialog has closed on the client's UI thread (the customize wizard's
-                    // colour dialog, cancelled) opens a second designer the same way.
-                    for (int report = 1; report <= 2; report++)
+                    // The designer's window (titled by the layout) opens; the client answers while it is open.
+                    Action<int> createReport = report =>
                     {
-                        if (report == 2)
-                        {
-                            user.WriteLine("rightclick C_141_1 4");
-                            user.WriteLine("menu COR_CUS_RCOL");
-                            for (int i = 0; i < 90 && !printed().Contains("DIALOG: [Color]"); i++)
-                                System.Threading.Thread.Sleep(1000);
-                            user.WriteLine("answer 3");
-                            // (the stand-in presses the dialog's button within 200 ms; a command typed before would run
-                            // inside the dialog's loop)
-                            System.Threading.Thread.Sleep(2000);
-                        }
                         user.WriteLine("rightclick C_141_1 4");
                         user.WriteLine("menu SWALDCRRP");
                         for (int i = 0; i < 90 && !DesignerOpened(printed(), report); i++)
@@ -338,7 +325,19 @@ namespace DesignerTests
                             System.Threading.Thread.Sleep(1000);
                             user.WriteLine("forms");
                         }
-                    }
+                    };
+                    createReport(1);
+                    // A modal dialog closed on the client's UI thread (the customize wizard's colour dialog, cancelled):
+                    // a second Create Report opens a second designer the same way.
+                    user.WriteLine("rightclick C_141_1 4");
+                    user.WriteLine("menu COR_CUS_RCOL");
+                    for (int i = 0; i < 90 && !printed().Contains("DIALOG: [Color]"); i++)
+                        System.Threading.Thread.Sleep(1000);
+                    user.WriteLine("answer 3");
+                    // (the stand-in presses the dialog's button within 200 ms; a command typed before would run inside
+                    // the dialog's loop)
+                    System.Threading.Thread.Sleep(2000);
+                    createReport(2);
                     user.WriteLine("quit");
                 }, out exitCode);
             }
