@@ -88,7 +88,7 @@ namespace privoRa.Administration
             opt2 = OptionButton.CreateNew("CB_2");
             opt2.Value = LanguageManager.T(Administration.GUID, "trial");
             opt2.Width = 100;
-            opt2.DataBind = DataBind.CreateNew("CB_2");
+            opt2.DataBind = DataBind.CreateNew("UDS_1");
             opt2.DataBind.DataBound = true;
             opt2.SetPosition(opt1);
             opt2.Top += opt2.Height;
