@@ -260,6 +260,7 @@ namespace TALLANIX.SemanticLayer.DataSources
             this.SourcesList.Add(q);
 
             q = new SqlSourceParam("Row", Row, "LineNum", "RowItemUOM", RowItemUOM, "LineNum");
+            this.SourcesList.Add(q);
         }
 
         public void AddSource(List<SqlSourceParam> sources)
