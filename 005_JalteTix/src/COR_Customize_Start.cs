@@ -266,9 +266,6 @@ namespace JalteTix
                 // The scheduler timer starts only for super users.
                 if (ModuleUtils.IsCurrentUserSuperUser())
                     Scheduler.Instance.StartTimer();
-
-                if (EnableUDTHandler)
-                    BrilaNix.Setup.Instance.Run();
             }
             catch (System.Runtime.InteropServices.COMException ex)
             {
