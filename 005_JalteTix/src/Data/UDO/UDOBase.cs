@@ -64,9 +64,11 @@ namespace JalteTix.Data.UDO {
 
 				// child tables
 				if (ChildTables != null) {
-					foreach (var childTable in ChildTables) {
-						oUserObject.ChildTables.Add();
-						oUserObject.ChildTables.TableName = childTable;
+					for (int i = 0; i < ChildTables.Length; i++) {
+						if (i > 0) {
+							oUserObject.ChildTables.Add();
+						}
+						oUserObject.ChildTables.TableName = ChildTables[i];
 					}
 				}
 
