@@ -227,8 +227,12 @@ namespace JalteTix.Logic.EasyFunction
                         {
                             // Show error on code editor
                             Exception ex2 = (ex.InnerException != null) ? ex.InnerException : ex;
-                            // Outside debug mode the exception is swallowed and nothing is shown.
-                            if (CodeManager.GetCSManager().DebugMode)
+                            // Outside debug mode the exception is passed on to the caller.
+                            if (!CodeManager.GetCSManager().DebugMode)
+                            {
+                                throw new EasyFunctionException(string.Format("{0}: {1}", "Run_" + this.MethodName, ex2.Message));
+                            }
+                            else
                             {
                                 CodeEditor.ShowCodeEditor(CodeEditor.Language.CS, CodeEditor.ParseType.METHOD, "Run_" + this.MethodName, CodeManager.GetCSManager().Sourcecode, editor =>
                                 {
