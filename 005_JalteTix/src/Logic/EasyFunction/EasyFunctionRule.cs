@@ -118,7 +118,12 @@ namespace JalteTix.Logic.EasyFunction
         public static EasyFunctionRule GetByName(string name)
         {
             if (!ruleNames.ContainsKey(name))
+            {
+                foreach (string key in ruleNames.Keys)
+                    if (key.ToLower() == name.ToLower())
+                        return GetByKey(ruleNames[key]);
                 return null;
+            }
             return GetByKey(ruleNames[name]);
         }
 
@@ -257,7 +262,7 @@ namespace JalteTix.Logic.EasyFunction
                     LogDebugMessage(string.Format("Condition call: \"{0}\"", result));
                     Conditions[result].Execute(pVal);
                     LogDebugMessage(string.Format("End Condition call: \"{0}\"", result));
-                    SwissAddonFramework.Global.SAPAction = !Conditions[result].StopB1Action;
+                    SwissAddonFramework.Global.SAPAction = SwissAddonFramework.Global.SAPAction && !Conditions[result].StopB1Action;
                 }
             }
             else
@@ -266,8 +271,8 @@ namespace JalteTix.Logic.EasyFunction
                     LogDebugMessage(string.Format("Condition call: \"{0}\"", condition.ConditionName));
                     condition.Execute(pVal);
                     LogDebugMessage(string.Format("End Condition call: \"{0}\"", condition.ConditionName));
-                    SwissAddonFramework.Global.SAPAction = !condition.StopB1Action;
-                    if (condition.StopB1Action)
+                    SwissAddonFramework.Global.SAPAction = SwissAddonFramework.Global.SAPAction && !condition.StopB1Action;
+                    if (!SwissAddonFramework.Global.SAPAction)
                         break;
                 }
             LogDebugMessage(string.Format("End EasyFunction call: \"{0}\"", RuleName));
