@@ -391,15 +391,17 @@ namespace JalteTix.Logic.EasyFunction
 			{
 				var adminInfo = AdminInfo.GetInstance();
 
-				var splittedValue = value.Split(' ');
-				// Only a value with exactly one space is split. With CurOnRight and "12.30 USD",
-				// "number" gives the normalised "12.30" and "currency" gives "USD". Values with no
-				// space or several spaces are returned whole.
-				if (splittedValue.Length == 2)
+				var trimmedValue = value.Trim();
+				var splitIndex = adminInfo.CurOnRight ? trimmedValue.LastIndexOf(' ') : trimmedValue.IndexOf(' ');
+				// The value is split at the last space (CurOnRight) or the first space. With CurOnRight
+				// and "12.30 USD", "number" gives the normalised "12.30" and "currency" gives "USD".
+				// Spaces inside the number are removed. Values with no space are returned whole.
+				if (splitIndex > 0)
 				{
+					var splittedValue = new[] { trimmedValue.Substring(0, splitIndex).Trim(), trimmedValue.Substring(splitIndex + 1).Trim() };
 					if (fieldFormat.ToLower() == "number")
 					{
-						result = Misc.NormalizeDecimalString(adminInfo.CurOnRight ? splittedValue[0] : splittedValue[1]);
+						result = Misc.NormalizeDecimalString((adminInfo.CurOnRight ? splittedValue[0] : splittedValue[1]).Replace(" ", ""));
 					}
 					else if (fieldFormat.ToLower() == "currency")
 					{
