@@ -230,9 +230,9 @@ namespace JalteTix.Logic.GridHandler
             }
             Grid = Grid.CreateNew(UniqueId);
 
-            // Multi-selection is used only when writing back into existing lines. New-line mode
-            // and no write-back allow one row at a time.
-            if (Config.EnableWriteBack && !Config.WriteBackToNewLine)
+            // Multi-selection is used only when writing back into new lines. Writing into the
+            // existing line and no write-back allow one row at a time.
+            if (Config.EnableWriteBack && Config.WriteBackToNewLine)
             {
                 Grid.SelectionMode = Grid.SelectionModes.Rows;
             }
