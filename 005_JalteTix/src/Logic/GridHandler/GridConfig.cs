@@ -457,7 +457,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
                     gridConfig.Query = (string)dbReader["Query"];                    
                     // Convert.ToInt32 is used because this column is read as text. ISNULL turns a
                     // NULL into ''.
-                    gridConfig.CollapseLevel = (CollapseLevelType)Convert.ToInt32(dbReader["CollapseLevel"]);
+                    gridConfig.CollapseLevel = string.IsNullOrEmpty(Convert.ToString(dbReader["CollapseLevel"])) ? CollapseLevelType.None : (CollapseLevelType)Convert.ToInt32(dbReader["CollapseLevel"]);
                     gridConfig.WriteBackToNewLine = ((string)dbReader["WBNewLine"] == "Y");
                     gridConfig.Columns = GridColumn.GetList(gridConfig.ObjectKey);
 
@@ -599,7 +599,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
             
             // Now resolve user inputs that were entered through the grid
             // via a prompt            
-            foreach (GridConfig.GridParameter param in this.Parameters)
+            foreach (GridConfig.GridParameter param in this.Parameters ?? new List<GridParameter>())
             {
                 string strParam = string.Empty;
                 if (param is DesignerGridParameter)
@@ -719,7 +719,7 @@ ORDER BY [LineId]", GetListQuery, (objectKey ?? string.Empty).Replace("'", "''")
             }
 
             // Depending on the param syntax used grab the right collection of parameters and add it to the XML
-            foreach (GridConfig.GridParameter param in this.Parameters)
+            foreach (GridConfig.GridParameter param in this.Parameters ?? new List<GridParameter>())
             {
                 // With syntax None no parameter nodes are written.
                 if (this.ParamSyntax == ParamSyntaxType.EasyFunction)
