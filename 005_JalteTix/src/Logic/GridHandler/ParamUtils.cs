@@ -58,7 +58,7 @@ namespace JalteTix.Logic.GridHandler
 
                 if (isQuery)
                 {
-                    parameter.Value = SQL.ExecuteScalar(designValue).ToString();
+                    parameter.Value = Convert.ToString(SQL.ExecuteScalar(designValue));
                 }
                 else
                 {
