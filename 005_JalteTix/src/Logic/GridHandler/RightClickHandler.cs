@@ -279,7 +279,7 @@ namespace JalteTix.Logic.GridHandler
                 // is shown.
                 if (resolver.Config.ParametersResolved)
                 {
-                    var grid = new GHGrid(resolver.Config, currentForm, "GRID");
+                    var grid = new GHGrid(resolver.Config, resolver.Form, "GRID");
                     var gridForm = new GridForm(grid);
                     gridForm.Show();
                 }
