@@ -53,12 +53,12 @@ namespace JalteTix.Logic.ImportExport
                 switch (Type)
                 {
                     case BoFieldTypes.db_Alpha:
-                        if (EditTypeID == "?") { return BoFldSubTypes.st_Link; }
+                        if (EditTypeID == "?") { return BoFldSubTypes.st_Address; }
                         if (EditTypeID == "#") { return BoFldSubTypes.st_Phone; }
                         if (EditTypeID == "I") { return BoFldSubTypes.st_Image; }
                         break;
                     case BoFieldTypes.db_Memo:
-                        if (EditTypeID == "B") { return BoFldSubTypes.st_Address; }
+                        if (EditTypeID == "B") { return BoFldSubTypes.st_Link; }
                         break;
                     case BoFieldTypes.db_Numeric:
                         if (EditTypeID == "T") { return BoFldSubTypes.st_Time; }
