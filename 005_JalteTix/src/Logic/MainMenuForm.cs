@@ -46,7 +46,7 @@ namespace JalteTix.Logic
             string userMenu = Menu.MainMenu.GetAsXml().Replace("&amp;","");
             xdoc.LoadXml(userMenu);
 
-            string xpath = string.Format("//Menu[@String='{0}' and @Type='2']", itemDescription);
+            string xpath = string.Format("//Menu[@String={0} and @Type='2']", ToXPathLiteral(itemDescription));
             XmlNodeList xnodes = xdoc.SelectNodes(xpath);
             if (xnodes != null)
             {
@@ -88,6 +88,14 @@ namespace JalteTix.Logic
             }
             
             return uidExpPopupMenuItem;
+        }
+
+        private static string ToXPathLiteral(string value)
+        {
+            value = value ?? string.Empty;
+            if (!value.Contains("'")) return "'" + value + "'";
+            if (!value.Contains("\"")) return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
 
         /// <summary>
