@@ -90,8 +90,20 @@ namespace JalteTix.Logic.MasterDataManagement
                 }
             }
 
-            // Only the first result table is processed.
-            Process(ds.Tables[0]);
+            // Only the first result table is processed. A row that throws ends the batch, and the
+            // transaction opened for RollBackOnError is rolled back.
+            try
+            {
+                Process(ds.Tables[0]);
+            }
+            catch
+            {
+                if (config.RollBackOnError == "Y" && Company.InTransaction)
+                {
+                    Company.EndTransaction(SAPbobsCOM.BoWfTransOpt.wf_RollBack);
+                }
+                throw;
+            }
         }
 
         protected abstract void Process(DataTable dt);
