@@ -187,23 +187,24 @@ namespace JalteTix.Logic.MasterDataManagement {
                 short hourParDay = 0;
                 short minPareDay = 0;
                 GetTimeParts(this.ExecTime, out hourParDay, out minPareDay);
+                bool timeReached = hourNow > hourParDay || (hourNow == hourParDay && minuteNow >= minPareDay);
 
-                if (this.Recurrence == "1" && this.ExecCount == 0 && hourNow >= hourParDay && minuteNow >= minPareDay) {
+                if (this.Recurrence == "1" && this.ExecCount == 0 && timeReached) {
                     return true;
                 }
 
                 // LastExecDate < Today limits D, W, M and A jobs to one run per calendar day.
-                if (this.Recurrence == "D" && hourNow >= hourParDay && minuteNow >= minPareDay && this.LastExecDate < DateTime.Today) {
+                if (this.Recurrence == "D" && timeReached && this.LastExecDate < DateTime.Today) {
                     return true;
                 }
 
-                if (this.Recurrence == "W" && hourNow >= hourParDay && minuteNow >= minPareDay && this.LastExecDate < DateTime.Today) {
+                if (this.Recurrence == "W" && timeReached && this.LastExecDate < DateTime.Today) {
                     if (this.WeekDay == dayOfWeek) {
                         return true;
                     }
                 }
 
-                if (this.Recurrence == "M" && hourNow >= hourParDay && minuteNow >= minPareDay && this.LastExecDate < DateTime.Today) {
+                if (this.Recurrence == "M" && timeReached && this.LastExecDate < DateTime.Today) {
                     // Day is the day of the month, so a Day of 31 matches only in months that have
                     // 31 days.
                     if (this.Day == DateTime.Today.Day) {
@@ -211,8 +212,8 @@ namespace JalteTix.Logic.MasterDataManagement {
                     }
                 }
 
-                if (this.Recurrence == "A" && hourNow >= hourParDay && minuteNow >= minPareDay && this.LastExecDate < DateTime.Today) {
-                    if (this.Month == DateTime.Today.Month) {
+                if (this.Recurrence == "A" && timeReached && this.LastExecDate < DateTime.Today) {
+                    if (this.Month == DateTime.Today.Month && this.Day == DateTime.Today.Day) {
                         return true;
                     }
                 }
