@@ -314,9 +314,9 @@ namespace JalteTix.Logic.Optimizer
             string column = entry.Settings.Column;
             // Data-event rules and the -7 rules are stored with empty item and column, because
             // CalcKeyFormData builds its lookup keys without them. The range test relies on the
-            // data events sitting between et_FORM_DATA_LOAD and et_FORM_DATA_DELETE in
+            // data events sitting between et_FORM_DATA_ADD and et_FORM_DATA_LOAD in
             // BoEventTypes.
-            if ((int)entry.Settings.EventType == -7 || ((int)entry.Settings.EventType >= (int)BoEventTypes.et_FORM_DATA_LOAD && (int)entry.Settings.EventType <= (int)BoEventTypes.et_FORM_DATA_DELETE))
+            if ((int)entry.Settings.EventType == -7 || ((int)entry.Settings.EventType >= (int)BoEventTypes.et_FORM_DATA_ADD && (int)entry.Settings.EventType <= (int)BoEventTypes.et_FORM_DATA_LOAD))
             {
                 itemUID = string.Empty;
                 column = string.Empty;
