@@ -176,9 +176,13 @@ namespace JalteTix.Logic.RowFunction
                             // Unwraps the outer exception that InvokeMember adds around the
                             // script's own exception.
                             Exception e = (ex.InnerException != null ? ex.InnerException : ex);
-                            // Outside debug mode a script runtime error is not rethrown, and the
-                            // return value depends on StopB1Action and SAPAction only.
-                            if (CodeManager.GetCSManager().DebugMode)
+                            // Outside debug mode a script runtime error is logged and rethrown.
+                            if (!CodeManager.GetCSManager().DebugMode)
+                            {
+                                ModuleUtils.Log(e);
+                                throw new EasyFunctionException(String.Format("{0}: {1}", "Run_" + MethodName, e.Message));
+                            }
+                            else
                             {
                                 JalteTix.View.CodeEditor.ShowCodeEditor(default(JalteTix.View.CodeEditor.Language),
                                                      default(JalteTix.View.CodeEditor.ParseType),
