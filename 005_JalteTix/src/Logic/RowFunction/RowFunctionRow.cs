@@ -190,6 +190,7 @@ namespace JalteTix.Logic.RowFunction
         public void Execute(CustomizeEvent pVal, int row)
         {
             RowFunctionData data = RowFunctionData.Instance;
+            Boolean commandBlocked = false;
             // The parameter value is recorded before the branch. It is kept even for DoNothing,
             // for an empty Rule, or when the rule then throws.
             data.AddValue(pVal, row, ParamName, ParamValue);
@@ -221,6 +222,7 @@ namespace JalteTix.Logic.RowFunction
                             command.Execute();
                             if (!SwissAddonFramework.Global.SAPAction)
                             {
+                                commandBlocked = true;
                                 break;
                             }
                         }
@@ -249,8 +251,8 @@ namespace JalteTix.Logic.RowFunction
                             // exception, so the inner one carries the script's own message and
                             // stack.
                             Exception e = (ex.InnerException != null ? ex.InnerException : ex);
-                            // Outside debug mode a runtime error from the script is not rethrown,
-                            // and Execute carries on to set SAPAction.
+                            // Outside debug mode a runtime error from the script is raised as an
+                            // EasyFunctionException carrying the script's message.
                             if (CodeManager.GetCSManager().DebugMode)
                             {
                                 JalteTix.View.CodeEditor.ShowCodeEditor(default(JalteTix.View.CodeEditor.Language),
@@ -272,15 +274,19 @@ namespace JalteTix.Logic.RowFunction
                                                          editor.SaveButton = false;
                                                      });
                             }
+                            else
+                            {
+                                throw new EasyFunctionException(e.Message);
+                            }
                         }
                     }
                     break;
                 case ConditionType.DoNothing:
                     break;
             }
-            // Runs after every branch and overwrites whatever a command set. So the last row
-            // executed decides SAPAction unless an exception skips this line.
-            SwissAddonFramework.Global.SAPAction = !StopB1Action;
+            // Runs after every branch. A command that cleared SAPAction keeps it cleared; otherwise
+            // the last row executed decides SAPAction unless an exception skips this line.
+            SwissAddonFramework.Global.SAPAction = !StopB1Action && !commandBlocked;
         }
     }
 }
