@@ -143,7 +143,14 @@ namespace JalteTix.Logic.RowFunction
 
         public static RowFunctionRule GetByName(string name)
         {
-            if (!ruleNames.ContainsKey(name)) { return null; }
+            if (!ruleNames.ContainsKey(name))
+            {
+                foreach (string key in ruleNames.Keys)
+                {
+                    if (key.ToLower() == name.ToLower()) { return GetByKey(ruleNames[key]); }
+                }
+                return null;
+            }
             return GetByKey(ruleNames[name]);
         }
 
@@ -200,6 +207,7 @@ namespace JalteTix.Logic.RowFunction
             RowFunctionData.Instance.Reset();
             if (pVal.EventType == SAPbouiCOM.BoEventTypes.et_VALIDATE && pVal.InnerEvent && !ProcInnerEvents) { return; } // Ignore if inner event
             EasyFunctionUtils.LogDebugMessage(string.Format("RowFunction call: \"{0}\"", RuleName));
+SwissAddonFramework.Global.SAPAction = true;
 if (!string.IsNullOrEmpty(Query.Trim()))
 {
             SwissAddonFramework.UI.Components.Matrix matrix = SwissAddonFramework.UI.Components.Matrix.GetFromUID(pVal.Form, MatrixId);
@@ -261,6 +269,7 @@ else
 }
 }
 
+returnValue = SwissAddonFramework.Global.SAPAction;
 foreach (RowFunctionAction action in EndResults)
 {
     if (!action.Execute(pVal))
@@ -404,7 +413,6 @@ SwissAddonFramework.Global.SAPAction = returnValue;
                     EasyFunctionUtils.LogDebugMessage(string.Format("Condition call: \"{0}\"", result));
                     rule.Execute(pVal, row);
                     EasyFunctionUtils.LogDebugMessage(string.Format("End Condition call: \"{0}\"", result));
-                    SwissAddonFramework.Global.SAPAction = !rule.StopB1Action;
                     if (rule.StopScanning)
                     {
                         returnValue = false;
