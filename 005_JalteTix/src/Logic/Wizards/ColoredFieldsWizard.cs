@@ -64,7 +64,9 @@ namespace JalteTix.Logic.Wizards
                     // first match wins. Changing the generated marker or the GetFromUID line
                     // breaks this lookup.
                     if(script.StartsWith("//colors important fields")
-                       && script.Contains("Item.GetFromUID(pVal.Form, \"" + item.UniqueID + "\").BackgroundColor"))
+                       && script.Contains(item is Matrix
+                           ? "Matrix.GetFromUID(pVal.Form, \"" + item.UniqueID + "\").Columns[\"" + colUID + "\"].BackgroundColor"
+                           : "Item.GetFromUID(pVal.Form, \"" + item.UniqueID + "\").BackgroundColor"))
                     {
                         code = reader["Code"].ToString();
                         // Only 'Y' counts as active. An empty value (from ISNULL) or any other
