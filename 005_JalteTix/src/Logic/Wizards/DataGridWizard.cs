@@ -37,7 +37,7 @@ namespace JalteTix.Logic.Wizards
         private string loadDataMethod = "public void RefreshDataOnGrid(Form form, string gridId, string query, string parameter)";
 
         /// <summary>
-        /// The helper replaces %%REPLACEME%% with the current value of the form's text edit "8". It
+        /// The helper replaces %%REPLACEME%% with the current value of the form's text edit given by parameter. It
         /// makes every column read-only and keeps the form frozen while loading. The finally block
         /// always unfreezes it.
         /// </summary>
@@ -49,7 +49,7 @@ public void RefreshDataOnGrid(Form form, string gridId, string query, string par
         form.Freeze(true);
         Grid grid = Grid.GetFromUID(form, gridId);
     
-        string tempQuery = query.Replace(""%%REPLACEME%%"", TextEdit.GetFromUID(form, ""8"").Value);
+        string tempQuery = query.Replace(""%%REPLACEME%%"", TextEdit.GetFromUID(form, parameter).Value);
         grid.ExecuteQuery(tempQuery);
         foreach(GridColumn gc in grid.Columns.Values)
         {
