@@ -8,6 +8,7 @@ using JalteTix.View;
 using JalteTix.Logic.FieldOptimizer;
 using JalteTix.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 
 namespace JalteTix.Logic.Wizards
 {
@@ -82,6 +83,7 @@ namespace JalteTix.Logic.Wizards
         #region private
         UtilityDTO dto;
         Item item;
+        int row;
         Form form;
 
         #endregion
@@ -93,6 +95,7 @@ namespace JalteTix.Logic.Wizards
             {
                 this.form = Form.GetFormFromUID(formUID);
                 this.item = this.form.Items[itemUID];
+                this.row = row;
 
                 // Item types with no value to check are refused, and so is type 128.
                 if (item.Type == Item.ItemType.ACTIVE_X || item.Type == Item.ItemType.BUTTON ||
@@ -194,7 +197,11 @@ namespace JalteTix.Logic.Wizards
             {
                 dto.FormType = formType;
             }
-            if (formType == "60110")
+            if (!String.IsNullOrEmpty(this.form.DefButton))
+            {
+                dto.ItemUID = this.form.DefButton;
+            }
+            else if (formType == "60110")
             {
                 dto.ItemUID = "9";
             }
@@ -231,7 +238,7 @@ namespace JalteTix.Logic.Wizards
                 // If the whole value equals the selected value, the empty yes-branch must reach
                 // the end at position 0 and fails. Every other value passes, so the currently
                 // selected entry becomes the forbidden one.
-                dto.Expression = "^(?(?=^" + value + "$)|.*)$";
+                dto.Expression = "^(?(?=^" + Regex.Escape(value) + "$)|.*)$";
             }
         }
 
@@ -263,9 +270,9 @@ namespace JalteTix.Logic.Wizards
             }
             else if (m.Columns[column].Type == MatrixColumn.MatrixItemType.COMBO_BOX)
             {
-                // The value at row 0 of the combo column becomes the forbidden value. Other column
+                // The value at the clicked row of the combo column becomes the forbidden value. Other column
                 // types leave Expression unset.
-                dto.Expression = "^(?(?=^" + m.GetValue(column, 0) + "$)|.*)$";
+                dto.Expression = "^(?(?=^" + Regex.Escape(m.GetValue(column, this.row - 1) ?? String.Empty) + "$)|.*)$";
             }
         }
 
