@@ -106,7 +106,7 @@ namespace JalteTix.Logic.Wizards
 
                     parameterForm.Show();
                 }
-                else
+                else if (RuleExist(formUID, itemUID, out code))
                 {
                     dto = new NewItemDTO();
                     dto.Code = code;
