@@ -371,7 +371,7 @@ namespace JalteTix.Logic.Wizards
         /// </summary>
         private void SetDTODiff(NewItemDTO dto,String left, String top)
         {
-           dto.Left = left;
+           dto.Left = (int.Parse(left) - this.item.Width).ToString();
            dto.Top = top;
            
         }
