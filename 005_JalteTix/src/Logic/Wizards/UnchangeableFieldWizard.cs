@@ -31,7 +31,7 @@ namespace JalteTix.Logic.Wizards
 
         /// <summary>
         /// Matching is textual: the rule's expression must begin with the marker line that SetDTO
-        /// writes and must contain the item UID somewhere. Changing the marker in SetDTO without
+        /// writes and must contain the item UID in quotes. Changing the marker in SetDTO without
         /// changing it here will hide existing rules.
         /// </summary>
         public static bool RuleExist(string formUID, string itemUID, out string code, out bool active)
@@ -56,7 +56,7 @@ namespace JalteTix.Logic.Wizards
                     string expression = dto.Expression;
 
                     // The first rule that matches is returned.
-                    if (expression.StartsWith("//locks fields in the list") && expression.Contains(itemUID))
+                    if (expression.StartsWith("//locks fields in the list") && expression.Contains("\"" + itemUID + "\""))
                     {
                         code = dr["Code"].ToString();
                         // Only 'Y' counts as active. An empty or any other value reads as
@@ -175,10 +175,10 @@ namespace JalteTix.Logic.Wizards
                     }
                 }
 
-                // The prompt is shown only when both handlers are missing; otherwise the rule is
+                // The prompt is shown when either handler is missing; otherwise the rule is
                 // saved at once. When the prompt is shown, saving happens later in
                 // ParameterSelected, after AddRule has returned.
-                if (replaceClickScript && replaceComboSelectedScript)
+                if (replaceClickScript || replaceComboSelectedScript)
                 {
                     List<string> parameters = new List<string>();
                     //warning text
