@@ -287,7 +287,7 @@ namespace QWhale.Syntax
 
             try
             {
-                result = base.ParseBlock();
+                result = this.ParseBlock();
             }
             finally
             {
