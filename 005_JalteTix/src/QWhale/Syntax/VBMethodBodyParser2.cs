@@ -164,7 +164,7 @@ namespace QWhale.Syntax
 
         protected override bool ParseBlockStatement(int[] tokens, int endToken)
         {
-            bool result = false;
+            bool result = true;
 
             ISyntaxNode node = new SyntaxNode(prevPosition, string.Empty, BlockStatementNodeType);
 
