@@ -32,6 +32,7 @@ namespace JalteTix.View
         public string OpenDirectory(string _fileType)
         {
             fileType = _fileType;
+            selectedPath = null;
             sem = new Semaphore(0, 1);
             Thread startDialog = new Thread(new ThreadStart(ChooseDirectory));
             startDialog.SetApartmentState(ApartmentState.STA);
@@ -74,6 +75,7 @@ namespace JalteTix.View
         public string OpenFile(string _fileType)
         {
             fileType = _fileType;
+            selectedFile = null;
             sem = new Semaphore(0, 1);
             Thread startDialog = new Thread(new ThreadStart(ChooseFile));
             startDialog.SetApartmentState(ApartmentState.STA);
