@@ -1019,18 +1019,26 @@ namespace JalteTix.View
                             // once the rule name field reads empty, which is taken as the sign
                             // that the add has finished and the form was cleared. allowClose is
                             // set first so FormClosed lets the close through.
-                            while (txtRuleName.Value != string.Empty)
+                            try
                             {
-                                Thread.Sleep(100);
+                                while (txtRuleName.Value != string.Empty)
+                                {
+                                    Thread.Sleep(100);
+                                }
+                                StatusBar.WriteSucess(LanguageManager.TranslateKey("EVVILIX", "Validation rule successfully created"));
+                                allowClose = true;
+                                form.Close();
                             }
-                            StatusBar.WriteSucess(LanguageManager.TranslateKey("EVVILIX", "Validation rule successfully created"));
-                            allowClose = true;
-                            form.Close();
+                            catch (Exception threadEx)
+                            {
+                                HandleException(threadEx);
+                            }
                         });
                     }
 
                     ThreadStart addOKThreadStart = addOKThread;
                     var addOKThreadR = new Thread(addOKThreadStart);
+                    addOKThreadR.IsBackground = true;
                     addOKThreadR.Start();
                 }
             }
