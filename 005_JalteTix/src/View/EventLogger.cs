@@ -341,7 +341,7 @@ namespace JalteTix.View
                         {
                             if (!this.filter3.Value.Contains(entry.ColUID) || String.IsNullOrEmpty(entry.ColUID)) continue;
                         }
-                        if (!String.IsNullOrEmpty(this.filter0.Selected.Value))
+                        if (this.filter0.Selected != null && !String.IsNullOrEmpty(this.filter0.Selected.Value))
                         {
                             if (this.filter0.Selected.Value != entry.EventTypeInt.ToString()) continue;
                         }
