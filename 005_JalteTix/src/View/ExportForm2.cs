@@ -21,6 +21,8 @@ namespace JalteTix.View
 
         private static ExportForm2 expForm;
 
+        private bool handlersRegistered;
+
         /// <summary>
         /// There is one form per process. A repeated call makes the existing form visible again
         /// instead of building a new one, and the close handler resets expForm so the next call
@@ -30,7 +32,10 @@ namespace JalteTix.View
         {
             if (expForm == null)
             {
-                expForm = new ExportForm2();
+                ExportForm2 created = new ExportForm2();
+                if (created.handlersRegistered)
+                    expForm = created;
+                return created;
             }
             else
                 expForm.exportForm.Visible = true;
@@ -46,12 +51,13 @@ namespace JalteTix.View
             try
             {
                 // If the form could not be built, no handlers are registered. The instance is
-                // still stored and returned.
+                // still returned.
                 if (!ShowForm())
                 {
                     return;
                 }
                 RegisterHandler();
+                handlersRegistered = true;
 
             }
             catch (Exception e)
