@@ -453,10 +453,10 @@ namespace JalteTix.View
             string lineId = Form.SystemDataSources[tableName].GetValue("LineId", row);
 
             // In add mode, or for a row with no LineId, nothing is stored yet, so only the screen
-            // row is removed.
+            // row is removed. row is a 0-based index, the matrix counts its rows from 1.
             if (Form.Mode == ModeComponent.FormModes.Add || string.IsNullOrEmpty(lineId))
             {
-                matrix.Rows.Delete(row);
+                matrix.Rows.Delete(row + 1);
             }
             else if (!string.IsNullOrEmpty(tableName))
             {
