@@ -55,11 +55,11 @@ namespace JalteTix.View.FormValidation
             {
                 formVal.ErrorMessage = sb.ToString();
             }
-            if (ShowErrorsInStatusBar)
+            if (ShowErrorsInStatusBar && sb.Length > 0)
             {
                 StatusBar.WriteError(formVal.ErrorMessage);
             }
-            if (ShowErrorsInMessageBox)
+            if (ShowErrorsInMessageBox && sb.Length > 0)
             {
                 MessageBox.Show(formVal.ErrorMessage, OK);
             }
