@@ -1177,9 +1177,12 @@ namespace JalteTix.View
             finally
             {
                 this.form.Freeze(false);
-                // The add-row menu is cancelled in every case, even on error, so only rows added
-                // through formData appear.
-                e.ExecuteSAPAction = false;
+                // While this form is active the add-row menu is cancelled, even on error, so only
+                // rows added through formData appear.
+                if (Form.GetActiveForm().UniqueID == this.form.UniqueID)
+                {
+                    e.ExecuteSAPAction = false;
+                }
             }
         }
 
@@ -1585,6 +1588,10 @@ namespace JalteTix.View
                         mtxEFParam.Rows.Clear();
                         this.SetParameterTab();
                         this.SetColumnsTab();
+                    }
+                    else
+                    {
+                        e.ExecuteSAPAction = false;
                     }
                 }
             }
