@@ -35,12 +35,16 @@ namespace JalteTix.View
         {
             this.ghgrid = ghgrid;
             this.Preview = false;
-
-            this.CreateForm();
         }
 
         public void Show()
         {
+            // The form is built here so that the buttons follow the Preview value set before Show.
+            if (this.form == null)
+            {
+                this.CreateForm();
+            }
+
             // The form stays hidden while the grid is added, sized and filled, and is shown only
             // afterwards.
             this.form.Visible = false;
