@@ -40,7 +40,7 @@ namespace JalteTix.View
             // close handler clears the field so the next call builds a new one.
             if (staticForm == null)
             {
-                staticForm = new ImportExcelToUDTForm();
+                return new ImportExcelToUDTForm();
             }
             else
             {
@@ -53,8 +53,11 @@ namespace JalteTix.View
         {
             try
             {
+                staticForm = this;
                 if (!this.ShowForm())
                 {
+                    // The next call builds the form again.
+                    staticForm = null;
                     return;
                 }
 
@@ -376,14 +379,6 @@ namespace JalteTix.View
                         return;
                     }
 
-                    if (overwriteCheck.Checked)
-                    {
-                        // ']' is doubled so the name stays inside the bracketed identifier. The
-                        // '@' prefix turns the OUTB name into the SQL table name.
-                        string deleteQuery = QueryUtils.FormatQuery(@"DELETE FROM [@" + (this.udtList.Selected.Value ?? "").Replace("]", "]]") + "]");
-                        QueryUtils.ExecuteNonQuery(deleteQuery);
-                    }
-
                     SAPbobsCOM.Company oCompany = (SAPbobsCOM.Company)B1Connector.GetB1Connector().Company;
                     // Takes the name as listed in OUTB, without the '@' used in SQL.
                     SAPbobsCOM.UserTable oUDT = (SAPbobsCOM.UserTable)oCompany.UserTables.Item(this.udtList.Selected.Value);
@@ -395,6 +390,14 @@ namespace JalteTix.View
                     try
                     {
                         oCompany.StartTransaction();
+                        if (overwriteCheck.Checked)
+                        {
+                            // ']' is doubled so the name stays inside the bracketed identifier. The
+                            // '@' prefix turns the OUTB name into the SQL table name.
+                            string deleteQuery = QueryUtils.FormatQuery(@"DELETE FROM [@" + (this.udtList.Selected.Value ?? "").Replace("]", "]]") + "]");
+                            SAPbobsCOM.Recordset deleteSet = (Recordset)oCompany.GetBusinessObject(BoObjectTypes.BoRecordset);
+                            deleteSet.DoQuery(deleteQuery);
+                        }
                         for (int r = 0; r < dtExcel.Rows.Count; r++)
                         {
 
@@ -476,7 +479,7 @@ namespace JalteTix.View
                             {
                                 String error = B1Connector.GetB1Connector().Company.GetLastErrorDescription();
                                 MessageBox.Show(LanguageManager.T("EVVILIX", "Could not import all lines: ") +  Environment.NewLine + error , "OK");
-                                break;
+                                throw new System.Exception(error);
                             }
                         }
                         // A transaction is committed only if one is still open.
