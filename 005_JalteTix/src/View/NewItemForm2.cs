@@ -58,7 +58,7 @@ namespace JalteTix.View
             // only show its window again.
             if (niForm == null)
             {
-                niForm = new NewItemForm2();
+                return new NewItemForm2();
             }
             else
             {
@@ -78,6 +78,7 @@ namespace JalteTix.View
                 // The wizard is created before the form opens, so the wizard button works from the
                 // first click.
                 wizard = new ItemWizard();
+                niForm = this;
                 // Without a form there is no grid, so FillList is skipped.
                 if (!ShowForm())
                 {
@@ -1077,8 +1078,6 @@ namespace JalteTix.View
         /// <returns></returns>
         private NewItemDTO FillDTOValues(NewItemDTO oldDTO, NewItemDTO newDTO)
         {
-            // Invisible is not among the copied fields, so the new rule keeps its own value for
-            // it.
             newDTO.IsActive = oldDTO.IsActive;
             newDTO.ItemType = oldDTO.ItemType;
             newDTO.RuleName = oldDTO.RuleName;
@@ -1095,6 +1094,7 @@ namespace JalteTix.View
             newDTO.From_pane = oldDTO.From_pane;
             newDTO.To_pane = oldDTO.To_pane;
             newDTO.AffectsFormMode = oldDTO.AffectsFormMode;
+            newDTO.Invisible = oldDTO.Invisible;
             newDTO.Disabled = oldDTO.Disabled;
             newDTO.Query = oldDTO.Query;
             newDTO.LinkedObjType = oldDTO.LinkedObjType;
