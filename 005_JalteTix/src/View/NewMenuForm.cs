@@ -32,7 +32,7 @@ namespace JalteTix.View
             // another one.
             if (nmForm == null)
             {
-                nmForm = new NewMenuForm();
+                return new NewMenuForm();
             }
             else
             {
@@ -45,6 +45,7 @@ namespace JalteTix.View
         {
             try
             {
+                nmForm = this;
                 if (!ShowForm()) { return; }
                 this.FillList();
             }
