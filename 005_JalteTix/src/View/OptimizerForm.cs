@@ -68,7 +68,7 @@ namespace JalteTix.View
             // of being rebuilt.
             if (oForm == null)
             {
-                oForm = new OptimizerForm();
+                return new OptimizerForm();
             }
             else
             {
@@ -84,6 +84,7 @@ namespace JalteTix.View
         private OptimizerForm()
         {
             this.wizard = new ItemWizard(this);
+            oForm = this;
             // When the XML form cannot be loaded, FillList is skipped and dtoList stays null.
             if (!this.ShowForm())
             {
@@ -1597,6 +1598,7 @@ namespace JalteTix.View
             newDTO.Column = oldDTO.Column;
             newDTO.EventType = oldDTO.EventType;
             newDTO.BeforeEvent = oldDTO.BeforeEvent;
+            newDTO.InnerEventFlag = oldDTO.InnerEventFlag;
             newDTO.FormMode = oldDTO.FormMode;
 
             // Expression
