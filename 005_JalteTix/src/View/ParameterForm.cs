@@ -154,6 +154,15 @@ namespace JalteTix.View
                             comboBoxRows.Add(idx);
                             addonForm.AddItem(comboBox);
                         }
+                        else if (parameterTypes[parameterNames[idx]] == ParameterInputTypes.CheckBox)
+                        {
+                            CheckBox checkBox = CheckBox.CreateNew("IT_" + idx);
+                            checkBox.Height = itemHeight;
+                            checkBox.Width = itemWidth;
+                            checkBox.Top = distanceFromTop + (idx * (itemHeight + 1));
+                            checkBox.Left = distanceFromLeft + itemWidth;
+                            addonForm.AddItem(checkBox);
+                        }
                     }
                     else
                     {
