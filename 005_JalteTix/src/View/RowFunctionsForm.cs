@@ -112,6 +112,8 @@ namespace JalteTix.View
             }
             finally
             {
+                // One release for the freeze above and one for the freeze at the end of PostFormLoad.
+                this.form.Freeze(false);
                 this.form.Freeze(false);
             }
         }
@@ -220,6 +222,8 @@ namespace JalteTix.View
             this.form.EnableMenu("1293", false);
 
             this.form.Update();
+            // Releases the freeze above, so that each Show releases only its own freezes.
+            this.form.Freeze(false);
         }
         private void PostFormLoad()
         {
@@ -1139,15 +1143,23 @@ namespace JalteTix.View
                     ThreadStart del = 
                         () =>
                             {
-                                while(this.txtRuleName.Value != String.Empty)
+                                try
                                 {
-                                    Thread.Sleep(100);
+                                    while(this.txtRuleName.Value != String.Empty)
+                                    {
+                                        Thread.Sleep(100);
+                                    }
+                                    StatusBar.WriteSucess(LanguageManager.TranslateKey("EVVILIX", message));
+                                    this.Show(rule);
                                 }
-                                StatusBar.WriteSucess(LanguageManager.TranslateKey("EVVILIX", message));
-                                this.Show(rule);
+                                catch (Exception threadEx)
+                                {
+                                    this.HandleException(threadEx);
+                                }
                             };
                     
                     Thread thread = new Thread(del);
+                    thread.IsBackground = true;
                     thread.Start();
                 }
             }
