@@ -73,7 +73,7 @@ namespace JalteTix.View
         /// queries.
         /// </summary>
         private const string UDTHandlerQuery =
-            "SELECT CASE ISNULL([U_InActive],'') WHEN 'N' THEN 'Y' WHEN 'Y' THEN 'N' END AS [Active], "+
+            "SELECT CASE ISNULL([U_InActive],'') WHEN 'N' THEN 'Y' WHEN 'Y' THEN 'N' ELSE 'Y' END AS [Active], "+
                    "'UDT' AS [RuleType], "+
                    "[Code], "+
                    "ISNULL([U_NameId],'') AS [RuleName] ,"+
