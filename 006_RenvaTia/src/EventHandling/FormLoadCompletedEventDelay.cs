@@ -46,7 +46,7 @@ namespace RenvaTia.EventHandling
             {
                 bool bubbleEvent = true;
                 ItemEvent itemEvent = formLoadEvents[formUID];
-                FormLoadCompleted.Invoke(formUID, itemEvent.FormTypeEx, itemEvent, ref bubbleEvent);
+                FormLoadCompleted.Invoke(formUID, itemEvent != null ? itemEvent.FormTypeEx : null, itemEvent, ref bubbleEvent);
             }
             // Removal follows the notification, so a second raise for the same form does nothing
             // until it is registered again.
