@@ -588,12 +588,12 @@ namespace BrilaNix.Data
                             rowNr = matrix.SelectedRows.GetNextSelected();
                             // With no selection in the matrix, matrixRow is used as one-based:
                             // matrixRow 3 reads index 2 through rowNr - 1. Otherwise, with no
-                            // selection, row 1 is read whenever Rows.Count is not negative.
+                            // selection, row 1 is read whenever the matrix has rows.
                             if (rowNr < 1 && matrixUID == matrix.UniqueID && matrixRow >= 0)
                             { 
                                 rowNr = matrixRow;
                             }
-                            else if (rowNr < 1 && matrix.Rows.Count >= 0)
+                            else if (rowNr < 1 && matrix.Rows.Count > 0)
                             {
                                 rowNr = 1; 
                             }
@@ -615,7 +615,7 @@ namespace BrilaNix.Data
                             {
                                 rowNr = matrixRow + 1;  
                             }
-                            else if (rowNr < 1 && grid.Rows.Count >= 0)
+                            else if (rowNr < 1 && grid.Rows.Count > 0)
                             {
                                 rowNr = 1;
                             }
