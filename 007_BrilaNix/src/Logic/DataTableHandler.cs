@@ -205,6 +205,7 @@ namespace BrilaNix.Logic {
                 // transaction. Statuses are reset only after it succeeds, so a failed save keeps
                 // them for another attempt.
                 DAL.ExecuteCommandsInTransaction(commitQueries);
+                deletedCodes.Clear();
 
                 for (int rowIndex = 0; rowIndex < rowStatusIndex.Rows.Count; rowIndex++) {
                     setRowStatus(rowIndex, RowStatus.None);
@@ -235,6 +236,7 @@ namespace BrilaNix.Logic {
                         if(rowState == RowStatus.Added) {
                             table.Code = getNextAvailableCode();
                             table.Name = table.Code;
+                            DataTable.SetValue(CodeColId, rowIndex, table.Code);
                         }
                         else if(rowState == RowStatus.Modified) {
                             string code = DataTable.GetValue(CodeColId, rowIndex);
@@ -279,6 +281,7 @@ namespace BrilaNix.Logic {
                 }
 
                 company.EndTransaction(BoWfTransOpt.wf_Commit);
+                deletedCodes.Clear();
             }
             catch (Exception ex) {
                 company.EndTransaction(BoWfTransOpt.wf_RollBack);
