@@ -122,7 +122,7 @@ namespace BrilaNix.Logic {
         /// </summary>
         /// <returns></returns>
         public static string GetNextUID() {
-            return string.Format("{0}{1}", "RENROLOR_UDT", UniqueStringGenerator.Next(10 - "RENROLOR_UDT".Length));
+            return string.Format("{0}{1}", "RENROLOR_UDT", UniqueStringGenerator.Next(10));
         }
 
         /// <summary>
