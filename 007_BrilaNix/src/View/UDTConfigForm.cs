@@ -225,7 +225,7 @@ namespace BrilaNix.View {
             #endregion
             xmlDoc.LoadXml(xmlString);
             LanguageManager.TranslateXml("RENROLOR_UDTHANDLER", xmlDoc);
-            _form = Form.GetFormFromXML(xmlString, SwissAddonFramework.Utils.UniqueStringGenerator.Next());
+            _form = Form.GetFormFromXML(xmlDoc.OuterXml, SwissAddonFramework.Utils.UniqueStringGenerator.Next());
             _form.Freeze(true);
             #region Get Components
             _txtCode = TextEdit.GetFromUID(_form, "tCode");
@@ -424,8 +424,6 @@ namespace BrilaNix.View {
         private void udtChanged(ComboSelected e) {
             if (e.Form.Mode == Form.FormModes.Update) {
                 _udtChanged = true;
-                string delete = QueryUtils.FormatQuery(string.Format("DELETE FROM [@{0}] WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
-                SwissAddonFramework.Utils.SQL.ExecuteNonQuery(delete);
             }
         }
 
@@ -651,6 +649,12 @@ ORDER BY [LineId]", "COR_CUSTOM_UDTFLD");
                     string menuId = UniqueStringGenerator.Next(8);
                     string updatemenu = QueryUtils.FormatQuery(string.Format("UPDATE [@{0}] SET [U_MenuId] = '{1}' WHERE [Code] = '{2}'", "COR_CUSTOM_UDTCONF", sqlEscape(menuId), sqlEscape(Code)));
                     SwissAddonFramework.Utils.SQL.ExecuteNonQuery(updatemenu);
+                }
+
+                // Drop the field settings of the previous table once the new table is saved.
+                if (e.FormDataEventType == Form.FormDataType.Update && _udtChanged) {
+                    string delete = QueryUtils.FormatQuery(string.Format("DELETE FROM [@{0}] WHERE [Code] = '{1}'", "COR_CUSTOM_UDTFLD", sqlEscape(Code)));
+                    SwissAddonFramework.Utils.SQL.ExecuteNonQuery(delete);
                 }
 
                 // Assign line id to grid items.
