@@ -112,7 +112,7 @@ namespace BrilaNix.View
                 // held back. The finally block raises it only if _form was created.
                 FormLoadCompletedEventDelay.Instance.RegisterLoadingForm(loadingFormUID);
 
-                this._form = Form.GetFormFromXML(_sbxmlForm.ToString(), loadingFormUID);
+                this._form = Form.GetFormFromXML(xmlDoc.OuterXml, loadingFormUID);
 
                 _form.Freeze(true);
 
@@ -815,6 +815,7 @@ namespace BrilaNix.View
             {
                 // Menu items outlive the form, so this form's handlers must be removed from them
                 // or they would keep firing after close.
+                MenuItem.GetFromUID("1281").RemoveHandler(this.searchClicked);
                 MenuItem.GetFromUID("1292").RemoveHandler(this.addRowClicked);
                 MenuItem.GetFromUID("1293").RemoveHandler(this.deleteRowClicked);
                 MenuItem.GetFromUID("5890").RemoveHandler(this.ignoreFormSettings);
