@@ -333,6 +333,7 @@ namespace BrilaNix.View
 
                         // create textbox, name based on count
                         bool addCombo = false;
+                        int comboCount = 0;
                         string textName = "T" + pCount.ToString("0000000");
                         if (!string.IsNullOrEmpty(p.ComboExpression))
                         {
@@ -352,6 +353,7 @@ namespace BrilaNix.View
                                         string comboKey = rd[0].ToString();
                                         string comboValue = rd[1].ToString();
                                         this.AddComboValue(cbVals, comboKey, comboValue);
+                                        comboCount++;
                                     }
                             }
                             else
@@ -366,6 +368,7 @@ namespace BrilaNix.View
                                         string comboKey = comboExps[i];
                                         string comboValue = comboExps[i + 1];
                                         this.AddComboValue(cbVals, comboKey, comboValue);
+                                        comboCount++;
                                     }
                                 }
                             }
@@ -415,7 +418,10 @@ namespace BrilaNix.View
                         if (addCombo)
                         {
                             activeItem = cbName;
-                            comboBoxesToSelect.Add(cbName.UniqueID);
+                            if (comboCount > 0)
+                            {
+                                comboBoxesToSelect.Add(cbName.UniqueID);
+                            }
                             cbName.DataBind = b1;
                         }
                         else
