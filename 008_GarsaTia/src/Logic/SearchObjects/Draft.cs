@@ -357,12 +357,12 @@ namespace GarsaTia.Logic.SearchObjects
 							            DocEntry = dr.GetInt32(0),
 							            DocNum = dr.GetInt32(1),
 							            Comments = dr[2].ToString(),
-							            JrnlMemo = dr.GetString(3),
+							            JrnlMemo = dr[3].ToString(),
 							            DocDate = (!dr.IsDBNull(11) ? dr.GetDateTime(11) : default(DateTime)),
 							            DocTotal = (double) dr.GetDecimal(12),
 							            DocCur = dr.GetString(13),
-							            CardCode = dr.GetString(6),
-							            CardName = dr.GetString(7),
+							            CardCode = dr[6].ToString(),
+							            CardName = dr[7].ToString(),
 							            UpdateDate = (!dr.IsDBNull(10) ? dr.GetDateTime(10) : default(DateTime))
 						            });
 					}
