@@ -226,12 +226,12 @@ namespace GarsaTia.Logic.SearchObjects
                             lst.Add(new SWA_CT_Subscription()
                             {
                                 Key = rdr.GetString(0),
-                                CardCode = rdr.GetString(1),
+                                CardCode = !rdr.IsDBNull(1) ? rdr.GetString(1) : "",
                                 subscrSubject = rdr.GetString(2),
-                                Closed = rdr.GetString(4) == "o" ? false : true,
+                                Closed = (!rdr.IsDBNull(4) ? rdr.GetString(4) : "") == "o" ? false : true,
                                 Remarks = rdr.GetString(5),
-                                Total = (double)rdr.GetDecimal(6),
-                                Currency = rdr.GetString(7),
+                                Total = !rdr.IsDBNull(6) ? (double)rdr.GetDecimal(6) : 0,
+                                Currency = !rdr.IsDBNull(7) ? rdr.GetString(7) : "",
                                 UpdateDate = !rdr.IsDBNull(8) ? rdr.GetDateTime(8) : new DateTime()
                             
                         });
