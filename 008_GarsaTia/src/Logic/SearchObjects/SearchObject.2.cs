@@ -533,8 +533,8 @@ namespace GarsaTia.Logic.SearchObjects
                                 {
                                     Key = reader.GetString(0),
                                     prjName = reader.GetString(1),
-                                    CardCode = reader.GetString(2),
-                                    CardName = reader.GetString(3),
+                                    CardCode = reader.IsDBNull(3) ? "" : reader.GetString(3),
+                                    CardName = reader.IsDBNull(4) ? "" : reader.GetString(4),
                                     UpdateDate = (reader.IsDBNull(10)) ? new DateTime() : reader.GetDateTime(10),
                                     Closed = ((!reader.IsDBNull(7)) && reader[7].ToString() == "CLOSED")
                                 });
