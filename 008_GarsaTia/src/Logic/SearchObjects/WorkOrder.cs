@@ -50,8 +50,8 @@ namespace GarsaTia.Logic.SearchObjects
                 // IncludeCanceled, status 'L' unless IncludeClosed.
                 if (auObject is AutoCompleteObjects.ItemMasterData)
                 {
-                    where = " WHERE T0.ItemCode = @prm " + (IncludeCanceled ? " AND 1=1 " : " AND T0.Status != 'C' ") +
-                                                      (IncludeClosed ? "" : " AND T0.Status!='L'") + (IncludeDocumentLines ? " OR T2.ItemCode = @prm" : "");
+                    where = " WHERE (T0.ItemCode = @prm " + (IncludeDocumentLines ? " OR T2.ItemCode = @prm" : "") + ") " + (IncludeCanceled ? " AND 1=1 " : " AND T0.Status != 'C' ") +
+                                                      (IncludeClosed ? "" : " AND T0.Status!='L'");
                     // With IncludeDocumentLines the same item code is also matched against WOR1
                     // lines, which the query then joins.
                     cmd.Parameters.AddWithValue("@prm", auObject.Key);
@@ -78,7 +78,7 @@ namespace GarsaTia.Logic.SearchObjects
                 }
 
                 // String was shortend for easier adding of user fields
-                cmd.CommandText = $@"SELECT T0.DocEntry, T0.DocNum, T0.ItemCode, ISNULL(T0.Comments,'') AS Comments, T0.JrnlMemo, ISNULL(T0.CardCode,'') AS CardCode, T0.UpdateDate, T1.ItemName, T0.Status
+                cmd.CommandText = $@"SELECT DISTINCT T0.DocEntry, T0.DocNum, T0.ItemCode, ISNULL(T0.Comments,'') AS Comments, T0.JrnlMemo, ISNULL(T0.CardCode,'') AS CardCode, T0.UpdateDate, T1.ItemName, T0.Status
                                     FROM OWOR T0 
                                     {(IncludeDocumentLines ? " LEFT JOIN WOR1 T2 ON T0.DocEntry = T2.DocEntry " : "")}  
                                     LEFT JOIN OITM T1 ON T0.ItemCode = T1.ItemCode
@@ -154,7 +154,7 @@ namespace GarsaTia.Logic.SearchObjects
                                 (
 	                                SELECT CASE 
 			                                WHEN T0.UpdateDate IS NULL THEN T0.CreateDate
-			                                ELSE T0.CreateDate
+			                                ELSE T0.UpdateDate
 			                                END AS SortingDate, 
 	                                T0.DocEntry, T0.DocNum, T0.ItemCode, ISNULL(T0.Comments,'') AS Comments, T0.JrnlMemo, ISNULL(T0.CardCode,'') AS CardCode, T0.UpdateDate, T1.ItemName, T0.Status
 	                                FROM OWOR T0
