@@ -17,7 +17,7 @@ namespace GarsaTia.View.Converters
             if (mystring != null)
                 return string.Format(culture, mystring, value);
             else
-                return value.ToString();
+                return value == null ? string.Empty : value.ToString();
         }
         public object ConvertBack(object value, Type targetType,
             object parameter, System.Globalization.CultureInfo culture)
