@@ -12,7 +12,7 @@ namespace GarsaTia.View.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Database nulls show as empty text. Other types besides string are rejected.
-            if (value is System.DBNull)
+            if (value == null || value is System.DBNull)
             {
                 return "";
             }
