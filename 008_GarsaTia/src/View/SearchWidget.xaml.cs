@@ -394,8 +394,8 @@ namespace GarsaTia.View
         }
 
         /// <summary>
-        /// Parsed with the invariant culture: only '.' as the decimal point, an optional leading
-        /// sign, and no thousands separators or exponent. "1234.5" passes. "1,234.5" fails, is
+        /// Parsed with the invariant culture, or else with the company decimal separator: an
+        /// optional leading sign, and no thousands separators or exponent. "1234.5" passes. "1,234.5" fails, is
         /// logged and adds no filter.
         /// </summary>
         private string AppendAmountFilter(string query, TextBox amountField, string condition)
@@ -406,7 +406,10 @@ namespace GarsaTia.View
             }
 
             decimal amount;
-            if (decimal.TryParse(amountField.Text, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out amount))
+            NumberFormatInfo companyFormat = (NumberFormatInfo)CultureInfo.InvariantCulture.NumberFormat.Clone();
+            companyFormat.NumberDecimalSeparator = AdminInfo.DecimalSeparator;
+            if (decimal.TryParse(amountField.Text, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out amount)
+                || decimal.TryParse(amountField.Text, NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign, companyFormat, out amount))
             {
                 // Written back with the invariant culture so the SQL literal always uses '.'.
                 return query + condition + amount.ToString(CultureInfo.InvariantCulture);
@@ -466,25 +469,31 @@ namespace GarsaTia.View
                 else
                 {
                     ObservableCollection<DataItem> items = (ObservableCollection<DataItem>)aSyncRes.AsyncState;
-                    ObjectSearchEngine.InvokeFullTextSearch search = (ObjectSearchEngine.InvokeFullTextSearch)((AsyncResult)aSyncRes).AsyncDelegate;
-                    // Every result must match a category built by AddCategories; First throws
-                    // otherwise.
-                    foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                    try
                     {
-                        items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        ObjectSearchEngine.InvokeFullTextSearch search = (ObjectSearchEngine.InvokeFullTextSearch)((AsyncResult)aSyncRes).AsyncDelegate;
+                        // Every result must match a category built by AddCategories; First throws
+                        // otherwise.
+                        foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                        {
+                            items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        }
                     }
-
-                    // A search can start several asynchronous parts. Results collect in the
-                    // off-screen collection and are shown only when the last part has reported.
-                    searchProgress.SearchCount -= 1;
-                    if (searchProgress.SearchCount == 0)
+                    finally
                     {
-                        btnSearch.IsEnabled = true;
-                        searchProgress = null;
-                        // Assigned before CheckNoResults, which inspects SearchDataItems.
-                        SearchDataItems = items;
-                        CheckNoResults();
-                        MemoryManagement.FlushMemory();
+                        // A search can start several asynchronous parts; one that throws still counts.
+                        // Results collect in the off-screen collection and are shown only when the
+                        // last part has reported.
+                        searchProgress.SearchCount -= 1;
+                        if (searchProgress.SearchCount == 0)
+                        {
+                            btnSearch.IsEnabled = true;
+                            searchProgress = null;
+                            // Assigned before CheckNoResults, which inspects SearchDataItems.
+                            SearchDataItems = items;
+                            CheckNoResults();
+                            MemoryManagement.FlushMemory();
+                        }
                     }
                 }
             }
@@ -509,19 +518,25 @@ namespace GarsaTia.View
                 else
                 {
                     ObservableCollection<DataItem> items = (ObservableCollection<DataItem>)aSyncRes.AsyncState;
-                    ObjectSearchEngine.InvokeAutoCompleteSearch search = (ObjectSearchEngine.InvokeAutoCompleteSearch)((AsyncResult)aSyncRes).AsyncDelegate;
-                    foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                    try
                     {
-                        items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        ObjectSearchEngine.InvokeAutoCompleteSearch search = (ObjectSearchEngine.InvokeAutoCompleteSearch)((AsyncResult)aSyncRes).AsyncDelegate;
+                        foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                        {
+                            items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        }
                     }
-
-                    searchProgress.SearchCount -= 1;
-                    if (searchProgress.SearchCount == 0)
+                    finally
                     {
-                        btnSearch.IsEnabled = true;
-                        searchProgress = null;
-                        SearchDataItems = items;
-                        CheckNoResults();
+                        // A part that throws still counts, so the last part always ends the wait.
+                        searchProgress.SearchCount -= 1;
+                        if (searchProgress.SearchCount == 0)
+                        {
+                            btnSearch.IsEnabled = true;
+                            searchProgress = null;
+                            SearchDataItems = items;
+                            CheckNoResults();
+                        }
                     }
                 }
             }
@@ -607,18 +622,24 @@ namespace GarsaTia.View
                 else
                 {
                     ObservableCollection<DataItem> items = (ObservableCollection<DataItem>)aSyncRes.AsyncState;
-                    ObjectSearchEngine.InvokeAutoCompleteSearch search = (ObjectSearchEngine.InvokeAutoCompleteSearch)((AsyncResult)aSyncRes).AsyncDelegate;
-                    foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                    try
                     {
-                        items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        ObjectSearchEngine.InvokeAutoCompleteSearch search = (ObjectSearchEngine.InvokeAutoCompleteSearch)((AsyncResult)aSyncRes).AsyncDelegate;
+                        foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                        {
+                            items.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                        }
                     }
-
-                    myDocumentProgress.SearchCount -= 1;
-                    if (myDocumentProgress.SearchCount == 0)
+                    finally
                     {
-                        btnRefreshMyDocuments.IsEnabled = true;
-                        myDocumentProgress = null;
-                        MyDocumentsDataItems = items;
+                        // A part that throws still counts, so the last part always ends the wait.
+                        myDocumentProgress.SearchCount -= 1;
+                        if (myDocumentProgress.SearchCount == 0)
+                        {
+                            btnRefreshMyDocuments.IsEnabled = true;
+                            myDocumentProgress = null;
+                            MyDocumentsDataItems = items;
+                        }
                     }
                 }
             }
@@ -664,36 +685,42 @@ namespace GarsaTia.View
                 else
                 {
                     ObservableCollection<HistoryDataItem> items = (ObservableCollection<HistoryDataItem>)aSyncRes.AsyncState;
-                    ObjectSearchEngine.InvokeLastModifiedSearchHandler search = (ObjectSearchEngine.InvokeLastModifiedSearchHandler)((AsyncResult)aSyncRes).AsyncDelegate;
-                    foreach (SearchObject obj in search.EndInvoke(aSyncRes))
+                    try
                     {
-                        // Days are matched by exact DateTime equality, so entries share a day only
-                        // when their UpdateDate values also carry the same time part.
-                        if (items.Count(itm => itm.Date == obj.UpdateDate) > 0)
+                        ObjectSearchEngine.InvokeLastModifiedSearchHandler search = (ObjectSearchEngine.InvokeLastModifiedSearchHandler)((AsyncResult)aSyncRes).AsyncDelegate;
+                        foreach (SearchObject obj in search.EndInvoke(aSyncRes))
                         {
-                            HistoryDataItem day = items.First(itm => itm.Date == obj.UpdateDate);
-                            day.SearchableObjects.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
-                        }
-                        else
-                        {
-                            HistoryDataItem day = new HistoryDataItem();
-                            day.Date = obj.UpdateDate;
-                            // Each new day gets its own full set of categories so the result can
-                            // be filed under it.
-                            AddCategories(day.SearchableObjects);
-                            items.Add(day);
-                            day.SearchableObjects.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                            // Days are matched by exact DateTime equality, so entries share a day only
+                            // when their UpdateDate values also carry the same time part.
+                            if (items.Count(itm => itm.Date == obj.UpdateDate) > 0)
+                            {
+                                HistoryDataItem day = items.First(itm => itm.Date == obj.UpdateDate);
+                                day.SearchableObjects.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                            }
+                            else
+                            {
+                                HistoryDataItem day = new HistoryDataItem();
+                                day.Date = obj.UpdateDate;
+                                // Each new day gets its own full set of categories so the result can
+                                // be filed under it.
+                                AddCategories(day.SearchableObjects);
+                                items.Add(day);
+                                day.SearchableObjects.First(itm => itm.CheckObjectCategory(obj)).SearchableObjects.Add(obj);
+                            }
                         }
                     }
-
-                    historyProgress.SearchCount -= 1;
-                    if (historyProgress.SearchCount == 0)
+                    finally
                     {
-                        btnRefreshHistory.IsEnabled = true;
-                        historyProgress = null;
-                        // Days arrive in result order; the published collection is sorted newest
-                        // first.
-                        HistoryDataItems = new ObservableCollection<HistoryDataItem>(items.OrderByDescending(itm => itm.Date));
+                        // A part that throws still counts, so the last part always ends the wait.
+                        historyProgress.SearchCount -= 1;
+                        if (historyProgress.SearchCount == 0)
+                        {
+                            btnRefreshHistory.IsEnabled = true;
+                            historyProgress = null;
+                            // Days arrive in result order; the published collection is sorted newest
+                            // first.
+                            HistoryDataItems = new ObservableCollection<HistoryDataItem>(items.OrderByDescending(itm => itm.Date));
+                        }
                     }
                 }
             }
