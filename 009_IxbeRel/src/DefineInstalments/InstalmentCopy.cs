@@ -36,13 +36,13 @@ namespace DefineInstalments
             WHERE	U_ObjType = '{2}' AND U_DocEntry = {3}
 
             SELECT @Code = COALESCE(MAX(CONVERT(int, Code)),0) + 1 FROM [@COR_DOC6]	
-            SELECT @InstlmntID = COALESCE(MIN(U_InstlmntID),0), @MaxInstlmntID = COALESCE(MAX(U_InstlmntID),-1) FROM [@COR_DOC6] WHERE U_ObjType = '{0}' AND U_DocEntry = {1}
+            SELECT @InstlmntID = COALESCE(MIN(U_InstlmntID),0), @MaxInstlmntID = COALESCE(MAX(U_InstlmntID),-1) FROM [@COR_DOC6] WHERE U_ObjType = '{0}' AND U_DocEntry = {1} AND U_DeletedF = 'N'
             WHILE @InstlmntID <= @MaxInstlmntID
             BEGIN
                 INSERT INTO [@COR_DOC6] (Code, Name, U_ObjType, U_DocEntry, U_InstlmntID, U_DueDate, U_Percent, U_DeletedF, U_LiqRelevant)  
 	            SELECT	CONVERT(nvarchar,@Code), CONVERT(nvarchar,@Code), '{2}', {3}, @InstlmntID, U_DueDate, U_Percent, 'N', U_LiqRelevant
 	            FROM	[@COR_DOC6] 
-	            WHERE	COALESCE(U_ObjType,'') = '{0}' AND COALESCE(U_DocEntry,0) = {1} AND COALESCE(U_InstlmntID,-1) = @InstlmntID
+	            WHERE	COALESCE(U_ObjType,'') = '{0}' AND COALESCE(U_DocEntry,0) = {1} AND COALESCE(U_InstlmntID,-1) = @InstlmntID AND U_DeletedF = 'N'
 	
 	            SET @InstlmntID = @InstlmntID + 1
 	            SET @Code = @Code + 1
