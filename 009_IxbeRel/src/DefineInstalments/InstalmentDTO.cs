@@ -20,13 +20,13 @@ namespace DefineInstalments
         private const string DELETE_QUERY = "UPDATE [@COR_DOC6] SET U_DeletedF = 'Y' WHERE U_ObjType = '{0}' AND U_DocEntry = {1} AND U_InstlmntID >= {2}";
         /// <summary>
         /// COALESCE lets a NULL ObjType match '' and a NULL DocEntry match 0. This filter does not
-        /// exclude rows with U_DeletedF = 'Y'.
+        /// include rows with U_DeletedF = 'Y'.
         /// </summary>
-        private const string GETINSTALMENTS_WHERECLAUSE = "WHERE COALESCE(U_ObjType,'')='{0}' AND COALESCE(U_DocEntry,0)={1}";
+        private const string GETINSTALMENTS_WHERECLAUSE = "WHERE COALESCE(U_ObjType,'')='{0}' AND COALESCE(U_DocEntry,0)={1} AND COALESCE(U_DeletedF,'N')<>'Y'";
         /// <summary>
-        /// The count includes rows marked deleted with U_DeletedF = 'Y'.
+        /// The count excludes rows marked deleted with U_DeletedF = 'Y'.
         /// </summary>
-        private const string GETNUMINSTALMENTS_QUERY = "SELECT COUNT(Code) FROM [@COR_DOC6] WHERE COALESCE(U_ObjType,'')='{0}' AND COALESCE(U_DocEntry,0)={1}";
+        private const string GETNUMINSTALMENTS_QUERY = "SELECT COUNT(Code) FROM [@COR_DOC6] WHERE COALESCE(U_ObjType,'')='{0}' AND COALESCE(U_DocEntry,0)={1} AND COALESCE(U_DeletedF,'N')<>'Y'";
 
         #endregion
 
