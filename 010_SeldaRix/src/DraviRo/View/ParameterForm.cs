@@ -67,6 +67,7 @@ namespace DraviRo.View
                 {
                     TextEdit.GetFromUID(form, firstTextEdit).Active = true;
                 }
+                form.Freeze(false);
             }
             catch (Exception e)
             {
