@@ -63,15 +63,24 @@ namespace SeldaRix.Logic
                             column.ColumnName = val.ToString();
                         }
                     }
-                    // The type of each column is inferred from row 2 alone. If a later cell in
-                    // that column holds a value of another type, assigning it can throw. With only
-                    // a header row, every column stays string.
+                    // The type of each column is inferred from row 2. If a later cell in that
+                    // column holds text, the column is read as string. With only a header row,
+                    // every column stays string.
                     if (range.Rows.Count > 1)
                     {
                         var val = ((Microsoft.Office.Interop.Excel.Range)range.Cells[2, colNumber]).get_Value(Type.Missing);
                         if (val != null)
                         {
                             column.DataType = val.GetType();
+                            for (int row = 3; row <= range.Rows.Count; row++)
+                            {
+                                var other = ((Microsoft.Office.Interop.Excel.Range)range.Cells[row, colNumber]).get_Value(Type.Missing);
+                                if (other is string)
+                                {
+                                    column.DataType = typeof(string);
+                                    break;
+                                }
+                            }
                         }
                         else
                         {
