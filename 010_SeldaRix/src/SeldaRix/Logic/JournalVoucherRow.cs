@@ -315,9 +315,12 @@ namespace SeldaRix.Logic
 
             if (notes.Length > 0)
             {
-                // Validate only ever sets isValid to false, so a row that has failed once keeps
-                // false after a later clean run.
+                // Any message marks the row invalid; a clean run marks it valid again.
                 this.isValid = false; // trigger datagrid redraw
+            }
+            else if (!this.isValid)
+            {
+                this.isValid = true; // trigger datagrid redraw
             }
 
             return sb.Length == 0;
