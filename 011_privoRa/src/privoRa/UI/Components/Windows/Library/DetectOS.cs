@@ -44,7 +44,7 @@ namespace privoRa.UI.Components.Windows.Library
                     break;
 
                 case PlatformID.Win32NT:
-                    Int32 n2 = os.Version.Minor;
+                    Int32 n2 = os.Version.Major >= 6 ? 6 : (os.Version.Major == 5 ? os.Version.Minor : -1);
                     switch (n2)
                     {
 
@@ -63,7 +63,7 @@ namespace privoRa.UI.Components.Windows.Library
                         case 6:
                             r = OS_NAME.WIN_VISTA;
                             break;
-                        // Any Win32NT minor version not listed above maps to WIN_NT40.
+                        // Any Win32NT version not matched above maps to WIN_NT40.
                         default:
                             r = OS_NAME.WIN_NT40;
                             break;
