@@ -112,6 +112,7 @@ namespace SwissAddonFramework.UI.Components.Windows {
             get {
                 // Read fresh on every get, in screen coordinates.
                 GetWindowRect(mdiHandle.ToInt32(), ref mdiRect);
+                mdiRect = new System.Drawing.Rectangle(mdiRect.X, mdiRect.Y, mdiRect.Width - mdiRect.X, mdiRect.Height - mdiRect.Y);
                 return mdiRect;
             }
         }
