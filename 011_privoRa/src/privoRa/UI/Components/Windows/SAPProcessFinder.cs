@@ -32,7 +32,7 @@ namespace SwissAddonFramework.UI.Components.Windows {
             public uint th32ParentProcessID;
             public Int32 pcPriClassBase;
             public uint dwFlags;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public string szExeFile;
         }
 
@@ -58,7 +58,8 @@ namespace SwissAddonFramework.UI.Components.Windows {
                 // The process that started this add-on is taken as the client.
                 parent = FindParentProcess();
                 process = parent;
-                return true;
+                if (parent != null)
+                    return true;
             }
             catch (Exception e)
             {
@@ -68,7 +69,7 @@ namespace SwissAddonFramework.UI.Components.Windows {
             //this searches process that correspond to the main window...
             string id = SwissAddonFramework.B1Connector.GetB1Connector().Application.Desktop.Title;
 
-                // Fallback when the parent lookup throws: the first process whose main window
+                // Fallback when the parent lookup throws or finds nothing: the first process whose main window
                 // title equals the client's desktop title is taken.
                 foreach (Process process in processes) {
                 if (process.MainWindowTitle == id) {
