@@ -168,7 +168,7 @@ namespace rensaFen.Email
                     //support list of mail receivers
                     if (!String.IsNullOrEmpty(e.To))
                     {
-                        string[] _to = e.To.Split(';');
+                        string[] _to = e.To.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string add in _to)
                         {
                             mail.To.Add(add);
@@ -178,7 +178,7 @@ namespace rensaFen.Email
                     //support list of cc receivers
                     if (!String.IsNullOrEmpty(e.Cc))
                     {
-                        string[] _cc = e.Cc.Split(';');
+                        string[] _cc = e.Cc.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string add in _cc)
                         {
                             mail.CC.Add(add);
@@ -188,7 +188,7 @@ namespace rensaFen.Email
                     //support list of bcc receivers
                     if (!String.IsNullOrEmpty(e.Bcc))
                     {
-                        string[] _bcc = e.Bcc.Split(';');
+                        string[] _bcc = e.Bcc.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string add in _bcc)
                         {
                             mail.Bcc.Add(add);
