@@ -93,7 +93,7 @@ namespace GarteTo.Charts
 					try
 					{
 						Vector point2 = series.GetPoint(argument2, seriesValue.Value);
-						Vector point = series.GetPoint(argument2 - subRange, GetStartValue(series, StartValue));
+						Vector point = series.GetPoint(argument2 - subRange, GetStartValue(series, view.StartValue));
 						Vector size = point - point2;
 						Element element = view.GetElement(new VectorRectangle(point2, size), seriesValue.Value);
 				
