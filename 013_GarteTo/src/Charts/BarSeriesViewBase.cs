@@ -186,9 +186,10 @@ namespace GarteTo.Charts
             Hashtable seriesHashtable = CreateSeriesHashtable(series);
             foreach (DictionaryEntry seriesforAxis in seriesHashtable)
             {
-                ArgumentValuesMap map = CreateArgumentValuesMap(series);
+                Series[] axisSeries = (Series[])((ArrayList)seriesforAxis.Value).ToArray(typeof(Series));
+                ArgumentValuesMap map = CreateArgumentValuesMap(axisSeries);
                 
-                foreach(Series serie in series)
+                foreach(Series serie in axisSeries)
                     area.PaintContext.AddSeries(serie);
                 
                 CreateElements (map, area);
