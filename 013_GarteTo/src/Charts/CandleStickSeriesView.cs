@@ -176,6 +176,7 @@ namespace GarteTo.Charts
 
             view.Color = this.Color;
             view.ReductionColor = this.ReductionColor;
+            view.LineWidth = this.LineWidth;
 
             return view;
         }
