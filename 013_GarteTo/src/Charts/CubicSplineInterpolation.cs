@@ -77,7 +77,7 @@ namespace GarteTo.Charts
 		
 		public bool CanGetValue(double arg)
 		{
-			return arg <= x[x.Length - 1] && arg >= x[0];
+			return y2 != null && arg <= x[x.Length - 1] && arg >= x[0];
 		}
 
 		public double GetValue(double arg)
