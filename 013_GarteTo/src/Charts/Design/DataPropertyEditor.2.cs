@@ -107,7 +107,7 @@ namespace GarteTo.Charts.Design
             {
                 using (GarteTo.Framework.Expressions.Design.ExpressionEditorForm expEditor =
                     new GarteTo.Framework.Expressions.Design.ExpressionEditorForm(
-                        new InternalExpressionDataService(series.GetDataSource(), series.DataMember)))
+                        new InternalExpressionDataService(series != null ? series.GetDataSource() : null, series != null ? series.DataMember : null)))
                 {
                     // Cancelling the dialog keeps the previous value rather than clearing it.
                     if (expEditor.ShowDialog() == DialogResult.OK)
