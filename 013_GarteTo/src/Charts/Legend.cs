@@ -314,6 +314,7 @@ namespace GarteTo.Charts
 				// area.
 				columnsCount = value;
 
+				CalculateSize();
 				ChartAreaUpdate();
 				Invalidate();
 			}
