@@ -260,7 +260,7 @@ namespace GarteTo.Charts
             LevelSeriesView view = new LevelSeriesView();
 
             view.Stroke = this.Stroke;
-            view.Fill = this.StoredFill;
+            ((BarSeriesViewBase)view).Fill = this.StoredFill;
             view.AreaWidth = this.AreaWidth;
 
             view.AciveLayer = (LevelProperties)((ICloneable)this.AciveLayer).Clone();
