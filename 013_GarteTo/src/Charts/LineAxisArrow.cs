@@ -35,7 +35,7 @@ namespace GarteTo.Charts
 			}
 			set
 			{
-				if (length < 0)
+				if (value < 0)
 				{
 					throw ExceptionBuilder.ArgumentNegative("Length");
 				}
