@@ -63,10 +63,10 @@ namespace GarteTo.Charts {
 
 		protected override void CreateElementsForSeries(Series series) {
 
-			LineSeriesView view = series.View as LineSeriesView;
+			LineSeriesView view = series != null ? series.View as LineSeriesView : null;
 
 			// Old segments are cleared first, so only segments from this pass remain.
-			view.ClearSeriesValueRectangles();
+			if (view != null) view.ClearSeriesValueRectangles();
 
 			if (series != null && series.Values.Count > 0) {
 
