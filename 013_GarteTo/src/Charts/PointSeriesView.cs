@@ -138,7 +138,7 @@ namespace GarteTo.Charts
 
             // k maps the largest Radius onto the MaxRadius target; a largest Radius of 20 with a
             // target of 100 gives k = 5.
-            double k = GetCoefficient(r);
+            double k = r > 0 ? GetCoefficient(r) : 0;
             double minRadius = 0.0d;
 
             switch (MinRadius.Kind)
