@@ -42,7 +42,7 @@ namespace GarteTo.Charts
 		public string SeriesSplitter
 		{
 			get { return seriesSplitter; }
-			set { seriesSplitter = value; }
+			set { seriesSplitter = value; seriesSplitterExpression = null; }
 		}
 
 		/// <summary>
