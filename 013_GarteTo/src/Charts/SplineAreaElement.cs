@@ -50,7 +50,10 @@ namespace GarteTo.Charts
 			{
 				testPath.AddLine((PointF)startPoint, pts[0]);
 			}
-			testPath.AddCurve(pts);
+			if (pts.Length > 1)
+			{
+				testPath.AddCurve(pts);
+			}
 			if (pts.Length > 0)
 			{
 				testPath.AddLine(pts[pts.Length - 1], (PointF)endPoint);
