@@ -81,8 +81,8 @@ namespace GarteTo.Charts {
                 points[i] = v;
             }
 
-            // num counts the points that have exactly one identical point (same X and same Y)
-            // after them. For example, (1,5),(1,5),(2,3),(2,3) give num 2.
+            // num counts the points that have no identical point (same X and same Y)
+            // after them, i.e. the distinct points. For example, (1,5),(1,5),(2,3),(2,3) give num 2.
             int num = 0;
             for(int i = 0; i < points.Length; i ++) {
                 int val = 0;
@@ -93,7 +93,7 @@ namespace GarteTo.Charts {
                     }
                 }
 
-                if(val == 1) {
+                if(val == 0) {
                     num ++;
                 }
             }
@@ -103,8 +103,12 @@ namespace GarteTo.Charts {
                 return  base.GetBounds(series, axisType, allSeries);
             }
 
-            // The value bounds are the minimum and maximum of the interpolated curve.
+            // The value bounds are the minimum and maximum of the interpolated curve. Arguments
+            // that repeat or fall give no curve (MinValue above MaxValue), so the base bounds are used.
             CubicSplineInterpolation ci = new CubicSplineInterpolation(points);
+            if(ci.MinValue > ci.MaxValue) {
+                return base.GetBounds(series, axisType, allSeries);
+            }
 
             return new Bounds(ci.MinValue, ci.MaxValue);
         }
