@@ -268,6 +268,7 @@ namespace GarteTo.Charts
 			newView.Fill = StoredFill;
 			newView.Stroke = StoredStroke;
 			newView.Width = Width;
+			newView.ViewMode = ViewMode;
 			newView.ReductionValue = this.ReductionValue;
 			// Reads through the getter, so a fallback series stroke becomes an explicit
 			// ReductionStroke on the copy.
