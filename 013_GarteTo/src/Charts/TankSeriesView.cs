@@ -233,7 +233,7 @@ namespace GarteTo.Charts
 						// The rectangle spans from the value-axis maximum down to the baseline, so
 						// every tank has full axis height whatever its value. GetPositiveRectangle
 						// makes the size positive whichever way the axes run.
-						Vector point = series.GetPoint(centerPoint, ((IScale)Series.ValueAxis).Maximum);
+						Vector point = series.GetPoint(centerPoint, ((IScale)series.ValueAxis).Maximum);
 						Vector slotTop = series.GetPoint(centerPoint - relableWidth, 0);
 						Vector rectSize = slotTop - point - new Vector(0, relableWidth) / 2;
 						VectorRectangle bounds = new VectorRectangle(point, rectSize);
