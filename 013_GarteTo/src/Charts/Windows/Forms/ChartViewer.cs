@@ -1064,6 +1064,7 @@ public class ChartViewer : UserControl, Instrumentation.Model.IDataContext
 	protected override void OnLoad(EventArgs e) {
 		localizationProvider1.Localize();
 		Reload();
+		base.OnLoad(e);
 	}
 
 	/// <summary>
