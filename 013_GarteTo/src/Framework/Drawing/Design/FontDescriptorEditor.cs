@@ -26,7 +26,7 @@ namespace GarteTo.Framework.Drawing.Design
         public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)
 		{
 			//Начальное значение результата
-			object result = null;
+			object result = value;
 
 			//Проверка - поддерживает ли значение редактирование шрифтов
 			if (!(value is FontDescriptor) || provider == null || provider.GetService(typeof(IWindowsFormsEditorService)) == null)
