@@ -55,8 +55,9 @@ namespace GarteTo.Framework.Drawing.Design
 				if (unit != value)
 				{
 					unit = value;
-					UpdateView();
+					startUpdate = true;
 					SetStep();
+					UpdateView();
 				}
 			}
 		}
