@@ -176,7 +176,7 @@ namespace GarteTo.Framework.Drawing
 		/// <returns>A hash code for the current Object.</returns>
 		public override int GetHashCode() 
 		{
-			return base.GetHashCode();
+			return this.BackColor.ToArgb() ^ (this.ForeColor.ToArgb() * 31) ^ ((int)this.Style * 397);
 		}
 		#endregion
 	}
