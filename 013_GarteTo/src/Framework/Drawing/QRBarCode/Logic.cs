@@ -120,7 +120,7 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 				}
 			}
 
-			if (tempList.Count < 8)
+			if (tempList.Count > 0)
 			{
 				while (tempList.Count < 8)
 				{
@@ -128,9 +128,10 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 				}
 			}
 
-			// The last group is always added, zero-filled to 8 bits. When the bit count is a
-			// multiple of 8, this adds a codeword of eight zeros.
-			codewords.Add(new Codeword(tempList.ToArray()));
+			// A partial last group is added, zero-filled to 8 bits. When the bit count is a
+			// multiple of 8, no extra codeword is added.
+			if (tempList.Count > 0)
+				codewords.Add(new Codeword(tempList.ToArray()));
 
 			return codewords;
 
@@ -327,7 +328,7 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 
            
             // Four zero bits terminate the data. The packing below matches the Micro QR path,
-            // including the always-added, zero-filled last codeword.
+            // including the zero-filled partial last codeword.
             list.AddRange(new byte[4]);
 
 			List<Codeword> codewords = new List<Codeword>();
@@ -343,7 +344,7 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 				}
 			}
 
-			if (tempList.Count < 8)
+			if (tempList.Count > 0)
 			{
 				while (tempList.Count < 8)
 				{
@@ -351,7 +352,8 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 				}
 			}
 
-			codewords.Add(new Codeword(tempList.ToArray()));
+			if (tempList.Count > 0)
+				codewords.Add(new Codeword(tempList.ToArray()));
 
 			return codewords;
 
