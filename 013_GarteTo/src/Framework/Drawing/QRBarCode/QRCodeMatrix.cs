@@ -434,7 +434,10 @@ namespace GarteTo.Framework.Drawing.QRBarCode
 					{
 						temp = temp == Color.Black ? Color.White : Color.Black;
 					}
-					graphics.FillRectangle(new SolidBrush(temp), i * barWidth, j * barHeight, barWidth, barHeight);
+					using (SolidBrush brush = new SolidBrush(temp))
+					{
+						graphics.FillRectangle(brush, i * barWidth, j * barHeight, barWidth, barHeight);
+					}
 				}
 			}
 		}
