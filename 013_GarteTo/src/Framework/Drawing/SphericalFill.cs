@@ -181,8 +181,8 @@ namespace GarteTo.Framework.Drawing
 		/// <returns>The new <see cref="SphericalFill"/>.</returns>
 		override public object Clone()
 		{
-			// Clone and Equals must both list every stored value; a new field has to be added to
-			// both.
+			// Clone, Equals and GetHashCode must all list every stored value; a new field has to
+			// be added to each.
 			return new SphericalFill(this.StartColor, this.EndColor, this.Angle, this.Delta);
 		}
 		
@@ -210,7 +210,14 @@ namespace GarteTo.Framework.Drawing
 		/// <returns>A hash code for the current <see cref="Object"/>.</returns>
 		override public int GetHashCode()
 		{
-			return base.GetHashCode ();
+			unchecked
+			{
+				int h = this.startColor.ToArgb();
+				h = h * 31 + this.endColor.ToArgb();
+				h = h * 31 + (this.angle == 0 ? 0 : this.angle.GetHashCode());
+				h = h * 31 + (this.delta == 0 ? 0 : this.delta.GetHashCode());
+				return h;
+			}
 		}
 	}
 }
