@@ -37,9 +37,9 @@ namespace GarteTo.Framework.Geometry
 			if (System.Math.Abs(tg) > roundingNan)
 			{
 				x = center.X;
-				// 4.69 to 4.72 radians brackets 3π/2 (about 4.712), so only angles near 270
-				// degrees take center.Y - b. Every other near-vertical angle takes center.Y + b.
-				if (angle > 4.69 && angle < 4.72)
+				// A negative sine means the angle points near 270 degrees (in any turn), so it
+				// takes center.Y - b. Every other near-vertical angle takes center.Y + b.
+				if (System.Math.Sin(angle) < 0.0)
 					y = center.Y - b;
 				else
 					y = center.Y + b;
