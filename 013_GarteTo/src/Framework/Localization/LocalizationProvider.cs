@@ -273,7 +273,7 @@ namespace GarteTo.Framework.Localization
         private void Language_CurrentLangugeChanged(object sender, EventArgs e)
         {
             Localize(Language.CurrentLanguage);
-            OnLocalizePropertiesChanged(e);
+            OnCurrentLangugeChanged(e);
         }
 		#endregion
 	}
