@@ -17,6 +17,11 @@ namespace GarteTo.Framework.Serialization
 
         public override void Deserialize(ref object target, XmlReader reader, Type type, XSerializationManager manager)
         {
+            if (reader.IsEmptyElement)
+            {
+                target = new byte[0];
+                return;
+            }
             reader.Read();
             string stringImage = reader.ReadString();
             target = Convert.FromBase64String(stringImage);
