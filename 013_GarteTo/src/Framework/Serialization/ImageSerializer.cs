@@ -21,6 +21,9 @@ namespace GarteTo.Framework.Serialization
 		/// </summary>
 		[DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
 		public static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
+
+		[DllImport("gdi32")]
+		private static extern bool DeleteEnhMetaFile(IntPtr hemf);
 		/// <summary>
 		/// Возвращает поддерживаемый сериализатором режим сериализации
 		/// </summary>
@@ -98,18 +101,26 @@ namespace GarteTo.Framework.Serialization
 		{
 			// Cloned because taking the handle puts the Metafile into an unusable state. This
 			// keeps the caller's image intact.
-			Metafile metafile = (Metafile) (target as Metafile).Clone();
-			
-			IntPtr hInst = metafile.GetHenhmetafile();
-			int hEmf = hInst.ToInt32();
-			int metafileByteCount = GetEnhMetaFileBits(hEmf, 0, null);
-			byte[] metafileStream = new byte[metafileByteCount];
-			// A zero or negative result means the bits were not copied, so nothing is written.
-			if (GetEnhMetaFileBits(hEmf, metafileByteCount, metafileStream) <= 0)
-				throw new SystemException("MetafileSerializeCrash");
-			MemoryStream ms = new MemoryStream();
-			ms.Write(metafileStream, 0, metafileByteCount);
-			writer.WriteBase64(ms.GetBuffer(), 0, (int) ms.Length);		
+			using (Metafile metafile = (Metafile) (target as Metafile).Clone())
+			{
+				IntPtr hInst = metafile.GetHenhmetafile();
+				try
+				{
+					int hEmf = hInst.ToInt32();
+					int metafileByteCount = GetEnhMetaFileBits(hEmf, 0, null);
+					byte[] metafileStream = new byte[metafileByteCount];
+					// A zero or negative result means the bits were not copied, so nothing is written.
+					if (GetEnhMetaFileBits(hEmf, metafileByteCount, metafileStream) <= 0)
+						throw new SystemException("MetafileSerializeCrash");
+					MemoryStream ms = new MemoryStream();
+					ms.Write(metafileStream, 0, metafileByteCount);
+					writer.WriteBase64(ms.GetBuffer(), 0, (int) ms.Length);		
+				}
+				finally
+				{
+					DeleteEnhMetaFile(hInst);
+				}
+			}
 		}
 
 	}
