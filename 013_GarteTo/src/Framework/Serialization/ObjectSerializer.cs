@@ -131,6 +131,13 @@ namespace GarteTo.Framework.Serialization
 								manager.RegisterObjectID(elementValue, objectID);
 							}
 						}
+						else if (!reader.IsEmptyElement)
+						{
+							int unknownDepth = reader.Depth;
+							while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == unknownDepth))
+							{
+							}
+						}
 					}
 				}
 			}
