@@ -341,7 +341,7 @@ namespace GarteTo.Framework.Text
             // was recorded, endIndex stays where the scan stopped.
             if (canBreakIndex != startIndex)
             {
-                StoreCanBreak(ref endIndex, canBreakIndex, ref canWidth, passedWidth,
+                StoreCanBreak(ref endIndex, canBreakIndex, ref passedWidth, canWidth,
                     ref ascent, canAscent,
                     ref descent, canDescent,
                     true);
@@ -532,7 +532,7 @@ namespace GarteTo.Framework.Text
             // Рассчитываем пробелы для каждой строки отдельно.
             if ((endIndex < fragments.Count && endIndex > 0 && fragments[endIndex - 1].FragmentType != FragmentType.AlwaysBreak) // для всех, кроме последней строки
             || (Style.BreakType & ParagraphBreakType.Bottom) == ParagraphBreakType.Bottom) // а если у нас указан принудительный вывод на нижней границе по OX
-                spaceWidth = (rect.Width - lineWidth) / spaceCount;
+                spaceWidth = (rect.Width - Style.RightIndent - lineWidth) / spaceCount;
 
             bool isFirstWord = false;
             for (int i = startIndex; i < endIndex; i++)
@@ -551,7 +551,7 @@ namespace GarteTo.Framework.Text
                     // of the count and the slack is spread over the separators left. Example:
                     // slack 30 with 3 separators, one of them leading, gives 30 / 2 = 15 each.
                     if (spaceCount > 1)
-                            spaceWidth = (rect.Width - lineWidth) / (--spaceCount); // изменяем только при выводе
+                            spaceWidth = (rect.Width - Style.RightIndent - lineWidth) / (--spaceCount); // изменяем только при выводе
                     else
                         spaceWidth = 0;
                 }
@@ -601,7 +601,10 @@ namespace GarteTo.Framework.Text
             }
             // Для удаления последнего подчеркнутого разделителя от индекса завершения
             if (currentIndex - 1 >= 0 && fragments[currentIndex - 1].FragmentType == FragmentType.WordsSplit)
+            {
                     currentIndex--;
+                    shift -= fragments[currentIndex].TextMetric.Width + spaceWidth;
+            }
 
             if (itemCount != 0)
                 return descentSumm / itemCount / 2;
@@ -779,8 +782,9 @@ namespace GarteTo.Framework.Text
 
                 // In the upward search this undoes the step that overflowed, leaving the longest
                 // prefix that fits. Reaching the full length while still fitting returns the full
-                // length.
-                if (!isValidWidth || isInRange)
+                // length. The downward search keeps the prefix that fits, except that an empty
+                // prefix becomes one character, so every line takes at least one.
+                if ((!isValidWidth || isInRange) && (forwardFind || index == 0))
                     index -= delta;
             }
             
