@@ -154,7 +154,8 @@ namespace GarteTo.Framework.Text
 
 					result = GetToken(lex.ToString());
 
-					if (position < length && buffer[position] == '-')
+					bool negative = position < length && buffer[position] == '-';
+					if (negative)
 						position++;
 
 					int start = lex.Length;
@@ -175,7 +176,7 @@ namespace GarteTo.Framework.Text
 						value = value.Substring(0, 8);
 
 					if (value.Length > 0)
-						number = Int32.Parse(value);
+						number = negative ? -Int32.Parse(value) : Int32.Parse(value);
 				}
 				else
 				{
