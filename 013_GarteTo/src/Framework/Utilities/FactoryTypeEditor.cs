@@ -142,7 +142,11 @@ namespace GarteTo.Framework.Utilities
 							if (value == null || value.GetType() != t)
 							{
 								//Return an instance of the selected type
-								return t.GetConstructor(Type.EmptyTypes).Invoke(null);
+								System.Reflection.ConstructorInfo ctor = t.GetConstructor(Type.EmptyTypes);
+								if (ctor != null)
+								{
+									return ctor.Invoke(null);
+								}
 							}
 						}
 					}
