@@ -87,7 +87,7 @@ namespace GarteTo.Framework.Utilities
 			object obj2 = List[index2];
 
 			// Example: swapping 0 and 2 in [A,B,C,D] gives [A,B,D], then [C,B,D], then [C,B,A,D].
-			List.Remove(obj2);
+			List.RemoveAt(index2);
 
 			List[index1] = obj2;
 
