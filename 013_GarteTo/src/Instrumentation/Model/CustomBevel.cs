@@ -67,7 +67,7 @@ namespace GarteTo.Instrumentation.Model
 		/// <summary>
 		/// Space between the given rectangle and the bevel, taken away before the shadow room.
 		/// </summary>
-		private GarteTo.Framework.Drawing.Margins margins = new GarteTo.Framework.Drawing.Margins(10);
+		private GarteTo.Framework.Drawing.Margins margins = new GarteTo.Framework.Drawing.Margins(0);
         [LocalizableDescription("Instrumentation.Model.Description", "CustomBevel.Margins", "Determines indents of the ÑustomBevel.")]
 		[XSerializable]
 		[Category("Appearance")]
