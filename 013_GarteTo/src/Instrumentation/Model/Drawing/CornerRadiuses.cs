@@ -185,8 +185,8 @@ namespace GarteTo.Instrumentation.Model.Drawing
 
 		public static CornerRadiuses Parse(string s)
 		{
-			// A null provider makes double.Parse use the current culture.
-			return Parse (s, NumberStyles.Float | NumberStyles.AllowThousands, null);
+			// Invariant culture, matching ToString().
+			return Parse (s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
 		}
 
 		public static CornerRadiuses Parse(string s, IFormatProvider provider)
