@@ -755,6 +755,10 @@ namespace GarteTo.Instrumentation.Model.Drawing.Design
 		/// </summary>
 		private void ColorizerRadioButton_Click(object sender, EventArgs e)
 		{
+			if ((sender == noneColorizerRadioButton && Colorizer == null)
+				|| (sender == singleColorColorizerRadioButton && Colorizer is SingleColorColorizer)
+				|| (sender == sectionColorizerRadioButton && Colorizer is SectionsColorizer))
+				return;
 			if (sender == noneColorizerRadioButton)
 				Colorizer = null;
 			else if (sender == singleColorColorizerRadioButton)
