@@ -108,10 +108,13 @@ namespace GarteTo.Instrumentation.Model
  
                 double vRadiusLength = vRadius.Length;
                 double endAngle = Vector.ToDegrees((end - middle).Rotation);
-                // This yields a negative sweep in (-360, 0] that runs from the end point back to
-                // the start. Example: an end at 67.5° and a start at 22.5° give (22.5 - 67.5 -
-                // 360) % 360 = -45.
-                double sweepAngle = (Vector.ToDegrees((start - middle).Rotation) - endAngle - 360) % 360;
+                // For a positive outer sweep this yields a negative sweep in (-360, 0] that runs
+                // from the end point back to the start; a negative outer sweep gets the matching
+                // positive sweep in [0, 360). Example: an end at 67.5° and a start at 22.5° give
+                // (22.5 - 67.5 - 360) % 360 = -45.
+                double sweepAngle = this.SweepAngle < 0
+                    ? (Vector.ToDegrees((start - middle).Rotation) - endAngle + 360) % 360
+                    : (Vector.ToDegrees((start - middle).Rotation) - endAngle - 360) % 360;
                 path.AddArc(new VectorRectangle(middle.X - vRadiusLength, middle.Y - vRadiusLength, vRadiusLength * 2, vRadiusLength * 2), (float)endAngle, (float)sweepAngle);
             }
 
