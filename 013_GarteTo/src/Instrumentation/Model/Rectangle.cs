@@ -152,8 +152,8 @@ namespace GarteTo.Instrumentation.Model
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && Image != null)
-				Image.Dispose();
+			if (disposing && image != null)
+				image.Dispose();
 
 			base.Dispose(disposing);
 		}
