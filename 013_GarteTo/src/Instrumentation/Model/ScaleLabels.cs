@@ -200,6 +200,9 @@ namespace GarteTo.Instrumentation.Model
                 // Returning here keeps the Percent branch from dividing by a zero step.
                 if (result == 0)
                     return result;
+                SmartValue step = UseRoundValues ?
+                    (SmartValue)ScaleElement.GetRoundLabelsStep(scale.Maximum, scale.Minimum, Divisions) :
+                    Step;
                 SmartValueKind isd = step.Kind;
                 switch (isd)
                 {
