@@ -352,11 +352,13 @@ namespace GarteTo.Instrumentation.Model
 				double d0 = t.Length;
 				t = finish - porojected;
 				double d1 = t.Length;
+				t = finish - center;
+				double l = t.Length;
 
 				// The result is the distance from GetPosition(0), positive only when the
-				// projection lies nearer GetPosition(1). With center (0,0) and finish (10,0),
-				// point (4,3) gives -4, (8,0) gives 8, (-4,0) gives -4, and (5,0) gives 0.
-				return d0*Math.Sign(d0 - d1);
+				// projection lies on the side of GetPosition(1). With center (0,0) and finish (10,0),
+				// point (4,3) gives 4, (8,0) gives 8, (-4,0) gives -4, and (5,0) gives 5.
+				return d0*Math.Sign(d0*d0 + l*l - d1*d1);
 			}
 			return 0;
 		}
