@@ -106,7 +106,7 @@ namespace GarteTo.Instrumentation.Model
 		{
 			// Only a boxed SmartValue can be equal. A double is not converted, so Equals(5.0) is
 			// false even for a constant 5.
-			if (obj.GetType() == typeof(SmartValue))
+			if (obj != null && obj.GetType() == typeof(SmartValue))
 			{
 				SmartValue interval = (SmartValue)obj;
 				return interval == this;
@@ -167,8 +167,8 @@ namespace GarteTo.Instrumentation.Model
 		/// <returns>String representation of the value of the current instance.</returns>
 		string IFormattable.ToString(string format, IFormatProvider formatProvider)
 		{
-			return this.kind == SmartValueKind.Auto ? SmartValueKind.Auto.ToString(format) : 
-				this.value.ToString(format, formatProvider);
+			return this.kind == SmartValueKind.Auto ? SmartValueKind.Auto.ToString() : 
+				this.value.ToString(format, formatProvider) + (this.kind == SmartValueKind.Percent ? "%" : string.Empty);
 		}
 		
 		/// <summary>
