@@ -61,7 +61,9 @@ namespace GarteTo.Instrumentation.Model.Specialized
 			// The text bitmap is rendered at twice the font height and gives each character a
 			// square of that height. The same formula is in GetMatrix, so the two must stay in
 			// step.
-			int fontHeight = 2 * Font.GetFont().Height;
+			int fontHeight;
+			using (Font gdiFont = Font.GetFont())
+				fontHeight = 2 * gdiFont.Height;
 			int fontWidth = fontHeight * Text.Length;
 			// The matrix is cached until Text, Font or Calculate drops it. It stays null for empty
 			// text, but then fontWidth is 0, the range test below never passes, and the matrix is
@@ -151,7 +153,9 @@ namespace GarteTo.Instrumentation.Model.Specialized
 		{
 			// These must match PaintString's sizes, because it indexes the matrix with the same
 			// fontWidth.
-			int fontHeight = 2 * Font.GetFont().Height;
+			int fontHeight;
+			using (Font gdiFont = Font.GetFont())
+				fontHeight = 2 * gdiFont.Height;
 			int fontWidth = fontHeight * Text.Length;
 			// Empty text or a zero font height gives no bitmap, and null is returned.
 			if ((fontWidth > 0) && (fontHeight > 0)) 
