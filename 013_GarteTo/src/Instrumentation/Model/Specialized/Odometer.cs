@@ -191,7 +191,8 @@ namespace GarteTo.Instrumentation.Model.Specialized
                 // 9 rolls over to 0, as on a mechanical counter.
                 int next = (digit == 9) ? 0 : digit + 1;
 
-                Vector sz = GarteTo.Framework.Utilities.GraphicsUtilites.MeasureText("8", this.Font.GetFont());
+                Font font = this.Font.GetFont();
+                Vector sz = GarteTo.Framework.Utilities.GraphicsUtilites.MeasureText("8", font);
                 // The scroll step is the height of the glyph "8", not its width.
                 double symWidth = sz.Height ;
                 VectorRectangle rectNext = rect;
@@ -199,11 +200,12 @@ namespace GarteTo.Instrumentation.Model.Specialized
                 rectNext.Y += symWidth - symWidth * delta;
                 rect.Y -= (int)(symWidth * delta);
 
-                stream.DrawText(digit.ToString(), this.Font.GetFont(), digitFill, rect, System.Drawing.ContentAlignment.MiddleCenter);
+                stream.DrawText(digit.ToString(), font, digitFill, rect, System.Drawing.ContentAlignment.MiddleCenter);
 
                 // At delta 0 only the resting digit is visible.
                 if (delta != 0)
-                    stream.DrawText(next.ToString(), this.Font.GetFont(), digitFill, rectNext, System.Drawing.ContentAlignment.MiddleCenter);
+                    stream.DrawText(next.ToString(), font, digitFill, rectNext, System.Drawing.ContentAlignment.MiddleCenter);
+                font.Dispose();
 
                 stream.EndGroup();
             }		
@@ -216,7 +218,8 @@ namespace GarteTo.Instrumentation.Model.Specialized
             // Cell size used when no font is resolved.
             Vector symbSize = new Vector(28, 60);
             if (this.Font != null)
-                symbSize = GarteTo.Framework.Utilities.GraphicsUtilites.MeasureText("8", this.Font.GetFont());
+                using (Font font = this.Font.GetFont())
+                    symbSize = GarteTo.Framework.Utilities.GraphicsUtilites.MeasureText("8", font);
 
             // Each cell is the glyph width plus a 2-unit gap. Example: width 150 with a 28-wide
             // "8" gives 150 / 30 = 5 cells. A width under one cell gives 0, and the loops below do
@@ -234,7 +237,8 @@ namespace GarteTo.Instrumentation.Model.Specialized
 
             // Only the integer part fills the cells; the fraction only drives the roll.
             double val = Math.Floor(this.Value);
-            string intVal = val.ToString(str);
+            string intVal = Math.Abs(val).ToString(str);
+            intVal = intVal.Substring(intVal.Length - digitCount);
 
             for (i = 0; i < digitCount; ++i)
                 intV[i] = short.Parse(intVal[i].ToString());
