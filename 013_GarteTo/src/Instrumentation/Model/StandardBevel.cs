@@ -287,26 +287,28 @@ namespace GarteTo.Instrumentation.Model
 		private GraphicsPath GetGraphicPath(VectorRectangle bounds)
 		{
 			GraphicsPath path = new GraphicsPath();
-			// Four arcs with diameter 2 * CornerRadius, starting top-left and going clockwise, are
-			// joined by straight edges. A zero radius gives a plain rectangle.
-			if (CornerRadius > 0)
+			double radius = Math.Min(CornerRadius, Math.Min(bounds.Width, bounds.Height) / 2);
+			// Four arcs with diameter 2 * radius (CornerRadius clamped to half the smaller side),
+			// starting top-left and going clockwise, are joined by straight edges. A zero radius
+			// gives a plain rectangle.
+			if (radius > 0)
 			{
-				RectangleF arcRect = new RectangleF((float)bounds.Left, (float)bounds.Top, (float)CornerRadius * 2, (float)CornerRadius * 2);
+				RectangleF arcRect = new RectangleF((float)bounds.Left, (float)bounds.Top, (float)radius * 2, (float)radius * 2);
 
 				path.AddArc(arcRect, 180, 90);
-				path.AddLine((float)(bounds.Left + CornerRadius), (float)bounds.Top, (float)(bounds.Right - CornerRadius), (float)bounds.Top);
+				path.AddLine((float)(bounds.Left + radius), (float)bounds.Top, (float)(bounds.Right - radius), (float)bounds.Top);
 
-				arcRect.Location = new PointF((float)(bounds.Right - 2 * CornerRadius), (float)bounds.Top);
+				arcRect.Location = new PointF((float)(bounds.Right - 2 * radius), (float)bounds.Top);
 				path.AddArc(arcRect, -90, 90);
-				path.AddLine((float)bounds.Right, (float)(bounds.Top + CornerRadius), (float)bounds.Right, (float)(bounds.Bottom - CornerRadius));
+				path.AddLine((float)bounds.Right, (float)(bounds.Top + radius), (float)bounds.Right, (float)(bounds.Bottom - radius));
 
-				arcRect.Location = new PointF((float)(bounds.Right - 2 * CornerRadius), (float)(bounds.Bottom - 2 * CornerRadius));
+				arcRect.Location = new PointF((float)(bounds.Right - 2 * radius), (float)(bounds.Bottom - 2 * radius));
 				path.AddArc(arcRect, 0, 90);
-				path.AddLine((float)(bounds.Left + CornerRadius), (float)bounds.Bottom, (float)(bounds.Right - CornerRadius), (float)bounds.Bottom);
+				path.AddLine((float)(bounds.Left + radius), (float)bounds.Bottom, (float)(bounds.Right - radius), (float)bounds.Bottom);
 
-				arcRect.Location = new PointF((float)bounds.Left, (float)(bounds.Bottom - 2 * CornerRadius));
+				arcRect.Location = new PointF((float)bounds.Left, (float)(bounds.Bottom - 2 * radius));
 				path.AddArc(arcRect, 90, 90);
-				path.AddLine((float)bounds.Left, (float)(bounds.Top + CornerRadius), (float)bounds.Left, (float)(bounds.Bottom - CornerRadius));
+				path.AddLine((float)bounds.Left, (float)(bounds.Top + radius), (float)bounds.Left, (float)(bounds.Bottom - radius));
 			}
 			else
 			{
