@@ -88,6 +88,26 @@ namespace GarteTo.Instrumentation.Model
             base.OnInsertComplete(index, value);
         }
 
+        protected override void OnSet(int index, object oldValue, object newValue)
+        {
+            int at = IndexOf(newValue as TextItem);
+            if (at >= 0 && at != index)
+                throw ExceptionBuilder.AddElementTwice();
+
+            base.OnSet(index, oldValue, newValue);
+        }
+
+        protected override void OnSetComplete(int index, object oldValue, object newValue)
+        {
+            if (dcl != null)
+            {
+                dcl(oldValue as TextItem);
+                dcl(newValue as TextItem);
+            }
+
+            base.OnSetComplete(index, oldValue, newValue);
+        }
+
         /// <summary>
         /// Clear goes through OnClear, not here, so it raises no CollectionChanged.
         /// </summary>
