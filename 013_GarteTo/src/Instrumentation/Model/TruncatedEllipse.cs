@@ -37,8 +37,8 @@ namespace GarteTo.Instrumentation.Model
 				// from Bounds.Center at the same angles as the arc.
 				path.AddLine(startPoint, finishPoint);
 
-				args.Stream.FillPath(Fill, path);
-				args.Stream.DrawGraphicsPath(Stroke, path);
+				args.Stream.FillPath(fill, path);
+				args.Stream.DrawGraphicsPath(stroke, path);
 			}
 		}
 		
