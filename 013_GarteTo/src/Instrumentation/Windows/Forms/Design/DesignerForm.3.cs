@@ -52,7 +52,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
                     instrument = value;
                     // This makes sure a style under DefaultStyleName exists before the instrument
                     // is recalculated and before the style views are initialised.
-                    if (instrument.Styles[GarteTo.Instrumentation.Model.Instrument.DefaultStyleName] == null)
+                    if (instrument != null && instrument.Styles[GarteTo.Instrumentation.Model.Instrument.DefaultStyleName] == null)
                     {
                         instrument.Styles.Add(CreateDefaultStyle());
                     }
@@ -66,8 +66,11 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
                     treeView1.Instrument = value;
                     InitStyle();
                     UpdateAll();
-                    instrument.Styles.StyleAdded += new GarteTo.Instrumentation.Styles.StyleCollection.CollectionChanged(InitStyleNameView);
-                    instrument.Styles.StyleRemoved += new GarteTo.Instrumentation.Styles.StyleCollection.CollectionChanged(InitStyleNameView);
+                    if (instrument != null)
+                    {
+                        instrument.Styles.StyleAdded += new GarteTo.Instrumentation.Styles.StyleCollection.CollectionChanged(InitStyleNameView);
+                        instrument.Styles.StyleRemoved += new GarteTo.Instrumentation.Styles.StyleCollection.CollectionChanged(InitStyleNameView);
+                    }
                 }
             }
 		}
