@@ -163,6 +163,10 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design {
 
     private void SetNewName() {
       string names = nameToolStripTextBox.Text;
+      if (names.Length == 0 &&
+          GetSelectionMergablePropertyValue(null, "Name", typeof(System.String)).Value == null) {
+        return;
+      }
       // Every selected part receives the same text. A part whose name already equals it gets its
       // old value back and so produces no undo command. This is why pressing Enter and then
       // leaving the box records only one change.
