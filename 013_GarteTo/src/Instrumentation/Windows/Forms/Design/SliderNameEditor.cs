@@ -37,6 +37,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) 
 		{
+			oldValue = value as string;
 			if ((context != null) && (context.Instance != null) && (provider != null))
 			{
 				edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
