@@ -578,7 +578,12 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 				Element baseElement = currentNode.Tag as Element;
 				newCollection = baseElement.Parent.Elements;
 				int index = newCollection.IndexOf(baseElement);
-				if(bound.Top + bound.Height/2 < e.Y) // insert behind
+				if(selectedNode == currentNode) // insert into
+				{
+					newCollection = (currentNode.Tag as Composite).Elements;
+					newCollection.Add(insertedElement);
+				}
+				else if(bound.Top + bound.Height/2 < e.Y) // insert behind
 				{
 					newCollection.Insert(index+1, insertedElement);				
 				}
@@ -586,7 +591,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 				{
 					newCollection.Insert(index, insertedElement);
 				}
-				int newPosition = baseElement.Parent.Elements.IndexOf(insertedElement);
+				int newPosition = newCollection.IndexOf(insertedElement);
 				// The new element gets its name only after placement. The tool then reverts to
 				// selection, and the insert is recorded as one undo step.
 				InstrumentationElementDesigner designer = (InstrumentationElementDesigner)((NewElementTool)Manager.Tool).Designer;
