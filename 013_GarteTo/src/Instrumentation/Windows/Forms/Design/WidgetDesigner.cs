@@ -82,13 +82,15 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
 				// Only OK commits. Cancel leaves the component unchanged.
 				if (form.ShowDialog() == DialogResult.OK)
 				{
-					component.Instrument = form.Instrument;
 					PropertyDescriptorCollection attributes = TypeDescriptor.GetProperties(component);
 					PropertyDescriptor descriptor = attributes.Find("Instrument", false);
+					object oldInstrument = component.Instrument;
+					RaiseComponentChanging(descriptor);
+					component.Instrument = form.Instrument;
 
 					// Tells the design host that Instrument changed, so the change is persisted
-					// and can be undone. The same object is passed as both old and new value.
-					RaiseComponentChanged(descriptor, component.Instrument, component.Instrument);
+					// and can be undone. The previous and the new value are both passed.
+					RaiseComponentChanged(descriptor, oldInstrument, component.Instrument);
 				}
 			}
 		}
