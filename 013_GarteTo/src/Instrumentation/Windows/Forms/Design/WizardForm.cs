@@ -271,7 +271,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
             this.tableLayoutPanel1.Controls.Add(this.cancelButton, 1, 2);
             this.tableLayoutPanel1.Controls.Add(this.panel3, 0, 0);
             this.tableLayoutPanel1.Controls.Add(this.okButton, 0, 2);
-            this.tableLayoutPanel1.Controls.Add(this.panel1, 2, 0);
+            this.tableLayoutPanel1.Controls.Add(this.panel1, 0, 1);
             this.tableLayoutPanel1.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.lp.SetLocalization(this.tableLayoutPanel1, new global::GarteTo.Framework.Localization.LocalizationBindCollection(this.lp, new global::GarteTo.Framework.Localization.LocalizationBind[] {
             }));
