@@ -188,13 +188,14 @@ namespace GarteTo.Instrumentation.Windows.Forms
 				if (instrument != value)
 				{
 					// ZoomScale reads through Manager.View, so the zoom is captured before the
-					// view is replaced and put back on the final view once ShowInstrument has
-					// created it.
+					// view is replaced, put on the empty view, and put back on the final view
+					// once ShowInstrument has created it.
 					Zoom curZoom = new Zoom(ZoomScale);
 					// The view and tool are reset before the instrument changes. InstrumentLoad
 					// handlers therefore run while the EmptyView is still active, and the real
 					// view is only built afterwards.
 					Manager.View = new EmptyView(Manager);
+					Manager.View.Zoom = curZoom;
 					Manager.Tool = new DisabledTool();
 					instrument = value;
 					if (instrument != null)
