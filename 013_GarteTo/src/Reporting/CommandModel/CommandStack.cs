@@ -21,6 +21,10 @@ namespace GarteTo.Reporting.CommandModel
 			if (CanRedo())
 			{
 				commands.RemoveRange(position + 1, commands.Count - position - 1);
+				if (modifiedPosition > position)
+				{
+					modifiedPosition = -2;
+				}
 			}
 			commands.Add(command);
 			position = commands.Count - 1;
