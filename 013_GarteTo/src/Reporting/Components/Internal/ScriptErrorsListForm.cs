@@ -136,6 +136,11 @@ namespace GarteTo.Reporting.Components.Internal
 
         public void ShowException(ScriptException e, Form owner)
         {
+            if (owner != null && owner.InvokeRequired)
+            {
+                owner.Invoke((MethodInvoker)(() => ShowException(e, owner)));
+                return;
+            }
             // Clearing first means a reused form shows only the current errors. BeginUpdate stops
             // the list from redrawing for each item added.
             ErrorListBox.BeginUpdate();
