@@ -84,7 +84,7 @@ namespace GarteTo.Reporting.Components
 		/// </summary>
 		public int LastPageNumber
 		{
-			get { return printedPageNumber; }
+			get { return lastPageNumber; }
 		}
 
 		/// <summary>
