@@ -25,6 +25,7 @@ namespace GarteTo.Reporting.DOM.Design
 			IServiceProvider provider, 
 			object value)
 		{
+			object result = value;
 			//get the component (current report)
 			if (context != null && context.Instance != null && provider != null)
 			{
@@ -56,11 +57,12 @@ namespace GarteTo.Reporting.DOM.Design
 
 					//show editor
 					edSvc.DropDownControl(treeView);
+					result = oldValue;
 				}
 			}
 			// Holds the choice made in a handler, or the incoming value if the drop-down was
 			// closed with Escape or by clicking away.
-			return oldValue;
+			return result;
 		}
 
 		/// <summary>
