@@ -430,7 +430,7 @@ namespace GarteTo.Reporting.DOM.Design
           {
             node = snode;
             ReportDragData data = (ReportDragData)node.Tag;
-            if (data.DataNavigator != null)
+            if (data != null && data.DataNavigator != null)
               this.UpdateSubNode(node, data.DataNavigator);
             nodes = node.Nodes;
             break;
