@@ -652,7 +652,7 @@ namespace GarteTo.Reporting.DOM.Design
 		private void MoveDownStyle()
 		{
 			var index = stylesListBox.SelectedIndex;
-			if (index < stylesListBox.Items.Count - 1)
+			if (index >= 0 && index < stylesListBox.Items.Count - 1)
 			{
 				var style = StyleSheet.Styles[index];
 				StyleSheet.Styles.RemoveAt(index);
