@@ -148,6 +148,9 @@ namespace GarteTo.Reporting.DOM
 			Description = doc.Description;
 			GenerateScript = doc.GenerateScript;
 			ImportsString = doc.ImportsString;
+			CompilerVersion = doc.CompilerVersion;
+			InvalidRenderLength = doc.InvalidRenderLength;
+			DocumentGuid = doc.DocumentGuid;
 			StyleSheet = doc.StyleSheet;
 			MasterReport = doc.MasterReport;
 
