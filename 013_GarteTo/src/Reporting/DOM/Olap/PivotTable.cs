@@ -606,7 +606,7 @@ namespace GarteTo.Reporting.DOM.Olap
 					using (Font font = cellFont.GetFont())
 					{
 						SizeF textSize = graphics.MeasureString(cell.Text, font);
-						mergeSpans[mergeCellCount] = GetSpan(table, table.HeaderColumnCount + c, textSize.Width);
+						mergeSpans[mergeCellCount] = GetSpan(table, c, textSize.Width);
 					}
 
 					mergeCells[mergeCellCount++] = cell;
