@@ -201,7 +201,7 @@ namespace GarteTo.Reporting.DOM
                     // The box's device context is only the reference for the metafile, and it is
                     // released before anything is drawn.
                     IntPtr dc = g1.GetHdc();
-                    metaFile = new Metafile(new MemoryStream(), dc, EmfType.EmfPlusOnly);
+                    metaFile = new Metafile(new MemoryStream(), dc, EmfType.EmfPlusDual);
                     g1.ReleaseHdc(dc);
                     using (Graphics g2 = Graphics.FromImage(metaFile))
                     {
