@@ -84,6 +84,8 @@ namespace GarteTo.Reporting.DOM
 				/* Register the subreport template object since it contains inner page which is not in the Document.Pages collection. Knowing it we can handle
 				 * the runtime exceptions raised during the subpages rendering.
 				 */
+				Document outerTemplate = Engine.SubReportTemplate;
+				Page outerPage = Engine.SubReportPage;
 				Engine.SubReportTemplate = this.template;
 				try
 				{
@@ -156,10 +158,10 @@ namespace GarteTo.Reporting.DOM
 				}
 				finally
 				{
-					// Cleared even when rendering throws, so the engine no longer refers to this
-					// template or page afterwards.
-					Engine.SubReportPage = null;
-					Engine.SubReportTemplate = null;
+					// Restored even when rendering throws, so the engine refers to the enclosing
+					// template and page again afterwards.
+					Engine.SubReportPage = outerPage;
+					Engine.SubReportTemplate = outerTemplate;
 				}
 			}
 			else
