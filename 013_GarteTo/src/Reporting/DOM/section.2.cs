@@ -121,10 +121,11 @@ namespace GarteTo.Reporting.DOM
                     if (!CheckConditions())
                         return;
                 }
-                // Pads used height so the footer ends at the bottom, leaving MinSpaceAfter below
+                // When it fits, pads used height so the footer ends at the bottom, leaving MinSpaceAfter below
                 // it. For example, with FreeHeight 300, RenderHeight 80 and MinSpaceAfter 20,
                 // UsedHeight grows by 200.
-                Engine.UsedHeight += Engine.FreeHeight - (RenderHeight + MinSpaceAfter);
+                if (Engine.FreeHeight > RenderHeight + MinSpaceAfter)
+                    Engine.UsedHeight += Engine.FreeHeight - (RenderHeight + MinSpaceAfter);
             }
             base.Render();
         }
