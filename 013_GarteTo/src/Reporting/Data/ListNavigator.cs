@@ -22,8 +22,10 @@ namespace GarteTo.Reporting.Data
         /// </summary>
         public void SetObject(object dataObject) 
     {
-      if (dataObject != null)
+      if (dataObject != null) {
         this.dataObject = dataObject;
+        enumerator = null;
+      }
     }
 
         public ListNavigator(object dataObject)
