@@ -67,8 +67,14 @@ namespace GarteTo.Reporting.Data.Olap
             if (navigator is NullNavigator)
                 throw ReportingExceptionBuilder.CanNotFindDataSource(dataSource);
             root = new JointPassTreeNode(navigator);
+            // With nested fields the root stands on its first record and the last child before its
+            // first, so the first MoveNext gives the first record's first combination.
+            if (nestedFieldNames.Count > 0)
+                navigator.MoveNext();
             BuildTree();
             workingNode = GetWorkingNode();
+            if (workingNode != root)
+                workingNode.Navigator.Reset();
             SewTree(workingNode);
         }
         
@@ -121,8 +127,8 @@ namespace GarteTo.Reporting.Data.Olap
         
         /// <summary>
         /// The first navigator on the chain that has more items advances. Each exhausted one before
-        /// it is reset. Call this only while HasMoreItems is true, because otherwise moveNode ends
-        /// as null.
+        /// it is reset to its first record. Call this only while HasMoreItems is true, because
+        /// otherwise moveNode ends as null.
         /// </summary>
         private void MoveNext(JointPassTreeNode node)
         {
@@ -133,6 +139,7 @@ namespace GarteTo.Reporting.Data.Olap
                     break;
                 }
                 moveNode.Navigator.Reset();
+                moveNode.Navigator.MoveNext();
             }
             // Advancing a node with children invalidates their rows. The nested navigators are
             // ended, rebuilt for the new record, and the chain is sewn again.
@@ -195,6 +202,7 @@ namespace GarteTo.Reporting.Data.Olap
                 if (root.Navigator.Name == JointParent(path)){
                     JointPassTreeNode pass = new JointPassTreeNode(manager.StartNavigator(path), root);
                     root.ChildNodes.Add(pass);
+                    pass.Navigator.MoveNext();
                     BuildTree(pass);
                 }
             }
