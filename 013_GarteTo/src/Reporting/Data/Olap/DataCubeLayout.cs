@@ -79,14 +79,24 @@ namespace GarteTo.Reporting.Data.Olap
         /// </summary>
         public void UpdateDataCube(DataCube dataCube)
         {
-            // Each cube list is cleared before the add, so afterwards it holds exactly the
-            // layout's fields in layout order. InactiveFields is not passed to the cube.
-            dataCube.Facts.Clear();
-            dataCube.Facts.AddRange(this.Facts);
-            dataCube.XDimensions.Clear();
-            dataCube.XDimensions.AddRange(this.XDimensions);
-            dataCube.YDimensions.Clear();
-            dataCube.YDimensions.AddRange(this.YDimensions);
+            // Each cube list that is not already the layout's own list is cleared before the add,
+            // so afterwards it holds exactly the layout's fields in layout order. InactiveFields is
+            // not passed to the cube.
+            if (!object.ReferenceEquals(dataCube.Facts, this.Facts))
+            {
+                dataCube.Facts.Clear();
+                dataCube.Facts.AddRange(this.Facts);
+            }
+            if (!object.ReferenceEquals(dataCube.XDimensions, this.XDimensions))
+            {
+                dataCube.XDimensions.Clear();
+                dataCube.XDimensions.AddRange(this.XDimensions);
+            }
+            if (!object.ReferenceEquals(dataCube.YDimensions, this.YDimensions))
+            {
+                dataCube.YDimensions.Clear();
+                dataCube.YDimensions.AddRange(this.YDimensions);
+            }
         }
 
         /// <summary>
