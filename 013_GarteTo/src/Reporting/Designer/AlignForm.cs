@@ -250,13 +250,16 @@ namespace GarteTo.Reporting.Designer
 		}
 
 		/// <summary>
-		/// Closing is cancelled and the form is only hidden, so the same instance and its alignment
-		/// settings are reused the next time.
+		/// When the user closes the form, closing is cancelled and the form is only hidden, so the same
+		/// instance and its alignment settings are reused the next time.
 		/// </summary>
 		private void AlignForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			e.Cancel = true;
-			Hide();
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				Hide();
+			}
 		}
 
 		/// <summary>
