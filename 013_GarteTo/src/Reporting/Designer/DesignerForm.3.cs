@@ -134,7 +134,10 @@ namespace GarteTo.Reporting.Designer
 
         private void SetScript()
         {
-            Designer.SetSelectionPropertyBinding(((ListItem<string>)bindingsToolStripComboBox.SelectedItem).Value, bindingScriptToolStripTextBox.Text);
+            if (bindingsToolStripComboBox.SelectedItem != null)
+            {
+                Designer.SetSelectionPropertyBinding(((ListItem<string>)bindingsToolStripComboBox.SelectedItem).Value, bindingScriptToolStripTextBox.Text);
+            }
         }
 
         private void bindingsToolStripComboBox_SelectedIndexChanged(object sender, EventArgs e)
