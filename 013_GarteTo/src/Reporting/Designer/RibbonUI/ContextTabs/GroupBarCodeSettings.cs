@@ -313,6 +313,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             {
                 _textColor = Color.Black;
             }
+            _btColor.SelectedColor = _barColor;
+            _btBackColor.SelectedColor = _backColor;
+            _btTextColor.SelectedColor = _textColor;
             componentInit = false;
         }
     }
