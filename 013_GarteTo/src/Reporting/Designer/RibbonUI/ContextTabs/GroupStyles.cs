@@ -148,7 +148,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             {
                 SetPropertyValue(_stylePropertyDescriptor.Name, _designer.Document.StyleSheet.Styles[_stylesGallery.SelectedIndex].Name);
             }
-            else _stylesGallery.SelectedIndex = -1;
+            else if (!componentInit) _stylesGallery.SelectedIndex = -1;
         }
 
         void UpdateImageList()
