@@ -234,6 +234,7 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs
             if (customTypeConvertNeeded)
             {
                 _parameters = (SubReportParameterCollection)obj;
+                _btParameters.Enabled = true;
             }
             else
             {
