@@ -168,7 +168,9 @@ namespace GarteTo.Reporting.Designer.RibbonUI.ContextTabs {
 				int index = 0;
 				if (format != null)
 					index = _formats.IndexOf(format.FormatStyle);
+				componentInit = true;
 				this._combobox.SelectedIndex = index;
+				componentInit = false;
 			}
 		}
 
