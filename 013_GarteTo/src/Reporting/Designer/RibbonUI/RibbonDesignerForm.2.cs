@@ -45,6 +45,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
                 {
                     PropertyDescriptor propDescriptor = GetPropertyDescriptor(control.GetType(), propertyName);
                     PropertyDescriptor subPropDescriptor = GetSubPropertyDescriptor(control.GetType(), propertyName, subPropertyName);
+                    if (propDescriptor == null || subPropDescriptor == null)
+                        continue;
 
                     object oldValue = propDescriptor.GetValue(control);
                     // The property value is copied before the sub-property is set, so the object
