@@ -738,8 +738,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI {
 		/// </summary>
 		private void SetNewStyleName() {
 			ResetPreview();
-			// Nothing is written unless the document has at least one style.
-			if (Designer != null && Designer.Document != null && Designer.Document.StyleSheet.Styles.Count > 0) {
+			// Nothing is written unless the gallery lists at least one style.
+			if (Designer != null && Designer.Document != null && _styles.Count > 0) {
 				string styleName = null;
 				if (_rgGalleryStyle.SelectedIndex != -1) {
 					styleName = _styles[_rgGalleryStyle.SelectedIndex];
