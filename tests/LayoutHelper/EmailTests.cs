@@ -43,6 +43,23 @@ namespace LayoutHelperTests
         }
 
         [Fact]
+        public void SmtpMailerSendsToReceiverListsEndingWithASemicolon()
+        {
+            using (SmtpListener smtp = new SmtpListener())
+            {
+                EmailInfo e = Message(null);
+                e.To = "anna@example.com;bob@example.com;";
+                e.Cc = "manager@example.com;";
+                e.Bcc = "audit@example.com;;";
+                new SmtpMailer("127.0.0.1", smtp.Port.ToString(), "", "", "0", false).GenEmail(e, 0);
+
+                Assert.Single(smtp.Messages);
+                Assert.Equal(4, smtp.Recipients.Count);
+                Assert.Contains(smtp.Recipients, r => r.Contains("audit@example.com"));
+            }
+        }
+
+        [Fact]
         public void SmtpMailerRetriesOnceAfterARefusedSend()
         {
             using (SmtpListener smtp = new SmtpListener())
