@@ -682,6 +682,22 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void AnnualScheduleIsDueOnlyOnItsDayOfItsMonth()
+        {
+            // an annual configuration of this month, run at 00:00, never run yet
+            JalteTix.Logic.MasterDataManagement.Scheduler.ScheduledObject job = new JalteTix.Logic.MasterDataManagement.Scheduler.ScheduledObject();
+            job.ActiveFrom = DateTime.MinValue;
+            job.ActiveTo = DateTime.MaxValue;
+            job.LastExecDate = DateTime.MinValue;
+            job.Recurrence = "A";
+            job.Month = DateTime.Today.Month;
+            job.Day = DateTime.Today.Day % 28 + 1;
+            Assert.False(job.MustExecute());
+            job.Day = DateTime.Today.Day;
+            Assert.True(job.MustExecute());
+        }
+
+        [Fact]
         public void RefusedSaveOfARuleLeavesItsButtonForTheCorrectedSave()
         {
             Started();

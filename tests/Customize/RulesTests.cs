@@ -338,6 +338,59 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void RowFunctionConditionThatStopsTheBusinessActionStopsThePress()
+        {
+            Started();
+            string name = "C2 RF stop " + SwissAddonFramework.Utils.UniqueStringGenerator.Next();
+            JalteTix.Logic.RowFunction.RowFunctionRule rule = new JalteTix.Logic.RowFunction.RowFunctionRule(name, "C2 job 6 stop",
+                "SELECT CASE WHEN $[$38.qty.Number] > 0 THEN 'pos' ELSE 'zero' END", false, false, false, "38",
+                JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown);
+            // a row with a quantity stops the business action (the row's StopB1Action); no end results
+            rule.Conditions = new Dictionary<string, List<JalteTix.Logic.RowFunction.RowFunctionRow>>();
+            rule.Conditions.Add("pos", new List<JalteTix.Logic.RowFunction.RowFunctionRow> { new JalteTix.Logic.RowFunction.RowFunctionRow("pos",
+                ((int)JalteTix.Logic.RowFunction.RowFunctionRow.ConditionType.DoNothing).ToString(), "", "qty", "$[$38.qty]", false, true) });
+            rule.EndResults = new List<JalteTix.Logic.RowFunction.RowFunctionAction>();
+            rule.Import();
+            UtilityDTO trigger = OptimizerRule("C2 RF stop trigger", JalteTix.Logic.FieldOptimizer.ExpressionType.ROWFUNCTION,
+                JalteTix.Logic.EasyFunction.CustomizeCodeGenerator.CreateOptimizerCode(JalteTix.Logic.EasyFunction.CustomizeCodeGenerator.RuleType.RowFunction, name));
+            trigger.EasyFunctionRule = name;
+            trigger.BeforeEvent = true;
+            trigger.Save();
+            string uid = SwissAddonFramework.Utils.UniqueStringGenerator.Next();
+            bool pressed = false;
+            SAPbouiCOM._IApplicationEvents_ItemEventEventHandler after = (string formUID, ref SAPbouiCOM.ItemEvent pVal, out bool bubbleEvent) =>
+            {
+                bubbleEvent = true;
+                pressed |= formUID == uid && pVal.EventType == SAPbouiCOM.BoEventTypes.et_ITEM_PRESSED && !pVal.BeforeAction;
+            };
+            B1Connector.GetB1Connector().Application.ItemEvent += after;
+            try
+            {
+                JalteTix.View.OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());
+                string batch = "<Application><forms><action type=\"add\"><form FormType=\"134\" uid=\"" + uid
+                    + "\" title=\"\"><items><action type=\"add\"><item uid=\"1\" type=\"4\"/>"
+                    + "<item uid=\"38\" type=\"127\"><specific><columns><action type=\"add\"><column uid=\"qty\" type=\"16\"/></action></columns></specific></item>"
+                    + "</action></items></form></action></forms></Application>";
+                B1Connector.GetB1Connector().Application.LoadBatchActions(ref batch);
+                Form form = Form.GetFormFromUID(uid);
+                Matrix.GetFromUID(form, "38").AddRow();
+                User("cell", uid, "38", "qty", "1", "2");
+
+                User("press", uid, "1");
+                Assert.False(pressed);
+                form.Close();
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().Application.ItemEvent -= after;
+                trigger.IsActive = false;
+                trigger.Save();
+                JalteTix.View.OptimizerForm.RefreshUserRules(UtilityDTO.GetUtilities());
+                rule.Delete();
+            }
+        }
+
+        [Fact]
         public void PlacementMovesAnItemAndNewItemsAppearOnTheirForm()
         {
             Started();
