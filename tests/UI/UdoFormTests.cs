@@ -78,5 +78,75 @@ namespace UITests
                 BrilaNix.Data.ConfigData.RefreshCache();
             }
         }
+
+        /// <summary>The values of a column of a matrix, row by row.</summary>
+        private static string Column(string formUID, string matrixUID, string column)
+        {
+            SAPbouiCOM.Matrix matrix = (SAPbouiCOM.Matrix)B1Connector.GetB1Connector().Application.Forms.Item(formUID).Items.Item(matrixUID).Specific;
+            string[] values = new string[matrix.RowCount];
+            for (int row = 1; row <= matrix.RowCount; row++)
+                values[row - 1] = ((SAPbouiCOM.EditText)matrix.Columns.Item(column).Cells.Item(row).Specific).Value;
+            return string.Join(",", values);
+        }
+
+        [Fact]
+        public void GridConfigurationDeletesTheRightClickedParameterRow()
+        {
+            SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
+            if (Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = 'TALLANIX_PARAM'") == null)
+                rensaFen.Install.MainClass.AddTablesAndUDOs();
+            if (Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = 'COR_CUSTOM_GRID'") == null)
+                new JalteTix.Logic.Installer().PreInstall();
+            SAPbouiCOM.Application app = B1Connector.GetB1Connector().Application;
+            new JalteTix.View.GridConfigForm().Show();
+            string uid = app.Forms.ActiveForm.UniqueID;
+            string code = null;
+            try
+            {
+                Act("set", uid, "T_NAMEID", "UdoGridTest");
+                Act("set", uid, "T_FTITLE", "Parameters");
+                Act("select", uid, "C_PFORM1", "43523");
+                Act("set", uid, "T_MNAME1", "UDO grid test");
+                Act("press", uid, "F_QUERY");
+                Act("press", uid, "O_QUERYTXT");
+                Act("set", uid, "X_QUERYTXT", "SELECT 1 FROM DUMMY");
+                Act("press", uid, "F_PARAMS");
+                for (int row = 0; row < 3; row++)
+                {
+                    Act("rightclick", uid, "M_DPARAMS", "DESC", row.ToString());
+                    app.ActivateMenuItem("1292");
+                    Act("cell", uid, "M_DPARAMS", "DESC", (row + 1).ToString(), "abc".Substring(row, 1));
+                }
+                // a new configuration (Add mode): the right-clicked row goes (matrix rows count from 1)
+                Act("rightclick", uid, "M_DPARAMS", "DESC", "2");
+                app.ActivateMenuItem("1293");
+                Assert.Equal("a,c", Column(uid, "M_DPARAMS", "DESC"));
+                Act("rightclick", uid, "M_DPARAMS", "DESC", "2");
+                app.ActivateMenuItem("1292");
+                Act("cell", uid, "M_DPARAMS", "DESC", "3", "d");
+                Act("press", uid, "1");
+                code = Convert.ToString(Scalar("SELECT \"Code\" FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'UdoGridTest'"));
+                Assert.Equal("a,c,d", Convert.ToString(Scalar("SELECT STRING_AGG(\"U_ParamDesc\", ',' ORDER BY \"LineId\") FROM \"@COR_CUSTOM_GRIDDESP\" WHERE \"Code\" = '" + code + "'")));
+
+                // the saved configuration: its right-clicked row is removed by the update
+                app.ActivateMenuItem("1281");
+                Act("set", uid, "T_CODE", code);
+                Act("press", uid, "C_ACTIVE");
+                Act("press", uid, "1");
+                Act("press", uid, "F_PARAMS");
+                Act("rightclick", uid, "M_DPARAMS", "DESC", "2");
+                app.ActivateMenuItem("1293");
+                Act("press", uid, "1");
+                Assert.Equal("a,d", Convert.ToString(Scalar("SELECT STRING_AGG(\"U_ParamDesc\", ',' ORDER BY \"LineId\") FROM \"@COR_CUSTOM_GRIDDESP\" WHERE \"Code\" = '" + code + "'")));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_GRIDDESP\" WHERE \"Code\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'UdoGridTest')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_GRID\" WHERE \"U_NameId\" = 'UdoGridTest'");
+                if (!string.IsNullOrEmpty(code) && app.Menus.Exists("COR_GRID_" + code))
+                    app.Menus.RemoveEx("COR_GRID_" + code);
+                Act("close", uid);
+            }
+        }
     }
 }
