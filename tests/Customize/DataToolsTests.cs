@@ -157,6 +157,41 @@ namespace CustomizeTests
             Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'WIZARD: Mandatory field (Field:5 Form:134)' AND \"U_FormTypeBasis\" = '134' AND \"U_ItemUIDBasis\" = '5' AND \"U_Active\" = 'Y' AND COALESCE(\"U_DeletedF\",'') <> 'Y'"));
         }
 
+        [Fact]
+        public void MandatoryFieldWizardOnAMatrixComboTakesTheClickedRowAndTheDefaultButtonAndTogglesOff()
+        {
+            PreInstalled();
+            string uid = SwissAddonFramework.Utils.UniqueStringGenerator.Next();
+            string batch = "<Application><forms><action type=\"add\"><form FormType=\"C3MAN\" uid=\"" + uid + "\" title=\"\" default_button=\"BT\">"
+                + "<items><action type=\"add\"><item uid=\"BT\" type=\"4\"/><item uid=\"M\" type=\"127\"><specific><columns><action type=\"add\">"
+                + "<column uid=\"C\" type=\"113\"><ValidValues><action type=\"add\"><ValidValue value=\"A\" description=\"a\"/><ValidValue value=\"B.1\" description=\"b\"/></action></ValidValues></column>"
+                + "</action></columns></specific></item></action></items></form></action></forms></Application>";
+            B1Connector.GetB1Connector().Application.LoadBatchActions(ref batch);
+            SAPbouiCOM.Form form = B1Connector.GetB1Connector().Application.Forms.Item(uid);
+            SAPbouiCOM.Matrix matrix = (SAPbouiCOM.Matrix)form.Items.Item("M").Specific;
+            matrix.AddRow(2);
+            ((SAPbouiCOM.ComboBox)matrix.Columns.Item("C").Cells.Item(1).Specific).Select("A", SAPbouiCOM.BoSearchKey.psk_ByValue);
+            ((SAPbouiCOM.ComboBox)matrix.Columns.Item("C").Cells.Item(2).Specific).Select("B.1", SAPbouiCOM.BoSearchKey.psk_ByValue);
+            try
+            {
+                // the right click on the combo cell of row 2 (matrix rows count from 1): its value is forbidden before
+                // the form's default button
+                new JalteTix.Logic.Wizards.MandatoryFieldWizard().AddRule(uid, "M", "C", 2);
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { "RENROLOR_PARAM", "BU1" });
+                Assert.Equal("BT|^(?(?=^B\\.1$)|.*)$|Y", Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_ItemUID\" || '|' || \"U_Expression\" || '|' || \"U_Active\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_FormTypeBasis\" = 'C3MAN'")));
+
+                // the same pick again switches that rule off
+                new JalteTix.Logic.Wizards.MandatoryFieldWizard().AddRule(uid, "M", "C", 2);
+                Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_FormTypeBasis\" = 'C3MAN'"));
+                Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_FormTypeBasis\" = 'C3MAN' AND \"U_Active\" = 'N'"));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@LANVAVEL_FIELD\" WHERE \"U_FormTypeBasis\" = 'C3MAN'");
+                form.Close();
+            }
+        }
+
         private static JalteTix.Logic.MasterDataManagement.MasterDataManagementConfig BatchOfPartners(string query)
         {
             JalteTix.Logic.MasterDataManagement.MasterDataManagementConfig config = new JalteTix.Logic.MasterDataManagement.MasterDataManagementConfig();
