@@ -89,14 +89,20 @@ namespace UITests
             return string.Join(",", values);
         }
 
-        [Fact]
-        public void GridConfigurationDeletesTheRightClickedParameterRow()
+        /// <summary>The customize module's grid configuration (UDO COR_CUSTOM_GRID), behind the designer's tables.</summary>
+        private static void GridConfigurationInstalled()
         {
             SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
             if (Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = 'TALLANIX_PARAM'") == null)
                 rensaFen.Install.MainClass.AddTablesAndUDOs();
             if (Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = 'COR_CUSTOM_GRID'") == null)
                 new JalteTix.Logic.Installer().PreInstall();
+        }
+
+        [Fact]
+        public void GridConfigurationDeletesTheRightClickedParameterRow()
+        {
+            GridConfigurationInstalled();
             SAPbouiCOM.Application app = B1Connector.GetB1Connector().Application;
             new JalteTix.View.GridConfigForm().Show();
             string uid = app.Forms.ActiveForm.UniqueID;
@@ -146,6 +152,28 @@ namespace UITests
                 if (!string.IsNullOrEmpty(code) && app.Menus.Exists("COR_GRID_" + code))
                     app.Menus.RemoveEx("COR_GRID_" + code);
                 Act("close", uid);
+            }
+        }
+
+        [Fact]
+        public void AddRowOnAnotherFormWorksWhileTheGridConfigurationIsOpen()
+        {
+            GridConfigurationInstalled();
+            SAPbouiCOM.Application app = B1Connector.GetB1Connector().Application;
+            new JalteTix.View.GridConfigForm().Show();
+            string config = app.Forms.ActiveForm.UniqueID;
+            // the client's default form of the designer's parameters, with the matrix of its lines
+            app.ActivateMenuItem("47616_TALLANIX_PARAM");
+            string udo = app.Forms.ActiveForm.UniqueID;
+            try
+            {
+                app.ActivateMenuItem("1292");
+                Assert.Equal(1, ((SAPbouiCOM.Matrix)app.Forms.Item(udo).Items.Item("TALLANIX_PARAMFTYPE").Specific).RowCount);
+            }
+            finally
+            {
+                Act("close", udo);
+                Act("close", config);
             }
         }
     }
