@@ -176,6 +176,106 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void RowAddedThroughTheDIAPIIsUpdatedByTheNextSave()
+        {
+            CreateSchemaAndTable();
+            new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
+            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Edit").Replace("LinkedTbl=\"OCRD\"", "LinkedTbl=\"\"").Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
+            Config handler = Config.GetByNameId("C3 Edit");
+            try
+            {
+                ConfigData.RefreshCache();
+                SchemaManager.Instance.InitializeSchemas();
+                ConfigData config = ConfigData.GetByCode(handler.Code);
+                BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
+                form.Start();
+                string uid = form._form.UniqueID;
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Green" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
+
+                // the saved row is changed in the same window and saved again
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Blue" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
+
+                Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM \"@C3_COLORS\" WHERE \"U_Color\" = 'Blue' AND \"U_DeletedF\" = 'N'")));
+                Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM \"@C3_COLORS\" WHERE \"U_Color\" = 'Green'")));
+                form._form.Close();
+            }
+            finally
+            {
+                handler.Delete();
+                ConfigData.RefreshCache();
+            }
+        }
+
+        [Fact]
+        public void PromptWhoseComboOffersNoValuesStillHandsTheValuesOnAtOk()
+        {
+            CreateSchemaAndTable();
+            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Prompt")).Import();
+            Config handler = Config.GetByNameId("C3 Prompt");
+            try
+            {
+                ConfigData.RefreshCache();
+                ConfigData config = ConfigData.GetByCode(handler.Code);
+                Dictionary<string, ConfigData.Parameter> parameters = new Dictionary<string, ConfigData.Parameter>
+                {
+                    { "Partner", new ConfigData.Parameter("Partner", "", "", "Partner", "", "SELECT \"CardCode\", \"CardName\" FROM \"OCRD\" WHERE \"CardCode\" = 'NONE'", "A") }
+                };
+                bool saved = false;
+                BrilaNix.View.UDTPromptForm prompt = new BrilaNix.View.UDTPromptForm(config, parameters, null);
+                prompt.ParamsSaved += (data, values) => saved = true;
+                prompt.Start();
+
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { B1Connector.GetB1Connector().Application.Forms.ActiveForm.UniqueID, "1" });
+
+                Assert.True(saved);
+                Assert.True(parameters["Partner"].HasValue);
+            }
+            finally
+            {
+                handler.Delete();
+                ConfigData.RefreshCache();
+            }
+        }
+
+        [Fact]
+        public void ConfigurationKeepsItsFieldSettingsWhenAnotherTableIsPickedAndTheFormIsCancelled()
+        {
+            CreateSchemaAndTable();
+            if (Scalar("SELECT 1 FROM \"OUTB\" WHERE \"TableName\" = 'C3_SIZES'") == null)
+            {
+                SAPbobsCOM.UserTablesMD table = (SAPbobsCOM.UserTablesMD)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserTables);
+                table.TableName = "C3_SIZES";
+                table.TableDescription = "sizes";
+                table.TableType = SAPbobsCOM.BoUTBTableType.bott_NoObject;
+                Assert.Equal(0, table.Add());
+            }
+            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Cancel")).Import();
+            Config handler = Config.GetByNameId("C3 Cancel");
+            string fields = "SELECT COUNT(*) FROM \"@COR_CUSTOM_UDTFLD\" WHERE \"Code\" = '" + handler.Code + "'";
+            long before = Convert.ToInt64(Scalar(fields));
+            try
+            {
+                new BrilaNix.View.UDTConfigForm(false).Load("C3 Cancel");
+                SAPbouiCOM.StandIn.Dispatch("set", new[] { "RENROLOR_UDT_CONFIG", "tFormTitle", "Sizes" });
+                SAPbouiCOM.StandIn.Dispatch("select", new[] { "RENROLOR_UDT_CONFIG", "cUDT", "C3_SIZES" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { "RENROLOR_UDT_CONFIG", "2" });
+
+                Assert.Equal(2L, before);
+                Assert.Equal(before, Convert.ToInt64(Scalar(fields)));
+            }
+            finally
+            {
+                SAPbouiCOM.StandIn.Dispatch("close", new[] { "RENROLOR_UDT_CONFIG" });
+                handler.Delete();
+                ConfigData.RefreshCache();
+            }
+        }
+
+        [Fact]
         public void GridQueriesJoinTheLinkedDescriptionApplyTheFilterAndKeepDeletedRowsOut()
         {
             CreateSchemaAndTable();
