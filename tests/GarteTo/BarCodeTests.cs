@@ -49,6 +49,18 @@ namespace Tests.EngineFramework
 		}
 
 		[Fact]
+		public void QRByteDataThatFillsTheSymbolExactlyIsAccepted()
+		{
+			// Seven bytes are the capacity of a 1-H symbol: header, data and terminator make 72
+			// bits, its nine data codewords, with no pad left over.
+			List<Codeword> codewords = Logic.GetSymbolCodewords("abcdefg", Settings(1, QRCodeErrorCorrectionLevel.H));
+			int[] data = { 0x40, 0x76, 0x16, 0x26, 0x36, 0x46, 0x56, 0x66, 0x70 };
+			Assert.Equal(26, codewords.Count);
+			for(int i = 0; i < data.Length; i++)
+				Assert.Equal(data[i], (int)codewords[i]);
+		}
+
+		[Fact]
 		public void PDF417CodewordsCarryLengthAndReedSolomonCheck()
 		{
 			PDF417Logic logic = new PDF417NumericMode().Create("01234567890123", 3, 0, 2);

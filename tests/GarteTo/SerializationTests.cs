@@ -28,5 +28,19 @@ namespace Tests.EngineFramework
 			Assert.Equal(2, readFill.Colors.Count);
 			Assert.Equal(Color.FromArgb(128, 10, 20, 30).ToArgb(), readFill.Colors[1].Color.ToArgb());
 		}
+
+		[Fact]
+		public void UnknownElementWithContentIsSkippedAndLaterPropertiesAreRead()
+		{
+			Shadow shadow = new Shadow(1, 2, new SolidFill(Color.Red));
+			StringWriter writer = new StringWriter();
+			XSerializationManager.Write(shadow, writer);
+			// An element no property knows (e.g. from another version), with content, before Fill.
+			string xml = writer.ToString();
+			xml = xml.Insert(xml.IndexOf("<Fill"), "<Retired type=\"System.String\"><Part>x</Part></Retired>");
+			Shadow read = Assert.IsType<Shadow>(XSerializationManager.Read(new StringReader(xml)));
+			SolidFill fill = Assert.IsType<SolidFill>(read.Fill);
+			Assert.Equal(Color.Red.ToArgb(), fill.Color.ToArgb());
+		}
 	}
 }
