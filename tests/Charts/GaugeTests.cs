@@ -131,6 +131,69 @@ namespace Tests.Charts
 			AssertPoint(center + Vector.FromPolar(250, Vector.ToRadians(135 + 270 * 0.75)), needle.EndPoint);
 		}
 
+		/// <summary>Records the texts a painted element draws, in the order it draws them.</summary>
+		private class TextRecorder : GDIPlusStream
+		{
+			public readonly System.Collections.Generic.List<string> Texts = new System.Collections.Generic.List<string>();
+			public TextRecorder(Graphics g) : base(g) { }
+			public override void DrawText(string text, Font font, Fill fill, VectorRectangle layoutRectangle, StringFormat format)
+			{
+				Texts.Add(text);
+				base.DrawText(text, font, fill, layoutRectangle, format);
+			}
+		}
+
+		private static string OdometerReading(double value)
+		{
+			GarteTo.Instrumentation.Model.Specialized.Odometer odometer = new GarteTo.Instrumentation.Model.Specialized.Odometer();
+			odometer.Font = new FontDescriptor("Arial", 12);
+			odometer.Bounds = new VectorRectangle(0, 0, 50, 60);
+			odometer.Value = value;
+			using (Bitmap bitmap = new Bitmap(320, 320))
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				TextRecorder stream = new TextRecorder(g);
+				odometer.Paint(new PaintArguments(stream, VectorRectangle.Empty));
+				// The cells are drawn from the right, one digit each.
+				stream.Texts.Reverse();
+				return string.Concat(stream.Texts.ToArray());
+			}
+		}
+
+		[Fact]
+		public void Odometer_ShowsTheLowDigitsOfItsValue()
+		{
+			string reading = OdometerReading(42);
+			int cells = reading.Length;
+			Assert.InRange(cells, 3, 5);
+			Assert.Equal(new string('0', cells - 2) + "42", reading);
+			// A value wider than the cells shows its last digits, as a mechanical counter does.
+			Assert.Equal("1234567".Substring(7 - cells), OdometerReading(1234567));
+			// A negative value shows its digits and does not stop the painting.
+			Assert.Equal(new string('0', cells - 2) + "42", OdometerReading(-42));
+		}
+
+		[Fact]
+		public void Highlight_WithANegativeSweepCoversTheSameCrescentAsThePositiveOne()
+		{
+			Highlight negative = new Highlight();
+			negative.Center = new Vector(500, 500);
+			negative.Radius = 300;
+			negative.Angle = 0;
+			negative.SweepAngle = -60;
+			Highlight positive = new Highlight();
+			positive.Center = new Vector(500, 500);
+			positive.Radius = 300;
+			positive.Angle = -60;
+			positive.SweepAngle = 60;
+			// The crescent lies along the outer arc between -60 and 0 degrees; the centre is outside it.
+			Assert.True(negative.GetHitTest(new Vector(500, 500) + Vector.FromPolar(290, Vector.ToRadians(-30))));
+			Assert.False(negative.GetHitTest(new Vector(500, 500)));
+			for (int x = 150; x <= 850; x += 50)
+				for (int y = 150; y <= 850; y += 50)
+					Assert.Equal(positive.GetHitTest(new Vector(x, y)), negative.GetHitTest(new Vector(x, y)));
+		}
+
 		private static void AssertPoint(Vector expected, Vector actual)
 		{
 			Assert.Equal(expected.X, actual.X, 6);
