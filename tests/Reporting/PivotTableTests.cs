@@ -57,10 +57,11 @@ namespace Tests.Reporting
 		}
 
 		/// <summary>
-		/// Renders a pivot table over the sales and reads its cells back as rows of texts (top to
-		/// bottom, left to right), the table caption row left out.
+		/// Renders a pivot table over the sales (or the given table, walked with the nested field)
+		/// and reads its cells back as rows of texts (top to bottom, left to right), the table
+		/// caption row left out.
 		/// </summary>
-		private static string[][] Render(DataCubeLayout layout, bool withRows, string filter = "")
+		private static string[][] Render(DataCubeLayout layout, bool withRows, string filter = "", DataTable source = null, string nested = null)
 		{
 			Document document = new Document();
 			document.ScriptLanguage = ScriptLanguage.CSharp;
@@ -69,7 +70,9 @@ namespace Tests.Reporting
 			document.Pages.Add(page);
 			PivotTable pivot = new PivotTable();
 			pivot.Name = "pivotTable1";
-			pivot.DataSource = "Sales";
+			pivot.DataSource = source == null ? "Sales" : source.TableName;
+			if (nested != null)
+				pivot.NestedFields.Add(new NestedField { Path = nested });
 			pivot.Layout = layout;
 			pivot.FilterExpression = filter;
 			pivot.ShowTableCaption = false;
@@ -77,7 +80,7 @@ namespace Tests.Reporting
 
 			ReportGenerator generator = new ReportGenerator();
 			generator.Template = document;
-			generator.DataSources.Add("Sales", Sales(withRows));
+			generator.DataSources.Add(pivot.DataSource, source ?? Sales(withRows));
 			Document result = generator.RenderDocument((GarteTo.Reporting.Rendering.IRenderSite)null);
 			return result.Pages[0].Controls.OfType<TextBox>()
 				.GroupBy(box => Math.Round(box.Location.Y, 3))
@@ -114,6 +117,37 @@ namespace Tests.Reporting
 			Assert.Equal(new[] { "Customer", "Total" }, empty[1]);
 			Assert.Equal(new[] { "Total", "" }, empty[2]);
 			Assert.Equal(3, empty.Length);
+		}
+
+		[Fact]
+		public void ANestedFieldGivesOneRecordPerOrderAndLine()
+		{
+			DataSet data = new DataSet();
+			DataTable orders = data.Tables.Add("Orders");
+			orders.Columns.Add("Id", typeof(int));
+			orders.Columns.Add("Customer", typeof(string));
+			orders.Rows.Add(1, "Acme");
+			orders.Rows.Add(2, "Bolt");
+			DataTable lines = data.Tables.Add("Lines");
+			lines.Columns.Add("OrderId", typeof(int));
+			lines.Columns.Add("Item", typeof(string));
+			lines.Columns.Add("Amount", typeof(decimal));
+			lines.Rows.Add(1, "A", 10m);
+			lines.Rows.Add(1, "B", 7m);
+			lines.Rows.Add(2, "A", 5m);
+			lines.Rows.Add(2, "C", 1m);
+			data.Relations.Add("Lines", orders.Columns["Id"], lines.Columns["OrderId"]);
+			DataCubeLayout layout = new DataCubeLayout();
+			layout.YDimensions.Add(new Field { Caption = "Customer", Expression = "GetData(\"Orders.Customer\")" });
+			layout.XDimensions.Add(new Field { Caption = "Item", Expression = "GetData(\"Orders.Lines.Item\")" });
+			layout.Facts.Add(new Field { Caption = "Amount", Expression = "GetData(\"Orders.Lines.Amount\")" });
+
+			string[][] table = Render(layout, true, "", orders, "Lines");
+
+			Assert.Equal(new[] { "Customer", "A", "B", "C", "Total" }, table[1]);
+			Assert.Equal(new[] { "Acme", "10", "7", "", "17" }, table[2]);
+			Assert.Equal(new[] { "Bolt", "5", "", "1", "6" }, table[3]);
+			Assert.Equal(new[] { "Total", "15", "7", "1", "23" }, table[4]);
 		}
 
 		[Fact]
