@@ -157,6 +157,30 @@ namespace Tests.ReportDesigner
 		}
 
 		[Fact]
+		public void AChangeMadeAfterUndoingPastTheSaveLeavesTheReportModified()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			string file = Path.Combine(Path.GetTempPath(), "designer" + Guid.NewGuid().ToString("N") + ".xml");
+			using (GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner())
+			{
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				designer.InsertControl(typeof(TextBox));
+				designer.SetSelectionPropertyValue("Text", typeof(string), "saved");
+				designer.SaveDocument(file);
+				Assert.False(designer.Modified);
+
+				// The saved change is undone and another one takes its place: the report now
+				// differs from the file, so closing it must ask to save.
+				designer.Undo();
+				designer.SetSelectionPropertyValue("Text", typeof(string), "other");
+				Assert.True(designer.Modified);
+			}
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void WithTheRulersShownThePageMovesPastThemAndTheMouseStillDragsTheControlUnderIt()
 		{
 			Detail detail;
