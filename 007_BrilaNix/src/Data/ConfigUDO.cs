@@ -81,7 +81,6 @@ namespace BrilaNix.Data
                     oUserObjectsMD.Code = TableNameConfig;
                     oUserObjectsMD.Name = UDOName;
                     oUserObjectsMD.TableName = TableNameConfig;
-                    oUserObjectsMD.ChildTables.Add();
                     oUserObjectsMD.ChildTables.TableName = TableNameParam;
 
                     schemaChanged = true;
