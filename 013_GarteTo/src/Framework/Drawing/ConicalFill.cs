@@ -362,7 +362,7 @@ namespace GarteTo.Framework.Drawing
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Colors.Count ^ centerColor.ToArgb();
 		}
 		
 		private class AnglesComparer : IComparer

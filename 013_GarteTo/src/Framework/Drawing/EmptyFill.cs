@@ -71,7 +71,7 @@ namespace GarteTo.Framework.Drawing
 		/// <returns>Хэш код</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return GetType().GetHashCode();
 		}
 		#endregion
 	}

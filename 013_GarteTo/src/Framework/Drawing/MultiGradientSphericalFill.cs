@@ -206,7 +206,7 @@ namespace GarteTo.Framework.Drawing
 		/// <include file='doc.xml' path='//informalDoc/RefMethod[@name="GetHashCode"]/*' />
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return colors.Count ^ (radius == 0 ? 0 : radius.GetHashCode());
 		}		
 
 		#endregion

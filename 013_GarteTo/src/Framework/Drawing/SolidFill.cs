@@ -63,7 +63,7 @@ namespace GarteTo.Framework.Drawing
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return color.ToArgb();
 		}
 	}
 
@@ -156,7 +156,7 @@ namespace GarteTo.Framework.Drawing
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return startColor.ToArgb() ^ (endColor.ToArgb() * 31) ^ (angle == 0 ? 0 : angle.GetHashCode());
 		}
 	}
 
@@ -257,7 +257,7 @@ namespace GarteTo.Framework.Drawing
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return colors.Count ^ (angle == 0 ? 0 : angle.GetHashCode());
 		}
 	}
 
