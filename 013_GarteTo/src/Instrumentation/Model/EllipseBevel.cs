@@ -28,7 +28,7 @@ namespace GarteTo.Instrumentation.Model
         private double downOffset;
 		private Fill fill;
 		Stroke stroke;
-        private Margins margins = new Margins(10);
+        private Margins margins = new Margins(0);
         private Shadow bevelShadow = new Shadow();
         #endregion
 
