@@ -190,8 +190,9 @@ namespace GarteTo.Instrumentation.Model
 					Bounds.Width - Margins.Left - Margins.Right,
 					Bounds.Height - Margins.Top - Margins.Bottom);
 				// Here the fill paints the text, not a background.
-				args.Stream.DrawText(Text, Font.GetFont(), fill,
-					bounds, TextAlign);
+				using (Font gdiFont = Font.GetFont())
+					args.Stream.DrawText(Text, gdiFont, fill,
+						bounds, TextAlign);
 			}
 			// The frame is stroked after the text, and whether or not any text was drawn.
 			args.Stream.DrawRectangle(stroke, Bounds);
