@@ -386,6 +386,8 @@ namespace GarteTo.Reporting.Designer.RibbonUI
                     // the same property name separately on each type.
                     PropertyDescriptor pd = GetPropertyDescriptor(reportControl.GetType(),
                                                                   propertyDefinition.PropertyName);
+                    if (pd == null)
+                        continue;
 
                     object oldValue = pd.GetValue(reportControl);
 
