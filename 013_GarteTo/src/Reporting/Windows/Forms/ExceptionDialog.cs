@@ -43,6 +43,10 @@ namespace GarteTo.Reporting.Windows.Forms
 
 		public ExceptionQueryResult ShowException(Exception e, IWin32Window owner)
 		{
+			// Called from the render thread: the dialog is shown on the owner's thread.
+			Control c = owner as Control;
+			if (c != null && c.InvokeRequired)
+				return (ExceptionQueryResult)c.Invoke((Func<ExceptionQueryResult>)(() => ShowException(e, owner)));
 			messageBox.Text = e.Message;
 			switch (ShowDialog(owner))
 			{
