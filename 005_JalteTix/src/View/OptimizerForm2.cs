@@ -1596,23 +1596,31 @@ namespace JalteTix.View
                     // find on that key, so the rule comes back as a stored record in OK mode.
                     var thread = new ThreadStart(() =>
                     {
-                        while (!string.IsNullOrEmpty(this.txtObjectKey.Value))
+                        try
                         {
-                            Thread.Sleep(100);
+                            while (!string.IsNullOrEmpty(this.txtObjectKey.Value))
+                            {
+                                Thread.Sleep(100);
+                            }
+
+                            // Clearing the fixed rule type lets later resets empty the rule type combo
+                            // again. Re-enabling the update button undoes the disable done just above
+                            // and in UpdatePressed.
+                            this.fixedRuleType = false;
+                            this.cmbRuleType.Enabled = true;
+                            this.btnUpdate.Enabled = true;
+
+                            this.Show(link);
+                            this.form.Mode = FormModes.OK;
                         }
-
-                        // Clearing the fixed rule type lets later resets empty the rule type combo
-                        // again. Re-enabling the update button undoes the disable done just above
-                        // and in UpdatePressed.
-                        this.fixedRuleType = false;
-                        this.cmbRuleType.Enabled = true;
-                        this.btnUpdate.Enabled = true;
-
-                        this.Show(link);
-                        this.form.Mode = FormModes.OK;
+                        catch (Exception threadEx)
+                        {
+                            this.HandleException(threadEx);
+                        }
                     });
 
                     var newThread = new Thread(thread);
+                    newThread.IsBackground = true;
                     newThread.Start();
                 }
             }
