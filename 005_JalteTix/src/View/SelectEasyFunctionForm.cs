@@ -140,15 +140,23 @@ namespace JalteTix.View
                 // polling.
                 ThreadStart formCloser = new ThreadStart(() =>
                 {
-                    while (!efForm.IsLoaded)
+                    try
                     {
-                        Thread.Sleep(100);
-                    }
+                        while (!efForm.IsLoaded)
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    this.form.Close();
+                        this.form.Close();
+                    }
+                    catch (Exception threadEx)
+                    {
+                        ModuleUtils.Log(threadEx);
+                    }
                 });
 
                 Thread thread = new Thread(formCloser);
+                thread.IsBackground = true;
                 thread.Start();
 
                 // The grid holds only names, so the rule is looked up by name.
@@ -169,15 +177,23 @@ namespace JalteTix.View
 
                 ThreadStart formCloser = new ThreadStart(() =>
                 {
-                    while (!efForm.IsLoaded)
+                    try
                     {
-                        Thread.Sleep(100);
-                    }
+                        while (!efForm.IsLoaded)
+                        {
+                            Thread.Sleep(100);
+                        }
 
-                    this.form.Close();
+                        this.form.Close();
+                    }
+                    catch (Exception threadEx)
+                    {
+                        ModuleUtils.Log(threadEx);
+                    }
                 });
 
                 Thread thread = new Thread(formCloser);
+                thread.IsBackground = true;
                 thread.Start();
 
                 efForm.AllowBrowsing = false;
