@@ -43,7 +43,7 @@ namespace JalteTix.View
             
             if (fbForm == null)
             {
-                fbForm = new FunctionButtonForm();
+                return new FunctionButtonForm();
             }
             else
             {
@@ -59,6 +59,7 @@ namespace JalteTix.View
         {
             try
             {
+                fbForm = this;
                 if (!ShowForm())
                 {
                     return;
