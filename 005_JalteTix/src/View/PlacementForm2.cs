@@ -34,7 +34,7 @@ namespace JalteTix.View
         {
             if (pForm == null)
             {
-                pForm = new PlacementForm2();
+                return new PlacementForm2();
             }
             else
             {
@@ -60,6 +60,7 @@ namespace JalteTix.View
             try
             {
                 wizard = new JalteTix.Logic.ItemWizard(this);
+                pForm = this;
                 if (!ShowForm()) { return; }
                 FillList();
             }
