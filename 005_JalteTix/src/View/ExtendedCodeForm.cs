@@ -42,7 +42,7 @@ namespace JalteTix.View
         {
             if (ecForm == null)
             {
-                ecForm = new ExtendedCodeForm();
+                return new ExtendedCodeForm();
             }
             else
             {
@@ -57,13 +57,16 @@ namespace JalteTix.View
         {
             try
             {
+                ecForm = this;
                 if (!ShowForm())
                 {
+                    ecForm = null;
                     return;
                 }
             }
             catch (Exception ex)
             {
+                ecForm = null;
                 ModuleUtils.Log(ex);
             }
         }
