@@ -48,7 +48,7 @@ namespace JalteTix.View
         {
             if (imForm == null)
             {
-                imForm = new ImportForm();
+                return new ImportForm();
             }
             else
             {
@@ -62,12 +62,17 @@ namespace JalteTix.View
             try 
             {
                 // Handlers are registered only when the form was built from XML.
+                imForm = this;
                 if(!ShowForm())
+                {
+                    imForm = null;
                     return;
+                }
                 RegisterHandler();
             }
             catch (Exception e)
             {
+                imForm = null;
                 ModuleUtils.Log(e);
             }
         }
