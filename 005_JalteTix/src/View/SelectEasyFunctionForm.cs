@@ -126,6 +126,34 @@ namespace JalteTix.View
             Button.GetFromUID(this.form, "B_CREATE").AddHandler_ItemPressed(SwissAddonFramework.UI.Components.ModeComponent.FormModes.All, this.ButtonCreatePressed);
         }
 
+        /// <summary>
+        /// Polls every 100 ms on a separate thread until the rule form reports it is loaded, then
+        /// closes the picker. If the form never loads, the thread keeps polling.
+        /// </summary>
+        private void CloseWhenLoaded(EasyFunctionsForm efForm)
+        {
+            ThreadStart formCloser = new ThreadStart(() =>
+            {
+                try
+                {
+                    while (!efForm.IsLoaded)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    this.form.Close();
+                }
+                catch (Exception threadEx)
+                {
+                    ModuleUtils.Log(threadEx);
+                }
+            });
+
+            Thread thread = new Thread(formCloser);
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
         private void OpenRulePressed(LinkPressed e)
         {
             try
@@ -135,29 +163,7 @@ namespace JalteTix.View
                 string rule = this.grid.GetValue("Rule", e.Row);
                 var efForm = new EasyFunctionsForm();
 
-                // Polls every 100 ms on a separate thread until the rule form reports it is
-                // loaded, then closes the picker. If the form never loads, the thread keeps
-                // polling.
-                ThreadStart formCloser = new ThreadStart(() =>
-                {
-                    try
-                    {
-                        while (!efForm.IsLoaded)
-                        {
-                            Thread.Sleep(100);
-                        }
-
-                        this.form.Close();
-                    }
-                    catch (Exception threadEx)
-                    {
-                        ModuleUtils.Log(threadEx);
-                    }
-                });
-
-                Thread thread = new Thread(formCloser);
-                thread.IsBackground = true;
-                thread.Start();
+                this.CloseWhenLoaded(efForm);
 
                 // The grid holds only names, so the rule is looked up by name.
                 var efRule = EasyFunctionRule.GetByName(rule);
@@ -175,26 +181,7 @@ namespace JalteTix.View
             {
                 var efForm = new EasyFunctionsForm();
 
-                ThreadStart formCloser = new ThreadStart(() =>
-                {
-                    try
-                    {
-                        while (!efForm.IsLoaded)
-                        {
-                            Thread.Sleep(100);
-                        }
-
-                        this.form.Close();
-                    }
-                    catch (Exception threadEx)
-                    {
-                        ModuleUtils.Log(threadEx);
-                    }
-                });
-
-                Thread thread = new Thread(formCloser);
-                thread.IsBackground = true;
-                thread.Start();
+                this.CloseWhenLoaded(efForm);
 
                 efForm.AllowBrowsing = false;
                 // Passes the base form and trigger item and column through to the rule form.
