@@ -21,8 +21,6 @@ namespace JalteTix.View
 
         private static ExportForm2 expForm;
 
-        private bool handlersRegistered;
-
         /// <summary>
         /// There is one form per process. A repeated call makes the existing form visible again
         /// instead of building a new one, and the close handler resets expForm so the next call
@@ -32,10 +30,7 @@ namespace JalteTix.View
         {
             if (expForm == null)
             {
-                ExportForm2 created = new ExportForm2();
-                if (created.handlersRegistered)
-                    expForm = created;
-                return created;
+                return new ExportForm2();
             }
             else
                 expForm.exportForm.Visible = true;
@@ -51,17 +46,19 @@ namespace JalteTix.View
             try
             {
                 // If the form could not be built, no handlers are registered. The instance is
-                // still returned.
+                // still returned, but not kept.
+                expForm = this;
                 if (!ShowForm())
                 {
+                    expForm = null;
                     return;
                 }
                 RegisterHandler();
-                handlersRegistered = true;
 
             }
             catch (Exception e)
             {
+                expForm = null;
                 JalteTix.ModuleUtils.Log(e);
             }
         }
