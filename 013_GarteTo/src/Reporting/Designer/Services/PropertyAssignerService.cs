@@ -84,8 +84,9 @@ namespace GarteTo.Reporting.Designer.Services
             catch
             {
                 // This also undoes commands that earlier calls added to the shared composite, and
-                // the exception is swallowed.
+                // the exception is passed on to the caller.
                 ccm.Undo();
+                throw;
             }
         }
 
