@@ -276,6 +276,9 @@ namespace GarteTo.Reporting.Designer.Services
             foreach (ReportControl rc in rcCollection)
                 rcList.Add(rc);
             
+            if (rcList.Count < 2)
+                return;
+
             // The gap is computed from the positions before any control moves.
             double distance = CalculateNewDistance(rcCollection, direction);
 
