@@ -127,8 +127,11 @@ namespace GarteTo.Reporting.Export.ExcelXml
         {
             // Removing before adding makes a repeated registration replace the adapter for that
             // type instead of throwing.
-            ExcelXmlExportFilter.AdaptersTypes.Remove(controlType);
-            ExcelXmlExportFilter.AdaptersTypes.Add(controlType, adapterType);
+            lock (AdaptersTypes)
+            {
+                ExcelXmlExportFilter.AdaptersTypes.Remove(controlType);
+                ExcelXmlExportFilter.AdaptersTypes.Add(controlType, adapterType);
+            }
          }
 
         /// <summary>
@@ -155,13 +158,17 @@ namespace GarteTo.Reporting.Export.ExcelXml
         {
             // Adapters are rebuilt from the registrations on every export, so later registrations
             // are picked up. Each adapter type needs a public parameterless constructor.
-            Adapters.Clear();
-            foreach (Type key in AdaptersTypes.Keys)
+            Hashtable adapters = new Hashtable();
+            lock (AdaptersTypes)
             {
-                ExcelXmlAdapter adapter = (ExcelXmlAdapter)Activator.CreateInstance((Type)AdaptersTypes[key]);
+                foreach (Type key in AdaptersTypes.Keys)
+                {
+                    ExcelXmlAdapter adapter = (ExcelXmlAdapter)Activator.CreateInstance((Type)AdaptersTypes[key]);
 				
-                Adapters.Add(key, adapter);
+                    adapters.Add(key, adapter);
+                }
             }
+            Adapters = adapters;
         }
 	}
 }
