@@ -329,7 +329,7 @@ namespace GarteTo.Reporting.Export.ExcelXml
                 writer.WriteAttributeString("ss", "Position", null, position);
                 writer.WriteAttributeString("ss", "LineStyle", null, this.GetLineStyle(borderLine.Style));
                 // Widths below 1, including 0, are written as 1.
-                writer.WriteAttributeString("ss", "Weight", null, Math.Max(borderLine.Width, 1d).ToString());
+                writer.WriteAttributeString("ss", "Weight", null, Math.Max(borderLine.Width, 1d).ToString(CultureInfo.InvariantCulture));
                 writer.WriteAttributeString("ss", "Color", null, this.GetColor(borderLine.Color));
                 writer.WriteEndElement();
             }
@@ -747,7 +747,16 @@ namespace GarteTo.Reporting.Export.ExcelXml
             // Breaks are recorded only in the pass after EndMatrix, the one that places cells.
             if (countBreaks)
             {
-                pageBreaks.Add(this.yy.Count - 1);
+                double pageBottom = this.currentY + this.Round(pageHeight);
+                int linesOnPages = 0;
+                foreach (double line in this.yy.Keys)
+                {
+                    if (line <= pageBottom)
+                    {
+                        linesOnPages++;
+                    }
+                }
+                pageBreaks.Add(linesOnPages - 1);
             }
             // The offset advances by the rounded page height, the same amount in both passes, so
             // GetRange hits the lines AddRect registered.
