@@ -155,6 +155,7 @@ namespace GarteTo.Reporting.Export.Html
                 for (int f=backgroundControls.Count-1; f>=0; f--)
                 {
                     ReportControl c = (ReportControl) backgroundControls[f];
+                    g.ResetTransform();
                     g.TranslateTransform((float) (c.Bounds.Left-minLeft), (float) (c.Bounds.Top-minTop));
                     c.Paint(new PaintArguments(g, VectorRectangle.Empty));                    
                 }
