@@ -30,15 +30,15 @@ namespace GarteTo.Reporting.Export.Pdf.Adapters
                 if (options.KeepOriginalImageResolutionAndQuality)
                 {
                     // This gives one pixel per size unit, at 300 dpi.
-                    bmp = new Bitmap((int)_control.Size.Width, (int)_control.Size.Height);
+                    bmp = new Bitmap(Math.Max(1, (int)_control.Size.Width), Math.Max(1, (int)_control.Size.Height));
                     bmp.SetResolution(300, 300);
                 }
                 else
                 {
                     // Pixel size scales with the resolution over 300. A 600-unit width at 150 dpi
                     // gives 300 pixels.
-                    bmp = new Bitmap((int)(_control.Size.Width * options.ImageResolution / 300),
-                                     (int)(_control.Size.Height * options.ImageResolution / 300));
+                    bmp = new Bitmap(Math.Max(1, (int)(_control.Size.Width * options.ImageResolution / 300)),
+                                     Math.Max(1, (int)(_control.Size.Height * options.ImageResolution / 300)));
                     bmp.SetResolution((float)(options.ImageResolution), (float)(options.ImageResolution));
                 }
 
