@@ -24,7 +24,7 @@ namespace GarteTo.Reporting.Export.Pdf
 
     public bool EmbedFonts
     {
-      get { return true; }
+      get { return _embedFonts; }
       set { _embedFonts = value; }
     }
 
@@ -233,7 +233,7 @@ namespace GarteTo.Reporting.Export.Pdf
         /// Gets or sets a value indicating whether the document should be compressed.
         /// </summary>
         [Category("Filter Options")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool Compress
         {
             get { return _options.Compress; }
