@@ -132,7 +132,14 @@ namespace GarteTo.Reporting.Export.Rtf.Adapters
 
                 // The scaling words must come before the hex data, since picture properties
                 // precede the data inside the group.
-                s.Append(GetRtfBitmap(image, quality));
+                // A stretched picture is stored downsampled by the scale factor, which the
+                // percentages above make up for.
+                using (Image scaled = (picture.SizeMode == PictureSizeMode.Stretch && scale > 1)
+                    ? new Bitmap(image, Math.Max(1, image.Width / scale), Math.Max(1, image.Height / scale))
+                    : null)
+                {
+                    s.Append(GetRtfBitmap(scaled ?? image, quality));
+                }
             }
             s.Append("}");
 
