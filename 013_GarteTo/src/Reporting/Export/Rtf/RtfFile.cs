@@ -119,6 +119,7 @@ namespace GarteTo.Reporting.Export.Rtf
                 for (int i = backgroundControls.Count - 1; i >= 0; i--)
                 {
                     ReportControl c = (ReportControl)backgroundControls[i];
+                    g.ResetTransform();
                     g.TranslateTransform((float)(c.Bounds.Left - left),
                         (float)(c.Bounds.Top - top));
                     c.Paint(new PaintArguments(g, new Framework.Drawing.VectorRectangle(0, 0, 0, 0)));
