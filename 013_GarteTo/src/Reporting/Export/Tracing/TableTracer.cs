@@ -251,6 +251,9 @@ public class TableTracer
 		Y.Clear();
 		rows.Clear();
 		Cells.Clear();
+		currentRowCells.Clear();
+		currentRow = -1;
+		yPosition = 0.0;
 	}
 
 	public Vector GetCellSpan(int col, int row)
