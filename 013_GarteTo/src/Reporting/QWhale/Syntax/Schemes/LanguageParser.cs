@@ -25,7 +25,7 @@ namespace GarteTo.Reporting.QWhale.Syntax.Schemes
 		private Languages language;
 
 		[Description("Specifies language to analize.")]
-		[DefaultValue(Languages.Cs)]
+		[DefaultValue(Languages.Custom)]
 		public Languages Language
 		{
 			get { return language; }
