@@ -355,8 +355,7 @@ namespace GarteTo.Reporting.Rendering
 
 		/// <summary>
 		/// Places pageInfo at [row, column]. Each missing column before it is filled by rendering
-		/// the template page, and the code relies on that render leaving its page in
-		/// productionPageInfo.
+		/// the template page, whose own RenderPage stores that page in the gap.
 		/// </summary>
 		void AddPage(PageInfo pageInfo, int row, int column)
 		{
@@ -381,7 +380,7 @@ namespace GarteTo.Reporting.Rendering
 				{
 					this.crossIndex = i;
 					TemplatePage.RenderInstance();
-					rowPages.Add(productionPageInfo);
+					if (rowPages.Count == i) rowPages.Add(productionPageInfo);
 				}
 
 				this.crossIndex = column;
