@@ -3288,8 +3288,8 @@ namespace GarteTo.Reporting.View
 
         private void vScrollBar_Scroll(object sender, ScrollEventArgs e)
         {
-            // Values at or past VScrollBarMaximum are pulled back to it and are not passed to the
-            // controller.
+            // Values at or past VScrollBarMaximum are pulled back to it before they are passed to
+            // the controller.
             if (e.NewValue < ViewController.VScrollBarMaximum)
             {
                 ViewController.VScrollBarPosition = e.NewValue;
@@ -3297,6 +3297,7 @@ namespace GarteTo.Reporting.View
             else
             {
                 e.NewValue = (int)ViewController.VScrollBarMaximum;
+                ViewController.VScrollBarPosition = e.NewValue;
             }
             RememberPosition();
         }
