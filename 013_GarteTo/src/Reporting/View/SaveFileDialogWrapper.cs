@@ -48,6 +48,8 @@ namespace GarteTo.Reporting.View
 
 		public bool ShowDialog()
 		{
+			InvokeThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ShowWinDialog));
+			InvokeThread.SetApartmentState(System.Threading.ApartmentState.STA);
 			InvokeThread.Start(this);
 			// Blocks until the dialog closes. Results are read only after Join, so values written
 			// by the dialog thread are visible.
