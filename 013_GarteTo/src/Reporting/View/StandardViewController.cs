@@ -42,7 +42,7 @@ namespace GarteTo.Reporting.View
 
 		protected virtual Vector MaxPageSize
 		{
-			get { return CurrentPage.Size; }
+			get { return CurrentPage != null ? CurrentPage.Size : VisibleAreaSize; }
 		}
 
 		public override Size ClientSize
