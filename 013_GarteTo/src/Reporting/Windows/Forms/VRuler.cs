@@ -79,9 +79,8 @@ namespace GarteTo.Reporting.Windows.Forms
 				int y = (int)Math.Round(origin + tickStep * tick);
 				if (tick % Divisions == 0)
 				{
-					// Below the origin the labels are multiplied by Step, whereas above it they
-					// show the plain unit count.
-					graphics.DrawString(((int)(Step * tick / Divisions)).ToString(), Font, textBrush, new Rectangle(1, y - fontHeight / 2 + 1, 22, fontHeight), format);
+					// Below the origin the labels count steps, as above it and on the horizontal ruler.
+					graphics.DrawString((tick / Divisions).ToString(), Font, textBrush, new Rectangle(1, y - fontHeight / 2 + 1, 22, fontHeight), format);
 				}
 				else
 				{
