@@ -228,7 +228,7 @@ namespace GarteTo.Reporting.Wizards
 		private string GetFieldWithoutDataSource(string fieldName)
 		{
 			int i = fieldName.IndexOf(dataSourceTextBox.Text);
-			if (i != -1)
+			if (i != -1 && dataSourceTextBox.Text.Length > 0)
 				fieldName = fieldName.Substring(i + dataSourceTextBox.Text.Length + 1);
 
 			return fieldName;
@@ -569,7 +569,10 @@ namespace GarteTo.Reporting.Wizards
 			FieldInfo field = (FieldInfo)fieldsListView.SelectedItems[0].Tag;
 			if (widthTextBox.Text.Length > 0)
 			{
-				field.Field.Width = float.Parse(widthTextBox.Text);
+				float newWidth;
+				if (!float.TryParse(widthTextBox.Text, out newWidth))
+					return;
+				field.Field.Width = newWidth;
 				fieldsListView.SelectedItems[0].SubItems[2].Text = widthTextBox.Text;
 			}
 			else
