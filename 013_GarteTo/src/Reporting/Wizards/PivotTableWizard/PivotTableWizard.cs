@@ -203,6 +203,7 @@ namespace GarteTo.Reporting.Wizards.PivotTableWizard
 			pt.Size = new Framework.Drawing.Vector(pt.Size.X, 8 * this.RowHeight);
 			pt.RowHeight = this.RowHeight;
 			pt.AutoColumnWidth = this.AutoColumnWidth;
+			pt.DimensionOnEveryPage = this.DimensionOnEveryPage;
 			pt.ShowRepeatText = this.ShowRepeatText;
 			pt.ShowSingleFact = this.ShowSingleFact;
 			pt.ShowTableCaption = this.ShowTableCaption;
