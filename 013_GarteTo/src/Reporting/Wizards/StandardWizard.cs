@@ -132,11 +132,11 @@ namespace GarteTo.Reporting.Wizards {
 				groupBand.Name = CheckName("groupBand" + postfix);
 				groupBand.GroupExpression = group.GetResultExpression();
 
-				AddSection(dataBand, groupBand, Step);
 				AddGroupHeader(groupBand, postfix, group, totalWidth, level + 1);
 				AddGroupSection(dataSection, postfix, level + 1, totalWidth, widthK, groupBand, groupLevel + 1, layoutType);
 
 				AddFooter(groupBand, postfix, widthK, totalWidth, dataSection.Fields, level + 1, layoutType);
+				AddSection(dataBand, groupBand, groupBand.Size.Height);
 			}
 		}
 
@@ -227,7 +227,6 @@ namespace GarteTo.Reporting.Wizards {
 				// The next box starts after the quantized width, not the raw one, so boxes meet
 				// edge to edge.
 				left += rq.Width;
-				header.Bounds = rq;
 			}
 
 			return header;
@@ -339,7 +338,7 @@ namespace GarteTo.Reporting.Wizards {
 		void AddSection(DataBandBase band, Section section, double height) {
 			band.Controls.Add(section);
 			section.Bounds = new VectorRectangle(0, Gap + band.Size.Y, Page.Size.Width, height);
-			section.Size += new Vector(0, height + Gap);
+			band.Size += new Vector(0, height + Gap);
 		}
 
 		void AddDetail(DataBandBase band, DetailBase detail, double height) {
