@@ -453,7 +453,7 @@ namespace GarteTo.Reporting.Wizards
 			this.locationTextBox.ReadOnly = true;
 			this.locationTextBox.Size = new System.Drawing.Size(368, 20);
 			this.locationTextBox.TabIndex = 1;
-			this.locationTextBox.Click += new System.EventHandler(this.locationTextBox_TextChanged);
+			this.locationTextBox.TextChanged += new System.EventHandler(this.locationTextBox_TextChanged);
 			// 
 			// locationLabel
 			// 
