@@ -96,9 +96,12 @@ namespace GarteTo.Writers.Excel
 
         private string CorrectName(string name)
         {
-            // Trims these characters only at the ends, not inside. A name made only of them
-            // becomes "Sheet".
+            // Removes these characters anywhere in the name and keeps at most 31 characters. A name
+            // made only of them becomes "Sheet".
             name = name.Trim(new char[] {':', '\\', '/', '?', '*', '[', ']', '\n', '\r'});
+            name = string.Join("", name.Split(new char[] {':', '\\', '/', '?', '*', '[', ']', '\n', '\r'}));
+            if (name.Length > 31)
+                name = name.Substring(0, 31);
             if (name.Length == 0)
                 return "Sheet";
             return name;
