@@ -168,6 +168,7 @@ namespace GarteTo.Writers.Flash {
 				switch(types[pathIterator] % 8) {
 					case (int)PathPointType.Start:
 						Add(new FlashPathPoint(new FlashVector(points[pathIterator]), FlashPointType.MovePoint));
+						oldIndex = pathIterator - 1;
 						break;
 					case (int)PathPointType.Line:
 						// Offsets are taken from begin, the previously consumed path point.
@@ -203,8 +204,8 @@ namespace GarteTo.Writers.Flash {
 				// For cubics, begin moves to the end point consumed last.
 				begin = points[pathIterator];
 				if((types[pathIterator] & (byte)PathPointType.CloseSubpath) == (byte)PathPointType.CloseSubpath){
-					// Closing adds a line back to the subpath's first point, which is the one
-					// after the previous close, or point 0 for the first subpath.
+					// Closing adds a line back to the subpath's first point, which is the most
+					// recent start point.
 					Add(new FlashPathPoint(new FlashVector(points[oldIndex + 1]) - new FlashVector(begin), FlashPointType.LinePoint));
 					oldIndex = pathIterator;
 				}
