@@ -254,13 +254,14 @@ namespace GarteTo.Writers.Flash
 				htmlString.Append( "<u>" );
 			}
 
-			htmlString.Append( text );
+			if ( text != null )
+				htmlString.Append( text.Replace( "&", "&amp;" ).Replace( "<", "&lt;" ).Replace( ">", "&gt;" ) );
 			htmlString.Append( "</p>" );
 
-            char[] symbols = htmlString.ToString().ToCharArray();
-			// One byte per char here too; only the low 8 bits of each survive.
+            byte[] symbols = System.Text.Encoding.UTF8.GetBytes( htmlString.ToString() );
+			// Text is written as UTF-8 bytes, as version 6 files expect.
 			for ( int i = 0; i < symbols.Length; ++i )	//write htmlString
-				binaryWriter.Write( (byte)symbols[i] );
+				binaryWriter.Write( symbols[i] );
 
 			binaryWriter.Write( (byte)0 ); // HTML text is a multiline Null Terminated String (STRING).
 
@@ -299,8 +300,8 @@ namespace GarteTo.Writers.Flash
 			binaryWriter.Write( imageID );         //BitmapId
 
 			// Twips per image pixel; e.g. a 100-pixel-wide image drawn 2000 twips wide gives 20.
-			double scaleX = FlashVector.ConvertToTwips(size.X) / img.Width;
-			double scaleY = FlashVector.ConvertToTwips(size.Y) / img.Height;
+			double scaleX = (double)FlashVector.ConvertToTwips(size.X) / img.Width;
+			double scaleY = (double)FlashVector.ConvertToTwips(size.Y) / img.Height;
 
 			WriteMATRIX( scaleX, scaleY, 0, bounds.XMin, bounds.YMin );
 
