@@ -296,7 +296,7 @@ namespace LayoutHelper
                 case "19":
                 case "PT": langCode = "pt"; break;
                 case "20":
-                case "SE": langCode = "se"; break;
+                case "SE": langCode = "sv"; break;
                 case "22":
                 case "FR": langCode = "fr"; break;
                 case "23":
@@ -354,7 +354,7 @@ namespace LayoutHelper
                     case "19":
                     case "PT": langCode = "pt-PT"; break;
                     case "20":
-                    case "SE": langCode = "se-SE"; break;
+                    case "SE": langCode = "sv-SE"; break;
                     case "22":
                     case "FR": langCode = "fr-FR"; break;
                     case "23":
@@ -539,7 +539,7 @@ namespace LayoutHelper
         /// <returns></returns>
         public static Boolean IsService(String formtype)
         {
-            return "60110;60150;60126;60120".Contains(formtype);
+            return Array.IndexOf("60110;60150;60126;60120".Split(';'), formtype) >= 0;
         }
 
         #endregion
@@ -2442,7 +2442,7 @@ namespace LayoutHelper
                 string querysql = String.Format(QueryUtils.FormatQuery("SELECT T0.Address,T0.Street,T0.Block,T0.ZipCode,T0.City,T0.State,T0.County,T0.Country,T0.Gln,T0.GlblLocNum FROM [CRD1] T0 WHERE T0.[CardCode] = '{0}'"), SqlEscape(cardCode));
                 querysql += adrType == AddressType.BillTo ? " AND T0.[AdresType] = 'B'" : " AND T0.[AdresType] = 'S'";
 
-                DbDataReader oRec = b1c.ExecuteReader(querysql, true);
+                using (DbDataReader oRec = b1c.ExecuteReader(querysql, true))
 
                 if (oRec.Read())
                 {
