@@ -75,12 +75,12 @@ namespace LayoutHelper
             // value becomes "".
             for (int i = 0; i < paramList.Length -1; i += 2)
             {
-                // When the key is TALLANIX_PREVIEWFORMACTION, the extra step skips that pair
-                // and also the pair after it. A repeated key makes Hashtable.Add throw here.
+                // When the key is TALLANIX_PREVIEWFORMACTION, that pair is skipped. A repeated
+                // key makes Hashtable.Add throw here.
                 if (paramList[i] != "TALLANIX_PREVIEWFORMACTION")
                     paraSet.Add(paramList[i], (paramList[i + 1] ?? "").Replace("<@@>", ";"));
                 else
-                    i += 2;
+                    continue;
             }
 
             alist.Add(paraSet);
@@ -116,7 +116,7 @@ namespace LayoutHelper
                         paraSet.Add(paramList[i], (paramList[i + 1] ?? "").Replace("<@@>", ";"));
                 }
                 else
-                    i += 2;
+                    continue;
             }
 
             // A PrintDef given by the caller takes precedence over printDefCode.
