@@ -25,8 +25,8 @@ namespace LayoutHelper
             {
                 string query = QueryUtils.FormatQuery(
                 @"SELECT [AcctCode] FROM [OACT] WHERE [Postable] = 'Y' 
-                AND [U_COR_FIN_Cls] IS NULL OR [U_COR_FIN_Cls] NOT IN
-                (SELECT [U_ClsCode] FROM [@COR_FIN_ACCTCLASS])");
+                AND ([U_COR_FIN_Cls] IS NULL OR [U_COR_FIN_Cls] NOT IN
+                (SELECT [U_ClsCode] FROM [@COR_FIN_ACCTCLASS]))");
 
                     using (var reader = B1Connector.GetB1Connector().ExecuteReader(query))
                     {
