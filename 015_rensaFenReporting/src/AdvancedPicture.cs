@@ -22,7 +22,7 @@ namespace rensaFen.Reporting
 	{
         /// <summary>
         /// Holds the file bytes while buffering is on. Every image decoded by GetImageFile reads
-        /// from this stream, so it must stay alive as long as those images are in use.
+        /// from its own copy of these bytes.
         /// </summary>
         private MemoryStream imageStream = null;
         /// <summary>
@@ -188,6 +188,7 @@ namespace rensaFen.Reporting
 			set
 			{
 				image = value;
+				originalImageSize = Vector.Empty;
 			}
 		}
 
@@ -295,10 +296,10 @@ namespace rensaFen.Reporting
             {
                 return new Vector(containerWidth, containerHeight);
             }
-            // Container height in centimetres, rounded to 4 places. When it exceeds MaxHeight by
+            // Container height in the document's metric unit, rounded to 4 places. When it exceeds MaxHeight by
             // more than 0.001, or no limit is set, MaxHeight is raised to it. MaxHeight is
             // therefore never below the container height after this step.
-            double x = System.Math.Round(GarteTo.Framework.Drawing.Unit.Convert(containerHeight, GarteTo.Framework.Drawing.Unit.InternalUnit, GarteTo.Framework.Drawing.Unit.Centimeter),4);
+            double x = System.Math.Round(GarteTo.Framework.Drawing.Unit.Convert(containerHeight, GarteTo.Framework.Drawing.Unit.InternalUnit, base.Document.MetricUnit),4);
             if (x - MaxHeight > 0.001 || MaxHeight == 0)
             {
 
@@ -333,7 +334,7 @@ namespace rensaFen.Reporting
                         this.originalImageSize = new Vector(Image.Width, Image.Height);
                     }
                 }
-                // Reached with maxHeight 0 only when the container height rounds to 0 cm.
+                // Reached with maxHeight 0 only when the container height rounds to 0.
                 double newHoehe = maxHeight;
                 if (maxHeight == 0)
                 {
@@ -554,13 +555,13 @@ namespace rensaFen.Reporting
                 if (buffering == true)
                 {
                     // The file is read once per path. Every call still returns a new Image over
-                    // the shared stream, which the caller has to dispose.
+                    // its own copy of the buffered bytes, which the caller has to dispose.
                     if (imageStream == null || oldStreamPath != path)
                     {
                         imageStream = new MemoryStream(File.ReadAllBytes(path));
                         oldStreamPath = path;
                     }
-                    return Image.FromStream(imageStream, false, false);
+                    return Image.FromStream(new MemoryStream(imageStream.ToArray()), false, false);
                 }
 
                 // The whole file is read into memory, so the file stays unlocked while the image
