@@ -257,15 +257,15 @@ internal class ExportStarter
 					{
 						// A cancelled entry sends no mail and sets no flag. Grouped mails
 						// collected so far are still sent below.
-						continue;
+						goto groupSend;
 					}
 					if (reportEvent.ModeChanged)
 					{
 						pr.LayoutMode = reportEvent.Mode;
-						// The same resolver is queued again in the new mode while this loop still
-						// continues with the next entry.
+						// The same resolver is queued again in the new mode and this run ends, so
+						// no further entries are processed here.
 						WorkerQueue.GetQueue().Enqueue(pr);
-						continue;
+						return;
 					}
 					// These shared lists are emptied per entry, so attachments added by event
 					// handlers do not spill into the next entry's mail.
@@ -605,6 +605,7 @@ internal class ExportStarter
 				}
 				// Groups are closed when the neighbouring entry differs, so equal group values
 				// must be adjacent in paramList to end up in one mail.
+				groupSend:
 				if ((this.hasGroup || this.hasFileGroup) && this.eInfList.Count > 0)
 				{
 					bool sendGroup = false;
