@@ -483,6 +483,31 @@ internal class ExporterStarter
                             Debug.WriteMessage(message, Debug.DebugLevel.ERROR);
                         }
                     } // EOR PrintHandler
+                    // A group whose final print order exported nothing is written here, once all
+                    // print orders of the group's last entry are done.
+                    if (isFileGroup && pathOfPrevInFileGroup != ""
+                        && (iParamList == (pr.paramList.Count - 1)
+                            || ((FormParam)((Hashtable)pr.paramList[iParamList + 1])["TALLANIX_FileGroup"]).paramVal != groupKey))
+                    {
+                        string groupFile = Path.GetDirectoryName(pathOfPrevInFileGroup) + "\\" + groupKey + Path.GetExtension(pathOfPrevInFileGroup);
+                        GarteTo.Reporting.DOM.Document groupDocument = batchExportDocument;
+                        batchExportDocument = new GarteTo.Reporting.DOM.Document();
+                        pathOfPrevInFileGroup = "";
+                        eFileNameInFilegroup = "";
+                        try
+                        {
+                            DoExport(pr, printDef, groupFile, groupDocument);
+                            if (printDef.openExp == "Y")
+                            {
+                                Process.Start(groupFile);
+                            }
+                        }
+                        catch (Exception gex)
+                        {
+                            StatusBar.WriteError("Export Error in Layout " + layoutCode + " : " + gex.Message, StatusBar.MessageTime.Long);
+                            Debug.WriteMessage("zenterel Designer : Group export of " + groupFile + " failed : " + gex.Message, Debug.DebugLevel.ERROR);
+                        }
+                    }
                     // The end event runs once per entry after all print orders, also when they
                     // were left by break.
                     LayoutHelper.ReportEvent.ReportEvent evEnd
