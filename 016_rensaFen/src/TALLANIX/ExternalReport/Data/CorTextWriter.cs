@@ -42,7 +42,7 @@ namespace TALLANIX.ExternalReport.Data
             {
                 for (int i = 0; i < (buffer.Length - 2); i++)
                 {
-                    if (((buffer[i] == '&') && (buffer[i + 1] == '#')) && (buffer[i + 2] == 'x'))
+                    if (((buffer[i] == '&') && (buffer[i + 1] == '#')) && (buffer[i + 2] == 'x') && (i + 3 == buffer.Length))
                     {
                         this.checkNext = true;
                     }
