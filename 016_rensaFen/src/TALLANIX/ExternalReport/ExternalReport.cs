@@ -41,11 +41,11 @@ namespace TALLANIX.ExternalReport
                 // by the catch below.
                 string file = EnsureFile(type, l, false);
                 AppOpener ao = new AppOpener(file, arguments, l, pr, pd, po);
-                // A preview with a data timer runs on a background thread, because OpenApp then
-                // blocks in WaitForExit while the data is refreshed. The thread uses STA for the
+                // A preview, Word or user-query run with a data timer runs on a background thread,
+                // because OpenApp then may block in WaitForExit while the data is refreshed. The thread uses STA for the
                 // viewers and copies the caller's culture so numbers and dates are formatted the
                 // same way. As a background thread, it does not keep the process alive.
-                if (pr.Mode == "Preview" && l.ExtRepDataTimer > 0)
+                if ((pr.Mode == "Preview" || pr.Mode == "Word" || pr.Mode == "UserQuery") && l.ExtRepDataTimer > 0)
                 {
                     Thread aoThread = new Thread(new ThreadStart(ao.OpenApp));
                     aoThread.CurrentCulture = Thread.CurrentThread.CurrentCulture;
@@ -229,6 +229,9 @@ namespace TALLANIX.ExternalReport
             /// </summary>
             public void OpenApp()
             {
+                // The start event was cancelled, so there is nothing to open.
+                if (externalReportData == null)
+                    return;
                 try
                 {
                     // A refresh entry left from an earlier run of the same layout is stopped and
@@ -311,13 +314,13 @@ namespace TALLANIX.ExternalReport
                             DataRefresh dr1 = null;
                             try
                             {
+                                // The data timer is set to zero before any DataRefresh is built
+                                // from this data.
+                                this.externalReportData.ExtRepDataTimer = 0;
                                 CrystalHandler ch = CreateCrystalHandler();
                                 ch.ExportFileName = this.externalReportData.ExportPath;
                                 ch.AskBeforeOverwriting = false;
 
-                                // The data timer is set to zero before any DataRefresh is built
-                                // from this data.
-                                this.externalReportData.ExtRepDataTimer = 0;
                                 string exportFile = stayOpen;
 
                                 if (this.externalReportData.ExtRepExpDataId != "" && externalReportData.ExtRepExpDataId != "0" && !DataRefresh.FileTimerList.Contains(externalReportData.LayoutCode))
@@ -348,6 +351,8 @@ namespace TALLANIX.ExternalReport
                             {
                                 // Runs even after an error. It stops the refresh and removes the
                                 // entry, so the next run can register the layout again.
+                                if (dr1 == null)
+                                    dr1 = (DataRefresh)DataRefresh.FileTimerList[this.externalReportData.LayoutCode];
                                 if (dr1 != null && dr1.RefreshTimer != null)
                                 {
                                     dr1.RefreshTimer.Stop();
