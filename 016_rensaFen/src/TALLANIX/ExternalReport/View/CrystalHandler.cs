@@ -591,6 +591,10 @@ namespace TALLANIX.ExternalReport.View
         public void Edit()
         {
             Process proc = Process.Start(reportFileName);
+            if (proc == null)
+            {
+                return;
+            }
             if (waitForCompletion)
             {
                 if (parentControl != null)
