@@ -504,6 +504,10 @@ namespace TALLANIX.Logic
                         throw new Exception("Invalid Quergroup!");
                     }
                 }
+                else
+                {
+                    return "";
+                }
             }
 
             string QueryID = "";
