@@ -133,7 +133,7 @@ namespace TALLANIX.SemanticLayer
                 // buchhaltungen
                 LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_FORMTYPE] SET [U_Category] = 'FIN' WHERE [Code] IN ('T0002001','T0002002','T0002003','T0002101','T0002102') ", true);
                 // update Belegvorgänge
-                LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_FORMTYPE] SET [U_Category] = 'CSM' WHERE [Code] LIKE 'T00035%' AND [U_Category] <> 'CSM'  ", true);
+                LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_FORMTYPE] SET [U_Category] = 'CSM' WHERE [Code] LIKE 'T00035%' AND ([U_Category] <> 'CSM' OR [U_Category] IS NULL)  ", true);
 
                 // These renames must run before the loop below, which matches on the part after
                 // the dot ("CRM", "Activity"); rows still holding the old names would get no
@@ -162,7 +162,7 @@ namespace TALLANIX.SemanticLayer
                 }
 
                 // update Belegvorgänge
-                LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_Category] = 'CSM' WHERE [Code] LIKE 'T00035%' AND [U_Category] <> 'CSM'", true);
+                LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_Category] = 'CSM' WHERE [Code] LIKE 'T00035%' AND ([U_Category] <> 'CSM' OR [U_Category] IS NULL)", true);
                 // trans Gen
                 LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_Category] = 'GEN' WHERE [U_UseDataId] = 'MasterData' AND LEFT([Code],1) = 'T' AND ([U_Category] IS NULL OR [U_Category]='') ", true);
                 // user erst nach
