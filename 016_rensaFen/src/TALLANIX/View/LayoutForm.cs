@@ -63,7 +63,7 @@ namespace TALLANIX.View
                 sqlQuery += "UNION SELECT '" + s.Replace("'", "''") + "' AS [MenuId] , '" + ((string)rensaFen.Globals.menuList[s]).Replace("'", "''") + "' AS [Description] ";
                 // On HANA a SELECT of constants needs FROM DUMMY.
                 if (Global.DbType == Global.DATABASE.HANA)
-                    sqlQuery += "FROM DUMMY; ";
+                    sqlQuery += "FROM DUMMY ";
             }
 
 
