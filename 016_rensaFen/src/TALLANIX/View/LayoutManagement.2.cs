@@ -354,10 +354,10 @@ namespace TALLANIX.View
         {
             this.grdActions.DataTable.Rows.Add();
             int row = this.grdActions.DataTable.Rows.Count - 1;
-            // The Action cell gets the button caption without its " v" suffix. DeleteRowClicked
-            // later matches this text against "Activate" and "Deactivate" to find the queue to
-            // clear.
-            this.grdActions.DataTable.SetValue("Action", row, bActivate.Value.Replace(" v", ""));
+            // The Action cell gets "Activate" or "Deactivate", chosen the same way as the queue
+            // below. DeleteRowClicked later matches this text against "Activate" and
+            // "Deactivate" to find the queue to clear.
+            this.grdActions.DataTable.SetValue("Action", row, bActivate.Value == LanguageManager.T("TALLANIX", "Activate") + " v" ? "Activate" : "Deactivate");
             FillObjectData(row);
             var validAction = new ActionContainer(selObjectType, selObjectCode, selObjectName);
             // Any caption other than the translated "Activate v" queues a deactivation.
