@@ -66,7 +66,7 @@ namespace TALLANIX.View
                     if (check.Contains(type + newCode))
                     {
                         StatusBar.WriteError("Code " + newCode + " for Type " + type + " already in list!", StatusBar.MessageTime.Long);
-                        break;
+                        return;
                     }
                     check.Add(type + newCode, "");
                     ActionContainer objAction = new ActionContainer(type, code, "");
