@@ -443,6 +443,8 @@ namespace TALLANIX.View
                                     laymenuTable.addDataDML("U_MenuId", "'" + EscapeSqlValue(laymenuMenuId) + "'");
                                     laymenuTable.addDataDML("U_MenuDesc", "'" + EscapeSqlValue(laymenuMenuDesc) + "'");
                                     laymenuTable.addDataDML("U_Function", "'" + EscapeSqlValue(laymenuFunction) + "'");
+                                    if (string.IsNullOrEmpty(laymenuSort))
+                                        laymenuSort = "0";
                                     laymenuTable.addDataDML("U_Sort", NumericSqlValue(laymenuSort));
                                     laymenuTable.addChildRowDML("TALLANIX_LAYOUT");
                                 }
