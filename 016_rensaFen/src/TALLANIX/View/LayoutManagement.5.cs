@@ -285,8 +285,8 @@ namespace TALLANIX.View
         /// <summary>
         /// Stores a saved query by name in its target category. An existing query with that name
         /// there gets its text updated and its key returned. Otherwise the category is found or
-        /// created, and the query is added. Update and Add failures are only reported, while a
-        /// failed category Add throws.
+        /// created, and the query is added. An Update failure is only reported, while a failed
+        /// Add of the category or the query throws.
         /// </summary>
         private string HandleQuery(string queryName, string queryCat, string queryString)
         {
@@ -326,7 +326,7 @@ namespace TALLANIX.View
                 UQRY.Query = queryString;
                 // A failed update is shown with MessageTime.Always and logged. The existing key
                 // is returned either way.
-                if (UQRY.Update() > 0)
+                if (UQRY.Update() != 0)
                 {
                     string retVal = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription();
                     StatusBar.WriteError(retVal, StatusBar.MessageTime.Always);
@@ -350,7 +350,7 @@ namespace TALLANIX.View
             {
                 QueryCategories QRY = (QueryCategories)SwissAddonFramework.B1Connector.GetB1Connector().Company.GetBusinessObject(BoObjectTypes.oQueryCategories);
                 QRY.Name = cat;
-                if (QRY.Add() > 0) throw new Exception(SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription());
+                if (QRY.Add() != 0) throw new Exception(SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription());
 
                 // The key of the new category is used as its CategoryId for the permission check
                 // and the query below.
@@ -360,6 +360,7 @@ namespace TALLANIX.View
             // catIdStr is numeric, so it is concatenated without quotes.
             selectQry = LayoutHelper.QueryUtils.FormatQuery("SELECT [CategoryId] FROM [OQCN] WHERE [CategoryId] = " + catIdStr + " AND [PermMask] LIKE '%Y%'");
             bool perm = false;
+            string origPerm = null;
             using (System.Data.Common.DbDataReader rset = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(selectQry))
             {
                 perm = rset.HasRows;
@@ -373,6 +374,7 @@ namespace TALLANIX.View
                 QRY.GetByKey(int.Parse(catIdStr));
                 // Prepending Y and dropping the last character keeps the mask at its length, e.g.
                 // "NNNN" becomes "YNNN". This only runs when no character of the mask was Y.
+                origPerm = QRY.Permissions;
                 QRY.Permissions = "Y" + QRY.Permissions.Substring(0, QRY.Permissions.Length - 1);
                 QRY.Update();
             }
@@ -382,11 +384,13 @@ namespace TALLANIX.View
             UQuery.Query = queryString;
             UQuery.QueryCategory = int.Parse(catIdStr);
             UQuery.QueryDescription  = queryName;
-            if (UQuery.Add() > 0)
+            string addError = null;
+            if (UQuery.Add() != 0)
             {
                 string retVal = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetLastErrorDescription();
                 StatusBar.WriteError(retVal, StatusBar.MessageTime.Always);
                 Debug.WriteMessage("zenterel designer error queryhandling : " + retVal, Debug.DebugLevel.WARNING);
+                addError = retVal;
             }
 
             queryId = SwissAddonFramework.B1Connector.GetB1Connector().Company.GetNewObjectKey();
@@ -398,10 +402,11 @@ namespace TALLANIX.View
             {
                 QueryCategories QRY = (QueryCategories)SwissAddonFramework.B1Connector.GetB1Connector().Company.GetBusinessObject(BoObjectTypes.oQueryCategories);
                 QRY.GetByKey(int.Parse(catIdStr));
-                QRY.Permissions = "N" + QRY.Permissions.Substring(0, QRY.Permissions.Length - 1);
+                QRY.Permissions = origPerm;
                 QRY.Update();
             }
 
+            if (addError != null) throw new Exception(addError);
             return newObjKey[0];
         }
 
