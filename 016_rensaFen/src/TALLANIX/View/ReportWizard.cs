@@ -625,7 +625,7 @@ namespace TALLANIX.View
                     utOrd.addDataDML("U_LayoutId", "'" + code + "'");
                     utOrd.addDataDML("U_CountSQL", queryStd);
                     utOrd.addDataDML("LineId", "1");
-                    utOrd.addChildRowDML("TALLANIX_PRNDEFORD");
+                    utOrd.addChildRowDML("TALLANIX_PRNDEF");
 
                 }
             }
@@ -756,6 +756,13 @@ namespace TALLANIX.View
                     formType = (frmManager.Items["tNewFT"] as TextEdit).Value;
                     formTypeDesc = (frmManager.Items["tNewFTD"] as TextEdit).Value;
 
+                    if (formTypeId == "Define New" && formType == "")
+                    {
+                        frmManager.Items["tNewFT"].Click();
+                        StatusBar.WriteError("Invalid Formtype!");
+                        return false;
+                    }
+
                     break;
 
                 case 6:
@@ -770,6 +777,8 @@ namespace TALLANIX.View
                     try
                     {
                         DoParam();
+                        // reload parameter pane from database on next visit
+                        lastQuerySql = "";
                     }
                     catch (Exception ex)
                     {
