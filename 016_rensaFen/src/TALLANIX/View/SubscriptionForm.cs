@@ -300,7 +300,7 @@ namespace TALLANIX.View
         void cfl_GeneralChooseFromListEvent(ChooseFromListEvent e)
         {
             e.ChooseFromList.ChooseFromListEvent -= new ChooseFromList.ChooseFromListHandler(cfl_GeneralChooseFromListEvent);
-            if ("tLayDef;tColAdrTo;tColSubj;tColEText".Contains(e.TargetItem.UniqueID))
+            if ("tLayDef;tColAdrTo;tColFrom;tColSubj;tColEText".Contains(e.TargetItem.UniqueID))
             {
                 FormState();
             }
