@@ -42,7 +42,8 @@ using rensaFen.Viewer;
 
                 if (pr != null && pr.paramList.Count > 0)
                     pars = (Hashtable)pr.paramList[0];
-                ((FormParam)(pars["Preview"])).paramVal = "Y";
+                if (pars["Preview"] != null)
+                    ((FormParam)(pars["Preview"])).paramVal = "Y";
                 l.PrepareData(pars, pr);
 
                 //Interims-Tabelle direkt im Layout und im Param ausfüllen
