@@ -83,6 +83,17 @@ namespace rensaFen.DI
             if (linkedTable != null)
                 oField.LinkedTable = linkedTable;
 
+            // Valid values are set only when a table of them is given.
+            if (validValues != null)
+            {
+                foreach (DictionaryEntry entry in validValues)
+                {
+                    oField.ValidValues.Value = Convert.ToString(entry.Key);
+                    oField.ValidValues.Description = Convert.ToString(entry.Value);
+                    oField.ValidValues.Add();
+                }
+            }
+
             // Add returns 0 on success. Any other result throws with the company's last error code
             // and description.
             if (oField.Add() != 0)
