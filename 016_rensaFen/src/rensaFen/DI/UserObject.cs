@@ -175,6 +175,7 @@ namespace rensaFen.DI
         {
             // If the child table is already registered, it is not added again
             string query = "SELECT [Code] FROM [UDO1] WHERE [TableName] = '" + (tableName ?? "").Replace("'", "''") + "'";
+            int sonNumber;
             using (System.Data.Common.DbDataReader oDataReader = LayoutHelper.QueryUtils.ExecuteQueries(query, true))
             {
                 if (oDataReader.HasRows == false)
@@ -187,13 +188,27 @@ namespace rensaFen.DI
                         this.userObject.ChildTables.Add();
                     }
                     this.userObject.ChildTables.TableName = tableName;
+                    sonNumber = this.userObject.ChildTables.SonNumber;
                     this.userObject.ChildTables.Add();
                     Debug.WLine("ChildTable added: Alias(" + tableName + ")");
                 }
+                else
+                {
+                    sonNumber = this.userObject.ChildTables.SonNumber;
+                    for (int i = 0; i < this.userObject.ChildTables.Count; i++)
+                    {
+                        this.userObject.ChildTables.SetCurrentLine(i);
+                        if (this.userObject.ChildTables.TableName == tableName)
+                        {
+                            sonNumber = this.userObject.ChildTables.SonNumber;
+                            break;
+                        }
+                    }
+                }
             }
-            // Reports the SonNumber of whichever line is current. When the table was found, no
-            // line is added.
-            return this.userObject.ChildTables.SonNumber;
+            // Reports the SonNumber of the line holding the table. When the table was found, no
+            // line is added, and the current line is used if this definition does not list it.
+            return sonNumber;
         }
 
 	}
