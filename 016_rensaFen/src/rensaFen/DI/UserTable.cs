@@ -391,6 +391,7 @@ namespace rensaFen.DI
 			catch (System.Exception ex)
 			{
 				SwissAddonFramework.Messaging.Debug.WLine(ex.Message);
+				throw;
 			}
 
 			//Afix DocEntry in ONNM
@@ -434,6 +435,7 @@ namespace rensaFen.DI
 			catch (System.Exception ex)
 			{
 				SwissAddonFramework.Messaging.Debug.WLine("SQL : "+sql+" failed due: "+ex.ToString());
+				throw;
 			}
 
 			return;
