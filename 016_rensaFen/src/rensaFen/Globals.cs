@@ -703,6 +703,8 @@ namespace rensaFen
                 {
                     SwissAddonFramework.Messaging.Debug.WLine("zenterel designer : Error Uninstalling : " + ex.Message);
                     res = ex.Message;
+                    if (SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("Error Uninstalling: " + ex.Message, 1, "Retry", "Cancel", "") != 1)
+                        break;
                 }
             }
         }
@@ -874,10 +876,13 @@ namespace rensaFen
                                 count++;
                             }
                         }
-                        codes = codes.Substring(0, codes.Length - 1);
+                        if (count > 0)
+                        {
+                            codes = codes.Substring(0, codes.Length - 1);
 
-                        exsql = exsql.Replace("@@Codes", codes);
-                        done = LayoutHelper.LD.QueryDataNum(exsql, true) != count;
+                            exsql = exsql.Replace("@@Codes", codes);
+                            done = LayoutHelper.LD.QueryDataNum(exsql, true) != count;
+                        }
                     }
 
                     if (done)
@@ -2840,7 +2845,7 @@ namespace rensaFen
                     P.Add("AbsEntry", absFlag);
                 }
 
-                absFlag.paramVal = ((FormParam)P["DocNum"]).paramVal;
+                absFlag.paramVal = docNum;
 
                 return;
             }
