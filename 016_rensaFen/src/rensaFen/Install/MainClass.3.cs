@@ -215,6 +215,7 @@ namespace rensaFen.Install
                                 {
 
                                     string code = AddParameter(m, parameter);
+                                    decimal nextLineId = LD.QueryDataNum("SELECT ISNULL(MAX([LineId]),0) + 1 FROM [@TALLANIX_PARAMFTYPE] WHERE [Code] = '" + SqlText(code) + "'", true);
 
 
                                     // A link is keyed by parameter code plus form type code, and
@@ -231,10 +232,9 @@ namespace rensaFen.Install
                                                 if (!s.HasRows)
                                                 {
                                                     paramFT.addDataDML("Code", "'" + SqlText(code) + "'");
-                                                    // Parameters nested under a form type always get
-                                                    // LineId 1. The top-level pass computes the next
-                                                    // free LineId instead.
-                                                    paramFT.addDataDML("LineId", "1");
+                                                    // Parameters nested under a form type get the next
+                                                    // free LineId, as in the top-level pass.
+                                                    paramFT.addDataDML("LineId", ((int)nextLineId).ToString());
                                                     paramFT.addDataDML("U_FormType", "'" + SqlText(formTypeCode) + "'");
                                                     paramFT.addChildRowDML("TALLANIX_PARAM");
                                         }
