@@ -379,9 +379,9 @@ SELECT
 FROM [@TALLANIX_SUBSCRPARAM]";
                     SwissAddonFramework.Utils.SQL.ExecuteQueryScalar(sql);
 
-                    // Sets the next UDO key past the copied rows. With 12 rows copied, AutoKey
-                    // becomes 13.
-                    sql = "UPDATE ONNM SET AutoKey = (SELECT COUNT(*) + 1 FROM [@TALLANIX_SUBSCR2])   WHERE ObjectCode='TALLANIX_SUBSCR2'";
+                    // Sets the next UDO key past the copied rows. With a highest DocEntry of 12,
+                    // AutoKey becomes 13.
+                    sql = "UPDATE ONNM SET AutoKey = (SELECT ISNULL(MAX([DocEntry]), 0) + 1 FROM [@TALLANIX_SUBSCR2])   WHERE ObjectCode='TALLANIX_SUBSCR2'";
                     SwissAddonFramework.Utils.SQL.ExecuteQueryScalar(sql);
 
                     //remove old data
@@ -392,8 +392,11 @@ FROM [@TALLANIX_SUBSCRPARAM]";
                     sql = "DELETE FROM [@TALLANIX_SUBSCRIPTION]";
                     SwissAddonFramework.Utils.SQL.ExecuteQueryScalar(sql);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    string errText = "zenterel designer error migrating subscriptions: " + ex;
+                    SwissAddonFramework.UI.Dialogs.MessageBox.Show(errText, "Ok");
+                    log(errText);
                 }
                 }
             }
