@@ -127,6 +127,7 @@ namespace rensaFen
                     catch (Exception exR)
                     {
                         B1Connector.GetB1Connector().Application.MessageBox("zenterel designer : " + file.Name + "\n Error: " + exR.Message, 1, "OK", "", "");
+                        continue;
                     }
                     if (IsValidPackageForThisDB(xmlDoc))
                     {
