@@ -774,10 +774,10 @@ namespace rensaFen
                                 }
 
                                 // The first query per name in LineId order wins. The dedupe check
-                                // uses the name before spaces are removed.
+                                // uses the name after spaces are removed.
+                                queryName = queryName.Replace(" ", "");
                                 if (!queries.Contains(queryName))
                                 {
-                                    queryName = queryName.Replace(" ", "");
                                     queries.Add(queryName, queryString);
                                 }
                             }
@@ -820,9 +820,9 @@ namespace rensaFen
                                     queryName = sources.QueryName2;
                                 }
 
+                                queryName = queryName.Replace(" ", "");
                                 if (queryString != "" && !queries.Contains(queryName))
                                 {
-                                    queryName = queryName.Replace(" ", "");
                                     queries.Add(queryName, queryString);
                                 }
                             }
@@ -892,13 +892,6 @@ namespace rensaFen
 
                                 GetMatrixParams(qString, ref tempTableName, ref repeatSection, ref followerSQL);
 
-                                if (tempTableName != "")
-                                {
-                                    String currentLine = "";
-                                    String sqlBegin = "SELECT ";
-                                    String sqlIns = "INTO " + tempTableName;
-                                    String sqlIn2 = "INSERT INTO " + tempTableName + " SELECT ";
-
                                     String strXML = "";
                                     Boolean forceNativeXML = false;
                                     if (currItem.Type == BoFormItemTypes.it_MATRIX)
@@ -958,6 +951,13 @@ namespace rensaFen
                                         }
                                         alMatrix.Add(newRow);
                                     }
+
+                                if (tempTableName != "")
+                                {
+                                    String currentLine = "";
+                                    String sqlBegin = "SELECT ";
+                                    String sqlIns = "INTO " + tempTableName;
+                                    String sqlIn2 = "INSERT INTO " + tempTableName + " SELECT ";
 
                                     foreach (Hashtable row in alMatrix)
                                     { 
@@ -1058,7 +1058,7 @@ namespace rensaFen
 
                                     if (posEnd == -1)
                                     {
-                                        posInto = qString.Length;
+                                        posEnd = qString.Length;
                                     }
 
                                     if (posSelect != -1)
