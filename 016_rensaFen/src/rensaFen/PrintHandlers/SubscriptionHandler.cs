@@ -49,7 +49,7 @@ namespace rensaFen.PrintHandlers
             ISNULL([U_T_Friday],'N') AS U_T_Friday, ISNULL([U_T_Saturday],'N') AS U_T_Saturday, 
             ISNULL([U_T_Sunday],'N') AS U_T_Sunday
             
-            FROM [@TALLANIX_SUBSCR2] WHERE ((ISNULL(CAST([U_T_User] AS NVARCHAR(4000)),'') /**/" + "+ ';') LIKE '%" + EscapeSqlValue(userCode) + ";%' OR ISNULL(CAST([U_T_User] AS NVARCHAR(4000)),'') = '') AND [U_Active] = 'Y' AND ([U_T_EndAfter] = 2 AND ISNULL([U_NrOfRuns],-1) < ISNULL([U_T_NrOfOccs],999999999) OR [U_T_EndAfter] != 2) AND ([U_T_EndAfter] = 3 AND ISNULL([U_T_EndDate],GETDATE()) >= GETDATE() OR [U_T_EndAfter] != 3) ";
+            FROM [@TALLANIX_SUBSCR2] WHERE ((';' /**/+ ISNULL(CAST([U_T_User] AS NVARCHAR(4000)),'') /**/" + "+ ';') LIKE '%;" + EscapeSqlValue(userCode) + ";%' OR ISNULL(CAST([U_T_User] AS NVARCHAR(4000)),'') = '') AND [U_Active] = 'Y' AND ([U_T_EndAfter] = 2 AND ISNULL([U_NrOfRuns],-1) < ISNULL([U_T_NrOfOccs],999999999) OR [U_T_EndAfter] != 2) AND ([U_T_EndAfter] = 3 AND ISNULL([U_T_EndDate],GETDATE()) >= GETDATE() OR [U_T_EndAfter] != 3) ";
             string subscriptionsToWatch = "";
             using(var dr = LayoutHelper.QueryUtils.ExecuteQueries(sql, true))
             {
@@ -328,13 +328,10 @@ namespace rensaFen.PrintHandlers
                                     {
                                         int mthCur = curDate.Month;
                                         int mthLast = tmpExeEndD.Month;
-                                        // Adds a year when the month number wrapped: last run in
-                                        // November (11), now February (2) gives 14 - 11 = 3
-                                        // months.
-                                        if (curDate.Month < tmpExeEndD.Month)
-                                        {
-                                            mthCur += 12;
-                                        }
+                                        // Adds 12 months per year between the dates: last run in
+                                        // November (11) of the previous year, now February (2)
+                                        // gives 14 - 11 = 3 months.
+                                        mthCur += (curDate.Year - tmpExeEndD.Year) * 12;
                                         int mthDif = mthCur - mthLast;
                                         if (mthDif >= mysub.Month && curDate.Day == mysub.Day)
                                         {
