@@ -239,9 +239,11 @@ namespace rensaFen
                         LayoutHelper.ReportEvent.Definitions.ReportEventHandler.StartReportEvent(reportEvent);
 
                         // continue also skips the spooling step at the end of the loop for this
-                        // entry, so jobs already waiting stay queued.
+                        // entry, so jobs already waiting are spooled here for the last entry.
                         if (reportEvent.Cancel)
                         {
+                            if (i == pr.paramList.Count - 1)
+                                Do_Printjob(doPrintedJobs, printJobsSorted, htt, pr, pd, pOneDefaultPrinter, selectedPrinters, prevTallaNix_FileGroup != "ThisIsAFunnyInitValue");
                             continue;
                         }
 
@@ -1376,9 +1378,10 @@ namespace rensaFen
                     int pageto = 0;
 
                     // The first job's printer decides the printer and settings for the whole
-                    // group. Without a dialog the whole document prints. With a dialog, its ToPage
-                    // is used only when no back sides and no batch printing have shifted the page
-                    // numbers.
+                    // group. Without a dialog the whole document prints. With a dialog, printing
+                    // starts at page 1 of the final document, which already holds only the chosen
+                    // pages; the length of the chosen range is used only when no back sides and no
+                    // batch printing have shifted the page numbers.
                     if (selectedPrinters[printerSettings] == null)
                     {
                         pagefrom = 1;
@@ -1386,10 +1389,10 @@ namespace rensaFen
                     }
                     else
                     {
-                        pagefrom = ((PrinterSettings)selectedPrinters[printerSettings]).FromPage;
+                        pagefrom = 1;
                         if (!backLayoutFound && !batchPrinting)
                         {
-                            pageto = ((PrinterSettings)selectedPrinters[printerSettings]).ToPage;
+                            pageto = ((PrinterSettings)selectedPrinters[printerSettings]).ToPage - ((PrinterSettings)selectedPrinters[printerSettings]).FromPage + 1;
                         }
                         else
                         {
