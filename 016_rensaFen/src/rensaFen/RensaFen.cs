@@ -130,7 +130,7 @@ namespace rensaFen
 
 					foreach(string v1 in toRemove)
 					{
-						cbTray.ValidValues.Remove(v1,BoSearchKey.psk_Index);
+						cbTray.ValidValues.Remove(v1,BoSearchKey.psk_ByValue);
 					}
 				}
 
@@ -165,7 +165,7 @@ namespace rensaFen
 						//Ok, the edt we saved had the value of the last printer we
 						//used, so reselect that value
 						cbTray = (SAPbouiCOM.ComboBox)mtx1.Columns.Item("cPaperSrc").Cells.Item(pVal.Row).Specific;
-						cbTray.SelectExclusive(selectedPaper, BoSearchKey.psk_Index);
+						cbTray.SelectExclusive(selectedPaper, BoSearchKey.psk_ByValue);
 					}
 
 				}
