@@ -61,7 +61,6 @@ namespace rensaFen.View
             }
             if ((e.Form.Items["77"] as OptionButton).Selected)
             {
-                (e.Form.Items["230000096"] as OptionButton).Selected = true;
                 if ((e.Form.Items["230000096"] as Item).Enabled)
                 {
                     (e.Form.Items["230000096"] as OptionButton).Selected = true;
