@@ -24,7 +24,10 @@ namespace rensaFen.Viewer
   protected override void Bind()
   {
 
+ if (this.Button != null)
  this.Button.Click += new EventHandler(Button_Click);
+ else if (this.Component is ToolBarButton)
+ ((ToolBarButton)this.Component).Parent.ButtonClick += new ToolBarButtonClickEventHandler(ToolBar_ButtonClick);
 
   }
 
@@ -33,7 +36,10 @@ namespace rensaFen.Viewer
  {
 
  // This delegate equals the one Bind added, so it detaches that handler.
+ if (this.Button != null)
  this.Button.Click -= new EventHandler(Button_Click);
+ else if (this.Component is ToolBarButton && ((ToolBarButton)this.Component).Parent != null)
+ ((ToolBarButton)this.Component).Parent.ButtonClick -= new ToolBarButtonClickEventHandler(ToolBar_ButtonClick);
 
  }
 
@@ -49,6 +55,15 @@ namespace rensaFen.Viewer
 
  System.Windows.Forms.Button button = this.Button;
 
+ ToolBarButton toolBarButton = this.Component as ToolBarButton;
+ if (button == null && toolBarButton != null)
+ {
+ toolBarButton.Enabled = Action.Enabled;
+ toolBarButton.Text = this.Action.Text;
+ toolBarButton.Visible = this.Action.Visible;
+ return;
+ }
+
  button.Enabled = Action.Enabled;
 
  button.Text = this.Action.Text;
@@ -57,6 +72,14 @@ namespace rensaFen.Viewer
 
  }
 
+  }
+
+  private void ToolBar_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
+  {
+ if (object.ReferenceEquals(e.Button, this.Component))
+ {
+ Button_Click(sender, e);
+ }
   }
 
   private void Button_Click(object sender, EventArgs e)
