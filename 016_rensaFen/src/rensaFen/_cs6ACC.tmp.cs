@@ -165,10 +165,8 @@ namespace rensaFen {
 					}
 
 					try {
-						// The lock is written only before the first package saved in this call.
-						if (!installedNew) {
-							LockInstall();
-						}
+						// The lock is written before every package saved in this call.
+						LockInstall();
 						StatusBar.WriteWarning("zenterel designer : Saving Package " + pkgId + " to DB...", StatusBar.MessageTime.Medium);
 						SavePackage(pkgId, pkgVers, validCountries, File.ReadAllText(file.FullName));
 						installedNew = true;
@@ -410,6 +408,8 @@ namespace rensaFen {
 			QueryUtils.ExecuteNonQuery(query);
 			query = "DELETE FROM [@TALLANIX_PKGPRNDEF] WHERE [Code] = '" + EscapeSql(parentCode) + "'";
 			QueryUtils.ExecuteNonQuery(query);
+			query = "DELETE FROM [@TALLANIX_PKGBLOB] WHERE [Code] = '" + EscapeSql(parentCode) + "'";
+			QueryUtils.ExecuteNonQuery(query);
 		}
 
 		/// <summary>
@@ -555,6 +555,7 @@ namespace rensaFen {
 			if (!rensaFen.Install.MainClass.AllUDOInstalled()) {
 				return;
 			}
+			bool locked = false;
 			try {
 				Hashtable layouts = new Hashtable();
 				Hashtable printdefs = new Hashtable();
@@ -672,7 +673,8 @@ namespace rensaFen {
                     LEFT OUTER JOIN ""@TALLANIX_PRNDEF"" T2 ON T1.""U_NameId"" = T2.""U_NameId"")
                     /**/;
                     SELECT * FROM ""#Printdefs0"" WHERE ""Reinstall"" <> 'N' ORDER BY CAST(""U_ValidCty"" AS NVARCHAR(4000)) DESC
-                    ";
+                    /**/;
+                    DROP TABLE ""#Printdefs0""";
 				}
 				using (DbDataReader dataReader2 = QueryUtils.ExecuteQueries(query, false)) {
 					while (dataReader2.Read()) {
@@ -722,6 +724,7 @@ namespace rensaFen {
 								return;
 							}
 							LockInstall();
+							locked = true;
 						}
 						StatusBar.WriteWarning("zenterel designer: Load Package " + pInfo.PackageId, StatusBar.MessageTime.Medium);
 						pInfo.XmlContent = PackageHandler2.GetPackageData(pInfo.PackageCode);
@@ -741,7 +744,9 @@ namespace rensaFen {
 				MessageBox.Show(msg, "Ok");
 			}
 			finally {
-				UnlockInstall();
+				if (locked) {
+					UnlockInstall();
+				}
 			}
 		}
 
