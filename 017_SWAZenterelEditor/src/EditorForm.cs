@@ -658,7 +658,7 @@ namespace SWA_ZenterelEditor
             cfl.Query.Query = SwissAddonFramework.Utils.Hana.ConvertSqlQuery2HanaQuery("SELECT [AbsEntry],[TextCode],CAST(ISNULL(MLT1.[Trans],OPDT.[Text]) AS NVARCHAR(100)) AS [Text] FROM [OPDT] "
                     + "LEFT OUTER JOIN [OMLT] ON CAST(OPDT.[AbsEntry] AS NVARCHAR) = "
                     + "OMLT.[PK] AND OMLT.[FieldAlias] = 'Text' LEFT OUTER JOIN [MLT1] "
-                    + "ON OMLT.[TranEntry] = MLT1.[TranEntry] AND MLT1.[LangCode] = 3 ");
+                    + "ON OMLT.[TranEntry] = MLT1.[TranEntry] AND MLT1.[LangCode] = '" + (langCode ?? "").Replace("'", "''") + "' ");
 
             try
             {
