@@ -180,6 +180,8 @@ namespace SWA_ZenterelEditor
                             {
                                 if (uiForm.SystemDataSources.ContainsKey(columnTable))
                                     fieldSize = GetFieldSize(matrixColumn.DataBind.TableName, matrixColumn.DataBind.Alias, uiForm.UniqueID);
+                                else
+                                    fieldSize = GetFieldSize(columnTable, columnAlias, uiForm.UniqueID);
                             }
                             else
                                 fieldSize = uiForm.UserDataSources[columnAlias].Length;
