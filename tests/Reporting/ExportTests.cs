@@ -178,6 +178,19 @@ namespace Tests.Reporting
 		}
 
 		[Fact]
+		public void ExcelExportNamesTheSheetAfterTheTitleWithoutTheCharactersExcelForbids()
+		{
+			Document document = ReportFixture.Render(ReportFixture.SalesReport(), 9);
+			document.Title = "A/R Invoice";
+
+			byte[] xls = File.ReadAllBytes(Export(new ExcelExportFilter(), document, "report.xls"));
+
+			// The sheet entry: length, flag 1 (two bytes a character), then the name in UTF-16.
+			Encoding bytes = Encoding.GetEncoding("ISO-8859-1");
+			Assert.Contains("\x0A\x01" + bytes.GetString(Encoding.Unicode.GetBytes("AR Invoice")), bytes.GetString(xls));
+		}
+
+		[Fact]
 		public void ImageExportPaintsEachPageAtTheChosenResolution()
 		{
 			Document document = ReportFixture.Render(ReportFixture.SalesReport(), 9);
