@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using GarteTo.Reporting.DOM;
 using GarteTo.Reporting.Export;
 using GarteTo.Reporting.Export.Excel;
+using GarteTo.Reporting.Export.ExcelXml;
 using GarteTo.Reporting.Export.Graph;
 using GarteTo.Reporting.Export.Pdf;
 using GarteTo.Reporting.Export.Rtf;
@@ -188,6 +189,26 @@ namespace Tests.Reporting
 			// The sheet entry: length, flag 1 (two bytes a character), then the name in UTF-16.
 			Encoding bytes = Encoding.GetEncoding("ISO-8859-1");
 			Assert.Contains("\x0A\x01" + bytes.GetString(Encoding.Unicode.GetBytes("AR Invoice")), bytes.GetString(xls));
+		}
+
+		[Fact]
+		public void ExcelXmlExportBreaksTheSheetWhereEachReportPageEnds()
+		{
+			Document document = ReportFixture.Render(ReportFixture.SalesReport(), 120);
+
+			string xml = File.ReadAllText(Export(new ExcelXmlExportFilter(), document, "report.xml"));
+
+			// Four pages: a break after the last row of each of the first three, before the end.
+			int rows = int.Parse(Regex.Match(xml, "ss:ExpandedRowCount=\"(\\d+)\"").Groups[1].Value);
+			MatchCollection breaks = Regex.Matches(xml, "<RowBreak>\\s*<Row>(\\d+)</Row>");
+			Assert.Equal(3, breaks.Count);
+			int previous = 0;
+			foreach (Match row in breaks)
+			{
+				int at = int.Parse(row.Groups[1].Value);
+				Assert.InRange(at, previous + 1, rows - 1);
+				previous = at;
+			}
 		}
 
 		[Fact]
