@@ -75,8 +75,10 @@ namespace GarteTo.Reporting.Export.ExcelXml
         {
             // A blank or whitespace-only title is replaced by "sheet1", so the Worksheet always
             // gets a non-empty ss:Name.
-            this.title = title;
-            if (title.Trim() == string.Empty)
+            this.title = string.Join("", title.Split(new char[] {':', '\\', '/', '?', '*', '[', ']', '\n', '\r'}));
+            if (this.title.Length > 31)
+                this.title = this.title.Substring(0, 31);
+            if (this.title.Trim() == string.Empty)
             {
                 this.title = "sheet1";
             }
