@@ -117,5 +117,27 @@ namespace DesignerTests
                     Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void CheckerRunsOnlyTheSubscriptionsOfTheUsersNamedInThem()
+        {
+            DesignerTests.Install();
+            // the user of the module try is manager; "submanager" only ends with that code
+            Subscription("TSTUSR1", "S", ", \"U_T_User\"", "NULL, 'b1user;manager'");
+            Subscription("TSTUSR2", "S", ", \"U_T_User\"", "NULL, 'b1user;submanager'");
+            try
+            {
+                // a few seconds more after the run is recorded, for the rest of that check
+                int polls = 0;
+                RunChecker(() => Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTUSR1'") == "1" && ++polls > 3);
+
+                Assert.Equal("1", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTUSR1'"));
+                Assert.Equal("0", Scalar("SELECT \"U_NrOfRuns\" FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTUSR2'"));
+            }
+            finally
+            {
+                B1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" IN ('TSTUSR1', 'TSTUSR2')");
+            }
+        }
     }
 }
