@@ -251,10 +251,10 @@ namespace rensaFen
                         if (reportEvent.ModeChanged)
                         {
                             pr.LayoutMode = reportEvent.Mode;
-                            // The whole resolver is queued again under the new mode, while this
-                            // loop goes on with the next entry.
+                            // The whole resolver is queued again under the new mode and this run
+                            // ends, so no further entries are printed here.
                             rensaFen.WorkerQueue.GetQueue().Enqueue(pr);
-                            continue;
+                            return;
                         }
 
                         bool PrintDefCanceled = false;
