@@ -44,5 +44,29 @@ namespace DesignerTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void FillLinksAParameterNestedUnderTwoFormTypesToBoth()
+        {
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" IN ('97001', '97002')");
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@TALLANIX_PARAM\" WHERE \"Code\" = 'TXP97'");
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'TXP97'");
+            string parameter = "<parameter code=\"TXP97\" u_key=\"DocEntry\" u_ptype=\"N\" u_itemid=\"8\" u_matrixid=\"\" u_visorder=\"1\"/>";
+            string file = Path.Combine(Globals.StartFolder.Replace('\\', '/'), "templates/formparamdefs/nested97.xml");
+            File.WriteAllText(file, "<formparamdef><formtypes>"
+                + "<formtype formtype=\"97001\" code=\"TX9701\" name=\"Offer\" u_objectid=\"23\" replace=\"@@RDR\" with=\"QUT\">" + parameter + "</formtype>"
+                + "<formtype formtype=\"97002\" code=\"TX9702\" name=\"Order\" u_objectid=\"17\" replace=\"@@RDR\" with=\"RDR\">" + parameter + "</formtype>"
+                + "</formtypes></formparamdef>");
+            try
+            {
+                rensaFen.Install.MainClass.FillValues1();
+
+                Assert.Equal("TX9701,TX9702", Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT string_agg(\"U_FormType\", ',' ORDER BY \"U_FormType\") FROM \"@TALLANIX_PARAMFTYPE\" WHERE \"Code\" = 'TXP97'")));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
