@@ -195,6 +195,32 @@ namespace DesignerTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ImportKeepsTheMenuEntryOfALayoutThatHasNoSort()
+        {
+            AddLayoutWithPrintdef("LMS01", "PDS01", "<root/>");
+            Sql("DELETE FROM \"@TALLANIX_LAYOUTMENU\" WHERE \"Code\" IN ('LMS01', 'LMS02')");
+            Sql("INSERT INTO \"@TALLANIX_LAYOUTMENU\" (\"Code\", \"LineId\", \"U_MenuId\", \"U_MenuDesc\") VALUES ('LMS01', 1, '43520', 'Invoice list')");
+            string file = Path.Combine(Path.GetTempPath(), "lm_menu_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                new LayoutManagement(Actions("Layout", "LMS01", "LMS02"), null, null, file, true);
+                Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMS02'");
+
+                PackageInfo package = new PackageInfo();
+                package.PackageId = "lmtest";
+                package.XmlContent = File.ReadAllText(file);
+                package.Layouts["LMS02"] = "Add new";
+                new LayoutManagement(package);
+
+                Assert.Equal("Invoice list", Scalar("SELECT \"U_MenuDesc\" FROM \"@TALLANIX_LAYOUTMENU\" WHERE \"Code\" = 'LMS02'"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     
         [Fact]
         public void LayoutManagementDeactivatesTheLayoutChosenInItsList()
