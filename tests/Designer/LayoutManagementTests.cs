@@ -221,6 +221,34 @@ namespace DesignerTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void ImportIntoACategoryNoGroupMaySeeLeavesItsPermissionsAsTheyWere()
+        {
+            AddLayoutWithPrintdef("LMQ01", "PDQ01", "<root/>");
+            Sql("DELETE FROM \"OUQR\" WHERE \"QCategory\" = 94");
+            Sql("DELETE FROM \"OQCN\" WHERE \"CategoryId\" = 94");
+            Sql("INSERT INTO \"OQCN\" (\"CategoryId\", \"CatName\", \"PermMask\") VALUES (94, 'Restricted', 'NNNNNNNNNNNNNNNNNNNN')");
+            string file = Path.Combine(Path.GetTempPath(), "lm_perm_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                new LayoutManagement(Actions("Layout", "LMQ01", "LMQ02"), null, null, file, true);
+                Sql("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'LMQ02'");
+
+                PackageInfo package = new PackageInfo();
+                package.PackageId = "lmtest";
+                package.XmlContent = File.ReadAllText(file).Replace("QueryCatName=\"Invoices\"", "QueryCatName=\"Restricted\"");
+                package.Layouts["LMQ02"] = "Add new";
+                new LayoutManagement(package);
+
+                Assert.Equal("Invoice head", Scalar("SELECT Q.\"QName\" FROM \"@TALLANIX_LAYOUTSRC\" S JOIN \"OUQR\" Q ON S.\"U_QueryId\" = Q.\"IntrnalKey\" WHERE S.\"Code\" = 'LMQ02' AND Q.\"QCategory\" = 94"));
+                Assert.Equal("NNNNNNNNNNNNNNNNNNNN", Scalar("SELECT \"PermMask\" FROM \"OQCN\" WHERE \"CategoryId\" = 94"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     
         [Fact]
         public void LayoutManagementDeactivatesTheLayoutChosenInItsList()
