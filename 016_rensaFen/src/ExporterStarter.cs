@@ -133,14 +133,14 @@ internal class ExporterStarter
                     {
                         continue;
                     }
-                    // The whole resolver is re-queued under the new mode, not just this entry.
-                    // Here the entry is skipped and the loop continues with the next one.
+                    // The whole resolver is re-queued under the new mode, not just this entry,
+                    // and this run ends, so no further entries are processed here.
                     if (ev.ModeChanged)
                     {
                         pr.LayoutMode = ev.Mode;
                         // now add it to queue because Export and Print may not run in the same Thread...
                         WorkerQueue.GetQueue().Enqueue(pr);
-                        continue;
+                        return;
                     }
 
                     ocp = new OrderCopyPrinter(pr, printDef, formParams);
