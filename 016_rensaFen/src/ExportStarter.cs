@@ -543,6 +543,15 @@ internal class ExportStarter
 							continue;
 						}
 					}
+					// A file group whose final print order exported nothing is written here, once
+					// all print orders of the group's last entry are done.
+					if (this.hasFileGroup && firstFileName != "" && (i == pr.paramList.Count - 1 || ((FormParam)((Hashtable)pr.paramList[i + 1])["TALLANIX_FileGroup"]).paramVal != fileGroup))
+					{
+						lastOfFileGroup = true;
+						this.DoExport(printDef, emailInfo, faxDefinition, Path.GetDirectoryName(firstFileName) + "\\" + fileGroup, document);
+						document = new Document();
+						firstFileName = "";
+					}
 					LayoutHelper.ReportEvent.ReportEvent afterPrintDefEvent = new LayoutHelper.ReportEvent.ReportEvent(false, pr.LayoutMode, general, reportEventDef, null);
 					LayoutHelper.ReportEvent.Definitions.ReportEventHandler.StartReportEvent(afterPrintDefEvent);
 					string mode = pr.Mode;
