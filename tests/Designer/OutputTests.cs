@@ -232,6 +232,65 @@ namespace DesignerTests
             Directory.Delete(folder, true);
         }
 
+        /// <summary>
+        /// Runs a subscription with the given action (U_A_...) and query as its checker does: its own print definition (type
+        /// SB) mails or exports the invoice layout, one entry per row, while the handler sees the report events; the client's output.
+        /// </summary>
+        private static string Subscription(string action, string query, string folder, ReportEventHandler.ReportEvent_Handler handler, int jobs = 1)
+        {
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTSBG'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_NameId\", \"U_DefType\", \"U_Status\", \"U_PrnKey\", \"U_PrnN\", \"U_PrnE\", \"U_PrnPDF\", \"U_OpenExp\", \"U_AttType\", \"U_MailMode\", \"U_ToAdr\", \"U_Subject\", \"U_ExpPath\") "
+                + "VALUES ('TSTSBG', 'Invoices', 'TST65300', 'TSTSUBG', 'SB', '0', '0', 'Y', 'Y', 'Y', 'N', 'P', '2', 'customer@example.com', 'Invoice', '" + folder.Replace('/', '\\') + "')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBG'");
+            // One copy per row: the copies query TALLANIX_1 (as the layout package brings it).
+            b1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9393");
+            b1.ExecuteNonQuery("INSERT INTO \"OUQR\" (\"IntrnalKey\", \"QCategory\", \"QName\", \"QString\") VALUES (9393, 1, 'TALLANIX_1', 'SELECT 1 FROM DUMMY')");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountMSQL\") VALUES ('TSTSBG', 1, 'TSTINV', 9393)");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTSUBG'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_SUBSCR2\" (\"Code\", \"Name\", \"U_NameId\", \"U_Active\", \"" + action + "\", \"U_Query\", \"U_M_ColDocType\") "
+                + "VALUES ('TSTSUBG', 'Invoices', 'TSTSUBG', 'N', 'Y', '" + query.Replace("'", "''") + "', '65300 (Test)')");
+            CountdownEvent done = new CountdownEvent(jobs);
+            ReportEventHandler.ReportEvent_Handler end = e =>
+            {
+                if (!e.IsBefore && e.PrintDef == null && e.LayoutDef == null && !done.IsSet)
+                    done.Signal();
+            };
+            ReportEventHandler.ReportEvent += handler;
+            ReportEventHandler.ReportEvent += end;
+            try
+            {
+                return Client(() =>
+                {
+                    typeof(RensaFen).Assembly.GetType("rensaFen.PrintHandlers.SubscriptionHandler").GetMethod("ExecuteSubscription").Invoke(null, new object[] { "TSTSUBG", false });
+                    Assert.True(done.Wait(120000));
+                });
+            }
+            finally
+            {
+                ReportEventHandler.ReportEvent -= end;
+                ReportEventHandler.ReportEvent -= handler;
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_SUBSCR2\" WHERE \"Code\" = 'TSTSUBG'");
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTSBG'");
+            }
+        }
+
+        [Fact]
+        public void GroupedMailOfASubscriptionGoesOutWhenItsLastEntryIsCancelled()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tstgrp" + Guid.NewGuid().ToString("N"));
+            // Two rows, one mail group (AttGroup empty); a report event cancels the second entry's print definition.
+            string output = Subscription("U_A_SendEmail", "SELECT T0.[DocEntry] FROM [OINV] T0 UNION ALL SELECT T0.[DocEntry] FROM [OINV] T0", folder, e =>
+            {
+                if (e.IsBefore && e.PrintDef != null && e.LayoutDef == null && e.GeneralData.SubmittedParams.GetCurrentSetId() == 1)
+                    e.CancelAction();
+            });
+
+            Assert.Contains("MAIL: to customer@example.com subject \"Invoice\"", output);
+            Assert.Contains(Path.GetFileName(Directory.GetFiles(folder, "*.pdf").Single()), output);
+            Directory.Delete(folder, true);
+        }
+
         [Fact]
         public void PreviewOfACrystalReportOpensItsViewer()
         {
