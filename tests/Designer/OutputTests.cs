@@ -292,6 +292,21 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void FileGroupOfASubscriptionIsExportedWhenItsLastLayoutIsCancelled()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tstgrp" + Guid.NewGuid().ToString("N"));
+            // Two rows in file group G1; a report event cancels the second entry's layout.
+            Subscription("U_A_Export", "SELECT T0.[DocEntry], 'G1' AS [TALLANIX_FileGroup] FROM [OINV] T0 UNION ALL SELECT T0.[DocEntry], 'G1' FROM [OINV] T0", folder, e =>
+            {
+                if (e.IsBefore && e.LayoutDef != null && e.GeneralData.SubmittedParams.GetCurrentSetId() == 1)
+                    e.CancelAction();
+            });
+
+            Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(folder, "G1.pdf")));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void PreviewOfACrystalReportOpensItsViewer()
         {
             string file = Path.Combine(Path.GetTempPath(), "tstcrystal.rpt");
