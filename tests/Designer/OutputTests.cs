@@ -307,6 +307,21 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void MailSubscriptionWhoseReportEventAsksForPdfExportsEachEntryOnce()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tstgrp" + Guid.NewGuid().ToString("N"));
+            // Two rows; a report event turns the mail into a PDF export: the job is queued again as PDF.
+            Subscription("U_A_SendEmail", "SELECT T0.[DocEntry] FROM [OINV] T0 UNION ALL SELECT T0.[DocEntry] FROM [OINV] T0", folder, e =>
+            {
+                if (e.IsBefore && e.PrintDef != null && e.LayoutDef == null && e.Mode == LayoutHelper.LayoutOpener.OpenLayoutModes.Email)
+                    e.Mode = LayoutHelper.LayoutOpener.OpenLayoutModes.PDF;
+            }, 2);
+
+            Assert.Equal(2, Directory.GetFiles(folder, "*.pdf").Length);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void PreviewOfACrystalReportOpensItsViewer()
         {
             string file = Path.Combine(Path.GetTempPath(), "tstcrystal.rpt");
