@@ -226,6 +226,22 @@ namespace AccountingTests
         }
 
         [Fact]
+        public void ClassCheckPassesOverTitleAccountsWithAnUnknownClass()
+        {
+            Installed();
+            // A title account (not postable) needs no class; one left with a class that no longer exists is passed over.
+            B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"OACT\" SET \"U_COR_FIN_Cls\" = '999' WHERE \"AcctCode\" = '1'");
+            try
+            {
+                Assert.True(LayoutHelper.Settings.CheckAccountingClasses(false));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"OACT\" SET \"U_COR_FIN_Cls\" = NULL WHERE \"AcctCode\" = '1'");
+            }
+        }
+
+        [Fact]
         public void MappingFromFileAssignsTheClassesOfTheFileAndKeepsTheOthers()
         {
             Installed();
