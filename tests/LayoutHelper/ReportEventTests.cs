@@ -118,5 +118,35 @@ namespace LayoutHelperTests
             Assert.Equal("DocEntry", param.GetAttribute("key"));
             Assert.Equal("5;6", param.GetAttribute("value"));
         }
+
+        [Fact]
+        public void APreviewActionBeforeTheFilterKeepsTheFilter()
+        {
+            string job = null;
+            bool designerStarted = typeof(LayoutOpener).GetField("DoLayout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) != null;
+            System.Threading.ManualResetEvent done = new System.Threading.ManualResetEvent(false);
+            ReportEventHandler.ReportEvent_Handler end = e =>
+            {
+                if (!e.IsBefore && e.PrintDef == null && e.LayoutDef == null)
+                    done.Set();
+            };
+            ReportEventHandler.ReportEvent += end;
+            LayoutOpener.DoLayoutEvent_Handler designer = delegate(string xml, bool batchPrint, bool onlyData) { job = xml; };
+            LayoutOpener.DoLayout += designer;
+            try
+            {
+                // A report's hyperlink [OpenLayout;INV01;TALLANIX_PREVIEWFORMACTION;TALLANIX_CLOSE;DocEntry;5].
+                LayoutOpener.OpenLayout("INV01", "TALLANIX_PREVIEWFORMACTION", "TALLANIX_CLOSE", "DocEntry", "5");
+                Assert.True(!designerStarted || done.WaitOne(60000));
+            }
+            finally
+            {
+                LayoutOpener.DoLayout -= designer;
+                ReportEventHandler.ReportEvent -= end;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(job);
+            Assert.NotNull(doc.SelectSingleNode("/job/paramsets/paramset/params/param[@key='DocEntry' and @value='5']"));
+        }
     }
 }
