@@ -529,7 +529,7 @@ namespace LayoutHelper
         /// <returns></returns>
         public static Boolean IsProduction(String formtype)
         {
-            return "65211;65214;65213".Contains(formtype);
+            return Array.IndexOf("65211;65214;65213".Split(';'), formtype) >= 0;
         }
 
         /// <summary>
