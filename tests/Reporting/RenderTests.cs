@@ -182,5 +182,32 @@ namespace Tests.Reporting
 			Assert.Empty(ReportFixture.Texts(page, "hCustomer"));
 			Assert.Empty(ReportFixture.Texts(page, "grand"));
 		}
+
+		[Fact]
+		public void ADynamicPictureInAnInchLayoutStaysWithinItsBox()
+		{
+			string file = System.IO.Path.GetTempFileName();
+			try
+			{
+				using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(960, 960))
+					bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+				Document template = ReportFixture.SalesReport();
+				template.MetricUnit = GarteTo.Framework.Drawing.Unit.Inch;
+				rensaFen.Reporting.AdvancedPicture logo = new rensaFen.Reporting.AdvancedPicture();
+				logo.Name = "logo";
+				logo.Size = new GarteTo.Framework.Drawing.Vector(ReportFixture.Mm(100), ReportFixture.Mm(8));
+				logo.FullPath = file;
+				((PageHeader)template.ControlByName("pageHeader1")).Controls.Add(logo);
+
+				Page page = ReportFixture.Render(template, 3).Pages[0];
+
+				rensaFen.Reporting.AdvancedPicture rendered = (rensaFen.Reporting.AdvancedPicture)page.Controls.Cast<ReportControl>().First(c => c.Name == "logo");
+				Assert.True(rendered.GetImageSize().Height <= ReportFixture.Mm(8), "height " + rendered.GetImageSize().Height);
+			}
+			finally
+			{
+				System.IO.File.Delete(file);
+			}
+		}
 	}
 }
