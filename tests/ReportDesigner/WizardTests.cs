@@ -58,6 +58,23 @@ namespace Tests.ReportDesigner
 		}
 
 		[Fact]
+		public void StandardWizardStacksTheSectionsOfABandOneBelowTheOther()
+		{
+			Document doc = OrdersWizard().BuildTemplate();
+
+			// Column titles, the group band and the totals footer: each starts below the one
+			// before it, and the band holds them all.
+			DataBand band = (DataBand)doc.Pages[0].ControlByName("dataBand1");
+			double bottom = 0;
+			foreach (ReportControl section in band.Controls)
+			{
+				Assert.True(section.Location.Y >= bottom, section.Name + " overlaps the section above it");
+				bottom = section.Location.Y + section.Size.Height;
+			}
+			Assert.True(bottom <= band.Size.Height);
+		}
+
+		[Fact]
 		public void StandardWizardReportRendersGroupsWithTheirSums()
 		{
 			DataTable orders = new DataTable("Orders");
