@@ -181,6 +181,23 @@ namespace Tests.ReportDesigner
 		}
 
 		[Fact]
+		public void WholePageZoomWorksAfterTheAddedPageShownIsUndone()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			using (GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner())
+			{
+				designer.AttachDocument(string.Empty, doc);
+				designer.Actions["AddPage"].ExecuteAction();
+				designer.Undo();
+				Assert.Equal(1, doc.Pages.Count);
+
+				designer.Actions["WholePage"].ExecuteAction();
+				Assert.Equal(GarteTo.Reporting.View.ZoomMode.WholePage, designer.Zoom.Mode);
+			}
+		}
+
+		[Fact]
 		public void WithTheRulersShownThePageMovesPastThemAndTheMouseStillDragsTheControlUnderIt()
 		{
 			Detail detail;
