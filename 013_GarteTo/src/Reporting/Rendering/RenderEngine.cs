@@ -889,7 +889,7 @@ namespace GarteTo.Reporting.Rendering
 			}
 			else
 			{
-				for (int i = rowPages.Count; i <= column; i++)
+				for (int i = rowPages.Count; i <= column && rowPages.Count <= column; i++)
 				{
 					// Multi-column layouts restart at column 1 on each newly rendered page.
 					if (ColumnsCount > 1)
