@@ -90,6 +90,20 @@ namespace Tests.Reporting
 		}
 
 		[Fact]
+		public void ANewRowOfPagesAfterCrossPagesGetsEachPageOnceWithItsPageBands()
+		{
+			Document template = ReportFixture.SalesReport();
+			// A band is as wide as the page, so each record's cross band goes to a cross page of its own.
+			((GroupBand)template.ControlByName("groupBand1")).Controls.Add(ReportFixture.Band<CrossBand>("cross1", 7, ReportFixture.Text("cItem", 0, 50, "=GetData(\"Orders.Item\")")));
+
+			Document result = ReportFixture.Render(template, 30);
+
+			// The grand total no longer fits: it starts the next row of pages at the last cross page.
+			Assert.All(result.Pages.Cast<Page>(), p => Assert.Equal(new[] { "Sales report" }, ReportFixture.Texts(p, "title")));
+			Assert.Equal(new[] { "Grand total: 4650" }, result.Pages.Cast<Page>().SelectMany(p => ReportFixture.Texts(p, "grand")));
+		}
+
+		[Fact]
 		public void CanGrowTextBoxesAndBandsGrowToTheirWrappedText()
 		{
 			Document template = ReportFixture.SalesReport();
