@@ -141,6 +141,32 @@ namespace Tests.Reporting
 			Assert.Contains("Grand total: 450", rtf);
 		}
 
+		[Fact]
+		public void RtfExportShowsALargeStretchedPictureAtTheSizeOfItsControl()
+		{
+			Document template = ReportFixture.SalesReport();
+			Picture picture = new Picture();
+			picture.Name = "logo";
+			Bitmap image = new Bitmap(2400, 100);
+			image.SetResolution(96, 96);
+			picture.Image = image;
+			picture.SizeMode = PictureSizeMode.Stretch;
+			picture.Location = new GarteTo.Framework.Drawing.Vector(ReportFixture.Mm(10), 0);
+			picture.Size = new GarteTo.Framework.Drawing.Vector(ReportFixture.Mm(150), ReportFixture.Mm(5));
+			((ContainerControl)template.ControlByName("pageHeader1")).Controls.Add(picture);
+
+			string rtf = File.ReadAllText(Export(new RtfExportFilter(), ReportFixture.Render(template, 9), "logo.rtf"));
+
+			// The stored JPEG's width in pixels times \picscalex shows the control's 150 mm at 96 dpi
+			// (567 pixels, less the truncated percentage).
+			Match pict = Regex.Match(rtf, @"\\picscalex(\d+)\\picscaley\d+([0-9a-f]+)");
+			byte[] jpeg = new byte[pict.Groups[2].Value.Length / 2];
+			for (int i = 0; i < jpeg.Length; i++)
+				jpeg[i] = Convert.ToByte(pict.Groups[2].Value.Substring(2 * i, 2), 16);
+			using (Image stored = Image.FromStream(new MemoryStream(jpeg)))
+				Assert.InRange(stored.Width * int.Parse(pict.Groups[1].Value) / 100.0, 540, 567);
+		}
+
 		/// <summary>
 		/// Whether the workbook's string table holds the text (BIFF8: length, flags, UTF-16).
 		/// </summary>
