@@ -382,7 +382,7 @@ namespace GarteTo.Reporting.Export.Pdf
         /// <summary>
         /// Gets or sets a value indicating whether to reuse similar images to save memory.
         /// </summary>
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         [Category("Filter Options")]
         public bool ReuseImage
         {
