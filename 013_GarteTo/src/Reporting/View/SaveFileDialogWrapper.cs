@@ -34,11 +34,6 @@ namespace GarteTo.Reporting.View
 			InitialDirectory = string.Empty;
 			FileName = string.Empty;
 			FilterIndex = 0;
-
-			// The dialog runs on its own STA thread because Windows Forms common dialogs need a
-			// single-threaded apartment. This lets ShowDialog be called from any apartment.
-			InvokeThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ShowWinDialog));
-			InvokeThread.SetApartmentState(System.Threading.ApartmentState.STA);
 		}
 
 		System.Threading.Thread InvokeThread;
@@ -48,6 +43,8 @@ namespace GarteTo.Reporting.View
 
 		public bool ShowDialog()
 		{
+			// The dialog runs on its own STA thread because Windows Forms common dialogs need a
+			// single-threaded apartment. This lets ShowDialog be called from any apartment.
 			InvokeThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(ShowWinDialog));
 			InvokeThread.SetApartmentState(System.Threading.ApartmentState.STA);
 			InvokeThread.Start(this);

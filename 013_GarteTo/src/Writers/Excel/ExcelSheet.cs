@@ -98,7 +98,6 @@ namespace GarteTo.Writers.Excel
         {
             // Removes these characters anywhere in the name and keeps at most 31 characters. A name
             // made only of them becomes "Sheet".
-            name = name.Trim(new char[] {':', '\\', '/', '?', '*', '[', ']', '\n', '\r'});
             name = string.Join("", name.Split(new char[] {':', '\\', '/', '?', '*', '[', ']', '\n', '\r'}));
             if (name.Length > 31)
                 name = name.Substring(0, 31);
