@@ -5,7 +5,7 @@ namespace GarteTo.Framework.Drawing
 {
 	/// <summary>
 	/// Members of Vector and GraphicStream that the gauges and charts call and GarteTo.dll does not
-	/// (yet) hold (listed in G2_NEEDS.md); an instance member of the same form, once there, takes precedence.
+	/// hold; an instance member of the same form takes precedence over these.
 	/// </summary>
 	internal static class FrameworkDrawingMembers
 	{
