@@ -165,7 +165,7 @@ namespace GarteTo.Instrumentation.Windows.Forms.Design
         private GarteTo.Framework.Drawing.ToolButtonsDisplayMode toolButtonsDisplayMode;
 		public System.EventHandler AboutFormShow;
 
-// A second InitializeComponent of this form, left out of the build: DesignerForm.2.cs holds the one that is built.
+// A second InitializeComponent of this form, left out of the build: DesignerForm.InitializeComponent.cs holds the one that is built.
 #if DESIGNER_FORM_SECOND_INITIALIZE
 		#region Windows Form Designer generated code
 		/// <summary>
