@@ -51,7 +51,7 @@ namespace GarteTo.Reporting.Designer
 
 		public object SelectedObject
 		{
-			get { return other ?? (object)main; }
+			get { return other ?? main; }
 			set
 			{
 				if (value is ReportControl)
