@@ -58,8 +58,7 @@ namespace GarteTo.Reporting.DOM
 
 		protected override void CalculateCaretPosition()
 		{
-			VectorRectangle area = Engine.PageRenderArea;
-			Engine.Caret = new Vector(0, area.Bottom - RenderHeight);
+			Engine.Caret = new Vector(0, Engine.PageRenderArea.Bottom - RenderHeight);
 		}
 
 		protected override void UpdatePageArea()
@@ -108,8 +107,7 @@ namespace GarteTo.Reporting.DOM
 
 		protected override void CalculateCaretPosition()
 		{
-			VectorRectangle area = Engine.PageRenderArea;
-			Engine.Caret = new Vector(Engine.ColumnDX, area.Y + Engine.UsedHeight);
+			Engine.Caret = new Vector(Engine.ColumnDX, Engine.PageRenderArea.Y + Engine.UsedHeight);
 		}
 
 		protected override void UpdatePageArea()
