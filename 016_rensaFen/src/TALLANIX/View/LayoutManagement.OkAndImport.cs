@@ -166,7 +166,7 @@ namespace TALLANIX.View
                 int maxB1Version = 9999999;
                 try
                 {
-                    minB1Version = (int)int.Parse(impDoc.SelectSingleNode("/Export").Attributes["MinB1Version"].Value);
+                    minB1Version = int.Parse(impDoc.SelectSingleNode("/Export").Attributes["MinB1Version"].Value);
                 }
                 catch (Exception)
                 {
@@ -175,7 +175,7 @@ namespace TALLANIX.View
                 try
                 {
 
-                    maxB1Version = (int)int.Parse(impDoc.SelectSingleNode("/Export").Attributes["MaxB1Version"].Value);
+                    maxB1Version = int.Parse(impDoc.SelectSingleNode("/Export").Attributes["MaxB1Version"].Value);
                 }
                 catch (Exception)
                 {
@@ -194,7 +194,7 @@ namespace TALLANIX.View
                 {
                     servvers = impDoc.SelectSingleNode("/Export").Attributes["LDVersion"].Value;
                     if (int.Parse(servvers.Substring(0, 1)) < 2)
-                        if (MessageBox.Show("You are using an old import file (Version " + servvers.ToString() + ")", "Ignore", "Cancel", MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
+                        if (MessageBox.Show("You are using an old import file (Version " + servvers + ")", "Ignore", "Cancel", MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
                             return;
                     // Kompatibilität!!
                     nameSpace = impDoc.SelectSingleNode("/Export").Attributes["Namespace"].Value;
