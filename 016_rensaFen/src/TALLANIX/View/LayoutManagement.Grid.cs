@@ -176,11 +176,11 @@ namespace TALLANIX.View
             cImpQ.ValidValues.Add("Auto assign", "");
             // Names are cut to 25 characters before DISTINCT, so categories sharing those first 25
             // characters appear once. The three listed category names are left out.
-            string gs1 = QueryUtils.FormatQuery("SELECT DISTINCT LEFT([CatName],25) FROM [OQCN] WHERE [CategoryId] > 0 AND [CatName] NOT IN('TALLANIX_Copy','TALLANIX_Language','TALLANIX_Document')");
-            using(DbDataReader con = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(gs1))
-                while (con.Read())
+            string categoriesQuery = QueryUtils.FormatQuery("SELECT DISTINCT LEFT([CatName],25) FROM [OQCN] WHERE [CategoryId] > 0 AND [CatName] NOT IN('TALLANIX_Copy','TALLANIX_Language','TALLANIX_Document')");
+            using(DbDataReader reader = SwissAddonFramework.B1Connector.GetB1Connector().ExecuteReader(categoriesQuery))
+                while (reader.Read())
                 {
-                    cImpQ.ValidValues.Add(con[0].ToString(), "");
+                    cImpQ.ValidValues.Add(reader[0].ToString(), "");
                 }
             cImpQ.Select("Auto assign");
         }
