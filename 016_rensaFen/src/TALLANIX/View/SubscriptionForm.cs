@@ -752,13 +752,13 @@ namespace TALLANIX.View
 
                 // The SAP grid is looked up through the active form rather than through frm. This
                 // is why the method returns early when another form is active.
-                SAPbouiCOM.Grid grid22 = (SAPbouiCOM.Grid)((SAPbouiCOM.IItem)((SAPbouiCOM.IItems)((SAPbouiCOM.IForm)((SAPbouiCOM.IForms)SwissAddonFramework.B1Connector.GetB1Connector().Application.Forms).Item(Form.GetActiveForm().UniqueID)).Items).Item(docSel.UniqueID)).Specific;
+                SAPbouiCOM.Grid sapGrid = (SAPbouiCOM.Grid)((SAPbouiCOM.IItem)((SAPbouiCOM.IItems)((SAPbouiCOM.IForm)((SAPbouiCOM.IForms)SwissAddonFramework.B1Connector.GetB1Connector().Application.Forms).Item(Form.GetActiveForm().UniqueID)).Items).Item(docSel.UniqueID)).Specific;
 
                 // Reading CommonSetting for this test creates a COM reference. It is released
                 // here, and the loop reads CommonSetting again to get a new one.
-                if (grid22.CommonSetting != null)
+                if (sapGrid.CommonSetting != null)
                 {
-                    if (Marshal.IsComObject(grid22.CommonSetting)) Marshal.ReleaseComObject(grid22.CommonSetting);
+                    if (Marshal.IsComObject(sapGrid.CommonSetting)) Marshal.ReleaseComObject(sapGrid.CommonSetting);
                     GC.Collect();
                 }
 
@@ -776,16 +776,16 @@ namespace TALLANIX.View
                         // SAP colors are integers with red in the low byte. Tomato (255, 99, 71)
                         // gives 255 + 99·256 + 71·65536 = 4678655. Row indexes here count from 1,
                         // hence i + 1.
-                        grid22.CommonSetting.SetRowBackColor(i + 1, System.Drawing.Color.Tomato.R | System.Drawing.Color.Tomato.G << 8 | System.Drawing.Color.Tomato.B << 16);
+                        sapGrid.CommonSetting.SetRowBackColor(i + 1, System.Drawing.Color.Tomato.R | System.Drawing.Color.Tomato.G << 8 | System.Drawing.Color.Tomato.B << 16);
                     }
                     else
                     {
                         
-                        grid22.CommonSetting.SetRowBackColor(i + 1, System.Drawing.Color.Wheat.R | System.Drawing.Color.Wheat.G << 8 | System.Drawing.Color.Wheat.B << 16);
+                        sapGrid.CommonSetting.SetRowBackColor(i + 1, System.Drawing.Color.Wheat.R | System.Drawing.Color.Wheat.G << 8 | System.Drawing.Color.Wheat.B << 16);
                         // Column 5, counted from 1, is MappedTo in the select list, so the
                         // editable cell stays white on wheat rows. Changing the column order of
                         // the query moves this cell.
-                        grid22.CommonSetting.SetCellBackColor(i + 1, 5, System.Drawing.Color.White.R | System.Drawing.Color.White.G << 8 | System.Drawing.Color.White.B << 16);
+                        sapGrid.CommonSetting.SetCellBackColor(i + 1, 5, System.Drawing.Color.White.R | System.Drawing.Color.White.G << 8 | System.Drawing.Color.White.B << 16);
                     }
                 }
 
