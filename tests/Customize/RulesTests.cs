@@ -521,7 +521,7 @@ namespace CustomizeTests
             load.FormTypeEx = "134";
             load.EventType = SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD;
             load.ActionSuccess = true;
-            string shown = Client(() => ((SAPbouiCOM.Application)B1Connector.GetB1Connector().Application).RaiseFormDataEvent(load));
+            string shown = Client(() => B1Connector.GetB1Connector().Application.RaiseFormDataEvent(load));
             Assert.Contains("item added item PB_FLAG picture", shown);
             Assert.EndsWith("Flags" + Path.DirectorySeparatorChar + "24" + Path.DirectorySeparatorChar + country + ".png", PictureBox.GetFromUID(form, "PB_FLAG").Value.Replace('\\', Path.DirectorySeparatorChar));
             Assert.Equal(190, Item.GetFromUID(form, "PB_FLAG").Left);

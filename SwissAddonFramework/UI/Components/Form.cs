@@ -78,7 +78,7 @@ namespace SwissAddonFramework.UI.Components
 
         internal static SAPbouiCOM.Application App
         {
-            get { return (SAPbouiCOM.Application)B1Connector.GetB1Connector().Application; }
+            get { return B1Connector.GetB1Connector().Application; }
         }
 
         internal SAPbouiCOM.Form SAPForm { get { return sapForm; } }
