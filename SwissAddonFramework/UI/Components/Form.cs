@@ -97,7 +97,6 @@ namespace SwissAddonFramework.UI.Components
             return null;
         }
 
-        /// <summary>The form the user works in, or null.</summary>
         /// <summary>The open form of the type with the count (1 = the first one opened), null when there is none.</summary>
         public static Form GetFormFromType(string formType, int typeCount)
         {
@@ -107,6 +106,7 @@ namespace SwissAddonFramework.UI.Components
             return null;
         }
 
+        /// <summary>The form the user works in, or null.</summary>
         public static Form GetActiveForm()
         {
             SAPbouiCOM.Form f = App.Forms.ActiveForm;
@@ -134,7 +134,6 @@ namespace SwissAddonFramework.UI.Components
             ItemEventDispatcher.RemoveForFormType(formType, handler);
         }
 
-        /// <summary>Creates the form of a batch XML (the client's form XML) under the unique id and returns it.</summary>
         /// <summary>Creates the form of a batch XML under the unique id the XML gives it.</summary>
         public static Form GetFormFromXML(string xml)
         {
@@ -144,6 +143,7 @@ namespace SwissAddonFramework.UI.Components
             return GetFormFromXML(xml, f.GetAttribute("uid"));
         }
 
+        /// <summary>Creates the form of a batch XML (the client's form XML) under the unique id and returns it.</summary>
         public static Form GetFormFromXML(string xml, string uniqueID)
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
