@@ -53,7 +53,7 @@ namespace SwissAddonFramework.UI.Components
         /// <summary>An entry of the client has the client's kind.</summary>
         public MenuType Type
         {
-            get { return sapMenuItem == null ? type : (MenuType)(int)sapMenuItem.Type; }
+            get { return sapMenuItem == null ? type : (MenuType)sapMenuItem.Type; }
             set { type = value; }
         }
 
@@ -76,7 +76,7 @@ namespace SwissAddonFramework.UI.Components
                 SAPbouiCOM.MenuCreationParams creation = B1Connector.GetB1Connector().Application.Menus.CreateMenuCreationParams();
                 creation.UniqueID = item.UniqueID;
                 creation.String = item.newValue;
-                creation.Type = (SAPbouiCOM.BoMenuType)(int)item.Type;
+                creation.Type = (SAPbouiCOM.BoMenuType)item.Type;
                 creation.Enabled = item.newEnabled;
                 creation.Image = item.newImage;
                 creation.Position = item.newPosition;

@@ -502,7 +502,7 @@ namespace SAPbouiCOM
         {
             EditText field = string.IsNullOrEmpty(item.LinkTo) ? null : item.form.Items.Item(item.LinkTo).Specific as EditText;
             if (field != null && field.Value != "")
-                item.form.app.OpenForm(LinkedObjectType != null ? BoFormObjectEnum.fo_UserDefinedObject : (BoFormObjectEnum)(int)LinkedObject, LinkedObjectType, field.Value);
+                item.form.app.OpenForm(LinkedObjectType != null ? BoFormObjectEnum.fo_UserDefinedObject : (BoFormObjectEnum)LinkedObject, LinkedObjectType, field.Value);
         }
     }
 }
