@@ -33,7 +33,7 @@ namespace SwissAddonFramework.UI.Components
             int n = 0;
             while (n < 7 && (int)mode != 1 << n)
                 n++;
-            return (SAPbouiCOM.BoFormMode)(n < 7 ? n : 1);
+            return n < 7 ? (SAPbouiCOM.BoFormMode)n : SAPbouiCOM.BoFormMode.fm_OK_MODE;
         }
 
         /// <summary>The component whose events the handlers get as EventSource (an item), or null.</summary>
