@@ -62,13 +62,13 @@ namespace SAPbouiCOM
                     }
                     return;
                 }
-                List<System.Data.DataRow> of = queries.Rows.Cast<System.Data.DataRow>().Where(q => q["QCategory"].Equals(category)).ToList();
-                if (of.Count > 0)
-                    tree.AddRow(of.Count, row);
-                for (int i = 0; i < of.Count; i++)
+                List<System.Data.DataRow> categoryQueries = queries.Rows.Cast<System.Data.DataRow>().Where(q => q["QCategory"].Equals(category)).ToList();
+                if (categoryQueries.Count > 0)
+                    tree.AddRow(categoryQueries.Count, row);
+                for (int i = 0; i < categoryQueries.Count; i++)
                 {
                     rowCategory.Insert(row + i, null);
-                    ((EditText)tree.Columns.Item("1").cells[row + i]).Value = System.Convert.ToString(of[i]["QName"]);
+                    ((EditText)tree.Columns.Item("1").cells[row + i]).Value = System.Convert.ToString(categoryQueries[i]["QName"]);
                     ((EditText)tree.Columns.Item("3").cells[row + i]).Value = "1";
                 }
             };
