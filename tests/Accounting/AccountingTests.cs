@@ -180,11 +180,11 @@ namespace AccountingTests
         /// <summary>The VAT amount the query returns with the period filled in as the designer fills a layout's parameters.</summary>
         private static decimal VatAmount(string query, string from, string to)
         {
-            System.Collections.Hashtable t = new System.Collections.Hashtable();
-            t["FromDate"] = new rensaFen.FormParam(1, "FromDate", "D", from);
-            t["ToDate"] = new rensaFen.FormParam(2, "ToDate", "D", to);
+            System.Collections.Hashtable parameters = new System.Collections.Hashtable();
+            parameters["FromDate"] = new rensaFen.FormParam(1, "FromDate", "D", from);
+            parameters["ToDate"] = new rensaFen.FormParam(2, "ToDate", "D", to);
             decimal amount = 0;
-            using (DbDataReader reader = B1Connector.GetB1Connector().ExecuteReader(Hana.ConvertSqlQuery2HanaQuery(rensaFen.Globals.ReplaceParam(query, t, true))))
+            using (DbDataReader reader = B1Connector.GetB1Connector().ExecuteReader(Hana.ConvertSqlQuery2HanaQuery(rensaFen.Globals.ReplaceParam(query, parameters, true))))
             {
                 while (reader.Read())
                 {
