@@ -73,7 +73,7 @@ namespace SAPbouiCOM
                     {
                         DataTable table = form.DataSources.DataTables.Add(d.GetAttribute("Uid"));
                         foreach (System.Xml.XmlElement c in d.SelectNodes("Columns/Column"))
-                            table.Columns.Add(c.GetAttribute("Uid"), (BoFieldsType)Number(c, "Type", 1), Number(c, "MaxLength", 254));
+                            table.Columns.Add(c.GetAttribute("Uid"), (BoFieldsType)Number(c, "Type", (int)BoFieldsType.ft_AlphaNumeric), Number(c, "MaxLength", 254));
                     }
                     foreach (System.Xml.XmlElement i in f.SelectNodes("items/action[@type='add']/item"))
                     {
@@ -179,7 +179,7 @@ namespace SAPbouiCOM
             if (s is Matrix)
                 foreach (System.Xml.XmlElement c in specific.SelectNodes("columns/action[@type='add']/column"))
                 {
-                    Column column = ((Matrix)s).Columns.Add(c.GetAttribute("uid"), (BoFormItemTypes)Number(c, "type", 16));
+                    Column column = ((Matrix)s).Columns.Add(c.GetAttribute("uid"), (BoFormItemTypes)Number(c, "type", (int)BoFormItemTypes.it_EDIT));
                     column.TitleObject.Caption = c.GetAttribute("title");
                     column.Description = c.GetAttribute("description");
                     column.Width = Number(c, "width", column.Width);
