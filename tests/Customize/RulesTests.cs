@@ -247,7 +247,7 @@ namespace CustomizeTests
         {
             Started();
             string name = "C2 EF " + SwissAddonFramework.Utils.UniqueStringGenerator.Next();
-            JalteTix.Logic.EasyFunction.EasyFunctionRule rule = new JalteTix.Logic.EasyFunction.EasyFunctionRule(name, "C2 job 5",
+            JalteTix.Logic.EasyFunction.EasyFunctionRule rule = new JalteTix.Logic.EasyFunction.EasyFunctionRule(name, "C2 easy function",
                 "SELECT CASE WHEN '$[$5.0]' = '' THEN 'empty' ELSE 'filled' END", false);
             string command = ((int)JalteTix.Logic.EasyFunction.EasyFunctionCondition.ConditionType.Command).ToString();
             rule.Conditions = new Dictionary<string, JalteTix.Logic.EasyFunction.EasyFunctionCondition>();
@@ -291,7 +291,7 @@ namespace CustomizeTests
         {
             Started();
             string name = "C2 RF " + SwissAddonFramework.Utils.UniqueStringGenerator.Next();
-            JalteTix.Logic.RowFunction.RowFunctionRule rule = new JalteTix.Logic.RowFunction.RowFunctionRule(name, "C2 job 6",
+            JalteTix.Logic.RowFunction.RowFunctionRule rule = new JalteTix.Logic.RowFunction.RowFunctionRule(name, "C2 row function",
                 "SELECT CASE WHEN $[$38.qty.Number] > 0 THEN 'pos' ELSE 'zero' END", false, false, false, "38",
                 JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown);
             rule.Conditions = new Dictionary<string, List<JalteTix.Logic.RowFunction.RowFunctionRow>>();
@@ -342,7 +342,7 @@ namespace CustomizeTests
         {
             Started();
             string name = "C2 RF stop " + SwissAddonFramework.Utils.UniqueStringGenerator.Next();
-            JalteTix.Logic.RowFunction.RowFunctionRule rule = new JalteTix.Logic.RowFunction.RowFunctionRule(name, "C2 job 6 stop",
+            JalteTix.Logic.RowFunction.RowFunctionRule rule = new JalteTix.Logic.RowFunction.RowFunctionRule(name, "C2 row function stop",
                 "SELECT CASE WHEN $[$38.qty.Number] > 0 THEN 'pos' ELSE 'zero' END", false, false, false, "38",
                 JalteTix.Logic.RowFunction.RowFunctionRule.ScanDirection.TopDown);
             // a row with a quantity stops the business action (the row's StopB1Action); no end results
