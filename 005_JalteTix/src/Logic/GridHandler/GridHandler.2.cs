@@ -1,3 +1,0 @@
-namespace JalteTix.Logic.GridHandler
-{
-}
