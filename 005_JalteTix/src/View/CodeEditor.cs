@@ -198,8 +198,7 @@ namespace JalteTix.View
 					// style.
 					codeEditor.MarkLine(current.Line - 1, 0, true);
 					codeEditor.AddMessage(CodeEditor.MessageType.ERROR, current.Line, current.ErrorText + " (" + current.ErrorNumber + ")");
-					string tex = text;
-					text = tex + CodeEditor.MessageType.ERROR.ToString() + " - Line: " + current.Line.ToString() + " - " + current.ErrorText + " (" + current.ErrorNumber + ")\r\n";
+					text += CodeEditor.MessageType.ERROR.ToString() + " - Line: " + current.Line.ToString() + " - " + current.ErrorText + " (" + current.ErrorNumber + ")\r\n";
 				}
 			}
 			Debug.WriteMessage(text, SwissAddonFramework.Messaging.Debug.DebugLevel.INFO);
@@ -377,8 +376,7 @@ namespace JalteTix.View
 		{
 			// A null or empty title is ignored. Otherwise " * title" is appended, giving for
 			// example "zenterel customize editor * Rule1".
-			bool flag = !string.IsNullOrEmpty(title);
-			if (flag)
+			if (!string.IsNullOrEmpty(title))
 			{
 				this.Text += string.Format(" * {0}", title);
 			}
@@ -391,8 +389,7 @@ namespace JalteTix.View
 
 		public void MarkLine(int lineNumber, int style, bool mark)
 		{
-			bool flag = mark;
-			if (flag)
+			if (mark)
 			{
 				this.synEditor.Source.LineStyles.SetLineStyle(lineNumber, style);
 			}
@@ -440,8 +437,7 @@ namespace JalteTix.View
 
 		private void CreateCommandToolStripItems(CodeEditor.Language language)
 		{
-			bool flag = language == CodeEditor.Language.EASYFUNCTION || language == CodeEditor.Language.ROWFUNCTION;
-			if (flag)
+			if (language == CodeEditor.Language.EASYFUNCTION || language == CodeEditor.Language.ROWFUNCTION)
 			{
 				this.toolStrip.Items.Add("Select Command:");
 				ToolStripComboBox toolStripComboBox = new ToolStripComboBox();
@@ -455,8 +451,7 @@ namespace JalteTix.View
 				toolStripComboBox.ComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
 				this.toolStrip.Items.Add(toolStripComboBox);
 			}
-			bool flag2 = language == CodeEditor.Language.ROWFUNCTION;
-			if (flag2)
+			if (language == CodeEditor.Language.ROWFUNCTION)
 			{
 				this.toolStrip.Items.Add("Select Row Command:");
 				ToolStripComboBox toolStripComboBox2 = new ToolStripComboBox();
@@ -496,11 +491,9 @@ namespace JalteTix.View
 
 		private void SaveText()
 		{
-			bool readOnly = this.synEditor.ReadOnly;
-			if (!readOnly)
+			if (!this.synEditor.ReadOnly)
 			{
-				bool flag = this.Save != null;
-				if (flag)
+				if (this.Save != null)
 				{
 					this.Save(this.textSource.Text);
 				}
@@ -562,14 +555,12 @@ namespace JalteTix.View
 			this.ClearMessages();
 			foreach (CompilerError compilerError in this.results.Errors)
 			{
-				bool flag = !compilerError.IsWarning;
-				if (flag)
+				if (!compilerError.IsWarning)
 				{
 					this.AddMessage(compilerError.IsWarning ? CodeEditor.MessageType.WARNING : CodeEditor.MessageType.ERROR, compilerError.Line - subLinesCount, compilerError.ErrorText + " (" + compilerError.ErrorNumber + ")");
 				}
 			}
-			bool hasErrors = this.results.Errors.HasErrors;
-			if (!hasErrors)
+			if (!this.results.Errors.HasErrors)
 			{
 				this.AddMessage(CodeEditor.MessageType.OK, this.textSource.Lines.Count, LanguageManager.T("EVVILIX", "Successfully parsed"));
 			}
@@ -577,18 +568,16 @@ namespace JalteTix.View
 
 		private void ParseCSCode()
 		{
-			bool flag = this.globalSourcecode != null;
-			if (!flag)
+			if (this.globalSourcecode == null)
 			{
 				this.globalSourcecode = CodeManager.GetCSManager().GetPartialSourcecode(this.excludeCodePart, this.name);
 				// The surrounding source is built once per editor and cached. Edits made elsewhere
 				// are not seen until a new editor is opened. If the placeholder is missing,
 				// globalAboveLines stays 0 and line numbers are passed through unshifted.
-				int num = this.globalSourcecode.IndexOf("%%%toReplace%%%");
-				bool flag2 = num >= 0;
-				if (flag2)
+				int placeholderIndex = this.globalSourcecode.IndexOf("%%%toReplace%%%");
+				if (placeholderIndex >= 0)
 				{
-					string input = this.globalSourcecode.Substring(0, num);
+					string input = this.globalSourcecode.Substring(0, placeholderIndex);
 					// Only "\r\n" and lone "\r" count as line breaks, and a lone "\n" does not.
 					// For the prefix "using A;\r\nclass B {\r\n", the count is 2.
 					Regex regex = new Regex("\r\n|\r");
@@ -602,15 +591,13 @@ namespace JalteTix.View
 
 		private void ParseVBCode()
 		{
-			bool flag = this.globalSourcecode != null;
-			if (!flag)
+			if (this.globalSourcecode == null)
 			{
 				this.globalSourcecode = CodeManager.GetVBManager().GetPartialSourcecode(this.excludeCodePart, this.name);
-				int num = this.globalSourcecode.IndexOf("%%%toReplace%%%");
-				bool flag2 = num >= 0;
-				if (flag2)
+				int placeholderIndex = this.globalSourcecode.IndexOf("%%%toReplace%%%");
+				if (placeholderIndex >= 0)
 				{
-					string input = this.globalSourcecode.Substring(0, num);
+					string input = this.globalSourcecode.Substring(0, placeholderIndex);
 					Regex regex = new Regex("\r\n|\r");
 					MatchCollection match = regex.Matches(input);
 					this.globalAboveLines = match.Count;
@@ -623,28 +610,24 @@ namespace JalteTix.View
 		private void ParseSQL()
 		{
 			this.ClearMessages();
-			string text = string.Empty;
-			int num = 0;
-			bool flag = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.MSSQL;
-			if (flag)
+			string errorMessage = string.Empty;
+			int errorLine = 0;
+			if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.MSSQL)
 			{
-				bool flag2 = JalteTix.Logic.SqlParser.IsValidSQL(this.textSource.Text, out text, out num);
-				if (flag2)
+				if (JalteTix.Logic.SqlParser.IsValidSQL(this.textSource.Text, out errorMessage, out errorLine))
 				{
 					this.AddMessage(CodeEditor.MessageType.OK, this.textSource.Lines.Count, LanguageManager.T("EVVILIX", "Successfully parsed"));
 				}
 				else
 				{
-					this.AddMessage(CodeEditor.MessageType.ERROR, num, text);
+					this.AddMessage(CodeEditor.MessageType.ERROR, errorLine, errorMessage);
 				}
 			}
 			else
 			{
-				bool flag3 = SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA;
-				if (flag3)
+				if (SwissAddonFramework.Global.DbType == SwissAddonFramework.Global.DATABASE.HANA)
 				{
-					string text2 = "SQL parsing is not yet available for SAP Hana.";
-					this.AddMessage(CodeEditor.MessageType.INFO, 0, text2);
+					this.AddMessage(CodeEditor.MessageType.INFO, 0, "SQL parsing is not yet available for SAP Hana.");
 				}
 			}
 		}
@@ -652,26 +635,24 @@ namespace JalteTix.View
 		private void ParseEasyFunctionCode()
 		{
 			this.ClearMessages();
-			bool flag = false;
+			bool invalidFound = false;
 			// Splitting on '\r' alone leaves a '\n' at the start of each following part, and Trim
 			// removes it. Blank lines are skipped but still counted, so i + 1 stays equal to the
 			// editor line.
-			string[] array = this.textSource.Text.Split(new char[]
+			string[] lines = this.textSource.Text.Split(new char[]
 			{
 				'\r'
 			});
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < lines.Length; i++)
 			{
-				string text = array[i].Trim();
-				bool flag2 = !string.IsNullOrEmpty(text) && !JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand(text);
-				if (flag2)
+				string text = lines[i].Trim();
+				if (!string.IsNullOrEmpty(text) && !JalteTix.Logic.EasyFunction.SyntaxChecker.ValidateCommand(text))
 				{
 					this.AddMessage(CodeEditor.MessageType.ERROR, i + 1, string.Format("{0}: {1}", LanguageManager.T("EVVILIX", "Invalid command"), text));
-					flag = true;
+					invalidFound = true;
 				}
 			}
-			bool flag3 = !flag;
-			if (flag3)
+			if (!invalidFound)
 			{
 				this.AddMessage(CodeEditor.MessageType.OK, this.textSource.Lines.Count, LanguageManager.T("EVVILIX", "Successfully parsed"));
 			}
@@ -685,8 +666,7 @@ namespace JalteTix.View
 		private void tsPrintOptions_Click(object sender, EventArgs e)
 		{
 			DialogResult dialogResult = this.synEditor.Printing.ExecutePrintOptionsDialog();
-			bool flag = dialogResult == DialogResult.OK;
-			if (flag)
+			if (dialogResult == DialogResult.OK)
 			{
 				this.synEditor.Printing.Options = this.synEditor.Printing.PrintOptionsDialog.Options;
 			}
@@ -704,8 +684,7 @@ namespace JalteTix.View
 
 		private void lstError_DoubleClick(object sender, EventArgs e)
 		{
-			bool flag = this.lstError.SelectedItems.Count > 0;
-			if (flag)
+			if (this.lstError.SelectedItems.Count > 0)
 			{
 				this.synEditor.Select();
 				// SubItems[2] is the Line column, because index 0 is the icon text and index 1 the
@@ -723,23 +702,20 @@ namespace JalteTix.View
 
 		private void CodeEditor_FormClosing(SwissAddonFramework.UI.EventHandling.ItemEvents.FormClose e)
 		{
-			bool flag = this.dirty && this.SaveButton;
-			if (flag)
+			if (this.dirty && this.SaveButton)
 			{
 				// Cancel (BUTTON3) keeps the form open by suppressing the close, and No closes
 				// without saving.
 				SwissAddonFramework.UI.Dialogs.MessageBox.Buttons buttons = SwissAddonFramework.UI.Dialogs.MessageBox.Show(LanguageManager.T("EVVILIX", "Do you want to save your changes?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), LanguageManager.T("EVVILIX", "Cancel"), SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1);
 				e.ExecuteSAPAction = (buttons != SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button3);
-				bool flag2 = buttons == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1;
-				if (flag2)
+				if (buttons == SwissAddonFramework.UI.Dialogs.MessageBox.Buttons.Button1)
 				{
 					this.SaveText();
 				}
 			}
 			// A second editor opened under the same name is never registered, so closing it must
 			// not remove the first editor's entry.
-			bool flag3 = CodeEditor.openForms.ContainsKey(this.name) && CodeEditor.openForms[this.name] == this;
-			if (flag3)
+			if (CodeEditor.openForms.ContainsKey(this.name) && CodeEditor.openForms[this.name] == this)
 			{
 				CodeEditor.openForms.Remove(this.name);
 			}
@@ -759,8 +735,7 @@ namespace JalteTix.View
 		{
 			// F5 checks only C# and VB.NET. SQL and formula code are checked only through the
 			// toolbar button.
-			bool flag = e.KeyCode == Keys.F5;
-			if (flag)
+			if (e.KeyCode == Keys.F5)
 			{
 				switch (this.language)
 				{
@@ -774,8 +749,7 @@ namespace JalteTix.View
 			}
 			else
 			{
-				bool flag2 = e.KeyCode == Keys.S && e.Control;
-				if (flag2)
+				if (e.KeyCode == Keys.S && e.Control)
 				{
 					this.SaveText();
 				}
@@ -784,8 +758,7 @@ namespace JalteTix.View
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing && this.components != null;
-			if (flag)
+			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
 			}
