@@ -98,9 +98,9 @@ namespace JalteTix.View
         /// </summary>
         private const string PrintDefEventType = "-5";
 
-        private const Form.FormBorderStyle RulesFormBorderStyle = (Form.FormBorderStyle)4;
+        private const Form.FormBorderStyle RulesFormBorderStyle = Form.FormBorderStyle.None;
 
-        private const DataColumn.DataColumnTypes TextColumnType = (DataColumn.DataColumnTypes)1;
+        private const DataColumn.DataColumnTypes TextColumnType = DataColumn.DataColumnTypes.db_Alpha;
 
         private const ModeComponent.FormModes AllFormModes = unchecked((ModeComponent.FormModes)(-1));
 

@@ -20,11 +20,11 @@ namespace QWhale.Syntax
 
         private const int ClassNodeType = 8;
 
-        private const SyntaxNodeOptions DeclarationOption = (SyntaxNodeOptions)2;
+        private const SyntaxNodeOptions DeclarationOption = SyntaxNodeOptions.Declaration;
 
-        private const SyntaxNodeOptions OutlineIgnoreOption = (SyntaxNodeOptions)16;
+        private const SyntaxNodeOptions OutlineIgnoreOption = SyntaxNodeOptions.OutlineIgnore;
 
-        private const NetNodeType PartialAttribute = (NetNodeType)38;
+        private const NetNodeType PartialAttribute = NetNodeType.Partial;
 
         private string namespaceName = string.Empty;
         

@@ -30,15 +30,15 @@ namespace QWhale.Syntax
 
         private const int SubToken = 56;
 
-        private const SyntaxNodeOptions DeclarationOption = (SyntaxNodeOptions)2;
+        private const SyntaxNodeOptions DeclarationOption = SyntaxNodeOptions.Declaration;
 
-        private const SyntaxNodeOptions OutlineIgnoreOption = (SyntaxNodeOptions)16;
+        private const SyntaxNodeOptions OutlineIgnoreOption = SyntaxNodeOptions.OutlineIgnore;
 
         private const SyntaxNodeOptions MethodOptions = (SyntaxNodeOptions)25;
 
-        private const NetNodeType TypeNameAttribute = (NetNodeType)35;
+        private const NetNodeType TypeNameAttribute = NetNodeType.TypeName;
 
-        private const NetNodeType PartialAttribute = (NetNodeType)38;
+        private const NetNodeType PartialAttribute = NetNodeType.Partial;
 
         private string namespaceName = string.Empty;
 
