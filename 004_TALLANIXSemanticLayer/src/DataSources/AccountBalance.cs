@@ -26,12 +26,12 @@ namespace TALLANIX.SemanticLayer.DataSources
                 schema = schema + ".hana";
             }
             string queryString = Helper.GetRessource(schema, "Prepare");
-            string str3 = Helper.GetRessource(schema, "Balance");
+            string balance = Helper.GetRessource(schema, "Balance");
             // Prepare is added before Balance. Neither entry has link fields, so the two queries
             // are not joined.
             SqlSourceParam item = new SqlSourceParam("Prepare", queryString, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Balance", str3, "", "", "", "", "", "");
+            item = new SqlSourceParam("Balance", balance, "", "", "", "", "", "");
             this.SourcesList.Add(item);
         }
 

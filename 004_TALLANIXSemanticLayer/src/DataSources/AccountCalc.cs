@@ -26,12 +26,12 @@ namespace TALLANIX.SemanticLayer.DataSources
                 schema = schema + ".hana";
             }
             string queryString = Helper.GetRessource(schema, "Prepare");
-            string str3 = Helper.GetRessource(schema, "AccountCalc");
+            string accountCalc = Helper.GetRessource(schema, "AccountCalc");
             // Prepare is added before AccountCalc. Neither entry has link fields, so the two
             // queries are not joined.
             SqlSourceParam item = new SqlSourceParam("Prepare", queryString, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("AccountCalc", str3, "", "", "", "", "", "");
+            item = new SqlSourceParam("AccountCalc", accountCalc, "", "", "", "", "", "");
             this.SourcesList.Add(item);
         }
 

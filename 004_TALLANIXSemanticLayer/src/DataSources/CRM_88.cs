@@ -21,52 +21,52 @@ namespace TALLANIX.SemanticLayer.DataSources
         public CRM_88()
         {
             SAPbobsCOM.Company company = B1Connector.GetB1Connector().Company;
-            int num = company.Version;
+            int version = company.Version;
             // Every query comes from the "EvnoDor.DataSources.BUP" set with no ".hana" suffix, so
             // the same query texts are used on every database type.
-            string ressource = Helper.GetRessource("EvnoDor.DataSources.BUP", "Activities");
-            string str2 = Helper.GetRessource("EvnoDor.DataSources.BUP", "BusinessPartnerByCode");
-            string str3 = Helper.GetRessource("EvnoDor.DataSources.BUP", "BusinessPartnerDetails");
-            string str4 = Helper.GetRessource("EvnoDor.DataSources.BUP", "ContactPerson");
-            string str5 = Helper.GetRessource("EvnoDor.DataSources.BUP", "DeliveryDocuments");
-            string str6 = Helper.GetRessource("EvnoDor.DataSources.BUP", "InvoiceDocuments");
-            string str7 = Helper.GetRessource("EvnoDor.DataSources.BUP", "JournalEntries");
-            string str8 = Helper.GetRessource("EvnoDor.DataSources.BUP", "Opportunities");
-            string str9 = Helper.GetRessource("EvnoDor.DataSources.BUP", "Payments");
-            string str10 = Helper.GetRessource("EvnoDor.DataSources.BUP", "QuotationDocuments");
-            string str11 = Helper.GetRessource("EvnoDor.DataSources.BUP", "SalesOrderDocuments");
-            string str12 = Helper.GetRessource("EvnoDor.DataSources.BUP", "SalesVolume");
-            string str13 = Helper.GetRessource("EvnoDor.DataSources.BUP", "ServiceCalls");
+            string activities = Helper.GetRessource("EvnoDor.DataSources.BUP", "Activities");
+            string businessPartnerByCode = Helper.GetRessource("EvnoDor.DataSources.BUP", "BusinessPartnerByCode");
+            string businessPartnerDetails = Helper.GetRessource("EvnoDor.DataSources.BUP", "BusinessPartnerDetails");
+            string contactPerson = Helper.GetRessource("EvnoDor.DataSources.BUP", "ContactPerson");
+            string deliveryDocuments = Helper.GetRessource("EvnoDor.DataSources.BUP", "DeliveryDocuments");
+            string invoiceDocuments = Helper.GetRessource("EvnoDor.DataSources.BUP", "InvoiceDocuments");
+            string journalEntries = Helper.GetRessource("EvnoDor.DataSources.BUP", "JournalEntries");
+            string opportunities = Helper.GetRessource("EvnoDor.DataSources.BUP", "Opportunities");
+            string payments = Helper.GetRessource("EvnoDor.DataSources.BUP", "Payments");
+            string quotationDocuments = Helper.GetRessource("EvnoDor.DataSources.BUP", "QuotationDocuments");
+            string salesOrderDocuments = Helper.GetRessource("EvnoDor.DataSources.BUP", "SalesOrderDocuments");
+            string salesVolume = Helper.GetRessource("EvnoDor.DataSources.BUP", "SalesVolume");
+            string serviceCalls = Helper.GetRessource("EvnoDor.DataSources.BUP", "ServiceCalls");
             // The root is added first and unlinked, so it runs on its own and supplies the
             // CardCode values the children join on.
-            SqlSourceParam item = new SqlSourceParam("BusinessPartnerByCode", str2, "", "", "", "", "", "");
+            SqlSourceParam item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "BusinessPartnerDetails", str3, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "BusinessPartnerDetails", businessPartnerDetails, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "SalesVolume", str12, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "SalesVolume", salesVolume, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "Activities", ressource, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "Activities", activities, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "ContactPerson", str4, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "ContactPerson", contactPerson, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "DeliveryDocuments", str5, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "DeliveryDocuments", deliveryDocuments, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "InvoiceDocuments", str6, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "InvoiceDocuments", invoiceDocuments, "CardCode", "", "");
             this.SourcesList.Add(item);
             // On the journal entry side the partner code is matched against ShortName, not
             // CardCode.
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "JournalEntries", str7, "ShortName", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "JournalEntries", journalEntries, "ShortName", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "Opportunities", str8, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "Opportunities", opportunities, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "Payments", str9, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "Payments", payments, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "QuotationDocuments", str10, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "QuotationDocuments", quotationDocuments, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "SalesOrderDocuments", str11, "CardCode", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "SalesOrderDocuments", salesOrderDocuments, "CardCode", "", "");
             this.SourcesList.Add(item);
             // On the service call side the partner code is matched against the customer field.
-            item = new SqlSourceParam("BusinessPartnerByCode", str2, "CardCode", "ServiceCalls", str13, "customer", "", "");
+            item = new SqlSourceParam("BusinessPartnerByCode", businessPartnerByCode, "CardCode", "ServiceCalls", serviceCalls, "customer", "", "");
             this.SourcesList.Add(item);
         }
 

@@ -28,203 +28,203 @@ namespace TALLANIX.SemanticLayer.DataSources
             // From version 880000 up, the "88" resource variants are used; anything lower uses
             // "2007". For example, 880000 gives "88" and 870000 gives "2007".
             SAPbobsCOM.Company company = B1Connector.GetB1Connector().Company;
-            int num = company.Version;
-            string str = "";
-            if (num >= 880000)
+            int version = company.Version;
+            string versionSuffix = "";
+            if (version >= 880000)
             {
-                str = "88";
+                versionSuffix = "88";
             }
             else
             {
-                str = "2007";
+                versionSuffix = "2007";
             }
             // On HANA the resource set name becomes "EvnoDor.DataSources.DOC.hana", so every
             // query text below comes from the HANA variant.
-            string str2 = "EvnoDor.DataSources.DOC";
+            string resPath = "EvnoDor.DataSources.DOC";
             if (Global.DbType == Global.DATABASE.HANA)
             {
-                str2 = str2 + ".hana";
+                resPath = resPath + ".hana";
             }
-            string ressource = Helper.GetRessource(str2, "DocumentPrepare");
-            string str4 = Helper.GetRessource(str2, "BillToAddress");
-            string str5 = Helper.GetRessource(str2, "BillToPayCodeAddress");
-            string str6 = Helper.GetRessource(str2, "BPGroupCode");
-            string str7 = Helper.GetRessource(str2, "BPHouseBankAccounts");
-            string str8 = Helper.GetRessource(str2, "BusinessPartner");
-            string str9 = Helper.GetRessource(str2, "Document");
-            string str10 = Helper.GetRessource(str2, "DocumentChannelBP");
-            string str11 = Helper.GetRessource(str2, "DocumentContactPerson");
-            string str12 = Helper.GetRessource(str2, "DocumentDeliveryPackages");
+            string documentPrepare = Helper.GetRessource(resPath, "DocumentPrepare");
+            string billToAddress = Helper.GetRessource(resPath, "BillToAddress");
+            string billToPayCodeAddress = Helper.GetRessource(resPath, "BillToPayCodeAddress");
+            string bpGroupCode = Helper.GetRessource(resPath, "BPGroupCode");
+            string bpHouseBankAccounts = Helper.GetRessource(resPath, "BPHouseBankAccounts");
+            string businessPartner = Helper.GetRessource(resPath, "BusinessPartner");
+            string document = Helper.GetRessource(resPath, "Document");
+            string documentChannelBP = Helper.GetRessource(resPath, "DocumentChannelBP");
+            string documentContactPerson = Helper.GetRessource(resPath, "DocumentContactPerson");
+            string documentDeliveryPackages = Helper.GetRessource(resPath, "DocumentDeliveryPackages");
             // The version suffix picks the down payment, batch number and serial number queries,
             // e.g. "DocumentDownPayment_88".
-            string str13 = Helper.GetRessource(str2, "DocumentDownPayment_" + str);
-            Helper.GetRessource(str2, "DocumentDpmVatSum");
-            string str14 = Helper.GetRessource(str2, "DocumentDrawnDownPayments");
-            string str15 = Helper.GetRessource(str2, "DocumentEmployee");
-            string str16 = Helper.GetRessource(str2, "DocumentExpenses");
-            Helper.GetRessource(str2, "DocumentExpVatSum");
-            string str17 = Helper.GetRessource(str2, "DocumentFirstTextLines");
-            string str18 = Helper.GetRessource(str2, "DocumentInstallments");
-            string str19 = Helper.GetRessource(str2, "DocumentItemsInPackage");
-            string str20 = Helper.GetRessource(str2, "DocumentOwner");
-            string str21 = Helper.GetRessource(str2, "DocumentPackageDetails");
-            string str22 = Helper.GetRessource(str2, "DocumentPackages");
-            string str23 = Helper.GetRessource(str2, "DocumentPaymentDetails");
-            string str24 = Helper.GetRessource(str2, "DocumentPaymentMethod");
-            string str25 = Helper.GetRessource(str2, "DocumentPaymentTerm");
-            string str26 = Helper.GetRessource(str2, "DocumentProject");
-            string str27 = Helper.GetRessource(str2, "DocumentShippingType");
-            string str28 = Helper.GetRessource(str2, "DocumentTaxExtension");
-            string str29 = Helper.GetRessource(str2, "DocumentVATTransactions");
-            Helper.GetRessource(str2, "DocumentVatSum");
-            string str30 = Helper.GetRessource(str2, "DocumentWithExpDpmVatSum");
-            Helper.GetRessource(str2, "DocumentWithExpVatSum");
-            string str31 = Helper.GetRessource(str2, "OpenOrderQuantities");
-            string str32 = Helper.GetRessource(str2, "Row");
-            Helper.GetRessource(str2, "RowBaseDocDetails");
-            string str33 = Helper.GetRessource(str2, "RowBaseDocument");
-            string str34 = Helper.GetRessource(str2, "RowBatchNumbers_" + str);
-            string str35 = Helper.GetRessource(str2, "BatchNumbersMaster");
-            string str36 = Helper.GetRessource(str2, "RowExpenses");
-            string str37 = Helper.GetRessource(str2, "RowItemGroup");
-            string str38 = Helper.GetRessource(str2, "RowItems");
-            string str39 = Helper.GetRessource(str2, "RowSalesTaxAuthorities");
-            string str40 = Helper.GetRessource(str2, "RowSalesTaxAuthoritiesLines");
-            string str41 = Helper.GetRessource(str2, "RowSalesTaxAuthoritiesType");
-            string str42 = Helper.GetRessource(str2, "RowSalesTaxCodes");
-            string str43 = Helper.GetRessource(str2, "RowSerialNumbers_" + str);
-            string str44 = Helper.GetRessource(str2, "SerialNumbersMaster");
-            string str45 = Helper.GetRessource(str2, "RowSubtotalText");
-            string str46 = Helper.GetRessource(str2, "RowVAT");
-            string str47 = Helper.GetRessource(str2, "RowWithholdingTax");
-            string str48 = Helper.GetRessource(str2, "Series");
-            string str49 = Helper.GetRessource(str2, "ShipToAddress");
-            string str50 = Helper.GetRessource(str2, "StockProductionOrder");
+            string documentDownPayment = Helper.GetRessource(resPath, "DocumentDownPayment_" + versionSuffix);
+            Helper.GetRessource(resPath, "DocumentDpmVatSum");
+            string documentDrawnDownPayments = Helper.GetRessource(resPath, "DocumentDrawnDownPayments");
+            string documentEmployee = Helper.GetRessource(resPath, "DocumentEmployee");
+            string documentExpenses = Helper.GetRessource(resPath, "DocumentExpenses");
+            Helper.GetRessource(resPath, "DocumentExpVatSum");
+            string documentFirstTextLines = Helper.GetRessource(resPath, "DocumentFirstTextLines");
+            string documentInstallments = Helper.GetRessource(resPath, "DocumentInstallments");
+            string documentItemsInPackage = Helper.GetRessource(resPath, "DocumentItemsInPackage");
+            string documentOwner = Helper.GetRessource(resPath, "DocumentOwner");
+            string documentPackageDetails = Helper.GetRessource(resPath, "DocumentPackageDetails");
+            string documentPackages = Helper.GetRessource(resPath, "DocumentPackages");
+            string documentPaymentDetails = Helper.GetRessource(resPath, "DocumentPaymentDetails");
+            string documentPaymentMethod = Helper.GetRessource(resPath, "DocumentPaymentMethod");
+            string documentPaymentTerm = Helper.GetRessource(resPath, "DocumentPaymentTerm");
+            string documentProject = Helper.GetRessource(resPath, "DocumentProject");
+            string documentShippingType = Helper.GetRessource(resPath, "DocumentShippingType");
+            string documentTaxExtension = Helper.GetRessource(resPath, "DocumentTaxExtension");
+            string documentVATTransactions = Helper.GetRessource(resPath, "DocumentVATTransactions");
+            Helper.GetRessource(resPath, "DocumentVatSum");
+            string documentWithExpDpmVatSum = Helper.GetRessource(resPath, "DocumentWithExpDpmVatSum");
+            Helper.GetRessource(resPath, "DocumentWithExpVatSum");
+            string openOrderQuantities = Helper.GetRessource(resPath, "OpenOrderQuantities");
+            string row = Helper.GetRessource(resPath, "Row");
+            Helper.GetRessource(resPath, "RowBaseDocDetails");
+            string rowBaseDocument = Helper.GetRessource(resPath, "RowBaseDocument");
+            string rowBatchNumbers = Helper.GetRessource(resPath, "RowBatchNumbers_" + versionSuffix);
+            string batchNumbersMaster = Helper.GetRessource(resPath, "BatchNumbersMaster");
+            string rowExpenses = Helper.GetRessource(resPath, "RowExpenses");
+            string rowItemGroup = Helper.GetRessource(resPath, "RowItemGroup");
+            string rowItems = Helper.GetRessource(resPath, "RowItems");
+            string rowSalesTaxAuthorities = Helper.GetRessource(resPath, "RowSalesTaxAuthorities");
+            string rowSalesTaxAuthoritiesLines = Helper.GetRessource(resPath, "RowSalesTaxAuthoritiesLines");
+            string rowSalesTaxAuthoritiesType = Helper.GetRessource(resPath, "RowSalesTaxAuthoritiesType");
+            string rowSalesTaxCodes = Helper.GetRessource(resPath, "RowSalesTaxCodes");
+            string rowSerialNumbers = Helper.GetRessource(resPath, "RowSerialNumbers_" + versionSuffix);
+            string serialNumbersMaster = Helper.GetRessource(resPath, "SerialNumbersMaster");
+            string rowSubtotalText = Helper.GetRessource(resPath, "RowSubtotalText");
+            string rowVAT = Helper.GetRessource(resPath, "RowVAT");
+            string rowWithholdingTax = Helper.GetRessource(resPath, "RowWithholdingTax");
+            string series = Helper.GetRessource(resPath, "Series");
+            string shipToAddress = Helper.GetRessource(resPath, "ShipToAddress");
+            string stockProductionOrder = Helper.GetRessource(resPath, "StockProductionOrder");
             // Always loaded, but linked only when the suffix is "88".
-            string str51 = Helper.GetRessource(str2, "Addresses_88");
-            Helper.GetRessource(str2, "DocumentUnPrepare");
+            string addresses = Helper.GetRessource(resPath, "Addresses_88");
+            Helper.GetRessource(resPath, "DocumentUnPrepare");
             // Added first, with no link fields, so it runs as a standalone query rather than a
             // join.
-            SqlSourceParam item = new SqlSourceParam("DocumentPrepare", ressource, "", "", "", "", "", "");
+            SqlSourceParam item = new SqlSourceParam("DocumentPrepare", documentPrepare, "", "", "", "", "", "");
             this.SourcesList.Add(item);
             // Every entry carries its own copy of the parent query text, so the Document query
             // text appears once per link below.
-            item = new SqlSourceParam("Document", str9, "CardCode", "BusinessPartner", str8, "CardCode", "", "");
+            item = new SqlSourceParam("Document", document, "CardCode", "BusinessPartner", businessPartner, "CardCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartner", str8, "GroupCode", "BPGroupCode", str6, "GroupCode", "", "");
+            item = new SqlSourceParam("BusinessPartner", businessPartner, "GroupCode", "BPGroupCode", bpGroupCode, "GroupCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BusinessPartner", str8, "BankCode", "BPHouseBankAccounts", str7, "BankCode", "", "");
+            item = new SqlSourceParam("BusinessPartner", businessPartner, "BankCode", "BPHouseBankAccounts", bpHouseBankAccounts, "BankCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("BillToAddress", str4, "", "", "", "", "", "");
+            item = new SqlSourceParam("BillToAddress", billToAddress, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "PayToCode", "BillToPayCodeAddress", str5, "Address", "", "");
+            item = new SqlSourceParam("Document", document, "PayToCode", "BillToPayCodeAddress", billToPayCodeAddress, "Address", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "ShipToCode", "ShipToAddress", str49, "Address", "", "");
+            item = new SqlSourceParam("Document", document, "ShipToCode", "ShipToAddress", shipToAddress, "Address", "", "");
             this.SourcesList.Add(item);
             // Document is also listed unlinked, next to its many linked entries.
-            item = new SqlSourceParam("Document", str9, "", "", "", "", "", "");
+            item = new SqlSourceParam("Document", document, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "Series", "Series", str48, "Series", "", "");
+            item = new SqlSourceParam("Document", document, "Series", "Series", series, "Series", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentChannelBP", str10, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentChannelBP", documentChannelBP, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentContactPerson", str11, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentContactPerson", documentContactPerson, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "OwnerCode", "DocumentOwner", str20, "empID", "", "");
+            item = new SqlSourceParam("Document", document, "OwnerCode", "DocumentOwner", documentOwner, "empID", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentFirstTextLines", str17, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentFirstTextLines", documentFirstTextLines, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "PeyMethod", "DocumentPaymentMethod", str24, "PayMethCod", "", "");
+            item = new SqlSourceParam("Document", document, "PeyMethod", "DocumentPaymentMethod", documentPaymentMethod, "PayMethCod", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "GroupNum", "DocumentPaymentTerm", str25, "GroupNum", "", "");
+            item = new SqlSourceParam("Document", document, "GroupNum", "DocumentPaymentTerm", documentPaymentTerm, "GroupNum", "", "");
             this.SourcesList.Add(item);
             // The parent here is DocumentPaymentTerm, not Document, so payment details hang below
             // the payment term.
-            item = new SqlSourceParam("DocumentPaymentTerm", str25, "DocEntry", "DocumentPaymentDetails", str23, "DocEntry", "", "");
+            item = new SqlSourceParam("DocumentPaymentTerm", documentPaymentTerm, "DocEntry", "DocumentPaymentDetails", documentPaymentDetails, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "Project", "DocumentProject", str26, "PrjCode", "", "");
+            item = new SqlSourceParam("Document", document, "Project", "DocumentProject", documentProject, "PrjCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "SlpCode", "DocumentEmployee", str15, "SlpCode", "", "");
+            item = new SqlSourceParam("Document", document, "SlpCode", "DocumentEmployee", documentEmployee, "SlpCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "TrnspCode", "DocumentShippingType", str27, "TrnspCode", "", "");
+            item = new SqlSourceParam("Document", document, "TrnspCode", "DocumentShippingType", documentShippingType, "TrnspCode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentExpenses", str16, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentExpenses", documentExpenses, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentInstallments", str18, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentInstallments", documentInstallments, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentDeliveryPackages", str12, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentDeliveryPackages", documentDeliveryPackages, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentItemsInPackage", str19, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentItemsInPackage", documentItemsInPackage, "DocEntry", "", "");
             this.SourcesList.Add(item);
             // DocumentPackageDetails has a second parent. It is reached from Document by DocEntry
             // here and from DocumentPackages by PackageNum further down.
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentPackageDetails", str21, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentPackageDetails", documentPackageDetails, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentWithExpDpmVatSum", str30, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentWithExpDpmVatSum", documentWithExpDpmVatSum, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentDownPayment", str13, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentDownPayment", documentDownPayment, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentDrawnDownPayments", str14, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentDrawnDownPayments", documentDrawnDownPayments, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentTaxExtension", str28, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentTaxExtension", documentTaxExtension, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentVATTransactions", str29, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentVATTransactions", documentVATTransactions, "DocEntry", "", "");
             this.SourcesList.Add(item);
             // OpenOrderQuantities is joined at document level through ThisEntry. A later entry
             // joins it at line level through ThisLine.
-            item = new SqlSourceParam("Document", str9, "DocEntry", "OpenOrderQuantities", str31, "ThisEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "OpenOrderQuantities", openOrderQuantities, "ThisEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "Row", str32, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "Row", row, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Document", str9, "DocEntry", "DocumentPackages", str22, "DocEntry", "", "");
+            item = new SqlSourceParam("Document", document, "DocEntry", "DocumentPackages", documentPackages, "DocEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("DocumentPackages", str22, "PackageNum", "DocumentPackageDetails", str21, "PackageNum", "", "");
+            item = new SqlSourceParam("DocumentPackages", documentPackages, "PackageNum", "DocumentPackageDetails", documentPackageDetails, "PackageNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowItems", str38, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowItems", rowItems, "LineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowItemGroup", str37, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowItemGroup", rowItemGroup, "LineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowVAT", str46, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowVAT", rowVAT, "LineNum", "", "");
             this.SourcesList.Add(item);
             // StaCode links to two children whose key fields have different names: Code here and
             // STACode for the authority lines.
-            item = new SqlSourceParam("RowVAT", str46, "StaCode", "RowSalesTaxAuthorities", str39, "Code", "", "");
+            item = new SqlSourceParam("RowVAT", rowVAT, "StaCode", "RowSalesTaxAuthorities", rowSalesTaxAuthorities, "Code", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("RowVAT", str46, "StcCode", "RowSalesTaxCodes", str42, "Code", "", "");
+            item = new SqlSourceParam("RowVAT", rowVAT, "StcCode", "RowSalesTaxCodes", rowSalesTaxCodes, "Code", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("RowVAT", str46, "staType", "RowSalesTaxAuthoritiesType", str41, "AbsId", "", "");
+            item = new SqlSourceParam("RowVAT", rowVAT, "staType", "RowSalesTaxAuthoritiesType", rowSalesTaxAuthoritiesType, "AbsId", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("RowVAT", str46, "StaCode", "RowSalesTaxAuthoritiesLines", str40, "STACode", "", "");
+            item = new SqlSourceParam("RowVAT", rowVAT, "StaCode", "RowSalesTaxAuthoritiesLines", rowSalesTaxAuthoritiesLines, "STACode", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowWithholdingTax", str47, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowWithholdingTax", rowWithholdingTax, "LineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowExpenses", str36, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowExpenses", rowExpenses, "LineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowBatchNumbers", str34, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowBatchNumbers", rowBatchNumbers, "LineNum", "", "");
             this.SourcesList.Add(item);
             // This is a two-step chain, Row to RowBatchNumbers by LineNum, then to the master
             // record by AbsEntry. The serial numbers use the same pattern.
-            item = new SqlSourceParam("RowBatchNumbers", str34, "AbsEntry", "BatchNumbersMaster", str35, "AbsEntry", "", "");
+            item = new SqlSourceParam("RowBatchNumbers", rowBatchNumbers, "AbsEntry", "BatchNumbersMaster", batchNumbersMaster, "AbsEntry", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowSerialNumbers", str43, "LineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowSerialNumbers", rowSerialNumbers, "LineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("RowSerialNumbers", str43, "AbsEntry", "SerialNumbersMaster", str44, "AbsEntry", "", "");
+            item = new SqlSourceParam("RowSerialNumbers", rowSerialNumbers, "AbsEntry", "SerialNumbersMaster", serialNumbersMaster, "AbsEntry", "", "");
             this.SourcesList.Add(item);
             // The join uses VisOrder rather than LineNum, matched against AftLineNum on the
             // subtotal text rows.
-            item = new SqlSourceParam("Row", str32, "VisOrder", "RowSubtotalText", str45, "AftLineNum", "", "");
+            item = new SqlSourceParam("Row", row, "VisOrder", "RowSubtotalText", rowSubtotalText, "AftLineNum", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "OpenOrderQuantities", str31, "ThisLine", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "OpenOrderQuantities", openOrderQuantities, "ThisLine", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("StockProductionOrder", str50, "", "", "", "", "", "");
+            item = new SqlSourceParam("StockProductionOrder", stockProductionOrder, "", "", "", "", "", "");
             this.SourcesList.Add(item);
-            item = new SqlSourceParam("Row", str32, "LineNum", "RowBaseDocument", str33, "ThisLineNum", "", "");
+            item = new SqlSourceParam("Row", row, "LineNum", "RowBaseDocument", rowBaseDocument, "ThisLineNum", "", "");
             this.SourcesList.Add(item);
             // Only the "88" branch gets the address link. Below version 880000 there is no
             // Addresses_88 source at all.
-            if (str == "88")
+            if (versionSuffix == "88")
             {
-                item = new SqlSourceParam("Document", str9, "DocEntry", "Addresses_88", str51, "DocEntry", "", "");
+                item = new SqlSourceParam("Document", document, "DocEntry", "Addresses_88", addresses, "DocEntry", "", "");
                 this.SourcesList.Add(item);
             }
         }
