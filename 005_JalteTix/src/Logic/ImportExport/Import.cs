@@ -428,20 +428,15 @@ namespace JalteTix.Logic.ImportExport
 
             if (needRefresh)
             {
-                var dict = JalteTix.Logic.UtilityDTO.GetUtilities();
-                View.OptimizerForm.RefreshUserRules(dict);
+                View.OptimizerForm.RefreshUserRules(JalteTix.Logic.UtilityDTO.GetUtilities());
 
-                var dict2 = JalteTix.Logic.PlacementDTO.GetPlacements();
-                View.PlacementForm2.RefreshUserRules(dict2);
+                View.PlacementForm2.RefreshUserRules(JalteTix.Logic.PlacementDTO.GetPlacements());
 
-                var dict3 = JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons();
-                View.FunctionButtonForm.RefreshUserRules(dict3);
+                View.FunctionButtonForm.RefreshUserRules(JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons());
 
-                var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
-                View.NewItemForm2.RefreshUserRules(dict4);
+                View.NewItemForm2.RefreshUserRules(JalteTix.Logic.NewItemDTO.GetAllDTOs());
 
-                var dict5 = JalteTix.Logic.NewMenuDTO.GetDTOs();
-                View.NewMenuForm.RefreshUserRules(dict5);
+                View.NewMenuForm.RefreshUserRules(JalteTix.Logic.NewMenuDTO.GetDTOs());
 
                 // Called once per language, with the C# instance first and the VB instance second.
                 View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
@@ -830,20 +825,15 @@ namespace JalteTix.Logic.ImportExport
 
             // The screens are refreshed even when no row was selected, so they always show the
             // stored state after an import.
-            var dict = JalteTix.Logic.UtilityDTO.GetUtilities();
-            View.OptimizerForm.RefreshUserRules(dict);
+            View.OptimizerForm.RefreshUserRules(JalteTix.Logic.UtilityDTO.GetUtilities());
 
-            var dict2 = JalteTix.Logic.PlacementDTO.GetPlacements();
-            View.PlacementForm2.RefreshUserRules(dict2);
+            View.PlacementForm2.RefreshUserRules(JalteTix.Logic.PlacementDTO.GetPlacements());
 
-            var dict3 = JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons();
-            View.FunctionButtonForm.RefreshUserRules(dict3);
+            View.FunctionButtonForm.RefreshUserRules(JalteTix.Logic.FunctionButtonDTO.GetFunctionButtons());
 
-            var dict4 = JalteTix.Logic.NewItemDTO.GetAllDTOs();
-            View.NewItemForm2.RefreshUserRules(dict4);
+            View.NewItemForm2.RefreshUserRules(JalteTix.Logic.NewItemDTO.GetAllDTOs());
 
-            var dict5 = JalteTix.Logic.NewMenuDTO.GetDTOs();
-            View.NewMenuForm.RefreshUserRules(dict5);
+            View.NewMenuForm.RefreshUserRules(JalteTix.Logic.NewMenuDTO.GetDTOs());
 
             View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetCSInstance());
             View.ExtendedCodeForm.RefreshUserRules(JalteTix.Data.GlobalScriptDTO.GetVBInstance());
