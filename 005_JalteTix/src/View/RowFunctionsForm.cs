@@ -279,10 +279,10 @@ namespace JalteTix.View
             MenuItem menuItem1293 = MenuItem.GetFromUID("1293");
             menuItem1293.AddHandler_Click(RowDelClicked);
 
-            MenuItem fmeniu1281 = MenuItem.GetFromUID("1281");
-            fmeniu1281.AddHandler_Click(null, FormModeChanged);
-            MenuItem lmeniu1282 = MenuItem.GetFromUID("1282");
-            lmeniu1282.AddHandler_Click(null, FormModeChanged);
+            MenuItem menuItem1281 = MenuItem.GetFromUID("1281");
+            menuItem1281.AddHandler_Click(null, FormModeChanged);
+            MenuItem menuItem1282 = MenuItem.GetFromUID("1282");
+            menuItem1282.AddHandler_Click(null, FormModeChanged);
 
             Button buttonOk = Button.GetFromUID(this.form, "1");
             buttonOk.AddHandler_ItemPressed(FormModes.All, UpdatePressed);
@@ -1271,10 +1271,10 @@ namespace JalteTix.View
                 MenuItem menuItem1293 = MenuItem.GetFromUID("1293");
                 menuItem1293.RemoveHandler(RowDelClicked);
 
-                MenuItem fmeniu1281 = MenuItem.GetFromUID("1281");
-                fmeniu1281.RemoveHandler(FormModeChanged);
-                MenuItem lmeniu1282 = MenuItem.GetFromUID("1282");
-                lmeniu1282.RemoveHandler(FormModeChanged);
+                MenuItem menuItem1281 = MenuItem.GetFromUID("1281");
+                menuItem1281.RemoveHandler(FormModeChanged);
+                MenuItem menuItem1282 = MenuItem.GetFromUID("1282");
+                menuItem1282.RemoveHandler(FormModeChanged);
                 #endregion
 
                 this.form.RemoveAllHandlers();
