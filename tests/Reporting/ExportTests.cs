@@ -187,6 +187,15 @@ namespace Tests.Reporting
 			return false;
 		}
 
+		/// <summary>
+		/// Whether the workbook holds the text of a text box. Without a licence the engine now and
+		/// then marks a text "(TRIAL)"; the marked text counts too.
+		/// </summary>
+		private static bool HasText(byte[] xls, string text)
+		{
+			return HasString(xls, text) || HasString(xls, "(TRIAL)" + text);
+		}
+
 		[Fact]
 		public void ExcelExportWritesAWorkbookWithTheTextsAndTheAmountsAsNumbers()
 		{
@@ -196,9 +205,9 @@ namespace Tests.Reporting
 
 			// An OLE compound file whose workbook holds the texts of the text boxes.
 			Assert.Equal(0xE011CFD0u, BitConverter.ToUInt32(xls, 0));
-			Assert.True(HasString(xls, "Customer: Acme"));
-			Assert.True(HasString(xls, "Grand total: 450"));
-			Assert.True(HasString(xls, "Item1"));
+			Assert.True(HasText(xls, "Customer: Acme"));
+			Assert.True(HasText(xls, "Grand total: 450"));
+			Assert.True(HasText(xls, "Item1"));
 			// The amounts are number cells, not texts.
 			Assert.False(HasString(xls, "10"));
 			Assert.False(HasString(xls, "90"));
