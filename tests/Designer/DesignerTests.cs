@@ -260,7 +260,7 @@ namespace DesignerTests
             for (int i = 0; i < 100 && window == null; i++)
             {
                 System.Threading.Thread.Sleep(100);
-                window = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager().CurrentForms.FirstOrDefault(f => f.IsHandleCreated);
+                window = SwissAddonFramework.UI.Components.Windows.SAPDotNetFormsManager.GetManager().CurrentForms.FirstOrDefault(f => f is rensaFen.Viewer.ViewerForm && f.IsHandleCreated);
             }
             Assert.NotNull(window);
             window.Invoke(new Action(window.Close));

@@ -389,6 +389,13 @@ namespace JalteTix.View
 
 		public void MarkLine(int lineNumber, int style, bool mark)
 		{
+			// The window runs on a thread of its own; a caller on another thread (the client's) is
+			// handed on to it, as a message to the window would be.
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new Action(() => this.MarkLine(lineNumber, style, mark)));
+				return;
+			}
 			if (mark)
 			{
 				this.synEditor.Source.LineStyles.SetLineStyle(lineNumber, style);
@@ -401,6 +408,11 @@ namespace JalteTix.View
 
 		public void AddMessage(CodeEditor.MessageType messageType, int line, string description)
 		{
+			if (this.InvokeRequired)
+			{
+				this.Invoke(new Action(() => this.AddMessage(messageType, line, description)));
+				return;
+			}
 			// The image index is the MessageType value, which matches the imageList keys Critical,
 			// Warning, Information and OK at 0 to 3. The index column is Items.Count read after
 			// the add, so the first row is 1.
@@ -423,6 +435,11 @@ namespace JalteTix.View
 			}
 			set
 			{
+				if (this.InvokeRequired)
+				{
+					this.Invoke(new Action(() => this.SaveButton = value));
+					return;
+				}
 				this.tsSave.Enabled = value;
 				this.tsSnippet.Enabled = value;
 				this.tsParse.Enabled = value;

@@ -117,18 +117,20 @@ namespace SwissAddonFramework.UI.Components.Windows {
 			sapForm.Load();
 			sapForm.AddHandler_Close(Mode, FormClosed);
 			InsideSAP = insideSAP;
-			// returns once the window's controls are built (on the window's thread), so the caller can use them
-			using (System.Threading.ManualResetEvent built = new System.Threading.ManualResetEvent(false)) {
+			// returns once the window is shown, its controls built and their handles made on the window's
+			// thread, so the caller can use them; or once that thread has ended on an error
+			System.Threading.Thread windowThread = null;
+			using (System.Threading.ManualResetEvent shown = new System.Threading.ManualResetEvent(false)) {
+				EventHandler onShown = delegate { shown.Set(); };
+				Shown += onShown;
 				SAPDotNetFormsManager.GetManager().ShowForm(delegate() {
-					try {
-						InitComponents();
-					}
-					finally {
-						built.Set();
-					}
+					windowThread = System.Threading.Thread.CurrentThread;
+					InitComponents();
 					return this;
 				}, staThread);
-				built.WaitOne();
+				while (!shown.WaitOne(100) && (windowThread == null || windowThread.IsAlive)) {
+				}
+				Shown -= onShown;
 			}
 		}
 
