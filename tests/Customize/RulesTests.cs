@@ -222,6 +222,18 @@ namespace CustomizeTests
                 menu.Save();
                 menus.Add(menu);
             }
+            // a menu left without a parent (listed before the others) is not created; the others still answer their clicks
+            NewMenuDTO orphan = new NewMenuDTO();
+            orphan.Description = "C2 A menu without parent";
+            orphan.MenuName = "C2 A menu without parent";
+            orphan.MenuUID = "C2_NM_ORPHAN";
+            orphan.Parent = "";
+            orphan.MenuType = MenuItem.MenuType.mt_STRING;
+            orphan.FunctionType = JalteTix.Logic.FunctionButton.FunctionType.SHELL;
+            orphan.Function = "true";
+            orphan.IsActive = true;
+            orphan.Save();
+            menus.Add(orphan);
             try
             {
                 string shown = Client(() => JalteTix.View.NewMenuForm.RefreshUserRules(NewMenuDTO.GetDTOs()));

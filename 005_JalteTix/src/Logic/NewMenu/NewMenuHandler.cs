@@ -350,11 +350,11 @@ namespace JalteTix.Logic.NewMenu
             nmc.LoadBatchMenuItems();
             MenuItem mi;
             // Handlers are attached after the batch load because GetFromUID needs the created
-            // items. Every Function menu in the list is visited, including those skipped above for
-            // having no Parent.
+            // items. Function menus skipped above for having no Parent were not created and get
+            // none.
             foreach (NewMenu nm in this.newMenuList.Values)
             {
-                if (nm.Type == MenuItem.MenuType.mt_STRING)
+                if (nm.Type == MenuItem.MenuType.mt_STRING && !string.IsNullOrEmpty(nm.Parent))
                 {
                     mi = MenuItem.GetFromUID(nm.MenuUID);
                     mi.RemoveAllHandlers();
