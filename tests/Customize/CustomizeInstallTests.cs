@@ -61,6 +61,22 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void FormsPermissionOfAUserDeniedTheCustomizeModuleOnHisFirstLineIsNone()
+        {
+            PreInstalled();
+            // the forms node is made anew for a user whose only right, on his first line, is None on the customize module
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"OUPT\" WHERE \"PermId\" = 'EVVILIX_FORMS'");
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"USR3\" WHERE \"UserLink\" = 3");
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"USR3\" (\"UserLink\", \"PermId\", \"Permission\") VALUES (3, 'EVVILIX', 'N')");
+
+            UserPermission.SetUserPermission();
+
+            Assert.Equal("N", Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Permission\" FROM \"USR3\" WHERE \"UserLink\" = 3 AND \"PermId\" = 'EVVILIX_FORMS'")));
+            // a user without a right on the module gets full rights on the forms
+            Assert.Equal("F", Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Permission\" FROM \"USR3\" WHERE \"UserLink\" = 2 AND \"PermId\" = 'EVVILIX_FORMS'")));
+        }
+
+        [Fact]
         public void OptimizerRuleIsSavedWithItsLinkAndLoadedFromTheRuleTable()
         {
             PreInstalled();

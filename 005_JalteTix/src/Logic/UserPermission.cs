@@ -169,23 +169,23 @@ namespace JalteTix.Logic
                     string userCode = oUser.UserName;
 
                     BoPermission originalPermission = BoPermission.boper_Full;
-                    // Elements start by 1 instead of 0
+                    // Elements start by 0; GetByKey leaves line 0 current
                     int permissionLineIndex = 0;
                     // Walks forward to a line with an empty PermissionID, adding a line when the
                     // end is reached. That line receives the new entry.
                     while (!String.IsNullOrEmpty(oUser.UserPermission.PermissionID))
                     {
-                        if (++permissionLineIndex == oUser.UserPermission.Count)
-                        {
-                            oUser.UserPermission.Add();
-                        }
-                        oUser.UserPermission.SetCurrentLine(permissionLineIndex);
-
                         // Store the original permisson, because if we usurp the parent permissons later, the user might have denied permissions for lower levels
                         if (oUser.UserPermission.PermissionID == "EVVILIX")
                         {
                             originalPermission = oUser.UserPermission.Permission;
                         }
+
+                        if (++permissionLineIndex == oUser.UserPermission.Count)
+                        {
+                            oUser.UserPermission.Add();
+                        }
+                        oUser.UserPermission.SetCurrentLine(permissionLineIndex);
                     }
 
                     oUser.UserPermission.PermissionID = oPermission.PermissionID;
