@@ -102,6 +102,34 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void DeleteConfirmedOnTheFirstOfTwoDeleteFormsTakesItsOwnTicks()
+        {
+            PreInstalled();
+            NewMenuDTO menu = new NewMenuDTO();
+            menu.Description = "C3 kept menu";
+            menu.MenuName = "C3 kept menu";
+            menu.MenuUID = "C3_NM_KEPT";
+            menu.Parent = "43523";
+            menu.Save();
+            JalteTix.View.ImportForm.GetImportForm();
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { "COR_CUSTOM_IM", "B_DELETE" });
+            SAPbouiCOM.Form first = NewestForm("COR_CUSTOM_DR");
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { "COR_CUSTOM_IM", "B_DELETE" });
+            SAPbouiCOM.Form second = NewestForm("COR_CUSTOM_DR");
+            // the menus are ticked on the second form; the first, with nothing ticked, is confirmed (answer 1: Yes)
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { second.UniqueID, "CHB_NM" });
+            ((System.Collections.Concurrent.BlockingCollection<int>)typeof(SAPbouiCOM.StandIn).GetField("answers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Add(1);
+            SAPbouiCOM.StandIn.Dispatch("press", new[] { first.UniqueID, "B_DEL" });
+
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_NEWMENU\" WHERE \"U_MenuName\" = 'C3 kept menu' AND COALESCE(\"U_DeletedF\",'') <> 'Y'"));
+            Assert.Equal(second.UniqueID, NewestForm("COR_CUSTOM_DR").UniqueID);
+            SAPbouiCOM.StandIn.Dispatch("close", new[] { second.UniqueID });
+            SAPbouiCOM.StandIn.Dispatch("close", new[] { "COR_CUSTOM_IM" });
+            menu.Deleted = true;
+            menu.Save();
+        }
+
+        [Fact]
         public void CocuFileInTheCocuFolderIsImportedAtStartAndMovedToBackup()
         {
             PreInstalled();

@@ -388,6 +388,8 @@ namespace JalteTix.View
 
         private void ButtonDeleteFinalPressed(ItemPressed eventVal)
         {
+            // The form whose button was pressed, not the delete form opened last.
+            Form deleteForm = eventVal.Form;
             // The default button is "No"; answering "No" leaves every category untouched.
             if (MessageBox.Show(LanguageManager.T("EVVILIX", "Are you sure you want to delete all of the selected rules?"), LanguageManager.T("EVVILIX", "Yes"), LanguageManager.T("EVVILIX", "No"), MessageBox.Buttons.Button2) == MessageBox.Buttons.Button2)
                 return;
