@@ -424,6 +424,14 @@ namespace CustomizeTests
                 System.Threading.Thread.Sleep(100);
             }
             Assert.Equal("C33 digits", ((SAPbouiCOM.EditText)editor.Items.Item("T_RULENAME").Specific).Value);
+            // its editor button opens the regular expression editor on the rule's expression; the edited one is saved by Update
+            Act("press", editor.UniqueID, "B_EDITOR");
+            SAPbouiCOM.Form regex = NewestForm("RENROLOR_CUSTOM_REGEX");
+            Assert.Equal("^[0-9]+$", ((SAPbouiCOM.EditText)regex.Items.Item("T_EXPR").Specific).Value);
+            Act("set", regex.UniqueID, "T_EXPR", "^[0-9]{5}$");
+            Act("press", regex.UniqueID, "B_OK");
+            Act("press", editor.UniqueID, "1");
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C33 digits' AND \"U_Expression\" = '^[0-9]{5}$'"));
             editor.Close();
             NewestForm("134").Close();
         }

@@ -400,10 +400,15 @@ namespace JalteTix.View
 
         private void ShowRegexEditor()
         {
-            var r = new RegExEditor(this.txtObjectKey.Value);
+            var r = new RegExEditor(this.txtExpression.Value);
             r.Save += (expression) =>
             {
                 this.txtExpression.Value = expression;
+
+                if (this.form.Mode == FormModes.OK)
+                {
+                    this.form.Mode = FormModes.Update;
+                }
             };
         }
 
