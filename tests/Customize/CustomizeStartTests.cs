@@ -435,6 +435,36 @@ namespace CustomizeTests
             editor.Close();
             NewestForm("134").Close();
         }
+
+        [Fact]
+        public void NewFunctionButtonRuleAfterOneOfAnEasyFunctionIsLinkedToNone()
+        {
+            Started();
+            FunctionButtonDTO rule = new FunctionButtonDTO();
+            rule.FunctionName = "C6 easy button";
+            rule.Type = JalteTix.Logic.FunctionButton.FunctionType.EASYFUNCTION;
+            rule.EasyFunctionRule = "C6 easy rule";
+            rule.FormType = "134";
+            rule.Save();
+            App.ActivateMenuItem("COR_CUS_FB2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
+            try
+            {
+                // the user finds the rule, which shows its easy function, then starts a new rule
+                App.ActivateMenuItem("1281");
+                Act("set", editor.UniqueID, "T_RULENAME", "C6 easy button");
+                Act("press", editor.UniqueID, "1");
+                Assert.Equal("C6 easy rule", ((SAPbouiCOM.EditText)editor.Items.Item("T_EFRULE").Specific).Value);
+                App.ActivateMenuItem("1282");
+                Assert.Equal("", ((SAPbouiCOM.EditText)editor.Items.Item("T_EFRULE").Specific).Value);
+            }
+            finally
+            {
+                editor.Close();
+                rule.Deleted = true;
+                rule.Save();
+            }
+        }
             /// <summary>What the client shows (the stand-in's lines) while the user acts.</summary>
         private static string Shown(Action act)
         {

@@ -475,6 +475,7 @@ namespace JalteTix.View
             this.txtObjectKey.Value = null;
             this.txtRuleCode.Value = null;
             this.txtExpression.Value = null;
+            this.txtEasyFunctionRule.Value = null;
             this.txtRuleName.Value = null;
             this.txtDescription.Value = null;
             this.chkActive.Checked = false;
