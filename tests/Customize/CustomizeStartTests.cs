@@ -465,6 +465,31 @@ namespace CustomizeTests
                 rule.Save();
             }
         }
+
+        [Fact]
+        public void PermissionFormOpensAgainAfterItsFormCouldNotBeMade()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_FO2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
+            string xml = Path.Combine(CompanyDatabase.AddonFolder, "EvviLix", "XML", "Permissions.xml");
+            File.Move(xml, xml + ".away");
+            try
+            {
+                Act("press", editor.UniqueID, "B_AUTH");
+            }
+            finally
+            {
+                File.Move(xml + ".away", xml);
+            }
+            Assert.Null(NewestForm("COR_CUSTOM_PERM"));
+            // with its form file back, the next click opens it
+            Act("press", editor.UniqueID, "B_AUTH");
+            SAPbouiCOM.Form permissions = NewestForm("COR_CUSTOM_PERM");
+            Assert.NotNull(permissions);
+            Act("close", permissions.UniqueID);
+            editor.Close();
+        }
             /// <summary>What the client shows (the stand-in's lines) while the user acts.</summary>
         private static string Shown(Action act)
         {

@@ -35,7 +35,7 @@ namespace JalteTix.View
         /// </summary>
         public static PermissionForm GetForm(ICustomizeForm customizeForm, string dtoCode, string currentPermission, string desc)
         {
-            if (perForm == null)
+            if (perForm == null || perForm.permissionForm == null)
             {
                 perForm = new PermissionForm(customizeForm, dtoCode, currentPermission, desc);
             }
