@@ -119,6 +119,46 @@ namespace Tests.Charts
 		}
 
 		[Fact]
+		public void AreaChart_PaintsEachSeriesAreaOnce()
+		{
+			ChartArea area; Axis x; Axis y;
+			Chart chart = CreateChart(out area, out x, out y);
+			DataTable table = CreateTable();
+			table.Columns.Add("Base", typeof(double));
+			foreach (DataRow row in table.Rows)
+				row["Base"] = 5.0;
+			Series sales = area.GetSeries()[0];
+			Series bases = new Series();
+			bases.DataSource = "Sales";
+			bases.AutoArgument = false;
+			bases.Bindings.Add(new SeriesBinding("Argument", "Month"));
+			bases.Bindings.Add(new SeriesBinding("Value", "Base"));
+			area.Elements.Add(bases);
+			// Half transparent blue: each polygon painted over a spot halves what is left of the background.
+			foreach (Series series in new Series[] { sales, bases })
+			{
+				AreaSeriesView view = new AreaSeriesView();
+				view.Fill = new SolidFill(Color.FromArgb(128, Color.Blue));
+				series.View = view;
+			}
+			chart.DataContext = new TableContext(table);
+			chart.Recalculate();
+			// Between Feb (20) and Mar (40) at 15: inside the sales area, above the base area (5).
+			int inside = (int)Unit.Convert(x.ValueToBoundedCoordinate(1.5), Unit.InternalUnit, Unit.Pixel);
+			int row15 = (int)Unit.Convert(y.ValueToBoundedCoordinate(15), Unit.InternalUnit, Unit.Pixel);
+			// At Jan's side at 35: above both areas.
+			int outside = (int)Unit.Convert(x.ValueToBoundedCoordinate(0.2), Unit.InternalUnit, Unit.Pixel);
+			int row35 = (int)Unit.Convert(y.ValueToBoundedCoordinate(35), Unit.InternalUnit, Unit.Pixel);
+			using (Bitmap bitmap = GaugeTests.Paint(chart, 384, 288))
+			{
+				Color background = bitmap.GetPixel(outside, row35);
+				Color sales1 = bitmap.GetPixel(inside, row15);
+				Assert.InRange(sales1.B, 200, 255);
+				Assert.InRange((int)sales1.R, background.R / 2 - 10, background.R / 2 + 10);
+			}
+		}
+
+		[Fact]
 		public void Axes_TakeTheirRangesFromTheSeriesValues()
 		{
 			ChartArea area; Axis x; Axis y;

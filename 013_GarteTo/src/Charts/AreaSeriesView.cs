@@ -86,24 +86,24 @@ namespace GarteTo.Charts {
                         points[argument] = res;
                     }
                 }
+            }
 
-                AreaSeriesViewPoint[] values = new AreaSeriesViewPoint[points.Count];
-                double min = ((IScale)this.Series.ValueAxis).Minimum;
+            AreaSeriesViewPoint[] values = new AreaSeriesViewPoint[points.Count];
+            double min = ((IScale)this.Series.ValueAxis).Minimum;
 
-                for(int i = 0; i < values.Length; i ++) {
-                    // GetKey walks the keys in sorted order, so the resulting points run left to
-                    // right by argument.
-                    double argument = (double)points.GetKey(i);
+            for(int i = 0; i < values.Length; i ++) {
+                // GetKey walks the keys in sorted order, so the resulting points run left to
+                // right by argument.
+                double argument = (double)points.GetKey(i);
 
-                    values[i] = new AreaSeriesViewPoint(argument, 0, (double)points[argument]);
-                }
+                values[i] = new AreaSeriesViewPoint(argument, 0, (double)points[argument]);
+            }
 
-                for(int i = 0; i < seriesCollection.Length; i ++) {
-                    // Every series is handed the same array of summed points, then recorded as
-                    // painted so it is not picked up again.
-                    CreateElementForSeries(area, seriesCollection[i], values);
-                    area.PaintContext.AddSeries(seriesCollection[i]);
-                }
+            for(int i = 0; i < seriesCollection.Length; i ++) {
+                // Every series is handed the same array of summed points, then recorded as
+                // painted so it is not picked up again.
+                CreateElementForSeries(area, seriesCollection[i], values);
+                area.PaintContext.AddSeries(seriesCollection[i]);
             }
         }
         /// <summary>
