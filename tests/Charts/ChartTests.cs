@@ -158,6 +158,58 @@ namespace Tests.Charts
 			}
 		}
 
+		/// <summary>
+		/// The box (in pixels) of the blue text a title docked at the given side paints.
+		/// </summary>
+		private static System.Drawing.Rectangle TitleInk(DockingType dock, StringAlignment alignment)
+		{
+			Chart chart = new Chart();
+			chart.Size = new Vector(1200, 900);
+			ChartArea area = new ChartArea();
+			area.Center = new Vector(600, 450);
+			area.Size = new Vector(1200, 900);
+			Title title = new Title();
+			title.Text = "Sales";
+			title.Font = new FontDescriptor("Arial", 12);
+			title.TextFill = new SolidFill(Color.Blue);
+			title.DockingType = dock;
+			title.Alignment = alignment;
+			chart.Elements.Add(area);
+			area.Elements.Add(title);
+			chart.Recalculate();
+			int left = int.MaxValue, top = int.MaxValue, right = -1, bottom = -1;
+			using (Bitmap bitmap = GaugeTests.Paint(chart, 384, 288))
+				for (int px = 0; px < bitmap.Width; px++)
+					for (int py = 0; py < bitmap.Height; py++)
+					{
+						Color c = bitmap.GetPixel(px, py);
+						if (c.B > 200 && c.R < 100 && c.G < 100)
+						{
+							left = System.Math.Min(left, px);
+							top = System.Math.Min(top, py);
+							right = System.Math.Max(right, px);
+							bottom = System.Math.Max(bottom, py);
+						}
+					}
+			Assert.True(right >= 0, "the title painted no text");
+			return System.Drawing.Rectangle.FromLTRB(left, top, right, bottom);
+		}
+
+		[Fact]
+		public void DockedTitle_FarStandsAtTheRightOrBottomAndNearAtTheLeftOrTop()
+		{
+			// Along a top or bottom side: Far to the right (of 384 px), Near to the left.
+			Assert.True(TitleInk(DockingType.Top, StringAlignment.Far).Left > 192);
+			Assert.True(TitleInk(DockingType.Top, StringAlignment.Near).Right < 192);
+			Assert.True(TitleInk(DockingType.Bottom, StringAlignment.Far).Left > 192);
+			Assert.True(TitleInk(DockingType.Bottom, StringAlignment.Near).Right < 192);
+			// Along a left or right side: Far at the bottom (of 288 px), Near at the top.
+			Assert.True(TitleInk(DockingType.Left, StringAlignment.Far).Top > 144);
+			Assert.True(TitleInk(DockingType.Left, StringAlignment.Near).Bottom < 144);
+			Assert.True(TitleInk(DockingType.Right, StringAlignment.Far).Top > 144);
+			Assert.True(TitleInk(DockingType.Right, StringAlignment.Near).Bottom < 144);
+		}
+
 		[Fact]
 		public void Axes_TakeTheirRangesFromTheSeriesValues()
 		{

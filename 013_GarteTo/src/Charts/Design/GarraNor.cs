@@ -429,11 +429,11 @@ namespace GarteTo.Charts
 							textLocation = new Vector(center.X, textRect.Bottom - containSize.Y/2 );
 						break;
 						case DockingType.Top:
-							textLocation = new Vector(textRect.Left + containSize.X/2, textRect.Center.Y);
+							textLocation = new Vector(textRect.Right - containSize.X/2, textRect.Center.Y);
 						break;
 						case DockingType.Right:
 							Vector center1 = textRect.Center;
-							textLocation = new Vector(center1.X, textRect.Top + containSize.Y/2);
+							textLocation = new Vector(center1.X, textRect.Bottom - containSize.Y/2);
 						break;
 						case DockingType.Bottom:
 							textLocation = new Vector(textRect.Right - containSize.X/2, textRect.Center.Y);
@@ -450,11 +450,11 @@ namespace GarteTo.Charts
 							textLocation = new Vector(center.X, textRect.Top + containSize.Y/2);
 						break;
 						case DockingType.Top:
-							textLocation = new Vector(textRect.Right - containSize.X/2, textRect.Center.Y);
+							textLocation = new Vector(textRect.Left + containSize.X/2, textRect.Center.Y);
 						break;
 						case DockingType.Right:
 							Vector center1 = textRect.Center;
-							textLocation = new Vector(center1.X, textRect.Bottom - containSize.Y/2 );
+							textLocation = new Vector(center1.X, textRect.Top + containSize.Y/2 );
 						break;
 						case DockingType.Bottom:
 							textLocation = new Vector(textRect.Left + containSize.X/2, textRect.Center.Y);
