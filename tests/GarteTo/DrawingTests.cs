@@ -84,6 +84,25 @@ namespace Tests.EngineFramework
 		}
 
 		[Fact]
+		public void LineShapeRunsDownOrUpToTheRightAsItsKindSays()
+		{
+			foreach(LineDirection kind in new LineDirection[] { LineDirection.RightDown, LineDirection.RightUp })
+				using(Bitmap bitmap = NewBitmap())
+				{
+					LineShape line = new LineShape();
+					line.LineKind = kind;
+					using(Graphics g = Graphics.FromImage(bitmap))
+						// The one-inch square at half an inch: pixels 48..144.
+						line.DrawShape(new GDIPlusStream(g), new SimpleStroke(LineStyle.Solid, Color.Blue, 3),
+							new VectorRectangle(new Vector(Inches(0.5), Inches(0.5)), new Vector(Inches(1), Inches(1))));
+					bool down = kind == LineDirection.RightDown;
+					// Near the left edge the line is at the top when it runs down, at the bottom when it runs up.
+					Assert.Equal(down, bitmap.GetPixel(60, 60).B > 200 && bitmap.GetPixel(60, 60).R < 100);
+					Assert.Equal(!down, bitmap.GetPixel(60, 132).B > 200 && bitmap.GetPixel(60, 132).R < 100);
+				}
+		}
+
+		[Fact]
 		public void UnitsConvertThroughTheirLengthInInches()
 		{
 			Assert.Equal(25.4, Unit.Convert(1, Unit.Inch, Unit.Millimeter), 9);

@@ -465,9 +465,9 @@ namespace GarteTo.Framework.Drawing
 		{
 			GraphicsPath gp = new GraphicsPath();
 
-			// RightDown runs from bottom-left to top-right; every other value runs from top-left
+			// RightUp runs from bottom-left to top-right; every other value runs from top-left
 			// to bottom-right. The path is a single open segment.
-			if (lineKind == LineDirection.RightDown)
+			if (lineKind == LineDirection.RightUp)
 				gp.AddLine(rect.Left, rect.Bottom, rect.Right, rect.Top);
 			else
 				gp.AddLine(rect.Left, rect.Top, rect.Right, rect.Bottom);
