@@ -174,6 +174,30 @@ namespace Tests.Charts
 		}
 
 		[Fact]
+		public void Digits_DrawItsBorderAroundItsBoundsOnly()
+		{
+			GarteTo.Instrumentation.Model.Specialized.Digits digits = new GarteTo.Instrumentation.Model.Specialized.Digits();
+			// 600 x 300 units at 30; 30: pixels 10..202 and 10..106.
+			digits.Bounds = new VectorRectangle(30, 30, 600, 300);
+			digits.Stroke = new SimpleStroke(LineStyle.Solid, Color.Blue, 1);
+			digits.Text = "12";
+			using (Bitmap bitmap = Paint(digits, 320, 320))
+			{
+				Assert.True(IsBlue(bitmap.GetPixel(10, 58)));
+				Assert.True(IsBlue(bitmap.GetPixel(106, 10)));
+				// Within the border the digits' segments only, no second frame.
+				for (int x = 16; x < 196; x++)
+					for (int y = 16; y < 100; y++)
+						Assert.False(IsBlue(bitmap.GetPixel(x, y)), "blue at " + x + "," + y);
+			}
+		}
+
+		private static bool IsBlue(Color c)
+		{
+			return c.B > 200 && c.R < 100 && c.G < 100;
+		}
+
+		[Fact]
 		public void Highlight_WithANegativeSweepCoversTheSameCrescentAsThePositiveOne()
 		{
 			Highlight negative = new Highlight();

@@ -120,8 +120,8 @@ namespace GarteTo.Instrumentation.Model.Specialized
 					g.Transform(new System.Drawing.Drawing2D.Matrix(1, 0, 0, 1, (float) (digitSpace + SegmentThickness), 0));
 				}
 			}
-            stream.DrawRectangle(this.Stroke, Bounds);
 			g.EndGroup();
+            stream.DrawRectangle(this.Stroke, Bounds);
 		}
 
 		// Draw the digit.
