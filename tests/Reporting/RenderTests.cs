@@ -21,6 +21,24 @@ namespace Tests.Reporting
 		}
 
 		[Fact]
+		public void AClonedAggregateKeepsGroupsOfItsOwn()
+		{
+			Aggregate total = new Aggregate();
+			total.Name = "total";
+			AggregateGroup customer = new AggregateGroup();
+			customer.Expression = "Customer";
+			total.Groups.Add(customer);
+
+			Aggregate copy = (Aggregate)total.Clone();
+			Assert.Equal("Customer", copy.Groups[0].Expression);
+			copy.Groups[0].Expression = "Region";
+			copy.Groups.Add(new AggregateGroup());
+
+			Assert.Equal(1, total.Groups.Count);
+			Assert.Equal("Customer", total.Groups[0].Expression);
+		}
+
+		[Fact]
 		public void BandsAreStackedDownThePageInRenderOrder()
 		{
 			Page page = ReportFixture.Render(ReportFixture.SalesReport(), 3).Pages[0];

@@ -301,7 +301,8 @@ namespace GarteTo.Reporting.DOM {
 			Aggregate newAggregate = new Aggregate();
 			newAggregate.dataType = dataType;
 			newAggregate.expression = expression;
-			newAggregate.groups = groups;
+			foreach (AggregateGroup group in groups)
+				newAggregate.groups.Add((AggregateGroup)group.Clone());
 			newAggregate.name = name;
 			newAggregate.running = running;
 			return newAggregate;
