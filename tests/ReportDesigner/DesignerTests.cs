@@ -231,6 +231,37 @@ namespace Tests.ReportDesigner
 			}
 		}
 
+		[Fact]
+		public void ASelectModeMadeForAControlTypeStillDragsTheControlUnderTheMouse()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			using (Form form = new Form())
+			{
+				form.Size = new Size(1000, 700);
+				GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
+				designer.Dock = DockStyle.Fill;
+				form.Controls.Add(designer);
+				form.Show();
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
+				box.Size = new Vector(600, 100);
+				designer.MouseMode = new SelectMouseMode(typeof(TextBox));
+
+				// A move of more than ten pixels restarts the cycling through stacked controls.
+				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
+				Point p = new Point((int)(bounds.X + bounds.Width / 2), (int)(bounds.Y + bounds.Height / 2));
+				designer.Selection.Select(detail);
+				Mouse(designer, "Down", p);
+				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
+				Mouse(designer, "Move", new Point(p.X + 50, p.Y));
+				Mouse(designer, "Up", new Point(p.X + 50, p.Y));
+				Assert.Same(box, designer.Selection.Main);
+				Assert.True(box.Location.X > 0);
+			}
+		}
+
 		private static void ReportDesignerMerged(GarteTo.Reporting.Designer.ReportDesigner designer, string text)
 		{
 			// Both selected boxes show the same text: the merged value is it.

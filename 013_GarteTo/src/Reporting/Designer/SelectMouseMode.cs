@@ -55,6 +55,7 @@ namespace GarteTo.Reporting.Designer
 		{
 			this.cursor = ReportCursors.Pen;
 			this.controlType = controlType;
+			hoveredControls = new List<ReportControl>();
 		}
 		#endregion
 		#region Methods
