@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GarteTo.Framework.Drawing;
 using GarteTo.Reporting.DOM;
+using GarteTo.Reporting.DOM.Design;
 using GarteTo.Reporting.Designer;
 using Xunit;
 using TextBox = GarteTo.Reporting.DOM.TextBox;
@@ -260,6 +261,46 @@ namespace Tests.ReportDesigner
 				Assert.Same(box, designer.Selection.Main);
 				Assert.True(box.Location.X > 0);
 			}
+		}
+
+		[Fact]
+		public void AnRtfFileThatCannotBeReadLeavesTheFormattedTextAsItWas()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			string file = Path.Combine(Path.GetTempPath(), "locked" + Guid.NewGuid().ToString("N") + ".rtf");
+			File.WriteAllText(file, @"{\rtf1\ansi Other}");
+			bool messageShown = false;
+			// The user: picks the file in the open dialog and closes the error message.
+			System.Threading.Thread user = new System.Threading.Thread(delegate ()
+			{
+				Form dialog = Tests.Reporting.ViewerExportTests.WaitForForm(f => f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic) != null && Tests.Reporting.ViewerExportTests.Field(f.GetType(), f, "owner") is FileDialog);
+				FileDialog fileDialog = (FileDialog)Tests.Reporting.ViewerExportTests.Field(dialog.GetType(), dialog, "owner");
+				dialog.Invoke((MethodInvoker)delegate
+				{
+					((ComboBox)Tests.Reporting.ViewerExportTests.Field(typeof(FileDialog), fileDialog, "fileNameComboBox")).Text = file;
+					((Button)Tests.Reporting.ViewerExportTests.Field(typeof(FileDialog), fileDialog, "openSaveButton")).PerformClick();
+				});
+				Form message = Tests.Reporting.ViewerExportTests.WaitForForm(f => f.GetType().Name == "MessageBoxForm");
+				messageShown = message != null;
+				message.Invoke((MethodInvoker)message.Close);
+			});
+			using (GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner())
+			using (FormattedTextEditorForm editor = new FormattedTextEditorForm(designer))
+			using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+			{
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				editor.Show();
+				editor.FormattedText = "Hello <b>world</b>";
+				user.Start();
+				ToolStripButton open = (ToolStripButton)typeof(FormattedTextEditorForm).GetField("openRtfToolStripButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+				open.PerformClick();
+				user.Join();
+				Assert.True(messageShown);
+				Assert.Equal("Hello <b>world</b>", editor.FormattedText);
+			}
+			File.Delete(file);
 		}
 
 		private static void ReportDesignerMerged(GarteTo.Reporting.Designer.ReportDesigner designer, string text)

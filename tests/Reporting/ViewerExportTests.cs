@@ -15,7 +15,7 @@ namespace Tests.Reporting
 	public class ViewerExportTests
 	{
 		/// <summary>The open form that satisfies the test (the dialogs open on their own threads), within 30 s.</summary>
-		private static Form WaitForForm(Func<Form, bool> test)
+		internal static Form WaitForForm(Func<Form, bool> test)
 		{
 			for (int i = 0; i < 150; i++)
 			{
@@ -33,7 +33,7 @@ namespace Tests.Reporting
 			return null;
 		}
 
-		private static object Field(Type type, object target, string name)
+		internal static object Field(Type type, object target, string name)
 		{
 			return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 		}
