@@ -202,6 +202,30 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void LayoutQueryTakesATextParameterWithACommaAndAQuoteAsItIs()
+        {
+            Install();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            b1.ExecuteNonQuery("DELETE FROM \"OUQR\" WHERE \"IntrnalKey\" = 9002");
+            b1.ExecuteNonQuery("INSERT INTO \"OUQR\" VALUES (9002, 1, 'Customer', 'SELECT T0.[CardCode], ''[%Contact]'' AS [Contact] FROM [OCRD] T0 WHERE T0.[CardCode] = ''[%CardCode]''')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'TST02'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_Version\", \"U_NoNull\") VALUES ('TST02', 'Customer contact', 'T0000001', '1.0', 'Y')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUTSRC\" WHERE \"Code\" = 'TST02'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUTSRC\" (\"Code\", \"LineId\", \"U_QueryId\") VALUES ('TST02', 1, 9002)");
+            new Layout("TST02").SaveLayout("<?xml version=\"1.0\"?><root type=\"GarteTo.Reporting.DOM.Document\"/>", false);
+
+            Layout layout = new Layout("TST02", false, "");
+            PrintdefResolver pr = new PrintdefResolver("Preview");
+            Hashtable ht = (Hashtable)pr.paramList[0];
+            ht["CardCode"] = new FormParam(0, "CardCode", "A", "C1000");
+            // A name as the user types it: a comma and an apostrophe.
+            ht["Contact"] = new FormParam(0, "Contact", "A", "O'Neill, Mary");
+            layout.PrepareData(ht, pr);
+
+            Assert.Equal("O'Neill, Mary", layout.DataSet.Tables["Customer"].Rows[0]["Contact"]);
+        }
+
+        [Fact]
         public void OutputMenusOfAFormBecomeTheModesOfItsPrintJob()
         {
             Install();

@@ -1863,7 +1863,7 @@ namespace rensaFen
                     if (t.Contains(paramName))
                     {
                         string theParam = ((FormParam)t[paramName]).paramVal;
-                        if ((!theParam.Contains(",") && !theParam.EndsWith("'")) || theParam.TrimStart(' ').StartsWith("{"))
+                        if ((!theParam.Contains(",") && !theParam.EndsWith("'")) || theParam.TrimStart(' ').StartsWith("{") || (c > 0 && s.Substring(c - 1, 1) == "'"))
                             theParam = theParam.Replace("'", "''");
 
                         bool isVec = false;
