@@ -25,12 +25,12 @@ internal class DataViewerStarter
         try
         {
             Hashtable ht = (Hashtable)pr.paramList[0];
-            Layout lay = new Layout(pr.LayoutId, true, ((FormParam)ht["FormType"]).paramVal);
 
             if (!ht.Contains("FormType"))
             {
                 ht.Add("FormType", new FormParam(0, "FormType", "A", ""));
             }
+            Layout lay = new Layout(pr.LayoutId, true, ((FormParam)ht["FormType"]).paramVal);
 
             try
             {
