@@ -315,10 +315,8 @@ internal class ExportStarter
 							}
 							Debug.WLine("zenterel Designer : Before Filename");
 							fileName = LayoutHelper.LD.ReplaceTextParam(fileName, Globals.GetLang(param));
-							// This reads pr.selectedPrintDef, not printDef, so it must be set even
-							// when the definition came from lookup. Mail modes 5 and 6 strip every
-							// non-ASCII character from the name.
-							if (pr.selectedPrintDef.mailMode == "5" || pr.selectedPrintDef.mailMode == "6")
+							// Mail modes 5 and 6 strip every non-ASCII character from the name.
+							if (printDef.mailMode == "5" || printDef.mailMode == "6")
 							{
 								fileName = Regex.Replace(fileName, "[^\\u0000-\\u007F]", string.Empty);
 							}

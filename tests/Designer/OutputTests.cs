@@ -145,6 +145,49 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void EmailOfSeveralEntriesNamesEachFileByTheMailModeOfItsOwnDefinition()
+        {
+            string folder = ExportFolder();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // TSTPD mails through simple MAPI (mode 6, which keeps file names to ASCII) and names its file "Müller";
+            // form type 65301 has its own definition, mailed by the client's mail (mode 2).
+            b1.ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEF\" SET \"U_MailMode\" = '6' WHERE \"Code\" = 'TSTPD'");
+            b1.ExecuteNonQuery("UPDATE \"@TALLANIX_PRNDEFORD\" SET \"U_EFileName\" = 'Müller' WHERE \"Code\" = 'TSTPD'");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_FORMTYPE\" WHERE \"U_FormType\" = '65301'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_FORMTYPE\" (\"Code\", \"Name\", \"U_FormType\", \"U_ObjectId\", \"U_Category\") VALUES ('TST65301', 'Test document 2', '65301', '13', 'DOC')");
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTPDB'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEF\" (\"Code\", \"Name\", \"U_FormType\", \"U_Status\", \"U_PrnKey\", \"U_PrnE\", \"U_OpenExp\", \"U_AttType\", \"U_MailMode\", \"U_ToAdr\", \"U_Subject\", \"U_ExpPath\") "
+                + "VALUES ('TSTPDB', 'Credit', 'TST65301', '0', '0', 'Y', 'N', 'P', '2', 'customer@example.com', 'Credit', '" + folder.Replace('/', '\\') + "')");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_PRNDEFORD\" (\"Code\", \"LineId\", \"U_LayoutId\", \"U_CountSQL\") VALUES ('TSTPDB', 1, 'TSTINV', 1)");
+            // Three entries: a document of 65300, one of 65301, and again one of 65300.
+            PrintdefResolver pr = new PrintdefResolver("Email");
+            pr.paramList.Clear();
+            foreach (string formType in new[] { "65300", "65301", "65300" })
+            {
+                System.Collections.Hashtable ht = new System.Collections.Hashtable();
+                ht["DocEntry"] = new FormParam(pr.paramList.Count, "DocEntry", "N", "1");
+                LDParams.AddDefaultParams(ht);
+                ((FormParam)ht["FormType"]).paramVal = formType;
+                pr.paramList.Add(ht);
+            }
+            LayoutHelper.LD.FormUID = "";
+            try
+            {
+                Client(() => Job(pr));
+            }
+            finally
+            {
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEFORD\" WHERE \"Code\" = 'TSTPDB'");
+                b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_PRNDEF\" WHERE \"Code\" = 'TSTPDB'");
+            }
+
+            string[] files = Directory.GetFiles(folder).Select(Path.GetFileName).ToArray();
+            Assert.Contains("Mller.pdf", files);
+            Assert.DoesNotContain("Müller.pdf", files);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void PrintDefinitionWithAGridQueryOpensTheRowSelectionWithTheDocumentsRows()
         {
             string folder = ExportFolder();
