@@ -242,6 +242,25 @@ namespace AccountingTests
         }
 
         [Fact]
+        public void StartCheckFindsARequiredColumnOfATableWithoutRows()
+        {
+            Installed();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // The group masks kept aside: the table and its column U_GroupMask stay, without rows.
+            b1.ExecuteNonQuery("CREATE TABLE \"GRPMSK_KEPT\" AS SELECT * FROM \"@COR_FIN_ACCTGRPMSK\"");
+            try
+            {
+                b1.ExecuteNonQuery("DELETE FROM \"@COR_FIN_ACCTGRPMSK\"");
+                Assert.True(IxbeRel.Data.DVO.CheckDataValues());
+            }
+            finally
+            {
+                b1.ExecuteNonQuery("INSERT INTO \"@COR_FIN_ACCTGRPMSK\" SELECT * FROM \"GRPMSK_KEPT\"");
+                b1.ExecuteNonQuery("DROP TABLE \"GRPMSK_KEPT\"");
+            }
+        }
+
+        [Fact]
         public void MappingFromFileAssignsTheClassesOfTheFileAndKeepsTheOthers()
         {
             Installed();

@@ -77,8 +77,8 @@ namespace IxbeRel.Data
             }
 
             /// <summary>
-            /// Returns true only if the column can be queried and the table has at least one row.
-            /// An existing column on an empty table gives false.
+            /// Returns true when the column can be queried, also on an empty table. A query error
+            /// (missing table or column) gives false.
             /// </summary>
             public bool DataColumnExists(string tableName, string columnName)
             {
@@ -89,10 +89,7 @@ namespace IxbeRel.Data
 
                     using (DbDataReader sboItem = B1Connector.GetB1Connector().ExecuteReader(QueryString))
                     {
-                        if (sboItem.HasRows)
-                            return true;
-                        else
-                            return false;
+                        return true;
                     }
                 }
                 catch (Exception ex)
