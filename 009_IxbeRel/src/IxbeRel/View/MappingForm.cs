@@ -53,7 +53,7 @@ namespace IxbeRel.View
 
         /// <summary>
         /// Pending edits, keyed by AcctCode with the class as value. SaveChanges removes an entry
-        /// only after its account was updated.
+        /// only after its account was updated; Cancel on the save question drops them all.
         /// </summary>
         private Hashtable changeList = new Hashtable();
 
@@ -301,9 +301,12 @@ namespace IxbeRel.View
 
         private void NotInUpdateModeMsg(ItemEvent e)
         {
-            // Ok is the default answer. Whatever the choice, the form goes back to Find mode.
+            // Ok is the default answer. Cancel drops the pending edits. Whatever the choice, the
+            // form goes back to Find mode.
             if (MessageBox.Show(SwissAddonFramework.Language.LanguageManager.T("CSA", "Would you like to save changes?"), "Ok", "Cancel", MessageBox.Buttons.Button1) == MessageBox.Buttons.Button1)
                 SaveChanges(e);
+            else
+                changeList.Clear();
 
             frm.Mode = FormModes.Find;
         }
