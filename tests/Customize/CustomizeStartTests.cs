@@ -311,6 +311,47 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void HiddenFieldFollowsItsOwnRuleAndItsLabelKeepsItsMove()
+        {
+            Started();
+            Act("open", "134", "5=C1000", "9=X");
+            SAPbouiCOM.Form form = NewestForm("134");
+            // the field's label, moved by a rule of its own, and its linked button
+            form.Items.Add("L9", SAPbouiCOM.BoFormItemTypes.it_STATIC).LinkTo = "9";
+            form.Items.Add("B9", SAPbouiCOM.BoFormItemTypes.it_LINKED_BUTTON).LinkTo = "9";
+            PlacementDTO move = new PlacementDTO();
+            move.RuleName = "C49 move label";
+            move.FormType = "134";
+            move.ItemUID = "L9";
+            move.Left = "300";
+            move.From_pane = "0";
+            move.To_pane = "0";
+            move.IsActive = true;
+            move.Save();
+            string hidden = "SELECT COUNT(*) FROM \"@COR_CUSTOM_PLACE\" WHERE \"U_FormType\" = '134' AND \"U_From_pane\" = '42' AND \"U_Active\" = 'Y' AND \"U_DeletedF\" <> 'Y' AND \"U_ItemUID\" = ";
+            try
+            {
+                // the linked button hidden first, on its own
+                Wizard("COR_CUS_RINV", form.UniqueID, "B9");
+                Assert.Equal(1L, Count(hidden + "'B9'"));
+
+                // the field hidden, and its label with it (Yes)
+                Wizard("COR_CUS_RINV", form.UniqueID, "9");
+                Assert.Equal(1L, Count(hidden + "'9'"));
+                Assert.False(form.Items.Item("9").Visible);
+                Assert.Equal(1L, Count(hidden + "'L9'"));
+                Assert.False(form.Items.Item("L9").Visible);
+                Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@COR_CUSTOM_PLACE\" WHERE \"U_RuleName\" = 'C49 move label' AND \"U_From_pane\" = '0' AND \"U_Active\" = 'Y'"));
+            }
+            finally
+            {
+                B1Connector.GetB1Connector().ExecuteNonQuery("UPDATE \"@COR_CUSTOM_PLACE\" SET \"U_DeletedF\" = 'Y' WHERE \"U_FormType\" = '134' AND \"U_ItemUID\" IN ('9', 'L9', 'B9')");
+                JalteTix.View.PlacementForm2.RefreshUserRules(PlacementDTO.GetPlacements());
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void FieldIsMovedBelowTheClickedItemAndSetBack()
         {
             Started();

@@ -160,22 +160,23 @@ namespace JalteTix.Logic.Wizards
                 }
 
                 PlacementDTO placement;
+                bool linkedInvisible;
                 //set linked items as well
                 foreach(Item linkedItem in form.Items.Values)
                 {
                     // Each linked button is toggled from its own stored state. Each lookup
-                    // overwrites f and invisible.
+                    // overwrites f and linkedInvisible; invisible keeps the item's state.
                     if (linkedItem.Type == Item.ItemType.LINKED_BUTTON && linkedItem.LinkTo == item.UniqueID)
                     {
                         placement           = null;
-                        if (RuleExist(formUID, linkedItem.UniqueID, colUID, row, out f, out invisible))
+                        if (RuleExist(formUID, linkedItem.UniqueID, colUID, row, out f, out linkedInvisible))
                         {
                             placement       = new PlacementDTO();
                             placement.Code  = f;
                             placement.Load();
                             placement.From_pane = "42";
                             placement.To_pane = "42";
-                            placement.IsActive = !invisible;
+                            placement.IsActive = !linkedInvisible;
                             placement.Save();
                         }
                         //add new
@@ -207,10 +208,9 @@ namespace JalteTix.Logic.Wizards
                             {
                                 string      labelUid = xlabel.Attributes["uid"].Value;
 
-                                // This lookup does not filter on panes, so any non-deleted
-                                // placement rule for the label is reused and turned into a hide
-                                // rule.
-                                string qq   = QueryUtils.FormatQuery(string.Format(@"SELECT [Code] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), (labelUid ?? string.Empty).Replace("'", "''")));
+                                // Only the label's hide rule is reused; another placement rule
+                                // for the label stays as it is.
+                                string qq   = QueryUtils.FormatQuery(string.Format(@"SELECT [Code] FROM [@COR_CUSTOM_PLACE] WHERE ISNULL([U_FormType],'') = '{0}' AND ISNULL([U_ItemUID],'') = '{1}' AND ISNULL([U_From_pane],'') = '42' AND ISNULL([U_To_pane],'') = '42' AND ISNULL([U_DeletedF],'') != 'Y'", (form.Type ?? string.Empty).Replace("'", "''"), (labelUid ?? string.Empty).Replace("'", "''")));
                                 using (DbDataReader dr = QueryUtils.ExecuteReader(qq))
                                 {
                                     if (dr.Read())
@@ -231,7 +231,7 @@ namespace JalteTix.Logic.Wizards
                                     }
                                 }
                                 Label lab                       = Label.GetFromUID(form, labelUid);
-                                // invisible holds the Active flag read by the latest lookup. A
+                                // invisible holds the Active flag read by the item's lookup. A
                                 // rule that was active is now off, so true means "show".
                                 lab.Visible                     = invisible;
                             }
