@@ -351,6 +351,33 @@ namespace CustomizeTests
             }
         }
 
+        [Theory]
+        // a query in the database's own quotes; a query that sorts already, written in lower case
+        [InlineData("SELECT \"CardCode\", \"CardName\" FROM \"OCRD\"")]
+        [InlineData("SELECT [CardCode], [CardName] FROM [OCRD] order by [CardName]")]
+        public void ChooseFromListAddedToAFieldListsTheRowsOfItsQuery(string query)
+        {
+            Started();
+            Act("open", "134", "5=C1000");
+            Wizard("COR_CUS_NCFL", NewestForm("134").UniqueID, "5");
+            Act("set", "RENROLOR_PARAM", "IT_0", query);
+            Act("set", "RENROLOR_PARAM", "IT_1", "CardCode");
+            Act("press", "RENROLOR_PARAM", "BU1");
+
+            // the form opened again from its menu: a value that names no single partner opens the list
+            SAPbouiCOM.Form form = NewestForm("134");
+            Act("set", form.UniqueID, "5", "C");
+            SAPbouiCOM.Form list = NewestForm("SAF_CFL");
+            Assert.NotNull(list);
+            Assert.Equal(Count("SELECT COUNT(*) FROM \"OCRD\" WHERE \"CardCode\" LIKE 'C%'"), (long)((SAPbouiCOM.Grid)list.Items.Item("G_CFL").Specific).DataTable.Rows.Count);
+            Act("press", list.UniqueID, "2");
+
+            // "Remove CFL" on the field
+            Wizard("COR_CUS_NCFL", form.UniqueID, "5");
+            Assert.Equal(0L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_FormType\" = '134' AND \"U_EventType\" = '16' AND \"U_Expression\" LIKE '%string itemUID = \"5\";%' AND \"U_DeletedF\" <> 'Y'"));
+            form.Close();
+        }
+
         [Fact]
         public void FieldIsMovedBelowTheClickedItemAndSetBack()
         {
