@@ -182,8 +182,7 @@ namespace Tests.Charts
 				for (int px = 0; px < bitmap.Width; px++)
 					for (int py = 0; py < bitmap.Height; py++)
 					{
-						Color c = bitmap.GetPixel(px, py);
-						if (c.B > 200 && c.R < 100 && c.G < 100)
+						if (GaugeTests.IsBlue(bitmap.GetPixel(px, py)))
 						{
 							left = System.Math.Min(left, px);
 							top = System.Math.Min(top, py);

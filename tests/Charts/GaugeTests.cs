@@ -192,7 +192,7 @@ namespace Tests.Charts
 			}
 		}
 
-		private static bool IsBlue(Color c)
+		internal static bool IsBlue(Color c)
 		{
 			return c.B > 200 && c.R < 100 && c.G < 100;
 		}
