@@ -853,6 +853,7 @@ namespace rensaFen
         private static String ScrapeMatrix(String qString)
         {
             String parKeyVals = "";
+            Exception matrixError = null;
             // Actions are removed from the query and applied to the form before the matrix is
             // read. The previous values they return are restored at the end.
             Hashtable parVals = ExecuteActions(ref qString);
@@ -880,8 +881,8 @@ namespace rensaFen
 
                         if ((currItem.Type == BoFormItemTypes.it_MATRIX || currItem.Type == BoFormItemTypes.it_GRID))
                         {
-                            // A disabled or hidden item contributes nothing, and the result stays
-                            // empty.
+                            // A disabled or hidden item is refused with an error, passed on
+                            // below.
                             if (currItem.Enabled && currItem.Visible)
                             {
                                 
@@ -902,8 +903,7 @@ namespace rensaFen
                                     else
                                     {
                                         // Grid serialization is used only above this version
-                                        // value. Otherwise the exception is swallowed below and
-                                        // the result stays empty.
+                                        // value. Otherwise the exception is passed on below.
                                         if (Globals.CompanyVersion > 880160)
                                         { //SerializeAs XML Not availalbe in all prior versions
                                             strXML = GetXmlFromGrid(currItem);
@@ -1096,16 +1096,20 @@ namespace rensaFen
                             StatusBar.WriteError("zenterel Designer : MatrixToTable -> Could not get data from Matrix. Item " + matrixId + " is not a valid Matrix or Grid");
                         }
                     }
-                    catch (Exception) { }
+                    catch (Exception ex) { matrixError = ex; }
                 }
             }
 
             // Restores the values that the actions replaced. This runs even when reading the
-            // matrix failed.
+            // matrix failed; the failure is passed on after it.
             foreach (string itemId in parVals.Keys)
             {
                 Item item = RensaFen.LastActivatedForm.Items.Item(itemId);
                 SetFormValue(item, "", 0, (String)parVals[itemId]);
+            }
+            if (matrixError != null)
+            {
+                throw matrixError;
             }
 
                 
