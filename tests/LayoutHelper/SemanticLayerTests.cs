@@ -71,6 +71,20 @@ namespace LayoutHelperTests
             Assert.DoesNotContain("SAR.SalesDashboard", manager.GetDataSources().Keys);
         }
 
+        [Fact]
+        public void CompatibilityUpdateFilesALayoutOnTheOldDunningLetterListUnderDocuments()
+        {
+            DesignerTests.DesignerTests.Install();
+            B1Connector b1 = B1Connector.GetB1Connector();
+            // A user's layout from an older version: the dunning letter list's old data id, no category yet.
+            b1.ExecuteNonQuery("DELETE FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'UDUNLIST'");
+            b1.ExecuteNonQuery("INSERT INTO \"@TALLANIX_LAYOUT\" (\"Code\", \"Name\", \"U_LayTypId\", \"U_UseDataId\") VALUES ('UDUNLIST', 'Dunning letters', 'T0000001', 'DunningLetterList')");
+
+            typeof(rensaFen.RensaFen).Assembly.GetType("TALLANIX.SemanticLayer.EnsureCompatibility1").GetMethod("DoUpdates1").Invoke(null, null);
+
+            Assert.Equal("DOC", b1.ExecuteScalar("SELECT \"U_Category\" FROM \"@TALLANIX_LAYOUT\" WHERE \"Code\" = 'UDUNLIST'"));
+        }
+
         private static void AssertSelects(string queryName, string query, string column)
         {
             Assert.False(string.IsNullOrEmpty(query), queryName + " has no query");

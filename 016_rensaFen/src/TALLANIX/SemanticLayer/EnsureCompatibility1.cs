@@ -136,10 +136,11 @@ namespace TALLANIX.SemanticLayer
                 LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_FORMTYPE] SET [U_Category] = 'CSM' WHERE [Code] LIKE 'T00035%' AND ([U_Category] <> 'CSM' OR [U_Category] IS NULL)  ", true);
 
                 // These renames must run before the loop below, which matches on the part after
-                // the dot ("CRM", "Activity"); rows still holding the old names would get no
-                // category from it.
+                // the dot ("CRM", "Activity", "DunningLetter"); rows still holding the old names
+                // would get no category from it.
                 LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_UseDataId] = 'CRM' WHERE [U_UseDataId] = 'BusinessPartnerCRM'", true);
                 LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_UseDataId] = 'Activity' WHERE [U_UseDataId] = 'ActivityBPLetter'", true);
+                LayoutHelper.QueryUtils.ExecuteNonQuery("UPDATE [@TALLANIX_LAYOUT] SET [U_UseDataId] = 'DunningLetter' WHERE [U_UseDataId] = 'DunningLetterList'", true);
 
                 // Only empty categories are filled, so codes set by the renames above win. Each
                 // entry targets a different data id, so the Hashtable's unordered enumeration does
