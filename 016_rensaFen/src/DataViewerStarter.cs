@@ -78,6 +78,9 @@ internal class DataViewerStarter
                 catch (Exception) { }
             }
         }
-        catch (Exception) { }
+        catch (Exception e)
+        {
+            SwissAddonFramework.B1Connector.GetB1Connector().Application.MessageBox("zenterel designer: " + e.Message, 1, "&OK", "", "");
+        }
     }
 }

@@ -433,6 +433,18 @@ namespace DesignerTests
         }
 
         [Fact]
+        public void DataViewOfALayoutNotYetSavedTellsTheUserWhy()
+        {
+            // The layout form's "Open Data Viewer" on a new layout code the user has not saved yet.
+            PrintdefResolver pr = new PrintdefResolver("DataView");
+            pr.LayoutId = "TSTNEW";
+
+            string output = Client(() => Job(pr));
+
+            Assert.Contains("MESSAGEBOX: zenterel designer: Layout TSTNEW not found.", output);
+        }
+
+        [Fact]
         public void PerLayoutUserMenuOpensItsLayoutWithItsData()
         {
             LayoutManagementTests.Install();
