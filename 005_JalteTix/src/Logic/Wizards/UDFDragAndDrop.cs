@@ -238,11 +238,11 @@ namespace JalteTix.Logic.Wizards
                 return;
             }
 
-            this.GetSAPWindowPosition();
+            Point sapWindow = this.GetSAPWindowPosition();
 
-            // The position is made relative to the main form. top also subtracts a fixed 98.
-            int left = endPoint.X - form.Left ;
-            int top = endPoint.Y - form.Top - 98;
+            // The position is made relative to the client window, then the main form. top also subtracts a fixed 98.
+            int left = endPoint.X - sapWindow.X - form.Left ;
+            int top = endPoint.Y - sapWindow.Y - form.Top - 98;
 
             NewItem.ItemType itemType = NewItem.ItemType.TEXTEDIT;
             DataBind db = null;
