@@ -276,6 +276,32 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void EmptyItemIsAddedAsTheTypeChosenInTheParameterForm()
+        {
+            Started();
+            Act("open", "134", "5=C1000", "7=Name");
+            // a new empty item: description, type CheckBox, reference item 7, position Below
+            new JalteTix.Logic.Wizards.NewEmptyItemWizard().AddRule(NewestForm("134").UniqueID, "");
+            Act("set", "RENROLOR_PARAM", "IT_0", "Approved");
+            Act("select", "RENROLOR_PARAM", "IT_1", "2");
+            Act("set", "RENROLOR_PARAM", "IT_2", "7");
+            Act("select", "RENROLOR_PARAM", "IT_3", "1");
+            Act("press", "RENROLOR_PARAM", "BU1");
+            string code = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Code\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_Description\" = 'Approved' AND \"U_DeletedF\" <> 'Y'"));
+            string item = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_ItemUID\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"Code\" = '" + code + "'"));
+            try
+            {
+                // the form opened again from its menu shows it as a check box
+                Assert.Equal(SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX, NewestForm("134").Items.Item(item).Type);
+            }
+            finally
+            {
+                new JalteTix.Logic.Wizards.NewItemWizard2().DeleteRule(NewestForm("134").UniqueID, code);
+                NewestForm("134").Close();
+            }
+        }
+
+        [Fact]
         public void UserFieldOfTheSideFormIsAddedBelowTheLabelClickedOnTheForm()
         {
             Started();
