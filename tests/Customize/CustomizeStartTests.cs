@@ -291,8 +291,9 @@ namespace CustomizeTests
             string item = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_ItemUID\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"Code\" = '" + code + "'"));
             try
             {
-                // the form opened again from its menu shows it as a check box
+                // the form opened again from its menu shows it as a check box, below item 7
                 Assert.Equal(SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX, NewestForm("134").Items.Item(item).Type);
+                Assert.True(NewestForm("134").Items.Item(item).Top > NewestForm("134").Items.Item("7").Top);
             }
             finally
             {

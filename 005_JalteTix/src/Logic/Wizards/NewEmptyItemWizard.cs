@@ -150,8 +150,8 @@ namespace JalteTix.Logic.Wizards
             // The type is read back as its index: "1" combo box, "2" check box; a text field or an icon stays a text edit.
             string type = parameters[LanguageManager.T("EVVILIX", "Type")][0];
             dto.ItemType = type == "1" ? NewItem.ItemType.COMBOBOX : type == "2" ? NewItem.ItemType.CHECKBOX : NewItem.ItemType.TEXTEDIT;
-            // A position value of "1" gives "-H". Any other value gives "+H".
-            dto.Top = parameters[LanguageManager.T("EVVILIX", "Position")][0] == "1" ? "-H" : "+H";
+            // A position value of "0" (Above) gives "-H". Any other value gives "+H".
+            dto.Top = parameters[LanguageManager.T("EVVILIX", "Position")][0] == "0" ? "-H" : "+H";
             FinalizeRule();
         }
     }
