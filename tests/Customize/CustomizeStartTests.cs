@@ -275,29 +275,41 @@ namespace CustomizeTests
             NewestForm("134").Close();
         }
 
+        /// <summary>The new empty item wizard on the newest form 134, its parameter form filled in (reference item 7); the rule's code.</summary>
+        private static string EmptyItem(string description, string type, string position)
+        {
+            new JalteTix.Logic.Wizards.NewEmptyItemWizard().AddRule(NewestForm("134").UniqueID, "");
+            Act("set", "RENROLOR_PARAM", "IT_0", description);
+            Act("select", "RENROLOR_PARAM", "IT_1", type);
+            Act("set", "RENROLOR_PARAM", "IT_2", "7");
+            Act("select", "RENROLOR_PARAM", "IT_3", position);
+            Act("press", "RENROLOR_PARAM", "BU1");
+            return Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Code\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_Description\" = '" + description + "' AND \"U_DeletedF\" <> 'Y'"));
+        }
+
         [Fact]
         public void EmptyItemIsAddedAsTheTypeChosenInTheParameterForm()
         {
             Started();
             Act("open", "134", "5=C1000", "7=Name");
-            // a new empty item: description, type CheckBox, reference item 7, position Below
-            new JalteTix.Logic.Wizards.NewEmptyItemWizard().AddRule(NewestForm("134").UniqueID, "");
-            Act("set", "RENROLOR_PARAM", "IT_0", "Approved");
-            Act("select", "RENROLOR_PARAM", "IT_1", "2");
-            Act("set", "RENROLOR_PARAM", "IT_2", "7");
-            Act("select", "RENROLOR_PARAM", "IT_3", "1");
-            Act("press", "RENROLOR_PARAM", "BU1");
-            string code = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"Code\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"U_Description\" = 'Approved' AND \"U_DeletedF\" <> 'Y'"));
-            string item = Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_ItemUID\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"Code\" = '" + code + "'"));
+            // a check box below item 7, then a text field above it: two items of their own
+            string[] codes = { EmptyItem("Approved", "2", "1"), EmptyItem("Checked", "0", "0") };
+            string[] items = codes.Select(code => Convert.ToString(B1Connector.GetB1Connector().ExecuteScalar("SELECT \"U_ItemUID\" FROM \"@COR_CUSTOM_NEWITEMS\" WHERE \"Code\" = '" + code + "'"))).ToArray();
             try
             {
-                // the form opened again from its menu shows it as a check box, below item 7
-                Assert.Equal(SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX, NewestForm("134").Items.Item(item).Type);
-                Assert.True(NewestForm("134").Items.Item(item).Top > NewestForm("134").Items.Item("7").Top);
+                // the form opened again from its menu shows both
+                SAPbouiCOM.Items onForm = NewestForm("134").Items;
+                Assert.Equal(SAPbouiCOM.BoFormItemTypes.it_CHECK_BOX, onForm.Item(items[0]).Type);
+                Assert.True(onForm.Item(items[0]).Top > onForm.Item("7").Top);
+                Assert.Equal(SAPbouiCOM.BoFormItemTypes.it_EDIT, onForm.Item(items[1]).Type);
+                Assert.True(onForm.Item(items[1]).Top < onForm.Item("7").Top);
             }
             finally
             {
-                new JalteTix.Logic.Wizards.NewItemWizard2().DeleteRule(NewestForm("134").UniqueID, code);
+                foreach (string code in codes)
+                {
+                    new JalteTix.Logic.Wizards.NewItemWizard2().DeleteRule(NewestForm("134").UniqueID, code);
+                }
                 NewestForm("134").Close();
             }
         }

@@ -65,6 +65,7 @@ namespace JalteTix.Logic.Wizards
                 {
                     dto = new NewItemDTO();
                     string referenceLine = "";
+                    code = QueryUtils.GetNextAvailableUDTCode("COR_CUSTOM_NEWITEMS");
                     // Only the last five characters of the code are used. For example, "0001234"
                     // gives "01234" and the item UID "NI_01234".
                     if (code.Length > 5)
