@@ -264,6 +264,38 @@ namespace Tests.ReportDesigner
 		}
 
 		[Fact]
+		public void AControlDraggedOffThePageIsReleasedThereInItsOwnBand()
+		{
+			Detail detail;
+			Document doc = Report(out detail);
+			using (Form form = new Form())
+			{
+				form.Size = new Size(1000, 700);
+				GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
+				designer.Dock = DockStyle.Fill;
+				form.Controls.Add(designer);
+				form.Show();
+				designer.AttachDocument(string.Empty, doc);
+				designer.Selection.Select(detail);
+				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
+				box.Size = new Vector(600, 100);
+
+				// The pointer is released above the page, where no control lies.
+				RectangleF page = (RectangleF)designer.ViewController.ObjectBounds2Screen(doc.Pages[0]);
+				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
+				Point p = new Point((int)(bounds.X + bounds.Width / 2), (int)(bounds.Y + bounds.Height / 2));
+				Point off = new Point(p.X, (int)page.Top - 10);
+				designer.Selection.Select(detail);
+				Mouse(designer, "Down", p);
+				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
+				Mouse(designer, "Move", off);
+				Mouse(designer, "Up", off);
+				Assert.Same(box, designer.Selection.Main);
+				Assert.Same(detail, box.Parent);
+			}
+		}
+
+		[Fact]
 		public void AnRtfFileThatCannotBeReadLeavesTheFormattedTextAsItWas()
 		{
 			Detail detail;

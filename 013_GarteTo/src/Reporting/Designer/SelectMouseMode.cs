@@ -698,7 +698,7 @@ namespace GarteTo.Reporting.Designer
 			ReportControl tempControl = ViewController.GetObjectAt(pt);
 			while (!(tempControl is IContainerControl) || (tempControl is IContainerControl && !isValidContainer(rcCollection, tempControl)))
 			{
-				if (tempControl is Page)
+				if (tempControl is Page || tempControl == null)
 				{
 					return null;
 				}
