@@ -112,6 +112,11 @@ namespace Tests.Reporting
 			double bars = (0.8 / 3.3 * 1200) * (10 + 20 + 30) / 33.0 * 900;
 			double pixels = Unit.Convert(Unit.Convert(bars, Unit.InternalUnit, Unit.Pixel), Unit.InternalUnit, Unit.Pixel);
 			Assert.InRange(CountPixels(Rendered<ChartControl>(result, "chart1"), IsRed), pixels * 0.9, pixels * 1.1);
+			// Inside margins of 300 the same 1200 x 900 chart shows the same bars, none cut off.
+			ChartControl inMargins = Rendered<ChartControl>(result, "chart1");
+			inMargins.Margins = new Margins(300);
+			inMargins.Size = new Vector(1800, 1500);
+			Assert.InRange(CountPixels(inMargins, IsRed), pixels * 0.9, pixels * 1.1);
 		}
 
 		[Fact]

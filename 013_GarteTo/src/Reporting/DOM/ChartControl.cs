@@ -198,8 +198,8 @@ namespace GarteTo.Reporting.DOM
 
 			try
 			{
-				args.Graphics.TranslateTransform(contentRectangle.Left, contentRectangle.Top);
 				args.Graphics.SetClip(contentRectangle);
+				args.Graphics.TranslateTransform(contentRectangle.Left, contentRectangle.Top);
 				// The chart is resized to the content rectangle on every paint, so it follows
 				// resizing of the control.
 				chart.Size = contentRectangle.Size;
