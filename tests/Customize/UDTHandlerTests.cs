@@ -211,6 +211,45 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void ChangedRowWhoseRecordIsGoneIsNotSavedIntoAnotherRecordThroughTheDIAPI()
+        {
+            CreateSchemaAndTable();
+            new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
+            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Gone").Replace("LinkedTbl=\"OCRD\"", "LinkedTbl=\"\"").Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
+            Config handler = Config.GetByNameId("C3 Gone");
+            try
+            {
+                ConfigData.RefreshCache();
+                SchemaManager.Instance.InitializeSchemas();
+                ConfigData config = ConfigData.GetByCode(handler.Code);
+                BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
+                form.Start();
+                string uid = form._form.UniqueID;
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Green" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
+                B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Red" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
+
+                // another user removes the second record; here both rows are changed
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\" WHERE \"U_Color\" = 'Red'");
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Blue" });
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Pink" });
+                SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
+
+                Assert.Equal("Green", Scalar("SELECT \"U_Color\" FROM \"@C3_COLORS\" WHERE \"U_DeletedF\" = 'N'"));
+                form._form.Close();
+            }
+            finally
+            {
+                handler.Delete();
+                ConfigData.RefreshCache();
+            }
+        }
+
+        [Fact]
         public void PromptWhoseComboOffersNoValuesStillHandsTheValuesOnAtOk()
         {
             CreateSchemaAndTable();

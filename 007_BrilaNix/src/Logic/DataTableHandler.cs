@@ -240,7 +240,7 @@ namespace BrilaNix.Logic {
                         }
                         else if(rowState == RowStatus.Modified) {
                             string code = DataTable.GetValue(CodeColId, rowIndex);
-                            table.GetByKey(code);
+                            if(!table.GetByKey(code)) throw new Exception(string.Format("No matching records found: {0}", code));
                         }
                         foreach (KeyValuePair<string, object> pair in rowData) {
                             table.UserFields.Fields.Item(pair.Key).Value = pair.Value;
