@@ -210,8 +210,10 @@ namespace CustomizeTests
             }
         }
 
-        [Fact]
-        public void ChangedRowWhoseRecordIsGoneIsNotSavedIntoAnotherRecordThroughTheDIAPI()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void RowWhoseRecordIsGoneIsNotSavedIntoAnotherRecordThroughTheDIAPI(bool deleted)
         {
             CreateSchemaAndTable();
             new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
@@ -233,9 +235,17 @@ namespace CustomizeTests
                 SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Red" });
                 SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
 
-                // another user removes the second record; here both rows are changed
+                // another user removes the second record; here the first row is changed, the second changed or deleted
                 B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\" WHERE \"U_Color\" = 'Red'");
-                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Blue" });
+                if (deleted)
+                {
+                    // the form's Delete Row on the selected second row
+                    form._dataTableHandler.DeleteRow(1);
+                }
+                else
+                {
+                    SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Blue" });
+                }
                 SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Pink" });
                 SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
 

@@ -266,7 +266,7 @@ namespace BrilaNix.Logic {
                 foreach (string deletedCode in deletedCodes) {
                     // Deleted rows are not removed through the DI API. They are flagged with
                     // U_DeletedF set to "Y" and updated.
-                    table.GetByKey(deletedCode);
+                    if(!table.GetByKey(deletedCode)) throw new Exception(string.Format("No matching records found: {0}", deletedCode));
                     table.UserFields.Fields.Item("U_DeletedF").Value = "Y";
                     int returnVal = table.Update();
 
