@@ -110,7 +110,10 @@ namespace AccountingTests
         [Fact]
         public void MappingFormSavesTheGroupTypeOnOkAndAsksBeforeAnotherGroupIsShown()
         {
-            // Group 4: type P -> B, OK. Group 5: type P -> B, then group 1 is picked: the save question, Ok saves group 5.
+            // Group 4: type P -> B, OK. Group 5, which has no group-mask record: type P -> B, then group 1 is picked:
+            // the save question, Ok saves group 5.
+            Installed();
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_FIN_ACCTGRPMSK\" WHERE \"U_GroupMask\" = '5'");
             string output = Try("menu CORFINMAP\nselect RENROLOR_FIN_MAP0 cGroupMask 4\nselect RENROLOR_FIN_MAP0 cTyp B\npress RENROLOR_FIN_MAP0 1\n"
                 + "select RENROLOR_FIN_MAP0 cGroupMask 5\nselect RENROLOR_FIN_MAP0 cTyp B\nselect RENROLOR_FIN_MAP0 cGroupMask 1\nanswer 1\n");
 

@@ -813,8 +813,9 @@ namespace IxbeRel.View
                     string where = Hana.ConvertSqlQuery2HanaQuery("WHERE [U_GroupMask] = '" + grpMask + "'");
 
                     DTOAccountGroupMask accountGroupMask = new DTOAccountGroupMask();
-                    // Takes the first matching group record and expects at least one to exist.
-                    accountGroupMask = (DTOAccountGroupMask)accountGroupMask.DAO.GetByWhereClause(where)[0];
+                    // Takes the first matching group record; a group with none gets a new record.
+                    System.Collections.Generic.List<SwissAddonFramework.DI.IDTO> found = accountGroupMask.DAO.GetByWhereClause(where);
+                    if (found.Count > 0) accountGroupMask = (DTOAccountGroupMask)found[0]; else accountGroupMask.GroupMask = cboGroupMask.Value;
                     accountGroupMask.Typ = cboTyp.Value;
                     accountGroupMask.Save();
                     groupTypChanged = true;
