@@ -45,13 +45,8 @@ namespace AccountingTests
         {
             // The wizard's form file is read from the add-on folder.
             SwissAddonFramework.Global.BaseDirectory = CompanyDatabase.AddonFolder;
-            // The wizard's query category, as its install adds it.
-            SAPbobsCOM.QueryCategories category = (SAPbobsCOM.QueryCategories)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oQueryCategories);
-            category.Name = "DraviRo";
-            if (Scalar("SELECT 1 FROM \"OQCN\" WHERE \"CatName\" = 'DraviRo'") == null)
-            {
-                Assert.Equal(0, category.Add());
-            }
+            // The wizard's query category, added by its install.
+            UserQueries.AddQueryCategory();
             // A saved query of the wizard's category (written in this company's SQL): two groups of two rows.
             SAPbobsCOM.UserQueries saved = (SAPbobsCOM.UserQueries)B1Connector.GetB1Connector().Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.oUserQueries);
             saved.QueryCategory = UserQueries.GetCategoryId();

@@ -14,7 +14,7 @@ namespace DraviRo.Logic {
             // The category is created only when none with this name exists, so repeated runs are
             // harmless.
             string sql = Hana.ConvertSqlQuery2HanaQuery("SELECT COUNT(*) FROM OQCN WHERE [CatName] = 'DraviRo'");
-            int iResult = (int)B1Connector.GetB1Connector().ExecuteScalar(sql);
+            int iResult = Convert.ToInt32(B1Connector.GetB1Connector().ExecuteScalar(sql));
             if (iResult == 0) {
                 SAPbobsCOM.QueryCategories oQC = (SAPbobsCOM.QueryCategories)B1Connector.GetB1Connector().Company.GetBusinessObject(BoObjectTypes.oQueryCategories);
                 oQC.Name = "DraviRo";
