@@ -46,6 +46,15 @@ namespace SearchTests
         }
 
         [Fact]
+        public void ConfigurationWhoseReadFailedIsReadAgainOnTheNextCall()
+        {
+            // The read goes through the SQL Server reader, which a HANA company lacks: it fails at each call.
+            Assert.ThrowsAny<Exception>(() => EnterpriseSearchConfigDTO.GetConfigDTO());
+            // The next call reads again instead of handing back default settings that were never loaded.
+            Assert.ThrowsAny<Exception>(() => EnterpriseSearchConfigDTO.GetConfigDTO());
+        }
+
+        [Fact]
         public void SettingsAreKeptPerUserInOneRowEach()
         {
             new UserSettingsDTO().DAO.CreateTable();

@@ -36,7 +36,7 @@ namespace GarsaTia.Data
 
         /// <summary>
         /// Loads lazily under LockObject, so concurrent callers share one instance and the table is
-        /// read at most once until Refresh.
+        /// read until it has loaded once, then not again until Refresh.
         /// </summary>
         internal static EnterpriseSearchConfigDTO GetConfigDTO()
         {
@@ -44,24 +44,25 @@ namespace GarsaTia.Data
             {
                 if (dto == null)
                 {
-                    dto = new EnterpriseSearchConfigDTO();
+                    EnterpriseSearchConfigDTO loaded = new EnterpriseSearchConfigDTO();
                     SqlCommand command = new SqlCommand("SELECT TOP 1 Code FROM [@COR_SEARCH_CONF]");
                     using (SqlDataReader reader = B1Connector.GetB1Connector().ExecuteQuery(command))
                     {
                         if (reader.Read())
                         {
                             string code = reader["Code"].ToString();
-                            dto.Code = code;
-                            dto.Load();
+                            loaded.Code = code;
+                            loaded.Load();
                         }
                         else
                         {
                             // An empty table gets a new record saved first, then loaded back, so
                             // the cached instance reflects what was stored.
-                            dto.Save();
-                            dto.Load();
+                            loaded.Save();
+                            loaded.Load();
                         }
                     }
+                    dto = loaded;
                 }
                 return dto;
             }
