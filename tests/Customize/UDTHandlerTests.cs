@@ -149,6 +149,8 @@ namespace CustomizeTests
             // the window-size table the Loader creates before the modules start
             new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
             B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
+            // a row entered in the client's own form of the table, whose code is no number
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@C3_COLORS\" (\"Code\", \"Name\", \"U_Color\") VALUES ('RED', 'RED', 'Red')");
             string name = "C3 Grid " + diApi;
             ReadHandler(HandlerXml.Replace("C3 Colours", name).Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("DIAPI=\"Y\"", "DIAPI=\"" + diApi + "\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
             Config handler = Config.GetByNameId(name);
@@ -162,7 +164,7 @@ namespace CustomizeTests
                 string uid = form._form.UniqueID;
 
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
-                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Green" + diApi });
+                SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1", "Green" + diApi });
                 SAPbouiCOM.StandIn.Dispatch("press", new[] { uid, "1" });
 
                 Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM \"@C3_COLORS\" WHERE \"U_Color\" = 'Green" + diApi + "' AND \"U_DeletedF\" = 'N'")));

@@ -441,7 +441,7 @@ namespace BrilaNix.Logic {
             }
             catch {
                 string allRowQuery = QueryGenerator.GetAllRowCountQuery();
-                int rowCount = (int)(object)SQL.ExecuteScalar(allRowQuery);
+                int rowCount = Convert.ToInt32(SQL.ExecuteScalar(allRowQuery));
                 code = rowCount + 1;
             }
 
