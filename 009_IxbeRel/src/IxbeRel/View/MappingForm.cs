@@ -767,7 +767,7 @@ namespace IxbeRel.View
                 string pk = (string)n;
                 try
                 {
-                    acct.GetByKey(pk);
+                    if (!acct.GetByKey(pk)) throw new Exception(B1Connector.GetB1Connector().Company.GetLastErrorDescription());
                     acct.UserFields.Fields.Item("U_COR_FIN_Cls").Value = (string)changeList[pk];
                     int retVal = acct.Update();
                     // A non-zero result means the update failed. The DI error text is shown and
