@@ -242,7 +242,8 @@ namespace CustomizeTests
                 if (deleted)
                 {
                     // the form's Delete Row on the selected second row
-                    form._dataTableHandler.DeleteRow(1);
+                    SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "1" });
+                    B1Connector.GetB1Connector().Application.ActivateMenuItem("1293");
                 }
                 else
                 {

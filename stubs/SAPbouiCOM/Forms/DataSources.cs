@@ -166,9 +166,12 @@ namespace SAPbouiCOM
                 table.rows.Add(new object[table.Columns.Count]);
         }
 
+        /// <summary>As in the client, a grid showing the table lets go of the row's selection; the rows below move up.</summary>
         public void Remove(int row)
         {
             table.rows.RemoveAt(row);
+            foreach (Grid g in table.grids)
+                g.Rows.SelectedRows.RowRemoved(row);
         }
 
         public void Clear()

@@ -317,6 +317,14 @@ namespace SAPbouiCOM
             rows.Clear();
         }
 
+        internal void RowRemoved(int row)
+        {
+            rows.Remove(row);
+            for (int i = 0; i < rows.Count; i++)
+                if (rows[i] > row)
+                    rows[i]--;
+        }
+
         /// <summary>The row of the selection at index, in selection order or in row order.</summary>
         public int Item(object index, BoOrderType orderType = BoOrderType.ot_SelectionOrder)
         {
