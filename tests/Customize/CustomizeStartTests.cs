@@ -574,6 +574,37 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void NewFunctionButtonRuleIsAddedWithThePermissionsSetWhileItIsMade()
+        {
+            Started();
+            JalteTix.View.FunctionButtonForm2 rules = new JalteTix.View.FunctionButtonForm2();
+            rules.Show();
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
+            try
+            {
+                Act("set", editor.UniqueID, "T_RULENAME", "A27 button");
+                Act("set", editor.UniqueID, "T_DESCR", "A27 button");
+                Act("select", editor.UniqueID, "C_RULETYPE", "10");
+                Act("set", editor.UniqueID, "T_FORMTYPE", "134");
+                // the permission form's OK hands the groups ticked to the new rule
+                rules.PermissionUpdate("", "101111111111111");
+                Act("press", editor.UniqueID, "1");
+                Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button'"));
+                // the editor (on a thread of its own) brings the new rule back
+                for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+            finally
+            {
+                editor.Close();
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB2\" WHERE \"U_RuleCode\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button')");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button'");
+            }
+        }
+
+        [Fact]
         public void PermissionFormOpensAgainAfterItsFormCouldNotBeMade()
         {
             Started();

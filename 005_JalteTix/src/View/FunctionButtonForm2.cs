@@ -1287,8 +1287,11 @@ namespace JalteTix.View
                 // Set the value to the local variable
                 this.permission = value;
                 // The permission string is only held in memory until SaveDTO writes it. Switching
-                // to UPDATE makes the next OK save it.
-                this.form.Mode = ModeComponent.FormModes.Update;
+                // an OK form to UPDATE makes the next OK save it. ADD stays ADD.
+                if (this.form.Mode == ModeComponent.FormModes.OK)
+                {
+                    this.form.Mode = ModeComponent.FormModes.Update;
+                }
             }
             catch (Exception ex)
             {
