@@ -1687,15 +1687,18 @@ namespace JalteTix.View
         #endregion
 
         /// <summary>
-        /// dtoCode is not used. Update mode is set so that the new permission is written by the
-        /// next SaveDTO.
+        /// dtoCode is not used. An OK form is set to update mode so that the new permission is
+        /// written by the next SaveDTO. An add mode form stays in add mode.
         /// </summary>
         public void PermissionUpdate(string dtoCode, string value)
         {
             try
             {
                 this.permission = value;
-                this.form.Mode = FormModes.Update;
+                if (this.form.Mode == FormModes.OK)
+                {
+                    this.form.Mode = FormModes.Update;
+                }
             }
             catch (Exception ex)
             {
