@@ -574,6 +574,38 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void FunctionButtonRuleOfAModuleNotLoadedIsNotTickedActive()
+        {
+            Started();
+            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link
+            FunctionButtonDTO rule = new FunctionButtonDTO();
+            rule.Code = "90000040";
+            rule.FunctionName = "A40 button";
+            rule.Description = "A40 button";
+            rule.Type = JalteTix.Logic.FunctionButton.FunctionType.SHELL;
+            rule.FormType = "134";
+            rule.Dependency = "A40 module";
+            rule.SaveDontCreateLink();
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FUNCB2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000040', '90000040', '90000040', 'A40 button')");
+            JalteTix.View.FunctionButtonForm2 rules = new JalteTix.View.FunctionButtonForm2();
+            rules.Show(JalteTix.Logic.FunctionButton.FunctionButtonUDOLink.GetByRuleCode("90000040"));
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
+            try
+            {
+                // the permission form's OK puts the form in Update mode, then the user ticks the rule active
+                rules.PermissionUpdate("", "111111111111111");
+                Assert.Contains("a dependent module has not been loaded: A40 module", Shown(() => Act("press", editor.UniqueID, "C_ACTIVE")));
+                Assert.False(((SAPbouiCOM.CheckBox)editor.Items.Item("C_ACTIVE").Specific).Checked);
+            }
+            finally
+            {
+                editor.Close();
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB2\" WHERE \"U_RuleName\" = 'A40 button'");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A40 button'");
+            }
+        }
+
+        [Fact]
         public void NewFunctionButtonRuleIsAddedWithThePermissionsSetWhileItIsMade()
         {
             Started();
@@ -601,6 +633,45 @@ namespace CustomizeTests
                 editor.Close();
                 B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB2\" WHERE \"U_RuleCode\" IN (SELECT \"Code\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button')");
                 B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button'");
+            }
+        }
+
+        [Fact]
+        public void OptimizerRuleOfAModuleNotLoadedIsNotTickedActive()
+        {
+            Started();
+            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link
+            UtilityDTO rule = new UtilityDTO();
+            rule.Code = "90000040";
+            rule.RuleName = "A40 digits";
+            rule.ExpressionType = JalteTix.Logic.FieldOptimizer.ExpressionType.REGEX;
+            rule.EventType = SAPbouiCOM.BoEventTypes.et_VALIDATE;
+            rule.FormType = "134";
+            rule.ItemUID = "5";
+            rule.Expression = "^[0-9]+$";
+            rule.Dependency = "A40 module";
+            rule.SaveDontCreateLink();
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FIELD2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000040', '90000040', '90000040', 'A40 digits')");
+            App.ActivateMenuItem("COR_CUS_FO2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
+            try
+            {
+                App.ActivateMenuItem("1281");
+                Act("set", editor.UniqueID, "T_RULENAME", "A40 digits");
+                Act("press", editor.UniqueID, "1");
+                // the user edits the rule's expression, which puts the form in Update mode, then ticks it active
+                Act("press", editor.UniqueID, "B_EDITOR");
+                SAPbouiCOM.Form regex = NewestForm("RENROLOR_CUSTOM_REGEX");
+                Act("set", regex.UniqueID, "T_EXPR", "^[0-9]{5}$");
+                Act("press", regex.UniqueID, "B_OK");
+                Assert.Contains("a dependent module has not been loaded: A40 module", Shown(() => Act("press", editor.UniqueID, "C_ACTIVE")));
+                Assert.False(((SAPbouiCOM.CheckBox)editor.Items.Item("C_ACTIVE").Specific).Checked);
+            }
+            finally
+            {
+                editor.Close();
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleName\" = 'A40 digits'");
+                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'A40 digits'");
             }
         }
 

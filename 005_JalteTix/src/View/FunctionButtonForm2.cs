@@ -726,7 +726,7 @@ namespace JalteTix.View
 
                 try
                 {
-                    bool active = this.chkActive.Checked; // Find out what state it is being set to.
+                    bool active = !this.chkActive.Checked; // Before the press the box shows the old state, so it is being set to the opposite.
 
                     if (active == true)
                     {

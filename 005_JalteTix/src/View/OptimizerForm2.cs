@@ -988,7 +988,9 @@ namespace JalteTix.View
             {
                 try
                 {
-                    var flag = this.chkActive.Checked;
+                    // Before the press the box still shows its old state, so it is being ticked
+                    // when it reads unticked.
+                    var flag = !this.chkActive.Checked;
                     if (flag == true)
                     {
                         var objectKey = this.txtObjectKey.Value;
