@@ -577,7 +577,7 @@ namespace CustomizeTests
         public void FunctionButtonRuleOfAModuleNotLoadedIsNotTickedActive()
         {
             Started();
-            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link
+            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link, whose key is not the rule's code
             FunctionButtonDTO rule = new FunctionButtonDTO();
             rule.Code = "90000040";
             rule.FunctionName = "A40 button";
@@ -586,7 +586,7 @@ namespace CustomizeTests
             rule.FormType = "134";
             rule.Dependency = "A40 module";
             rule.SaveDontCreateLink();
-            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FUNCB2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000040', '90000040', '90000040', 'A40 button')");
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FUNCB2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000041', '90000041', '90000040', 'A40 button')");
             JalteTix.View.FunctionButtonForm2 rules = new JalteTix.View.FunctionButtonForm2();
             rules.Show(JalteTix.Logic.FunctionButton.FunctionButtonUDOLink.GetByRuleCode("90000040"));
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
@@ -640,7 +640,7 @@ namespace CustomizeTests
         public void OptimizerRuleOfAModuleNotLoadedIsNotTickedActive()
         {
             Started();
-            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link
+            // an inactive rule of a module that is not loaded (as a rule file brings it), with its link, whose key is not the rule's code
             UtilityDTO rule = new UtilityDTO();
             rule.Code = "90000040";
             rule.RuleName = "A40 digits";
@@ -651,7 +651,7 @@ namespace CustomizeTests
             rule.Expression = "^[0-9]+$";
             rule.Dependency = "A40 module";
             rule.SaveDontCreateLink();
-            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FIELD2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000040', '90000040', '90000040', 'A40 digits')");
+            B1Connector.GetB1Connector().ExecuteNonQuery("INSERT INTO \"@COR_CUSTOM_FIELD2\" (\"Code\", \"Name\", \"U_RuleCode\", \"U_RuleName\") VALUES ('90000041', '90000041', '90000040', 'A40 digits')");
             App.ActivateMenuItem("COR_CUS_FO2");
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
             try

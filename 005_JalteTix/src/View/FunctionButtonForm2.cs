@@ -731,7 +731,7 @@ namespace JalteTix.View
                     if (active == true)
                     {
                         // If its being activated, then see if we need to check a dependency
-                        string objectKey = this.txtObjectKey.Value;
+                        string objectKey = this.txtRuleCode.Value;
                         // Single quotes are doubled before the key goes into the SQL literal. A
                         // null key becomes an empty string.
                         string query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@COR_CUSTOM_FUNCB] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));

@@ -993,8 +993,8 @@ namespace JalteTix.View
                     var flag = !this.chkActive.Checked;
                     if (flag == true)
                     {
-                        var objectKey = this.txtObjectKey.Value;
-                        // The object key is used as a SQL literal, so single quotes are doubled.
+                        var objectKey = this.txtRuleCode.Value;
+                        // The rule's code is used as a SQL literal, so single quotes are doubled.
                         // ISNULL turns a null column into '', and a missing row gives a null
                         // scalar, which also counts as no dependency.
                         var query = QueryUtils.FormatQuery(string.Format("SELECT ISNULL([U_Dependency],'') FROM [@LANVAVEL_FIELD] WHERE [Code] = '{0}'", (objectKey ?? string.Empty).Replace("'", "''")));
