@@ -574,6 +574,41 @@ namespace CustomizeTests
         }
 
         [Fact]
+        public void FunctionButtonRuleKeepsItsPermissionsWhenItIsUpdated()
+        {
+            Started();
+            FunctionButtonDTO rule = new FunctionButtonDTO();
+            rule.FunctionName = "A5 button";
+            rule.Description = "A5 button";
+            rule.Type = JalteTix.Logic.FunctionButton.FunctionType.SHELL;
+            rule.FormType = "134";
+            rule.Function = "echo 1";
+            rule.Permission = "101111111111111";
+            rule.Save();
+            App.ActivateMenuItem("COR_CUS_FB2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
+            try
+            {
+                // the user finds the rule, edits its command in the code editor and saves it by Update
+                App.ActivateMenuItem("1281");
+                Act("set", editor.UniqueID, "T_RULENAME", "A5 button");
+                Act("press", editor.UniqueID, "1");
+                Act("press", editor.UniqueID, "B_EDITOR");
+                TypeInCodeEditor("echo 2");
+                Act("press", editor.UniqueID, "1");
+                Assert.Equal("echo 2", Scalar("SELECT \"U_Function\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"Code\" = '" + rule.Code + "'"));
+                Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"Code\" = '" + rule.Code + "'"));
+            }
+            finally
+            {
+                CloseCodeEditors();
+                editor.Close();
+                rule.Deleted = true;
+                rule.Save();
+            }
+        }
+
+        [Fact]
         public void FunctionButtonRuleOfAModuleNotLoadedIsNotTickedActive()
         {
             Started();

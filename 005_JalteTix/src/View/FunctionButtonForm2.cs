@@ -553,6 +553,9 @@ namespace JalteTix.View
             this.chkStatusBarError.Checked = dto.ErrorStatus;
             this.chkMessageBoxError.Checked = dto.ErrorBox;
             this.txtEasyFunctionRule.Value = dto.EasyFunctionRule;
+            // The stored permission replaces the full default, so the permission form and the
+            // next save keep the rule's own value.
+            this.permission = dto.Permission;
 
             if (form.Selected)
             {
