@@ -683,6 +683,7 @@ namespace CustomizeTests
             rule.EventType = SAPbouiCOM.BoEventTypes.et_VALIDATE;
             rule.FormType = "134";
             rule.ItemUID = "5";
+            rule.FormMode = SwissAddonFramework.UI.Components.ModeComponent.FormModes.All;
             rule.Expression = "^[0-9]+$";
             rule.Dependency = "A40 module";
             rule.SaveDontCreateLink();
