@@ -83,7 +83,7 @@ namespace JalteTix.View
                 // The form is aligned 200 to the left of the calling form's right edge. With Left
                 // 100 and Width 600 it opens at 500.
                 xmlDoc.InnerXml = xmlDoc.InnerXml.Replace("%%REPLACELEFT%%", (customizeForm.Left + customizeForm.Width - 200) + "");
-                xmlDoc.InnerXml = xmlDoc.InnerXml.Replace("%%REPLACERULENAME%%", desc);
+                xmlDoc.InnerXml = xmlDoc.InnerXml.Replace("%%REPLACERULENAME%%", System.Security.SecurityElement.Escape(desc));
 
                 permissionForm = Form.GetFormFromXML(xmlDoc.OuterXml, "RENROLOR_CUSTOM_PER" + UniqueStringGenerator.Next());
                 permissionForm.Freeze(true);
