@@ -403,7 +403,9 @@ namespace JalteTix.View
                                           permissionCode[i] == '1' ? "Y" : "N"));
                 }
             }
-            return query.ToString();
+            // UNION gives its rows in no set order, and CalcValue reads them by position: Group 1 to 15 in
+            // turn, Group 10 after Group 9 by its longer name.
+            return "SELECT * FROM (" + query + ") AS T ORDER BY LENGTH(\"Group\"), \"Group\"";
         }
     }
 }
