@@ -24,7 +24,7 @@ namespace SAPbobsCOM
 
         /// <summary>
         /// HANA reads "SELECT TOP n ..."; the company database (PostgreSQL) reads it as "SELECT ... LIMIT n"
-        /// (a statement with one TOP, at its start). HANA's type NVARCHAR is read as VARCHAR and its function
+        /// (a statement with one TOP, at its start; a SELECT TOP inside one as "(SELECT ... LIMIT n)"). HANA's type NVARCHAR is read as VARCHAR and its function
         /// CHAR(n) as CHR(n), a capital alias declared quoted and used unquoted as on HANA. The framework's own
         /// connection to the company database reads it so too.
         /// </summary>
@@ -43,9 +43,34 @@ namespace SAPbobsCOM
             System.Text.RegularExpressions.Match top = System.Text.RegularExpressions.Regex.Match(sql, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (!top.Success || System.Text.RegularExpressions.Regex.Matches(sql, @"\bTOP\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Count != 1)
             {
-                return sql;
+                return SelectTopParts(sql);
             }
             return "SELECT " + sql.Substring(top.Length).TrimEnd().TrimEnd(';') + " LIMIT " + top.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Several TOPs, as in "SELECT TOP 1 ... UNION SELECT TOP 1 ...": each such SELECT, up to the UNION or
+        /// bracket that ends it, is read as "(SELECT ... LIMIT n)".
+        /// </summary>
+        private static string SelectTopParts(string sql)
+        {
+            System.Text.RegularExpressions.MatchCollection tops = System.Text.RegularExpressions.Regex.Matches(sql, @"\bSELECT\s+TOP\s*\(?\s*(\d+)\s*\)?\s", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            System.Text.RegularExpressions.Regex union = new System.Text.RegularExpressions.Regex(@"\G\bUNION\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            for (int m = tops.Count - 1; m >= 0; m--)
+            {
+                int start = tops[m].Index + tops[m].Length, end = start, depth = 0;
+                for (bool quoted = false; end < sql.Length; end++)
+                {
+                    char c = sql[end];
+                    if (c == '\'') quoted = !quoted;
+                    if (quoted) continue;
+                    if (c == '(') depth++;
+                    if (c == ')' && --depth < 0) break;
+                    if (depth == 0 && (c == ';' || union.IsMatch(sql, end))) break;
+                }
+                sql = sql.Substring(0, tops[m].Index) + "(SELECT " + sql.Substring(start, end - start).TrimEnd() + " LIMIT " + tops[m].Groups[1].Value + ") " + sql.Substring(end);
+            }
+            return sql;
         }
 
         /// <summary>The query with its values as parameters @p0, @p1 ...</summary>
