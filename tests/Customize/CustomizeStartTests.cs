@@ -743,18 +743,7 @@ namespace CustomizeTests
             App.ActivateMenuItem("COR_CUS_FO2");
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
             Act("set", editor.UniqueID, "T_RULENAME", "Price & discount");
-            // a form file that names the rule in its title
-            string xml = Path.Combine(CompanyDatabase.AddonFolder, "EvviLix", "XML", "Permissions.xml");
-            byte[] given = File.ReadAllBytes(xml);
-            File.WriteAllText(xml, File.ReadAllText(xml).Replace("title=\"Permissions\"", "title=\"Permissions %%REPLACERULENAME%%\""));
-            try
-            {
-                Act("press", editor.UniqueID, "B_AUTH");
-            }
-            finally
-            {
-                File.WriteAllBytes(xml, given);
-            }
+            Act("press", editor.UniqueID, "B_AUTH");
             SAPbouiCOM.Form permissions = NewestForm("COR_CUSTOM_PERM");
             Assert.NotNull(permissions);
             Assert.Equal("Permissions Price & discount", permissions.Title);
