@@ -750,6 +750,22 @@ namespace CustomizeTests
             Act("close", permissions.UniqueID);
             editor.Close();
         }
+
+        [Fact]
+        public void PermissionFormListsTheGroupsInOrder()
+        {
+            Started();
+            App.ActivateMenuItem("COR_CUS_FO2");
+            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
+            Act("press", editor.UniqueID, "B_AUTH");
+            SAPbouiCOM.Form permissions = NewestForm("COR_CUSTOM_PERM");
+            // the ticks are read back by row: row 0 is group 1, row 14 group 15
+            SAPbouiCOM.DataTable rows = ((SAPbouiCOM.Grid)permissions.Items.Item("Grid").Specific).DataTable;
+            string[] groups = Enumerable.Range(0, rows.Rows.Count).Select(i => Convert.ToString(rows.GetValue("Group", i))).ToArray();
+            Act("close", permissions.UniqueID);
+            editor.Close();
+            Assert.Equal(Enumerable.Range(1, 15).Select(i => "Group " + i), groups);
+        }
             /// <summary>What the client shows (the stand-in's lines) while the user acts.</summary>
         private static string Shown(Action act)
         {
