@@ -640,12 +640,24 @@ namespace CustomizeTests
             }
         }
 
+        /// <summary>In the permission form of the rule's editor (its authorization link) the user unticks group 2 and presses OK.</summary>
+        private static void UntickSecondGroup(SAPbouiCOM.Form editor)
+        {
+            Act("press", editor.UniqueID, "B_AUTH");
+            SAPbouiCOM.Form permissions = NewestForm("COR_CUSTOM_PERM");
+            // a double click on the column's header unticks (or ticks) every group and lets OK hand them on: twice, all are ticked again
+            Act("dblclick", permissions.UniqueID, "Grid", "Permission", "-1");
+            Act("dblclick", permissions.UniqueID, "Grid", "Permission", "-1");
+            Act("cell", permissions.UniqueID, "Grid", "Permission", "1", "N");
+            Act("press", permissions.UniqueID, "1");
+            Act("close", permissions.UniqueID);
+        }
+
         [Fact]
         public void NewFunctionButtonRuleIsAddedWithThePermissionsSetWhileItIsMade()
         {
             Started();
-            JalteTix.View.FunctionButtonForm2 rules = new JalteTix.View.FunctionButtonForm2();
-            rules.Show();
+            App.ActivateMenuItem("COR_CUS_FB2");
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FB2");
             try
             {
@@ -653,8 +665,7 @@ namespace CustomizeTests
                 Act("set", editor.UniqueID, "T_DESCR", "A27 button");
                 Act("select", editor.UniqueID, "C_RULETYPE", "10");
                 Act("set", editor.UniqueID, "T_FORMTYPE", "134");
-                // the permission form's OK hands the groups ticked to the new rule
-                rules.PermissionUpdate("", "101111111111111");
+                UntickSecondGroup(editor);
                 Act("press", editor.UniqueID, "1");
                 Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@COR_CUSTOM_FUNCB\" WHERE \"U_FunctionName\" = 'A27 button'"));
                 // the editor (on a thread of its own) brings the new rule back
@@ -837,8 +848,7 @@ namespace CustomizeTests
         public void NewOptimizerRuleIsAddedWithThePermissionsSetWhileItIsMade()
         {
             Started();
-            JalteTix.View.OptimizerForm2 rules = new JalteTix.View.OptimizerForm2();
-            rules.Show();
+            App.ActivateMenuItem("COR_CUS_FO2");
             SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
             try
             {
@@ -850,8 +860,7 @@ namespace CustomizeTests
                 Act("select", editor.UniqueID, "C_FORMMODE", "127");
                 Act("select", editor.UniqueID, "C_ACTION", "0");
                 Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
-                // the permission form's OK hands the groups ticked to the new rule
-                rules.PermissionUpdate("", "101111111111111");
+                UntickSecondGroup(editor);
                 Act("press", editor.UniqueID, "1");
                 Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'A29 digits'"));
                 // the editor (on a thread of its own) brings the new rule back
