@@ -523,13 +523,23 @@ namespace CustomizeTests
             Act("select", editor.UniqueID, "C_FORMMODE", "127");
             Act("select", editor.UniqueID, "C_ACTION", "0");
             Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
-            Act("press", editor.UniqueID, "1");
-            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" T0 JOIN \"@COR_CUSTOM_FIELD2\" T1 ON T1.\"U_RuleCode\" = T0.\"Code\" WHERE T0.\"U_RuleName\" = 'C33 digits' AND T0.\"U_FormType\" = '134' AND T0.\"U_ItemUID\" = '5' AND T0.\"U_Expression\" = '^[0-9]+$'"));
-            // the client shows the form empty after the add; the editor (on a thread of its own) brings the new rule back
-            for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
+            // the client shows the form empty after the add; the editor (on a thread of its own) brings the new rule back:
+            // the form is in OK mode once the record is found, and the editor fills its fields when the record's load is done
+            System.Threading.ManualResetEvent loaded = new System.Threading.ManualResetEvent(false);
+            SAPbouiCOM._IApplicationEvents_FormDataEventEventHandler load = delegate(ref SAPbouiCOM.BusinessObjectInfo info, out bool bubble)
             {
-                System.Threading.Thread.Sleep(100);
-            }
+                bubble = true;
+                if (info.FormUID == editor.UniqueID && info.EventType == SAPbouiCOM.BoEventTypes.et_FORM_DATA_LOAD && !info.BeforeAction)
+                {
+                    loaded.Set();
+                }
+            };
+            App.FormDataEvent += load;
+            Act("press", editor.UniqueID, "1");
+            bool back = loaded.WaitOne(5000);
+            App.FormDataEvent -= load;
+            Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" T0 JOIN \"@COR_CUSTOM_FIELD2\" T1 ON T1.\"U_RuleCode\" = T0.\"Code\" WHERE T0.\"U_RuleName\" = 'C33 digits' AND T0.\"U_FormType\" = '134' AND T0.\"U_ItemUID\" = '5' AND T0.\"U_Expression\" = '^[0-9]+$'"));
+            Assert.True(back);
             Assert.Equal("C33 digits", ((SAPbouiCOM.EditText)editor.Items.Item("T_RULENAME").Specific).Value);
             // its editor button opens the regular expression editor on the rule's expression; the edited one is saved by Update
             Act("press", editor.UniqueID, "B_EDITOR");
