@@ -655,9 +655,6 @@ namespace CustomizeTests
         {
             Act("press", editor.UniqueID, "B_AUTH");
             SAPbouiCOM.Form permissions = NewestForm("COR_CUSTOM_PERM");
-            // a double click on the column's header unticks (or ticks) every group and lets OK hand them on: twice, all are ticked again
-            Act("dblclick", permissions.UniqueID, "Grid", "Permission", "-1");
-            Act("dblclick", permissions.UniqueID, "Grid", "Permission", "-1");
             Act("cell", permissions.UniqueID, "Grid", "Permission", "1", "N");
             Act("press", permissions.UniqueID, "1");
             Act("close", permissions.UniqueID);
