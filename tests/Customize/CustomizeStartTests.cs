@@ -852,39 +852,6 @@ namespace CustomizeTests
         }
 
         [Fact]
-        public void NewOptimizerRuleIsAddedWithThePermissionsSetWhileItIsMade()
-        {
-            Started();
-            App.ActivateMenuItem("COR_CUS_FO2");
-            SAPbouiCOM.Form editor = NewestForm("COR_CUSTOM_FO2");
-            try
-            {
-                Act("set", editor.UniqueID, "T_RULENAME", "A29 digits");
-                Act("select", editor.UniqueID, "C_RULETYPE", "20");
-                Act("select", editor.UniqueID, "C_EVTTYPE", "10");
-                Act("set", editor.UniqueID, "T_FTYPE", "134");
-                Act("set", editor.UniqueID, "T_ITEMUID", "5");
-                Act("select", editor.UniqueID, "C_FORMMODE", "127");
-                Act("select", editor.UniqueID, "C_ACTION", "0");
-                Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
-                UntickSecondGroup(editor);
-                Act("press", editor.UniqueID, "1");
-                Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'A29 digits'"));
-                // the editor (on a thread of its own) brings the new rule back
-                for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
-            }
-            finally
-            {
-                editor.Close();
-                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@COR_CUSTOM_FIELD2\" WHERE \"U_RuleCode\" IN (SELECT \"Code\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'A29 digits')");
-                B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'A29 digits'");
-            }
-        }
-
-        [Fact]
         public void EasyFunctionCommandsTypedInTheEditorAreSavedAsOneCommandPerLine()
         {
             Started();
@@ -1107,8 +1074,11 @@ namespace CustomizeTests
                 Act("select", editor.UniqueID, "C_FORMMODE", "127");
                 Act("select", editor.UniqueID, "C_ACTION", "0");
                 Act("set", editor.UniqueID, "T_EXPR", "^[0-9]+$");
+                // the permissions set while the rule is made are added with it
+                UntickSecondGroup(editor);
                 Act("press", editor.UniqueID, "1");
                 Assert.Equal(1L, Count("SELECT COUNT(*) FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C24 digits'"));
+                Assert.Equal("101111111111111", Scalar("SELECT \"U_Permission\" FROM \"@LANVAVEL_FIELD\" WHERE \"U_RuleName\" = 'C24 digits'"));
                 // the editor (on a thread of its own) brings the new rule back
                 for (int i = 0; i < 50 && editor.Mode != SAPbouiCOM.BoFormMode.fm_OK_MODE; i++)
                 {
