@@ -42,6 +42,31 @@ namespace Tests.ReportDesigner
 			handler.Invoke(designer, new object[] { new MouseEventArgs(MouseButtons.Left, kind == "Move" ? 0 : 1, p.X, p.Y, 0) });
 		}
 
+		/// <summary>A designer filling the form, shown at 1000x700, on the report with a 600x100 text box in its detail band.</summary>
+		private static GarteTo.Reporting.Designer.ReportDesigner ShownWithTextBox(Form form, Document doc, Detail detail, out TextBox box)
+		{
+			form.Size = new Size(1000, 700);
+			GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
+			designer.Dock = DockStyle.Fill;
+			form.Controls.Add(designer);
+			form.Show();
+			designer.AttachDocument(string.Empty, doc);
+			designer.Selection.Select(detail);
+			box = (TextBox)designer.InsertControl(typeof(TextBox));
+			box.Size = new Vector(600, 100);
+			return designer;
+		}
+
+		/// <summary>With the band selected, the user presses at p, moves a little, then to the end and lets go there.</summary>
+		private static void Drag(GarteTo.Reporting.Designer.ReportDesigner designer, Detail detail, Point p, Point end)
+		{
+			designer.Selection.Select(detail);
+			Mouse(designer, "Down", p);
+			Mouse(designer, "Move", new Point(p.X + 2, p.Y));
+			Mouse(designer, "Move", end);
+			Mouse(designer, "Up", end);
+		}
+
 		[Fact]
 		public void DesignerFormEditsATextBoxWithUndoAndSavesTheReportXml()
 		{
@@ -205,15 +230,8 @@ namespace Tests.ReportDesigner
 			Document doc = Report(out detail);
 			using (Form form = new Form())
 			{
-				form.Size = new Size(1000, 700);
-				GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
-				designer.Dock = DockStyle.Fill;
-				form.Controls.Add(designer);
-				form.Show();
-				designer.AttachDocument(string.Empty, doc);
-				designer.Selection.Select(detail);
-				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
-				box.Size = new Vector(600, 100);
+				TextBox box;
+				GarteTo.Reporting.Designer.ReportDesigner designer = ShownWithTextBox(form, doc, detail, out box);
 				designer.Actions["ShowRulers"].ExecuteAction();
 				Assert.True(designer.ShowRulers);
 				Assert.True(designer.Actions["ShowRulers"].Checked);
@@ -221,11 +239,7 @@ namespace Tests.ReportDesigner
 				// The view's bounds start after the 20-pixel rulers: the pointer is there.
 				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
 				Point p = new Point(20 + (int)(bounds.X + bounds.Width / 2), 20 + (int)(bounds.Y + bounds.Height / 2));
-				designer.Selection.Select(detail);
-				Mouse(designer, "Down", p);
-				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
-				Mouse(designer, "Move", new Point(p.X + 50, p.Y));
-				Mouse(designer, "Up", new Point(p.X + 50, p.Y));
+				Drag(designer, detail, p, new Point(p.X + 50, p.Y));
 				Assert.Same(box, designer.Selection.Main);
 				Assert.True(box.Location.X > 0);
 				Assert.Equal(0, box.Location.Y, 3);
@@ -239,25 +253,14 @@ namespace Tests.ReportDesigner
 			Document doc = Report(out detail);
 			using (Form form = new Form())
 			{
-				form.Size = new Size(1000, 700);
-				GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
-				designer.Dock = DockStyle.Fill;
-				form.Controls.Add(designer);
-				form.Show();
-				designer.AttachDocument(string.Empty, doc);
-				designer.Selection.Select(detail);
-				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
-				box.Size = new Vector(600, 100);
+				TextBox box;
+				GarteTo.Reporting.Designer.ReportDesigner designer = ShownWithTextBox(form, doc, detail, out box);
 				designer.MouseMode = new SelectMouseMode(typeof(TextBox));
 
 				// A move of more than ten pixels restarts the cycling through stacked controls.
 				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
 				Point p = new Point((int)(bounds.X + bounds.Width / 2), (int)(bounds.Y + bounds.Height / 2));
-				designer.Selection.Select(detail);
-				Mouse(designer, "Down", p);
-				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
-				Mouse(designer, "Move", new Point(p.X + 50, p.Y));
-				Mouse(designer, "Up", new Point(p.X + 50, p.Y));
+				Drag(designer, detail, p, new Point(p.X + 50, p.Y));
 				Assert.Same(box, designer.Selection.Main);
 				Assert.True(box.Location.X > 0);
 			}
@@ -270,26 +273,15 @@ namespace Tests.ReportDesigner
 			Document doc = Report(out detail);
 			using (Form form = new Form())
 			{
-				form.Size = new Size(1000, 700);
-				GarteTo.Reporting.Designer.ReportDesigner designer = new GarteTo.Reporting.Designer.ReportDesigner();
-				designer.Dock = DockStyle.Fill;
-				form.Controls.Add(designer);
-				form.Show();
-				designer.AttachDocument(string.Empty, doc);
-				designer.Selection.Select(detail);
-				TextBox box = (TextBox)designer.InsertControl(typeof(TextBox));
-				box.Size = new Vector(600, 100);
+				TextBox box;
+				GarteTo.Reporting.Designer.ReportDesigner designer = ShownWithTextBox(form, doc, detail, out box);
 
 				// The pointer is released above the page, where no control lies.
 				RectangleF page = (RectangleF)designer.ViewController.ObjectBounds2Screen(doc.Pages[0]);
 				RectangleF bounds = (RectangleF)designer.ViewController.ObjectBounds2Screen(box);
 				Point p = new Point((int)(bounds.X + bounds.Width / 2), (int)(bounds.Y + bounds.Height / 2));
 				Point off = new Point(p.X, (int)page.Top - 10);
-				designer.Selection.Select(detail);
-				Mouse(designer, "Down", p);
-				Mouse(designer, "Move", new Point(p.X + 2, p.Y));
-				Mouse(designer, "Move", off);
-				Mouse(designer, "Up", off);
+				Drag(designer, detail, p, off);
 				Assert.Same(box, designer.Selection.Main);
 				Assert.Same(detail, box.Parent);
 			}
