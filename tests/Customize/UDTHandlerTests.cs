@@ -63,6 +63,28 @@ namespace CustomizeTests
             }
         }
 
+        /// <summary>The handler NAME of the table, emptied, with no linked table, filter or parameter.</summary>
+        private static Config PlainHandler(string name)
+        {
+            CreateSchemaAndTable();
+            // the window-size table the Loader creates before the modules start
+            new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
+            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
+            ReadHandler(HandlerXml.Replace("C3 Colours", name).Replace("LinkedTbl=\"OCRD\"", "LinkedTbl=\"\"").Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
+            return Config.GetByNameId(name);
+        }
+
+        /// <summary>The handler's form, started on its configuration and parameters.</summary>
+        private static BrilaNix.View.UDTForm StartForm(Config handler)
+        {
+            ConfigData.RefreshCache();
+            SchemaManager.Instance.InitializeSchemas();
+            ConfigData config = ConfigData.GetByCode(handler.Code);
+            BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
+            form.Start();
+            return form;
+        }
+
         private static Config ReadHandler(string xml)
         {
             XmlDocument doc = new XmlDocument();
@@ -156,11 +178,7 @@ namespace CustomizeTests
             Config handler = Config.GetByNameId(name);
             try
             {
-                ConfigData.RefreshCache();
-                SchemaManager.Instance.InitializeSchemas();
-                ConfigData config = ConfigData.GetByCode(handler.Code);
-                BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
-                form.Start();
+                BrilaNix.View.UDTForm form = StartForm(handler);
                 string uid = form._form.UniqueID;
 
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
@@ -180,18 +198,10 @@ namespace CustomizeTests
         [Fact]
         public void RowAddedThroughTheDIAPIIsUpdatedByTheNextSave()
         {
-            CreateSchemaAndTable();
-            new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
-            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
-            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Edit").Replace("LinkedTbl=\"OCRD\"", "LinkedTbl=\"\"").Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
-            Config handler = Config.GetByNameId("C3 Edit");
+            Config handler = PlainHandler("C3 Edit");
             try
             {
-                ConfigData.RefreshCache();
-                SchemaManager.Instance.InitializeSchemas();
-                ConfigData config = ConfigData.GetByCode(handler.Code);
-                BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
-                form.Start();
+                BrilaNix.View.UDTForm form = StartForm(handler);
                 string uid = form._form.UniqueID;
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
                 SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Green" });
@@ -217,18 +227,10 @@ namespace CustomizeTests
         [InlineData(true)]
         public void RowWhoseRecordIsGoneIsNotSavedIntoAnotherRecordThroughTheDIAPI(bool deleted)
         {
-            CreateSchemaAndTable();
-            new SwissAddonFramework.UI.Components.Windows.Data.FormSettings().DAO.CreateTable();
-            B1Connector.GetB1Connector().ExecuteNonQuery("DELETE FROM \"@C3_COLORS\"");
-            ReadHandler(HandlerXml.Replace("C3 Colours", "C3 Gone").Replace("LinkedTbl=\"OCRD\"", "LinkedTbl=\"\"").Replace(" Filter=\"T0.[U_Kind] = '[%Kind]'\"", " Filter=\"\"").Replace("<COR_CUSTOM_UDTPARAM ParamId=\"P_KIND\" Expression=\"'A'\" Description=\"Kind\" />", "")).Import();
-            Config handler = Config.GetByNameId("C3 Gone");
+            Config handler = PlainHandler("C3 Gone");
             try
             {
-                ConfigData.RefreshCache();
-                SchemaManager.Instance.InitializeSchemas();
-                ConfigData config = ConfigData.GetByCode(handler.Code);
-                BrilaNix.View.UDTForm form = new BrilaNix.View.UDTForm(config, config.CloneParameters(), null);
-                form.Start();
+                BrilaNix.View.UDTForm form = StartForm(handler);
                 string uid = form._form.UniqueID;
                 B1Connector.GetB1Connector().Application.ActivateMenuItem("1292");
                 SAPbouiCOM.StandIn.Dispatch("cell", new[] { uid, "RENROLOR_FGRD", "U_Color", "0", "Green" });
